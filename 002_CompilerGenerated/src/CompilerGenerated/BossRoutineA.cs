@@ -1,0 +1,19 @@
+using UnityEngine;
+using System.Collections;
+using Boo.Lang;
+
+namespace CompilerGenerated {
+	/// <summary>
+	/// Each enumeration starts a fresh IntroRoutine for this boss.
+	/// </summary>
+	[System.Serializable]
+	internal sealed class BossRoutineA : GenericGenerator<WaitForSeconds> {
+		internal Boss boss;
+		public BossRoutineA( Boss boss ) {
+			this.boss = boss;
+		}
+		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
+			return new IntroRoutine(boss);
+		}
+	}
+}

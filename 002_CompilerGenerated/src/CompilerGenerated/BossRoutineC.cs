@@ -1,0 +1,19 @@
+using UnityEngine;
+using System.Collections;
+using Boo.Lang;
+
+namespace CompilerGenerated {
+	/// <summary>
+	/// Each enumeration starts a fresh ClawStrikeRoutine for this boss.
+	/// </summary>
+	[System.Serializable]
+	internal sealed class BossRoutineC : GenericGenerator<WaitForSeconds> {
+		internal Boss boss;
+		public BossRoutineC( Boss boss ) {
+			this.boss = boss;
+		}
+		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
+			return new ClawStrikeRoutine(boss);
+		}
+	}
+}

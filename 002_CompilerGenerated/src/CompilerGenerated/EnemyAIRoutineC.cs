@@ -1,0 +1,19 @@
+using UnityEngine;
+using System.Collections;
+using Boo.Lang;
+
+namespace CompilerGenerated {
+	/// <summary>
+	/// Each enumeration starts a fresh EnemyThinkRoutine for this EnemyAI.
+	/// </summary>
+	[System.Serializable]
+	internal sealed class EnemyAIRoutineC : GenericGenerator<WaitForSeconds> {
+		internal EnemyAI enemyAI;
+		public EnemyAIRoutineC( EnemyAI enemyAI ) {
+			this.enemyAI = enemyAI;
+		}
+		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
+			return new EnemyThinkRoutine(enemyAI);
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+using System.Collections;
+using Boo.Lang;
+
+namespace CompilerGenerated {
+	/// <summary>
+	/// Each enumeration starts a fresh PatrolMovement for this EnemyAI.
+	/// </summary>
+	[System.Serializable]
+	internal sealed class EnemyAIRoutineH : GenericGenerator<WaitForSeconds> {
+		internal EnemyAI enemyAI;
+		public EnemyAIRoutineH( EnemyAI enemyAI ) {
+			this.enemyAI = enemyAI;
+		}
+		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
+			return new PatrolMovement(enemyAI);
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using System.Collections;
+using Boo.Lang;
+
+namespace CompilerGenerated {
+	/// <summary>
+	/// It yields plain objects, and each enumeration starts a new GrenadeDetonationWatcher.
+	/// </summary>
+	[System.Serializable]
+	internal sealed class GrenadeRoutineA : GenericGenerator<object> {
+		internal Grenade grenade;
+		public GrenadeRoutineA( Grenade grenade ) {
+			this.grenade = grenade;
+		}
+		public override System.Collections.Generic.IEnumerator<object> GetEnumerator() {
+			return new GrenadeDetonationWatcher(grenade);
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+using System.Collections;
+using Boo.Lang;
+
+namespace CompilerGenerated {
+	/// <summary>
+	/// Each enumeration starts a fresh GrenadeFuseEnumerator, so the fuse countdown restarts.
+	/// </summary>
+	[System.Serializable]
+	internal sealed class GrenadeRoutineB : GenericGenerator<WaitForSeconds> {
+		internal Grenade grenade;
+		public GrenadeRoutineB( Grenade grenade ) {
+			this.grenade = grenade;
+		}
+		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
+			return new GrenadeFuseEnumerator(grenade);
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+using System.Collections;
+using Boo.Lang;
+
+namespace CompilerGenerated {
+	/// <summary>
+	/// Each enumeration starts a fresh KickerStrikeRoutine for this kicker.
+	/// </summary>
+	[System.Serializable]
+	internal sealed class KickerRoutineB : GenericGenerator<WaitForSeconds> {
+		internal Kicker kicker;
+		public KickerRoutineB( Kicker kicker ) {
+			this.kicker = kicker;
+		}
+		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
+			return new KickerStrikeRoutine(kicker);
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+using System.Collections;
+using Boo.Lang;
+
+namespace CompilerGenerated {
+	/// <summary>
+	/// Each enumeration starts a fresh PlayerDeathFadeEnumerator for this player.
+	/// </summary>
+	[System.Serializable]
+	internal sealed class PlayerRoutineB : GenericGenerator<WaitForSeconds> {
+		internal Player player;
+		public PlayerRoutineB( Player player ) {
+			this.player = player;
+		}
+		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
+			return new PlayerDeathFadeEnumerator(player);
+		}
+	}
+}

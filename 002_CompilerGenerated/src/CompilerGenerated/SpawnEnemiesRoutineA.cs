@@ -1,0 +1,20 @@
+using UnityEngine;
+using System.Collections;
+using Boo.Lang;
+
+namespace CompilerGenerated {
+	/// <summary>
+	/// Each enumeration starts a fresh SpawnEnemiesEnumerator, so the spawn sequence begins again
+	/// from its start.
+	/// </summary>
+	[System.Serializable]
+	internal sealed class SpawnEnemiesRoutineA : GenericGenerator<WaitForSeconds> {
+		internal SpawnEnemies spawnEnemies;
+		public SpawnEnemiesRoutineA( SpawnEnemies spawnEnemies ) {
+			this.spawnEnemies = spawnEnemies;
+		}
+		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
+			return new SpawnEnemiesEnumerator(spawnEnemies);
+		}
+	}
+}

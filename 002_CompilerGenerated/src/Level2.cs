@@ -1,0 +1,115 @@
+using UnityEngine;
+
+[System.Serializable]
+public class Level2 : MonoBehaviour
+{
+	public static bool boxActive1;
+
+	public static bool fieldactive1A;
+	public static bool fieldactive1B;
+	public static bool fieldactive2A;
+	public static bool fieldactive2B;
+
+	
+	public GameObject DoorPrefab1;
+	public GameObject DoorPrefab2;
+	public GameObject DoorPrefab3;
+	
+	
+	public int textheight;
+	public int vert;
+
+	public Transform destroyedDoor;
+	private Transform DoorExplosion;
+
+
+	private GameObject PSHEM;
+	
+	public GUISkin customSkin;
+	
+	
+	private bool pause;
+	
+	
+	public void Start ()
+	{
+		textheight = 200;
+		vert = Screen.height - textheight - 40;
+		pause = false;
+	}
+	
+	public void Update ()
+	{
+		if (Input.GetKeyDown("escape")) this.escape();
+		
+		// A null result means no object named "PSHEMprefab 2" remains, which OnGUI shows as the
+		// lost notice.
+		PSHEM = GameObject.Find("PSHEMprefab 2");
+		
+		// GameObject.Find returns null for a missing name, so every named pad and box must exist
+		// in the scene or this line throws each frame.
+		boxActive1 = GameObject.Find("BoxActivation1").GetComponent<BoxActivated>().activated;
+	
+		fieldactive1A = GameObject.Find("FieldActivation1A").GetComponent<FieldActivated>().activated;
+		fieldactive1B = GameObject.Find("FieldActivation1B").GetComponent<FieldActivated>().activated;
+		fieldactive2A = GameObject.Find("FieldActivation2A").GetComponent<FieldActivated>().activated;
+		fieldactive2B = GameObject.Find("FieldActivation2B").GetComponent<FieldActivated>().activated;
+        
+		// The null check stops a second removal, since a destroyed door compares equal to null
+		// from the next frame on.
+		if (boxActive1 && DoorPrefab1 != null) this.destroyDoor(DoorPrefab1);
+		
+		// Both pads of a pair must be active at the same time; one alone opens nothing.
+		if (fieldactive1A && fieldactive1B && DoorPrefab2 != null) this.destroyDoor(DoorPrefab2);
+		if (fieldactive2A && fieldactive2B && DoorPrefab3 != null) this.destroyDoor(DoorPrefab3);
+	}
+	
+	public void destroyDoor (GameObject door)
+	{
+		// The tint is set just before Destroy, so it shows at most for the rest of this frame.
+		door.renderer.material.SetColor ("_TintColor", Color.green);
+		// The explosion is spawned at the door's position before the door is destroyed, because
+		// the position is read from it.
+		DoorExplosion = Instantiate(destroyedDoor, door.transform.position, Quaternion.identity) as Transform;
+		Destroy(door);
+	}
+
+	public void escape ()
+	{
+		if (pause == false) pause = true;
+		else pause = false;
+	}
+
+public void OnGUI ()
+{
+	GUI.skin = customSkin;
+	
+	int popupwidth = 500;
+	// Centres the 500-wide popup, e.g. on an 800-wide screen it starts at x 150.
+	int widthpos = Screen.width/2 - popupwidth/2;
+		
+	GUI.Label(new Rect(40, vert, 400, textheight), "Um sich im Level zu bewegen,\ndiePfeiltasten oder die Tasten W,A,S,D benutzen!");
+		
+	if (PSHEM == null)
+	{
+		GUI.Box(new Rect(widthpos, Screen.height/2 - 80, popupwidth, 130), "\n\nyou LOST all your PSHEMs!");
+			
+		if (GUI.Button(new Rect(Screen.width/2 - 130, Screen.height/2, 120, 20), "restart level")) Application.LoadLevel(Application.loadedLevel);
+		if (GUI.Button(new Rect(Screen.width/2 + 10, Screen.height/2, 120, 20), "back to menu")) Application.LoadLevel(0);
+	}
+		
+	// Pausing only draws this box; nothing here stops time or input.
+	if (pause)
+	{
+		GUI.Box(new Rect(widthpos, Screen.height/2 - 80, popupwidth, 130), "\n\ngame paused");
+			
+		if (GUI.Button(new Rect(Screen.width/2 - 190, Screen.height/2, 120, 20), "back to game")) pause = false;
+		if (GUI.Button(new Rect(Screen.width/2 - 60, Screen.height/2, 120, 20), "restart level")) Application.LoadLevel(Application.loadedLevel);
+		if (GUI.Button(new Rect(Screen.width/2 + 70, Screen.height/2, 120, 20), "back to menu")) Application.LoadLevel(0);
+	}
+
+
+}
+
+
+}

@@ -1,0 +1,113 @@
+using UnityEngine;
+
+[System.Serializable]
+public class Level4 : MonoBehaviour
+{
+	public static bool fieldactive1;
+	public static bool fieldactive2;
+	public static bool fieldactive3;
+	public static bool fieldactive4;
+	public static bool fieldactive5;
+	public static bool fieldactive6;
+	public static bool fieldactive7;
+
+	
+	public GameObject DoorPrefab1;
+	
+	
+	public int textheight;
+	public int vert;
+
+	public Transform destroyedDoor;
+	private Transform DoorExplosion;
+
+
+	private GameObject PSHEM;
+	
+	public GUISkin customSkin;
+	
+	
+	private bool pause;
+	
+	
+	public void Start ()
+	{
+		textheight = 200;
+		// The hint label sits 40 pixels above the bottom edge, e.g. y 360 on a 600-high screen; it
+		// is computed once in Start.
+		vert = Screen.height - textheight - 40;
+		pause = false;
+	}
+	
+	public void Update ()
+	{
+		if (Input.GetKeyDown("escape")) this.escape();
+		
+		// A null result means no object named "PSHEMprefab 2" remains, which shows the lost
+		// notice.
+		PSHEM = GameObject.Find("PSHEMprefab 2");
+		
+		// GameObject.Find returns null for a missing name, so FieldActivation1 to 7 must all exist
+		// or these lines throw each frame.
+		fieldactive1 = GameObject.Find("FieldActivation1").GetComponent<FieldActivated>().activated;
+		fieldactive2 = GameObject.Find("FieldActivation2").GetComponent<FieldActivated>().activated;
+		fieldactive3 = GameObject.Find("FieldActivation3").GetComponent<FieldActivated>().activated;
+		fieldactive4 = GameObject.Find("FieldActivation4").GetComponent<FieldActivated>().activated;
+		fieldactive5 = GameObject.Find("FieldActivation5").GetComponent<FieldActivated>().activated;
+		fieldactive6 = GameObject.Find("FieldActivation6").GetComponent<FieldActivated>().activated;
+		fieldactive7 = GameObject.Find("FieldActivation7").GetComponent<FieldActivated>().activated;
+        
+		// If any one pad goes inactive the door stays; the null check then stops a repeat removal
+		// once the door is destroyed.
+		if (fieldactive1 && fieldactive2 && fieldactive3 && fieldactive4 && fieldactive5 && fieldactive6 && fieldactive7 && DoorPrefab1 != null) this.destroyDoor(DoorPrefab1);
+
+	}
+	
+	public void destroyDoor (GameObject door)
+	{
+		door.renderer.material.SetColor ("_TintColor", Color.green);
+		// The explosion is spawned at the door's position before the door is destroyed, because
+		// the position is read from it.
+		DoorExplosion = Instantiate(destroyedDoor, door.transform.position, Quaternion.identity) as Transform;
+		Destroy(door);
+	}
+
+
+	public void escape ()
+	{
+		if (pause == false) pause = true;
+		else pause = false;
+	}
+
+public void OnGUI ()
+{
+	GUI.skin = customSkin;
+	
+	int popupwidth = 500;
+	int widthpos = Screen.width/2 - popupwidth/2;
+		
+	GUI.Label(new Rect(40, vert, 400, textheight), "Um sich im Level zu bewegen,\ndiePfeiltasten oder die Tasten W,A,S,D benutzen!");
+		
+	if (PSHEM == null)
+	{
+		GUI.Box(new Rect(widthpos, Screen.height/2 - 80, popupwidth, 130), "\n\nyou LOST all your PSHEMs!");
+			
+		if (GUI.Button(new Rect(Screen.width/2 - 130, Screen.height/2, 120, 20), "restart level")) Application.LoadLevel(Application.loadedLevel);
+		if (GUI.Button(new Rect(Screen.width/2 + 10, Screen.height/2, 120, 20), "back to menu")) Application.LoadLevel(0);
+	}
+		
+	// Pausing only draws this box; nothing here stops time or input.
+	if (pause)
+	{
+		GUI.Box(new Rect(widthpos, Screen.height/2 - 80, popupwidth, 130), "\n\ngame paused");
+			
+		if (GUI.Button(new Rect(Screen.width/2 - 190, Screen.height/2, 120, 20), "back to game")) pause = false;
+		if (GUI.Button(new Rect(Screen.width/2 - 60, Screen.height/2, 120, 20), "restart level")) Application.LoadLevel(Application.loadedLevel);
+		if (GUI.Button(new Rect(Screen.width/2 + 70, Screen.height/2, 120, 20), "back to menu")) Application.LoadLevel(0);
+	}
+
+
+}
+
+
+}

@@ -1,0 +1,17 @@
+using System;
+
+[Serializable]
+public class NewBehaviourScript : UnityEngine.MonoBehaviour
+{
+	public NewBehaviourScript()
+	{
+	}
+
+	public void Update()
+	{
+	}
+
+	public void Main()
+	{
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+ 
+ [System.Serializable]
+public class gizmoEnemyBlocker : MonoBehaviour {
+public void Main() {
+}
+}

@@ -1,0 +1,305 @@
+using UnityEngine;
+using System.Collections;
+
+
+////////////////////////////////////////////////////////////////////////////////////////
+//
+//	Class	:	CnEvent
+//	
+//	Desc	:	Communication 용 EVENT. GlobarManger로 Message를 DISPATCH 한다
+//
+//  FntNumber	해당 매니저로 분류되는 Event ID Number 
+////////////////////////////////////////////////////////////////////////////////////////
+public class CnEvent {
+    public int iManager;
+    public int FuncNumber;
+    public int ElementFuncNumber;
+    public int iReturn;
+    public object this[int index]
+    {
+        set
+        {
+            // Any index at or past Count appends at the end rather than at that position. Indices
+            // must be filled in order from 0, or values shift down.
+            if (ValueList.Count <= index)
+                ValueList.Add(value);
+            else
+                ValueList[index] = value;
+        }
+        get
+        {
+            return ValueList[index];
+        }
+    }
+    public ArrayList ValueList = new ArrayList();
+
+
+    //----------------------------------------------------------------------------------////
+    public CnEvent(int iM, int Func1, int Func2)
+    {
+        iManager = iM;
+        FuncNumber = Func1;
+        ElementFuncNumber = Func2;
+    }
+    public CnEvent(int iM, int Func1)
+    {
+        iManager = iM;
+        FuncNumber = Func1;
+    }
+    public CnEvent() { }
+
+    //----------------------------------------------------------------------------------////
+    // VALUE에 자료를 추가한다.
+    public void Add(object value)
+    {
+        ValueList.Add(value);
+    }
+
+    //----------------------------------------------------------------------------------////
+    //VALUE에 개수를 리턴
+    public int GetCount()
+    {
+        return ValueList.Count;
+    }
+
+    //----------------------------------------------------------------------------------////
+    //VALUE를 비운다
+    public void Clear()
+    {
+        ValueList.Clear();
+    }
+
+    //------------------------------------------------------------------------------------////
+	//static 변수
+	static GlobalManager pGManager = null;
+
+    //
+    //  EVENT를 사용하고자 하는 곳에 한줄만 작성한다.
+    //  GlobalManager 를 통해 DISPATCH 됨.
+    //
+    //  ex)
+    //      cnEvent NewEvent = new cnEvent(2,1);              // EVENT 구조 생성
+    //      Event[0] = (object)SomeData;       // EVENT ValueList에 User Data 추가.
+    //      SendEvent(NewEvent);
+    public static void SendEvent(CnEvent sendevent)
+    {
+		// The manager is looked up once and cached. Unity's null check also treats a destroyed
+		// component as null, so the lookup runs again after a scene change.
+		if (pGManager == null)
+		{
+			GameObject kGameObject = GameObject.FindGameObjectWithTag("GlobalManager");
+			if (kGameObject)
+        		pGManager = kGameObject.GetComponent(typeof(GlobalManager)) as GlobalManager;
+		}
+
+		// If no object tagged GlobalManager exists, the event is dropped without notice.
+		if (pGManager)
+        	pGManager.ReceiveEvent(sendevent);
+    }
+
+    public static void SendEvent(CnEvent sendevent, params object[] o)
+    {
+		if (pGManager == null)
+		{
+			GameObject kGameObject = GameObject.FindGameObjectWithTag("GlobalManager");
+			if (kGameObject)
+        		pGManager = kGameObject.GetComponent(typeof(GlobalManager)) as GlobalManager;
+		}
+
+		// Arguments overwrite the value list from index 0, so values already in the event at those
+		// positions are replaced.
+		for (int i = 0; i < o.Length; ++i)
+			sendevent[i] = o[i];
+		
+		if (pGManager)
+		    pGManager.ReceiveEvent(sendevent);
+    }
+
+    public static void SendPacket(int iSize, int iPackID, object Packet)
+    {
+		// Packet IDs rejected by ProvidenceClient are dropped before any socket data is built.
+		if (ProvidenceClient.AllowPacket(iPackID) == false)
+			return;
+
+        csSocketData PData = new csSocketData();
+        PData.InitPacket(iSize, iPackID);
+        PData.SetStruct(Packet, 0);
+
+        CnEvent NewEvent = new CnEvent(GlobalInstanceFunction.DEFINE_MANAGER_COMMUNICATION, GlobalInstanceFunction.Func_Com_SendPacket);
+        NewEvent[0] = PData;
+		// The packet is built but not dispatched while GameFrame.bHack is set.
+		if (!GameFrame.bHack)
+	        SendEvent(NewEvent);
+    }
+}
+
+public class cnFirstUseSysManager : MonoBehaviour
+{
+    public enum eConditon
+    {
+        /// <summary>
+        /// Values are the flag codes sent to the server. None (0) is never recorded, and the enum
+        /// order fixes each bit position.
+        /// </summary>
+        None = 0
+
+        , NanoStamina
+		, OpenInventory
+		, UseInventory
+		, Armor
+		, Weapons
+		, Accessories
+		, TuningItems
+		, Crates
+		, EPRaces
+		, Gumball
+		, Email
+		, EPWarp
+		, Fatigue
+		, PassiveNanoSkill
+		, Map
+		, ABC
+		, CorruptionAttack
+		, EruptionAttack
+		, NanoPotions
+		, WeaponBoosts
+		, EquipNano
+		, TuneNano
+		, ChoosePower
+		, Vendor
+		, CocoEgg
+		, Taros
+		, WarpRoutes
+		, Fliers
+		, Resurrect
+		, Bank
+		, Emote
+		, MenuChat
+
+		, BuddyWarp
+		, Trade
+		, InviteTrade
+		, InviteGroup
+		, InviteBuddy
+		, IgnorePlayer
+		, NanoCollection
+		, NanoBook
+		, Shotgun
+		, Rocket
+		, Grenade
+		, GuideChanger
+		, SecondWeapon
+		, Welcome
+		, LairWarp
+		, GroupMobs
+		, RecallPower
+		, FreedomSelf
+		, RevivePower
+		, GuardPower
+		, AntidotePower
+		, Rifle
+		, Pistol
+		, Melee
+		, InfectedPatch
+		, RecallMarker
+		, MonsterStunAttacks
+		, MonsterBoostDrainAttacks
+		, MonsterPotionDrainAttacks
+		, WeaponsSwitching
+		, ActivateMissions
+		, WaypointUpAndDown
+		, VehicleVendor
+		, Egger
+		, Combining
+		, MysteryEgg
+		, VehicleItem
+		, InteractingVehicle
+		, VehicleExpiration
+		, MountingVehicle
+
+		, Max
+
+        // moved outside the boundary.
+        ,Glove
+        ,MaxNum
+    };
+    /// <summary>
+    /// Holds one bit per condition, from 1 to 64. Conditions 65 to 128 are kept in iFirstUseFlag2.
+    /// </summary>
+    public static long iFirstUseFlag1;
+    public static long iFirstUseFlag2;
+    public static void CheckCondition(int iCond)
+    {
+        // Returning here leaves the bit unset, so the hint can still fire later, once the tutorial
+        // is over or hints are turned back on.
+        if (cntutorialscript.bTutorial || cnOption.displayOption.bGameHint == false )
+            return;
+
+        CnEvent send = new CnEvent();
+        // A condition is announced only once. Zero, negatives and values of 999 or more are
+        // ignored, and so is a condition whose bit is already set.
+        if (iCond > 0 && iCond < 999 && !GetCheckCondition(iCond))
+        {
+            if (iCond <= 64)
+            {
+                send.Clear();
+                send = new CnEvent((int)GlobalInstanceFunction.eManagerType.GAME, (int)GlobalInstanceFunction.eGameCommand.eGC_FirstUseMsg);
+                send[0] = iCond;
+                CnEvent.SendEvent(send);
+
+                // find last flag.
+                long iLastBitFlag = (1L << iCond - 1);
+                // The bit is set locally before the server packet is built. A repeat call is then
+                // skipped even if the server has not answered.
+                iFirstUseFlag1 |= iLastBitFlag;
+
+                send.Clear();
+                send = new CnEvent((int)GlobalInstanceFunction.DEFINE_MANAGER_COMMUNICATION, (int)GlobalInstanceFunction.Func_Com_SendPacket);
+                sP_CL2FE_REQ_PC_FIRST_USE_FLAG_SET kFlagSet = new sP_CL2FE_REQ_PC_FIRST_USE_FLAG_SET();
+                kFlagSet.iFlagCode = iCond;
+                csSocketData PData = new csSocketData();
+                PData.InitPacket(System.Runtime.InteropServices.Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_FIRST_USE_FLAG_SET)), (int)CPacketType.P_CL2FE_REQ_PC_FIRST_USE_FLAG_SET);
+                PData.SetStruct(kFlagSet, 0);
+                send[0] = PData;
+                CnEvent.SendEvent(send);
+            }
+            else
+            {
+                send.Clear();
+                send = new CnEvent((int)GlobalInstanceFunction.eManagerType.GAME, (int)GlobalInstanceFunction.eGameCommand.eGC_FirstUseMsg);
+                send[0] = iCond;
+                CnEvent.SendEvent(send);
+
+                // find last flag.
+                long iLastBitFlag = (1L << (iCond - 64) - 1);
+                iFirstUseFlag2 |= iLastBitFlag;
+
+                send.Clear();
+                send = new CnEvent((int)GlobalInstanceFunction.DEFINE_MANAGER_COMMUNICATION, (int)GlobalInstanceFunction.Func_Com_SendPacket);
+                sP_CL2FE_REQ_PC_FIRST_USE_FLAG_SET kFlagSet = new sP_CL2FE_REQ_PC_FIRST_USE_FLAG_SET();
+                kFlagSet.iFlagCode = iCond;
+                csSocketData PData = new csSocketData();
+                PData.InitPacket(System.Runtime.InteropServices.Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_FIRST_USE_FLAG_SET)), (int)CPacketType.P_CL2FE_REQ_PC_FIRST_USE_FLAG_SET);
+                PData.SetStruct(kFlagSet, 0);
+                send[0] = PData;
+                CnEvent.SendEvent(send);
+            }
+        }
+    }
+    public static bool GetCheckCondition(int iCondition)
+    {
+
+        if (iCondition <= 64)
+        {
+            // This must use the same bit mapping as CheckCondition, or a hint would repeat or
+            // never appear.
+            long iLastBitFlag = (1L << iCondition - 1);
+            return ((iFirstUseFlag1 & iLastBitFlag) != 0);
+        }
+        else
+        {
+            long iLastBitFlag = (1L << (iCondition - 64) - 1);
+            return ((iFirstUseFlag2 & iLastBitFlag) != 0);
+        }
+    }
+}

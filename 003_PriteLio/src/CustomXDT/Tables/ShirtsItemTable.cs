@@ -1,0 +1,59 @@
+using System;
+using CustomXDT;
+using CustomXDT.Tables;
+using LitJson;
+
+namespace CustomXDT.Tables
+{
+    /// <summary>
+    /// Loads the shirt item tables from the JSON asset, in the same layout as pants and shoes.
+    /// </summary>
+    public static class ShirtsItemTable
+    {
+        public static void LoadTable(TableContainer tableContainer, JsonData xdtJson = null)
+        {
+            // Without the asset, nothing is changed.
+            if (tableContainer.CustomXDTManager.XDTAsset == null)
+            {
+                Logger.LogError("LoadTable() XDTAsset == null");
+                return;
+            }
+            // One catch for every array, so a missing key stops the load there and keeps earlier
+            // arrays.
+            try
+            {
+                var m_pShirtsItemTable = xdtJson["m_pShirtsItemTable"];
+                JsonData m_pItemData = m_pShirtsItemTable["m_pItemData"];
+                // Bad rows are logged by the callback rather than aborting the load.
+                tableContainer.m_pDefaultTables.m_pShirtsItemTable.m_pItemData =
+                    tableContainer.CustomXDTManager.LoadJsonDataToArray<ItemElement>(m_pItemData,
+                        (ex) => Logger.LogError("LoadTable > m_pShirtsItemTable ERROR (ItemElement): " + ex));
+
+                JsonData m_pItemStringData = m_pShirtsItemTable["m_pItemStringData"];
+                tableContainer.m_pDefaultTables.m_pShirtsItemTable.m_pItemStringData =
+                    tableContainer.CustomXDTManager.LoadJsonDataToArray<StringTableElement>(m_pItemStringData,
+                        (ex) => Logger.LogError("LoadTable > m_pShirtsItemTable ERROR (StringTableElement): " + ex));
+
+                JsonData m_pItemIconData = m_pShirtsItemTable["m_pItemIconData"];
+                tableContainer.m_pDefaultTables.m_pShirtsItemTable.m_pItemIconData =
+                    tableContainer.CustomXDTManager.LoadJsonDataToArray<IconElement>(m_pItemIconData,
+                        (ex) => Logger.LogError("LoadTable > m_pShirtsItemTable ERROR (IconElement): " + ex));
+
+                JsonData m_pItemMeshData = m_pShirtsItemTable["m_pItemMeshData"];
+                tableContainer.m_pDefaultTables.m_pShirtsItemTable.m_pItemMeshData =
+                    tableContainer.CustomXDTManager.LoadJsonDataToArray<MeshNameElement>(m_pItemMeshData,
+                        (ex) => Logger.LogError("LoadTable > m_pShirtsItemTable ERROR (MeshNameElement): " + ex));
+
+                // Sound data is read last; an error here leaves the other four arrays loaded.
+                JsonData m_pItemSoundData = m_pShirtsItemTable["m_pItemSoundData"];
+                tableContainer.m_pDefaultTables.m_pShirtsItemTable.m_pItemSoundData =
+                    tableContainer.CustomXDTManager.LoadJsonDataToArray<SoundElement>(m_pItemSoundData,
+                        (ex) => Logger.LogError("LoadTable > m_pShirtsItemTable ERROR (SoundElement): " + ex));
+            }
+            catch (Exception ex)
+            {
+                Logger.LogError("ShirtsItemTable Load ERR: " + ex);
+            }
+        }
+    }
+}

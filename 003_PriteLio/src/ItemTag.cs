@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty; gives an item a type with no data.
+/// </summary>
+public class ItemTag {
+}

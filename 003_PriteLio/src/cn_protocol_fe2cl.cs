@@ -1,0 +1,6 @@
+/// <summary>
+/// Empty placeholder class.
+/// </summary>
+public class cn_protocol_fe2cl
+{
+}

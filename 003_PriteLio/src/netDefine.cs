@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/*
+ * Implements 
+ * Network Model define Class
+ */
+
+
+public class netDefine
+{
+    
+};

@@ -1,0 +1,19 @@
+using System;
+using System.Runtime.InteropServices;
+using UnityEngine;
+using Newtonsoft.Json;
+using Math = System.Math;
+using Random = UnityEngine.Random;
+
+using Debug = UnityEngine.Debug;
+
+
+/// <summary>
+/// Fixed 4-byte reply holding only the slot number.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Pack = 4, CharSet = CharSet.Unicode, Size = 4)]
+public struct sP_FE2CL_REP_ITEM_CHEST_OPEN_SUCC
+{
+    [MarshalAs(UnmanagedType.I4)]
+    public int iSlotNum;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+	/// <summary>
+	/// Trigger type with no members of its own.
+	/// </summary>
+	public class EpEcomTrigger : EpTrigger 
+	{
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class EpTrapTrigger : EpTrigger
+{
+	public float attackInterval;
+	public float attackPower;
+}

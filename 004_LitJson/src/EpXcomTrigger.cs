@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// An Xcom trigger uses the base trigger behaviour unchanged.
+/// </summary>
+public class EpXcomTrigger : EpTrigger
+{
+
+}

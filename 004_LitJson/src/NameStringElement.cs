@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class NameStringElement : BaseTableElement {
+	public string m_pstrNameString;
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Explicit numbers keep each value stable if members are reordered.
+/// </summary>
+public enum ZoneType
+{
+    TutorialZone = 0,
+    FreeZone = 1,
+    PaidZone = 2
+}
