@@ -1,8 +1,73 @@
 // The start: does the first scene's part and the player's, then runs the engine stand-in's frame loop.
+// `Start` builds the client's scene; `Start SCRIPT` builds a one-script scene (a main camera with that script).
+// Input lines from standard input: type TEXT, click LABEL, key NAME, frames N, show.
+using System;
+using System.IO;
+using UnityEngine;
+
 public static class Program
 {
+    // Frames run at the start and after each input line.
+    public const int FramesPerCommand = 5;
+
     public static int Main(string[] args)
     {
+        if (args.Length > 0)
+        {
+            if (ScriptScene(args[0]) == null) return 1;
+        }
+        else ClientScene.Build();
+        Run(Console.In, Console.Out);
         return 0;
+    }
+
+    // A GameObject named Main Camera, tagged MainCamera, with a Camera and the named script.
+    public static GameObject ScriptScene(string script)
+    {
+        Type type = Engine.FindType(script);
+        if (type == null || !typeof(MonoBehaviour).IsAssignableFrom(type))
+        {
+            Console.WriteLine("No script named " + script + " in the build.");
+            return null;
+        }
+        GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent(typeof(Camera));
+        camera.AddComponent(type);
+        return camera;
+    }
+
+    // Runs frames, feeding the user's input lines to the host; ends at the end of input or when the game quits.
+    public static void Run(TextReader input, TextWriter output)
+    {
+        Engine.RunFrames(FramesPerCommand);
+        string line;
+        while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            int space = line.IndexOf(' ');
+            string command = space < 0 ? line : line.Substring(0, space);
+            string argument = space < 0 ? "" : line.Substring(space + 1);
+            switch (command)
+            {
+                case "type": Host.Type(argument); break;
+                case "click": Host.Click(argument); break;
+                case "key": Host.Key(argument); break;
+                case "frames":
+                    int count;
+                    if (int.TryParse(argument, out count)) Engine.RunFrames(count);
+                    else output.WriteLine("frames takes a number: " + line);
+                    continue;
+                case "show":
+                    foreach (string text in Host.LastFrameTexts) output.WriteLine(text);
+                    continue;
+                default:
+                    output.WriteLine("Unknown command: " + line + " (type TEXT, click LABEL, key NAME, frames N, show)");
+                    continue;
+            }
+            Engine.RunFrames(FramesPerCommand);
+        }
+        if (!Engine.QuitRequested) Engine.Quit();
     }
 }
