@@ -3,7 +3,7 @@ using System.Collections;
 
 public partial class Boss {
 
-	IEnumerator IntroRoutine() {
+	internal IEnumerator IntroRoutine() {
 		//Setup Boss Animations
 		anim.Stop();
 		anim.wrapMode = WrapMode.Loop;
@@ -108,7 +108,7 @@ public partial class Boss {
 		status = "idle";
 	}
 
-	IEnumerator StompRoutine() {
+	internal IEnumerator StompRoutine() {
 		stompSound.Stop();
 		stompSound.Play();
 		status = "stomp";
@@ -139,7 +139,7 @@ public partial class Boss {
 		SetLastAttack("");
 	}
 
-	IEnumerator ClawStrikeRoutine() {
+	internal IEnumerator ClawStrikeRoutine() {
 		clawSound.Stop();
 		clawSound.Play();
 		status = "clawstrike";
@@ -164,7 +164,7 @@ public partial class Boss {
 		SetLastAttack("");
 	}
 
-	IEnumerator LightningRoutine2() {
+	internal IEnumerator LightningRoutine2() {
 		lightningSound.Stop();
 		lightningSound.Play();
 		status = "lightning";
@@ -215,7 +215,7 @@ public partial class Boss {
 		SetLastAttack("");
 	}
 
-	IEnumerator DeathRoutine() {
+	internal IEnumerator DeathRoutine() {
 		idleLoop.Stop();
 		walkLoop.Stop();
 		dieSound.Stop();

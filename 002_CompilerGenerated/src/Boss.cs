@@ -2,9 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using CompilerGenerated;
 
 [Serializable]
-public class Boss : MonoBehaviour
+public partial class Boss : MonoBehaviour
 {
 	public bool activated;
 

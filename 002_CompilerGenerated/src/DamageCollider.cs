@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections;
 using Object = System.Object;
+using CompilerGenerated;
 
 [Serializable]
 public class DamageCollider : MonoBehaviour

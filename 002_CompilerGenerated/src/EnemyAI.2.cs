@@ -4,7 +4,7 @@ using System.Collections;
 // The Guard's AI
 public partial class EnemyAI {
 
-	IEnumerator ObstacleScanRoutine() {
+	internal IEnumerator ObstacleScanRoutine() {
 		while(true) {
 			SetPlayer(GameObject.FindGameObjectWithTag("Player"));
 			FPSWalker fpsWalker = GetPlayer().GetComponent<FPSWalker>();
@@ -64,7 +64,7 @@ public partial class EnemyAI {
 		}
 	}
 
-	IEnumerator SightCheckRoutine() {
+	internal IEnumerator SightCheckRoutine() {
 		while(true) {
 			yield return new WaitForSeconds(0.1f);
 
@@ -97,7 +97,7 @@ public partial class EnemyAI {
 		}
 	}
 
-	IEnumerator EnemyThinkRoutine() {
+	internal IEnumerator EnemyThinkRoutine() {
 		while(true) {
 			yield return new WaitForSeconds(reactionTime);
 

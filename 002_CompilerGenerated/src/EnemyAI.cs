@@ -1,8 +1,9 @@
 using System;
 using System.Collections;
+using CompilerGenerated;
 
 [Serializable]
-public class EnemyAI : global::UnityEngine.MonoBehaviour
+public partial class EnemyAI : global::UnityEngine.MonoBehaviour
 {
 	public bool bridgeMode;
 	

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 [System.Serializable]
-public class Player : MonoBehaviour {
+public partial class Player : MonoBehaviour {
 	public float healthRegen = 0;
 	public float healthRegenTime = 0;
 	public FPSWalker fpsWalker;

@@ -4,6 +4,7 @@ using Boo.Lang.Runtime;
 
 using UnityEngine;
 using UnityScript.Lang;
+using CompilerGenerated;
 
 [Serializable]
 public class Projectile : MonoBehaviour

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using CompilerGenerated;
 
 [Serializable]
 public class bullet : MonoBehaviour

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityScript.Lang;
+using CompilerGenerated;
 
 [Serializable]
 public class bulletMesh : MonoBehaviour
@@ -10,7 +11,7 @@ public class bulletMesh : MonoBehaviour
 
 	private bool inDestroyPhase;
 
-	private bool readyToBeDestroyed;
+	internal bool readyToBeDestroyed;
 
 	public bulletMesh()
 	{

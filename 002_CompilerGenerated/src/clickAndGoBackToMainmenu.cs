@@ -48,7 +48,7 @@ public class clickAndGoBackToMainmenu : MonoBehaviour {
        
        yield return 0;
    }
-   Application.LoadLevel("mainmenu");
+   Application.LoadLevel("_startgame");
    }
 	//when level is started, execute coroutine opening the clickable gui
 	 public  void Start(){

@@ -76,8 +76,10 @@ public class enemy_destroy : MonoBehaviour
 	private void callSpawnScript(string methodName, params object[] args)
 	{
 		// The call is made by reflection on the runtime type. The method must be public and match
-		// the given arguments, or GetMethod returns null and Invoke throws.
-		theSpawnScript.GetType().GetMethod(methodName).Invoke(theSpawnScript, args);
+		// the given arguments, or GetMethod returns null and Invoke throws. A coroutine is started, as a
+		// UnityScript call would.
+		object result = theSpawnScript.GetType().GetMethod(methodName).Invoke(theSpawnScript, args);
+		if (result is IEnumerator) ((MonoBehaviour)theSpawnScript).StartCoroutine((IEnumerator)result);
 	}
 
 }

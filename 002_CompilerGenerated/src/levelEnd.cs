@@ -15,7 +15,7 @@ public class levelEnd : MonoBehaviour
 	public Transform playerRoot = (Transform)null;
 	public Transform cameraStandPoint = (Transform)null;
 	public Transform rotater = (Transform)null;
-	public string levelNameToGoTo = "_highscores";
+	public string levelNameToGoTo = "_highscore";
 	public float tDelay = 15;
 	public bool doRotate = true;
 	public float initDelay = 0;

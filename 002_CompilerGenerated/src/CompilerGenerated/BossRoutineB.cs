@@ -13,7 +13,8 @@ namespace CompilerGenerated {
 			this.boss = boss;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new StompRoutine(boss);
+			IEnumerator e = boss.StompRoutine();
+			while (e.MoveNext()) yield return (WaitForSeconds)e.Current;
 		}
 	}
 }

@@ -13,7 +13,8 @@ namespace CompilerGenerated {
 			this.boss = boss;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new LightningRoutine2(boss);
+			IEnumerator e = boss.LightningRoutine2();
+			while (e.MoveNext()) yield return (WaitForSeconds)e.Current;
 		}
 	}
 }

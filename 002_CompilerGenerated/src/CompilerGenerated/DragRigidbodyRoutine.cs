@@ -14,7 +14,8 @@ namespace CompilerGenerated {
 			this.dragRigidbody = dragRigidbody;
 		}
 		public override System.Collections.Generic.IEnumerator<object> GetEnumerator() {
-			return new DragEnumerator(distance, dragRigidbody);
+			IEnumerator e = dragRigidbody.DragObject(distance);
+			while (e.MoveNext()) yield return e.Current;
 		}
 	}
 }

@@ -13,7 +13,8 @@ namespace CompilerGenerated {
 			this.enemyAI = enemyAI;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new ObstacleScanRoutine(enemyAI);
+			IEnumerator e = enemyAI.ObstacleScanRoutine();
+			while (e.MoveNext()) yield return (WaitForSeconds)e.Current;
 		}
 	}
 }

@@ -13,7 +13,8 @@ namespace CompilerGenerated {
 			this.enemyAI = enemyAI;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new EnemyThinkRoutine(enemyAI);
+			IEnumerator e = enemyAI.EnemyThinkRoutine();
+			while (e.MoveNext()) yield return (WaitForSeconds)e.Current;
 		}
 	}
 }

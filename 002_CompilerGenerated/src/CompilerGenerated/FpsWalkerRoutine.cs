@@ -13,7 +13,8 @@ namespace CompilerGenerated {
 			this.fpsWalker = fpsWalker;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new WalkSoundEnumerator(fpsWalker);
+			IEnumerator e = fpsWalker.TriggerWalkSounds();
+			while (e.MoveNext()) yield return (WaitForSeconds)e.Current;
 		}
 	}
 }

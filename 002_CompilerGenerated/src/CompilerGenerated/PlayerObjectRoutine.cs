@@ -12,7 +12,8 @@ namespace CompilerGenerated {
 			this.player = player;
 		}
 		public override System.Collections.Generic.IEnumerator<object> GetEnumerator() {
-			return new PlayerDeathEnumerator(player);
+			IEnumerator e = player.OnDeath();
+			while (e.MoveNext()) yield return e.Current;
 		}
 	}
 }

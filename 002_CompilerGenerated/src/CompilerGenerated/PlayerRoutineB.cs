@@ -13,7 +13,8 @@ namespace CompilerGenerated {
 			this.player = player;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new PlayerDeathFadeEnumerator(player);
+			IEnumerator e = player.OnDeathHazard();
+			while (e.MoveNext()) yield return (WaitForSeconds)e.Current;
 		}
 	}
 }

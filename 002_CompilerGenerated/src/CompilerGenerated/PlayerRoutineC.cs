@@ -13,7 +13,8 @@ namespace CompilerGenerated {
 			this.player = player;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new PlayerWinEnumerator(player);
+			IEnumerator e = player.OnFinish();
+			while (e.MoveNext()) yield return (WaitForSeconds)e.Current;
 		}
 	}
 }

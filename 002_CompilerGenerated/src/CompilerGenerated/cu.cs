@@ -1,0 +1,42 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+
+namespace CompilerGenerated {
+	/// <summary>
+	/// Raises (mod true) or lowers (mod false) the platform by totalAmount, stepAmount a frame.
+	/// </summary>
+	[System.Serializable]
+	internal sealed class cu : GenericGenerator<object> {
+		internal object mod;
+		internal platformRaiseOrLower self_;
+		public cu(object mod, platformRaiseOrLower self_) {
+			this.mod = mod;
+			this.self_ = self_;
+		}
+
+		public override IEnumerator<object> GetEnumerator() {
+			bool raise = RuntimeServices.ToBool(mod);
+			if (raise ? self_.state >= self_.totalAmount : self_.state <= 0f) {
+				yield break;
+			}
+			// The player is held still while the platform moves under it.
+			self_.playerState(false);
+			if (self_.playAudio && self_.audio) {
+				self_.audio.Play();
+			}
+			while (raise ? self_.state < self_.totalAmount : self_.state > 0f) {
+				float step = Mathf.Min(self_.stepAmount, raise ? self_.totalAmount - self_.state : self_.state);
+				if (!raise) {
+					step = -step;
+				}
+				self_.state += step;
+				self_.transform.position = self_.transform.position + Vector3.up * step;
+				yield return null;
+			}
+			self_.playerState(true);
+		}
+	}
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using Boo.Lang;
+using Boo.Lang.Runtime;
+
+namespace CompilerGenerated {
+	/// <summary>
+	/// Holds off further object splash sounds for a moment.
+	/// </summary>
+	[System.Serializable]
+	internal sealed class cz : GenericGenerator<object> {
+		internal spawnSplasher self_;
+		public cz(spawnSplasher self_) {
+			this.self_ = self_;
+		}
+
+		public override IEnumerator<object> GetEnumerator() {
+			self_.dowaitfornextsplash = true;
+			yield return new WaitForSeconds(0.5f);
+			self_.dowaitfornextsplash = false;
+		}
+	}
+}
