@@ -67,5 +67,5 @@ public class AmmoPickup : UnityEngine.MonoBehaviour {
         guis = new UnityScript.Lang.Array();
         wasCloseLastFrame = false;
     }
-    internal UnityEngine.Transform SetOldParent(UnityEngine.Transform value) => oldParent = value;
+    internal UnityEngine.Transform SetOriginalParent(UnityEngine.Transform value) => oldParent = value;
 }

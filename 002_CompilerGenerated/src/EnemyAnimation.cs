@@ -31,6 +31,9 @@ public class EnemyAnimation : MonoBehaviour
 	private Vector3 lookDir;
 	private bool constrain = true;
 	private bool reloading = false;
+	internal bool SetConstrain(bool value) => constrain = value;
+	internal bool GetConstrain() => constrain;
+	internal bool SetReloading(bool value) => reloading = value;
 	
 	private Vector3 lastPos;
 	private Vector3 moveDirection;

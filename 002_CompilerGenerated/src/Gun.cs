@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
+using Array = UnityScript.Lang.Array;
 
 /// <summary>
 /// Weapon state machine: trigger, refire timing, heat with overheat, clip reloads and enemy alerts.

@@ -16,6 +16,7 @@ public class Kicker : MonoBehaviour
 	
 	private Vector3 lastPos;
 	private Vector3 myVelocity;
+	internal Vector3 GetMyVelocity() => myVelocity;
 	
 	public void Start()
 	{

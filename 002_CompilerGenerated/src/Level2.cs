@@ -48,7 +48,7 @@ public class Level2 : MonoBehaviour
 		
 		// GameObject.Find returns null for a missing name, so every named pad and box must exist
 		// in the scene or this line throws each frame.
-		boxActive1 = GameObject.Find("BoxActivation1").GetComponent<BoxActivated>().activated;
+		boxActive1 = BoxActivated.activated;
 	
 		fieldactive1A = GameObject.Find("FieldActivation1A").GetComponent<FieldActivated>().activated;
 		fieldactive1B = GameObject.Find("FieldActivation1B").GetComponent<FieldActivated>().activated;

@@ -61,7 +61,7 @@ public static bool fieldactive4B;
 		fieldactive4A = GameObject.Find("FieldActivation4A").GetComponent<FieldActivated>().activated;
 		fieldactive4B = GameObject.Find("FieldActivation4B").GetComponent<FieldActivated>().activated;
 		
-		boxActive1 = GameObject.Find("BoxActivation1").GetComponent<BoxActivated>().activated;
+		boxActive1 = BoxActivated.activated;
 		
 		// The box pad opens DoorPrefab5, not DoorPrefab1; the numbers of pads and doors do not
 		// match here.

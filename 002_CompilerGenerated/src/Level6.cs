@@ -53,11 +53,11 @@ public class Level6 : MonoBehaviour {
 		
         // Find throws nothing but returns null if an object is renamed or missing, so GetComponent
         // would then fail here every frame.
-        boxActive1 = GameObject.Find("BoxActivation1").GetComponent<BoxActivated>().activated;
-        boxActive2 = GameObject.Find("BoxActivation2").GetComponent<BoxActivated>().activated;
-        boxActive3 = GameObject.Find("BoxActivation3").GetComponent<BoxActivated>().activated;
-        boxActive4 = GameObject.Find("BoxActivation4").GetComponent<BoxActivated>().activated;
-        boxActive5 = GameObject.Find("BoxActivation5").GetComponent<BoxActivated>().activated;
+        boxActive1 = BoxActivated.activated;
+        boxActive2 = BoxActivated.activated;
+        boxActive3 = BoxActivated.activated;
+        boxActive4 = BoxActivated.activated;
+        boxActive5 = BoxActivated.activated;
 
 		fieldactive1A = GameObject.Find("FieldActivation1A").GetComponent<FieldActivated>().activated;
 		fieldactive1B = GameObject.Find("FieldActivation1B").GetComponent<FieldActivated>().activated;

@@ -50,10 +50,10 @@ public class Level6orig : MonoBehaviour {
 		
 		// Each named object must exist with the component in the scene, or this line throws every
 		// frame.
-		boxActive1 = GameObject.Find("BoxActivation1").GetComponent<BoxActivated>().activated;
-		boxActive2 = GameObject.Find("BoxActivation2").GetComponent<BoxActivated>().activated;
-		boxActive3 = GameObject.Find("BoxActivation3").GetComponent<BoxActivated>().activated;
-		boxActive4 = GameObject.Find("BoxActivation4").GetComponent<BoxActivated>().activated;
+		boxActive1 = BoxActivated.activated;
+		boxActive2 = BoxActivated.activated;
+		boxActive3 = BoxActivated.activated;
+		boxActive4 = BoxActivated.activated;
 		
 		fieldactive1A = GameObject.Find("FieldActivation1A").GetComponent<FieldActivated>().activated;
 		fieldactive1B = GameObject.Find("FieldActivation1B").GetComponent<FieldActivated>().activated;

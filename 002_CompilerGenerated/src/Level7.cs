@@ -48,8 +48,8 @@ public class Level7 : MonoBehaviour {
 		PSHEM = GameObject.Find("PSHEMprefab 2");
 		
 		// Every named activation object must exist in the scene or this throws each frame.
-		boxActive1 = GameObject.Find("BoxActivation1").GetComponent<BoxActivated>().activated;
-		boxActive4 = GameObject.Find("BoxActivation4").GetComponent<BoxActivated>().activated;
+		boxActive1 = BoxActivated.activated;
+		boxActive4 = BoxActivated.activated;
 		
 		fieldactive2A = GameObject.Find("FieldActivation2A").GetComponent<FieldActivated>().activated;
 		fieldactive2B = GameObject.Find("FieldActivation2B").GetComponent<FieldActivated>().activated;

@@ -9,7 +9,7 @@ public class LevelTest : MonoBehaviour
     public void Start()
     {
         // Read only once at start, so later box activation is not seen.
-        boxActive1 = GameObject.Find("BoxActivation1").GetComponent<BoxActivated>().activated;
+        boxActive1 = BoxActivated.activated;
     }
 	
 	public void Update ()

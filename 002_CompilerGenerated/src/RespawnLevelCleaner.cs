@@ -15,7 +15,7 @@ public class RespawnLevelCleaner : UnityEngine.MonoBehaviour {
     public System.Collections.IEnumerator Initialize() => new CompilerGenerated.RespawnLevelSweepRoutine(this).GetEnumerator();
     public void Main() {
     }
-    internal UnityEngine.GameObject Pillars() => pillars;
-    internal UnityEngine.GameObject PillarsPrefab() => pillarsPrefab;
-    internal UnityEngine.GameObject Pillars(UnityEngine.GameObject value) => pillars = value;
+    internal UnityEngine.GameObject GetRestartInstance() => pillars;
+    internal UnityEngine.GameObject GetRestartPrefab() => pillarsPrefab;
+    internal UnityEngine.GameObject SetRestartInstance(UnityEngine.GameObject value) => pillars = value;
 }

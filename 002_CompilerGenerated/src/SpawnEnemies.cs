@@ -65,6 +65,6 @@ public class SpawnEnemies : UnityEngine.MonoBehaviour {
         enemies = new UnityScript.Lang.Array();
         timeLeft = 0f;
     }
-    internal float TimeLeft(float value) => timeLeft = value;
-    internal float TimeLeft() => timeLeft;
+    internal float SetWaitTimer(float value) => timeLeft = value;
+    internal float GetWaitTimer() => timeLeft;
 }

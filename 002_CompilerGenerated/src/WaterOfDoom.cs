@@ -26,6 +26,6 @@ public class WaterOfDoom : UnityEngine.MonoBehaviour {
         seperateAtVolume = 0f;
         tinyVolume = 0f;
     }
-    internal UnityEngine.GameObject Last() => last;
-    internal UnityEngine.GameObject Last(UnityEngine.GameObject value) => last = value;
+    internal UnityEngine.GameObject GetLastRoot() => last;
+    internal UnityEngine.GameObject SetLastRoot(UnityEngine.GameObject value) => last = value;
 }

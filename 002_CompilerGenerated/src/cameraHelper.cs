@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityScript.Lang;
+using Array = System.Array;
 using CompilerGenerated;
 
 [Serializable]

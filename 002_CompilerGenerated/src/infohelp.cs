@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections;
 using UnityScript.Lang;
+using Array = System.Array;
 
 /// <summary>
 /// Help trigger: when the player enters, shows one tip or a sequence of tips through the shared

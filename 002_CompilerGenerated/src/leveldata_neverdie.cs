@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityScript.Lang;
+using Array = System.Array;
 
 /// <summary>
 /// Holds level data that persists across scene loads.
