@@ -50,6 +50,8 @@ public partial class Boss : MonoBehaviour
 	private string lastAttack;
 
 	public Animation anim;
+	internal Animation animationController => anim;
+	internal bool dead => health <= 0;
 
 	public Collider movementBounds;
 

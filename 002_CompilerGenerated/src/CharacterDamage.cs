@@ -11,6 +11,7 @@ public class CharacterDamage : MonoBehaviour
 	public Transform deadReplacement;
 	public AudioClip dieSound;
 	public bool weightlessSec = false;
+	public Absorber absorber;
 	private Transform deadReplacementInstance;
 
 	public void ApplyDamage(float damage)

@@ -22,6 +22,20 @@ public class Clip : MonoBehaviour
 			ammo = checked(ammo - clipSize);
 		}
 	}
+	// Takes the shots fired from the clip.
+	public void Fire(int shots)
+	{
+		shotsInClip = Mathf.Max(0, shotsInClip - shots);
+	}
+
+	// Fills the clip from the spare ammo, as far as it goes.
+	public void Reload()
+	{
+		int taken = Mathf.Min(clipSize - shotsInClip, ammo);
+		shotsInClip += taken;
+		ammo -= taken;
+	}
+
 	internal void ResetState()
 	{
 		clipSize = 0;

@@ -78,5 +78,30 @@ public class Destroyable : MonoBehaviour
 			health = 0;
 		}
 	}
+	private GameObject damager;
+	private Vector3 velocity;
+
+	// Notes the body's velocity before a blow.
+	public void CalculateVelocity()
+	{
+		velocity = rigidbody ? rigidbody.velocity : Vector3.zero;
+	}
+
+	public void SetDamager(GameObject go)
+	{
+		damager = go;
+	}
+
+	// A blow from source at point: the body keeps its noted velocity and is pushed by force, and takes
+	// damage (ignoreArmor and the damager's tag do not matter here: nothing has armor).
+	public void TakeDamage(GameObject source, Vector3 force, float ignoreArmor, float damage, Vector3 point, string damagerTag)
+	{
+		if (rigidbody)
+		{
+			rigidbody.velocity = velocity;
+			rigidbody.AddForceAtPosition(force, point);
+		}
+		ApplyDamage(damage);
+	}
 	public void Main() {}
 }

@@ -44,6 +44,7 @@ public class Gun : MonoBehaviour
 	public bool triggerIsDown;
 	public bool reloadInput;
 	public bool selected;
+	public static bool frozen = false;
 	public bool gunIsHot = true;
 	public bool reloading = false;
 	public bool doneReloading;
@@ -229,6 +230,8 @@ public class Gun : MonoBehaviour
 	
 	public IEnumerator Fire()
 	{
+		// Once the game is won, no gun fires.
+		if (frozen) yield break;
 		// Ammo is taken before any projectile is spawned; all shotAmounts passes aim the single
 		// spawned instance.
 		clip.Fire(bulletsUsedPerShot);

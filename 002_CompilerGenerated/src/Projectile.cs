@@ -31,6 +31,7 @@ public class Projectile : MonoBehaviour
 	public float lifeTime;
 	public bool onlyHitWorld;
 	public Gun gun;
+	public Player owner;
 	private Vector3 velocity;
 	private Vector3 randomPush;
 	private Vector3 gravPush;

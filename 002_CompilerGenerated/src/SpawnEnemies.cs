@@ -21,6 +21,7 @@ public class SpawnEnemies : UnityEngine.MonoBehaviour {
     public bool doneSpawning;
     public bool done;
     public bool stopped;
+    public static bool frozen = false;
     public UnityScript.Lang.Array enemies;
     private float timeLeft;
     public SpawnEnemies() {
@@ -35,7 +36,7 @@ public class SpawnEnemies : UnityEngine.MonoBehaviour {
         // The parameter named other hides the field of the same name. Non-players give a null
         // component, which tests false.
         UnityEngine.Component player = other.GetComponent(typeof(Player));
-        if (player && onTrigger && !spawned) StartCoroutine_Auto(Spawn());
+        if (player && onTrigger && !spawned && !frozen) StartCoroutine_Auto(Spawn());
     }
     public System.Collections.IEnumerator Spawn() => new CompilerGenerated.SpawnEnemiesRoutineA(this).GetEnumerator();
     public System.Collections.IEnumerator StopForASec() => new CompilerGenerated.SpawnEnemiesRoutineB(this).GetEnumerator();

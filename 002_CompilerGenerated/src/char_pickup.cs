@@ -12,6 +12,8 @@ public class char_pickup : MonoBehaviour
 	public Rigidbody activeobj;
 	
 	public GameObject parentToWhichObject;
+	//the hand that holds what is picked up
+	internal GameObject handObject { get { return parentToWhichObject; } }
 	
 	public Vector3 characterControllerCenterLarge = new Vector3(0, 0.4f, 1.3f);
 	

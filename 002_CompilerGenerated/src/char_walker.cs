@@ -317,6 +317,21 @@ public class char_walker:MonoBehaviour{
 		scale.z = 2.4f;
 		transform.localScale = scale;
 	}
+	//a box that takes two to carry holds the walker back; char_pickup lets go of it
+	public  bool twoManBox = false;
+	//lever sounds, played by switches
+	public  AudioClip leverSnd_switchon;
+	public  AudioClip leverSnd_switchoff;
+	//plays a clip on the player; float.MinValue leaves the pitch as it is, or waits the clip's own length
+	public System.Collections.IEnumerator playmysound(AudioClip clip, float volume, bool loop, float pitch, float length){
+		if(!clip) yield break;
+		audio.clip = clip;
+		audio.volume = volume;
+		audio.loop = loop;
+		if(pitch != float.MinValue) audio.pitch = pitch;
+		audio.Play();
+		yield return new WaitForSeconds(length != float.MinValue ? length : clip.length);
+	}
 	public  void Main(){
 	}
 

@@ -63,6 +63,18 @@ public class char_weaponhandling : MonoBehaviour {
 
 	private  UnityEngine.GameObject water;
 
+	//set by the gun pickup: the gun slot becomes available
+	public bool useShotgun = false;
+	public void setWeaponsActive(){
+		if(useShotgun) hasWeapon[2] = 1;
+		drawWeaponIcons();
+	}
+	//given the sword (or taken): slot 1, drawn at once
+	public System.Collections.IEnumerator hasSwordInHand(object has){
+		hasWeapon[1] = (bool)has ? 1 : 0;
+		drawWeaponIcons();
+		if((bool)has) yield return StartCoroutine(selectWeapon(1,true));
+	}
 	 public void Start(){
 		// -1 matches no slot, so the first selection of slot 0 is not skipped as already active.
 		playerGlobalScript.activeWeapon = -1;

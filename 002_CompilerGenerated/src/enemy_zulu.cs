@@ -40,7 +40,7 @@ public class enemy_zulu : MonoBehaviour
 	
 	private int actualSpeed = 6;
 	
-	private bool spotted = false;
+	public bool spotted = false;
 	private bool forceNoAttack = false;
 	
 	private Vector3 RandomTargetWhenNotAttacking = Vector3.zero;
