@@ -18,6 +18,8 @@ namespace Boo.Lang.Runtime
             if (p != null && p.CanRead) return p.GetValue(target, null);
             FieldInfo f = FindField(type, name);
             if (f != null) return f.GetValue(target);
+            // UnityScript gives built-in arrays a `length`.
+            if (target is Array array && name == "length") return array.Length;
             throw new MissingMemberException(type.FullName, name);
         }
 
