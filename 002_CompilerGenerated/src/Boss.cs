@@ -2,9 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using CompilerGenerated;
 
 [Serializable]
-public class Boss : MonoBehaviour
+public partial class Boss : MonoBehaviour
 {
 	public bool activated;
 
@@ -49,6 +50,8 @@ public class Boss : MonoBehaviour
 	private string lastAttack;
 
 	public Animation anim;
+	internal Animation animationController => anim;
+	internal bool dead => health <= 0;
 
 	public Collider movementBounds;
 
