@@ -115,6 +115,11 @@ public class CnEvent {
 		    pGManager.ReceiveEvent(sendevent);
     }
 
+    public static void SendPacket(int iSize, uint iPackID, object Packet)
+    {
+        SendPacket(iSize, (int)iPackID, Packet);
+    }
+
     public static void SendPacket(int iSize, int iPackID, object Packet)
     {
 		// Packet IDs rejected by ProvidenceClient are dropped before any socket data is built.

@@ -559,7 +559,7 @@ public class CnLoginMode : MonoBehaviour
 				// from the server time and from the character count and slot number plus one, so a
 				// count of 0 passes 1. Locales other than KOREA, CN and USA only set the keys and
 				// do not change scenes.
-				csSocketManager.EKey = csSocketManager.Creat_64Bit_Key((long)sP_LS2CL_REP_LOGIN_SUCC.uiSvrTime, sP_LS2CL_REP_LOGIN_SUCC.iCharCount + 1, sP_LS2CL_REP_LOGIN_SUCC.iSlotNum + 1);
+				csSocketManager.EKey = csSocketManager.Creat_64Bit_Key(sP_LS2CL_REP_LOGIN_SUCC.uiSvrTime, sP_LS2CL_REP_LOGIN_SUCC.iCharCount + 1, sP_LS2CL_REP_LOGIN_SUCC.iSlotNum + 1);
 				csSocketManager.FEKey = csSocketManager.Creat_64Bit_Key(csSocketManager.Get_DefaultKey(), CnLoginMode.logVer, 1);
 				if (localized.local == eLocal.KOREA || localized.local == eLocal.CN)
 				{

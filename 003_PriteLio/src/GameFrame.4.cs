@@ -47,7 +47,7 @@ public partial class GameFrame : MonoBehaviour
 			// and the fusion matter plus one, so the same character entering at a different server
 			// time gets a different key. The plus-one offsets keep a zero ID or zero fusion matter
 			// from feeding a zero into the key.
-			csSocketManager.EKey = csSocketManager.Creat_64Bit_Key(structT2.uiSvrTime, (ulong)((long)(structT2.iID + 1)), (ulong)(structT2.PCLoadData2CL.iFusionMatter + 1));
+			csSocketManager.EKey = csSocketManager.Creat_64Bit_Key(structT2.uiSvrTime, structT2.iID + 1, structT2.PCLoadData2CL.iFusionMatter + 1);
 			this.bDongReady = false;
 			this.bDongReadySucc = false;
 			this.ReceivePacketToMode(myEvent);

@@ -54,6 +54,15 @@ public partial class GameFrame : MonoBehaviour
     private ManagerFunc[] arrayModeCallFunc = new ManagerFunc[31];
     private ManagerFunc[] arrayReceiveCallFunc = new ManagerFunc[31];
     private ManagerFunc[] arrayCallFunc = new ManagerFunc[(int)FuncType.Max];
+
+    /// <summary>
+    /// Hands a packet that ReceivePacket has no case for to the current mode's packet handler.
+    /// </summary>
+    private void ReceivePacketToMode(CnEvent myEvent)
+    {
+        if (iCurMode >= 0 && arrayReceiveCallFunc[iCurMode] != null)
+            arrayReceiveCallFunc[iCurMode](myEvent);
+    }
     public float fMaxCombatTime = 5;
     public int iCurMode = -1;
     private int iLinkMode = -1;

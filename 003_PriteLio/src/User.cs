@@ -296,6 +296,16 @@ public class csSocketData
 		return BitConverter.ToUInt32(m_PacketData, 0);
 	}
 
+	public void InitPacket(int packetSize, uint packetType)
+	{
+		InitPacket(packetSize, (int)packetType);
+	}
+
+	public void InitPacket(int packetSize, Enum packetType)
+	{
+		InitPacket(packetSize, (int)Convert.ToUInt32(packetType));
+	}
+
 	public void InitPacket(int packetSize, int packetType)
 	{
 		if (packetSize < 0)
@@ -324,6 +334,16 @@ public class csSocketData
                 Marshal.Copy(m_pBuff, m_PacketData, offset + typeSkip, structSize);
             }
         }
+    }
+
+    public void SetStruct(object o)
+    {
+        SetStruct(o, 0);
+    }
+
+    public T GetStructT<T>() where T : struct
+    {
+        return GetStructT<T>(0);
     }
 
     public void SetStructParam(params object[] o)

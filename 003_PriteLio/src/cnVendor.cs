@@ -116,7 +116,7 @@ class cnVendor : MonoBehaviour
 		if (entity.Item.iItemType == 9) //Chest
 		{
 			Logger.Log("if(entity.Item.iItemType == (int)eItemType.eItemType_Chest)");
-			csDefines.sP_CL2FE_REQ_ITEM_CHEST_OPEN open_item = new csDefines.sP_CL2FE_REQ_ITEM_CHEST_OPEN();
+			sP_CL2FE_REQ_ITEM_CHEST_OPEN open_item = new sP_CL2FE_REQ_ITEM_CHEST_OPEN();
 			open_item.iSlotNum = (int)recEvent[0];
 			// The chest fields are narrowed to short to fit the packet layout.
 			open_item.ChestItem.iID = (short)entity.Item.iItemTableID;
@@ -124,7 +124,7 @@ class cnVendor : MonoBehaviour
 			open_item.ChestItem.iType = (short)entity.Item.iItemType;
 			open_item.ChestItem.iTimeLimit = 0;
 			open_item.eIL = 1;
-			CnEvent.SendPacket ((int)System.Runtime.InteropServices.Marshal.SizeOf (typeof (csDefines.sP_CL2FE_REQ_ITEM_CHEST_OPEN)), (uint)csDefines.sP_PacketId.P_CL2FE_REQ_ITEM_CHEST_OPEN, (object)open_item);
+			CnEvent.SendPacket ((int)System.Runtime.InteropServices.Marshal.SizeOf (typeof (sP_CL2FE_REQ_ITEM_CHEST_OPEN)), (uint)sP_PacketId.P_CL2FE_REQ_ITEM_CHEST_OPEN, (object)open_item);
 			// The chest request blocks the UI until P_FE2CL_REP_ITEM_CHEST_OPEN_SUCC clears the
 			// pending flag.
 			Send(true);
@@ -247,23 +247,23 @@ class cnVendor : MonoBehaviour
 		{
             switch (data.GetPacketType())
             {
-                case (uint)csDefines.sP_PacketId.P_FE2CL_REP_PC_VENDOR_START_SUCC:
+                case (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_START_SUCC:
                     {
                         try
                         {
                             // The session is only confirmed here. iVendorID is stored from this
                             // reply, and the goods table is then requested with it.
-                            csDefines.sP_FE2CL_REP_PC_VENDOR_START_SUCC START_SUCC = data.GetStructT<csDefines.sP_FE2CL_REP_PC_VENDOR_START_SUCC>(0);
+                            sP_FE2CL_REP_PC_VENDOR_START_SUCC START_SUCC = data.GetStructT<sP_FE2CL_REP_PC_VENDOR_START_SUCC>(0);
                             int iNPC_ID = START_SUCC.iNPC_ID;
                             iVendorID = START_SUCC.iVendorID;
 
-                            csDefines.sP_CL2FE_REQ_PC_VENDOR_TABLE_UPDATE TABLE_UPDATE;
+                            sP_CL2FE_REQ_PC_VENDOR_TABLE_UPDATE TABLE_UPDATE;
                             TABLE_UPDATE.iNPC_ID = iNPC_ID;
                             TABLE_UPDATE.iVendorID = iVendorID;
                             Logger.LogError("sP_CL2FE_REQ_PC_VENDOR_TABLE_UPDATE.iNPC_ID: " + iNPC_ID);
                             Logger.LogError("sP_CL2FE_REQ_PC_VENDOR_TABLE_UPDATE.iVendorID: " + iVendorID);
 
-                            CnEvent.SendPacket((int)System.Runtime.InteropServices.Marshal.SizeOf(typeof(csDefines.sP_CL2FE_REQ_PC_VENDOR_TABLE_UPDATE)), (uint)csDefines.sP_PacketId.P_CL2FE_REQ_PC_VENDOR_TABLE_UPDATE, (object)TABLE_UPDATE);
+                            CnEvent.SendPacket((int)System.Runtime.InteropServices.Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_VENDOR_TABLE_UPDATE)), (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_TABLE_UPDATE, (object)TABLE_UPDATE);
 
                             myEvent.iReturn = 1;
 
@@ -275,7 +275,7 @@ class cnVendor : MonoBehaviour
                         }
                         break;
                     }
-                case (uint)csDefines.sP_PacketId.P_FE2CL_REP_PC_VENDOR_START_FAIL:
+                case (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_START_FAIL:
                     {
                         cnSystemMessageManager.SendSystemMessageBox(gameObject, (int)cnSystemMessageManager.UISYSTEM_MESSAGE.VENDOR_FAILED_STORE, "Exit");
 
@@ -284,9 +284,9 @@ class cnVendor : MonoBehaviour
                         Send(false);
                     }
                     break;
-                case (uint)csDefines.sP_PacketId.P_FE2CL_REP_PC_VENDOR_TABLE_UPDATE_SUCC:
+                case (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_TABLE_UPDATE_SUCC:
                     {
-                        csDefines.sP_FE2CL_REP_PC_VENDOR_TABLE_UPDATE_SUCC update = data.GetStructT<csDefines.sP_FE2CL_REP_PC_VENDOR_TABLE_UPDATE_SUCC>(0);
+                        sP_FE2CL_REP_PC_VENDOR_TABLE_UPDATE_SUCC update = data.GetStructT<sP_FE2CL_REP_PC_VENDOR_TABLE_UPDATE_SUCC>(0);
                         Logger.Log("sP_FE2CL_REP_PC_VENDOR_TABLE_UPDATE_SUCC  succ " + update.item.Length);
                         // Hands the goods table to the mode manager (argument 3) before the vendor
                         // panel rebuilds its item list from it.
@@ -300,7 +300,7 @@ class cnVendor : MonoBehaviour
 
                         break;
                     }
-                case (uint)csDefines.sP_PacketId.P_FE2CL_REP_PC_VENDOR_TABLE_UPDATE_FAIL:
+                case (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_TABLE_UPDATE_FAIL:
 
                     cnSystemMessageManager.SendSystemMessageBox(gameObject, (int)cnSystemMessageManager.UISYSTEM_MESSAGE.VENDOR_FAILED_UPDATE, "Exit");
                     myEvent.iReturn = 1;
@@ -308,9 +308,9 @@ class cnVendor : MonoBehaviour
                     Send(false);
 
                     break;
-                case (uint)csDefines.sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_SUCC:
+                case (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_SUCC:
                     {
-                        csDefines.sP_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_SUCC RESTORE_BUY = data.GetStructT<csDefines.sP_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_SUCC>(0);
+                        sP_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_SUCC RESTORE_BUY = data.GetStructT<sP_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_SUCC>(0);
 
                         // Buy-back items always come back with no time limit.
                         sItemBase sitem;
@@ -337,10 +337,10 @@ class cnVendor : MonoBehaviour
 
                         break;
                     }
-                case (uint)csDefines.sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_FAIL:
+                case (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_FAIL:
                     {
                         string str = "buy fail ";
-                        csDefines.sP_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_FAIL RESTORE_BUY = data.GetStructT<csDefines.sP_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_FAIL>(0);
+                        sP_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_FAIL RESTORE_BUY = data.GetStructT<sP_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_FAIL>(0);
                         Logger.Log(str + RESTORE_BUY.iErrorCode);
 
                         cnSystemMessageManager.SendSystemMessageBox(gameObject, (int)cnSystemMessageManager.UISYSTEM_MESSAGE.VENDOR_BUY_FAIL);
@@ -350,9 +350,9 @@ class cnVendor : MonoBehaviour
                         Send(false);
                     }
                     break;
-                case (uint)csDefines.sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC:
+                case (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC:
                     {
-                        csDefines.sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC BUY = data.GetStructT<csDefines.sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC>(0);
+                        sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC BUY = data.GetStructT<sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC>(0);
 
                         sItemBase item = BUY.Item;
                         CnEvent.SendEvent(new CnEvent(5, 16, 2), new object[] { 1, 0, BUY.iInvenSlotNum, item });
@@ -368,7 +368,7 @@ class cnVendor : MonoBehaviour
                     }
                     break;
 
-                case (uint)csDefines.sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_BUY_FAIL:
+                case (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_BUY_FAIL:
 
                     cnSystemMessageManager.SendSystemMessageBox(gameObject, (int)cnSystemMessageManager.UISYSTEM_MESSAGE.VENDOR_BUY_FAIL);
 
@@ -378,9 +378,9 @@ class cnVendor : MonoBehaviour
 
                     break;
 
-                case (uint)csDefines.sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_SELL_SUCC:
+                case (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_SELL_SUCC:
                     {
-                        csDefines.sP_FE2CL_REP_PC_VENDOR_ITEM_SELL_SUCC SELL = data.GetStructT<csDefines.sP_FE2CL_REP_PC_VENDOR_ITEM_SELL_SUCC>(0);
+                        sP_FE2CL_REP_PC_VENDOR_ITEM_SELL_SUCC SELL = data.GetStructT<sP_FE2CL_REP_PC_VENDOR_ITEM_SELL_SUCC>(0);
                         sItemBase item = SELL.Item;
 
                         // A sold general item may be part of a stack. The slot is set to what
@@ -408,7 +408,7 @@ class cnVendor : MonoBehaviour
 
                     }
                     break;
-                case (uint)csDefines.sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_SELL_FAIL:
+                case (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_SELL_FAIL:
 
 
                     cnSystemMessageManager.SendSystemMessageBox(gameObject, (int)cnSystemMessageManager.UISYSTEM_MESSAGE.VENDOR_SELL_FAIL);
@@ -421,12 +421,12 @@ class cnVendor : MonoBehaviour
                     break;
                 // A generic vendor failure only unlocks the UI. It shows no message and leaves
                 // iReturn unset.
-                case (uint)csDefines.sP_PacketId.P_FE2CL_REP_PC_VENDOR_FAIL:
+                case (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_FAIL:
 
                     Send(false);
 
                     break;
-                case (uint)csDefines.sP_PacketId.P_FE2CL_REP_ITEM_CHEST_OPEN_SUCC:
+                case (uint)sP_PacketId.P_FE2CL_REP_ITEM_CHEST_OPEN_SUCC:
                     {
                         Logger.Log("csDefines.P_FE2CL_REP_ITEM_CHEST_OPEN_SUCC");
                         Send(false);
@@ -434,14 +434,14 @@ class cnVendor : MonoBehaviour
                     }
                     break;
                 // Ability change replies only unlock the UI. iReturn is left unset for them.
-                case (uint)csDefines.sP_PacketId.P_FE2CL_REP_ABILITY_CHANGE:
-                case (uint)csDefines.sP_PacketId.P_FE2CL_REP_ABILITY_CHANGE_FAIL:
+                case (uint)sP_PacketId.P_FE2CL_REP_ABILITY_CHANGE:
+                case (uint)sP_PacketId.P_FE2CL_REP_ABILITY_CHANGE_FAIL:
                     Send(false);
                     break;
-                case (uint)csDefines.sP_PacketId.P_FE2CL_REP_PC_VENDOR_BATTERY_BUY_SUCC:
+                case (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_BATTERY_BUY_SUCC:
                     {
 
-                        csDefines.sP_FE2CL_REP_PC_VENDOR_BATTERY_BUY_SUCC BAT = data.GetStructT<csDefines.sP_FE2CL_REP_PC_VENDOR_BATTERY_BUY_SUCC>(0);
+                        sP_FE2CL_REP_PC_VENDOR_BATTERY_BUY_SUCC BAT = data.GetStructT<sP_FE2CL_REP_PC_VENDOR_BATTERY_BUY_SUCC>(0);
                         SoundUtil.Playsound("Money_Transfer0" + (UnityEngine.Random.Range(0, 2) + 1).ToString());
                         // A battery buy sets money and both battery values from the server totals.
                         ownstatus.iTaros = BAT.iCandy;
@@ -455,7 +455,7 @@ class cnVendor : MonoBehaviour
 
                     }
                     break;
-                case (uint)csDefines.sP_PacketId.P_FE2CL_REP_PC_VENDOR_BATTERY_BUY_FAIL:
+                case (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_BATTERY_BUY_FAIL:
 
 
                     cnSystemMessageManager.SendSystemMessageBox(gameObject, (int)cnSystemMessageManager.UISYSTEM_MESSAGE.VENDOR_GENERAL_FAIL);
@@ -516,7 +516,7 @@ class cnVendor : MonoBehaviour
 		CnEvent cnevent = new CnEvent(5, 16, 6); //Find free slot
 		CnEvent.SendEvent(cnevent, new object[] { cnEntity.eSlotType.eSlotType_Inventory, 0 });
 
-		csDefines.sP_CL2FE_REQ_PC_VENDOR_ITEM_BUY VENDOR_BUY = new csDefines.sP_CL2FE_REQ_PC_VENDOR_ITEM_BUY();
+		sP_CL2FE_REQ_PC_VENDOR_ITEM_BUY VENDOR_BUY = new sP_CL2FE_REQ_PC_VENDOR_ITEM_BUY();
 		VENDOR_BUY.iNPC_ID = iVendorID;
 		VENDOR_BUY.iVendorID = iVendorID;
 		// The list ID is the vendor ID narrowed to sbyte, so values outside -128..127 wrap around.
@@ -531,7 +531,7 @@ class cnVendor : MonoBehaviour
 		if (VENDOR_BUY.iInvenSlotNum >= 0)
 		{
 			Logger.Log("Buy iVendor " + iVendorID + " iID " + iItemID + " iType " + iItemType + " iOpt " + iOpt);
-			CnEvent.SendPacket((int)System.Runtime.InteropServices.Marshal.SizeOf(typeof(csDefines.sP_CL2FE_REQ_PC_VENDOR_ITEM_BUY)), (uint)csDefines.sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_BUY, (object)VENDOR_BUY);
+			CnEvent.SendPacket((int)System.Runtime.InteropServices.Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_VENDOR_ITEM_BUY)), (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_BUY, (object)VENDOR_BUY);
 			Send(true);
 		}
 		else
@@ -552,7 +552,7 @@ class cnVendor : MonoBehaviour
 	/// </summary>
 	public void BuyGeneral(int iItemID, int iItemType, int iOpt, int iTimeLimit)
 	{
-		csDefines.sP_CL2FE_REQ_PC_VENDOR_BATTERY_BUY VENDOR_BUY = new csDefines.sP_CL2FE_REQ_PC_VENDOR_BATTERY_BUY();
+		sP_CL2FE_REQ_PC_VENDOR_BATTERY_BUY VENDOR_BUY = new sP_CL2FE_REQ_PC_VENDOR_BATTERY_BUY();
 		VENDOR_BUY.iNPC_ID = iVendorID;
 		VENDOR_BUY.iVendorID = iVendorID;
 		VENDOR_BUY.iListID = (sbyte)iVendorID;
@@ -579,7 +579,7 @@ class cnVendor : MonoBehaviour
 
 		if (VENDOR_BUY.Item.iOpt != -1)
 		{
-			CnEvent.SendPacket((int)System.Runtime.InteropServices.Marshal.SizeOf(typeof(csDefines.sP_CL2FE_REQ_PC_VENDOR_BATTERY_BUY)), (uint)csDefines.sP_PacketId.P_CL2FE_REQ_PC_VENDOR_BATTERY_BUY, (object)VENDOR_BUY);
+			CnEvent.SendPacket((int)System.Runtime.InteropServices.Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_VENDOR_BATTERY_BUY)), (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_BATTERY_BUY, (object)VENDOR_BUY);
 			Send(true);
 		}
 	}
@@ -605,7 +605,7 @@ class cnVendor : MonoBehaviour
 		CnEvent cnevent = new CnEvent(5, 16, 6); //Find free slot
 		CnEvent.SendEvent(cnevent, new object[] { cnEntity.eSlotType.eSlotType_Inventory, 0 });
 
-		csDefines.sP_CL2FE_REQ_PC_VENDOR_ITEM_RESTORE_BUY VENDOR_BUY = new csDefines.sP_CL2FE_REQ_PC_VENDOR_ITEM_RESTORE_BUY();
+		sP_CL2FE_REQ_PC_VENDOR_ITEM_RESTORE_BUY VENDOR_BUY = new sP_CL2FE_REQ_PC_VENDOR_ITEM_RESTORE_BUY();
 		VENDOR_BUY.iNPC_ID = iVendorID;
 		VENDOR_BUY.iVendorID = iVendorID;
 		// For buy-back, the list ID is the row in the recent-sales list, not the vendor ID.
@@ -619,7 +619,7 @@ class cnVendor : MonoBehaviour
 		// With no free slot, nothing is sent and no message is shown.
 		if (VENDOR_BUY.iInvenSlotNum >= 0)
 		{
-			CnEvent.SendPacket((int)System.Runtime.InteropServices.Marshal.SizeOf(typeof(csDefines.sP_CL2FE_REQ_PC_VENDOR_ITEM_RESTORE_BUY)), (uint)csDefines.sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_RESTORE_BUY, (object)VENDOR_BUY);
+			CnEvent.SendPacket((int)System.Runtime.InteropServices.Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_VENDOR_ITEM_RESTORE_BUY)), (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_RESTORE_BUY, (object)VENDOR_BUY);
 			Send(true);
 		}
 	}
@@ -685,13 +685,13 @@ class cnVendor : MonoBehaviour
 
 		if (iSellAble == (int)ResponseHandler.eSELL.eSELL_Possible)
 		{
-			csDefines.sP_CL2FE_REQ_PC_VENDOR_ITEM_SELL VENDOR_SELL;
+			sP_CL2FE_REQ_PC_VENDOR_ITEM_SELL VENDOR_SELL;
 			VENDOR_SELL.iInvenSlotNum = iItemSlotNum;
 			// iCount is passed through as given.
 			VENDOR_SELL.iItemCnt = iCount;
 
 			Logger.Log("Send Sell");
-			CnEvent.SendPacket((int)System.Runtime.InteropServices.Marshal.SizeOf(typeof(csDefines.sP_CL2FE_REQ_PC_VENDOR_ITEM_SELL)), (uint)csDefines.sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_SELL, (object)VENDOR_SELL);
+			CnEvent.SendPacket((int)System.Runtime.InteropServices.Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_VENDOR_ITEM_SELL)), (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_SELL, (object)VENDOR_SELL);
 
 			Send(true);
 		}
@@ -735,10 +735,10 @@ class cnVendor : MonoBehaviour
 
 		tNpc = (Transform)recEvent[2];
 
-		csDefines.sP_CL2FE_REQ_PC_VENDOR_START START;
+		sP_CL2FE_REQ_PC_VENDOR_START START;
 		START.iNPC_ID = iNPC_ID;
 		START.iVendorID = iVendorID;
-		CnEvent.SendPacket((int)System.Runtime.InteropServices.Marshal.SizeOf(typeof(csDefines.sP_CL2FE_REQ_PC_VENDOR_START)), (uint)csDefines.sP_PacketId.P_CL2FE_REQ_PC_VENDOR_START, (object)START);
+		CnEvent.SendPacket((int)System.Runtime.InteropServices.Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_VENDOR_START)), (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_START, (object)START);
 
 		((Panel_Vendor)((Panel_Vendor)GetComponent(typeof(Panel_Vendor)))).SetNpc(tNpc);
 		recEvent.iReturn = 1;
@@ -797,10 +797,10 @@ class cnVendor : MonoBehaviour
 	/// </summary>
 	private void DeleteItemOk()
 	{
-		csDefines.sP_CL2FE_REQ_PC_ITEM_DELETE DELETE_ITEM;
+		sP_CL2FE_REQ_PC_ITEM_DELETE DELETE_ITEM;
 		DELETE_ITEM.iSlotNum = iDeleteItem;
 		DELETE_ITEM.eIL = 1;
-		CnEvent.SendPacket ((int)System.Runtime.InteropServices.Marshal.SizeOf (typeof (csDefines.sP_CL2FE_REQ_PC_ITEM_DELETE)), (uint)csDefines.sP_PacketId.P_CL2FE_REQ_PC_ITEM_DELETE, (object)DELETE_ITEM);
+		CnEvent.SendPacket ((int)System.Runtime.InteropServices.Marshal.SizeOf (typeof (sP_CL2FE_REQ_PC_ITEM_DELETE)), (uint)sP_PacketId.P_CL2FE_REQ_PC_ITEM_DELETE, (object)DELETE_ITEM);
 		Send(true);
 	}
 
@@ -820,9 +820,9 @@ class cnVendor : MonoBehaviour
 	private void HammerItemOk()
 	{
 
-		csDefines.sP_CL2FE_REQ_PC_DISASSEMBLE_ITEM HAMMER_ITEM;
+		sP_CL2FE_REQ_PC_DISASSEMBLE_ITEM HAMMER_ITEM;
 		HAMMER_ITEM.iItemSlot = iHammerItem;
-		CnEvent.SendPacket((int)System.Runtime.InteropServices.Marshal.SizeOf(typeof(csDefines.sP_CL2FE_REQ_PC_DISASSEMBLE_ITEM)), (uint)csDefines.sP_PacketId.P_CL2FE_REQ_PC_DISASSEMBLE_ITEM, (object)HAMMER_ITEM);
+		CnEvent.SendPacket((int)System.Runtime.InteropServices.Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_DISASSEMBLE_ITEM)), (uint)sP_PacketId.P_CL2FE_REQ_PC_DISASSEMBLE_ITEM, (object)HAMMER_ITEM);
 		Send(true);
 	}
 	private enum eVendorTab

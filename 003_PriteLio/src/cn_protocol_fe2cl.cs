@@ -17,8 +17,8 @@ public enum P_FE2CL : uint
 	REP_PC_ENTER_FAIL = 0x31000001,
 	REP_PC_ENTER_SUCC = 0x31000002,
 	REP_PC_LOADING_COMPLETE_SUCC = 0x310000F9,
-	REQ_NANO_SKILL_USE = 0x130000C9,
-	REQ_PC_SKILL_USE = 0x130000DF,
+	REQ_NANO_SKILL_USE = 0x13000107,
+	REQ_PC_SKILL_USE = 0x13000128,
 }
 
 // Field sets are what the readers read; types and array sizes follow the same-named fields of the

@@ -61,7 +61,18 @@ public enum eLocal
 {
 	US = 0,
 	LocalMax = 1,
-	KOREA = 2
+	KOREA = 2,
+	/// <summary>
+	/// The login reply's name for US, whose branch opens the server list.
+	/// </summary>
+	USA = US,
+	// Regions the login, naming and shard code branch on; none is ever set (localized keeps US).
+	CN = 3,
+	SELECT = 4,
+	UnitedState = 5,
+	THAI = 6,
+	eLangType_Net_North = 7,
+	eLangType_Net_JP_Jpn = 8
 }
 
 public enum ePlayerInspect
