@@ -108,14 +108,14 @@ public class CnComponentProxy : MonoBehaviour
     {
         if (cnComponent?.Enabled == true)
         {
-            if (JalvelorProfiler.Enabled)
+            if (DongProfiler.Enabled)
             {
                 EnsureProfNames();
                 // The byte count is the managed heap delta across the call; a collection inside
                 // the call can make it negative.
                 long before = System.GC.GetTotalMemory(false);
                 cnComponent.Update();
-                JalvelorProfiler.Charge(profNameUpd, System.GC.GetTotalMemory(false) - before);
+                DongProfiler.Charge(profNameUpd, System.GC.GetTotalMemory(false) - before);
             }
             else
             {
@@ -128,12 +128,12 @@ public class CnComponentProxy : MonoBehaviour
     {
         if (cnComponent?.Enabled == true)
         {
-            if (JalvelorProfiler.Enabled)
+            if (DongProfiler.Enabled)
             {
                 EnsureProfNames();
                 long before = System.GC.GetTotalMemory(false);
                 cnComponent.LateUpdate();
-                JalvelorProfiler.Charge(profNameLate, System.GC.GetTotalMemory(false) - before);
+                DongProfiler.Charge(profNameLate, System.GC.GetTotalMemory(false) - before);
             }
             else
             {
@@ -158,11 +158,11 @@ public class CnComponentProxy : MonoBehaviour
     {
         // The dispatch counters run before the override check, so they count components without an
         // OnGUI override too.
-        if (JalvelorProfiler.Enabled)
+        if (DongProfiler.Enabled)
         {
-            JalvelorProfiler.GuiDispatches++;
-            JalvelorProfiler.MarkGuiPhase();
-            JalvelorProfiler.GuiDispatchEnter();
+            DongProfiler.GuiDispatches++;
+            DongProfiler.MarkGuiPhase();
+            DongProfiler.GuiDispatchEnter();
         }
 
         // Stop early instead of dispatching into the empty base method.
@@ -170,16 +170,16 @@ public class CnComponentProxy : MonoBehaviour
 
         if (cnComponent?.Enabled == true)
         {
-            if (JalvelorProfiler.Enabled)
+            if (DongProfiler.Enabled)
             {
                 EnsureProfNames();
                 long before = System.GC.GetTotalMemory(false);
                 cnComponent.OnGUI();
                 long after = System.GC.GetTotalMemory(false);
-                JalvelorProfiler.Charge(profNameGui, after - before);
+                DongProfiler.Charge(profNameGui, after - before);
                 // Exit is reported only on the profiled path that actually called OnGUI, so Enter
                 // and Exit are not always paired.
-                JalvelorProfiler.GuiDispatchExit(after);
+                DongProfiler.GuiDispatchExit(after);
             }
             else
             {

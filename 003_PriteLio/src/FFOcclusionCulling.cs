@@ -318,9 +318,9 @@ public class FFOcclusionCulling : CnBehaviour {
             }
             // one pass over all renderers for prop candidates and tree leaves,
             // chunked so a heavy map never single-frame-stalls on this coroutine
-            JalvelorProfiler.Activity = "occl-find";
+            DongProfiler.Activity = "occl-find";
             Renderer[] allRendSnap = (Renderer[])FindObjectsOfType(typeof(Renderer));
-            JalvelorProfiler.Activity = "occl-prepare";
+            DongProfiler.Activity = "occl-prepare";
             for (int ri = 0; ri < allRendSnap.Length; ri++) {
                 // Yielding every 256 renderers spreads the scan across frames; isPreparing stays
                 // set the whole time, so CullObjects does nothing until it finishes.
@@ -354,7 +354,7 @@ public class FFOcclusionCulling : CnBehaviour {
                 }
             } // end bulk renderer pass (propOcc + weather leaves)
             // terrain
-            JalvelorProfiler.Activity = "occl-terrain";
+            DongProfiler.Activity = "occl-terrain";
             Terrain[] allTerrSnap = (Terrain[])FindObjectsOfType(typeof(Terrain));
             for (int ti = 0; ti < allTerrSnap.Length; ti++) {
                 Terrain del = allTerrSnap[ti];
@@ -368,7 +368,7 @@ public class FFOcclusionCulling : CnBehaviour {
             }
             // anisoLevel: applied once per setup to every loaded texture
             if (!anisoLevelApplied) {
-                JalvelorProfiler.Activity = "occl-aniso";
+                DongProfiler.Activity = "occl-aniso";
                 int aniI = 0;
                 // This covers every loaded texture, not only those in the scene, and the
                 // anisoLevelApplied flag limits it to one run per Setup.
@@ -381,7 +381,7 @@ public class FFOcclusionCulling : CnBehaviour {
             }
         } finally {
             Logger.LogWarning("Prepared: " + leaveCnt + " tree leaves and aniso level updated");
-            JalvelorProfiler.Activity = null;
+            DongProfiler.Activity = null;
             isPreparing = false;
         }
     }
@@ -570,12 +570,12 @@ public class FFOcclusionCulling : CnBehaviour {
             if (cullTimer >= cullFPS) {
                 float __t0 = Time.realtimeSinceStartup;
                 CullObjects();
-                JalvelorProfiler.AddTime("occl-cull", Time.realtimeSinceStartup - __t0);
+                DongProfiler.AddTime("occl-cull", Time.realtimeSinceStartup - __t0);
                 cullTimer = 0;
             }
             float __t1 = Time.realtimeSinceStartup;
             PropOcclusionPass();
-            JalvelorProfiler.AddTime("occl-props", Time.realtimeSinceStartup - __t1);
+            DongProfiler.AddTime("occl-props", Time.realtimeSinceStartup - __t1);
 
             // Subtracting prepareFPS instead of zeroing it keeps the cadence after a long frame;
             // the actual preparation starts only once the player has moved 100 units, since the

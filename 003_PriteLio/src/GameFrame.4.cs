@@ -49,7 +49,7 @@ public partial class GameFrame : MonoBehaviour
 			// from feeding a zero into the key.
 			csSocketManager.EKey = csSocketManager.Creat_64Bit_Key(structT2.uiSvrTime, (ulong)((long)(structT2.iID + 1)), (ulong)(structT2.PCLoadData2CL.iFusionMatter + 1));
 			this.bDongReady = false;
-			this.bDongReadySucc = false;
+			bDongReadySucc = false;
 			this.ReceivePacketToMode(myEvent);
 			cnBuddySystemManager cnBuddySystemManager = GlobalManager.GetManager(14).GetComponent(typeof(cnBuddySystemManager)) as cnBuddySystemManager;
 			cnBuddySystemManager.InitList();
@@ -68,9 +68,9 @@ public partial class GameFrame : MonoBehaviour
 			cnBuddySystemManager.fCooltimeChk = Time.realtimeSinceStartup;
 			AssetLoader.bFullScreen = true;
 			this.bTimeOut = false;
-			this.enterTime = structT2.uiSvrTime;
+			enterTime = structT2.uiSvrTime;
 			DateTime now = DateTime.Now;
-			this.localTime = now.Ticks;
+			localTime = now.Ticks;
 			this.fTime = Time.time;
 			CnEvent.SendEvent(new CnEvent(11, 17));
 			CnEvent.SendEvent(new CnEvent(11, 6));
@@ -930,7 +930,7 @@ public partial class GameFrame : MonoBehaviour
 				GameFrameEpContainer.ResetRings(zero);
 			}
 			this.mymove.bEnableSendPacket = true;
-			this.Instance().FFOcclusionCulling.PersistentSetup();
+			Instance().FFOcclusionCulling.PersistentSetup();
 			break;
 		}
 		case 822083634U:
@@ -950,7 +950,7 @@ public partial class GameFrame : MonoBehaviour
 			// A positive reset flag clears every repeat quest flag locally.
 			if (structT31.bResetMissionFlag > 0)
 			{
-				cnMissionManager cnMissionManager = this.GameModes[7].GetComponent(typeof(cnMissionManager)) as cnMissionManager;
+				cnMissionManager cnMissionManager = GlobalManager.GetManager(12).GetComponent(typeof(cnMissionManager)) as cnMissionManager;
 				for (int num5 = 0; num5 < cnMissionManager.m_iRepeatQuestFlag.Length; num5++)
 				{
 					cnMissionManager.m_iRepeatQuestFlag[num5] = 0L;
@@ -1212,7 +1212,7 @@ public partial class GameFrame : MonoBehaviour
 			// The offer is refused outright when trading is switched off, do-not-disturb is on, or
 			// the sender is blocked. The refusal packet differs from the cancel packet sent in the
 			// other rejecting branches.
-			if (this.cnOption.socialOption.bTrade && !this.cnOption.socialOption.bDoNotDisturb && !this.IsBlocked(structT42.iID_From))
+			if (cnOption.socialOption.bTrade && !cnOption.socialOption.bDoNotDisturb && !this.IsBlocked(structT42.iID_From))
 			{
 				// Slot 0 holds the sender's Transform only if the lookup found them, and the offer
 				// can be shown only in mode 5. Otherwise it is cancelled rather than refused.
@@ -1818,32 +1818,32 @@ public partial class GameFrame : MonoBehaviour
 		case 822083910U:
 		{
 			sP_FE2CL_REP_PC_DND_STATE structT68 = csSocketData.GetStructT<sP_FE2CL_REP_PC_DND_STATE>(0);
-			if (this.cnOption.socialOption != null)
+			if (cnOption.socialOption != null)
 			{
 				// A non-zero value turns do-not-disturb on. The check is not inverted, unlike the
 				// inspect and buddy-warp flags.
-				this.cnOption.socialOption.bDoNotDisturb = (structT68.iDoNotDisturb != 0);
+				cnOption.socialOption.bDoNotDisturb = (structT68.iDoNotDisturb != 0);
 			}
 			break;
 		}
 		case 822083913U:
 		{
 			sP_FE2CL_REP_PC_INSPECT_STATE structT69 = csSocketData.GetStructT<sP_FE2CL_REP_PC_INSPECT_STATE>(0);
-			if (this.cnOption.socialOption != null)
+			if (cnOption.socialOption != null)
 			{
 				// The server sends a block flag while the option stores permission, so a zero
 				// block flag means inspection is allowed. The same inversion applies to buddy warp
 				// below.
-				this.cnOption.socialOption.bInspect = (structT69.iBlockInspect == 0);
+				cnOption.socialOption.bInspect = (structT69.iBlockInspect == 0);
 			}
 			break;
 		}
 		case 822083915U:
 		{
 			sP_FE2CL_REP_PC_BUDDY_WARP_STATE structT70 = csSocketData.GetStructT<sP_FE2CL_REP_PC_BUDDY_WARP_STATE>(0);
-			if (this.cnOption.socialOption != null)
+			if (cnOption.socialOption != null)
 			{
-				this.cnOption.socialOption.bBuddyWarp = (structT70.iBlockBuddyWarp == 0);
+				cnOption.socialOption.bBuddyWarp = (structT70.iBlockBuddyWarp == 0);
 			}
 			break;
 		}
@@ -1869,7 +1869,7 @@ public partial class GameFrame : MonoBehaviour
 			{
 				sP_FE2CL_REP_PC_REPEAT_QUEST_FLAG structT73 = csSocketData.GetStructT<sP_FE2CL_REP_PC_REPEAT_QUEST_FLAG>(0);
 				RepeatMissionStyle.SetPeriods(structT73.aRepeatPeriod);
-				cnMissionManager cnMissionManager2 = (this.GameModes[7].GetComponent(typeof(cnMissionManager)) as cnMissionManager);
+				cnMissionManager cnMissionManager2 = (GlobalManager.GetManager(12).GetComponent(typeof(cnMissionManager)) as cnMissionManager);
 				if (cnMissionManager2 != null)
 				{
 					cnMissionManager2.SetRepeatQuestFlags(structT73.aRepeatQuestFlag);
@@ -1897,7 +1897,7 @@ public partial class GameFrame : MonoBehaviour
 			sP_FE2CL_REP_PVP_INVITE structT76 = csSocketData.GetStructT<sP_FE2CL_REP_PVP_INVITE>(0);
 			// An invite from a blocked player, or one that arrives while do-not-disturb is on or
 			// duels are switched off, is answered with an immediate decline. No prompt is shown.
-			if (!this.IsBlocked(structT76.iID_From) && !this.cnOption.socialOption.bDoNotDisturb && this.cnOption.socialOption.bPvp)
+			if (!this.IsBlocked(structT76.iID_From) && !cnOption.socialOption.bDoNotDisturb && cnOption.socialOption.bPvp)
 			{
 				// This placeholder name is used when the inviter is not spawned nearby.
 				string text = "A player";
@@ -1928,8 +1928,8 @@ public partial class GameFrame : MonoBehaviour
 			// coroutine detect, through the generation it was started with, that a newer start or
 			// end has superseded it.
 			this.pvpGen++;
-			this.pvpOpponentID = 0;
-			this.bPvpActive = true;
+			pvpOpponentID = 0;
+			bPvpActive = true;
 			base.StartCoroutine(this.PVPCountdown(structT77.iOpponentID, this.pvpGen));
 			break;
 		}
@@ -1939,8 +1939,8 @@ public partial class GameFrame : MonoBehaviour
 			// Raising the generation here also invalidates any countdown still running from the
 			// matching start.
 			this.pvpGen++;
-			this.pvpOpponentID = 0;
-			this.bPvpActive = false;
+			pvpOpponentID = 0;
+			bPvpActive = false;
 			this.SetOwnAttackPC(false);
 			// With no local status the ID is 0. A non-zero winner then always reads as defeat, and
 			// a winner of 0 reads as a draw.
@@ -2050,11 +2050,11 @@ public partial class GameFrame : MonoBehaviour
 			{
 				[0] = 1
 			});
-			if (!this.bNanoUp)
+			if (!bNanoUp)
 			{
 				CnEvent.SendEvent(new CnEvent(12, 28));
 			}
-			else if (this.iMaxNano >= this.mystatus.iLevel)
+			else if (iMaxNano >= this.mystatus.iLevel)
 			{
 				cnNanoDisplayInfo cnNanoDisplayInfo = new cnNanoDisplayInfo();
 				cnNanoDisplayInfo.SetData(19, structT81.Nano.iID, 0, this.mystatus.iLevel, false);
@@ -2068,9 +2068,9 @@ public partial class GameFrame : MonoBehaviour
 				csSocketData2.SetStruct(sP_CL2FE_REQ_NANO_TUNE, 0);
 				cnEvent12[0] = csSocketData2;
 				CnEvent.SendEvent(cnEvent12);
-				if (this.iMaxNano == this.mystatus.iLevel)
+				if (iMaxNano == this.mystatus.iLevel)
 				{
-					this.bNanoUp = false;
+					bNanoUp = false;
 				}
 			}
 			this.ReceivePacketToMode(myEvent);
@@ -2436,7 +2436,7 @@ public partial class GameFrame : MonoBehaviour
 						[0] = 5,
 						[1] = structT91
 					});
-					this.cnFirstUseSysManager.CheckCondition(2);
+					cnFirstUseSysManager.CheckCondition(2);
 					if (structT91.sItem.iType == 0)
 					{
 						SoundUtil.Playsound("Weapon_Unequipped");
@@ -2463,13 +2463,13 @@ public partial class GameFrame : MonoBehaviour
 			}
 			if (structT90.m_iCandy > 0)
 			{
-				this.cnFirstUseSysManager.CheckCondition(26);
+				cnFirstUseSysManager.CheckCondition(26);
 			}
 			this.myowstatus.iFatigureLevel = structT90.iFatigue_Level;
 			this.myowstatus.iFatigureValue = structT90.iFatigue;
 			if (this.myowstatus.iFatigureLevel == 2)
 			{
-				this.cnFirstUseSysManager.CheckCondition(13);
+				cnFirstUseSysManager.CheckCondition(13);
 			}
 			CnEvent.SendEvent(new CnEvent(2, 4, 15)
 			{
@@ -2484,11 +2484,11 @@ public partial class GameFrame : MonoBehaviour
 			this.myowstatus.iBatteryWpn = structT90.m_iBatteryW;
 			if (structT90.m_iBatteryN > 0)
 			{
-				this.cnFirstUseSysManager.CheckCondition(19);
+				cnFirstUseSysManager.CheckCondition(19);
 			}
 			if (structT90.m_iBatteryW > 0)
 			{
-				this.cnFirstUseSysManager.CheckCondition(20);
+				cnFirstUseSysManager.CheckCondition(20);
 			}
 			CnEvent.SendEvent(new CnEvent(11, 2));
 			break;
@@ -2684,9 +2684,9 @@ public partial class GameFrame : MonoBehaviour
 			DongLoader.LoadPosition(zero2);
 			// The instance trim is applied once, only for a warp that was flagged as going into an
 			// instance, and the flag is cleared at the same time.
-			if (this.bPendingInstanceWarp)
+			if (bPendingInstanceWarp)
 			{
-				this.bPendingInstanceWarp = false;
+				bPendingInstanceWarp = false;
 				DongLoader.SetInstanceTrim(true, zero2, false);
 			}
 			CnEvent.SendEvent(new CnEvent(5, 9, 8)
@@ -2723,9 +2723,9 @@ public partial class GameFrame : MonoBehaviour
 			// the destination it just computed.
 			GameFrameEpContainer.ResetRings(this.myuser.position);
 			this.ReceivePacketToMode(myEvent);
-			if (this.Instance().FFOcclusionCulling != null)
+			if (Instance().FFOcclusionCulling != null)
 			{
-				this.Instance().FFOcclusionCulling.Setup();
+				Instance().FFOcclusionCulling.Setup();
 			}
 			else
 			{
@@ -2736,10 +2736,10 @@ public partial class GameFrame : MonoBehaviour
 		case 822083729U:
 		{
 			sP_FE2CL_REP_PC_WARP_USE_NPC_FAIL structT101 = csSocketData.GetStructT<sP_FE2CL_REP_PC_WARP_USE_NPC_FAIL>(0);
-			this.bPendingInstanceWarp = false;
+			bPendingInstanceWarp = false;
 			// A failed warp releases the readiness flags and re-enables movement packets that the
 			// warp request had held back.
-			this.bDongReadySucc = true;
+			bDongReadySucc = true;
 			Logger.Log("warp fail " + structT101.iErrorCode.ToString());
 			this.mymove.bEnableSendPacket = true;
 			this.ReceivePacketToMode(myEvent);
@@ -3095,7 +3095,7 @@ public partial class GameFrame : MonoBehaviour
 			});
 			GameFrameEpContainer.ResetRings(zero5);
 			this.ReceivePacketToMode(myEvent);
-			this.Instance().FFOcclusionCulling.Setup();
+			Instance().FFOcclusionCulling.Setup();
 			break;
 		}
 		case 822083778U:
@@ -3502,7 +3502,7 @@ public partial class GameFrame : MonoBehaviour
 		}
 		case 822083833U:
 		{
-			this.bDongReadySucc = true;
+			bDongReadySucc = true;
 			this.mymove.bEnableSendPacket = true;
 			cnBuddySystemManager cnBuddySystemManager3 = GlobalManager.GetManager(14).GetComponent(typeof(cnBuddySystemManager)) as cnBuddySystemManager;
 			// A channel warp saved earlier is sent once loading has finished, and then cleared so
@@ -3829,7 +3829,7 @@ public partial class GameFrame : MonoBehaviour
 				// MonoBehaviour. StopCoroutine("LoadVehicle") on this object therefore does not
 				// stop that loader.
 				base.StartCoroutine(this.SpawnVehicleBurst(player3));
-				this.cnFirstUseSysManager.CheckCondition(72);
+				cnFirstUseSysManager.CheckCondition(72);
 				Cached.MonoBehaviour.StartCoroutine(this.LoadVehicle(player3));
 				((Status)player3.GetComponent(typeof(Status))).UpdateVehicleSpd();
 				CnEvent.SendEvent(new CnEvent(11, 15));

@@ -123,8 +123,8 @@ public partial class GameFrame : MonoBehaviour {
     private priteLioNanocom pGUINanocom;
     private bool bVehicleExpirationFirstuse = false;
     
-    private bool bJalvelorReady = false;
-    public static bool bJalvelorReadySucc = false;
+    private bool bDongReady = false;
+    public static bool bDongReadySucc = false;
     public GameObject SoundObj;
     public Texture vExpireTex;
     private static GameFrame instance;
@@ -682,14 +682,14 @@ public partial class GameFrame : MonoBehaviour {
     /// <summary>
     /// 초기화 후 로그인 실패해서 다시 게임을 시작할 경우 초기화 플래그.
     /// </summary>
-    public static void JalvelorReady()
+    public static void DongReady()
     {
-        bJalvelorReadySucc = false;
+        bDongReadySucc = false;
     }
 
     public static bool IsReadyForPlay()
     {
-        return bJalvelorReadySucc;
+        return bDongReadySucc;
     }
 
     void Update()
@@ -697,11 +697,11 @@ public partial class GameFrame : MonoBehaviour {
         // While profiling is on, the change in managed heap size across UpdateInner is charged
         // under "upd:GameFrame". GetTotalMemory(false) does not force a collection, so a
         // collection during the frame can make the charge negative.
-        if (JalvelorProfiler.Enabled)
+        if (DongProfiler.Enabled)
         {
             long gcBefore = System.GC.GetTotalMemory(false);
             UpdateInner();
-            JalvelorProfiler.Charge("upd:GameFrame", System.GC.GetTotalMemory(false) - gcBefore);
+            DongProfiler.Charge("upd:GameFrame", System.GC.GetTotalMemory(false) - gcBefore);
         }
         else
         {

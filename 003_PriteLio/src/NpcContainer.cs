@@ -934,11 +934,11 @@ public partial class NpcContainer : MonoBehaviour
 	// NPC 객체 추가
 	public void Add( sNPCAppearanceData Data )
 	{
-		JalvelorProfiler.Activity = "npc-spawn";
+		DongProfiler.Activity = "npc-spawn";
 		try {
 			AddInner( Data );
 		} finally {
-			JalvelorProfiler.Activity = null;
+			DongProfiler.Activity = null;
 		}
 	}
 
@@ -1123,10 +1123,10 @@ public partial class NpcContainer : MonoBehaviour
 
 	void LateUpdate()
 	{
-		if (!JalvelorProfiler.Enabled) { LateUpdateInner(); return; }
+		if (!DongProfiler.Enabled) { LateUpdateInner(); return; }
 		long before = System.GC.GetTotalMemory(false);
 		LateUpdateInner();
-		JalvelorProfiler.Charge("late:NpcContainer", System.GC.GetTotalMemory(false) - before);
+		DongProfiler.Charge("late:NpcContainer", System.GC.GetTotalMemory(false) - before);
 	}
 	
 	void LateUpdateInner()

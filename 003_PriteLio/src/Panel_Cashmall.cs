@@ -479,7 +479,7 @@ public class Panel_Cashmall : MonoBehaviour
     backFillImage = null;
     backImage = null;
 
-		JalvelorLoader.GabageCollect();
+		DongLoader.GabageCollect();
 		Logger.Log("Panel_Vendor Gabage Collect");
   }
 
