@@ -343,4 +343,16 @@ public partial class PriteLioChat : MonoBehaviour
 			ms_Chat.AddChatString((int)eChatType.SystemMessage, str);
 		}
 	}
+
+	/// <summary>
+	/// A system line in the chat; with bLog it also goes to the log, so it outlives the window.
+	/// </summary>
+	public static void ChatNotice(string str, bool bLog)
+	{
+		SystemNotice(str);
+		if (bLog)
+		{
+			Logger.LogWarning(str);
+		}
+	}
 }

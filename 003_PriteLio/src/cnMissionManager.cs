@@ -1,0 +1,389 @@
+using System.Collections;
+using System.Runtime.InteropServices;
+using UnityEngine;
+
+/// <summary>
+/// Manager 12: the player's missions. The mission table is kept as a tree, one node per mission
+/// with its tasks as children in table order; the missions in play are held by their current task
+/// node, the cleared ones by their final task node. The journal (mode 7), the NPC dialog (mode
+/// 10), NanoCom, the world map, e-mail and enchanting read it; the server's task replies reach it
+/// through GameFrame.
+/// </summary>
+public class cnMissionManager : MonoBehaviour
+{
+	public static string OwnName = "cnMissionManager";
+
+	private static cnMissionManager instance;
+
+	public MissionTableScript missionscript;
+
+	public ArrayList m_ActivateMissionList = new ArrayList();
+
+	public ArrayList m_CompleteMissionList = new ArrayList();
+
+	/// <summary>The task shown in the NanoCom objective box.</summary>
+	public cnMissionNode SelectMissionTask;
+
+	/// <summary>Repeat missions cleared in the current period, one bit per repeat flag (flag n is bit n - 1).</summary>
+	public long[] m_iRepeatQuestFlag = new long[0];
+
+	private Hashtable missionTree = new Hashtable();
+
+	private Hashtable taskNodes = new Hashtable();
+
+	private Hashtable npcRelations = new Hashtable();
+
+	public delegate void ManagerFunc(CnEvent myEvent);
+
+	private ManagerFunc[] arrayCallFunc = new ManagerFunc[(int)MissionManagerElement.ElementType.Max];
+
+	public static cnMissionManager Instance()
+	{
+		return instance;
+	}
+
+	private void Awake()
+	{
+		instance = this;
+		transform.name = OwnName;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.GetPlayMissionArray] = ReceivePlayMissionArray;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.GetClearMissionArray] = ReceiveClearMissionArray;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.QuestItem] = ReceiveQuestItem;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.KillQuestNpc] = ReceiveKillQuestNpc;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.StartTask] = ReceiveStartTask;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.SearchPlayMission] = ReceiveSearchPlayMission;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.GetNPCAndMissionRelation] = ReceiveNPCAndMissionRelation;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.GetTaskProgress] = ReceiveTaskProgress;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.GetValidTask] = ReceiveValidTask;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.CompleteTask] = ReceiveCompleteTask;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.GetMissionProgress] = ReceiveMissionProgress;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.SearchMission] = ReceiveSearchMission;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.GetSelectMission] = ReceiveGetSelectMission;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.SelectMission] = ReceiveSelectMission;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.NanoGet] = ReceiveNotice;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.NpcGroupKick] = ReceiveNotice;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.TaskStartSucc] = ReceiveTaskStartSucc;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.TaskStartFail] = ReceiveTaskFail;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.TaskEndSucc] = ReceiveTaskEndSucc;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.TaskEndFail] = ReceiveTaskFail;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.TaskStopSucc] = ReceiveTaskStopSucc;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.TaskStopFail] = ReceiveTaskFail;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.NanoUpDone] = ReceiveNotice;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.LeaveInstance] = ReceiveNotice;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.GetTrackedMission] = ReceiveGetSelectMission;
+	}
+
+	public void ReceiveEvent(CnEvent myEvent)
+	{
+		arrayCallFunc[myEvent.FuncNumber](myEvent);
+	}
+
+	/// <summary>
+	/// GlobalManager's LoadAssets: builds the mission tree and the NPC relations from table 7.
+	/// </summary>
+	public void LoadAssets()
+	{
+		missionscript = (MissionTableScript)TableContainer.GetTable(7);
+		missionTree.Clear();
+		taskNodes.Clear();
+		npcRelations.Clear();
+		if (missionscript == null || missionscript.m_pMissionData == null)
+			return;
+		foreach (MissionElement me in missionscript.m_pMissionData)
+		{
+			if (me == null || me.m_iHTaskID <= 0)
+				continue;
+			cnMissionNode root = missionTree[me.m_iHMissionID] as cnMissionNode;
+			if (root == null)
+			{
+				root = new cnMissionNode();
+				missionTree[me.m_iHMissionID] = root;
+			}
+			root.AddChild(me);
+			taskNodes[me.m_iHTaskID] = root.GetChildByIndex(root.GetChildSize() - 1);
+			Relation(me.m_iHNPCID).AddGrantTaskID(me);
+			Relation(me.m_iHTerminatorNPCID).AddTerminateTaskID(me);
+		}
+	}
+
+	private cnNPCAndMissionRelationNode Relation(int iNPCTableID)
+	{
+		cnNPCAndMissionRelationNode node = npcRelations[iNPCTableID] as cnNPCAndMissionRelationNode;
+		if (node == null)
+		{
+			node = new cnNPCAndMissionRelationNode();
+			node.Init();
+			node.SetNPCID(iNPCTableID);
+			npcRelations[iNPCTableID] = node;
+		}
+		return node;
+	}
+
+	private cnMissionNode TaskNode(int iTaskID)
+	{
+		return taskNodes[iTaskID] as cnMissionNode;
+	}
+
+	private cnMissionNode ActiveByMission(int iMissionID)
+	{
+		foreach (cnMissionNode node in m_ActivateMissionList)
+		{
+			if (node.GetMissionID() == iMissionID)
+				return node;
+		}
+		return null;
+	}
+
+	private cnMissionNode ActiveByTask(int iTaskID)
+	{
+		foreach (cnMissionNode node in m_ActivateMissionList)
+		{
+			if (node.GetMe().m_iHTaskID == iTaskID)
+				return node;
+		}
+		return null;
+	}
+
+	public bool IsMissionCleared(int iMissionID)
+	{
+		foreach (cnMissionNode node in m_CompleteMissionList)
+		{
+			if (node.GetMissionID() == iMissionID)
+				return true;
+		}
+		return false;
+	}
+
+	public bool IsTaskActive(int iTaskID)
+	{
+		return ActiveByTask(iTaskID) != null;
+	}
+
+	/// <summary>
+	/// A mission can be taken from its first task when it is neither in play nor cleared; a repeat
+	/// mission is cleared only while its repeat flag is set for the period.
+	/// </summary>
+	public bool IsMissionAvailable(MissionElement me)
+	{
+		cnMissionNode root = missionTree[me.m_iHMissionID] as cnMissionNode;
+		if (root == null || root.GetChildByIndex(0).GetMe() != me)
+			return false;
+		if (ActiveByMission(me.m_iHMissionID) != null)
+			return false;
+		if (me.m_iRepeatflag > 0)
+			return !IsRepeatFlagSet(me.m_iRepeatflag);
+		return !IsMissionCleared(me.m_iHMissionID);
+	}
+
+	private bool IsRepeatFlagSet(int iRepeatFlag)
+	{
+		int word = (iRepeatFlag - 1) / 64;
+		return word < m_iRepeatQuestFlag.Length && (m_iRepeatQuestFlag[word] & (1L << ((iRepeatFlag - 1) % 64))) != 0;
+	}
+
+	public void SetRepeatQuestFlags(long[] aFlags)
+	{
+		m_iRepeatQuestFlag = (long[])aFlags.Clone();
+	}
+
+	private void ReceivePlayMissionArray(CnEvent myEvent)
+	{
+		myEvent[0] = m_ActivateMissionList;
+	}
+
+	private void ReceiveClearMissionArray(CnEvent myEvent)
+	{
+		myEvent[0] = m_CompleteMissionList;
+	}
+
+	/// <summary>A quest item came in: each task in play that asks for it needs one less.</summary>
+	private void ReceiveQuestItem(CnEvent myEvent)
+	{
+		int iItemID = (int)myEvent[0];
+		foreach (cnMissionNode node in m_ActivateMissionList)
+		{
+			for (int i = 0; i < 3; i++)
+			{
+				if (node.GetMe().m_iCSUItemID[i] == iItemID && node.m_aiCurrentRemainItemNum[i] > 0)
+					node.m_aiCurrentRemainItemNum[i]--;
+			}
+		}
+	}
+
+	/// <summary>A quest NPC was killed: each task in play that hunts its type needs one less.</summary>
+	private void ReceiveKillQuestNpc(CnEvent myEvent)
+	{
+		int iNPCType = (int)myEvent[0];
+		foreach (cnMissionNode node in m_ActivateMissionList)
+		{
+			for (int i = 0; i < 3; i++)
+			{
+				if (node.GetMe().m_iCSUEnemyID[i] == iNPCType && node.m_aiCurrentRemainEnemyNum[i] > 0)
+					node.m_aiCurrentRemainEnemyNum[i]--;
+			}
+		}
+	}
+
+	/// <summary>The in-world id of the NPC with this table id, or 0 when it is not near.</summary>
+	private static int NpcID(int iNPCTableID)
+	{
+		CnEvent cnEvent = new CnEvent(4, 3);
+		cnEvent[0] = iNPCTableID;
+		CnEvent.SendEvent(cnEvent);
+		Transform npc = cnEvent[0] as Transform;
+		Status status = npc ? npc.GetComponent(typeof(Status)) as Status : null;
+		return status != null ? status.iID : 0;
+	}
+
+	/// <summary>[0] task, [1] the giving NPC's table id: asks the server to start the task.</summary>
+	private void ReceiveStartTask(CnEvent myEvent)
+	{
+		sP_CL2FE_REQ_PC_TASK_START pData = default(sP_CL2FE_REQ_PC_TASK_START);
+		pData.iTaskNum = (int)myEvent[0];
+		pData.iNPC_ID = NpcID((int)myEvent[1]);
+		CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_TASK_START)), 318767115, pData);
+	}
+
+	/// <summary>[0] task, [1] the terminating NPC's table id: asks the server to end the task.</summary>
+	private void ReceiveCompleteTask(CnEvent myEvent)
+	{
+		sP_CL2FE_REQ_PC_TASK_END pData = default(sP_CL2FE_REQ_PC_TASK_END);
+		pData.iTaskNum = (int)myEvent[0];
+		pData.iNPC_ID = NpcID((int)myEvent[1]);
+		CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_TASK_END)), 318767116, pData);
+	}
+
+	private void ReceiveSearchPlayMission(CnEvent myEvent)
+	{
+		myEvent[0] = TaskNode((int)myEvent[0]);
+	}
+
+	private void ReceiveNPCAndMissionRelation(CnEvent myEvent)
+	{
+		myEvent[0] = Relation((int)myEvent[0]);
+	}
+
+	/// <summary>A mission's progress, asked through one of its tasks.</summary>
+	private void ReceiveMissionProgress(CnEvent myEvent)
+	{
+		cnMissionNode node = TaskNode((int)myEvent[0]);
+		eMissionProgress progress = eMissionProgress.eMissionProgress_None;
+		if (node != null)
+		{
+			MissionElement me = node.GetMe();
+			if (ActiveByMission(me.m_iHMissionID) != null)
+				progress = eMissionProgress.eMissionProgress_Progress;
+			else if (!IsMissionAvailable(node.GetParents().GetChildByIndex(0).GetMe()))
+				progress = eMissionProgress.eMissionProgress_Completed;
+		}
+		myEvent[0] = (int)progress;
+	}
+
+	/// <summary>A task's progress: met when it is in play and nothing is left to kill or collect.</summary>
+	private void ReceiveTaskProgress(CnEvent myEvent)
+	{
+		cnMissionNode node = ActiveByTask((int)myEvent[0]);
+		eMissionProgress progress = eMissionProgress.eMissionProgress_None;
+		if (node != null)
+		{
+			progress = eMissionProgress.eMissionProgress_ConditionCompleted;
+			for (int i = 0; i < 3; i++)
+			{
+				if (node.m_aiCurrentRemainEnemyNum[i] > 0 || node.m_aiCurrentRemainItemNum[i] > 0)
+					progress = eMissionProgress.eMissionProgress_Progress;
+			}
+		}
+		myEvent[0] = (int)progress;
+	}
+
+	private void ReceiveValidTask(CnEvent myEvent)
+	{
+		myEvent[0] = IsTaskActive((int)myEvent[0]);
+	}
+
+	/// <summary>[0] mission: the mission node of a mission in play, or null.</summary>
+	private void ReceiveSearchMission(CnEvent myEvent)
+	{
+		cnMissionNode node = ActiveByMission((int)myEvent[0]);
+		myEvent[0] = node != null ? node.GetParents() : null;
+	}
+
+	private void ReceiveGetSelectMission(CnEvent myEvent)
+	{
+		myEvent[0] = SelectMissionTask;
+	}
+
+	private void ReceiveSelectMission(CnEvent myEvent)
+	{
+		SelectMissionTask = ActiveByMission((int)myEvent[0]);
+	}
+
+	private void ReceiveNotice(CnEvent myEvent)
+	{
+		Logger.Log("cnMissionManager notice " + myEvent.FuncNumber);
+	}
+
+	private void ReceiveTaskFail(CnEvent myEvent)
+	{
+		Logger.LogWarning("cnMissionManager task request failed, event " + myEvent.FuncNumber);
+	}
+
+	/// <summary>The task is under way: it replaces its mission's earlier task in play, with its timer.</summary>
+	private void ReceiveTaskStartSucc(CnEvent myEvent)
+	{
+		sP_FE2CL_REP_PC_TASK_START_SUCC rep = (sP_FE2CL_REP_PC_TASK_START_SUCC)myEvent[0];
+		StartTask(TaskNode(rep.iTaskNum));
+	}
+
+	private void StartTask(cnMissionNode node)
+	{
+		if (node == null)
+			return;
+		cnMissionNode old = ActiveByMission(node.GetMissionID());
+		if (old != null)
+			m_ActivateMissionList.Remove(old);
+		node.InitializeBeforeStart();
+		if (node.GetMe().m_iSTGrantTimer > 0)
+			node.SetRemainTime(node.GetMe().m_iSTGrantTimer);
+		m_ActivateMissionList.Add(node);
+		SelectMissionTask = node;
+	}
+
+	/// <summary>The task is done: the next task of its mission starts, or the mission is cleared.</summary>
+	private void ReceiveTaskEndSucc(CnEvent myEvent)
+	{
+		sP_FE2CL_REP_PC_TASK_END_SUCC rep = (sP_FE2CL_REP_PC_TASK_END_SUCC)myEvent[0];
+		cnMissionNode node = ActiveByTask(rep.iTaskNum);
+		if (node == null)
+			return;
+		m_ActivateMissionList.Remove(node);
+		if (node.IsFinalTask())
+		{
+			m_CompleteMissionList.Add(node);
+			if (SelectMissionTask == node)
+				SelectMissionTask = m_ActivateMissionList.Count > 0 ? (cnMissionNode)m_ActivateMissionList[0] : null;
+			return;
+		}
+		cnMissionNode parent = node.GetParents();
+		for (int i = 0; i < parent.GetChildSize() - 1; i++)
+		{
+			if (parent.GetChildByIndex(i) == node)
+			{
+				StartTask(parent.GetChildByIndex(i + 1));
+				break;
+			}
+		}
+	}
+
+	/// <summary>The mission was given up: it leaves play.</summary>
+	private void ReceiveTaskStopSucc(CnEvent myEvent)
+	{
+		sP_FE2CL_REP_PC_TASK_STOP_SUCC rep = (sP_FE2CL_REP_PC_TASK_STOP_SUCC)myEvent[0];
+		cnMissionNode node = ActiveByTask(rep.iTaskNum);
+		if (node == null)
+			return;
+		m_ActivateMissionList.Remove(node);
+		if (SelectMissionTask == node)
+			SelectMissionTask = m_ActivateMissionList.Count > 0 ? (cnMissionNode)m_ActivateMissionList[0] : null;
+	}
+}
