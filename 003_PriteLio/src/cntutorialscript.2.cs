@@ -179,7 +179,7 @@ public partial class cntutorialscript : MonoBehaviour
 		Cached.GlobalUIScaler.ApplyUIScale(GlobalUIScaler.GUIAnchor.BottomCenter);
 		// During event scenes the voice box is drawn only once the letterbox is almost fully
 		// opaque, so it appears inside the bottom bar.
-		if (VOSubTitle != null && VOSubTitle.Length > 0 && bEventScene && CurSceneNumber != CutSceneNumber.SCENE00 && CinematicScreenFalg && fScreenAlpha > 0.9f)
+		if (VOSubTitle != null && VOSubTitle.Length > 0 && bEventScene && CurSceneNumber != eSceneNumber.None && CinematicScreenFalg && fScreenAlpha > 0.9f)
 		{
 			//subtitle
 			GUI.color = Color.white;
@@ -210,7 +210,7 @@ public partial class cntutorialscript : MonoBehaviour
 
 		//scene title
 		Cached.GlobalUIScaler.ApplyUIScale(GlobalUIScaler.GUIAnchor.TopCenter);
-		if (bEventScene && CurSceneNumber != CutSceneNumber.SCENE00 && CinematicScreenFalg)
+		if (bEventScene && CurSceneNumber != eSceneNumber.None && CinematicScreenFalg)
 		{
 			GUI.Label(new Rect(0, 0, Screen.width, 30), TextManager.GetStr("Press SPACE BAR to skip."), GUI.skin.GetStyle("smallfont"));
 		}

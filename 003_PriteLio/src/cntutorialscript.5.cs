@@ -297,7 +297,7 @@ public partial class cntutorialscript : MonoBehaviour
 
     private IEnumerator Infection_Event_B()
     {
-        CnEvent.SendEvent(new CnEvent(2, 15, eFadeType.In));
+        CnEvent.SendEvent(new CnEvent(2, 15), eFadeType.In);
         EffectController.PreloadEffect(740);
         VoiceOff();
         bEventScene = true;

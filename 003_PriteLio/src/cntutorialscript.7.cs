@@ -1,8 +1,6 @@
 #define UNITY_ASSERTIONS
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using System.Collections;
-using SGAPIUI;
 using System;
 
 public partial class cntutorialscript : MonoBehaviour

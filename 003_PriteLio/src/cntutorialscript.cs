@@ -138,11 +138,11 @@ public partial class cntutorialscript : MonoBehaviour
 	/// </summary>
 	public static void PushInputFilter()
 	{
-		for (int i = 0; i < (int)eLock.END; ++i) bInputLockTemp[i] = bInputLock[i];
+		for (int i = 0; i < (int)eLock.Max; ++i) bInputLockTemp[i] = bInputLock[i];
 	}
 	public static void PopInputFilter()
 	{
-		for (int i = 0; i < (int)eLock.END; ++i) bInputLock[i] = bInputLockTemp[i];
+		for (int i = 0; i < (int)eLock.Max; ++i) bInputLock[i] = bInputLockTemp[i];
 	}
 
 	void Start()
@@ -514,12 +514,12 @@ public partial class cntutorialscript : MonoBehaviour
 			setSerial[(int)eSetVarArg.LONG] = iEnterKey;
 			CnEvent.SendEvent(setSerial);
 
-			CnEvent serverIndexType = new CnEvent((int)eCnEventKind.Get, (int)eGenEvent.RETRIEVE_VARIABLE, (int)eRetrieveVar.INDEXVAR_PORT);
+			CnEvent serverIndexType = new CnEvent(2, 11);
 			CnEvent.SendEvent(serverIndexType);
 			int port = (int)serverIndexType[0];
 
 			// serverinfo
-			CnEvent ServerInfo = new CnEvent((int)eCnEventKind.Set, (int)eGenEvent.SET_SERVER_CONNECT);
+			CnEvent ServerInfo = new CnEvent(3, 0);
 			ServerInfo[(int)eSetServerArg.STR] = System.Text.Encoding.Default.GetString(recv.g_FE_ServerIP);
 			// The port offset held in a stored variable is added to the front-server port from the
 			// reply, so an offset of 2 with port 23000 gives 23002.
@@ -530,7 +530,7 @@ public partial class cntutorialscript : MonoBehaviour
 			// Send Packet to Front-Server
 			if (ServerInfo.iReturn == 0)
 			{
-				CnEvent getID = new CnEvent((int)eCnEventKind.Get, (int)eGenEvent.RETRIEVE_VARIABLE, (int)eRetrieveVar.GET_ID);
+				CnEvent getID = new CnEvent(2, 9);
 				CnEvent.SendEvent(getID);
 				string id = (string)getID[0];
 

@@ -1,0 +1,7 @@
+/// <summary>
+/// GameFrame.iPVPMode: no duel under way.
+/// </summary>
+public enum ePVPMode
+{
+	NONE,
+}
