@@ -7,7 +7,6 @@ using System.Threading;
 using UnityEngine;
 
 
-using Cached;
 
 //================================================================================
 public class CnLoginMode : MonoBehaviour

@@ -6,10 +6,8 @@ using Constants;
 using Enums;
 using FFR.PostProcessing;
 using Helpers;
-using RenderHeads.Media.AVProVideo;
 using UnityEngine;
 using Object = System.Object;
-using Logger = Dong.Diagnostics.Logger;
 
 public partial class GameFrame : MonoBehaviour
 {

@@ -6,7 +6,6 @@ using PriteLio.DyeCostumeGui;
 using Helpers;
 using Models;
 using UnityEngine;
-using Logger = CnControls.Logger;
 
 /// <summary>
 /// Keeps one list of the player's items across bag, equipment, bank, nanos, quick slots, trade,

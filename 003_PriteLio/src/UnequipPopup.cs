@@ -4,7 +4,6 @@ using System;
 
 
 
-using Boomlagoon.JSON;
 
 
 public class UnequipPopup : BagicPopup 

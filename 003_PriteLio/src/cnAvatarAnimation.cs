@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
-using PathologicalGames;
 
 public class cnAvatarAnimation
 	: MonoBehaviour

@@ -1,6 +1,4 @@
 using System.Collections;
-using Logger = cnVillageClient.ClientContext.Logger;
-using Data = cnVillageClient.ClientContext.Data;
 using CustomXDT.Tables;
 
 /// <summary>

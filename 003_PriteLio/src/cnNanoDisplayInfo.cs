@@ -1,8 +1,5 @@
 using CustomXDT.Tables;
 using UnityEngine;
-using Logger = cnVillageClient.ClientContext.Logger;
-using Cached = cnVillageClient.ClientContext.Cached;
-using UserContainer = cnVillageClient.ClientContext.UserContainer;
 
 /// <summary>
 /// Builds the display data for one nano: its icon, stats, slot, and three tune options.

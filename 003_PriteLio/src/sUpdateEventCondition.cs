@@ -1,6 +1,4 @@
 using UnityEngine;
-using MiniJSON;
-using CustomLog;
 public class sUpdateEventCondition {
     public ConditionDelegate pFunc;
     /// <summary>

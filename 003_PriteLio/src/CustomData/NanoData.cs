@@ -1,4 +1,3 @@
-using PG.DataTable.Element;
 
 namespace CustomData
 {

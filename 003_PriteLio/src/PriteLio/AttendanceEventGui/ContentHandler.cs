@@ -2,8 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using PriteLio.AttendanceEventGui.Models;
-using PriteLio.AttendanceEventGui.Helpers;
+using Models;
+using Helpers;
 
 namespace PriteLio.AttendanceEventGui {
 	/// <summary>

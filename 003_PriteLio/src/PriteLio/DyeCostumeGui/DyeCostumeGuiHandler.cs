@@ -1,18 +1,4 @@
 using PriteLio.HUDDmgTxt;
-using Common;
-using Common.CnObjects;
-using Common.CnObjects.Systems;
-using Common.Globals;
-using Common.Networking;
-using Common.Player;
-using Common.Utility;
-using Common.ZTuple;
-using DynamicCostUi;
-using NucleoTools;
-using NucleoTools.Extensions;
-using NucleoTools.TypesExtensions;
-using NucleoTools.UnityExtensions;
-using OutfitEditor;
 using System.Collections.Concurrent;
 using UnityEngine;
 using static PriteLio.DyeCostumeGui.DyeCostumeGui;

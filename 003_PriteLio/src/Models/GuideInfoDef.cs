@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Models
+{
+	public class GuideInfoDef
+	{
+		public string GuideName;
+		public Texture2D GuideIcon;
+	}
+}
