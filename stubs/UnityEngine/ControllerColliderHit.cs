@@ -1,0 +1,14 @@
+// Stand-in for the Unity engine (the host): ControllerColliderHit, keeping the values that are set and simulating nothing.
+namespace UnityEngine
+{
+    public class ControllerColliderHit
+    {
+        public CharacterController controller;
+        public Collider collider;
+        public Vector3 point, normal, moveDirection;
+        public float moveLength;
+        public Transform transform { get { return collider != null ? collider.transform : null; } }
+        public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
+        public Rigidbody rigidbody { get { return collider != null ? collider.GetComponent<Rigidbody>() : null; } }
+    }
+}
