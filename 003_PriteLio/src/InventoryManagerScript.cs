@@ -12,7 +12,7 @@ using UnityEngine;
 /// mail, vendor, store and the combine, enchant and break screens. Each entry is told apart by its
 /// iSlotType and SlotID. Server requests go out through CnEvent.
 /// </summary>
-public class InventoryManagerScript : MonoBehaviour
+public partial class InventoryManagerScript : MonoBehaviour
 {
 	/// <summary>
 	/// The order of these members must match the indices filled into arrayCallFunc in Awake,
@@ -91,7 +91,26 @@ public class InventoryManagerScript : MonoBehaviour
 		eItemType_Quick = 144,
 		eItemType_CombiLookArea = 145,
 		eItemType_CombiStatArea = 146,
-		eItemType_Hammer = 147
+		eItemType_Hammer = 147,
+		// Names other windows use for the same numbers: the worn slots, the equipment
+		// boundary (7) and the vehicle's worn slot (8); the popups call a weapon an Item.
+		eItemType_Weapon = 0,
+		eItemType_Shirt = 1,
+		eItemType_Pants = 2,
+		eItemType_Shoes = 3,
+		eItemType_Hat = 4,
+		eItemType_Cliff = 4,
+		eItemType_Glass = 5,
+		eItemType_LeftAccessory = 5,
+		eItemType_Cape = 6,
+		eItemType_Wing = 6,
+		eItemType_Weapon2 = 7,
+		eItemType_Item = 0,
+		eItemType_Pet = 7,
+		eItemType_Food = 7,
+		eItemType_Number = 7,
+		eItemType_Campagin = 7,
+		eItemType_RightAccessory = 8
 	}
 
 	public static string OwnName = "MissionManager";
