@@ -224,6 +224,14 @@ public partial class NpcContainer : MonoBehaviour
 		GetNearListAnyTeamAnyType(ref myEvent.ValueList, kVec, fNear);
 	}
 
+	void ReceiveConeList( CnEvent myEvent )
+	{
+		var n1 = (ArrayList)myEvent[0];
+		var n2 = (ArrayList)myEvent[1];
+		var target = (Transform)myEvent[2];
+		GetConeList(ref n1, ref n2, target);
+	}
+
 	void ReceiveSkillConeList( CnEvent myEvent )
 	{
 		var arNear = (ArrayList)myEvent[0];

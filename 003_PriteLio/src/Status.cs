@@ -1,4 +1,3 @@
-using ErrorCode;
 using System;
 using System.Collections;
 using System.Collections.Generic;

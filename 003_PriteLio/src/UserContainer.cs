@@ -498,6 +498,14 @@ public partial class UserContainer : MonoBehaviour
 		GetNearStore(ref myEvent.ValueList, kPt);
 	}
 
+	private void ReceiveConeList(CnEvent myEvent)
+	{
+		ArrayList n1				= (ArrayList)myEvent[0];
+		ArrayList n2				= (ArrayList)myEvent[1];
+		Transform pTransform			= (Transform)myEvent[2];
+		GetConeList(ref n1, ref n2, pTransform);
+	}
+
 	private void ReceiveSkillConeList(CnEvent myEvent)
 	{
 		ArrayList n1				= (ArrayList)myEvent[0];
@@ -515,8 +523,8 @@ public partial class UserContainer : MonoBehaviour
 	
 	public void ReceiveEvent(CnEvent myEvent)
 	{
-		// FuncNumber indexes arrayCallFunc directly. Slots for GetConeList and SetViewName are
-		// never assigned in Awake, so calling them throws.
+		// FuncNumber indexes arrayCallFunc directly. The SetViewName slot is never assigned in
+		// Awake, so calling it throws.
 		arrayCallFunc[myEvent.FuncNumber](myEvent);	// Frame에는 CnEvent에 FunNum으로 호출 옴. 실패여부를 실패시 return이 0이 됨
 	}
 

@@ -16,6 +16,7 @@ namespace UnityEngine
         public float length { get { return clip != null ? clip.length : 0f; } }
         public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
         public float normalizedSpeed { get { return length > 0f ? speed / length : 0f; } set { speed = value * length; } }
+        public static implicit operator bool(AnimationState state) { return state != null; }
         public void AddMixingTransform(Transform mix) { AddMixingTransform(mix, true); }
         public void AddMixingTransform(Transform mix, bool recursive) { }
         public void RemoveMixingTransform(Transform mix) { }
