@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Static registry of open item popups; popupList holds popups being drawn and hidepopupList holds
 /// popups queued for removal on the next Update.
 /// </summary>
-public class PopupControll
+public partial class PopupControll
 {
     public static ArrayList popupList = new ArrayList();
     public static ArrayList hidepopupList = new ArrayList();

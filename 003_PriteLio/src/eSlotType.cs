@@ -1,0 +1,35 @@
+/// <summary>
+/// PlayerInventoryItem.iSlotType by the names the popups and the vendor panel use: worn 0, bag 1,
+/// bank 3, vendor stock 9 (also another player's stall), buy-back 12, new mail 15, stall buffer 17,
+/// stall listing 18, combination look/stat 19/20, enchant target/crystals/boosters 21..25,
+/// dismantle slots from 26.
+/// </summary>
+public enum eSlotType
+{
+	eSlotType_Equip = 0,
+	eSlotType_Inven = 1,
+	eSlotType_Inventory = 1,
+	eBag_Slot = 1,
+	SLOTS_INVEN = 1,
+	eSlotType_Bank = 3,
+	eSlotType_Output = 3,
+	eStoug_ItemSlot = 3,
+	SLOTS_VENDOR_INVEN = 9,
+	eNpc_Slot = 9,
+	eSlotType_UserStore = 9,
+	SLOTS_VENDOR_BACK = 12,
+	eSlotType_Re_Vendor = 12,
+	eMail_Enter = 15,
+	eStore_DownSlot = 17,
+	eSlotType_Store = 18,
+	eStore_UpSlot = 18,
+	eSlotType_Combi = 19,
+	eSlotType_Source = 19,
+	eSlotType_Catalyst = 20,
+	eSlotType_EnchantSource = 21,
+	eSlotType_EnchantStone = 22,
+	eSlotType_EnchantStrip = 23,
+	eSlotType_EnchantHeight = 24,
+	eSlotType_EnchantResult = 25,
+	eSlotType_BreakSlot = Helpers.DismantleHelper.FIRST_SLOT_TYPE
+}
