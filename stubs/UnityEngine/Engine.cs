@@ -104,6 +104,8 @@ namespace UnityEngine
             Input.Reset();
             Host.TypedTexts.Clear(); Host.PendingClicks.Clear(); Host.PressedKeys.Clear(); Host.FrameTexts.Clear(); Host.LastFrameTexts.Clear();
             Application.ResetLevel();
+            PlayerPrefs.DeleteAll();
+            AssetFiles.Reset();
         }
 
         // ---- messages ----
@@ -539,6 +541,7 @@ namespace UnityEngine
             if (endOfFrame || c.m_Frame == Time.frameCount) return false;
             if (w is WaitForSeconds) return Time.time + 0.0001f >= c.m_ResumeAt;
             if (w is Coroutine) return ((Coroutine)w).m_Done;
+            if (w is WWW) ((WWW)w).Wait();
             return true;
         }
 

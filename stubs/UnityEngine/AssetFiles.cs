@@ -1,0 +1,93 @@
+// Stand-in for the Unity engine (the host): how Resources and AssetBundle turn real files into assets, and the
+// blank placeholders that stand for missing art.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    internal static class AssetFiles
+    {
+        private static readonly string[] s_Images = { ".png", ".jpg", ".jpeg", ".tga", ".dds", ".bmp", ".tif", ".psd" };
+        private static readonly string[] s_ArtNames = { "Material", "AudioClip", "Mesh", "Font", "Shader", "AnimationClip", "Sprite", "Cubemap", "MovieTexture", "PhysicMaterial", "GUISkin" };
+        private static GameObject s_PrefabHolder;
+
+        internal static bool IsImage(string name) { return Array.IndexOf(s_Images, Path.GetExtension(name).ToLowerInvariant()) >= 0; }
+
+        // Art: what a scene draws or plays, as opposed to data.
+        internal static bool IsArt(Type type)
+        {
+            for (Type t = type; t != null; t = t.BaseType)
+                if (t == typeof(Texture) || t == typeof(GameObject) || Array.IndexOf(s_ArtNames, t.Name) >= 0) return true;
+            return false;
+        }
+
+        // An asset of the asked type from a file's bytes, or null when the file can't be one.
+        internal static Object FromBytes(string name, byte[] bytes, Type type)
+        {
+            string bare = Path.GetFileNameWithoutExtension(name);
+            Object asset = null;
+            if (typeof(Texture).IsAssignableFrom(type) || (type == typeof(Object) && IsImage(name)))
+            {
+                if (!type.IsAssignableFrom(typeof(Texture2D))) return null;
+                Texture2D tex = new Texture2D(2, 2);
+                tex.LoadImage(bytes);
+                asset = tex;
+            }
+            else if (type.IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset(bytes);
+            if (asset != null) asset.name = bare;
+            return asset;
+        }
+
+        // A blank stand-in of the asked type for missing art; null for anything else.
+        internal static Object Placeholder(string name, Type type)
+        {
+            if (type == null || !IsArt(type)) return null;
+            string bare = Path.GetFileNameWithoutExtension(name);
+            if (type == typeof(GameObject))
+            {
+                if (s_PrefabHolder == null)
+                {
+                    s_PrefabHolder = new GameObject("Placeholder prefabs");
+                    s_PrefabHolder.SetActive(false);
+                    Object.DontDestroyOnLoad(s_PrefabHolder);
+                }
+                GameObject go = new GameObject(bare);
+                go.transform.parent = s_PrefabHolder.transform;
+                return go;
+            }
+            if (type.IsAssignableFrom(typeof(Texture2D))) { Texture2D t = new Texture2D(2, 2); t.name = bare; return t; }
+            if (type.IsAbstract) return null;
+            Object o = null;
+            try { o = (Object)Activator.CreateInstance(type, true); }
+            catch (Exception)
+            {
+                foreach (var ctor in type.GetConstructors())
+                    if (ctor.GetParameters().Length == 1)
+                    {
+                        Type p = ctor.GetParameters()[0].ParameterType;
+                        try { o = (Object)ctor.Invoke(new[] { p.IsValueType ? Activator.CreateInstance(p) : null }); break; } catch (Exception) { }
+                    }
+            }
+            if (o != null) o.name = bare;
+            return o;
+        }
+
+        // The files of a folder whose name, less its extension, is the asked name (or the whole name matches).
+        internal static string FindFile(string folder, string path)
+        {
+            string full = Path.Combine(folder, path);
+            if (File.Exists(full)) return full;
+            string dir = Path.GetDirectoryName(full);
+            if (!Directory.Exists(dir)) return null;
+            string bare = Path.GetFileName(full);
+            foreach (string f in Directory.GetFiles(dir))
+                if (Path.GetFileNameWithoutExtension(f) == bare) return f;
+            foreach (string f in Directory.GetFiles(dir))
+                if (string.Equals(Path.GetFileNameWithoutExtension(f), bare, StringComparison.OrdinalIgnoreCase)) return f;
+            return null;
+        }
+
+        internal static void Reset() { s_PrefabHolder = null; }
+    }
+}
