@@ -168,9 +168,11 @@ namespace UnityEngine
             return Invoke(target, name, value, false, out result);
         }
 
+        // Messages reach every script of an active object, enabled or not.
         internal static bool Send(GameObject go, string name, object value)
         {
             bool any = false;
+            if (!go.activeInHierarchy) return false;
             foreach (Component c in go.m_Components.ToArray())
                 if (c is MonoBehaviour && !c.m_Destroyed) any |= Call(c, name, value);
             return any;
@@ -487,9 +489,22 @@ namespace UnityEngine
                         for (int i = 0; i < arr.Length; i++) if ((object)arr[i] != null && map.TryGetValue(arr[i], out mapped)) arr[i] = mapped;
                         v = arr;
                     }
+                    else if (v != null) v = CopyCollection(v);
                     f.SetValue(to, v);
                 }
             }
+        }
+
+        // Arrays, lists and tables get a copy of their own, so that clones of one prefab don't share them.
+        private static object CopyCollection(object v)
+        {
+            if (v is Array) return ((Array)v).Clone();
+            if (v is ArrayList) return new ArrayList((ArrayList)v);
+            if (v is Hashtable) return new Hashtable((Hashtable)v);
+            Type t = v.GetType();
+            if (t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(List<>) || t.GetGenericTypeDefinition() == typeof(Dictionary<,>)))
+                return Activator.CreateInstance(t, v);
+            return v;
         }
 
         // ---- coroutines ----

@@ -54,6 +54,9 @@ public class EngineTests
     {
         public static List<string> Calls = new List<string>();
         public GameObject other;
+        public List<int> items = new List<int>();
+        private Dictionary<string, int> table = new Dictionary<string, int> { { "a", 1 } };
+        public Dictionary<string, int> Table { get { return table; } }
         void Awake() { Calls.Add("Awake"); }
         void OnEnable() { Calls.Add("OnEnable"); }
         void Start() { Calls.Add("Start"); }
@@ -129,7 +132,10 @@ public class EngineTests
         GameObject clone = (GameObject)UnityEngine.Object.Instantiate(template);
         Assert.Equal("t(Clone)", clone.name);
         Assert.Equal(new[] { "Awake", "OnEnable" }, Recorder.Calls);
-        Assert.Same(clone.transform.Find("c").gameObject, clone.GetComponent<Recorder>().other);
+        Recorder copy = clone.GetComponent<Recorder>();
+        Assert.Same(clone.transform.Find("c").gameObject, copy.other);
+        Assert.NotSame(template.GetComponent<Recorder>().items, copy.items);
+        Assert.Equal(1, copy.Table["a"]);
         Assert.Null(GameObject.Find("t"));
     }
 }
