@@ -556,7 +556,6 @@ namespace UnityEngine
             if (endOfFrame || c.m_Frame == Time.frameCount) return false;
             if (w is WaitForSeconds) return Time.time + 0.0001f >= c.m_ResumeAt;
             if (w is Coroutine) return ((Coroutine)w).m_Done;
-            if (w is WWW) ((WWW)w).Wait();
             return true;
         }
 

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (the host): WWW, real reads of file:// URLs and of http:// on this machine.
+// Stand-in for the Unity engine (the host): WWW, real reads of file:// URLs and of http:// on this machine,
+// done when the WWW is made (so runs repeat frame for frame).
 // A host name is looked up in the data folder's hosts file ("127.0.0.1 name" lines), as a player's machine would;
 // any other host does not answer, and error says so.
 using System;
@@ -16,7 +17,6 @@ namespace UnityEngine
     {
         private static readonly HttpClient s_Http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         private readonly string m_Url;
-        private readonly Task m_Task;
         private byte[] m_Bytes = new byte[0];
         private string m_Error;
         private string m_Folder;
@@ -30,19 +30,19 @@ namespace UnityEngine
         public WWW(string url, byte[] postData, Hashtable headers)
         {
             m_Url = url;
-            m_Task = Task.Run(() => Fetch(postData, headers));
+            Fetch(postData, headers);
         }
 
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 
         public string url { get { return m_Url; } }
-        public bool isDone { get { return m_Task.IsCompleted; } }
+        public bool isDone { get { return true; } }
         public float progress { get { return isDone ? 1f : 0f; } }
         public float uploadProgress { get { return isDone ? 1f : 0f; } }
         public int bytesDownloaded { get { return bytes.Length; } }
         public int size { get { return bytes.Length; } }
-        public string error { get { Wait(); return m_Error; } }
-        public byte[] bytes { get { Wait(); return m_Bytes; } }
+        public string error { get { return m_Error; } }
+        public byte[] bytes { get { return m_Bytes; } }
         public string text
         {
             get
@@ -53,7 +53,7 @@ namespace UnityEngine
             }
         }
         public string data { get { return text; } }
-        public Dictionary<string, string> responseHeaders { get { Wait(); return m_ResponseHeaders; } }
+        public Dictionary<string, string> responseHeaders { get { return m_ResponseHeaders; } }
         public Texture2D texture
         {
             get
@@ -70,7 +70,6 @@ namespace UnityEngine
         {
             get
             {
-                Wait();
                 if (m_Bundle == null && m_Error == null)
                 {
                     m_Bundle = m_Folder != null ? AssetBundle.FromFolder(m_Folder) : AssetBundle.CreateFromMemoryImmediate(m_Bytes);
@@ -81,9 +80,6 @@ namespace UnityEngine
         }
 
         public void Dispose() { }
-
-        // Called by the frame loop for a coroutine that yields this download.
-        internal void Wait() { try { m_Task.Wait(); } catch (AggregateException) { } }
 
         private void Fetch(byte[] postData, Hashtable headers)
         {
@@ -113,7 +109,8 @@ namespace UnityEngine
                 return;
             }
             string address = ResolveHost(uri.Host);
-            if (address == null) { m_Error = "Couldn't resolve host name"; return; }
+            IPAddress literal;
+            if (address == null) { m_Error = IPAddress.TryParse(uri.Host.Trim('[', ']'), out literal) ? "Couldn't connect to host" : "Couldn't resolve host name"; return; }
             UriBuilder target = new UriBuilder(uri) { Host = address };
             HttpRequestMessage request = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, target.Uri);
             request.Headers.Host = uri.IsDefaultPort ? uri.Host : uri.Host + ":" + uri.Port;
