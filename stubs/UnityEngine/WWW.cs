@@ -111,7 +111,8 @@ namespace UnityEngine
             string address = ResolveHost(uri.Host);
             IPAddress literal;
             if (address == null) { m_Error = IPAddress.TryParse(uri.Host.Trim('[', ']'), out literal) ? "Couldn't connect to host" : "Couldn't resolve host name"; return; }
-            UriBuilder target = new UriBuilder(uri) { Host = address };
+            UriBuilder target = new UriBuilder(uri) { Host = address.Split(':')[0] };
+            if (address.Contains(":") && uri.IsDefaultPort) target.Port = int.Parse(address.Split(':')[1]);
             HttpRequestMessage request = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, target.Uri);
             request.Headers.Host = uri.IsDefaultPort ? uri.Host : uri.Host + ":" + uri.Port;
             if (postData != null)
@@ -147,11 +148,12 @@ namespace UnityEngine
             catch (TaskCanceledException) { m_Error = "Timed out"; }
         }
 
-        // This machine's address for a host name, or null when the host is not this machine.
+        // This machine's address for a host name ("127.0.0.1", or "127.0.0.1:port" when the hosts file gives a port
+        // for a server that can't listen on the URL's own port), or null when the host is not this machine.
         internal static string ResolveHost(string host)
         {
             IPAddress ip;
-            if (IPAddress.TryParse(host.Trim('[', ']'), out ip)) return IPAddress.IsLoopback(ip) ? host : null;
+            if (IPAddress.TryParse(host.Trim('[', ']'), out ip)) return IPAddress.IsLoopback(ip) ? "127.0.0.1" : null;
             if (host.Equals("localhost", StringComparison.OrdinalIgnoreCase)) return "127.0.0.1";
             string hosts = Path.Combine(Application.dataPath, "hosts");
             if (!File.Exists(hosts)) return null;
@@ -159,7 +161,7 @@ namespace UnityEngine
             {
                 string line = raw.Split('#')[0];
                 string[] parts = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-                if (parts.Length < 2 || !IPAddress.TryParse(parts[0], out ip) || !IPAddress.IsLoopback(ip)) continue;
+                if (parts.Length < 2 || !IPAddress.TryParse(parts[0].Split(':')[0], out ip) || !IPAddress.IsLoopback(ip)) continue;
                 for (int i = 1; i < parts.Length; i++)
                     if (parts[i].Equals(host, StringComparison.OrdinalIgnoreCase)) return parts[0];
             }
