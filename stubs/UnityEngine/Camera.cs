@@ -16,6 +16,8 @@ namespace UnityEngine
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
         public RenderTexture targetTexture;
         public float[] layerCullDistances = new float[32];
+        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+        public Matrix4x4 projectionMatrix = Matrix4x4.identity;
         private float m_Aspect = -1f;
 
         public static Camera main
@@ -43,6 +45,7 @@ namespace UnityEngine
             }
         }
 
+        public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
         public float aspect { get { return m_Aspect > 0f ? m_Aspect : (float)pixelWidth / pixelHeight; } set { m_Aspect = value; } }
         public void ResetAspect() { m_Aspect = -1f; }
         public Rect pixelRect

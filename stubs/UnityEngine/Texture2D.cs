@@ -60,6 +60,33 @@ namespace UnityEngine
                 for (int i = 0; i < (int)source.width; i++) SetPixel(destX + i, destY + j, new Color(0f, 0f, 0f, 0f));
         }
 
+        // Packs the textures in rows into this texture (at most maximumAtlasSize wide and high, shrunk to a power of
+        // two that holds them); answers each one's place in UV coordinates.
+        public Rect[] PackTextures(Texture2D[] textures, int padding, int maximumAtlasSize)
+        {
+            int[] xs = new int[textures.Length], ys = new int[textures.Length];
+            int x = 0, y = 0, row = 0, w = 0, h = 0;
+            for (int i = 0; i < textures.Length; i++)
+            {
+                int tw = textures[i].width, th = textures[i].height;
+                if (x > 0 && x + tw > maximumAtlasSize) { x = 0; y += row + padding; row = 0; }
+                xs[i] = x; ys[i] = y;
+                x += tw + padding; row = Math.Max(row, th);
+                w = Math.Max(w, xs[i] + tw); h = Math.Max(h, y + th);
+            }
+            m_Width = Math.Min(maximumAtlasSize, Mathf.NextPowerOfTwo(Math.Max(1, w)));
+            m_Height = Math.Min(maximumAtlasSize, Mathf.NextPowerOfTwo(Math.Max(1, h)));
+            m_Pixels = null;
+            Rect[] rects = new Rect[textures.Length];
+            for (int i = 0; i < textures.Length; i++)
+            {
+                Texture2D t = textures[i];
+                if (t.m_Pixels != null) SetPixels(xs[i], ys[i], Math.Min(t.width, m_Width - xs[i]), Math.Min(t.height, m_Height - ys[i]), t.GetPixels(0, 0, Math.Min(t.width, m_Width - xs[i]), Math.Min(t.height, m_Height - ys[i])));
+                rects[i] = new Rect((float)xs[i] / m_Width, (float)ys[i] / m_Height, (float)t.width / m_Width, (float)t.height / m_Height);
+            }
+            return rects;
+        }
+
         public bool Resize(int width, int height) { m_Width = width; m_Height = height; m_Pixels = null; return true; }
         public bool Resize(int width, int height, TextureFormat format, bool hasMipMap) { m_Format = format; return Resize(width, height); }
 

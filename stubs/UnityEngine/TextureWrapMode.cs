@@ -1,0 +1,5 @@
+// Stand-in for the Unity engine (the host): TextureWrapMode.
+namespace UnityEngine
+{
+    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
+}
