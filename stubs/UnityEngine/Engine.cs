@@ -18,7 +18,7 @@ namespace UnityEngine
         internal static readonly List<InvokeEntry> Invokes = new List<InvokeEntry>();
         private static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
         private static readonly HashSet<GameObject> s_Kept = new HashSet<GameObject>(ReferenceEqualityComparer.Instance);
-        private static readonly Dictionary<string, MethodInfo[]> s_Methods = new Dictionary<string, MethodInfo[]>();
+        private static readonly Dictionary<(Type, string), MethodInfo[]> s_Methods = new Dictionary<(Type, string), MethodInfo[]>();
         private static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
         private static object s_PendingLevel;
         private static bool s_PendingAdditive;
@@ -112,7 +112,7 @@ namespace UnityEngine
 
         private static MethodInfo[] Methods(Type type, string name)
         {
-            string key = type.AssemblyQualifiedName + ":" + name;
+            (Type, string) key = (type, name);
             MethodInfo[] found;
             if (s_Methods.TryGetValue(key, out found)) return found;
             List<MethodInfo> list = new List<MethodInfo>();

@@ -10,9 +10,10 @@ using Xunit;
 // The engine stand-in is one static world: tests take turns.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class EngineTests
+public class EngineTests : IDisposable
 {
     public EngineTests() { Engine.Reset(); }
+    public void Dispose() { Engine.Reset(); }
 
     [Fact]
     public void ScreenshotKeyWritesNumberedBlankPngsAndANewRunGoesOnFromTheLast()
