@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (the host): CameraClearFlags.
+// Stand-in for the Unity engine (the host): CameraClearFlags, keeping the values that are set and simulating nothing.
 namespace UnityEngine
 {
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }

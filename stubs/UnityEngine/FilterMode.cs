@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (the host): FilterMode.
+// Stand-in for the Unity engine (the host): FilterMode, keeping the values that are set and simulating nothing.
 namespace UnityEngine
 {
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+    public enum FilterMode { Point, Bilinear, Trilinear }
 }

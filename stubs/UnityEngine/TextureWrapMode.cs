@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (the host): TextureWrapMode.
+// Stand-in for the Unity engine (the host): TextureWrapMode, keeping the values that are set and simulating nothing.
 namespace UnityEngine
 {
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
+    public enum TextureWrapMode { Repeat, Clamp }
 }
