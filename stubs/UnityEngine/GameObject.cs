@@ -44,7 +44,8 @@ namespace UnityEngine
                 return !m_Destroyed;
             }
         }
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+        // The object's own flag, as the old engine kept it; whether it runs is activeInHierarchy.
+        public bool active { get { return m_ActiveSelf; } set { SetActive(value); } }
 
         public void SetActive(bool value)
         {
