@@ -2,7 +2,7 @@ using UnityEngine;
 
 [System.Serializable]
 [ExecuteInEditMode]
-public class StartupGUIJs : MonoBehaviour
+public partial class StartupGUIJs : MonoBehaviour
 {
     public GUISkin gSkin;
     public Texture2D backdrop;
@@ -15,6 +15,7 @@ public class StartupGUIJs : MonoBehaviour
 
     public void OnGUI()
     {
+        if(isInGame) return;
         if(gSkin) GUI.skin = gSkin; else Debug.Log("StartMenuGUI: GUI Skin object missing!"); 
         GUIStyle myStyle = new GUIStyle();
         myStyle.normal.background = backdrop;

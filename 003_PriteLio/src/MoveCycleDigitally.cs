@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using CsLogger;
 
 /// <summary>
 /// Control class for a given cycle, either networked, user, or AI-playered

@@ -31,7 +31,7 @@ public class Patcher : MonoBehaviour
 	/// </summary>
 	public IEnumerator Go (string appFolder)
     {
-		PatchFilesDirs patchFileDirs = new PatchFilesDirs(appFolder, Application.dataPath + Path.DirectorySeparatorChar + Patcher.patchFolder);
+		PatchFilesDirs patchFileDirs = new PatchFilesDirs(appFolder, Application.dataPath + Path.DirectorySeparatorChar + Patcher.patchFolder, "");
 		patchFileDirs.subDir = "StreamingAssets";
 		yield return StartCoroutine("PatchFiles", patchFileDirs);
 		patchFileDirs.subDir = "Texture2D";

@@ -1,0 +1,85 @@
+// Stand-in for the Unity engine (the host): Event. OnGUI sees a Repaint event unless the loop sets
+// another (e.g. Event.KeyboardEvent for a key pressed this frame); an event set lasts for its frame.
+using System;
+
+namespace UnityEngine
+{
+    public sealed class Event
+    {
+        static Event s_Current;
+        static int s_Frame = -1;
+
+        public EventType type, rawType;
+        public KeyCode keyCode;
+        public char character;
+        public Vector2 mousePosition, delta;
+        public int button, clickCount;
+        public EventModifiers modifiers;
+        public string commandName = "";
+
+        public Event() { }
+        public Event(Event other)
+        {
+            type = other.type; rawType = other.rawType; keyCode = other.keyCode; character = other.character;
+            mousePosition = other.mousePosition; delta = other.delta; button = other.button; clickCount = other.clickCount;
+            modifiers = other.modifiers; commandName = other.commandName;
+        }
+
+        public static Event current
+        {
+            get
+            {
+                if (s_Current == null || s_Frame != Time.frameCount) { s_Current = new Event { type = EventType.Repaint, rawType = EventType.Repaint }; s_Frame = Time.frameCount; }
+                return s_Current;
+            }
+            set { s_Current = value; s_Frame = Time.frameCount; }
+        }
+
+        public bool shift { get { return Has(EventModifiers.Shift); } set { Set(EventModifiers.Shift, value); } }
+        public bool control { get { return Has(EventModifiers.Control); } set { Set(EventModifiers.Control, value); } }
+        public bool alt { get { return Has(EventModifiers.Alt); } set { Set(EventModifiers.Alt, value); } }
+        public bool command { get { return Has(EventModifiers.Command); } set { Set(EventModifiers.Command, value); } }
+        public bool capsLock { get { return Has(EventModifiers.CapsLock); } set { Set(EventModifiers.CapsLock, value); } }
+        public bool numeric { get { return Has(EventModifiers.Numeric); } set { Set(EventModifiers.Numeric, value); } }
+        public bool functionKey { get { return Has(EventModifiers.FunctionKey); } }
+        bool Has(EventModifiers m) { return (modifiers & m) != 0; }
+        void Set(EventModifiers m, bool on) { modifiers = on ? modifiers | m : modifiers & ~m; }
+
+        public bool isKey { get { return type == EventType.KeyDown || type == EventType.KeyUp; } }
+        public bool isMouse { get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseMove || type == EventType.MouseDrag; } }
+
+        public void Use() { type = EventType.Used; }
+        public EventType GetTypeForControl(int controlID) { return type; }
+
+        // A key-down event for a key named as KeyCode names it ("Return", "A", "F1"), or a single character;
+        // a leading &, ^, % or # holds Alt, Control, Command or Shift, as the engine's own form.
+        public static Event KeyboardEvent(string key)
+        {
+            Event e = new Event { type = EventType.KeyDown, rawType = EventType.KeyDown };
+            int i = 0;
+            for (; i < key.Length - 1; i++)
+            {
+                char c = key[i];
+                if (c == '&') e.alt = true; else if (c == '^') e.control = true; else if (c == '%') e.command = true; else if (c == '#') e.shift = true; else break;
+            }
+            string name = key.Substring(i);
+            KeyCode code;
+            if (name.Length == 1)
+            {
+                e.character = name[0];
+                if (char.IsDigit(name[0])) e.keyCode = (KeyCode)Enum.Parse(typeof(KeyCode), "Alpha" + name);
+                else if (Enum.TryParse(name, true, out code)) e.keyCode = code;
+            }
+            else if (Enum.TryParse(name, true, out code))
+            {
+                e.keyCode = code;
+                if (code == KeyCode.Return || code == KeyCode.KeypadEnter) e.character = '\n';
+                else if (code == KeyCode.Space) e.character = ' ';
+                else if (code == KeyCode.Tab) e.character = '\t';
+            }
+            return e;
+        }
+
+        public override string ToString() { return "Event:" + type; }
+    }
+}

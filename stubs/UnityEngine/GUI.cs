@@ -1,0 +1,215 @@
+// Stand-in for the Unity engine (the host): GUI. Nothing is rendered: every text drawn is recorded
+// (Host.Drew), a clickable control answers the user's click on its text, image name or tooltip
+// (Host.TakeClick), and a text field takes the user's typed text (Host.TakeText).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class GUI
+    {
+        public delegate void WindowFunction(int id);
+
+        static GUISkin s_Skin, s_DefaultSkin;
+        public static GUISkin skin
+        {
+            get { return s_Skin ?? (s_Skin = s_DefaultSkin ?? (s_DefaultSkin = new GUISkin { name = "GameSkin" })); }
+            set { s_Skin = value; }
+        }
+        public static Color color = Color.white, backgroundColor = Color.white, contentColor = Color.white;
+        public static bool enabled = true;
+        public static bool changed;
+        public static int depth;
+        public static Matrix4x4 matrix = Matrix4x4.identity;
+        public static string tooltip = "";
+
+        static string s_NextControlName, s_FocusedControl = "";
+        static int s_FocusedWindow = -1;
+
+        // The origins of the groups, scroll views, areas and windows open this frame.
+        static readonly Stack<Vector2> s_Clips = new Stack<Vector2>();
+        static int s_ClipFrame = -1;
+        static Stack<Vector2> Clips
+        {
+            get { if (s_ClipFrame != Time.frameCount) { s_Clips.Clear(); s_ClipFrame = Time.frameCount; } return s_Clips; }
+        }
+        internal static Vector2 ClipOffset { get { return Clips.Count > 0 ? Clips.Peek() : Vector2.zero; } }
+        internal static void PushClip(Vector2 origin) { Clips.Push(ClipOffset + origin); }
+        internal static void PopClip() { if (Clips.Count > 0) Clips.Pop(); }
+
+        // A text is recorded once a frame, in its Repaint pass.
+        internal static void Record(string text)
+        {
+            if (Event.current.type == EventType.Repaint) Host.Drew(text);
+        }
+
+        internal static bool Clicked(GUIContent content)
+        {
+            TakeControlName();
+            if (!enabled || !Host.TakeClick(content.Labels())) return false;
+            changed = true;
+            return true;
+        }
+
+        static string TakeControlName() { string n = s_NextControlName; s_NextControlName = null; return n; }
+
+        static GUIContent C(string t) { return new GUIContent(t); }
+        static GUIContent C(Texture i) { return new GUIContent(i); }
+
+        public static void Label(Rect position, string text) { Label(position, C(text), skin.label); }
+        public static void Label(Rect position, Texture image) { Label(position, C(image), skin.label); }
+        public static void Label(Rect position, GUIContent content) { Label(position, content, skin.label); }
+        public static void Label(Rect position, string text, GUIStyle style) { Label(position, C(text), style); }
+        public static void Label(Rect position, Texture image, GUIStyle style) { Label(position, C(image), style); }
+        public static void Label(Rect position, GUIContent content, GUIStyle style) { Record(content.text); }
+
+        public static void Box(Rect position, string text) { Box(position, C(text), skin.box); }
+        public static void Box(Rect position, Texture image) { Box(position, C(image), skin.box); }
+        public static void Box(Rect position, GUIContent content) { Box(position, content, skin.box); }
+        public static void Box(Rect position, string text, GUIStyle style) { Box(position, C(text), style); }
+        public static void Box(Rect position, Texture image, GUIStyle style) { Box(position, C(image), style); }
+        public static void Box(Rect position, GUIContent content, GUIStyle style) { Record(content.text); }
+
+        public static bool Button(Rect position, string text) { return Button(position, C(text), skin.button); }
+        public static bool Button(Rect position, Texture image) { return Button(position, C(image), skin.button); }
+        public static bool Button(Rect position, GUIContent content) { return Button(position, content, skin.button); }
+        public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, C(text), style); }
+        public static bool Button(Rect position, Texture image, GUIStyle style) { return Button(position, C(image), style); }
+        public static bool Button(Rect position, GUIContent content, GUIStyle style) { Record(content.text); return Clicked(content); }
+
+        public static bool RepeatButton(Rect position, string text) { return Button(position, C(text), skin.button); }
+        public static bool RepeatButton(Rect position, Texture image) { return Button(position, C(image), skin.button); }
+        public static bool RepeatButton(Rect position, GUIContent content) { return Button(position, content, skin.button); }
+        public static bool RepeatButton(Rect position, string text, GUIStyle style) { return Button(position, C(text), style); }
+        public static bool RepeatButton(Rect position, Texture image, GUIStyle style) { return Button(position, C(image), style); }
+        public static bool RepeatButton(Rect position, GUIContent content, GUIStyle style) { return Button(position, content, style); }
+
+        public static string TextField(Rect position, string text) { return DoTextField(text, -1, skin.textField, '\0'); }
+        public static string TextField(Rect position, string text, int maxLength) { return DoTextField(text, maxLength, skin.textField, '\0'); }
+        public static string TextField(Rect position, string text, GUIStyle style) { return DoTextField(text, -1, style, '\0'); }
+        public static string TextField(Rect position, string text, int maxLength, GUIStyle style) { return DoTextField(text, maxLength, style, '\0'); }
+        public static string PasswordField(Rect position, string password, char maskChar) { return DoTextField(password, -1, skin.textField, maskChar); }
+        public static string PasswordField(Rect position, string password, char maskChar, int maxLength) { return DoTextField(password, maxLength, skin.textField, maskChar); }
+        public static string PasswordField(Rect position, string password, char maskChar, GUIStyle style) { return DoTextField(password, -1, style, maskChar); }
+        public static string PasswordField(Rect position, string password, char maskChar, int maxLength, GUIStyle style) { return DoTextField(password, maxLength, style, maskChar); }
+        public static string TextArea(Rect position, string text) { return DoTextField(text, -1, skin.textArea, '\0'); }
+        public static string TextArea(Rect position, string text, int maxLength) { return DoTextField(text, maxLength, skin.textArea, '\0'); }
+        public static string TextArea(Rect position, string text, GUIStyle style) { return DoTextField(text, -1, style, '\0'); }
+        public static string TextArea(Rect position, string text, int maxLength, GUIStyle style) { return DoTextField(text, maxLength, style, '\0'); }
+
+        // A field takes the next typed text (and the focus); a password field records its mask only.
+        static string DoTextField(string text, int maxLength, GUIStyle style, char maskChar)
+        {
+            string name = TakeControlName();
+            string result = text ?? "";
+            if (enabled && Host.TypedTexts.Count > 0)
+            {
+                result = Host.TakeText(result);
+                if (maxLength >= 0 && result.Length > maxLength) result = result.Substring(0, maxLength);
+                if (name != null) s_FocusedControl = name;
+                if (result != text) changed = true;
+            }
+            Record(maskChar != '\0' ? new string(maskChar, result.Length) : result);
+            return result;
+        }
+
+        public static bool Toggle(Rect position, bool value, string text) { return Toggle(position, value, C(text), skin.toggle); }
+        public static bool Toggle(Rect position, bool value, Texture image) { return Toggle(position, value, C(image), skin.toggle); }
+        public static bool Toggle(Rect position, bool value, GUIContent content) { return Toggle(position, value, content, skin.toggle); }
+        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Toggle(position, value, C(text), style); }
+        public static bool Toggle(Rect position, bool value, Texture image, GUIStyle style) { return Toggle(position, value, C(image), style); }
+        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { Record(content.text); return Clicked(content) ? !value : value; }
+
+        static GUIContent[] Cs(string[] texts) { GUIContent[] r = new GUIContent[texts.Length]; for (int i = 0; i < r.Length; i++) r[i] = C(texts[i]); return r; }
+        static GUIContent[] Cs(Texture[] images) { GUIContent[] r = new GUIContent[images.Length]; for (int i = 0; i < r.Length; i++) r[i] = C(images[i]); return r; }
+
+        public static int Toolbar(Rect position, int selected, string[] texts) { return DoGrid(selected, Cs(texts)); }
+        public static int Toolbar(Rect position, int selected, Texture[] images) { return DoGrid(selected, Cs(images)); }
+        public static int Toolbar(Rect position, int selected, GUIContent[] content) { return DoGrid(selected, content); }
+        public static int Toolbar(Rect position, int selected, string[] texts, GUIStyle style) { return DoGrid(selected, Cs(texts)); }
+        public static int Toolbar(Rect position, int selected, Texture[] images, GUIStyle style) { return DoGrid(selected, Cs(images)); }
+        public static int Toolbar(Rect position, int selected, GUIContent[] content, GUIStyle style) { return DoGrid(selected, content); }
+        public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount) { return DoGrid(selected, Cs(texts)); }
+        public static int SelectionGrid(Rect position, int selected, Texture[] images, int xCount) { return DoGrid(selected, Cs(images)); }
+        public static int SelectionGrid(Rect position, int selected, GUIContent[] content, int xCount) { return DoGrid(selected, content); }
+        public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount, GUIStyle style) { return DoGrid(selected, Cs(texts)); }
+        public static int SelectionGrid(Rect position, int selected, Texture[] images, int xCount, GUIStyle style) { return DoGrid(selected, Cs(images)); }
+        public static int SelectionGrid(Rect position, int selected, GUIContent[] content, int xCount, GUIStyle style) { return DoGrid(selected, content); }
+
+        // The clicked cell's index, else the one selected.
+        static int DoGrid(int selected, GUIContent[] contents)
+        {
+            TakeControlName();
+            foreach (GUIContent c in contents) Record(c.text);
+            if (!enabled) return selected;
+            for (int i = 0; i < contents.Length; i++)
+                if (Host.TakeClick(contents[i].Labels())) { if (i != selected) changed = true; return i; }
+            return selected;
+        }
+
+        static float Clamp(float value, float a, float b) { return a < b ? Mathf.Clamp(value, a, b) : Mathf.Clamp(value, b, a); }
+        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { TakeControlName(); return Clamp(value, leftValue, rightValue); }
+        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb) { TakeControlName(); return Clamp(value, leftValue, rightValue); }
+        public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) { TakeControlName(); return Clamp(value, topValue, bottomValue); }
+        public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue, GUIStyle slider, GUIStyle thumb) { TakeControlName(); return Clamp(value, topValue, bottomValue); }
+        static float Scrollbar(float value, float size, float a, float b) { TakeControlName(); return a < b ? Mathf.Clamp(value, a, Mathf.Max(a, b - size)) : Mathf.Clamp(value, Mathf.Min(a, b + size), a); }
+        public static float HorizontalScrollbar(Rect position, float value, float size, float leftValue, float rightValue) { return Scrollbar(value, size, leftValue, rightValue); }
+        public static float HorizontalScrollbar(Rect position, float value, float size, float leftValue, float rightValue, GUIStyle style) { return Scrollbar(value, size, leftValue, rightValue); }
+        public static float VerticalScrollbar(Rect position, float value, float size, float topValue, float bottomValue) { return Scrollbar(value, size, topValue, bottomValue); }
+        public static float VerticalScrollbar(Rect position, float value, float size, float topValue, float bottomValue, GUIStyle style) { return Scrollbar(value, size, topValue, bottomValue); }
+
+        public static void DrawTexture(Rect position, Texture image) { }
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect) { }
+        public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords) { }
+        public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords, bool alphaBlend) { }
+
+        public static void BeginGroup(Rect position) { BeginGroup(position, GUIContent.none, GUIStyle.none); }
+        public static void BeginGroup(Rect position, string text) { BeginGroup(position, C(text), GUIStyle.none); }
+        public static void BeginGroup(Rect position, Texture image) { BeginGroup(position, C(image), GUIStyle.none); }
+        public static void BeginGroup(Rect position, GUIContent content) { BeginGroup(position, content, GUIStyle.none); }
+        public static void BeginGroup(Rect position, GUIStyle style) { BeginGroup(position, GUIContent.none, style); }
+        public static void BeginGroup(Rect position, string text, GUIStyle style) { BeginGroup(position, C(text), style); }
+        public static void BeginGroup(Rect position, Texture image, GUIStyle style) { BeginGroup(position, C(image), style); }
+        public static void BeginGroup(Rect position, GUIContent content, GUIStyle style) { Record(content.text); PushClip(position.position); }
+        public static void EndGroup() { PopClip(); }
+
+        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { PushClip(position.position - scrollPosition); return scrollPosition; }
+        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) { return BeginScrollView(position, scrollPosition, viewRect); }
+        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar) { return BeginScrollView(position, scrollPosition, viewRect); }
+        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar) { return BeginScrollView(position, scrollPosition, viewRect); }
+        public static void EndScrollView() { PopClip(); }
+        public static void EndScrollView(bool handleScrollWheel) { PopClip(); }
+        public static void ScrollTo(Rect position) { }
+
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { return Window(id, clientRect, func, C(text), skin.window); }
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, Texture image) { return Window(id, clientRect, func, C(image), skin.window); }
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content) { return Window(id, clientRect, func, content, skin.window); }
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style) { return Window(id, clientRect, func, C(text), style); }
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, Texture image, GUIStyle style) { return Window(id, clientRect, func, C(image), style); }
+        // The title is recorded and the window's function draws its contents at once.
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content, GUIStyle style)
+        {
+            Record(content.text);
+            PushClip(clientRect.position);
+            GUILayoutUtility.BeginWindow();
+            try { if (func != null) func(id); }
+            finally { GUILayoutUtility.EndWindow(); PopClip(); }
+            return clientRect;
+        }
+        public static Rect ModalWindow(int id, Rect clientRect, WindowFunction func, string text) { return Window(id, clientRect, func, C(text), skin.window); }
+        public static Rect ModalWindow(int id, Rect clientRect, WindowFunction func, GUIContent content) { return Window(id, clientRect, func, content, skin.window); }
+        public static Rect ModalWindow(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style) { return Window(id, clientRect, func, C(text), style); }
+        public static Rect ModalWindow(int id, Rect clientRect, WindowFunction func, GUIContent content, GUIStyle style) { return Window(id, clientRect, func, content, style); }
+        public static void DragWindow() { }
+        public static void DragWindow(Rect position) { }
+        public static void FocusWindow(int windowID) { s_FocusedWindow = windowID; }
+        public static void UnfocusWindow() { s_FocusedWindow = -1; }
+        public static void BringWindowToFront(int windowID) { }
+        public static void BringWindowToBack(int windowID) { }
+
+        public static void SetNextControlName(string name) { s_NextControlName = name; }
+        public static string GetNameOfFocusedControl() { return s_FocusedControl; }
+        public static void FocusControl(string name) { s_FocusedControl = name ?? ""; }
+    }
+}
