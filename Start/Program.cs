@@ -1,5 +1,6 @@
 // The start: does the first scene's part and the player's, then runs the engine stand-in's frame loop.
-// `Start` builds the client's scene; `Start SCRIPT` builds a one-script scene (a main camera with that script).
+// `Start` builds the client's scene; `Start SCRIPT` builds a one-script scene (a main camera with that script);
+// `Start Wizard [FOLDER]` the patch wizard's, in FOLDER or else a new folder with the old version installed.
 // Input lines from standard input: type TEXT, click LABEL, key NAME, frames N, show.
 using System;
 using System.IO;
@@ -14,7 +15,9 @@ public static class Program
     {
         if (args.Length > 0)
         {
-            if (ScriptScene(args[0]) == null) return 1;
+            GameObject camera = ScriptScene(args[0]);
+            if (camera == null) return 1;
+            if (args[0] == "Wizard") WizardScene.Build(camera, args.Length > 1 ? args[1] : null);
         }
         else ClientScene.Build();
         Run(Console.In, Console.Out);

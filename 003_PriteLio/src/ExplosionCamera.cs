@@ -2,7 +2,7 @@ using UnityEngine;
 
 [RequireComponent(typeof(MotionBlur))]
 [RequireComponent(typeof(GlowEffect))]
-public class ExplosionCamera : MonoBehaviour {
+public partial class ExplosionCamera : MonoBehaviour {
 	// parameters for your own explosion
 	public float ownExplosionDamping;
 	public float ownExplosionGlowTintDamping;

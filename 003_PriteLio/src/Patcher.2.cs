@@ -27,7 +27,7 @@ public class Patcher : MonoBehaviour
 	
 	/// <summary>
 	/// Patches the three top-level subfolders in order; each one is skipped once the status holds
-	/// Error, so a failure stops the rest.
+	/// Error, so a failure stops the rest. With no failure the status ends in Success.
 	/// </summary>
 	public IEnumerator Go (string appFolder)
     {
@@ -38,6 +38,10 @@ public class Patcher : MonoBehaviour
 		yield return StartCoroutine("PatchFiles", patchFileDirs);
 		patchFileDirs.subDir = "Mesh";
 		yield return StartCoroutine("PatchFiles", patchFileDirs);
+		if (status.State != ProcessState.Error)
+        {
+			status.SetStatus(ProcessState.Success, "Patching complete");
+		}
 	}
 
 	IEnumerator PatchFiles (PatchFilesDirs dirs)

@@ -38,7 +38,8 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         public static bool isEditor { get { return false; } }
         public static bool isWebPlayer { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        // The player's platform; a start whose scene was made for another platform's player sets it.
+        public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
         public static string srcValue { get { return ""; } }
         public static string absoluteURL { get { return "file://" + dataPath + "/"; } }
         public static bool runInBackground { get; set; }

@@ -59,6 +59,7 @@ namespace UnityEngine
             StepCoroutines(false);
             RunInvokes();
             SendAll("LateUpdate");
+            GUIText.DrawAll();
             SendAll("OnGUI");
             Host.EndFrameRecord();
             StepCoroutines(true);
@@ -81,6 +82,7 @@ namespace UnityEngine
             {
                 if (!Runs(b) || Methods(b.GetType(), message).Length == 0) continue;
                 EnsureStarted(b);
+                if (message == "OnGUI") GUI.BeginOnGUI();
                 if (Runs(b)) Call(b, message, null);
             }
         }

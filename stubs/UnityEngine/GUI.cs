@@ -36,6 +36,18 @@ namespace UnityEngine
         internal static void PushClip(Vector2 origin) { Clips.Push(ClipOffset + origin); }
         internal static void PopClip() { if (Clips.Count > 0) Clips.Pop(); }
 
+        // Each script's OnGUI starts from the default state, as in the engine.
+        internal static void BeginOnGUI()
+        {
+            s_Skin = null;
+            color = backgroundColor = contentColor = Color.white;
+            enabled = true;
+            changed = false;
+            matrix = Matrix4x4.identity;
+            Clips.Clear();
+            GUILayoutUtility.BeginOnGUI();
+        }
+
         // A text is recorded once a frame, in its Repaint pass.
         internal static void Record(string text)
         {

@@ -69,6 +69,8 @@ namespace UnityEngine
             Place(new Vector2(g.fixedWidth >= 0 ? g.fixedWidth : g.size.x, g.fixedHeight >= 0 ? g.fixedHeight : g.size.y));
         }
 
+        internal static void BeginOnGUI() { if (Current != null) s_Groups.Clear(); }
+
         // An area, a window or a scroll view starts a layout of its own at its own origin.
         internal static void BeginWindow() { if (Current != null) s_Groups.Push(new Group()); }
         internal static void EndWindow() { if (Current != null && s_Groups.Count > 1) s_Groups.Pop(); }

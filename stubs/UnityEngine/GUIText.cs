@@ -11,5 +11,15 @@ namespace UnityEngine
         public TextAlignment alignment;
         public Vector2 pixelOffset;
         public Color color = Color.white;
+
+        // The texts of the live, enabled GUITexts are drawn each frame, before OnGUI.
+        internal static void DrawAll()
+        {
+            foreach (Object o in FindObjectsOfType(typeof(GUIText)))
+            {
+                GUIText t = (GUIText)o;
+                if (t.enabled) GUI.Record(t.text);
+            }
+        }
     }
 }

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// The camera's glow image effect: a tinted bloom of the picture. The values are set by the
+/// scripts that drive it; drawing it is the renderer's part.
+/// </summary>
+[RequireComponent(typeof(Camera))]
+public class GlowEffect : MonoBehaviour {
+	public float glowIntensity = 1.5f;
+	public float blurSpread = 0.7f;
+	public Color glowTint = new Color(1, 1, 1, 0);
+}
