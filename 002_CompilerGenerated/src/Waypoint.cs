@@ -9,6 +9,9 @@ public class Waypoint : MonoBehaviour {
     public static bool showWaypoints = false;
 
     public List<Waypoint> connected = new List<Waypoint>();
+    // EP triggers (ropes, platforms) walk a chain: next is the following waypoint, point its position.
+    public Waypoint next;
+    public Vector3 point { get { return transform.position; } }
 
     public float size = 0;
     int layerMask = 1 << 8;

@@ -34,7 +34,11 @@ public partial class ActorSkinCombiner : MonoBehaviour {
 	/// <summary>
 	/// Max must stay last, because it sizes every attach array.
 	/// </summary>
-	public enum AttachName { Hat, Glasses, LeftPistol, RightPistol, Back, Zipline, FaceEx1, FaceEx2, HatEx, Max}; // add Max!!
+	public enum AttachName { Hat, Glasses, LeftPistol, RightPistol, Back, Zipline, FaceEx1, FaceEx2, HatEx, Max, // add Max!!
+		// Other names the callers use for the same slots.
+		Backpack = Back, Wings = Back, Board = Zipline, RIDE_ITEM = Zipline, AS_RETURN_FROM_SLOPE = Zipline,
+		Weapon = RightPistol, gun = RightPistol, turretGun = RightPistol, AS_WEAPON = RightPistol, ATTACH_NAME_HAND_R = RightPistol,
+		LeftHand = LeftPistol, ImpactAccessory = FaceEx1, StaticPartClone2 = FaceEx2 };
 	public GameObject[] clothes;
 	public Texture[] primaryTextures;
 	public Texture eyeOverlayTexture;

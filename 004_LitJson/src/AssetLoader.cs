@@ -446,7 +446,16 @@ public class AssetLoader : MonoBehaviour
 		PaidZone,
 		PaidZoneComplete,
 		
-		NumberOfModes
+		NumberOfModes,
+
+		// Names the callers wait on: the bundle groups they stand for.
+		PhysicalBundle = CharacterCreation,
+		Asset = CharacterCreation,
+		AssetBundles = CharacterCreation,
+		Full = CharacterSelection,
+		LOAD_CHARACTER = CharacterSelection,
+		FreezoneScene = FreeZone,
+		Overlay = FreeZone
 	}
 
     public enum eStep

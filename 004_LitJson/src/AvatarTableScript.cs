@@ -56,7 +56,10 @@ public class AvatarTableScript : BaseTableObject
     {
 		Status,
 		Grow,
-        Max
+        Max,
+		// Names the callers use for the grow table.
+		AvatarGrow = Grow,
+		REQBLOB_NANO_CREATE = Grow
     }
 
     public AvatarElement[] m_pAvatarData;

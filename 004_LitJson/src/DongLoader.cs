@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using zHUD;
 
 /// <summary>
 /// Loads Dongs
@@ -44,6 +43,16 @@ public class DongLoader : MonoBehaviour
 	public static void GabageCollect(){
 		ms_Singleton.StartCoroutine(ms_Singleton.PerformGarbageCollect2());
 	}
+	/// <summary>
+	/// Repair state that GameFrame's update drives: a dong that cannot be loaded counts an attempt
+	/// and asks for a repair; setting Mode (1 loaded normally, 0 repair failed) ends the cycle.
+	/// </summary>
+	public static int Attempts = 0;
+	public static float RepairTime = 0;
+	static bool ms_RepairPending = false;
+	static int ms_Mode = 1;
+	public static int Mode { get { return ms_Mode; } set { ms_Mode = value; ms_RepairPending = false; Attempts = 0; } }
+	public static bool ShouldRepair() { return ms_RepairPending; }
     public static bool IsLoading { get { return ms_IsLoading; } }
     public static bool IsUnloading { get { return m_IsUnloading != 0; } }
 
@@ -480,7 +489,7 @@ public class DongLoader : MonoBehaviour
 			}
 		}else{
 			if(Application.CanStreamedLevelBeLoaded(GetPrefix(x,y)) == false)
-			{Debug.LogError("Can't load " + GetPrefix(x,y));return false;}
+			{Debug.LogError("Can't load " + GetPrefix(x,y));Attempts++;ms_RepairPending=true;return false;}
 		}
 		
 		//Preload dong asynchronous

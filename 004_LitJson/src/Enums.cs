@@ -6,19 +6,41 @@ using UnityEngine;
 public enum eCombine
 {
 	eNone = 0,
-	eUse = 1
+	eUse = 1,
+	// Other names the callers use for the same switch.
+	eCombine_on = eUse,
+	On = eUse,
+	ON = eUse,
+	eC_COMBINE = eUse,
+	KOREA = eUse,
+	KOR = eUse,
+	ko = eUse,
+	ACTIVE = eUse,
+	Use = eUse,
+	USE = eUse,
+	enable = eUse,
+	Enable = eUse,
+	ENABLE = eUse,
+	Enabled = eUse,
+	ZZ = eUse,
+	toggle = eUse,
+	HERO = eUse
 }
 
 public enum eSpecRamp
 {
 	eNone = 0,
-	eUse = 1
+	eUse = 1,
+	// A regional ramp that neither region preset picks.
+	German = 2
 }
 
 public enum eUserSkill
 {
 	eNone = 0,
-	eUse = 1
+	eUse = 1,
+	// Other names the callers use for the same switch.
+	Normal = eUse
 }
 
 /// <summary>
@@ -33,25 +55,36 @@ public enum eColorMax
 public enum eAttendanceEvent
 {
 	eNone = 0,
-	eUse = 1
+	eUse = 1,
+	// Other names the callers use for the same switch.
+	ACTIVATED = eUse
 }
 
 public enum eNewInv
 {
 	eNone = 0,
-	eUse = 1
+	eUse = 1,
+	// Other names the callers use for the same switch.
+	enable = eUse,
+	NEWINV_ON = eUse,
+	NEWINV_OFF = eNone
 }
 
 public enum eClimb
 {
 	eNone = 0,
-	eUse = 1
+	eUse = 1,
+	// Other names the callers use for the same switch.
+	Normal = eUse
 }
 
 public enum eQuickSlot
 {
 	eNone = 0,
-	eQuick = 1
+	eQuick = 1,
+	// Other names the callers use for the same switch.
+	On = eQuick,
+	Normal = eQuick
 }
 
 /// <summary>
@@ -61,25 +94,53 @@ public enum eLocal
 {
 	US = 0,
 	LocalMax = 1,
-	KOREA = 2
+	KOREA = 2,
+	// Other names the callers use for the same switch.
+	usLocal = US,
+	us = US,
+	eUs = US,
+	USA = US,
+	UnitedState = US,
+	ENG = US,
+	ENGLISH = US,
+	GLOBAL = US,
+	Default = US,
+	KOREAN = KOREA,
+	// Regions that neither preset sets up.
+	CN = 3,
+	THAI = 4,
+	eLangType_Net_North = 5,
+	eLangType_Net_JP_Jpn = 6,
+	SELECT = 7,
+	ALL = 8
 }
 
 public enum ePlayerInspect
 {
 	eNone = 0,
-	eUse = 1
+	eUse = 1,
+	// Other names the callers use for the same switch.
+	TYPE_NORMAL = eUse,
+	Enabled = eUse,
+	Everyone = eUse
 }
 
 public enum eRanking
 {
 	eNone = 0,
-	eUse = 1
+	eUse = 1,
+	// Other names the callers use for the same switch.
+	ACTIVATED = eUse
 }
 
 public enum eItemCollection
 {
 	eNone = 0,
-	eUse = 1
+	eUse = 1,
+	// Other names the callers use for the same switch.
+	ItemCollection_ON = eUse,
+	CHECKSHOW = eUse,
+	ACTIVATED = eUse
 }
 
 public enum ePVP
@@ -91,37 +152,65 @@ public enum ePVP
 public enum eSideJump
 {
 	eNone = 0,
-	eUse = 1
+	eUse = 1,
+	// Other names the callers use for the same switch.
+	Normal = eUse
 }
 
 public enum eUseCashItem
 {
 	eNone = 0,
-	eUse = 1
+	eUse = 1,
+	// Other names the callers use for the same switch.
+	On = eUse,
+	Use = eUse,
+	KRUBER = eUse
 }
 
 public enum eBankHalf
 {
 	eBankHalfOff = 0,
-	eBankHalfOn = 1
+	eBankHalfOn = 1,
+	// Other names the callers use for the same switch.
+	USE = eBankHalfOn
 }
 
 public enum eKorEnchant
 {
 	eNone = 0,
-	eUse = 1
+	eUse = 1,
+	// Other names the callers use for the same switch.
+	On = eUse,
+	ON = eUse,
+	KOREAN = eUse,
+	KOR = eUse,
+	ko = eUse,
+	ACTIVE = eUse,
+	Use = eUse,
+	USE = eUse,
+	enable = eUse,
+	Enable = eUse,
+	Enabled = eUse
 }
 
 public enum eMacroChat
 {
 	eNone = 0,
-	eUse = 1
+	eUse = 1,
+	// Other names the callers use for the same switch.
+	WitchCraft = eUse,
+	attack = eUse,
+	ENABLE = eUse
 }
 
 public enum eExpBar
 {
 	eCircleType = 0,
-	eBarType = 1
+	eBarType = 1,
+	// Other names the callers use for the same switch.
+	EXPBAR_TYPE_SHOW = eBarType,
+	Type1 = eBarType,
+	Flag = eBarType
 }
 
 public enum eDisplayNameOption
@@ -133,19 +222,25 @@ public enum eDisplayNameOption
 public enum eDeathPenalty
 {
 	eNone = 0,
-	eUse = 1
+	eUse = 1,
+	// Other names the callers use for the same switch.
+	DISABLE = eNone
 }
 
 public enum eMonsterCard
 {
 	eNone = 0,
-	eUse = 1
+	eUse = 1,
+	// Other names the callers use for the same switch.
+	enable = eUse
 }
 
 public enum eSkillTarget
 {
 	eNone = 0,
-	eView = 1
+	eView = 1,
+	// Other names the callers use for the same switch.
+	On = eView
 }
 
 public enum eWpnOverheat
@@ -155,7 +250,12 @@ public enum eWpnOverheat
     /// <summary>
     /// A third state alongside plain use.
     /// </summary>
-    eUseOriginal = 2
+    eUseOriginal = 2,
+	// Other names the callers use for the same switch.
+	On = eUse,
+	ENABLE = eUse,
+	Flag = eUse,
+	Off = eNone
 }
 
 public enum ePatchMode
@@ -167,26 +267,42 @@ public enum ePatchMode
 public enum eJobMatchedWeapon
 {
 	eNone = 0,
-	eUseJob = 1
+	eUseJob = 1,
+	// Other names the callers use for the same switch.
+	On = eUseJob,
+	ON = eUseJob,
+	DefaultSword = eNone
 }
 
 public enum eNanoUI
 {
     eNormal = 0,
     eAnimated = 1,
-    eAnimatedAndSelectable = 2
+    eAnimatedAndSelectable = 2,
+	// Other names the callers use for the same switch.
+	Normal = eNormal,
+	Cartoon = eAnimated,
+	Full = eAnimatedAndSelectable
 }
 
 public enum eChatWindowStyle
 {
 	eLarge = 0,
-	eSmall = 1
+	eSmall = 1,
+	// Other names the callers use for the same switch.
+	LargeChat = eLarge,
+	ActiveCh = eLarge,
+	eChatWindow_New = eLarge,
+	eChatWindow_Classic = eSmall,
+	Using_menus = eSmall
 }
 
 public enum eWarpAwayEp
 {
 	eNormal = 0,
-	eCancel = 1
+	eCancel = 1,
+	// Other names the callers use for the same switch.
+	USE = eCancel
 }
 
 public enum eLocalSysInOut
@@ -196,29 +312,46 @@ public enum eLocalSysInOut
 	/// <summary>
 	/// Takes the next value, 2, which equals the number of members before it.
 	/// </summary>
-	eLocalSysMax
+	eLocalSysMax,
+	// Other names the callers use for the same switch.
+	In = eLocalSysIn,
+	Disabled = eLocalSysOut
 }
 
 public enum eLevelExpansion
 {
 	eNone = 0,
-	eUse = 1
+	eUse = 1,
+	// Other names the callers use for the same switch.
+	Use = eUse,
+	Enable = eUse,
+	// The level cap before the expansion; World + 1 is the expanded world.
+	V0 = eNone,
+	World = eNone
 }
 
 public enum eXcomPos
 {
 	eAny = 0,
-	eInDong = 1
+	eInDong = 1,
+	// Other names the callers use for the same switch.
+	OnlySameDong = eInDong
 }
 
 public enum eAlarm
 {
     eFullScreen = 0,
-    eMinimap = 1
+    eMinimap = 1,
+	// Other names the callers use for the same switch.
+	ALARM_TYPE_USE = eMinimap
 }
 
 public enum eChatModify
 {
     eNone = 0,
-    eModifyType1 = 1
+    eModifyType1 = 1,
+	// Other names the callers use for the same switch.
+	Used = eModifyType1,
+	SEND_NANO_ALL_BUDDY = eModifyType1,
+	Chat_Slingings_Arrows_Menus = eModifyType1
 }

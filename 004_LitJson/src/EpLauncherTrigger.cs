@@ -1,4 +1,3 @@
-using BehaviorTree;
 using UnityEngine;
 
 public class EpLauncherTrigger : EpTrigger

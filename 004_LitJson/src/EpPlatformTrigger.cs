@@ -30,7 +30,11 @@ public class EpPlatformTrigger : EpTrigger
 		zRotate_Move,
 		Line_Path,
 		xRotate_Path,
-		zRotate_Path
+		zRotate_Path,
+		// Names the callers use.
+		Linear = Line,
+		Rotating = xRotate,
+		RotatingTilting = xRotate_Move
 	}
 
 	// temp variables for micro calculation

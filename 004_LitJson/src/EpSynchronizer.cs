@@ -1,4 +1,3 @@
-using BehaviorTree;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

@@ -27,7 +27,9 @@ public class EpTrigger : MonoBehaviour
 		Belt,
 
 		MaxEpType,
-
+		// The two kinds that send UseEp to the player (EpTrigger.Use).
+		EP_START = Zipline,
+		EP_LAUNCHER = Launcher
 	};
 	public TriggerType triggerType = TriggerType.None;					
 	public Vector3 startPosition = new Vector3();

@@ -14,7 +14,10 @@ public class EquipmentItemTableScript : BaseTableObject {
 		Mesh,
         Sound,
 
-        Max
+        Max,
+		// Names the callers use for the item rows.
+		Null = Data,
+		eType_Index = Data
     };
 
     public ItemElement[] 			m_pItemData;

@@ -31,7 +31,10 @@ public class GeneralItemTableScript : BaseTableObject {
         String,
         Icon,
 
-        Max
+        Max,
+		// Names the callers use for the item rows.
+		Null = Data,
+		eType_Index = Data
     };
 
     public GeneralItemElement[]   	m_pItemData;

@@ -19,6 +19,8 @@ public class NanoTableScript : BaseTableObject
         TuneString,
         TuneIcon,
 		Max,
+		// Name the callers use for the nano rows.
+		Nano = Data
 	}
     
 	public NanoElement[] m_pNanoData;

@@ -17,6 +17,8 @@ public class NpcTableScript : BaseTableObject
 		Group,
         Service, // Guide
 		Max,
+		// Name the callers use for the NPC rows.
+		GetID = Data
 	};
 
 	public NpcTableElement[] m_pNpcData;

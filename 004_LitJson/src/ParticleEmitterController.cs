@@ -21,6 +21,9 @@ public class ParticleEmitterController : MonoBehaviour
 		GEN_INV_ZPLANEDONUT2,
 		GEN_INV_YPLANEDONUT2,
 		GEN_TRAIL,
+		// Names the callers use for the plane emitter.
+		Plane = GEN_PLANE,
+		eEmitter_Square = GEN_PLANE
 	};	
 
 	public enum BillboardType

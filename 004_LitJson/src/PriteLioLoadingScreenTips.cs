@@ -31,7 +31,7 @@ public class PriteLioLoadingScreenTips : MonoBehaviour
 	{
 		// Loaded on every call with the current language's suffix, so the tips follow the active
 		// localization.
-		taTips = (TextAsset)Resources.Load("GameTips" + localized.attachStr[localized.local]);
+		taTips = (TextAsset)Resources.Load("GameTips" + localized.attachStr[(int)localized.local]);
 
 		// If the asset is missing, only the extra tips are offered.
 		arrTips = taTips != null ? taTips.text.Split('\n') : new string[0];

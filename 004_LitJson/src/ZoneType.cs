@@ -5,5 +5,7 @@ public enum ZoneType
 {
     TutorialZone = 0,
     FreeZone = 1,
-    PaidZone = 2
+    PaidZone = 2,
+    // Name the caching manifest uses.
+    Tutorial = TutorialZone
 }

@@ -1042,7 +1042,10 @@ public class cnOption
 	public enum ShadowDetail
 	{
 		PlayerOnly,
-		AllCharacters
+		AllCharacters,
+		// Names the option screen uses.
+		OwnPlayer = PlayerOnly,
+		OwnPlayerPlusGroup = AllCharacters
 	}
 
 	public enum TextureQuality

@@ -12,6 +12,15 @@ public class localized
     /// when the US branch runs.
     /// </summary>
     public static eLocal local = eLocal.US ;
+
+    /// <summary>
+    /// The region names the loader and the EP synchroniser compare local with.
+    /// </summary>
+    public static class Local
+    {
+        public const eLocal ENG = eLocal.US;
+        public const eLocal KOR = eLocal.KOREA;
+    }
     public static eLocalSysInOut Upsell = eLocalSysInOut.eLocalSysOut;
     public static eBankHalf bankhalf = eBankHalf.eBankHalfOn;
     public static eSkillTarget skilltarget = eSkillTarget.eView;

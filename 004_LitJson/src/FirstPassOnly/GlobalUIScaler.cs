@@ -1,5 +1,3 @@
-using CustomInterfaces;
-using OptionsMenu.Interfaces;
 using UnityEngine;
 
 namespace FirstPassOnly
