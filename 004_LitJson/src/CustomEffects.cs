@@ -3,6 +3,7 @@ public static partial class CustomEffects {
     public const string kEditorFile = "effects";
     private static UnityEngine.Material s_selfMatAdd;
     private static UnityEngine.Material s_selfMatAlpha;
+    private static UnityEngine.GameObject s_templateRoot;
     public static bool Has(int index) {
         EnsureLoaded();
         return s_defs.ContainsKey(index);
@@ -214,6 +215,90 @@ public static partial class CustomEffects {
         template = BuildLayerTemplate(def, li);
         s_templates[key] = template;
         return template;
+    }
+    /// <summary>
+    /// Builds the particle object a layer's emitter keys clone: the engine's emitter, animator and
+    /// renderer set from the layer (the fields the effect editor's import reads back), the layer's
+    /// ParticleEmitterController and, for a trail, a ParticleTrailController. The def's scale
+    /// multiplies sizes and spreads, speedMul the velocities, amountMul the counts. Templates sit
+    /// under one inactive root, so they show nothing themselves while their clones come alive.
+    /// </summary>
+    private static UnityEngine.GameObject BuildLayerTemplate(CustomEffects.EffectDef def, int li) {
+        CustomEffects.LayerDef L = def.layers[li];
+        float scale = def.scale > 0f ? def.scale : 1f;
+        float speed = def.speedMul > 0f ? def.speedMul : 1f;
+        float amount = def.amountMul > 0f ? def.amountMul : 1f;
+        if (s_templateRoot == null) {
+            s_templateRoot = new UnityEngine.GameObject("CFX templates");
+            s_templateRoot.active = false;
+            UnityEngine.Object.DontDestroyOnLoad(s_templateRoot);
+        }
+        UnityEngine.GameObject go = new UnityEngine.GameObject("CFX[" + def.id + "] " + L.name);
+        go.transform.parent = s_templateRoot.transform;
+
+        UnityEngine.ParticleEmitter pe = go.AddComponent(typeof(UnityEngine.ParticleEmitter)) as UnityEngine.ParticleEmitter;
+        pe.emit = L.engineEmit;
+        pe.useWorldSpace = L.useWorldSpace;
+        pe.minEmission = L.minEmission * amount;
+        pe.maxEmission = L.maxEmission * amount;
+        pe.emitterVelocityScale = L.emitterVelScale;
+        pe.worldVelocity = L.worldVel * speed;
+        pe.localVelocity = L.localVel * speed;
+        pe.rndVelocity = L.rndVel3 * speed;
+        pe.minSize = L.minSize * scale;
+        pe.maxSize = L.maxSize * scale;
+        pe.minEnergy = L.minEnergy;
+        pe.maxEnergy = L.maxEnergy;
+
+        if (L.anim != null) {
+            UnityEngine.ParticleAnimator pa = go.AddComponent(typeof(UnityEngine.ParticleAnimator)) as UnityEngine.ParticleAnimator;
+            pa.doesAnimateColor = L.anim.animColor;
+            if (L.anim.colors != null && L.anim.colors.Length == 5) {
+                pa.colorAnimation = L.anim.colors;
+            }
+            pa.force = L.anim.force * speed;
+            pa.rndForce = L.anim.rndForce * speed;
+            pa.sizeGrow = L.anim.sizeGrow;
+            pa.damping = L.anim.damping;
+            pa.autodestruct = L.anim.autodestruct;
+            pa.worldRotationAxis = L.anim.worldRotAxis;
+            pa.localRotationAxis = L.anim.localRotAxis;
+        }
+
+        UnityEngine.ParticleRenderer pr = go.AddComponent(typeof(UnityEngine.ParticleRenderer)) as UnityEngine.ParticleRenderer;
+        pr.particleRenderMode = (UnityEngine.ParticleRenderMode)L.renderMode;
+        pr.lengthScale = L.lengthScale;
+        pr.velocityScale = L.velocityScale;
+        pr.maxParticleSize = L.maxParticleSize;
+        pr.uvAnimationXTile = L.uvx;
+        pr.uvAnimationYTile = L.uvy;
+        pr.uvAnimationCycles = L.uvcycles;
+        if (L.widthCurve != null) pr.widthCurve = ToCurve(L.widthCurve, scale);
+        if (L.heightCurve != null) pr.heightCurve = ToCurve(L.heightCurve, scale);
+        if (L.rotationCurve != null) pr.rotationCurve = ToCurve(L.rotationCurve, 1f);
+        pr.material = ResolveMaterial(L);
+
+        ParticleEmitterController pec = go.AddComponent(typeof(ParticleEmitterController)) as ParticleEmitterController;
+        pec.particleName = L.name;
+        pec.m_iGenType = (ParticleEmitterController.EmitterType)L.gen;
+        pec.numberPerGeneration = L.count * amount;
+        pec.generationsPerSecond = L.rate;
+        pec.lifeTime = L.life;
+        pec.initialSize = L.size * scale;
+        pec.initVelocity = L.vel * speed;
+        pec.plane = L.plane * scale;
+        pec.randomPosition = L.rndPos * scale;
+        pec.randomAngle = L.rndAng;
+        pec.randomVelocity = L.rndVel * speed;
+        pec.randomTime = L.rndTime;
+        pec.textureKeys = L.tiles != null ? ToRects(L.tiles) : new UnityEngine.Rect[0];
+        // The layer's own count and rate drive generation.
+        pec.bTimer = true;
+
+        if (L.trail) {
+            go.AddComponent(typeof(ParticleTrailController));
+        }
+        return go;
     }
     /// <summary>
     /// Each row must hold at least two values, read as time and value. Only the value is multiplied
