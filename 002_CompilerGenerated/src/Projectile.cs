@@ -4,6 +4,7 @@ using Boo.Lang.Runtime;
 
 using UnityEngine;
 using UnityScript.Lang;
+using CompilerGenerated;
 
 [Serializable]
 public class Projectile : MonoBehaviour
@@ -30,6 +31,7 @@ public class Projectile : MonoBehaviour
 	public float lifeTime;
 	public bool onlyHitWorld;
 	public Gun gun;
+	public Player owner;
 	private Vector3 velocity;
 	private Vector3 randomPush;
 	private Vector3 gravPush;

@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityScript.Lang;
+using Array = System.Array;
+using CompilerGenerated;
 
 [Serializable]
 public class cameraHelper : MonoBehaviour

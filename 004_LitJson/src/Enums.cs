@@ -95,24 +95,27 @@ public enum eLocal
 	US = 0,
 	LocalMax = 1,
 	KOREA = 2,
-	// Other names the callers use for the same switch.
+	/// <summary>
+	/// The login reply's name for US, whose branch opens the server list.
+	/// </summary>
+	USA = US,
+	// Regions the login, naming and shard code branch on; none is ever set (localized keeps US).
+	CN = 3,
+	SELECT = 4,
+	UnitedState = 5,
+	THAI = 6,
+	eLangType_Net_North = 7,
+	eLangType_Net_JP_Jpn = 8,
+	// Other names the callers use for US and KOREA, and a region no preset sets up.
 	usLocal = US,
 	us = US,
 	eUs = US,
-	USA = US,
-	UnitedState = US,
 	ENG = US,
 	ENGLISH = US,
 	GLOBAL = US,
 	Default = US,
 	KOREAN = KOREA,
-	// Regions that neither preset sets up.
-	CN = 3,
-	THAI = 4,
-	eLangType_Net_North = 5,
-	eLangType_Net_JP_Jpn = 6,
-	SELECT = 7,
-	ALL = 8
+	ALL = 9
 }
 
 public enum ePlayerInspect
