@@ -2444,7 +2444,7 @@ public class AssetData
     /// The list of known table names, in alphabetical order except for a few entries. Both
     /// accessors return this same array.
     /// </summary>
-    string[] SourceName = { "1stChatTable", "2ndChatTable", "3rdChatTable", "AITable", "AvatarGrowTable", "AvatarTable", "BarkerTable", 
+    string[] SourceName = { "ChatTable1st", "ChatTable2nd", "ChatTable3rd", "AITable", "AvatarGrowTable", "AvatarTable", "BarkerTable", 
 						   "ChatString", "ChatTable","ChestChangeTable","ChestIconTable","ClassIcon","ClassSkill_BuffEffect","ClassSkill_Charging","ClassSkill_Icon","ClassSkill_Manager","ClassSkill_Skill","ClassSkill_Sound","ClassSkill_String","ClassString","ClassType",
 						   "ClassTable","ClassWpnType","CombatAggroTable","CombatConstantsTable","CombiningTable","Condition_Character","CutSceneText","Description","DescriptionString","DescriptionTable","EmoteLink","EmoteTable","EmoteTexture","EnchantStuffItem",
 						   "EnchantTable","FilterTable","FirstNameTable","FirstUseString","FirstUseTable","FreeZoneTable","GroupConstantsTable","GuideStringTable","GuideTable","HelpString","HelpTable","InstanceTable","ItemBackIcon","ItemBackMesh",

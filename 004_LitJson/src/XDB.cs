@@ -15,7 +15,9 @@ public class XDB : AssetData
     {
         public static string UserName = "xdb_user";
         public static string Password = "PASSWORD_PLACEHOLDER";
-        public static string Url = "xdb-server.example";
+        // The server's address comes from the setting XDB/address.txt in the data folder when it is
+        // there (e.g. "127.0.0.1" or "127.0.0.1;Port=3307").
+        public static string Url = File.Exists(Application.dataPath + "/XDB/address.txt") ? File.ReadAllText(Application.dataPath + "/XDB/address.txt").Trim() : "xdb-server.example";
         public static string DatabaseName = "XDB";
         public static string Pooling = "false";
     }
@@ -153,7 +155,8 @@ public class XDB : AssetData
                         {
                             string val = ((reader[i]).GetType()) == typeof(System.DBNull) ? "null" : (string)reader[i];
                             byte[] stringAsBytes = Encoding.Unicode.GetBytes(val);
-                            byte[] stringLen = BitConverter.GetBytes(stringAsBytes.Length);
+                            // A wide string's length counts UTF-16 code units, as the reader reads it.
+                            byte[] stringLen = BitConverter.GetBytes(val.Length);
                             recordsAsBytes.AddRange(stringLen);
                             recordsAsBytes.AddRange(stringAsBytes);
                             break;
