@@ -19,7 +19,7 @@ using System.Collections.Generic;
 using System.Collections.Concurrent;
 using UnityEngine;
 using static PriteLio.GabWorldState.GabWorldStateGui.Content;
-using PriteLio.CachedElements;
+using CachedElements;
 using static PriteLio.CnObjects.SlicedTexture2D;
 using System.Linq;
 

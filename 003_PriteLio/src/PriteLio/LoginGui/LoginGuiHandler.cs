@@ -1,4 +1,4 @@
-using PriteLio.CachedElements;
+using CachedElements;
 using PriteLio.Structure;
 using UnityEngine;
 
