@@ -11,6 +11,50 @@ using System.Collections;
 //  FntNumber	해당 매니저로 분류되는 Event ID Number 
 ////////////////////////////////////////////////////////////////////////////////////////
 public class CnEvent {
+    // Event addresses under the names the creation and event-scene code uses. Each is a manager
+    // id or function number of the dispatch: manager 1 the tables, 2 the game frame, 3 the
+    // network, 18 the hub; the frame's functions 0 CreateGameMode, 1 ChangeGameMode,
+    // 3 SendToElement, 4 SendToMode, 7 SetSerialKey, 9 GetId, 11 GetServerPortNum, 15 FadeInOut.
+    public enum EventClass
+    {
+        Event_IO = 1,
+        Event_ObjectScene = 2,
+    }
+
+    public enum ObjectSceneEvent
+    {
+        OBJECT_SCENE_CLOSE = 0,
+        REQ_DATA = 3,
+        NOTIFY_ENTER_KEY = 7,
+        REQ_AUTHEN_KEY = 9,
+        REQ_AUTHEN_PORT = 11,
+    }
+
+    public enum EventType
+    {
+        ELEMENT_TYPE_BROAD = 2,
+        SEND_PACKET = 3,
+        /// <summary>
+        /// The hub: it has no camera effects, so their functions fall through its switch.
+        /// </summary>
+        EVENT_CAMERAEFFECT = 18,
+    }
+
+    public enum TypeBroad
+    {
+        CHANGEMODE = 0,
+        LOBBY = 3,
+        LOGINSERVERINFO = 4,
+        ENTERSERIALKEY = 7,
+        USERID = 9,
+        GAMESERVERINFO = 11,
+    }
+
+    public enum Send_Packet
+    {
+        SENDTOLOGINSERVER = 2,
+    }
+
     public int iManager;
     public int FuncNumber;
     public int ElementFuncNumber;

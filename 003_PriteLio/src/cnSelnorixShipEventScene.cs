@@ -59,6 +59,14 @@ public class cnSelnorixShipEventScene : MonoBehaviour {
 
 	public	GUISkin			pMenuSkin;
 	 
+	/// <summary>
+	/// Data the creation mode can ask this scene for (SELECT locale only).
+	/// </summary>
+	public enum eSCData
+	{
+		GET_SELECTED_SHARD_NUM = 0,
+	}
+
 	public	enum	eEventScene
 	{
 		NameCreate,// 닉네임 입력 씬
@@ -1113,7 +1121,7 @@ public class cnSelnorixShipEventScene : MonoBehaviour {
 		uint PType = Data.GetPacketType();
 		switch ( PType )
 		{
-		case P_LS2CL.REP_CHAR_CREATE_FAIL:
+		case (uint)P_LS2CL.REP_CHAR_CREATE_FAIL:
 			{
 				Logger.Log("P_LS2CL_REP_CHAR_CREATE_FAIL");
 				sP_LS2CL_REP_CHAR_CREATE_FAIL Packet = Data.GetStructT<sP_LS2CL_REP_CHAR_CREATE_FAIL>(0);
@@ -1121,10 +1129,10 @@ public class cnSelnorixShipEventScene : MonoBehaviour {
 			}
 			break;
 
-		case P_LS2CL.REP_CHAR_CREATE_SUCC:
+		case (uint)P_LS2CL.REP_CHAR_CREATE_SUCC:
 			break;
 
-		case P_LS2CL.REP_CHAR_SELECT_SUCC:
+		case (uint)P_LS2CL.REP_CHAR_SELECT_SUCC:
 			{
 				int myShard = 0;
 
@@ -1159,7 +1167,7 @@ public class cnSelnorixShipEventScene : MonoBehaviour {
 			}
 			break;
 
-		case P_LS2CL.REP_SHARD_SELECT_SUCC:
+		case (uint)P_LS2CL.REP_SHARD_SELECT_SUCC:
 			{
 				Logger.Log("sP_LS2CL_REP_SHARD_SELECT_SUCC");
 
@@ -1206,7 +1214,7 @@ public class cnSelnorixShipEventScene : MonoBehaviour {
 			}
 			break;
 
-		case P_LS2CL.REP_SHARD_SELECT_FAIL:
+		case (uint)P_LS2CL.REP_SHARD_SELECT_FAIL:
 			{
 				sP_LS2CL_REP_SHARD_SELECT_FAIL Packet = Data.GetStructT<sP_LS2CL_REP_SHARD_SELECT_FAIL>( 0 );
 				Logger.Log(string.Format("sP_LS2CL_REP_SHARD_SELECT_FAIL : {0}", Packet.iErrorCode));
@@ -1230,7 +1238,7 @@ public class cnSelnorixShipEventScene : MonoBehaviour {
 			}
 			break;
 
-		case P_FE2CL.REP_PC_ENTER_SUCC:
+		case (uint)P_FE2CL.REP_PC_ENTER_SUCC:
 			{
 				CnEvent	Event	= new CnEvent( (int)CnEvent.EventType.ELEMENT_TYPE_BROAD, (int)CnEvent.TypeBroad.CHANGEMODE);
 				Event[0]		= (object)5;

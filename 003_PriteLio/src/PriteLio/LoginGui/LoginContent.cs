@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace PriteLio.LoginGui
 {
-    public class LoginContent : CnSystem.CnBehaviour, IGuiContent
+    public class LoginContent : CnBehaviour, IGuiContent
     {
         public LoginGui LoginGui;
         public LoginContentHandler LoginContentHandler;

@@ -1,6 +1,5 @@
 using CachedElements;
-using PriteLio.Helpers;
-using PriteLio.Structure;
+using Helpers;
 using UnityEngine;
 
 namespace PriteLio.LoginGui

@@ -1,5 +1,4 @@
 using CachedElements;
-using PriteLio.Structure;
 using UnityEngine;
 
 namespace PriteLio.LoginGui

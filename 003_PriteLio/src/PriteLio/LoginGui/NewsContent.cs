@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace PriteLio.LoginGui
 {
-    public class NewsContent : CnSystem.CnBehaviour, IGuiContent
+    public class NewsContent : CnBehaviour, IGuiContent
     {
         public LoginGui LoginGui;
         public NewsContentHandler NewsContentHandler;

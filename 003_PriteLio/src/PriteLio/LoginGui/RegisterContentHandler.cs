@@ -1,5 +1,4 @@
-using PriteLio.Helpers;
-using PriteLio.Structure;
+using Helpers;
 using UnityEngine;
 
 namespace PriteLio.LoginGui

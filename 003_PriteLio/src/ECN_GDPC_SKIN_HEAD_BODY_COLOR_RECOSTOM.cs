@@ -1,0 +1,12 @@
+/// <summary>
+/// Look types of cnAvatarStatus.SetAvatarLookType.
+/// </summary>
+public enum ECN_GDPC_SKIN_HEAD_BODY_COLOR_RECOSTOM
+{
+	CN_GDPC_LOOK_TYPE_SKIN_BODY_TONE = 0,
+	CN_GDPC_LOOK_TYPE_HEAD_STYLE = 1,
+	CN_GDPC_LOOK_TYPE_FACE_STYLE = 2,
+	CN_GDPC_LOOK_TYPE_UPPER_BODY = 3,
+	CN_GDPC_LOOK_TYPE_LOWER_BODY = 4,
+	CN_GDPC_LOOK_TYPE_FOOT = 5,
+}
