@@ -1,6 +1,5 @@
-using PriteLio.CachedElements;
-using PriteLio.Helpers;
-using PriteLio.Structure;
+using CachedElements;
+using Helpers;
 using UnityEngine;
 
 namespace PriteLio.LoginGui
