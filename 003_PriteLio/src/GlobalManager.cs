@@ -118,6 +118,13 @@ public class GlobalManager : MonoBehaviour
 
 	private static GlobalManager instance;
 
+	/// <summary>The hub's scene steps, as cnMainGame waits on them.</summary>
+	public enum EnumMode
+	{
+		Default,
+		GeneratePanel,
+	}
+
 	private float _lastFocusChangeTime = 0f;
 
 	private IEnumerator TryLoadCachedEssentials()
@@ -544,6 +551,11 @@ public class GlobalManager : MonoBehaviour
 					break;
 				case 2:
 					GameManagers[16].SendMessage("SetSkinFont");
+					break;
+				case 3:
+					// GetEnumValue: this hub builds no panels in steps, so its step is always
+					// GeneratePanel.
+					myevent[0] = (int)EnumMode.GeneratePanel;
 					break;
 			}
 		}

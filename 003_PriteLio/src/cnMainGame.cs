@@ -411,7 +411,7 @@ public class cnMainGame : MonoBehaviour
             gui.WayPointpt = (Vector3)myevent[1];
         }
 
-        CnEvent e = new CnEvent((int)CnFuncType.Scripts, (int)CnScripts.NanoCom);
+        CnEvent e = new CnEvent((int)CnFuncType.GlobalManager, (int)CnScripts.NanoCom);
         e[0] = (int)priteLioNanocom.FuncType.ELDisplay;
         e[1] = gui.bViewWayPoint;
         e[2] = gui.WayPointpt;
@@ -755,7 +755,7 @@ public class cnMainGame : MonoBehaviour
 
         CnEvent myevent;
 
-        myevent = new CnEvent((int)CnFuncType.PacketMgr, (int)IdPacketMgrFunc.MgrToDispatcher);
+        myevent = new CnEvent((int)CnFuncType.GlobalManager, (int)IdPacketMgrFunc.MgrToDispatcher);
         CnEvent.SendEvent(myevent);
     }
 
@@ -1213,7 +1213,7 @@ public class cnMainGame : MonoBehaviour
         {
             CnEvent.SendEvent(new CnEvent((int)CnFuncType.GuiMgr, (int)IdGuiMgr.OpenGui),
                 (int)PriteLioMgrOpenGuiFunc.UpsellingTimer);
-            CnEvent.SendEvent(new CnEvent((int)CnFuncType.GuiMgr, (int)IdGuiMgr.OpenGui, (int)PriteLioMgrOpenGuiFunc.Upselling),
+            CnEvent.SendEvent(new CnEvent((int)CnFuncType.GuiMgr, (int)IdGuiMgr.SendToGui, (int)PriteLioMgrOpenGuiFunc.Upselling),
                 myStatus.iLevel);
         }
     }

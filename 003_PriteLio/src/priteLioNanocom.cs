@@ -3,6 +3,11 @@ using UnityEngine;
 using System.Runtime.InteropServices;
 
 public class priteLioNanocom : MonoBehaviour {
+    /// <summary>What an event to NanoCom asks for: ELDisplay shows or hides the waypoint.</summary>
+    public enum FuncType
+    {
+        ELDisplay,
+    }
     public class MinimapPoint
     {
         public float pointX;

@@ -1,0 +1,5 @@
+/// <summary>WorldDataContainer function: ReceiveSetAvatar.</summary>
+public enum IdLightMgrFunc
+{
+	OwnAvatarMove = 8,
+}

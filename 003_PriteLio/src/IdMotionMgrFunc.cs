@@ -1,0 +1,5 @@
+/// <summary>cnGroupManager function: SetPlayer.</summary>
+public enum IdMotionMgrFunc
+{
+	SetAvatar = 0,
+}
