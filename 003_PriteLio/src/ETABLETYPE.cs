@@ -1,7 +1,7 @@
 /// <summary>TableContainer table numbers.</summary>
 public enum ETABLETYPE
 {
-	NANO_TABLE = 9,
-	NPC_TABLE = 10,
-	QUESTITEM_TABLE = 29,
+	NANO_TABLE = (int)TableContainer.TableObject.NanoTable,
+	NPC_TABLE = (int)TableContainer.TableObject.NpcTable,
+	QUESTITEM_TABLE = (int)TableContainer.TableObject.QuestItemTable,
 }

@@ -553,7 +553,7 @@ public class NpcIconMode : MonoBehaviour
 
     void NpcInteraction()
     {
-        CnEvent cnNpc = new CnEvent((int)ManagerType.ManagerNpc, (int)NpcManagerElement.NpcInteraction);
+        CnEvent cnNpc = new CnEvent((int)ManagerType.Hub, (int)NpcManagerElement.NpcInteraction);
         cnNpc[0] = true; // Active
         cnNpc[1] = pTarget; // Transform pTarget
         CnEvent.SendEvent(cnNpc);
@@ -565,7 +565,7 @@ public class NpcIconMode : MonoBehaviour
     /// </summary>
     void CheckTransport(int itype)
     {
-        CnEvent cnNpc = new CnEvent((int)ManagerType.ManagerNpc, (int)NpcManagerElement.GetNpcTranportWarpID);
+        CnEvent cnNpc = new CnEvent((int)ManagerType.Hub, (int)NpcManagerElement.GetNpcTranportWarpID);
         cnNpc[0] = this.pTarget;
         CnEvent.SendEvent(cnNpc);
         int iWarpID = (int)cnNpc[0];
@@ -1255,7 +1255,7 @@ public class NpcIconMode : MonoBehaviour
             {
                 CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Close), (int)WindowManagerElement.WindowType.ItemShop);
 
-                CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.ItemShop), item.m_iNpcNumber, item.m_iNpcNumber, this.pTarget); // Send SHOP
+                CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.ElementType.Open, 0), item.m_iNpcNumber, item.m_iNpcNumber, this.pTarget); // Send SHOP
                 cnFirstUseSysManager.CheckCondition((int)eCSTUI.GUI_store);
                 break;
             }
@@ -1266,13 +1266,13 @@ public class NpcIconMode : MonoBehaviour
     void StartNanoMachine(int iType)
     {
         CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Close), (int)WindowManagerElement.WindowType.NanoTune);
-        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.NanoTune), 0, this.pTarget); // Send NANO TUNE
+        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.ElementType.Open, 0), 0, this.pTarget); // Send NANO TUNE
     }
 
     void StartBank()
     {
         CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Close), (int)WindowManagerElement.WindowType.BankStorage);
-        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.BankStorage), this.iNpctype, this.iID); 
+        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.ElementType.Open, 0), this.iNpctype, this.iID); 
         cnFirstUseSysManager.CheckCondition((int)eCSTUI.GUI_nano_tower);
     }
 
@@ -1335,7 +1335,7 @@ public class NpcIconMode : MonoBehaviour
 
                 if (iWarpCode == 0 && warpElement.m_iLimit_ItemID != 0)
                 {
-                    cn = new CnEvent((int)ManagerType.Inventory, (int)InventoryManagerElement.ElementType.CheckItem);
+                    cn = new CnEvent((int)ManagerType.Hub, (int)InventoryManagerElement.ElementType.CheckItem);
                     if (warpElement.m_iLimit_ItemType == (int)eItemType.eIT_MISSION)
                         cn[0] = (int)eItemLocation.eIL_TASK;
                     else
@@ -1355,7 +1355,7 @@ public class NpcIconMode : MonoBehaviour
                 }
                 if (iWarpCode == 0 && warpElement.m_iLimit_UseItemID != 0)
                 {
-                    cn = new CnEvent((int)ManagerType.Inventory, (int)InventoryManagerElement.ElementType.CheckItem);
+                    cn = new CnEvent((int)ManagerType.Hub, (int)InventoryManagerElement.ElementType.CheckItem);
                     if (warpElement.m_iLimit_ItemType == (int)eItemType.eIT_MISSION)
                         cn[0] = (int)eItemLocation.eIL_TASK;
                     else
@@ -1495,31 +1495,31 @@ public class NpcIconMode : MonoBehaviour
             return;
         }
         CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Close), (int)WindowManagerElement.WindowType.TransportDexpoad);
-        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.TransportDexpoad), this.pTarget, false);
+        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.ElementType.Open, 0), this.pTarget, false);
     }
 
     void StartRank()
     {
         CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Close), (int)WindowManagerElement.WindowType.XEnduranceRank);
-        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.XEnduranceRank), (int)WindowManagerElement.WindowMode.Sort, this.strName); // Send RANK
+        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.ElementType.Open, 0), (int)WindowManagerElement.WindowMode.Sort, this.strName); // Send RANK
     }
 
     void StartRule()
     {
         CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Close), (int)WindowManagerElement.WindowType.Rules);
-        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Rules), (int)this.iRuleIndex); // Send Rule
+        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.ElementType.Open, 0), (int)this.iRuleIndex); // Send Rule
     }
 
     void StartSECom()
     {
         CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Close), (int)WindowManagerElement.WindowType.NPCInteraction);
-        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.NPCInteraction), cnRaceMode.Type.StartEcom, this.pTarget); // Send ECOM
+        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.ElementType.Open, 0), cnRaceMode.Type.StartEcom, this.pTarget); // Send ECOM
     }
 
     void StartEECom()
     {
         CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Close), (int)WindowManagerElement.WindowType.NPCInteraction);
-        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.NPCInteraction), cnRaceMode.Type.EndEcom, this.pTarget); // Send ECOM
+        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.ElementType.Open, 0), cnRaceMode.Type.EndEcom, this.pTarget); // Send ECOM
     }
 
     private void StartRXCom()
@@ -1587,7 +1587,7 @@ public class NpcIconMode : MonoBehaviour
         if (iButIndex == (int)ButtonType.Npc_TimeMachine && CnCharSelectionMode.iPaymentFlag == 0)
         {
             CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Close), (int)WindowManagerElement.WindowType.ZuTholpakDialog);
-            CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.ZuTholpakDialog), (int)eGUIZuDialog.WARP_TO_TIME_MACHINE);
+            CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.ElementType.Open, 0), (int)eGUIZuDialog.WARP_TO_TIME_MACHINE);
         }
         else
         {
@@ -1595,7 +1595,7 @@ public class NpcIconMode : MonoBehaviour
             ce[0] = (int)WindowManagerElement.WindowType.GuideMode;
             CnEvent.SendEvent(ce);
 
-            ce = new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.GuideMode);
+            ce = new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.ElementType.Open, 0);
             if (iType == (int)eNPCTYPE.eNT_GUIDE_GUIDE)
             {
                 ce[0] = 0;
@@ -1657,7 +1657,7 @@ public class NpcIconMode : MonoBehaviour
         EndMode();
         Status TargetStatus = (Status)pTarget.GetComponent(typeof(Status));
         CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Close), (int)WindowManagerElement.WindowType.StallManage);
-        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.StallManage), 1, TargetStatus.iID);
+        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.ElementType.Open, 0), 1, TargetStatus.iID);
     }
 
     bool TargetStallIsMine()
@@ -1684,7 +1684,7 @@ public class NpcIconMode : MonoBehaviour
         EndMode();
         Status TargetStatus = (Status)pTarget.GetComponent(typeof(Status));
         CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Close), (int)WindowManagerElement.WindowType.StallManage);
-        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.StallManage), 2, TargetStatus.iID);
+        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.ElementType.Open, 0), 2, TargetStatus.iID);
     }
 
     void StartGroup()
@@ -2071,7 +2071,7 @@ public class NpcIconMode : MonoBehaviour
             // only when there is no free equipment slot.
             if (iconStr.IconIndex == ( int )ButtonType.Npc_Ep && iNpctype == ( int )eNPCTYPE.eNT_RACE)
             {
-                CnEvent ce = new CnEvent((int)ManagerType.Inventory, (int)InventoryManagerElement.ElementType.CheckInvenSpace);
+                CnEvent ce = new CnEvent((int)ManagerType.Hub, (int)InventoryManagerElement.ElementType.CheckInvenSpace);
                 CnEvent.SendEvent(ce, (int)eItemLocation.eIL_EQUIP, 0);
                 if ((int)ce[0] == 0)
                 {
@@ -2165,7 +2165,7 @@ public class NpcIconMode : MonoBehaviour
                                 CnEvent evtW = new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Close);
                                 evtW[0] = ((int)WindowManagerElement.WindowType.Mission);
                                 CnEvent.SendEvent(evtW);
-                                CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Mission), eJournalMode.eJM_Reward, ms.Mission, this.pTarget);
+                                CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.ElementType.Open, 0), eJournalMode.eJM_Reward, ms.Mission, this.pTarget);
                             }
                             else
                             {
@@ -2216,7 +2216,7 @@ public class NpcIconMode : MonoBehaviour
                             CnEvent evtW = new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Close);
                             evtW[0] = ((int)WindowManagerElement.WindowType.Mission);
                             CnEvent.SendEvent(evtW);
-                            CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Mission), eJournalMode.eJM_Allow, ms.Mission, this.pTarget);
+                            CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.ElementType.Open, 0), eJournalMode.eJM_Allow, ms.Mission, this.pTarget);
                         }
                     }
                     fHeight += (int)32 * iStartSize + 5;
@@ -2381,25 +2381,25 @@ public class NpcIconMode : MonoBehaviour
     void StartCombi()
     {
         CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Close), (int)WindowManagerElement.WindowType.CombiMachine);
-        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.CombiMachine), (int)eCombiType.Combination);
+        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.ElementType.Open, 0), (int)eCombiType.Combination);
     }
 
     void StartCombiRule()
     {
         CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Close), (int)WindowManagerElement.WindowType.CombiMachine);
-        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.CombiMachine), (int)eCombiType.Rules);
+        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.ElementType.Open, 0), (int)eCombiType.Rules);
     }
 
     void StartEnchant()
     {
         CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Close), (int)WindowManagerElement.WindowType.Enchant);
-        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Enchant), 0);
+        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.ElementType.Open, 0), 0);
     }
 
     void StartDisassemble()
     {
         CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Close), (int)WindowManagerElement.WindowType.Enchant);
-        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.WindowType.Enchant), 9);//9 is Dissassemble
+        CnEvent.SendEvent(new CnEvent((int)ManagerType.ManagerWindow, (int)WindowManagerElement.ElementType.Open, (int)cnEnchantMode.FuncType.InitDisassembleMode));//9 is Dissassemble
     }
 
 	public void ReportPlayer()

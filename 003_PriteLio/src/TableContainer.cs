@@ -41,6 +41,15 @@ public class TableContainer : MonoBehaviour {
 		WeaponItemTable , VehicleItemTable , GeneralItemTable , ChestItemTable , QuestItemTable , CreationItemTable, FirstUseTable, RulesTable, HelpTable, CutSceneTable, CombiningTable, 
 		FilterTable, ClassTable, EnchantTable, ClassSkillTable, SkillBookTable, Max	
 	};
+
+	/// <summary>The tables the NPC dialog asks for by name.</summary>
+	public enum TableDataType
+	{
+		InstanceData = TableObject.InstanceTable,
+		SkillTable = TableObject.SkillTable,
+		VendorData = TableObject.VendorTable,
+		RulesTable = TableObject.RulesTable,
+	}
 	
 	
 	public static string	OwnName = "TableManager";

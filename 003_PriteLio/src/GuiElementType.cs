@@ -1,0 +1,5 @@
+/// <summary>GameFrame function FadeInOut.</summary>
+public enum GuiElementType
+{
+	GUIScreenFade = 15,
+}

@@ -1,0 +1,18 @@
+/// <summary>
+/// The managers NpcIconMode addresses, by GlobalManager slot: windows and the screen fade are
+/// GameFrame (2), tables TableContainer (1), NPCs NpcContainer (4), the inventory
+/// cnMissionManager (12). The tutorial, the NPC interaction flag, the transport warp id and the
+/// inventory checks have no manager function in this client: they go to the hub itself (18),
+/// which drops functions it does not have, so the event keeps the values the caller put in.
+/// </summary>
+public enum ManagerType
+{
+	Table = 1,
+	TableData = 1,
+	ManagerWindow = 2,
+	ManagerGui = 2,
+	ManagerNpc = 4,
+	Mission = 12,
+	Tutorial = 18,
+	Hub = 18,
+}
