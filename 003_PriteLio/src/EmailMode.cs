@@ -2,19 +2,9 @@ using UnityEngine;
 using System;
 using System.Runtime.InteropServices;
 using System.Collections;
-using CursorMode = UnityEngine.CursorMode;
 using Debug = UnityEngine.Debug;
 using Object = System.Object;
 using Random = UnityEngine.Random;
-using SikTool;
-using Items;
-using Backpack;
-using Storage;
-using Vendor;
-using StructHelper;
-using Trade;
-using Buddy;
-using Scripts.UI;
 
 
 

@@ -1,6 +1,5 @@
 #region Namespace Imports
 
-using PriteLio.ChatMassageGui;
 using PriteLio.PlayerInspectGui;
 using PriteLio.ServerInfoGui;
 using Enums;

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Dxx.Net;
 using Helpers;
 using Models;
 using UnityEngine;

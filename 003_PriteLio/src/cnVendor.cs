@@ -1,8 +1,5 @@
 using UnityEngine;
-using ECTools;
 using Models;
-using UserInterface;
-using Code;
 
 /// <summary>
 /// Drives one vendor session. Opening a vendor starts the session, requests the goods table, and
