@@ -136,6 +136,7 @@ class cnVendor : MonoBehaviour
 	void Exit()
 	{
 		CnEvent.SendEvent(new CnEvent((int)cnFlow.CNFLOW.MODE, (int)cnMode.FUNC.EXIT), new object[] { (int)cnMode.MODE.VENDOR });
+		CnEvent.SendEvent(new CnEvent(2, 1));
 
 		Screen.lockCursor = bOldLockCursor;
 
@@ -382,7 +383,7 @@ class cnVendor : MonoBehaviour
 
                         // A sold general item may be part of a stack. The slot is set to what
                         // remains (ItemStay). For other types, iID 0 empties the slot.
-                        if (SELL.Item.iType == (int)ResponseHandler.eItemType.eItemType_General)
+                        if (SELL.Item.iType == (int)InventoryManagerScript.sItemType.eItemType_General)
                         {
                             item = SELL.ItemStay;
                         }
@@ -491,7 +492,7 @@ class cnVendor : MonoBehaviour
 
 			// General items (table type 2) go through the battery/general buy request. Everything
 			// else goes through the normal item buy.
-			if (((ResponseHandler.GeneralItemElement)cnevent[0]).m_iItemType == 2) //General item
+			if (((GeneralItemElement)cnevent[0]).m_iItemType == 2) //General item
 			{
 				BuyGeneral(iItemID, iItemType, iOPt, iTimeLimit);
 			}
@@ -559,7 +560,7 @@ class cnVendor : MonoBehaviour
 		VENDOR_BUY.Item.iTimeLimit = iTimeLimit;
 		CnEvent cnevent = new CnEvent((int)cnFlow.CNFLOW.DATAMANAGER, (int)cnDataManager.FUNC.ITEM_GET);
 		CnEvent.SendEvent(cnevent, new object[] { TableContainer.TableObject.GeneralItemTable, 0, iItemID });
-		ResponseHandler.GeneralItemElement info = (ResponseHandler.GeneralItemElement)cnevent[0];
+		GeneralItemElement info = (GeneralItemElement)cnevent[0];
 		if (info != null)
 		{
 			// Battery recharge items (m_iBatteryRecharge non-zero) skip the free-slot check.
@@ -652,12 +653,12 @@ class cnVendor : MonoBehaviour
 			cnSystemMessageManager.SendSystemMessageBox(cnSystemMessageElement.Type.eMsg_Ok, gameObject, "", "", "This item is bound to your character. It cannot be traded, mailed or sold.");
 			return;
 		}
-		if (iItemType == (int)ResponseHandler.eItemType.eItemType_Quest)
+		if (iItemType == (int)InventoryManagerScript.sItemType.eItemType_Quest)
 		{
 			cnSystemMessageManager.SendSystemMessageBox(gameObject, (int)cnSystemMessageManager.UISYSTEM_MESSAGE.VENDOR_SELL_FAIL_QUEST);
 			return;
 		}
-		if (iItemType == (int)ResponseHandler.eItemType.eItemType_Chest)
+		if (iItemType == (int)InventoryManagerScript.sItemType.eItemType_Chest)
 		{
 			cnSystemMessageManager.SendSystemMessageBox(gameObject, (int)cnSystemMessageManager.UISYSTEM_MESSAGE.VENDOR_SELL_FAIL_CHEST);
 			return;
@@ -666,21 +667,21 @@ class cnVendor : MonoBehaviour
 		int iSellAble;
 		// General items and other types keep their sell flag in different table element types, so
 		// the cast must match the type.
-		if (iItemType == (int)ResponseHandler.eItemType.eItemType_General)
+		if (iItemType == (int)InventoryManagerScript.sItemType.eItemType_General)
 		{
 			CnEvent.SendEvent(sellevent, new object[] { AvatarUtil.ItemTypeToTableType(iItemType), 0, iItemID });
-			iSellAble = ((ResponseHandler.GeneralItemElement)sellevent[0]).m_iSellAble;
+			iSellAble = ((GeneralItemElement)sellevent[0]).m_iSellAble;
 		}
 		else
 		{
 			CnEvent.SendEvent(sellevent, new object[] { AvatarUtil.ItemTypeToTableType(iItemType), 0, iItemID });
-			iSellAble = ((ResponseHandler.ItemElement)sellevent[0]).m_iSellAble;
+			iSellAble = ((ItemElement)sellevent[0]).m_iSellAble;
 			CnEvent reviewslot = new CnEvent(5, 16, 0); //Get Item at Slot Number
 			CnEvent.SendEvent(reviewslot, new object[] { 1, 0, iItemSlotNum });
 			OCSlotEntity entity = (OCSlotEntity)reviewslot[0];
 		}
 
-		if (iSellAble == (int)ResponseHandler.eSELL.eSELL_Possible)
+		if (iSellAble == (int)eSELL.eSELL_Possible)
 		{
 			sP_CL2FE_REQ_PC_VENDOR_ITEM_SELL VENDOR_SELL;
 			VENDOR_SELL.iInvenSlotNum = iItemSlotNum;
