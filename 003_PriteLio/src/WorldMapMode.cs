@@ -1190,7 +1190,7 @@ public class WorldMapMode : UnityEngine.MonoBehaviour
                     retPos.y += TargetWorldMapRect.y;
 
                     UnityEngine.Vector2 tempPos = new UnityEngine.Vector2(retPos.x * 8192f, retPos.y * 8192f);
-                    CnEvent minimapGetData = new CnEvent((int)KeyValues.TARGET_MINIMAP_EVENT, (int)MiniMapFuncEnum.MINIMAP_FUNC_GETDATA);
+                    CnEvent minimapGetData = new CnEvent((int)KeyValues.TARGET_WORLDDATA_EVENT, (int)MiniMapFuncEnum.MINIMAP_FUNC_GETDATA);
                     minimapGetData[0] = tempPos;
                     CnEvent.SendEvent(minimapGetData);
 
