@@ -29,7 +29,7 @@ public class heart : MonoBehaviour {
 	public void OnTriggerEnter (Collider other) {
 		if(pickedup) return;
 					// Full health leaves the heart in place for later.
-					if (heartScript.currentHealth < heartScript.values.length && other.CompareTag ("Player")) {
+					if (heartScript.currentHealth < heartScript.values.Length && other.CompareTag ("Player")) {
 				 	heartScript.addHeart();
 					pickedup = true;
 					audio.Play();

@@ -66,6 +66,7 @@ namespace UnityEngine
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
         public Light light { get { return GetComponent<Light>(); } }
+        public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
         public Component AddComponent(Type componentType) { return Engine.AddComponent(this, componentType); }
         public Component AddComponent(string className) { return AddComponent(Engine.FindType(className)); }

@@ -3,5 +3,11 @@ namespace UnityEngine
 {
     public class Light : Behaviour
     {
+        public LightType type = LightType.Point;
+        public Color color = Color.white;
+        public float intensity = 1;
+        public float range = 10;
+        public float spotAngle = 30;
+        public int cullingMask = -1;
     }
 }

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 /// <summary>
+/// (File named apart from FPS.cs: the build globs file names without regard to case.)
 /// Measures the frame rate for the water switcher: `currentFps` is the frames counted over the last second
 /// (0 until the first second has passed).
 /// </summary>

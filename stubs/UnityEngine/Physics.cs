@@ -1,0 +1,37 @@
+// Stand-in for the Unity engine (the host): Physics. Nothing is simulated, so every cast hits nothing.
+namespace UnityEngine
+{
+    public static class Physics
+    {
+        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        public const int kDefaultRaycastLayers = -5;
+        public static bool Raycast(Vector3 origin, Vector3 direction) { return false; }
+        public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return false; }
+        public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { return false; }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+        public static bool Raycast(Ray ray) { return false; }
+        public static bool Raycast(Ray ray, float distance) { return false; }
+        public static bool Raycast(Ray ray, float distance, int layerMask) { return false; }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance) { return new RaycastHit[0]; }
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask) { return new RaycastHit[0]; }
+        public static RaycastHit[] RaycastAll(Ray ray, float distance) { return new RaycastHit[0]; }
+        public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask) { return new RaycastHit[0]; }
+        public static bool Linecast(Vector3 start, Vector3 end) { return false; }
+        public static bool Linecast(Vector3 start, Vector3 end, int layerMask) { return false; }
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask) { hitInfo = new RaycastHit(); return false; }
+        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
+        public static bool CheckSphere(Vector3 position, float radius) { return false; }
+        public static Collider[] OverlapSphere(Vector3 position, float radius) { return new Collider[0]; }
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) { return new Collider[0]; }
+        public static void IgnoreCollision(Collider collider1, Collider collider2) { }
+        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore) { }
+        public static void IgnoreLayerCollision(int layer1, int layer2) { }
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) { }
+    }
+}
