@@ -60,6 +60,7 @@ namespace UnityEngine
             RunInvokes();
             SendAll("LateUpdate");
             SendAll("OnGUI");
+            ClickObjects();
             Host.EndFrameRecord();
             StepCoroutines(true);
             RunDestroys();
@@ -172,6 +173,21 @@ namespace UnityEngine
             foreach (Component c in go.m_Components.ToArray())
                 if (c is MonoBehaviour && !c.m_Destroyed) any |= Call(c, name, value);
             return any;
+        }
+
+        // A click that no GUI control took goes to the active object of that name, as the player clicking it
+        // (its collider or GUI element): OnMouseDown, OnMouseUp, OnMouseUpAsButton.
+        private static void ClickObjects()
+        {
+            foreach (string label in Host.PendingClicks.ToArray())
+            {
+                GameObject go = Objects.Find(o => !o.m_Destroyed && o.activeInHierarchy && o.name == label);
+                if (go == null) continue;
+                Host.PendingClicks.Remove(label);
+                Send(go, "OnMouseDown", null);
+                Send(go, "OnMouseUp", null);
+                Send(go, "OnMouseUpAsButton", null);
+            }
         }
 
         // ---- components coming alive and going ----
