@@ -6,7 +6,7 @@ using Boo.Lang.Runtime;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Slides the logo out to the right (x = end), then goes on to the main menu.
+	/// Slides the logo out (its inset from x = mid to x = end), then goes on to the main menu.
 	/// </summary>
 	[System.Serializable]
 	internal sealed class cp : GenericGenerator<object> {
@@ -16,10 +16,11 @@ namespace CompilerGenerated {
 		}
 
 		public override IEnumerator<object> GetEnumerator() {
-			while (self_.whichObject.transform.position.x < self_.end - 0.01f) {
-				Vector3 position = self_.whichObject.transform.position;
-				position.x = Mathf.Lerp(position.x, self_.end, Time.deltaTime * self_.speed);
-				self_.whichObject.transform.position = position;
+			float fraction = 0;
+			while (fraction < 1) {
+				fraction = Mathf.Clamp01(fraction + self_.speed * Time.fixedDeltaTime);
+				Rect inset = self_.whichObject.pixelInset;
+				self_.whichObject.pixelInset = new Rect(self_.mid + fraction * (self_.end - self_.mid), inset.y, inset.width, inset.height);
 				yield return null;
 			}
 			Application.LoadLevel("_startgame");

@@ -6,7 +6,7 @@ using Boo.Lang.Runtime;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Slides the logo in from the left (x = start) to the middle (x = mid), holds it for waitForHowLong seconds, then sends it out.
+	/// Slides the logo in (its inset from x = start to x = mid, as clickAndGo slides its button), holds it for waitForHowLong seconds, then sends it out.
 	/// </summary>
 	[System.Serializable]
 	internal sealed class cq : GenericGenerator<object> {
@@ -16,13 +16,11 @@ namespace CompilerGenerated {
 		}
 
 		public override IEnumerator<object> GetEnumerator() {
-			Vector3 position = self_.whichObject.transform.position;
-			position.x = self_.start;
-			self_.whichObject.transform.position = position;
-			while (self_.whichObject.transform.position.x < self_.mid - 0.01f) {
-				position = self_.whichObject.transform.position;
-				position.x = Mathf.Lerp(position.x, self_.mid, Time.deltaTime * self_.speed);
-				self_.whichObject.transform.position = position;
+			float fraction = 0;
+			while (fraction < 1) {
+				fraction = Mathf.Clamp01(fraction + self_.speed * Time.fixedDeltaTime);
+				Rect inset = self_.whichObject.pixelInset;
+				self_.whichObject.pixelInset = new Rect(self_.start + fraction * (self_.mid - self_.start), inset.y, inset.width, inset.height);
 				yield return null;
 			}
 			yield return new WaitForSeconds((float)self_.waitForHowLong);
