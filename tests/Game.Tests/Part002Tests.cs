@@ -76,4 +76,27 @@ public class Part002Tests
         Engine.RunFrames(50 * 3);
         Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(enemy_destroy)).Length);
     }
+
+    [Fact]
+    public void ABodyInTheSunPutsEveryRendererItHeldAtStartOnTheLitLayer()
+    {
+        new GameObject("Sun mover");
+        GameObject body = new GameObject("body");
+        GameObject[] parts = { body, new GameObject("arm"), new GameObject("leg") };
+        foreach (GameObject part in parts)
+        {
+            if (part != body) part.transform.parent = body.transform;
+            part.AddComponent(typeof(MeshRenderer));
+            part.layer = 1;
+        }
+        body.AddComponent(typeof(ShadowedBody));
+        GameObject later = new GameObject("later");
+        Engine.RunFrames(1);
+        later.transform.parent = body.transform;
+        later.AddComponent(typeof(MeshRenderer));
+        later.layer = 1;
+        Engine.RunFrames(1);
+        Assert.All(parts, p => Assert.Equal(0, p.layer));
+        Assert.Equal(1, later.layer);
+    }
 }
