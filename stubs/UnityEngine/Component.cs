@@ -22,6 +22,7 @@ namespace UnityEngine
         public Animation animation { get { return GetComponent<Animation>(); } }
         public Light light { get { return GetComponent<Light>(); } }
         public NetworkView networkView { get { return GetComponent<NetworkView>(); } }
+        public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
         public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
 
