@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 // Stand-in for the Unity engine (the host): AudioClip.
 namespace UnityEngine
 {

@@ -6,5 +6,6 @@ namespace UnityEngine
         public Vector3 center;
         public float radius = 0.5f;
         public float height = 2;
+        public int direction = 1;
     }
 }

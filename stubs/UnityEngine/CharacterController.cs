@@ -20,5 +20,6 @@ namespace UnityEngine
             return collisionFlags;
         }
         public bool SimpleMove(Vector3 speed) { Move(speed * Time.deltaTime); return isGrounded; }
+        public bool detectCollisions = true;
     }
 }

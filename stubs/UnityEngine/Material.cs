@@ -29,5 +29,7 @@ namespace UnityEngine
         public void SetTextureScale(string propertyName, Vector2 scale) { values[propertyName + "_ST.scale"] = scale; }
         public Vector2 GetTextureScale(string propertyName) { return Get(propertyName + "_ST.scale", Vector2.one); }
         public bool HasProperty(string propertyName) { return values.ContainsKey(propertyName); }
+        public void SetTexturePivot(string name, Vector2 value) { values[name + "#pivot"] = value; }
+        public bool SetPass(int pass) { return true; }
     }
 }

@@ -33,5 +33,9 @@ namespace UnityEngine
         public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore) { }
         public static void IgnoreLayerCollision(int layer1, int layer2) { }
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) { }
+        public const int DefaultRaycastLayers = -5;
+        public const int IgnoreRaycastLayer = 4;
+        public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
+        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = default(RaycastHit); return false; }
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Collections;
 // Stand-in for the Unity engine (the host): PlayMode.
 namespace UnityEngine
 {

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Collections;
 // Stand-in for the Unity engine (the host): Renderer, keeping the values that are set and simulating nothing.
 namespace UnityEngine
 {
@@ -14,5 +16,6 @@ namespace UnityEngine
         public Material[] sharedMaterials { get { return mats; } set { mats = value ?? new Material[0]; } }
         public bool isVisible { get { return enabled; } }
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+        private bool ownMaterials;
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 // Stand-in for the Unity engine (the host): Shader.
 namespace UnityEngine
 {
@@ -6,5 +7,8 @@ namespace UnityEngine
         public bool isSupported = true;
         public int renderQueue = 2000;
         public static Shader Find(string name) { Shader s = new Shader(); s.name = name; return s; }
+        private static readonly Dictionary<string, Shader> found = new Dictionary<string, Shader>();
+        public int maximumLOD = -1;
+        public static void SetGlobalMatrix(string name, Matrix4x4 mat) { }
     }
 }

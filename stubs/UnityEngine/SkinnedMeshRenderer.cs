@@ -6,5 +6,7 @@ namespace UnityEngine
         public Mesh sharedMesh;
         public Transform[] bones = new Transform[0];
         public bool updateWhenOffscreen;
+        public bool skinNormals = true;
+        public SkinQuality quality;
     }
 }

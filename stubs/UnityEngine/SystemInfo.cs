@@ -10,5 +10,9 @@ namespace UnityEngine
         public static int systemMemorySize = 4096;
         public static bool supportsImageEffects = true;
         public static bool supportsRenderTextures = true;
+        public static int processorCount { get { return System.Environment.ProcessorCount; } }
+        public static string graphicsDeviceVersion { get { return "none"; } }
+        public static string deviceUniqueIdentifier { get { return System.Environment.MachineName; } }
+        public static bool supportsShadows { get { return false; } }
     }
 }
