@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (the host): AnimationBlendMode, keeping the values that are set and simulating nothing.
+// Stand-in for the Unity engine (the host): AnimationBlendMode.
 namespace UnityEngine
 {
-    public enum AnimationBlendMode { Blend, Additive }
+    public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (the host): BoxCollider, keeping the values that are set and simulating nothing.
+// Stand-in for the Unity engine (the host): BoxCollider.
 namespace UnityEngine
 {
     public class BoxCollider : Collider

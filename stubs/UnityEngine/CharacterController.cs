@@ -1,25 +1,25 @@
-// Stand-in for the Unity engine (the host): CharacterController, keeping the values that are set and simulating nothing.
+// Stand-in for the Unity engine (the host): CharacterController. Moves by exactly what it is told (nothing blocks it).
 namespace UnityEngine
 {
-    /// <summary>Moves its transform by the asked motion; nothing collides, so no flags are set and it is never grounded.</summary>
     public class CharacterController : Collider
     {
-        public float height = 2f;
+        public float height = 2;
         public float radius = 0.5f;
         public Vector3 center;
-        public float slopeLimit = 45f;
+        public float slopeLimit = 45;
         public float stepOffset = 0.3f;
-        public bool detectCollisions = true;
-        public CollisionFlags collisionFlags { get; private set; }
-        public bool isGrounded { get { return (collisionFlags & CollisionFlags.Below) != 0; } }
+        public bool isGrounded { get; private set; }
         public Vector3 velocity { get; private set; }
+        public CollisionFlags collisionFlags { get; private set; }
         public CollisionFlags Move(Vector3 motion)
         {
-            transform.position += motion;
-            velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
+            transform.position = transform.position + motion;
+            velocity = Time.deltaTime > 0 ? motion / Time.deltaTime : Vector3.zero;
             collisionFlags = CollisionFlags.None;
+            isGrounded = false;
             return collisionFlags;
         }
-        public bool SimpleMove(Vector3 speed) { Move(speed * Time.deltaTime); return false; }
+        public bool SimpleMove(Vector3 speed) { Move(speed * Time.deltaTime); return isGrounded; }
+        public bool detectCollisions = true;
     }
 }

@@ -1,12 +1,13 @@
-// Stand-in for the Unity engine (the host): Collision, keeping the values that are set and simulating nothing.
+// Stand-in for the Unity engine (the host): Collision.
 namespace UnityEngine
 {
     public class Collision
     {
-        public Collider collider;
         public Vector3 relativeVelocity;
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.GetComponent<Rigidbody>() : null; } }
+        public Collider collider;
+        public ContactPoint[] contacts = new ContactPoint[0];
+        public Rigidbody rigidbody { get { return collider ? collider.attachedRigidbody : null; } }
+        public GameObject gameObject { get { return collider ? collider.gameObject : null; } }
+        public Transform transform { get { return collider ? collider.transform : null; } }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (the host): ForceMode, keeping the values that are set and simulating nothing.
+// Stand-in for the Unity engine (the host): ForceMode.
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 }

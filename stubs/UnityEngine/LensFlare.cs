@@ -1,9 +1,10 @@
-// Stand-in for the Unity engine (the host): LensFlare, keeping the values that are set and simulating nothing.
+// Stand-in for the Unity engine (the host): LensFlare.
 namespace UnityEngine
 {
     public class LensFlare : Behaviour
     {
-        public float brightness = 1f;
+        public Flare flare;
+        public float brightness = 1;
         public Color color = Color.white;
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (the host): LightType, keeping the values that are set and simulating nothing.
+// Stand-in for the Unity engine (the host): LightType.
 namespace UnityEngine
 {
-    public enum LightType { Spot, Directional, Point, Area }
+    public enum LightType { Spot = 0, Directional = 1, Point = 2 }
 }

@@ -1,33 +1,33 @@
-// Stand-in for the Unity engine (the host): Mesh, keeping the values that are set and simulating nothing.
 using System.Collections.Generic;
-
+// Stand-in for the Unity engine (the host): Mesh.
 namespace UnityEngine
 {
     public class Mesh : Object
     {
-        private readonly List<int[]> subMeshes = new List<int[]> { new int[0] };
         public Vector3[] vertices = new Vector3[0];
         public Vector3[] normals = new Vector3[0];
         public Vector2[] uv = new Vector2[0];
         public Vector2[] uv2 = new Vector2[0];
         public Color[] colors = new Color[0];
-        public BoneWeight[] boneWeights = new BoneWeight[0];
-        public Matrix4x4[] bindposes = new Matrix4x4[0];
+        public int[] triangles = new int[0];
         public Bounds bounds;
         public int vertexCount { get { return vertices.Length; } }
-        public int subMeshCount { get { return subMeshes.Count; } set { while (subMeshes.Count < value) subMeshes.Add(new int[0]); if (value >= 0 && subMeshes.Count > value) subMeshes.RemoveRange(value, subMeshes.Count - value); } }
-        public int[] triangles { get { return subMeshes.Count > 0 ? subMeshes[0] : new int[0]; } set { subMeshCount = 1; subMeshes[0] = value ?? new int[0]; } }
-        public int[] GetTriangles(int submesh) { return (int[])subMeshes[submesh].Clone(); }
-        public void SetTriangles(int[] tris, int submesh) { subMeshCount = System.Math.Max(subMeshCount, submesh + 1); subMeshes[submesh] = tris ?? new int[0]; }
-        public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; uv2 = new Vector2[0]; colors = new Color[0]; boneWeights = new BoneWeight[0]; subMeshes.Clear(); subMeshes.Add(new int[0]); }
+        public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
+        public void RecalculateNormals() { }
         public void RecalculateBounds()
         {
-            if (vertices.Length == 0) { bounds = new Bounds(Vector3.zero, Vector3.zero); return; }
+            if (vertices.Length == 0) { bounds = new Bounds(); return; }
             Bounds b = new Bounds(vertices[0], Vector3.zero);
             foreach (Vector3 v in vertices) b.Encapsulate(v);
             bounds = b;
         }
-        public void RecalculateNormals() { }
+        public void Optimize() { }
+        private readonly List<int[]> subMeshes = new List<int[]> { new int[0] };
+        public BoneWeight[] boneWeights = new BoneWeight[0];
+        public Matrix4x4[] bindposes = new Matrix4x4[0];
+        public int subMeshCount { get { return subMeshes.Count; } set { while (subMeshes.Count < value) subMeshes.Add(new int[0]); if (value >= 0 && subMeshes.Count > value) subMeshes.RemoveRange(value, subMeshes.Count - value); } }
+        public int[] GetTriangles(int submesh) { return (int[])subMeshes[submesh].Clone(); }
+        public void SetTriangles(int[] tris, int submesh) { subMeshCount = System.Math.Max(subMeshCount, submesh + 1); subMeshes[submesh] = tris ?? new int[0]; }
         public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true); }
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true); }
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (the host): MeshCollider, keeping the values that are set and simulating nothing.
+// Stand-in for the Unity engine (the host): MeshCollider.
 namespace UnityEngine
 {
     public class MeshCollider : Collider

@@ -1,9 +1,9 @@
-// Stand-in for the Unity engine (the host): MeshFilter, keeping the values that are set and simulating nothing.
+// Stand-in for the Unity engine (the host): MeshFilter.
 namespace UnityEngine
 {
     public class MeshFilter : Component
     {
         public Mesh sharedMesh;
-        public Mesh mesh { get { if (sharedMesh == null) sharedMesh = new Mesh(); return sharedMesh; } set { sharedMesh = value; } }
+        public Mesh mesh { get { return sharedMesh ?? (sharedMesh = new Mesh()); } set { sharedMesh = value; } }
     }
 }

@@ -1,7 +1,5 @@
-// Stand-in for the Unity engine (the host): MeshRenderer, keeping the values that are set and simulating nothing.
+// Stand-in for the Unity engine (the host): MeshRenderer.
 namespace UnityEngine
 {
-    public class MeshRenderer : Renderer
-    {
-    }
+    public class MeshRenderer : Renderer { }
 }

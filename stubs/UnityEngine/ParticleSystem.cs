@@ -3,7 +3,10 @@ namespace UnityEngine
 {
     public class ParticleSystem : Component
     {
+        public ParticleSystemSimulationSpace simulationSpace;
         public bool enableEmission = true;
-        public int simulationSpace;
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
     }
 }

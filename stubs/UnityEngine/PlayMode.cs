@@ -1,7 +1,6 @@
-// Stand-in for the Unity engine (the host): PlayMode, keeping the values that are set and simulating nothing.
-using System.Collections;
 using System.Collections.Generic;
-
+using System.Collections;
+// Stand-in for the Unity engine (the host): PlayMode.
 namespace UnityEngine
 {
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }

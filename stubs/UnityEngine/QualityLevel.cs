@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (the host): QualityLevel, keeping the values that are set and simulating nothing.
+// Stand-in for the Unity engine (the host): QualityLevel.
 namespace UnityEngine
 {
-    public enum QualityLevel { Fastest, Fast, Simple, Good, Beautiful, Fantastic }
+    public enum QualityLevel { Fastest = 0, Fast = 1, Simple = 2, Good = 3, Beautiful = 4, Fantastic = 5 }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (the host): RaycastHit, keeping the values that are set and simulating nothing.
+// Stand-in for the Unity engine (the host): RaycastHit.
 namespace UnityEngine
 {
     public struct RaycastHit
@@ -7,9 +7,9 @@ namespace UnityEngine
         public Vector3 normal;
         public float distance;
         public Collider collider;
+        public Rigidbody rigidbody { get { return collider ? collider.attachedRigidbody : null; } }
+        public Transform transform { get { return collider ? collider.transform : null; } }
         public Vector2 textureCoord;
         public int triangleIndex;
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.GetComponent<Rigidbody>() : null; } }
     }
 }

@@ -1,12 +1,13 @@
-// Stand-in for the Unity engine (the host): RenderSettings, keeping the values that are set and simulating nothing.
+// Stand-in for the Unity engine (the host): RenderSettings.
 namespace UnityEngine
 {
-    public static class RenderSettings
+    public sealed class RenderSettings
     {
-        public static Color ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
         public static bool fog;
         public static Color fogColor = Color.gray;
-        public static float fogDensity = 0.01f, fogStartDistance, fogEndDistance = 300f;
+        public static float fogDensity = 0.01f;
+        public static float fogStartDistance, fogEndDistance = 300;
+        public static Color ambientLight = Color.gray;
         public static Material skybox;
     }
 }

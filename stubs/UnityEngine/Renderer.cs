@@ -1,41 +1,21 @@
-// Stand-in for the Unity engine (the host): Renderer, keeping the values that are set and simulating nothing.
-using System.Collections;
 using System.Collections.Generic;
-
+using System.Collections;
+// Stand-in for the Unity engine (the host): Renderer, keeping the values that are set and simulating nothing.
 namespace UnityEngine
 {
     public class Renderer : Component
     {
         public bool enabled = true;
-        public Material[] sharedMaterials = new Material[0];
-        public bool castShadows = true, receiveShadows = true;
+        public bool castShadows = true;
+        public bool receiveShadows = true;
         public int lightmapIndex = -1;
-        public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-        public Material sharedMaterial
-        {
-            get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; }
-            set { if (sharedMaterials.Length == 0) sharedMaterials = new Material[1]; sharedMaterials[0] = value; }
-        }
-        /// <summary>The renderer's own copies of its shared materials, made on first use.</summary>
-        public Material[] materials
-        {
-            get
-            {
-                if (!ownMaterials)
-                {
-                    for (int i = 0; i < sharedMaterials.Length; i++) if (sharedMaterials[i] != null) sharedMaterials[i] = new Material(sharedMaterials[i]);
-                    ownMaterials = true;
-                }
-                return sharedMaterials;
-            }
-            set { sharedMaterials = value ?? new Material[0]; ownMaterials = true; }
-        }
-        public Material material
-        {
-            get { if (sharedMaterials.Length == 0) sharedMaterials = new Material[] { new Material(Shader.Find("Diffuse")) }; return materials[0]; }
-            set { materials = new Material[] { value }; }
-        }
+        Material[] mats = { new Material((Shader)null) };
+        public Material material { get { return mats.Length > 0 ? mats[0] : null; } set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; } }
+        public Material sharedMaterial { get { return material; } set { material = value; } }
+        public Material[] materials { get { return mats; } set { mats = value ?? new Material[0]; } }
+        public Material[] sharedMaterials { get { return mats; } set { mats = value ?? new Material[0]; } }
+        public bool isVisible { get { return enabled; } }
+        public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
         private bool ownMaterials;
     }
 }

@@ -1,19 +1,18 @@
-// Stand-in for the Unity engine (the host): SystemInfo, keeping the values that are set and simulating nothing.
+// Stand-in for the Unity engine (the host): SystemInfo. What this machine reports: the stand-in draws nothing, so it reports a plain capable card.
 namespace UnityEngine
 {
-    /// <summary>The host machine as the stand-in reports it.</summary>
-    public static class SystemInfo
+    public sealed class SystemInfo
     {
-        public static int graphicsMemorySize { get { return 0; } }
+        public static int graphicsMemorySize = 256;
+        public static string graphicsDeviceName = "Stand-in Graphics";
+        public static string graphicsDeviceVendor = "Stand-in";
+        public static string operatingSystem = System.Environment.OSVersion.ToString();
+        public static int systemMemorySize = 4096;
+        public static bool supportsImageEffects = true;
+        public static bool supportsRenderTextures = true;
         public static int processorCount { get { return System.Environment.ProcessorCount; } }
-        public static int systemMemorySize { get { return (int)(System.GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
-        public static string graphicsDeviceName { get { return "none"; } }
-        public static string graphicsDeviceVendor { get { return "none"; } }
         public static string graphicsDeviceVersion { get { return "none"; } }
-        public static string operatingSystem { get { return System.Environment.OSVersion.ToString(); } }
         public static string deviceUniqueIdentifier { get { return System.Environment.MachineName; } }
-        public static bool supportsRenderTextures { get { return false; } }
-        public static bool supportsImageEffects { get { return false; } }
         public static bool supportsShadows { get { return false; } }
     }
 }
