@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using LitJson;
 using Models;
-using Reference;
-using Reference.MapsSection;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Localization;
 using System.Collections.Generic;
 
 public class CustomNanoEventCaller : CnBehaviour

@@ -1,16 +1,7 @@
 using UnityEngine;
-using Services;
-using Web;
-using Cache;
 using Models;
 using Helpers;
-using LookupManagers;
-using Constants;
-using Widgets;
 using System;
-using Events;
-using Cn;
-using Process;
 
 /// <summary>
 /// Item popup for one inventory item: icon, name, cost and description, then either the consumable

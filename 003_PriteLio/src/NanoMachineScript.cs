@@ -1,4 +1,3 @@
-using CustomResources;
 using UnityEngine;
 
 public class NanoMachineScript : MonoBehaviour

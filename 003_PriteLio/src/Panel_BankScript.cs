@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Models;
-using BanKernel;
 
 
 public class Panel_BankScript : MonoBehaviour

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using PriteLio;
 using PriteLio.MonsterCardGui;
 using Enums;
-using Events;
 using Helpers;
 using Models;
 using UnityEngine;

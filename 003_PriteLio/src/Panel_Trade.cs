@@ -3,9 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Models;
-using Loaders;
 using Helpers;
-using Xml;
 
 public class Panel_Trade : MonoBehaviour
 {

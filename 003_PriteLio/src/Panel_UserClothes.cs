@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using System.Runtime.InteropServices;
 using System.Collections;
 using System.Collections.Generic;

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Models;
 using System;
-using UnityEngine.SocialPlatforms;
 using CustomXDT.Tables;
-using CustomXDT.ShopTracking;
 
 public class Panel_Vendor: MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CsTalk;
 
 public class PriteLioMonster_info : MonoBehaviour
 {

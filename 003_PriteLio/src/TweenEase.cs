@@ -1,6 +1,4 @@
-using JetBrains.Annotations;
 using UnityEngine;
-using UnityEngine.UIElements;
 
 /// <summary>
 /// Common easing functions used for tweening UI elements or any other elements, including

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Helpers;
-using Avatar;
 
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Rcv;
 using System.Collections;
 using System.Runtime.InteropServices;
 using UnityEngine;

@@ -3,7 +3,6 @@ namespace Helpers
     using System;
     using System.Collections.Generic;
     using Models;
-    using UI;
     using UnityEngine;
 
     public class GuiHelper

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using LitJson;
-using CustomXDT.Managers;
 
 namespace CustomXDT.Tables
 {

@@ -3,8 +3,8 @@ using UnityEngine;
 
 using PriteLio.ActivitiesGui;
 
-using PriteLio.ActivitiesGui.Models;
-using PriteLio.ActivitiesGui.Helpers;
+using Models;
+using Helpers;
 
 namespace PriteLio.ActivitiesGui {
 	/// <summary>

@@ -5,8 +5,8 @@ using System.Collections.Generic;
 
 using PriteLio.ActivitiesGui;
 
-using PriteLio.ActivitiesGui.Models;
-using PriteLio.ActivitiesGui.Helpers;
+using Models;
+using Helpers;
 
 namespace PriteLio.ActivitiesGui {
 	//Contains all elements that are part of the GUI, regardless if they are child components or not

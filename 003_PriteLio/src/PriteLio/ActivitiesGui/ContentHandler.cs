@@ -7,8 +7,8 @@ using System.Collections.Generic;
 using PriteLio.ActivitiesGui;
 using PriteLio.AttendanceEventGui;
 using PriteLio.RankingGui; 
-using PriteLio.ActivitiesGui.Models;
-using PriteLio.ActivitiesGui.Helpers;
+using Models;
+using Helpers;
 
 namespace PriteLio.ActivitiesGui {
 	/// <summary>

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Enums;
 using Helpers;
-using Trivias;
 using Math = System.Math;
 
 namespace PriteLio.AttendanceEventGui

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using UnityEngine;
 using static PriteLio.AttendanceEventGui.AttendanceEventGui;
-using static GuiBuilder;
-using static Enums;
+using Enums;
 
 namespace PriteLio.AttendanceEventGui
 {

@@ -1,6 +1,5 @@
 using System;
 
-using CqBoxNamespace;
 using Helpers;
 using Models;
 using UnityEngine;

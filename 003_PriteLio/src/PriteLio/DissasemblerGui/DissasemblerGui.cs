@@ -3,13 +3,9 @@ using System.Collections;
 
 using UnityEngine;
 
-using Lorvorix;
-using CqBoxNamespace;
 using Enums;
 using Helpers;
-using kGUIDefine;
 using Models;
-using Constants;
 
 
 

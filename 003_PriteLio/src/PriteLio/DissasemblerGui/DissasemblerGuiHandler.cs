@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using PriteLio.MessageGui;
 using Helpers;
-using Helpers.ItemEffects;
 using UnityEngine;
 using Math = System.Math;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PriteLio.CharCreationGui.Elements;
 using CustomXDT.Tables;
 using Helpers;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using PriteLio.HUDDmgTxt;
 using System.Collections.Concurrent;
 using UnityEngine;
 using static PriteLio.DyeCostumeGui.DyeCostumeGui;

@@ -5,8 +5,8 @@ using System.Collections.Generic;
 
 using PriteLio.FeatureMenuGui;
 
-using PriteLio.FeatureMenuGui.Models;
-using PriteLio.FeatureMenuGui.Helpers;
+using Models;
+using Helpers;
 
 namespace PriteLio.FeatureMenuGui {
 	//Contains all elements that are part of the GUI, regardless if they are child components or not

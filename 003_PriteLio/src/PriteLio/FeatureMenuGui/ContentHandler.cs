@@ -3,8 +3,8 @@ using UnityEngine;
 
 using PriteLio.FeatureMenuGui;
 
-using PriteLio.FeatureMenuGui.Models;
-using PriteLio.FeatureMenuGui.Helpers;
+using Models;
+using Helpers;
 
 namespace PriteLio.FeatureMenuGui {
 	public class ContentHandler : CnBehaviour {

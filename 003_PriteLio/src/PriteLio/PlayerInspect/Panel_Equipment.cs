@@ -6,7 +6,6 @@ using UnityEngine;
 namespace PriteLio.PlayerInspect
 {
     using Models;
-    using Logger = FFLogging.Logger;
 
     public class Panel_Equipment : CnBehaviour
     {

@@ -1,17 +1,16 @@
 using System;
 
 using UnityEngine;
-using CG.GUI;
 
 namespace PriteLio.PlayerInspect
 {
     public class Panel_Nanos : CnBehaviour
     {
         public PriteLioPlayerInspect PriteLioPlayerInspect;
-        public NetCommonStructures.sNano[] nanoBank;
+        public sNano[] nanoBank;
         public Models.NanoSlotDef[] nanoSlots;
         public Texture2D panelBackgroundTexture = null;
-        public NetPlayerCommonStructures.PlayerInventoryData.sItemBase[] nanoPowerItems;
+        public sItemBase[] nanoPowerItems;
         Vector2 vecScrollPos;
         InventoryManagerScript InventoryManagerScript;
         public override void Start()

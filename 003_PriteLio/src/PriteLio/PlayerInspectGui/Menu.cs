@@ -1,9 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using PriteLio.Utility;
-using PriteLio.Utility.Wrappers;
-using PriteLio.Utility.Wrappers.Unity;
-using PriteLio.Tools.Enums;
 
 namespace PriteLio.PlayerInspectGui
 {

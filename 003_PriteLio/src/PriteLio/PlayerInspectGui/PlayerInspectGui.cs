@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using PriteLio.Helpers;
+using Helpers;
 using UnityEngine;
 
 namespace PriteLio.PlayerInspectGui

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using FFR.Gui;
 using Object = UnityEngine.Object;
 using UnityEngine;
 namespace PriteLio.RankingGui {

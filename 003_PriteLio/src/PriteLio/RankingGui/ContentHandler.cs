@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using PriteLio.PlayerInspectGui;
-using Gameplay;
 using Helpers;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PriteLio.Components.WryDiaryClock;
 
 namespace PriteLio.ServerInfoGui
 {

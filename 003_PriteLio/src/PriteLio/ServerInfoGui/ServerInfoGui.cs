@@ -1,8 +1,6 @@
 using Enums;
 using System.Collections;
 using UnityEngine;
-using PriteLio.Components.WryDiaryClock;
-using SiegeUp.ScriptableVariables;
 
 namespace PriteLio.ServerInfoGui
 {

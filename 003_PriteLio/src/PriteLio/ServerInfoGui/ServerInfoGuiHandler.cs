@@ -1,6 +1,5 @@
 using Enums;
 using UnityEngine;
-using SiegeUp.ScriptableVariables;
 
 namespace PriteLio.ServerInfoGui
 {

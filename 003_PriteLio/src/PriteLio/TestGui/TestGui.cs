@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
-using System.Runtime.Remoting.Messaging;
 using PriteLio.TestGui;
-using Data;
-using FFR.Input;
 using UnityEngine;
 
 namespace PriteLio.TestGui
