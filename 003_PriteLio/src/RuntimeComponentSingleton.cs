@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// MonoBehaviour 基类
 /// </summary>
-public abstract class CnBehaviour
+public abstract partial class CnBehaviour
 {
     #region Variables
     public GameObject GameObject { get; private set; }
