@@ -23,7 +23,8 @@ public static class AtavismDefines
 	public enum eMentor { MENTOR_ANY = 0 }
 	public enum eGender { GENDER_MALE = 1 }
 
-	public enum eGUIState { Continue_Talk }
+	/// <summary>The game frame mode an NPC talk opens (NpcIconMode).</summary>
+	public enum eGUIState { Continue_Talk = 10 }
 
 	/// <summary>Status special-state bit that keeps a target out of reach.</summary>
 	public enum eSpecialState { PACKETSPECIALSTATE_NOATTACK_ENABLE = 4 }
