@@ -16,4 +16,5 @@ public abstract partial class CnBehaviour
 	public static T Instantiate<T>(T original) where T : Object { return Object.Instantiate(original); }
 	public static void DontDestroyOnLoad(Object target) { Object.DontDestroyOnLoad(target); }
 	public static Object[] FindObjectsOfType(Type type) { return Object.FindObjectsOfType(type); }
+	public static Object[] FindObjectsOfTypeAll(Type type) { return Object.FindObjectsOfTypeAll(type); }
 }

@@ -11,7 +11,7 @@ public static class GUIAnchorUtility
 	/// <summary>
 	/// Is ALL about ALIGNING  a GUI with the screen size
 	/// </summary>
-	public static Rect AnchorRect(Rect designedRect, GUIAnchor anchor)
+	public static Rect AnchorRect(this Rect designedRect, GUIAnchor anchor)
 	{
 		float scaleFactor = 1;
 

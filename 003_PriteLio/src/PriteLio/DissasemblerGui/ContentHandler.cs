@@ -170,7 +170,7 @@ namespace PriteLio.DissasemblerGui
                 || this.gears == null)
                 return;
 
-            this.Cached.GlobalUIScaler.ApplyUIScale(GlobalUIScaler.GUIAnchor.Center);
+            Cached.GlobalUIScaler.ApplyUIScale(GlobalUIScaler.GUIAnchor.Center);
 
             // All the machine art is drawn at depth 10.
             GUI.depth = 10;

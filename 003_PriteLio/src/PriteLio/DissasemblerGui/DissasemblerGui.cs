@@ -35,11 +35,11 @@ namespace PriteLio.DissasemblerGui
 
         public void SetupGUI() {
             // Start background resources
-            this.Cached.MonoBehaviour.StartCoroutine(LoadEssentials());
+            Cached.MonoBehaviour.StartCoroutine(LoadEssentials());
             // Setup Content
             this.Content = CnComponentManager.AddCnComponent<Content>(GameObject, GUIType.None);
             this.Content.DissasemblerGui = this;
-            this.Cached.MonoBehaviour.StartCoroutine(this.Content.SetupGUIContent());
+            Cached.MonoBehaviour.StartCoroutine(this.Content.SetupGUIContent());
             // Setup Handler
             this.SetupHandler();
             // One of the two steps; LoadEssentials supplies the other once bundles are ready.
@@ -49,7 +49,7 @@ namespace PriteLio.DissasemblerGui
         private IEnumerator LoadEssentials()
         {
             // Polls every half second until asset bundles are ready, then loads the background.
-            while (!this.Cached.BundlesReady)
+            while (!Cached.BundlesReady)
             {
                 yield return new WaitForSeconds(.5f);
             }
@@ -70,7 +70,7 @@ namespace PriteLio.DissasemblerGui
                 return;
 
             // Setup the inventory UI scaling with the right anchor point
-            this.Cached.GlobalUIScaler.ApplyUIScale(GlobalUIScaler.GUIAnchor.Center);
+            Cached.GlobalUIScaler.ApplyUIScale(GlobalUIScaler.GUIAnchor.Center);
 
             // Process Keyboard Keys
             ExitGUI();

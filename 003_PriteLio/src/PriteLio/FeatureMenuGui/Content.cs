@@ -50,11 +50,11 @@ namespace PriteLio.FeatureMenuGui {
 				
 				// Slice borders of the background texture for SlicedTexture2D.
 				bg=new SlicedTexture2D(AssetLoader.LoadCustom("FFRGui/Common/featuremenubg.png",typeof(Texture2D),true,true) as Texture2D, 47f, 6f, 0f, 2f);
-				ItemCollectionBtnStyle = CachedElements.Buttons.CreateButtonStyle("FeatureMenuGui-32052", "FFRGui/Common/collectionicon.png", "", "", 0, new Color(0f, 0f, 0f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), TextAnchor.UpperLeft, this.CachedElements.Fonts.GetRectOffset(new Vector4(0f, 0f, 0f, 0f)));
+				ItemCollectionBtnStyle = CachedElements.Buttons.CreateButtonStyle("FeatureMenuGui-32052", "FFRGui/Common/collectionicon.png", "", "", 0, new Color(0f, 0f, 0f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), TextAnchor.UpperLeft, CachedElements.Fonts.GetRectOffset(new Vector4(0f, 0f, 0f, 0f)));
 
 				ItemCollectionBtn=new CnButton(ItemCollectionBtnStyle, new Rect(0f,0f,0f,0f), CnButton.PressEffect.Scale);
 
-				SettingsBtnStyle = CachedElements.Buttons.CreateButtonStyle("FeatureMenuGui-32174", "FFRGui/Common/settingsicon.png", "", "", 0, new Color(0f, 0f, 0f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), TextAnchor.UpperLeft, this.CachedElements.Fonts.GetRectOffset(new Vector4(0f, 0f, 0f, 0f)));
+				SettingsBtnStyle = CachedElements.Buttons.CreateButtonStyle("FeatureMenuGui-32174", "FFRGui/Common/settingsicon.png", "", "", 0, new Color(0f, 0f, 0f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), TextAnchor.UpperLeft, CachedElements.Fonts.GetRectOffset(new Vector4(0f, 0f, 0f, 0f)));
 
 				SettingsBtn=new CnButton(SettingsBtnStyle, new Rect(0f,0f,0f,0f), CnButton.PressEffect.Scale);
 
@@ -109,7 +109,7 @@ namespace PriteLio.FeatureMenuGui {
 			Cached.GlobalUIScaler.ApplyUIScale(GlobalUIScaler.GUIAnchor.BottomRight);
 			// The group is anchored bottom-right; its width of 440 covers the bgRect ending at x
 			// 441.
-			GUI.BeginGroup(GUIAnchorUtility.AnchorRect(new Rect(-436f,-30f,440f,33.86121f), GUIAnchorUtility.GUIAnchor.BottomRight), "");
+			GUI.BeginGroup(GUIAnchorUtility.AnchorRect(new Rect(-436f,-30f,440f,33.86121f), GUIAnchor.BottomRight), "");
 			bg.Draw(bgRect, GUI.color);
 			ItemCollectionBtn.Draw(ItemCollectionBtnRect, "");
 			SettingsBtn.Draw(SettingsBtnRect, "");
