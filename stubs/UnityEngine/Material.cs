@@ -30,7 +30,7 @@ namespace UnityEngine
         public Vector2 GetTextureScale(string propertyName) { return Get(propertyName + "_ST.scale", Vector2.one); }
         public bool HasProperty(string propertyName) { return values.ContainsKey(propertyName); }
         public void SetTexturePivot(string name, Vector2 value) { values[name + "#pivot"] = value; }
-        public void SetMatrix(string name, Matrix4x4 value) { props[name] = value; }
+        public void SetMatrix(string name, Matrix4x4 value) { values[name] = value; }
         public Matrix4x4 GetMatrix(string name) { return Get(name, Matrix4x4.identity); }
         public bool SetPass(int pass) { return true; }
     }
