@@ -105,7 +105,7 @@ namespace Helpers
                 HidedGUIs.Add(componentProxy);
             }
         }
-        public static void ShowGUI(CnBehaviour gui, bool activeState)
+        public static void ShowGUI(CnBehaviour gui, bool activeState = true)
         {
             // Deactivating the whole hierarchy before OnGUIDisable; a null gui throws here.
             gui.GameObject.SetActiveRecursively(activeState);
@@ -114,7 +114,7 @@ namespace Helpers
             else
                 gui.OnGUIDisable();
         }
-        public static void SetMouseFree(bool state)
+        public static void SetMouseFree(bool state = true)
         {
             if (state)
             {
