@@ -62,7 +62,7 @@ public class CoordUtil
 	/// <summary>
 	/// Despite its name, this removes every occurrence of cha, e.g. "a,b,c" with ',' gives "abc".
 	/// </summary>
-	public static string StringSplit(string source, char cha)
+	public static string StringSplit(string source, char cha = '\n')
 	{
 		string[] array = source.Split(cha);
 		string text = "";
