@@ -254,7 +254,7 @@ public class UserMoveController : MonoBehaviour
 		sP_FE2CL_REP_PC_AVATAR_EMOTES_CHAT pinfo = (sP_FE2CL_REP_PC_AVATAR_EMOTES_CHAT)myevent[1];
 		int iEmoteCode = pinfo.iEmoteCode;
 
-		ani.AvatarEmote((cnAvatarAnimation.Emote)iEmoteCode);
+		ani.AvatarEmote(iEmoteCode);
 		
 	}
 	

@@ -897,7 +897,7 @@ public class cnOwnAvatarStatus : MonoBehaviour
 		// Nano hotkeys are read only while input is enabled, no popup is shown, the avatar is
 		// alive, neither time-buff condition 5 nor 6 is set, the avatar is in normal movement, the
 		// tutorial has not locked nanos, and the macro-chat key is not held.
-		if (bInputEnable && !cnSystemMessageManager.IsSysPopUp() && status.iCurHP > 0 && status.iTimeBuffCondition != 6 && status.iTimeBuffCondition != 5 && movecontroller.MoveTYPE == cnAvatarThirdPersonMove.MoveType.MOVE && !cntutorialscript.IsLock(cntutorialscript.eLock.NanoActive) && (localized.MacroChat != eMacroChat.ENABLE || !Input.GetKey(localized.MacroChatKey)))
+		if (bInputEnable && !cnSystemMessageManager.IsSysPopUp() && status.iCurHP > 0 && status.iTimeBuffCondition != 6 && status.iTimeBuffCondition != 5 && movecontroller.MoveTYPE == cnAvatarStatus.MoveType.None && !cntutorialscript.IsLock(cntutorialscript.eLock.NanoActive) && (localized.MacroChat != eMacroChat.ENABLE || !Input.GetKey(localized.MacroChatKey)))
 		{
 			// When several keys are pressed in the same frame, the later check wins. A vehicle
 			// cancels the summon and plays the fail sound.
