@@ -7,5 +7,9 @@ public enum DamageEvent
 {
     Corruption_Tie = 1,
     Corruption_Win = 2,
-    Corruption_Lose = 3
+    Corruption_Lose = 3,
+    // The bullet's style matchup by its own names: same style, advantage, disadvantage.
+    Normal = Corruption_Tie,
+    Effective = Corruption_Win,
+    Inferiority = Corruption_Lose
 }

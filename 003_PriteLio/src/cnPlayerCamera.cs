@@ -132,7 +132,7 @@ public class cnPlayerCamera : MonoBehaviour
             }
         }
         this.camera.cullingMask = num;
-        pname.SetVisible(visible: false);
+        pname.SetVisible(false);
     }
 
     public void HidePlayer(bool state)
@@ -158,7 +158,7 @@ public class cnPlayerCamera : MonoBehaviour
             num |= 1 << i;
         }
         camera.cullingMask = num;
-        pname.SetVisible(visible: true);
+        pname.SetVisible(true);
     }
 
     public void HideOwnTarget()
@@ -172,7 +172,7 @@ public class cnPlayerCamera : MonoBehaviour
             }
         }
         this.camera.cullingMask = num;
-        pname.SetVisible(visible: false);
+        pname.SetVisible(false);
     }
 
     public void ShowOwnTarget()
@@ -184,7 +184,7 @@ public class cnPlayerCamera : MonoBehaviour
             num |= 1 << i;
         }
         this.camera.cullingMask = num;
-        pname.SetVisible(visible: true);
+        pname.SetVisible(true);
     }
 
     private void SetAvatar(Transform tr)
