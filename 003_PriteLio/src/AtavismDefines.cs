@@ -14,7 +14,7 @@ public static class AtavismDefines
 	public enum eNPCIcon { PRINTNAME_PLAYER = 2, PRINTNAME_NPCTALK = 3, PRINTNAME_USABLE = 4 }
 
 	/// <summary>Status.iTimeBuffCondition values that hold the avatar still.</summary>
-	public enum eBuff { TIMEBUFFCONDITION_FREEZE = 5, TIMEBUFFCONDITION_STUN = 6 }
+	public enum eBuff { TIMEBUFFCONDITION_STUN = Status.TimeBuff.Stun, TIMEBUFFCONDITION_FREEZE = Status.TimeBuff.Sleep }
 
 	public enum eReceiveCode { EC_INVEN_SLOT0 = 0, EC_INVEN_SLOT7 = 7 }
 

@@ -7,7 +7,7 @@ using Models;
 /// Static store of global cooldowns, per-skill and per-item cooldowns, and a bitmask of active game
 /// conditions with optional per-frame callbacks.
 /// </summary>
-public class GameCondition
+public partial class GameCondition
 {
 	protected static string errString;
 	

@@ -236,7 +236,7 @@ public static class NebulaPlanetSupport
         cntutorialscript.FilterInput(ref input);
 
         cnOwnAvatarSkill skill = mover.GetComponent(typeof(cnOwnAvatarSkill)) as cnOwnAvatarSkill;
-        if (skill != null && localized.UserSkill == GameKit.eUserSkill.STATIC && stats.iCurHP > 0
+        if (skill != null && localized.UserSkill == eUserSkill.STATIC && stats.iCurHP > 0
             && (canInput || mover.MoveTYPE == cnAvatarStatus.MoveType.Skill))
             skill.ForceUpdate();
         bool skillMove = skill != null && mover.MoveTYPE == cnAvatarStatus.MoveType.Skill;

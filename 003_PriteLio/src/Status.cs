@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
-public class Status : MonoBehaviour
+public partial class Status : MonoBehaviour
 {
     /// <summary>
     /// Looked up by buff row in LoadBuffEffectPriority. Rows listed here override the default
