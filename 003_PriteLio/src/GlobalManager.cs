@@ -6,7 +6,7 @@ using LitJson;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 
-public class GlobalManager : MonoBehaviour
+public partial class GlobalManager : MonoBehaviour
 {
 	public enum FuncType
 	{
