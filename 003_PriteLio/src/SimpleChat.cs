@@ -30,7 +30,7 @@ public class SimpleChat : MonoBehaviour {
 	}
 	
 	private string inputField;
-	private IList entries = null;
+	private IList entries = new ArrayList();
 	private Vector2 scrollPosition;
 	private Rect window;
 	private StartupGUI startupGUI;

@@ -17,7 +17,15 @@ public partial class StartupGUIJs
 	}
 
 	public GameType selectedGameType;
-	public bool isInGame = false;
+
+	/// <summary>
+	/// A race is loading or running: the menu's own flag, which Play sets, so the menu shows again
+	/// only when the race gives control back.
+	/// </summary>
+	public bool isInGame {
+		get { return isLoading; }
+		set { isLoading = value; }
+	}
 	public bool isConfigurationScreen = true;
 	public GameObject cameraMain;
 
@@ -85,7 +93,6 @@ public partial class StartupGUIJs
 	public void GameFinished()
 	{
 		isInGame = false;
-		isLoading = false;
 	}
 
 	[RPC]
