@@ -60,7 +60,11 @@ namespace UnityEngine
             RunInvokes();
             SendAll("LateUpdate");
             GUIText.DrawAll();
-            SendAll("OnGUI");
+            foreach (Event e in Event.FrameEvents())
+            {
+                Event.current = e;
+                SendAll("OnGUI");
+            }
             ClickObjects();
             Host.EndFrameRecord();
             StepCoroutines(true);

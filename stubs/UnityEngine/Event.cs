@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine (the host): Event. OnGUI sees a Repaint event unless the loop sets
-// another (e.g. Event.KeyboardEvent for a key pressed this frame); an event set lasts for its frame.
+// Stand-in for the Unity engine (the host): Event. Each frame OnGUI sees a KeyDown or KeyUp event for each key
+// that went down or came up that frame, then a Repaint event; an event set lasts for its frame.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -77,6 +78,32 @@ namespace UnityEngine
                 else if (code == KeyCode.Space) e.character = ' ';
                 else if (code == KeyCode.Tab) e.character = '\t';
             }
+            return e;
+        }
+
+        // The events of a frame's OnGUI passes: KeyDown for each key that went down this frame, KeyUp for each that
+        // came up, then Repaint.
+        internal static List<Event> FrameEvents()
+        {
+            List<Event> events = new List<Event>();
+            foreach (string k in Input.KeysDown()) events.Add(KeyEvent(EventType.KeyDown, k));
+            foreach (string k in Input.KeysUp()) events.Add(KeyEvent(EventType.KeyUp, k));
+            events.Add(new Event { type = EventType.Repaint, rawType = EventType.Repaint });
+            return events;
+        }
+
+        static Dictionary<string, KeyCode> s_Codes;
+        static Event KeyEvent(EventType type, string keyName)
+        {
+            if (s_Codes == null)
+            {
+                s_Codes = new Dictionary<string, KeyCode>();
+                foreach (KeyCode c in Enum.GetValues(typeof(KeyCode))) if (!s_Codes.ContainsKey(Input.KeyName(c))) s_Codes[Input.KeyName(c)] = c;
+            }
+            Event e = new Event { type = type, rawType = type };
+            s_Codes.TryGetValue(keyName, out e.keyCode);
+            if (type == EventType.KeyDown)
+                e.character = keyName.Length == 1 ? keyName[0] : e.keyCode == KeyCode.Return || e.keyCode == KeyCode.KeypadEnter ? '\n' : e.keyCode == KeyCode.Space ? ' ' : '\0';
             return e;
         }
 

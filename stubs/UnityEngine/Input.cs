@@ -21,6 +21,9 @@ namespace UnityEngine
             Host.PressedKeys.Clear();
         }
         internal static void Reset() { s_Down.Clear(); s_Previous.Clear(); mousePosition = Vector3.zero; }
+        // The keys that went down this frame, and those that came up (for the GUI's key events).
+        internal static List<string> KeysDown() { return new List<string>(s_Down); }
+        internal static List<string> KeysUp() { List<string> up = new List<string>(s_Previous); up.RemoveAll(s_Down.Contains); return up; }
 
         // The engine's name of a key, from either its name ("left shift", "y", "[0]") or its KeyCode name ("LeftShift").
         public static string KeyName(string name)
