@@ -296,6 +296,22 @@ public class RaceAndWizardTests : IDisposable
     }
 
     [Fact]
+    public void BulletTimeSlowsTheGameToItsScaleForItsDurationThenRestoresIt()
+    {
+        LevelStatus level = PracticeRace();
+        Host.Key("t");
+        Engine.RunFrames(20); // the fade-in takes 0.3 s of real time
+        Assert.True(level.IsBulletTime);
+        Assert.Equal(level.bulletTimeScale, Time.timeScale, 3);
+        float slowedAt = Time.time;
+        while (level.IsBulletTime && Time.frameCount < 3000) Engine.RunFrames(1);
+        Assert.False(level.IsBulletTime);
+        Assert.Equal(1f, Time.timeScale);
+        // The hold and both fades wait on game time: 5 s held, 0.3 s faded out, less what the fade-in left.
+        Assert.InRange(Time.time - slowedAt, level.bulletTimeDurationSeconds, level.bulletTimeDurationSeconds + 2 * level.bulletTimeFadeInOutTime);
+    }
+
+    [Fact]
     public void JoiningATeamOfflineLeavesTheOldTeam()
     {
         StartupGUIJs menu = StartMenu(StartupGUIJs.GameType.Practice);
