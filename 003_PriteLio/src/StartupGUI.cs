@@ -5,7 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// The menu's part that the race scripts use: the one menu object, kept across levels, that holds
-/// the chosen game type, the player's own data and the teams, and hides while a race runs.
+/// the chosen game type and the player's own data, moves players between teams, and hides while a
+/// race runs.
 /// </summary>
 public partial class StartupGUIJs
 {
