@@ -5,9 +5,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
+using System.Web;
 
 namespace ScoreServer
 {
@@ -20,7 +22,7 @@ namespace ScoreServer
     public class ScoreService : IDisposable
     {
         public const int DefaultPort = 8402;
-        readonly HttpListener listener = new HttpListener();
+        readonly TcpListener listener;
         readonly string key;
         readonly List<Score> scores = new List<Score>();
         public int Port { get; }
@@ -30,7 +32,7 @@ namespace ScoreServer
         {
             Port = port;
             this.key = key;
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener = new TcpListener(IPAddress.Loopback, port);
         }
 
         public void Start()
@@ -41,25 +43,35 @@ namespace ScoreServer
 
         public void Dispose()
         {
-            listener.Close();
+            listener.Stop();
         }
 
+        // A plain HTTP/1.1 server: one GET a connection, answered and closed (any Host header, as a shared web host would).
         void Serve()
         {
-            while (listener.IsListening)
+            while (true)
             {
-                HttpListenerContext context;
-                try { context = listener.GetContext(); }
+                TcpClient client;
+                try { client = listener.AcceptTcpClient(); }
                 catch (Exception) { return; }
-                var q = context.Request.QueryString;
-                int status;
-                string answer;
-                lock (scores) status = Answer(q["action"], k => q[k], out answer);
-                byte[] body = Encoding.UTF8.GetBytes(answer);
-                context.Response.StatusCode = status;
-                context.Response.ContentType = "text/plain; charset=utf-8";
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
+                using (client)
+                using (NetworkStream stream = client.GetStream())
+                {
+                    var reader = new StreamReader(stream, Encoding.ASCII);
+                    string[] request = (reader.ReadLine() ?? "").Split(' ');
+                    while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                    string target = request.Length > 1 ? request[1] : "/";
+                    int mark = target.IndexOf('?');
+                    var query = HttpUtility.ParseQueryString(mark < 0 ? "" : target.Substring(mark + 1));
+                    int status;
+                    string answer;
+                    lock (scores) status = Answer(query["action"], k => query[k], out answer);
+                    byte[] body = Encoding.UTF8.GetBytes(answer);
+                    byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + (status == 200 ? " OK" : " Error") +
+                        "\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+                    stream.Write(head, 0, head.Length);
+                    stream.Write(body, 0, body.Length);
+                }
             }
         }
 

@@ -207,8 +207,11 @@ namespace UnityEngine
             {
                 Type[] types;
                 try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = Array.FindAll(e.Types, t => t != null); }
+                // A UnityScript script is named after its file, which may hold '-' or ' ' ("Menu-discload"): its
+                // C# class has '_' there.
+                string script = name.Replace('-', '_').Replace(' ', '_');
                 foreach (Type t in types)
-                    if ((t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t)) { found = t; break; }
+                    if ((t.Name == name || t.FullName == name || t.Name == script) && typeof(Component).IsAssignableFrom(t)) { found = t; break; }
                 if (found != null) break;
             }
             s_Types[name] = found;
