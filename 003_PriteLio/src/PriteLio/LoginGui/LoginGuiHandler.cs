@@ -1,5 +1,4 @@
-using PriteLio.CachedElements;
-using PriteLio.Structure;
+using CachedElements;
 using UnityEngine;
 
 namespace PriteLio.LoginGui
