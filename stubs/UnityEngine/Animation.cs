@@ -46,5 +46,12 @@ namespace UnityEngine
         public void Sample() { }
         public void AddClip(AnimationClip clip, string newName) { this[newName].clip = clip; }
         public IEnumerator GetEnumerator() { return new List<AnimationState>(states.Values).GetEnumerator(); }
+        public AnimationCullingType cullingType;
+        public int GetClipCount() { return states.Count; }
+        public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) { AddClip(clip, newName); }
+        public void RemoveClip(string clipName) { states.Remove(clipName); }
+        public bool Play(PlayMode mode) { return Play(); }
+        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return CrossFadeQueued(animation); }
+        public AnimationState PlayQueued(string animation, QueueMode queue) { return CrossFadeQueued(animation); }
     }
 }

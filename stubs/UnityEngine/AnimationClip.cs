@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 // Stand-in for the Unity engine (the host): AnimationClip.
 namespace UnityEngine
 {
@@ -6,5 +7,7 @@ namespace UnityEngine
         public float length;
         public float frameRate = 30;
         public WrapMode wrapMode;
+        public readonly List<AnimationEvent> events = new List<AnimationEvent>();
+        public void AddEvent(AnimationEvent evt) { events.Add(evt); }
     }
 }

@@ -17,5 +17,7 @@ namespace UnityEngine
         public void AddMixingTransform(Transform mix) { }
         public void AddMixingTransform(Transform mix, bool recursive) { }
         public void RemoveMixingTransform(Transform mix) { }
+        public float normalizedSpeed { get { return length > 0f ? speed / length : 0f; } set { speed = value * length; } }
+        public static implicit operator bool(AnimationState state) { return state != null; }
     }
 }

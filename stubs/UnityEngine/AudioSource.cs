@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Collections;
 // Stand-in for the Unity engine (the host): AudioSource, keeping the values that are set and simulating nothing.
 namespace UnityEngine
 {
@@ -22,5 +24,6 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
+        private float startedAt = -1f;
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Collections;
 // Stand-in for the Unity engine (the host): Collider, keeping the values that are set and simulating nothing.
 namespace UnityEngine
 {
@@ -16,5 +18,6 @@ namespace UnityEngine
             Bounds b = bounds;
             return new Vector3(Mathf.Clamp(position.x, b.min.x, b.max.x), Mathf.Clamp(position.y, b.min.y, b.max.y), Mathf.Clamp(position.z, b.min.z, b.max.z));
         }
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = default(RaycastHit); return false; }
     }
 }

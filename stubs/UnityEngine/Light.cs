@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Collections;
 // Stand-in for the Unity engine (the host): Light, keeping the values that are set and simulating nothing.
 namespace UnityEngine
 {
@@ -9,5 +11,7 @@ namespace UnityEngine
         public float range = 10;
         public float spotAngle = 30;
         public int cullingMask = -1;
+        public LightShadows shadows;
+        public float shadowStrength = 1f, shadowObjectSizeBias, shadowConstantBias;
     }
 }

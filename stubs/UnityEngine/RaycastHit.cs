@@ -9,5 +9,7 @@ namespace UnityEngine
         public Collider collider;
         public Rigidbody rigidbody { get { return collider ? collider.attachedRigidbody : null; } }
         public Transform transform { get { return collider ? collider.transform : null; } }
+        public Vector2 textureCoord;
+        public int triangleIndex;
     }
 }

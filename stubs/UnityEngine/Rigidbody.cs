@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Collections;
 // Stand-in for the Unity engine (the host): Rigidbody, keeping the values that are set and simulating nothing.
 namespace UnityEngine
 {
@@ -27,5 +29,9 @@ namespace UnityEngine
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier) { }
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode) { }
         public void SetDensity(float density) { }
+        public void MovePosition(Vector3 position) { transform.position = position; }
+        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
+        public void Sleep() { }
+        public void WakeUp() { }
     }
 }
