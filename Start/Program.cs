@@ -36,7 +36,7 @@ public static class Program
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
         camera.AddComponent(typeof(Camera));
-        camera.AddComponent(type);
+        Scenes002.Prepare(camera, camera.AddComponent(type));
         return camera;
     }
 

@@ -401,6 +401,7 @@ namespace UnityEngine
                 foreach (GameObject go in Objects.ToArray())
                     if (!go.m_Destroyed && go.transform.m_Parent == null && !HoldsKept(go)) DestroyNow(go);
             int index = Application.Loaded(level, additive);
+            Debug.Log((additive ? "Level added: " : "Level loaded: ") + (level is string ? level + " (" + index + ")" : "" + index));
             if (additive) return;
             Time.timeSinceLevelLoad = 0f;
             foreach (MonoBehaviour b in Live.ToArray()) if (!b.m_Destroyed) Call(b, "OnLevelWasLoaded", index);

@@ -11,6 +11,7 @@ namespace UnityEngine
         public TextAlignment alignment;
         public Vector2 pixelOffset;
         public Color color = Color.white;
+        public Material material = new Material((Shader)null);
 
         // The texts of the live, enabled GUITexts are drawn each frame, before OnGUI.
         internal static void DrawAll()

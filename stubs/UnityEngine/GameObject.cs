@@ -67,6 +67,8 @@ namespace UnityEngine
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
         public Light light { get { return GetComponent<Light>(); } }
+        public GUIText guiText { get { return GetComponent<GUIText>(); } }
+        public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
         public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
         public Component AddComponent(Type componentType) { return Engine.AddComponent(this, componentType); }
