@@ -3,6 +3,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using ScoreServer;
 using UnityEngine;
 using Xunit;
 
@@ -98,5 +101,153 @@ public class Part002Tests
         Engine.RunFrames(1);
         Assert.All(parts, p => Assert.Equal(0, p.layer));
         Assert.Equal(1, later.layer);
+    }
+
+    // Starts a one-script scene of the start and feeds it the user's input lines; what `show` printed.
+    static string Play(string script, string input)
+    {
+        Assert.NotNull(Program.ScriptScene(script));
+        StringWriter output = new StringWriter();
+        Program.Run(new StringReader(input), output);
+        return output.ToString();
+    }
+
+    [Fact]
+    public void TheShootersMenuLoadsLevelOneWithTheDifficultyClicked()
+    {
+        int old = Difficulty.level;
+        try
+        {
+            Assert.Contains("start a new game", Play("MenuGui", "show\nclick epic\nframes 2\n"));
+            Assert.Equal(3, Difficulty.level);
+            Assert.Equal(1, Application.loadedLevel);
+        }
+        finally { Difficulty.level = old; }
+    }
+
+    [Fact]
+    public void AProtectedLevelTakesItsPasswordOnlyAndThenAsksForTheName()
+    {
+        // No name entered yet this game.
+        _staticvars.filledinName = _staticvars.filledinNameDef;
+        Program.ScriptScene("MENU_interaction_chooselevel");
+        GameObject nameEntry = GameObject.Find("enternamequote");
+        Engine.RunFrames(5);
+        Host.Click("next");
+        Engine.RunFrames(2);
+        Host.Type("kraken");
+        Engine.RunFrames(2);
+        Host.Key("return");
+        Engine.RunFrames(2);
+        Assert.Contains("Level two", Host.LastFrameTexts);
+        Assert.Contains("Wrong password matey!", Host.LastFrameTexts);
+        Assert.False(nameEntry.activeSelf);
+        Host.Type("parrot");
+        Engine.RunFrames(2);
+        Host.Key("return");
+        Engine.RunFrames(2);
+        Assert.DoesNotContain("Wrong password matey!", Host.LastFrameTexts);
+        Assert.True(nameEntry.activeSelf);
+        Assert.Equal("level02", _staticvars.redirectToLevel);
+    }
+
+    [Fact]
+    public void TheFirstLevelNeedsNoPasswordAndAKnownNameGoesStraightToTheIntro()
+    {
+        string oldName = _staticvars.filledinName;
+        _staticvars.filledinName = "Anne";
+        try
+        {
+            Play("MENU_interaction_chooselevel", "click continue\nframes 2\n");
+            Assert.Equal("_intro", Application.loadedLevelName);
+            Assert.Equal("level01", _staticvars.redirectToLevel);
+            Assert.Equal(1, _staticvars.activelevelnumber);
+        }
+        finally { _staticvars.filledinName = oldName; }
+    }
+
+    // The score service stand-in on a free port of this machine, which the game's score menus are pointed at.
+    static ScoreService StartScores(string key, out string oldLocation)
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        ScoreService service = new ScoreService(port, key);
+        service.Start();
+        oldLocation = _staticvars.scriptLocation;
+        _staticvars.scriptLocation = "http://127.0.0.1:" + port + "/games/treacheroustreasure/scores.php";
+        return service;
+    }
+
+    static string GameKey()
+    {
+        return ((TextAsset)Resources.Load("_EXTERNAL/ENCODE/encode_e", typeof(TextAsset))).text;
+    }
+
+    [Fact]
+    public void AScoreSubmittedWithANameShowsInTheMainMenusTableAndAnEmptyNameIsRefused()
+    {
+        string old;
+        using (StartScores(GameKey(), out old))
+        {
+            try
+            {
+                _staticvars.score = 7;
+                Play("MENU_interaction_highscore", "click submit\nframes 5\n");
+                Engine.Reset();
+                Assert.DoesNotContain("Shiver me timbers!", Play("MENU_interaction_startgame", "frames 60\nshow\n"));
+                Engine.Reset();
+                Play("MENU_interaction_highscore", "type Mary Read\nclick submit\nframes 5\n");
+                Assert.Equal(0, _staticvars.score);
+                Engine.Reset();
+                string table = Play("MENU_interaction_startgame", "frames 60\nshow\n");
+                Assert.Contains("HOW I GOT HERE", table);
+                Assert.Contains("Mary Read:  Shiver me timbers!", table);
+                Assert.Contains("LEVEL 1: Level one", table);
+            }
+            finally { _staticvars.scriptLocation = old; _staticvars.score = 0; _staticvars.filledinName = _staticvars.filledinNameDef; }
+        }
+    }
+
+    [Fact]
+    public void AScoreWhoseDigestDoesNotMatchTheServersKeyIsNotStored()
+    {
+        string old;
+        using (StartScores(GameKey() + "-other", out old))
+        {
+            try
+            {
+                Play("MENU_interaction_highscore", "type Calico Jack\nclick submit\nframes 5\n");
+                Engine.Reset();
+                Assert.DoesNotContain("Calico Jack", Play("MENU_interaction_startgame", "frames 60\nshow\n"));
+            }
+            finally { _staticvars.scriptLocation = old; _staticvars.filledinName = _staticvars.filledinNameDef; }
+        }
+    }
+
+    [Fact]
+    public void TheBlockGamesMenuButtonsSetTheTimerAndLoadTheGame()
+    {
+        Assert.Contains("LoadNormal", Play("GameController", "show\nclick LoadNormal\nframes 2\n"));
+        Assert.Equal(80, GameController.secondsLeft);
+        Assert.Equal("game", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void ThePuzzleMenusForceDiscShowsTheSliderAndThePlayDiscLoadsLevelOne()
+    {
+        Assert.Contains("Force Radius of FLARE: 5", Play("MenuScript", "click PSHEMsetForce\nshow\nclick PSHEMplay\nframes 2\n"));
+        Assert.Equal(1, Application.loadedLevel);
+    }
+
+    [Fact]
+    public void TheIntroLogoSlidesInAndOutThenOpensTheMainMenu()
+    {
+        Program.ScriptScene("introductionLogoComeAndGo");
+        Engine.RunFrames(100);
+        Assert.NotEqual("_startgame", Application.loadedLevelName);
+        Engine.RunFrames(200);
+        Assert.Equal("_startgame", Application.loadedLevelName);
     }
 }
