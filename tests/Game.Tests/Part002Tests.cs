@@ -250,4 +250,61 @@ public class Part002Tests
         Engine.RunFrames(200);
         Assert.Equal("_startgame", Application.loadedLevelName);
     }
+
+    // The block game's board: yellow blocks at the given x, green blocks at the given x, all at z 0.
+    static Timer Board(float yellowX, float greenX, float lastGreenX)
+    {
+        Timer timer = (Timer)new GameObject("board").AddComponent(typeof(Timer));
+        timer.timershow = (GUIText)new GameObject("time").AddComponent(typeof(GUIText));
+        Transform Block(string name, float x)
+        {
+            Transform t = new GameObject(name).transform;
+            t.position = new Vector3(x, 0, 0);
+            return t;
+        }
+        timer.yellow1 = Block("y1", yellowX); timer.yellow2 = Block("y2", yellowX);
+        timer.yellow3 = Block("y3", yellowX); timer.yellow4 = Block("y4", yellowX);
+        timer.green1 = Block("g1", greenX); timer.green2 = Block("g2", greenX); timer.green3 = Block("g3", lastGreenX);
+        return timer;
+    }
+
+    [Fact]
+    public void SortingEveryBlockToItsSideWinsAndTimeRunningOutLoses()
+    {
+        GameController.secondsLeft = 80;
+        Board(-7, 7, 7);
+        Engine.RunFrames(2);
+        Assert.Equal("win", Application.loadedLevelName);
+
+        Engine.Reset();
+        GameController.secondsLeft = 0.05f;
+        Board(-7, 7, 0);
+        Engine.RunFrames(1);
+        Assert.Contains("time left=0", Host.LastFrameTexts);
+        Engine.RunFrames(3);
+        Assert.Equal("lose", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void AFinishedLevelWithANameGivenSendsTheScoreAndGivesTheNextPassword()
+    {
+        string old;
+        using (StartScores(GameKey(), out old))
+        {
+            try
+            {
+                _staticvars.filledinName = "Anne";
+                _staticvars.score = 12;
+                _staticvars.activelevelnumber = 1;
+                _staticvars.redirectToLevel = "level02";
+                Assert.Contains("New password: parrot", Play("MENU_interaction_nextlevel", "show\nclick continue\nframes 2\n"));
+                Assert.Equal(0, _staticvars.score);
+                Assert.Equal("level02", Application.loadedLevelName);
+                Assert.Equal(2, _staticvars.activelevelnumber);
+                Engine.Reset();
+                Assert.Contains("Anne:  Shiver me timbers", Play("MENU_interaction_startgame", "frames 60\nshow\n"));
+            }
+            finally { _staticvars.scriptLocation = old; _staticvars.filledinName = _staticvars.filledinNameDef; _staticvars.activelevelnumber = 1; _staticvars.redirectToLevel = ""; }
+        }
+    }
 }
