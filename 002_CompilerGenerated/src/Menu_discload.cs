@@ -1,16 +1,7 @@
-using UnityEngine;
-
 /// <summary>
-/// The menu's load disc (the UnityScript "Menu-discload" that MenuScript reads by name): selected while
-/// the mouse is on it; loaded once clicked, until clicked again.
+/// The menu's load disc (the UnityScript "Menu-discload").
 /// </summary>
 [System.Serializable]
-public class Menu_discload : MonoBehaviour
+public class Menu_discload : MenuDisc
 {
-	public bool selected = false;
-	public bool loaded = false;
-
-	public void OnMouseEnter() { selected = true; }
-	public void OnMouseExit() { selected = false; }
-	public void OnMouseDown() { loaded = !loaded; }
 }

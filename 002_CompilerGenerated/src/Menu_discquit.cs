@@ -1,15 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// The menu's quit disc (the UnityScript "Menu-discquit" that MenuScript reads by name): selected while
-/// the mouse is on it.
+/// The menu's quit disc (the UnityScript "Menu-discquit"): clicked, it quits.
 /// </summary>
 [System.Serializable]
-public class Menu_discquit : MonoBehaviour
+public class Menu_discquit : MenuDisc
 {
-	public bool selected = false;
-
-	public void OnMouseEnter() { selected = true; }
-	public void OnMouseExit() { selected = false; }
-	public void OnMouseDown() { Application.Quit(); }
+	public override void OnMouseDown() { Application.Quit(); }
 }

@@ -1,14 +1,7 @@
-using UnityEngine;
-
 /// <summary>
-/// The menu's tutorial disc (the UnityScript "Menu-disctutorial" that MenuScript reads by name): selected while
-/// the mouse is on it.
+/// The menu's tutorial disc (the UnityScript "Menu-disctutorial").
 /// </summary>
 [System.Serializable]
-public class Menu_disctutorial : MonoBehaviour
+public class Menu_disctutorial : MenuDisc
 {
-	public bool selected = false;
-
-	public void OnMouseEnter() { selected = true; }
-	public void OnMouseExit() { selected = false; }
 }
