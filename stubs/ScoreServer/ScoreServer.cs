@@ -25,12 +25,10 @@ namespace ScoreServer
         readonly TcpListener listener;
         readonly string key;
         readonly List<Score> scores = new List<Score>();
-        public int Port { get; }
 
         // key: the text of the game's Resources/_EXTERNAL/ENCODE/encode_e, which the digest of a submitted score includes.
         public ScoreService(int port, string key)
         {
-            Port = port;
             this.key = key;
             listener = new TcpListener(IPAddress.Loopback, port);
         }
