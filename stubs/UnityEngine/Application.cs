@@ -67,6 +67,8 @@ namespace UnityEngine
         public static AsyncOperation LoadLevelAsync(string levelName) { LoadLevel(levelName); return new AsyncOperation(); }
         public static AsyncOperation LoadLevelAdditiveAsync(int index) { LoadLevelAdditive(index); return new AsyncOperation(); }
         public static AsyncOperation LoadLevelAdditiveAsync(string levelName) { LoadLevelAdditive(levelName); return new AsyncOperation(); }
+        public static AsynchronousOperation LoadLevelAdditiveAsynchronous(string levelName, int priority, int lateAwakeFrames) { LoadLevelAdditive(levelName); return new AsynchronousOperation(); }
+        public static void PreloadAndGarbageCollect() { }
 
         public static float GetStreamProgressForLevel(int levelIndex) { return 1f; }
         public static float GetStreamProgressForLevel(string levelName) { return 1f; }

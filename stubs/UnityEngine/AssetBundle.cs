@@ -83,6 +83,7 @@ namespace UnityEngine
         public Object LoadAsset(string name, Type type) { return Load(name, type); }
         public T LoadAsset<T>(string name) where T : Object { return Load(name, typeof(T)) as T; }
         public AssetBundleRequest LoadAsync(string name, Type type) { return new AssetBundleRequest(Load(name, type)); }
+        public AssetBundleRequest LoadAsynchronous(string name, Type type, int priority) { return LoadAsync(name, type); }
 
         public Object[] LoadAll() { return LoadAll(typeof(Object)); }
         public Object[] LoadAll(Type type)

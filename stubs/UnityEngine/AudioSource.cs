@@ -7,6 +7,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1;
+        public float maxVolume = 1;
         public float pitch = 1;
         public bool loop;
         public bool mute;

@@ -21,6 +21,7 @@ namespace UnityEngine
         public void SetFloat(string propertyName, float value) { values[propertyName] = value; }
         public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
         public void SetVector(string propertyName, Vector4 vector) { values[propertyName] = vector; }
+        public void SetMatrix(string propertyName, Matrix4x4 matrix) { values[propertyName] = matrix; }
         public Vector4 GetVector(string propertyName) { return Get(propertyName, Vector4.zero); }
         public void SetTexture(string propertyName, Texture texture) { values[propertyName] = texture; }
         public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }

@@ -3,11 +3,11 @@ namespace UnityEngine
 {
     public class ParticleRenderer : Renderer
     {
-        public float widthCurve, heightCurve, rotationCurve;
+        public AnimationCurve widthCurve = new AnimationCurve(), heightCurve = new AnimationCurve(), rotationCurve = new AnimationCurve();
         public int uvAnimationXTile = 1, uvAnimationYTile = 1;
         public float uvAnimationCycles = 1f;
         public Rect[] uvTiles = new Rect[0];
         public float velocityScale, lengthScale, maxParticleSize = 0.25f;
-        public int particleRenderMode;
+        public ParticleRenderMode particleRenderMode;
     }
 }

@@ -5,6 +5,7 @@ namespace UnityEngine
     {
         public static QualityLevel currentLevel = QualityLevel.Good;
         public static int pixelLightCount = 2;
+        public static int masterTextureLimit;
         public static float shadowDistance = 40;
         public static bool softVegetation = true;
         public static AnisotropicFiltering anisotropicFiltering;

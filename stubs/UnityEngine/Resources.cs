@@ -58,5 +58,6 @@ namespace UnityEngine
 
         public static void UnloadAsset(Object assetToUnload) { }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+        public static AsynchronousOperation GarbageCollectAssets(int priority) { return new AsynchronousOperation(); }
     }
 }

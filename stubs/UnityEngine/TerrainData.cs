@@ -36,6 +36,32 @@ namespace UnityEngine
             }
             for (int y = 0; y < h; y++) for (int x = 0; x < w; x++) heights[yBase + y, xBase + x] = values[y, x];
         }
+        // The older engine's terrain patch as a mesh: a grid over the heights xBase..xBase+width-1,
+        // yBase..yBase+height-1, in the terrain's local space.
+        public void GetSubMesh(int xBase, int yBase, int width, int height, Mesh mesh)
+        {
+            float cellX = size.x / System.Math.Max(1, heightmapWidth - 1), cellZ = size.z / System.Math.Max(1, heightmapHeight - 1);
+            Vector3[] v = new Vector3[width * height];
+            Vector2[] uv = new Vector2[width * height];
+            int[] t = new int[System.Math.Max(0, (width - 1) * (height - 1) * 6)];
+            for (int y = 0, k = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                {
+                    v[y * width + x] = new Vector3((xBase + x) * cellX, heights[yBase + y, xBase + x] * size.y, (yBase + y) * cellZ);
+                    uv[y * width + x] = new Vector2((xBase + x) * cellX / size.x, (yBase + y) * cellZ / size.z);
+                    if (x + 1 < width && y + 1 < height)
+                    {
+                        int i = y * width + x;
+                        t[k++] = i; t[k++] = i + width; t[k++] = i + 1;
+                        t[k++] = i + 1; t[k++] = i + width; t[k++] = i + width + 1;
+                    }
+                }
+            mesh.Clear();
+            mesh.vertices = v;
+            mesh.uv = uv;
+            mesh.triangles = t;
+            mesh.RecalculateBounds();
+        }
         public float GetInterpolatedHeight(float x, float y)
         {
             int w = heightmapWidth - 1, h = heightmapHeight - 1;
