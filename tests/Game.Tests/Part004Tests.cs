@@ -13,7 +13,7 @@ public class Part004Tests
 
     static string DataFile(string path) { return Path.Combine(Application.dataPath, path); }
 
-    static JsonData XdtData() { return JsonMapper.ToObject(File.ReadAllText(DataFile("FFRShared.resourceFile/xdtdatas.txt"))); }
+    static JsonData XdtData() { return JsonMapper.ToObject(File.ReadAllText(DataFile("FFRShared.resourceFile/FFRShared/xdtdatas.txt"))); }
 
     // The rows of one table as the client's loader fills them: each key sets the public fields of
     // that name (a row class may repeat a base field's name).
@@ -131,5 +131,195 @@ public class Part004Tests
         Assert.Equal(eLocalSysInOut.eLocalSysIn, localized.Upsell);
         Assert.Equal(eBankHalf.eBankHalfOff, localized.bankhalf);
         Assert.Equal(eUseCashItem.eNone, localized.cashitem);
+    }
+
+    // ---- asset loading ----
+
+    // What AssetLoader's download does for one bundle: the bundle file (here a folder) beside the
+    // data, fetched by WWW and kept under its name.
+    static void MountBundle(string name)
+    {
+        WWW www = new WWW("file://" + DataFile(name));
+        AssetLoader.m_LoadWWWClasses[name] = www.assetBundle;
+    }
+
+    [Fact]
+    public void TheLoaderFindsAClientPathInItsGroupsBundleInTheDataFolder()
+    {
+        MountBundle("FFRShared.resourceFile");
+        TextAsset xdt = AssetLoader.LoadCustom("FFRShared/xdtdatas.txt", typeof(TextAsset), false) as TextAsset;
+        Assert.NotNull(xdt);
+        Assert.True(JsonMapper.ToObject(xdt.text).ContainsKey("m_pNanoTable"));
+    }
+
+    [Fact]
+    public void AMissingTextureComesBackAsABlankPlaceholder()
+    {
+        MountBundle("FFRGui.resourceFile");
+        Texture2D dot = AssetLoader.NullTexture();
+        Assert.Equal(1, dot.width);
+        Texture2D tex = AssetLoader.LoadCustom("FFRGui/Common/NoSuchIcon.png", typeof(Texture2D), false) as Texture2D;
+        Assert.NotNull(tex);
+        Assert.Equal("NoSuchIcon", tex.name);
+        Assert.NotSame(dot, tex);
+    }
+
+    [Fact]
+    public void APathOutsideTheClientGroupsLooksInTheDongThePlayerStandsIn()
+    {
+        string wwwName, resourceName;
+        ResourceLocator.SetPosition(new Vector3(2.5f * DongLoader.GridSize, 0f, 7.1f * DongLoader.GridSize));
+        ResourceLocator.LocateWWWResource("Npc/npc_guide.nif", out wwwName, out resourceName);
+        Assert.Equal("invalid.resourceFile", wwwName);
+        AssetLoader.m_LoadWWWClasses["DongResources_02_07.resourceFile"] = AssetLoader.m_LoadWWWClasses["FFRShared.resourceFile"] ?? new WWW("file://" + DataFile("FFRShared.resourceFile")).assetBundle;
+        ResourceLocator.LocateWWWResource("Npc/npc_guide.nif", out wwwName, out resourceName);
+        Assert.Equal("DongResources_02_07.resourceFile", wwwName);
+        Assert.Equal("Npc/npc_guide.nif", resourceName);
+        ResourceLocator.LocateWWWResource("FFRGui^Icons^bag.png", out wwwName, out resourceName);
+        Assert.Equal("FFRGui.resourceFile", wwwName);
+        Assert.Equal("FFRGui/Icons/bag.png", resourceName);
+        AssetLoader.m_LoadWWWClasses.Remove("DongResources_02_07.resourceFile");
+    }
+
+    // ---- music ----
+
+    [Fact]
+    public void TheMusicControllerLoadsItsZonesFromTheDataFile()
+    {
+        MountBundle("FFRShared.resourceFile");
+        MusicController.mc = null;
+        MusicController music = new GameObject("Music").AddComponent<MusicController>();
+        Engine.RunFrames(2);
+        Assert.NotNull(music.musicDataStorage);
+        Assert.Equal(new[] { "Lobby", "Training Grounds", "Training Room" }, music.musicDataStorage.musicDatas.Select(d => d.name));
+        Assert.Equal(2, music.musicDataStorage.musicDatas[2].index);
+        Assert.Equal("wind.ogg", music.musicDataStorage.ambientDatas[0].fileName);
+    }
+
+    static MusicDataStorage.SoundData Zone(int instance, params float[] xy)
+    {
+        MusicDataStorage.SoundData d = new MusicDataStorage.SoundData { bInstanceFlag = instance };
+        d.points = Enumerable.Range(0, xy.Length / 2).Select(i => new Vector2(xy[2 * i], xy[2 * i + 1])).ToArray();
+        return d;
+    }
+
+    [Fact]
+    public void AZoneHoldsAPointInsideItsOutlineOnlyWhenTheInstanceFlagMatches()
+    {
+        MusicDataStorage.SoundData square = Zone(0, 0, 0, 10, 0, 10, 10, 0, 10);
+        Assert.True(square.Contains(new Vector2(5, 5), false));
+        Assert.False(square.Contains(new Vector2(15, 5), false));
+        Assert.False(square.Contains(new Vector2(5, 5), true));
+        Assert.True(Zone(1, 0, 0, 10, 0, 10, 10, 0, 10).Contains(new Vector2(5, 5), true));
+        Assert.False(Zone(2, 0, 0, 10, 0, 10, 10, 0, 10).Contains(new Vector2(5, 5), true));
+    }
+
+    [Fact]
+    public void AConcaveZoneLeavesOutItsNotch()
+    {
+        // A U shape: the notch between the arms is outside.
+        MusicDataStorage.SoundData u = Zone(0, 0, 0, 30, 0, 30, 30, 20, 30, 20, 10, 10, 10, 10, 30, 0, 30);
+        Assert.True(u.Contains(new Vector2(5, 20), false));
+        Assert.False(u.Contains(new Vector2(15, 20), false));
+        Assert.True(u.Contains(new Vector2(15, 5), false));
+    }
+
+    // ---- options ----
+
+    [Fact]
+    public void SoundOptionsAreSavedAndReadBackThroughPlayerPrefs()
+    {
+        cnOption.soundOption.fMusicVolume = 0.25f;
+        cnOption.soundOption.bAmbientVolume = false;
+        cnOption.soundOption.Save();
+        cnOption.cnSoundOption read = new cnOption.cnSoundOption();
+        read.Load();
+        Assert.Equal(0.25f, read.fMusicVolume);
+        Assert.False(read.bAmbientVolume);
+    }
+
+    [Fact]
+    public void AFlagStoredAsAnythingButTrueReadsFalseAndAMissingOneTakesTheDefault()
+    {
+        PlayerPrefs.SetString("P004 flag", "yes");
+        Assert.False(cnOption.GetValue("P004 flag", true));
+        PlayerPrefs.DeleteKey("P004 flag");
+        Assert.True(cnOption.GetValue("P004 flag", true));
+        cnOption.SetValue("P004 flag", true);
+        Assert.Equal("true", PlayerPrefs.GetString("P004 flag"));
+    }
+
+    [Fact]
+    public void AStoredLevelOutsideTheEnumComesBackUnnamed()
+    {
+        PlayerPrefs.SetInt("P004 detail", 9);
+        Assert.Equal((cnOption.DetailLevel)9, cnOption.GetValue("P004 detail", cnOption.DetailLevel.Balanced));
+    }
+
+    // ---- the .xdt format ----
+
+    static byte[] Xdt(int format, byte[] types, params object[][] rows)
+    {
+        MemoryStream m = new MemoryStream();
+        BinaryWriter w = new BinaryWriter(m);
+        w.Write(new byte[32]);
+        w.Write(format);
+        w.Write(7);
+        for (int i = 0; i < 6; i++) w.Write(0);
+        w.Write(types.Length);
+        w.Write(types);
+        w.Write(rows.Length);
+        foreach (object[] row in rows)
+            foreach (object v in row)
+            {
+                if (v is int) w.Write((int)v);
+                else if (v is float) w.Write((float)v);
+                else if (v is byte[]) { w.Write(((byte[])v).Length); w.Write((byte[])v); }
+                else { string s = (string)v; w.Write(s.Length); w.Write(System.Text.Encoding.Unicode.GetBytes(s)); }
+            }
+        return m.ToArray();
+    }
+
+    static AssetData.Reader Read(byte[] xdt)
+    {
+        string file = Path.GetTempFileName();
+        File.WriteAllBytes(file, xdt);
+        try
+        {
+            AssetData.Reader reader = new AssetData.Reader();
+            Assert.True(reader.LoadFile(new XDT(), file));
+            return reader;
+        }
+        finally { File.Delete(file); }
+    }
+
+    [Fact]
+    public void AnXdtTableIsReadRowByRowInTheTypesItsHeaderNames()
+    {
+        AssetData.Reader r = Read(Xdt(3, new byte[] { 1, 2, 3, 4 },
+            new object[] { 5, 1.5f, System.Text.Encoding.ASCII.GetBytes("abc"), "wide" },
+            new object[] { 6, 2.5f, new byte[0], "" }));
+        Assert.Equal(7, r.m_iTableVersion);
+        Assert.Equal(2, r.m_iTableSize);
+        Assert.Equal(new[] { "int", "float", "string", "wstring" }, r.m_FieldNameArray);
+        Assert.Equal(new object[] { 5, 1.5f, "abc", "wide" }, r[0].DataField.ToArray());
+        // Empty strings read as the text "null".
+        Assert.Equal(new object[] { 6, 2.5f, "null", "null" }, r[1].DataField.ToArray());
+    }
+
+    [Fact]
+    public void AnXdtFileOfTheOldFormatIsRefused()
+    {
+        string file = Path.GetTempFileName();
+        File.WriteAllBytes(file, Xdt(2, new byte[] { 1 }, new object[] { 1 }));
+        try { Assert.False(new AssetData.Reader().LoadFile(new XDT(), file)); }
+        finally { File.Delete(file); }
+    }
+
+    [Fact]
+    public void EveryTableTheExportListsHasAVersion()
+    {
+        foreach (string table in new XDT().Table)
+            Assert.True(XDB.GetTableVersion(table) > 0, table);
     }
 }
