@@ -29,7 +29,9 @@ namespace UnityEngine
         public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Hashtable headers)
         {
-            m_Url = url;
+            // A relative URL is taken against the page the player runs from (Application.absoluteURL),
+            // as the web player does.
+            m_Url = url.Contains("://") ? url : Application.absoluteURL + url;
             Fetch(postData, headers);
         }
 

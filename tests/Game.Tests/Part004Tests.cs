@@ -13,7 +13,12 @@ public class Part004Tests
 
     static string DataFile(string path) { return Path.Combine(Application.dataPath, path); }
 
-    static JsonData XdtData() { return JsonMapper.ToObject(File.ReadAllText(DataFile("FFRShared.resourceFile/FFRShared/xdtdatas.txt"))); }
+    // The tables as the client reads them: the text asset from the shared bundle, through the loader.
+    static JsonData XdtData()
+    {
+        MountBundle("FFRShared.resourceFile");
+        return JsonMapper.ToObject(((TextAsset)AssetLoader.LoadCustom("FFRShared/xdtdatas.txt", typeof(TextAsset), false)).text);
+    }
 
     // The rows of one table as the client's loader fills them: each key sets the public fields of
     // that name (a row class may repeat a base field's name).
@@ -144,12 +149,22 @@ public class Part004Tests
     }
 
     [Fact]
-    public void TheLoaderFindsAClientPathInItsGroupsBundleInTheDataFolder()
+    public void TheLoaderDownloadsTheClientBundlesFromTheDataFolderAndLoadsFromThem()
     {
-        MountBundle("FFRShared.resourceFile");
-        TextAsset xdt = AssetLoader.LoadCustom("FFRShared/xdtdatas.txt", typeof(TextAsset), false) as TextAsset;
-        Assert.NotNull(xdt);
-        Assert.True(JsonMapper.ToObject(xdt.text).ContainsKey("m_pNanoTable"));
+        GameObject go = new GameObject("AssetLoaderManager");
+        go.SetActive(false);
+        AssetLoader loader = go.AddComponent<AssetLoader>();
+        loader.pMenuSkin = new GUISkin();
+        CachingManifest manifest = ScriptableObject.CreateInstance<CachingManifest>();
+        manifest.m_CharacterCreation = manifest.m_CharacterSelection = manifest.m_Tutorial = manifest.m_FreeZone =
+            manifest.m_FreeZoneComplete = manifest.m_PaidZone = manifest.m_PaidZoneComplete = new CachingManifest.Data[0];
+        loader.m_AssetBundleManifest = manifest;
+        AssetLoader.HasBaseUrl = true;
+        go.SetActive(true);
+        Engine.RunFrames(60);
+        Assert.True(AssetLoader.IsReadyFor(AssetLoader.Mode.PhysicalBundle));
+        TextAsset music = AssetLoader.LoadCustom("FFRShared/MusicDataStorage.txt", typeof(TextAsset), false) as TextAsset;
+        Assert.Contains("Training Grounds", music.text);
     }
 
     [Fact]
