@@ -1,11 +1,13 @@
+using System.Collections;
 using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// Finds where a resource path lives. The client's own groups (FFRShared, FFRGui, ...) sit in the
-/// bundles CustomResourceHandler names; any other path is looked for in the resource bundle of the
-/// dong the player stands in (DongResources_XX_YY, from SetPosition). A path that no loaded bundle
-/// can hold answers "invalid.resourceFile". Inside a bundle a resource goes by its path with '/'.
+/// Finds the bundle that holds a resource path. The client's own groups (FFRShared, FFRGui, ...) sit
+/// in the bundles CustomResourceHandler names; any other path is looked for in the loaded bundles,
+/// the resource bundle of the dong the player stands in (DongResources_XX_YY, from SetPosition)
+/// first. A path that no loaded bundle holds answers "invalid.resourceFile". Inside a bundle a
+/// resource goes by its path with '/'.
 /// </summary>
 public static class ResourceLocator
 {
@@ -46,7 +48,20 @@ public static class ResourceLocator
 
 		wwwName = string.Format("DongResources_{0:00}_{1:00}.resourceFile",
 			Mathf.FloorToInt(ms_Position.x / DongLoader.GridSize), Mathf.FloorToInt(ms_Position.z / DongLoader.GridSize));
-		if (AssetLoader.m_LoadWWWClasses[wwwName] == null)
-			wwwName = "invalid.resourceFile";
+		if (Holds(wwwName, resourceName))
+			return;
+		foreach (DictionaryEntry loaded in AssetLoader.m_LoadWWWClasses)
+			if (Holds((string)loaded.Key, resourceName))
+			{
+				wwwName = (string)loaded.Key;
+				return;
+			}
+		wwwName = "invalid.resourceFile";
+	}
+
+	static bool Holds(string wwwName, string resourceName)
+	{
+		AssetBundle bundle = AssetLoader.m_LoadWWWClasses[wwwName] as AssetBundle;
+		return bundle != null && bundle.Contains(resourceName);
 	}
 }

@@ -180,19 +180,27 @@ public class Part004Tests
     }
 
     [Fact]
-    public void APathOutsideTheClientGroupsLooksInTheDongThePlayerStandsIn()
+    public void APathOutsideTheClientGroupsIsLookedForInTheLoadedBundlesTheDongUnderThePlayerFirst()
     {
         string wwwName, resourceName;
+        AssetLoader.m_LoadWWWClasses.Clear();
         ResourceLocator.SetPosition(new Vector3(2.5f * DongLoader.GridSize, 0f, 7.1f * DongLoader.GridSize));
-        ResourceLocator.LocateWWWResource("Npc/npc_guide.nif", out wwwName, out resourceName);
+        ResourceLocator.LocateWWWResource("FFRShared/xdtdatas.txt", out wwwName, out resourceName);
+        Assert.Equal("FFRShared.resourceFile", wwwName);
+        ResourceLocator.LocateWWWResource("FFRGui^Common^Dot.png", out wwwName, out resourceName);
+        Assert.Equal("FFRGui/Common/Dot.png", resourceName);
+
+        ResourceLocator.LocateWWWResource("Common/Dot.png", out wwwName, out resourceName);
         Assert.Equal("invalid.resourceFile", wwwName);
-        AssetLoader.m_LoadWWWClasses["DongResources_02_07.resourceFile"] = AssetLoader.m_LoadWWWClasses["FFRShared.resourceFile"] ?? new WWW("file://" + DataFile("FFRShared.resourceFile")).assetBundle;
-        ResourceLocator.LocateWWWResource("Npc/npc_guide.nif", out wwwName, out resourceName);
-        Assert.Equal("DongResources_02_07.resourceFile", wwwName);
-        Assert.Equal("Npc/npc_guide.nif", resourceName);
-        ResourceLocator.LocateWWWResource("FFRGui^Icons^bag.png", out wwwName, out resourceName);
+        MountBundle("FFRShared.resourceFile");
+        MountBundle("FFRGui.resourceFile");
+        ResourceLocator.LocateWWWResource("Common/Dot.png", out wwwName, out resourceName);
+        Assert.Equal("invalid.resourceFile", wwwName);
+        ResourceLocator.LocateWWWResource("Dot.png", out wwwName, out resourceName);
         Assert.Equal("FFRGui.resourceFile", wwwName);
-        Assert.Equal("FFRGui/Icons/bag.png", resourceName);
+        AssetLoader.m_LoadWWWClasses["DongResources_02_07.resourceFile"] = AssetLoader.m_LoadWWWClasses["FFRGui.resourceFile"];
+        ResourceLocator.LocateWWWResource("Dot.png", out wwwName, out resourceName);
+        Assert.Equal("DongResources_02_07.resourceFile", wwwName);
         AssetLoader.m_LoadWWWClasses.Remove("DongResources_02_07.resourceFile");
     }
 
