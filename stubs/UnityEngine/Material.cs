@@ -21,7 +21,6 @@ namespace UnityEngine
         public void SetFloat(string propertyName, float value) { values[propertyName] = value; }
         public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
         public void SetVector(string propertyName, Vector4 vector) { values[propertyName] = vector; }
-        public void SetMatrix(string propertyName, Matrix4x4 matrix) { values[propertyName] = matrix; }
         public Vector4 GetVector(string propertyName) { return Get(propertyName, Vector4.zero); }
         public void SetTexture(string propertyName, Texture texture) { values[propertyName] = texture; }
         public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
@@ -31,6 +30,8 @@ namespace UnityEngine
         public Vector2 GetTextureScale(string propertyName) { return Get(propertyName + "_ST.scale", Vector2.one); }
         public bool HasProperty(string propertyName) { return values.ContainsKey(propertyName); }
         public void SetTexturePivot(string name, Vector2 value) { values[name + "#pivot"] = value; }
+        public void SetMatrix(string name, Matrix4x4 value) { values[name] = value; }
+        public Matrix4x4 GetMatrix(string name) { return Get(name, Matrix4x4.identity); }
         public bool SetPass(int pass) { return true; }
     }
 }
