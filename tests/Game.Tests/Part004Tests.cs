@@ -204,6 +204,90 @@ public class Part004Tests
         AssetLoader.m_LoadWWWClasses.Remove("DongResources_02_07.resourceFile");
     }
 
+    // ---- effects ----
+
+    [Fact]
+    public void ACustomEffectSpawnsItsLayersBuiltFromTheirDefinitions()
+    {
+        CustomEffects.EditorMode = true;
+        Assert.Equal(1, CustomEffects.LoadFromText("{\"effects\":[{\"id\":901,\"name\":\"spark\",\"scale\":2,\"speedMul\":3,\"amountMul\":2," +
+            "\"layers\":[{\"name\":\"glow\",\"count\":4,\"size\":0.5,\"vel\":[0,1,0],\"trail\":true}]}]}"));
+        GameObject go = CustomEffects.Spawn(901, Vector3.zero, Quaternion.identity, 0, false, null);
+        EffectEmitterController emitter = go.GetComponent<EffectEmitterController>();
+        Assert.Equal("spark", emitter.effectName);
+        GameObject layer = emitter.particles[0].particlePrefab;
+        ParticleEmitterController pec = layer.GetComponent<ParticleEmitterController>();
+        Assert.Equal(1f, pec.initialSize);
+        Assert.Equal(new Vector3(0f, 3f, 0f), pec.initVelocity);
+        Assert.Equal(8f, pec.numberPerGeneration);
+        Assert.NotNull(layer.GetComponent<ParticleTrailController>());
+        Assert.NotNull(layer.GetComponent<ParticleRenderer>().material);
+        // The same definition's spawns share one template.
+        Assert.Same(layer, CustomEffects.Spawn(901, Vector3.zero, Quaternion.identity, 0, false, null).GetComponent<EffectEmitterController>().particles[0].particlePrefab);
+        CustomEffects.RemoveDef(901);
+        CustomEffects.EditorMode = false;
+    }
+
+    // ---- EP triggers ----
+
+    static Waypoint Point(Vector3 at, Waypoint next)
+    {
+        GameObject go = new GameObject("waypoint");
+        go.transform.position = at;
+        Waypoint w = go.AddComponent<Waypoint>();
+        w.next = next;
+        return w;
+    }
+
+    [Fact]
+    public void ARopeRunsAlongItsChainOfWaypoints()
+    {
+        Waypoint c = Point(new Vector3(6f, 0f, 8f), null);
+        Waypoint a = Point(Vector3.zero, Point(new Vector3(3f, 0f, 4f), c));
+        EpRopeTrigger rope = new GameObject("rope").AddComponent<EpRopeTrigger>();
+        rope.head = a;
+        Assert.Equal(10f, rope.GetTotalLength(), 3);
+        Vector3 at = Vector3.zero, along = Vector3.zero;
+        Assert.True(rope.GetLengthPosition(7f, 10f, ref at, ref along));
+        Assert.Equal(4.2f, at.x, 3);
+        Assert.Equal(5.6f, at.z, 3);
+    }
+
+    // ---- map overlay ----
+
+    static Texture2D Lightmap(float light)
+    {
+        Texture2D lm = new Texture2D(16, 16);
+        for (int y = 0; y < 16; y++) for (int x = 0; x < 16; x++) lm.SetPixel(x, y, new Color(light, light, light));
+        return lm;
+    }
+
+    [Fact]
+    public void AnOverlayDeletesAndMovesPropsAndTheirShadowsOnTheLightmapFollow()
+    {
+        GameObject dong = new GameObject("Map_01_01");
+        Terrain terrain = new GameObject("Terrain").AddComponent<Terrain>();
+        terrain.transform.parent = dong.transform;
+        terrain.terrainData = new TerrainData { size = new Vector3(16f, 1f, 16f), lightmap = Lightmap(0.8f) };
+        GameObject deleted = new GameObject("rock"), moved = new GameObject("tree");
+        deleted.transform.parent = dong.transform;
+        moved.transform.parent = dong.transform;
+        deleted.transform.position = new Vector3(5f, 0f, 5f);
+        moved.transform.position = new Vector3(10f, 0f, 10f);
+        Texture2D lm = terrain.terrainData.lightmap;
+        // The baked shadows under both props.
+        foreach (int t in new[] { 4, 5, 9, 10 }) foreach (int u in new[] { 4, 5, 9, 10 }) lm.SetPixel(t, u, new Color(0.3f, 0.3f, 0.3f));
+
+        MapOverlay.ApplyText(dong.transform, "{\"ops\":[{\"op\":\"delete\",\"id\":\"1\"},{\"op\":\"move\",\"id\":\"2\",\"pos\":[12,0,3]}]}", "Map_01_01");
+        Engine.RunFrames(1);
+
+        Assert.True(deleted == null);
+        Assert.Equal(new Vector3(12f, 0f, 3f), moved.transform.localPosition);
+        Assert.Equal(0.8f, lm.GetPixel(4, 4).r, 3);
+        Assert.Equal(0.8f, lm.GetPixel(10, 10).r, 3);
+        Assert.Equal(0.8f * 0.6f, lm.GetPixel(11, 2).r, 3);
+    }
+
     // ---- music ----
 
     [Fact]
