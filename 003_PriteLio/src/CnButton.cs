@@ -19,8 +19,6 @@ public class CnButton
         Scale,
     }
 
-    public delegate void ButtonClickHandler();
-
     public GUIStyle baseStyle;
     public GUIStyle curStyle;
     public SlicedTexture2D sliced;
@@ -35,9 +33,14 @@ public class CnButton
     /// </summary>
     public Texture Texture;
     public bool staticTexture;
+    /// <summary>
+    /// A selected button (a ticked check box, the current tab) shows its active texture.
+    /// </summary>
+    public bool selected;
 
     private ButtonClickHandler clickListeners;
     private Action<CnButton> buttonClickListeners;
+    private ButtonHoldHandler holdListeners;
 
     public CnButton(GUIStyle style, Rect SliceRect, PressEffect effect, string sound = "default")
     {
@@ -54,18 +57,36 @@ public class CnButton
         clickListeners += listener;
     }
 
-    public void OnClicked(Action<CnButton> listener)
+    /// <summary>
+    /// A listener that gets the button; generic so that a parameterless delegate picks the
+    /// overload above.
+    /// </summary>
+    public void OnClicked<T>(Action<T> listener) where T : CnButton
     {
-        buttonClickListeners += listener;
+        buttonClickListeners += button => listener((T)button);
+    }
+
+    /// <summary>
+    /// Listeners called every frame while the button is held down.
+    /// </summary>
+    public void OnHolding(ButtonHoldHandler listener)
+    {
+        holdListeners += listener;
+    }
+
+    public void SetSelect(bool select)
+    {
+        selected = select;
     }
 
     public void ClearListeners()
     {
         clickListeners = null;
         buttonClickListeners = null;
+        holdListeners = null;
     }
 
-    public bool Draw(Rect rect, string text)
+    public bool Draw(Rect rect, string text = "")
     {
         if (curStyle == null) return false;
 
@@ -74,7 +95,7 @@ public class CnButton
         if (!staticTexture)
         {
             Texture2D tex = curStyle.normal.background;
-            if (pressed && curStyle.active.background != null)
+            if ((pressed || selected) && curStyle.active.background != null)
                 tex = curStyle.active.background;
             else if (hovered && curStyle.hover.background != null)
                 tex = curStyle.hover.background;
@@ -103,6 +124,7 @@ public class CnButton
         textStyle.hover.background = null;
         textStyle.active.background = null;
         bool clicked = GUI.Button(drawRect, text, textStyle);
+        if (pressed && holdListeners != null) holdListeners();
         if (clicked)
         {
             if (!string.IsNullOrEmpty(ButtSound))

@@ -247,7 +247,7 @@ public class CnCharCreationMode : MonoBehaviour
         sStyle.iHeight = (sbyte)own.iHeightType;
         sStyle.iBody = (sbyte)own.iShapeType;
         sStyle.iClass = own.iClass;
-        sStyle.iNameCheck = own.iNameCheck;
+        sStyle.iNameCheck = (sbyte)own.iNameCheck;
         sStyle.szFirstName = own.szFirstName;
         sStyle.szLastName = own.szLastName;
         // Equipped outfit slots (1..3); all other slots stay 0.

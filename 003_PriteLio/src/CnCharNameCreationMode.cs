@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Logger = UnityEngine.Debug;
 using System.Runtime.InteropServices;
 
 

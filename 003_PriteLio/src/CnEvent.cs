@@ -159,6 +159,11 @@ public class CnEvent {
 		    pGManager.ReceiveEvent(sendevent);
     }
 
+    public static void SendPacket(int iSize, System.Enum iPackID, object Packet)
+    {
+        SendPacket(iSize, (int)System.Convert.ToUInt32(iPackID), Packet);
+    }
+
     public static void SendPacket(int iSize, uint iPackID, object Packet)
     {
         SendPacket(iSize, (int)iPackID, Packet);

@@ -649,7 +649,7 @@ public class CnLoginMode : MonoBehaviour
 					CnEvent.SendEvent(cnEvent2);
 				}
 				((SlangChecker)GameObject.FindGameObjectWithTag("GlobalManager").GetComponent("SlangChecker")).Init();
-				CnTweenHandler.ClearTweeningObjects();
+				Cached.CnTweenHandler.ClearTweeningObjects();
 			}
 		}
 	}

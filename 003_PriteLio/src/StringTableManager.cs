@@ -5,6 +5,6 @@ public static class StringTableManager
 {
 	public enum TableTypes
 	{
-		eTable_CreationItem = (int)TableContainer.TableObject.ItemColumnTable,
+		eTable_CreationItem = (int)TableContainer.TableObject.CreationItemTable,
 	}
 }

@@ -38,7 +38,9 @@ public class TableContainer : MonoBehaviour {
 		NanoTable, NpcTable, ShinyTable, SkillTable, ConditionTable, TransportationTable, VendorTable , XComTable ,
 		BackItemTable, FaceItemTable, GlassItemTable , HatItemTable , HeadItemTable , PantsItemTable , ShirtsItemTable , ShoesItemTable ,
 		WeaponItemTable , VehicleItemTable , GeneralItemTable , ChestItemTable , QuestItemTable , CreationItemTable, FirstUseTable, RulesTable, HelpTable, CutSceneTable, CombiningTable, 
-		FilterTable, ClassTable, EnchantTable, ClassSkillTable, SkillBookTable, Max	
+		FilterTable, ClassTable, EnchantTable, ClassSkillTable, SkillBookTable, Max,
+		// The creation screen's name for the creation item table.
+		ItemColumnTable = CreationItemTable
 	};
 	
 	

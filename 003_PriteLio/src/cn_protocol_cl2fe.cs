@@ -102,6 +102,8 @@ public struct sP_CL2FE_REQ_NANO_UNEQUIP
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_CL2FE_REQ_NPC_GROUP_SUMMON
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iNPCGroupType;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_CL2FE_REQ_NPC_INTERACTION
@@ -122,6 +124,8 @@ public struct sP_CL2FE_REQ_NPC_SUMMON
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_CL2FE_REQ_NPC_UNSUMMON
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iNPC_ID;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_CL2FE_REQ_PC_ATTACK_CHARs
@@ -204,6 +208,8 @@ public struct sP_CL2FE_REQ_PC_CHANNEL_NUM
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_CL2FE_REQ_PC_COMBAT_BEGIN
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iPC_ID;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_CL2FE_REQ_PC_COMBAT_END
@@ -226,6 +232,10 @@ public struct sP_CL2FE_REQ_PC_DISASSEMBLE_ITEM
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_CL2FE_REQ_PC_DISMANTLE_ITEMS
 {
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 4, ArraySubType = UnmanagedType.I4)]
+	public int[] aiItemSlot;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 4, ArraySubType = UnmanagedType.I4)]
+	public int[] aiItemCount;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_CL2FE_REQ_PC_EMAIL_UPDATE_CHECK
@@ -284,6 +294,10 @@ public struct sP_CL2FE_REQ_PC_GIVE_NANO
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_CL2FE_REQ_PC_GIVE_NANO_SKILL
 {
+	[MarshalAs(UnmanagedType.I2)]
+	public short iNanoID;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iNanoSkillID;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_CL2FE_REQ_PC_GOTO
@@ -438,6 +452,8 @@ public struct sP_CL2FE_REQ_PC_LAUNCHER
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_CL2FE_REQ_PC_MISSION_COMPLETE
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iMissionNum;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_CL2FE_REQ_PC_MOVE
@@ -786,6 +802,8 @@ public struct sP_CL2FE_REQ_PC_STOP
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_CL2FE_REQ_PC_TASK_COMPLETE
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iTaskNum;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_CL2FE_REQ_PC_TASK_END
@@ -806,10 +824,14 @@ public struct sP_CL2FE_REQ_PC_TASK_START
 {
 	[MarshalAs(UnmanagedType.I4)]
 	public int iTaskNum;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iNPC_ID;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_CL2FE_REQ_PC_TASK_STOP
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iTaskNum;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_CL2FE_REQ_PC_TIME_TO_GO_WARP
@@ -1218,6 +1240,14 @@ public struct sP_CL2FE_REQ_SHINY_PICKUP
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_CL2FE_REQ_SHINY_SUMMON
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iShinyType;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iX;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iY;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iZ;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_CL2FE_REQ_STREETSTALL_PRICE_HINT

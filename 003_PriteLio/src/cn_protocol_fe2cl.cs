@@ -103,6 +103,8 @@ public struct sP_FE2CL_AROUND_DEL_TRANSPORTATION
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_BOT_DEBUG_LOCATIONS
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iCnt;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_CHARACTER_ATTACK_CHARACTERs
@@ -337,6 +339,12 @@ public struct sP_FE2CL_PC_ITEM_MOVE_SUCC
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_PC_ITEM_USE
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iTargetCnt;
+	[MarshalAs(UnmanagedType.I4)]
+	public int eST;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iPC_ID;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_PC_JUMP
@@ -607,10 +615,14 @@ public struct sP_FE2CL_REP_CASHSHOP_PAGE
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_GM_ONLINE_LIST
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iCnt;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_ITEM_BOUND_INFO
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iCnt;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_ITEM_CHEST_CONTENT
@@ -621,6 +633,8 @@ public struct sP_FE2CL_REP_ITEM_CHEST_CONTENT
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_ITEM_COLLECTION_INFO
 {
+	[MarshalAs(UnmanagedType.I1)]
+	public sbyte iItemCnt;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_ITEM_COLLECTION_REGISTER_SUCC
@@ -641,14 +655,20 @@ public struct sP_FE2CL_REP_ITEM_COLLECTION_UNREGISTER_SUCC
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_ITEM_DYE_INFO
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iCnt;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_ITEM_LOCK_INFO
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iCnt;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_MONSTERCARD_INFO
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iCardCnt;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_MONSTERCARD_INSPECT_INFO
@@ -657,6 +677,8 @@ public struct sP_FE2CL_REP_MONSTERCARD_INSPECT_INFO
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_MONSTERCARD_UNLOCK_SUCC
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iCardID;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_BANK_OPEN_SUCC
@@ -941,6 +963,8 @@ public struct sP_FE2CL_REP_PC_ITEM_USE_SUCC
 	public int RemainItem;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iTargetCnt;
+	[MarshalAs(UnmanagedType.I4)]
+	public int eST;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_KILL_QUEST_NPCs_SUCC
@@ -1151,6 +1175,8 @@ public struct sP_FE2CL_REP_PC_REPEAT_QUEST_FLAG
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_RIDING_SUCC
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int eRT;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_ROCKET_STYLE_FIRE_SUCC
@@ -1207,6 +1233,8 @@ public struct sP_FE2CL_REP_PC_SPECIAL_STATE_SWITCH_SUCC
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_TASK_END_FAIL
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iTaskNum;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_TASK_END_SUCC
@@ -1217,6 +1245,8 @@ public struct sP_FE2CL_REP_PC_TASK_END_SUCC
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_TASK_START_FAIL
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iTaskNum;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_TASK_START_SUCC

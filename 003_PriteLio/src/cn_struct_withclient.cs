@@ -289,6 +289,8 @@ public struct sItemTrade
 	public int iOpt;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iInvenNum;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iSlotNum;
 }
 
 /// <summary>
@@ -352,6 +354,22 @@ public struct sPCGroupMemberInfo
 	public int iY;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iZ;
+	[MarshalAs(UnmanagedType.I8)]
+	public long iPCUID;
+	[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 9)]
+	public string szFirstName;
+	[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 17)]
+	public string szLastName;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iNameCheck;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iLv;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sNano Nano;
+	[MarshalAs(UnmanagedType.I4)]
+	public int bNano;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iConditionBitFlag;
 }
 
 /// <summary>

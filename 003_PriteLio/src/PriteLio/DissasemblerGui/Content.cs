@@ -1,9 +1,7 @@
 using PriteLio.Helpers;
 using PriteLio.HUDDmgTxt;
 using PriteLio.Utility;
-using PriteLio.CnObjects;
-using static PriteLio.CnObjects.CnButton;
-using static PriteLio.CnObjects.Enums;
+using static CnButton;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,7 +9,6 @@ using System.Collections.Concurrent;
 using UnityEngine;
 using static PriteLio.GabWorldState.GabWorldStateGui.Content;
 using CachedElements;
-using static PriteLio.CnObjects.SlicedTexture2D;
 using System.Linq;
 
 namespace PriteLio.DissasemblerGui

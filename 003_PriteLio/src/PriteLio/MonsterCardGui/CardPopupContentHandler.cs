@@ -155,9 +155,9 @@ namespace PriteLio.MonsterCardGui
             if (c == null || c.CardUnlockbtn == null || c.CardCloseBtn == null
                 || c.CloseBtn == null) return;
 
-            c.CardUnlockbtn.OnClicked(new CnButton.ButtonClickHandler(OnUnlockClicked));
-            c.CardCloseBtn.OnClicked(new CnButton.ButtonClickHandler(OnCloseClicked));
-            c.CloseBtn.OnClicked(new CnButton.ButtonClickHandler(OnCloseClicked));
+            c.CardUnlockbtn.OnClicked(new ButtonClickHandler(OnUnlockClicked));
+            c.CardCloseBtn.OnClicked(new ButtonClickHandler(OnCloseClicked));
+            c.CloseBtn.OnClicked(new ButtonClickHandler(OnCloseClicked));
 
             buttonsWired = true;
         }
