@@ -217,8 +217,8 @@ public struct sP_FE2CL_PC_EQUIP_CHANGE
 {
 	[MarshalAs(UnmanagedType.I4)]
 	public int iEquipSlotNum;
-	[MarshalAs(UnmanagedType.I4)]
-	public int EquipSlotItem;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sItemBase EquipSlotItem;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iPC_ID;
 }
@@ -331,10 +331,10 @@ public struct sP_FE2CL_PC_ITEM_MOVE_SUCC
 	public int iFromSlotNum;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iToSlotNum;
-	[MarshalAs(UnmanagedType.I4)]
-	public int FromSlotItem;
-	[MarshalAs(UnmanagedType.I4)]
-	public int ToSlotItem;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sItemBase FromSlotItem;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sItemBase ToSlotItem;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_PC_ITEM_USE
@@ -555,8 +555,8 @@ public struct sP_FE2CL_PC_NEW
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_PC_QUICK_SLOT_INFO
 {
-	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 10)]
-	public sItemBase[] aQuickSlot;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+	public sQuickSlot[] aQuickSlot;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_PC_REGEN
@@ -627,8 +627,8 @@ public struct sP_FE2CL_REP_ITEM_BOUND_INFO
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_ITEM_CHEST_CONTENT
 {
-	[MarshalAs(UnmanagedType.I4)]
-	public int aChestDropItems;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 10)]
+	public sItemBase[] aChestDropItems;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_ITEM_COLLECTION_INFO
@@ -775,8 +775,8 @@ public struct sP_FE2CL_REP_PC_DISMANTLE_ITEMS_SUCC
 {
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 10, ArraySubType = UnmanagedType.I4)]
 	public int[] aiBrokenSlot;
-	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 10, ArraySubType = UnmanagedType.I4)]
-	public int[] aBrokenItem;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+	public sItemBase[] aBrokenItem;
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 10, ArraySubType = UnmanagedType.I4)]
 	public int[] aRewards;
 	[MarshalAs(UnmanagedType.I4)]
@@ -1017,16 +1017,16 @@ public struct sP_FE2CL_REP_PC_PLAYER_INSPECT
 	public sItemBase[] aEquip;
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
 	public int[] aNanoSlots;
-	[MarshalAs(UnmanagedType.I4)]
-	public int aNanoBank;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 37)]
+	public sNano[] aNanoBank;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iPointDamage;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iGroupDamage;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iDefense;
-	[MarshalAs(UnmanagedType.I4)]
-	public int aNanoPowerItems;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
+	public sItemBase[] aNanoPowerItems;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iHideEquip;
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 12, ArraySubType = UnmanagedType.I4)]
@@ -1149,10 +1149,10 @@ public struct sP_FE2CL_REP_PC_REGIST_QUICK_SLOT_SUCC
 {
 	[MarshalAs(UnmanagedType.I4)]
 	public int iSlotNum;
-	[MarshalAs(UnmanagedType.I4)]
-	public int iItemID;
-	[MarshalAs(UnmanagedType.I4)]
-	public int iItemType;
+	[MarshalAs(UnmanagedType.I2)]
+	public short iItemID;
+	[MarshalAs(UnmanagedType.I2)]
+	public short iItemType;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_REGIST_TRANSPORTATION_LOCATION_SUCC

@@ -360,8 +360,8 @@ public struct sPCGroupMemberInfo
 	public string szFirstName;
 	[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 17)]
 	public string szLastName;
-	[MarshalAs(UnmanagedType.I4)]
-	public int iNameCheck;
+	[MarshalAs(UnmanagedType.I1)]
+	public sbyte iNameCheck;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iLv;
 	[MarshalAs(UnmanagedType.Struct)]
