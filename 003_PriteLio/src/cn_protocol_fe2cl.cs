@@ -1017,7 +1017,7 @@ public struct sP_FE2CL_REP_PC_PLAYER_INSPECT
 	public sItemBase[] aEquip;
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
 	public int[] aNanoSlots;
-	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 37)]
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 42)]
 	public sNano[] aNanoBank;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iPointDamage;

@@ -179,7 +179,7 @@ public struct sPCLoadData2CL
 	public sItemBase[] aInven;
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 50)]
 	public sItemBase[] aQInven;
-	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 37)]
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 42)]
 	public sNano[] aNanoBank;
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 3, ArraySubType = UnmanagedType.I2)]
 	public short[] aNanoSlots;

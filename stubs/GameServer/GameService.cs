@@ -1,0 +1,501 @@
+// Stand-in for the game's login (LS) and shard (FE) server, on one port of 127.0.0.1. It frames,
+// encrypts and lays out every packet with the client's own code (csSocketData, csSocketManager's
+// cipher, the cn_protocol_* structs) and keeps the accounts and characters made during its run.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+
+namespace GameServer
+{
+    /// <summary>
+    /// The client's cipher, run with the key of one connection. csSocketManager keeps its keys
+    /// and direction flag in statics; they are put back afterwards, so that a client in the same
+    /// process keeps its own.
+    /// </summary>
+    public class SessionCipher : csSocketManager
+    {
+        public static ulong Default { get { return DefaultKey; } }
+
+        public static void Encrypt(byte[] data, int size, ulong key)
+        {
+            ulong oldKey = EKey;
+            bool oldGame = bGameSvn;
+            EKey = key;
+            Encrypt_Data(data, size);
+            EKey = oldKey;
+            bGameSvn = oldGame;
+        }
+
+        public static void Decrypt(byte[] data, int size, ulong key)
+        {
+            ulong oldKey = EKey;
+            bool oldGame = bGameSvn;
+            bGameSvn = false;
+            EKey = key;
+            Decrypt_Data(data, size);
+            EKey = oldKey;
+            bGameSvn = oldGame;
+        }
+    }
+
+    public class Character
+    {
+        public long Uid;
+        public int Id;
+        public sbyte Slot;
+        public short Level = 1;
+        public sPCStyle Style;
+        public sPCStyle2 Style2;
+        public sOnItem Items;
+        public int X, Y, Z, Angle;
+    }
+
+    public class Account
+    {
+        public string Id, Password;
+        public sbyte LastSlot;
+        public List<Character> Characters = new List<Character>();
+
+        public Character Find(long uid)
+        {
+            return Characters.Find(c => c.Uid == uid);
+        }
+    }
+
+    /// <summary>
+    /// One client connection: the key the client encrypts with now, the key it decrypts game
+    /// server replies with, and the type of the last packet it sent (the client decrypts with
+    /// FEKey after sending a game server packet, else with its own key).
+    /// </summary>
+    public class Session
+    {
+        public Stream Stream;
+        public ulong Key = SessionCipher.Default;
+        public ulong FEKey;
+        public uint LastType;
+        public Account Account;
+        public Character Selected;
+    }
+
+    public class GameService : IDisposable
+    {
+        public const int DefaultPort = 23000;
+        /// <summary>
+        /// HP of a character entering the world; the server has no level tables.
+        /// </summary>
+        public const int StartHP = 1000;
+
+        readonly TcpListener listener;
+        readonly object gate = new object();
+        readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
+        readonly Dictionary<long, Tuple<Account, Character, ulong>> pendingEnters = new Dictionary<long, Tuple<Account, Character, ulong>>();
+        readonly System.Random random = new System.Random();
+        long nextUid = 1;
+        int nextId = 1;
+        volatile bool running;
+
+        public Action<string> Log = s => { };
+        public int Port { get; private set; }
+
+        public GameService(int port)
+        {
+            listener = new TcpListener(IPAddress.Loopback, port);
+        }
+
+        public void Start()
+        {
+            listener.Start();
+            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            running = true;
+            new Thread(AcceptLoop) { IsBackground = true }.Start();
+        }
+
+        public void Dispose()
+        {
+            running = false;
+            listener.Stop();
+        }
+
+        void AcceptLoop()
+        {
+            while (running)
+            {
+                TcpClient client;
+                try { client = listener.AcceptTcpClient(); }
+                catch (SocketException) { return; }
+                catch (ObjectDisposedException) { return; }
+                new Thread(() => Serve(client)) { IsBackground = true }.Start();
+            }
+        }
+
+        void Serve(TcpClient client)
+        {
+            var session = new Session { Stream = client.GetStream() };
+            try
+            {
+                using (client)
+                {
+                    byte[] head = new byte[4];
+                    while (running && ReadFully(session.Stream, head, 4))
+                    {
+                        uint size = BitConverter.ToUInt32(head, 0);
+                        if (size < 4 || size > 8192) return;
+                        var packet = new csSocketData();
+                        if (!ReadFully(session.Stream, packet.m_PacketData, (int)size)) return;
+                        packet.m_iPacketSize = size;
+                        lock (gate)
+                        {
+                            SessionCipher.Decrypt(packet.m_PacketData, (int)size, session.Key);
+                            session.LastType = packet.GetPacketType();
+                            Handle(session, packet);
+                        }
+                    }
+                }
+            }
+            catch (IOException) { }
+            catch (ObjectDisposedException) { }
+        }
+
+        static bool ReadFully(Stream stream, byte[] buffer, int count)
+        {
+            int read = 0;
+            while (read < count)
+            {
+                int n = stream.Read(buffer, read, count - read);
+                if (n <= 0) return false;
+                read += n;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Frames [size][type + body] as csSocket.Send does, encrypted with the key the client
+        /// will decrypt it with.
+        /// </summary>
+        void Send(Session session, uint type, object body)
+        {
+            var packet = new csSocketData();
+            packet.InitPacket(Marshal.SizeOf(body.GetType()), type);
+            packet.SetStruct(body, 0);
+            int size = (int)packet.m_iPacketSize;
+            SessionCipher.Encrypt(packet.m_PacketData, size, session.LastType >= 0x13000000u ? session.FEKey : session.Key);
+            byte[] frame = new byte[size + 4];
+            BitConverter.GetBytes((uint)size).CopyTo(frame, 0);
+            Array.Copy(packet.m_PacketData, 0, frame, 4, size);
+            session.Stream.Write(frame, 0, frame.Length);
+            Log(string.Format("  -> 0x{0:X8} {1}", type, body.GetType().Name));
+        }
+
+        static ulong ServerTime()
+        {
+            return (ulong)DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+        }
+
+        void Handle(Session s, csSocketData p)
+        {
+            uint type = p.GetPacketType();
+            Log(string.Format("<-  0x{0:X8}", type));
+            switch ((P_CL2LS)type)
+            {
+                case P_CL2LS.REQ_LOGIN: Login(s, p.GetStructT<sP_CL2LS_REQ_LOGIN>(0)); return;
+                case P_CL2LS.REQ_SHARD_LIST_INFO:
+                    {
+                        var list = new sP_LS2CL_REP_SHARD_LIST_INFO_SUCC { aShardConnectFlag = new byte[26] };
+                        // One server whose 25 channels are all open and empty.
+                        for (int i = 1; i < 26; i++) list.aShardConnectFlag[i] = 1;
+                        Send(s, (uint)P_LS2CL.REP_SHARD_LIST_INFO_SUCC, list);
+                        return;
+                    }
+                case P_CL2LS.REQ_SERVER_SELECT:
+                    if (s.Account == null) return;
+                    foreach (Character c in s.Account.Characters) Send(s, (uint)P_LS2CL.REP_CHAR_INFO, CharInfo(c));
+                    return;
+                case P_CL2LS.REQ_CHECK_CHAR_NAME: CheckName(s, p.GetStructT<sP_CL2LS_REQ_CHECK_CHAR_NAME>(0)); return;
+                case P_CL2LS.REQ_SAVE_CHAR_NAME: SaveName(s, p.GetStructT<sP_CL2LS_REQ_SAVE_CHAR_NAME>(0)); return;
+                case P_CL2LS.REQ_CHANGE_CHAR_NAME: ChangeName(s, p.GetStructT<sP_CL2LS_REQ_CHANGE_CHAR_NAME>(0)); return;
+                case P_CL2LS.REQ_CHAR_CREATE: Create(s, p.GetStructT<sP_CL2LS_REQ_CHAR_CREATE>(0)); return;
+                case P_CL2LS.REQ_SAVE_CHAR_TUTOR:
+                    {
+                        var req = p.GetStructT<sP_CL2LS_REQ_SAVE_CHAR_TUTOR>(0);
+                        Character c = s.Account == null ? null : s.Account.Find(req.iPC_UID);
+                        if (c != null) c.Style2.iTutorialFlag = req.iTutorialFlag;
+                        return;
+                    }
+                case P_CL2LS.REQ_CHAR_SELECT:
+                    {
+                        var req = p.GetStructT<sP_CL2LS_REQ_CHAR_SELECT>(0);
+                        s.Selected = s.Account == null ? null : s.Account.Find(req.iPC_UID);
+                        if (s.Selected == null)
+                        {
+                            Send(s, (uint)P_LS2CL.REP_CHAR_SELECT_FAIL, new sP_LS2CL_REP_CHAR_SELECT_FAIL { iErrorCode = 1 });
+                            return;
+                        }
+                        s.Account.LastSlot = s.Selected.Slot;
+                        Send(s, (uint)P_LS2CL.REP_CHAR_SELECT_SUCC, new sP_LS2CL_REP_CHAR_SELECT_SUCC());
+                        return;
+                    }
+                case P_CL2LS.REQ_CHAR_DELETE:
+                    {
+                        var req = p.GetStructT<sP_CL2LS_REQ_CHAR_DELETE>(0);
+                        Character c = s.Account == null ? null : s.Account.Find(req.iPC_UID);
+                        if (c == null)
+                        {
+                            Send(s, (uint)P_LS2CL.REP_CHAR_DELETE_FAIL, new sP_LS2CL_REP_CHAR_DELETE_FAIL { iErrorCode = 1 });
+                            return;
+                        }
+                        s.Account.Characters.Remove(c);
+                        Send(s, (uint)P_LS2CL.REP_CHAR_DELETE_SUCC, new sP_LS2CL_REP_CHAR_DELETE_SUCC { iSlotNum = c.Slot });
+                        return;
+                    }
+                case P_CL2LS.REQ_SHARD_SELECT: ShardSelect(s); return;
+            }
+            switch ((P_CL2FE)type)
+            {
+                case P_CL2FE.REQ_PC_ENTER: Enter(s, p.GetStructT<sP_CL2FE_REQ_PC_ENTER>(0)); return;
+                case P_CL2FE.REQ_PC_LOADING_COMPLETE:
+                    if (s.Selected != null)
+                        Send(s, (uint)P_FE2CL.REP_PC_LOADING_COMPLETE_SUCC, new sP_FE2CL_REP_PC_LOADING_COMPLETE_SUCC { iPC_ID = s.Selected.Id });
+                    return;
+            }
+            // Keep-alive answers, duplicate-exit requests and world packets need no reply here.
+        }
+
+        void Login(Session s, sP_CL2LS_REQ_LOGIN req)
+        {
+            string id = (req.szID ?? "").Trim();
+            string password = req.szPassword ?? "";
+            Account account;
+            accounts.TryGetValue(id, out account);
+            int error = -1;
+            if (id.Length == 0 || password.Trim().Length == 0)
+                error = 11;                 // ID or password too short
+            else if (req.iLoginType == 3 && account != null)
+                error = 15;                 // registration: the ID is taken
+            else if (account != null && account.Password != password)
+                error = 2;                  // the ID and password do not match
+            if (error >= 0)
+            {
+                Send(s, (uint)P_LS2CL.REP_LOGIN_FAIL, new sP_LS2CL_REP_LOGIN_FAIL { iErrorCode = error, szID = id });
+                return;
+            }
+            if (account == null)
+            {
+                account = new Account { Id = id, Password = password };
+                accounts[id] = account;
+            }
+            s.Account = account;
+            ulong time = ServerTime();
+            var succ = new sP_LS2CL_REP_LOGIN_SUCC
+            {
+                iCharCount = (sbyte)account.Characters.Count,
+                iSlotNum = account.LastSlot,
+                // No billing here: every account is unpaid.
+                iPaymentFlag = 0,
+                uiSvrTime = time,
+                szID = id,
+            };
+            Send(s, (uint)P_LS2CL.REP_LOGIN_SUCC, succ);
+            // The client changes keys as it reads this reply (CnLoginMode.ReceivePacket).
+            s.Key = csSocketManager.Creat_64Bit_Key(time, succ.iCharCount + 1, succ.iSlotNum + 1);
+            s.FEKey = csSocketManager.Creat_64Bit_Key(SessionCipher.Default, req.iClientVerC, 1);
+        }
+
+        bool NameTaken(string first, string last, Character except)
+        {
+            foreach (Account a in accounts.Values)
+                foreach (Character c in a.Characters)
+                    if (c != except && c.Style.szFirstName == first && c.Style.szLastName == last) return true;
+            return false;
+        }
+
+        void CheckName(Session s, sP_CL2LS_REQ_CHECK_CHAR_NAME req)
+        {
+            if (NameTaken(req.szFirstName, req.szLastName, null))
+                Send(s, (uint)P_LS2CL.REP_CHECK_CHAR_NAME_FAIL, new sP_LS2CL_REP_CHECK_CHAR_NAME_FAIL { iErrorCode = 1 });
+            else
+                Send(s, (uint)P_LS2CL.REP_CHECK_CHAR_NAME_SUCC, new sP_LS2CL_REP_CHECK_CHAR_NAME_SUCC { szFirstName = req.szFirstName, szLastName = req.szLastName });
+        }
+
+        void SaveName(Session s, sP_CL2LS_REQ_SAVE_CHAR_NAME req)
+        {
+            if (s.Account == null || NameTaken(req.szFirstName, req.szLastName, null)
+                || s.Account.Characters.Exists(c => c.Slot == req.iSlotNum))
+            {
+                Send(s, (uint)P_LS2CL.REP_SAVE_CHAR_NAME_FAIL, new sP_LS2CL_REP_SAVE_CHAR_NAME_FAIL { iErrorCode = 1 });
+                return;
+            }
+            var character = new Character { Uid = nextUid++, Id = nextId++, Slot = req.iSlotNum };
+            character.Style.iPC_UID = character.Uid;
+            character.Style.iNameCheck = 1;
+            character.Style.iGender = req.iGender;
+            character.Style.szFirstName = req.szFirstName;
+            character.Style.szLastName = req.szLastName;
+            s.Account.Characters.Add(character);
+            Send(s, (uint)P_LS2CL.REP_SAVE_CHAR_NAME_SUCC, new sP_LS2CL_REP_SAVE_CHAR_NAME_SUCC
+            {
+                iPC_UID = character.Uid,
+                iSlotNum = character.Slot,
+                iGender = req.iGender,
+                szFirstName = req.szFirstName,
+                szLastName = req.szLastName,
+            });
+        }
+
+        void ChangeName(Session s, sP_CL2LS_REQ_CHANGE_CHAR_NAME req)
+        {
+            Character c = s.Account == null ? null : s.Account.Find(req.iPCUID);
+            if (c == null || NameTaken(req.szFirstName, req.szLastName, c))
+            {
+                Send(s, (uint)P_LS2CL.REP_CHANGE_CHAR_NAME_FAIL, new sP_LS2CL_REP_CHANGE_CHAR_NAME_FAIL { iPC_UID = req.iPCUID, iSlotNum = req.iSlotNum, iErrorCode = 1 });
+                return;
+            }
+            c.Style.szFirstName = req.szFirstName;
+            c.Style.szLastName = req.szLastName;
+            c.Style.iNameCheck = 1;
+            Send(s, (uint)P_LS2CL.REP_CHANGE_CHAR_NAME_SUCC, new sP_LS2CL_REP_CHANGE_CHAR_NAME_SUCC
+            {
+                iPC_UID = c.Uid,
+                iSlotNum = c.Slot,
+                szFirstName = c.Style.szFirstName,
+                szLastName = c.Style.szLastName,
+            });
+        }
+
+        /// <summary>
+        /// Gives the named character its look: the request's style less the UID, name and name
+        /// check the server keeps.
+        /// </summary>
+        void Create(Session s, sP_CL2LS_REQ_CHAR_CREATE req)
+        {
+            Character c = s.Account == null ? null : s.Account.Find(req.PCStyle.iPC_UID);
+            if (c == null)
+            {
+                Send(s, (uint)P_LS2CL.REP_CHAR_CREATE_FAIL, new sP_LS2CL_REP_CHAR_CREATE_FAIL { iErrorCode = 1 });
+                return;
+            }
+            sPCStyle look = req.PCStyle;
+            look.iPC_UID = c.Uid;
+            look.szFirstName = c.Style.szFirstName;
+            look.szLastName = c.Style.szLastName;
+            look.iNameCheck = c.Style.iNameCheck;
+            c.Style = look;
+            c.Items = req.sOn_Item;
+            c.Style2.iAppearanceFlag = 1;
+            Send(s, (uint)P_LS2CL.REP_CHAR_CREATE_SUCC, new sP_LS2CL_REP_CHAR_CREATE_SUCC
+            {
+                iLevel = c.Level,
+                sPC_Style = c.Style,
+                sPC_Style2 = c.Style2,
+                sOn_Item = c.Items,
+            });
+        }
+
+        /// <summary>
+        /// The worn items as equip slots (the slot number is the item type): 0 hand, 1 upper body,
+        /// 2 lower body, 3 feet, 4 head, 5 face, 6 back.
+        /// </summary>
+        static sItemBase[] Equip(Character c)
+        {
+            var equip = new sItemBase[12];
+            short[] ids = { c.Items.iEquipHandID, c.Items.iEquipUBID, c.Items.iEquipLBID, c.Items.iEquipFootID, c.Items.iEquipHeadID, c.Items.iEquipFaceID, c.Items.iEquipBackID };
+            for (int i = 0; i < ids.Length; i++)
+            {
+                equip[i].iType = (short)i;
+                equip[i].iID = ids[i];
+            }
+            return equip;
+        }
+
+        static sP_LS2CL_REP_CHAR_INFO CharInfo(Character c)
+        {
+            return new sP_LS2CL_REP_CHAR_INFO
+            {
+                iSlot = c.Slot,
+                iLevel = c.Level,
+                sPC_Style = c.Style,
+                sPC_Style2 = c.Style2,
+                iX = c.X,
+                iY = c.Y,
+                iZ = c.Z,
+                aEquip = Equip(c),
+                aiDyeColors = new int[12],
+            };
+        }
+
+        /// <summary>
+        /// The shard is this server: its address fills the 16-byte field as hexadecimal IPv4 text,
+        /// which the client reads whole (padding would end up inside the address).
+        /// </summary>
+        public static byte[] AddressField(IPAddress address)
+        {
+            byte[] b = address.GetAddressBytes();
+            string text = string.Format("0x{0:x14}", ((uint)b[0] << 24) | ((uint)b[1] << 16) | ((uint)b[2] << 8) | b[3]);
+            return Encoding.ASCII.GetBytes(text);
+        }
+
+        void ShardSelect(Session s)
+        {
+            if (s.Selected == null)
+            {
+                Send(s, (uint)P_LS2CL.REP_SHARD_SELECT_FAIL, new sP_LS2CL_REP_SHARD_SELECT_FAIL { iErrorCode = 1 });
+                return;
+            }
+            long serial;
+            do serial = random.Next(1, int.MaxValue) * 4096L + random.Next(4096); while (pendingEnters.ContainsKey(serial));
+            pendingEnters[serial] = Tuple.Create(s.Account, s.Selected, s.FEKey);
+            Send(s, (uint)P_LS2CL.REP_SHARD_SELECT_SUCC, new sP_LS2CL_REP_SHARD_SELECT_SUCC
+            {
+                g_FE_ServerIP = AddressField(IPAddress.Loopback),
+                g_FE_ServerPort = Port,
+                iEnterSerialKey = serial,
+            });
+        }
+
+        void Enter(Session s, sP_CL2FE_REQ_PC_ENTER req)
+        {
+            Tuple<Account, Character, ulong> entry;
+            if (!pendingEnters.TryGetValue(req.iEnterSerialKey, out entry) || entry.Item1.Id != (req.szID ?? "").Trim())
+            {
+                Send(s, (uint)P_FE2CL.REP_PC_ENTER_FAIL, new sP_FE2CL_REP_PC_ENTER_FAIL { iErrorCode = 1 });
+                return;
+            }
+            pendingEnters.Remove(req.iEnterSerialKey);
+            s.Account = entry.Item1;
+            s.Selected = entry.Item2;
+            s.FEKey = entry.Item3;
+            Character c = s.Selected;
+            var load = new sPCLoadData2CL
+            {
+                iUserLevel = 1,
+                PCStyle = c.Style,
+                PCStyle2 = c.Style2,
+                iLevel = c.Level,
+                iMentor = 5,
+                iHP = StartHP,
+                iX = c.X,
+                iY = c.Y,
+                iZ = c.Z,
+                iAngle = c.Angle,
+                aEquip = Equip(c),
+                aInven = new sItemBase[50],
+                aQInven = new sItemBase[50],
+                aNanoBank = new sNano[42],
+                aNanoSlots = new short[3],
+                iActiveNanoSlotNum = -1,
+                aRunningQuest = new sRunningQuest[9],
+                aQuestFlag = new long[32],
+                aWyvernLocationFlag = new long[2],
+                iFatigue_Level = 1,
+            };
+            ulong time = ServerTime();
+            Send(s, (uint)P_FE2CL.REP_PC_ENTER_SUCC, new sP_FE2CL_REP_PC_ENTER_SUCC { iID = c.Id, PCLoadData2CL = load, uiSvrTime = time });
+            // As GameFrame does on reading the reply.
+            s.Key = csSocketManager.Creat_64Bit_Key(time, c.Id + 1, load.iFusionMatter + 1);
+        }
+    }
+}

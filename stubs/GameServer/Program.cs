@@ -1,0 +1,25 @@
+// Stand-in for the game's login and shard server: `dotnet run --project stubs/GameServer -- [port]`.
+// Listens on 127.0.0.1 only; the client finds it through Start/Data/WWW/loginInfo.txt.
+using System;
+using System.Threading;
+
+namespace GameServer
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            int port = args.Length > 0 ? int.Parse(args[0]) : GameService.DefaultPort;
+            using (var service = new GameService(port))
+            {
+                service.Log = Console.WriteLine;
+                service.Start();
+                Console.WriteLine("game server listening on 127.0.0.1:" + service.Port);
+                var done = new ManualResetEvent(false);
+                Console.CancelKeyPress += (s, e) => { e.Cancel = true; done.Set(); };
+                done.WaitOne();
+            }
+            return 0;
+        }
+    }
+}
