@@ -27,17 +27,21 @@ public class Patcher : MonoBehaviour
 	
 	/// <summary>
 	/// Patches the three top-level subfolders in order; each one is skipped once the status holds
-	/// Error, so a failure stops the rest.
+	/// Error, so a failure stops the rest. With no failure the status ends in Success.
 	/// </summary>
 	public IEnumerator Go (string appFolder)
     {
-		PatchFilesDirs patchFileDirs = new PatchFilesDirs(appFolder, Application.dataPath + Path.DirectorySeparatorChar + Patcher.patchFolder);
+		PatchFilesDirs patchFileDirs = new PatchFilesDirs(appFolder, Application.dataPath + Path.DirectorySeparatorChar + Patcher.patchFolder, "");
 		patchFileDirs.subDir = "StreamingAssets";
 		yield return StartCoroutine("PatchFiles", patchFileDirs);
 		patchFileDirs.subDir = "Texture2D";
 		yield return StartCoroutine("PatchFiles", patchFileDirs);
 		patchFileDirs.subDir = "Mesh";
 		yield return StartCoroutine("PatchFiles", patchFileDirs);
+		if (status.State != ProcessState.Error)
+        {
+			status.SetStatus(ProcessState.Success, "Patching complete");
+		}
 	}
 
 	IEnumerator PatchFiles (PatchFilesDirs dirs)

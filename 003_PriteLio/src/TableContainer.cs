@@ -42,6 +42,15 @@ public class TableContainer : MonoBehaviour {
 		// The creation screen's name for the creation item table.
 		ItemColumnTable = CreationItemTable
 	};
+
+	/// <summary>The tables the NPC dialog asks for by name.</summary>
+	public enum TableDataType
+	{
+		InstanceData = TableObject.InstanceTable,
+		SkillTable = TableObject.SkillTable,
+		VendorData = TableObject.VendorTable,
+		RulesTable = TableObject.RulesTable,
+	}
 	
 	
 	public static string	OwnName = "TableManager";
