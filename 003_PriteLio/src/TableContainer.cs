@@ -39,8 +39,8 @@ public class TableContainer : MonoBehaviour {
 		BackItemTable, FaceItemTable, GlassItemTable , HatItemTable , HeadItemTable , PantsItemTable , ShirtsItemTable , ShoesItemTable ,
 		WeaponItemTable , VehicleItemTable , GeneralItemTable , ChestItemTable , QuestItemTable , CreationItemTable, FirstUseTable, RulesTable, HelpTable, CutSceneTable, CombiningTable, 
 		FilterTable, ClassTable, EnchantTable, ClassSkillTable, SkillBookTable, Max,
-		// The creation screen's name for the creation item table.
-		ItemColumnTable = CreationItemTable
+		// The creation screen's names for the creation item, shirt, pants and shoe tables.
+		ItemColumnTable = CreationItemTable, ItemArmorTable = ShirtsItemTable, ItemPantsTable = PantsItemTable, ItemFootTable = ShoesItemTable
 	};
 
 	/// <summary>The tables the NPC dialog asks for by name.</summary>

@@ -893,7 +893,7 @@ public struct sP_CL2FE_REQ_PC_TRADE_ITEM_REGISTER
 	[MarshalAs(UnmanagedType.I4)]
 	public int iID_To;
 	[MarshalAs(UnmanagedType.Struct)]
-	public sItemBase Item;
+	public sItemTrade Item;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iID_Request;
 }
@@ -907,7 +907,7 @@ public struct sP_CL2FE_REQ_PC_TRADE_ITEM_UNREGISTER
 	[MarshalAs(UnmanagedType.I4)]
 	public int iID_Request;
 	[MarshalAs(UnmanagedType.Struct)]
-	public sItemBase Item;
+	public sItemTrade Item;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_CL2FE_REQ_PC_TRADE_OFFER

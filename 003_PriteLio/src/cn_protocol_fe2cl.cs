@@ -1215,8 +1215,8 @@ public struct sP_FE2CL_REP_PC_SEND_EMAIL_FAIL
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_SEND_EMAIL_SUCC
 {
-	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 10)]
-	public sItemBase[] aItem;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+	public sEmailItemInfoFromCL[] aItem;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iCandy;
 }

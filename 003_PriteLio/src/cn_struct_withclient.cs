@@ -399,3 +399,18 @@ public struct sNPCBullet
 	[MarshalAs(UnmanagedType.I4)]
 	public int iID;
 }
+
+/// <summary>
+/// A player's bullet as the warhead hit handlers get it: eAT 2 a skill (iID in the skill table),
+/// else an item.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
+public struct sPCBullet
+{
+	[MarshalAs(UnmanagedType.I4)]
+	public int eAT;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iID;
+	[MarshalAs(UnmanagedType.I4)]
+	public int bCharged;
+}

@@ -101,7 +101,7 @@ namespace PriteLio.LoginGui
         public override void OnGUIEnable()
         {
             SoundUtil.Playsound("Open_Screen");
-            Helpers.GuiHelper.SetMouseFree(true);
+            GuiHelper.SetMouseFree(true);
 
             LoginGuiHandler.OnHandlerEnable();
 
@@ -113,7 +113,7 @@ namespace PriteLio.LoginGui
         public override void OnGUIDisable()
         {
             SoundUtil.Playsound("Close_Screen");
-            Helpers.GuiHelper.SetMouseFree(false);
+            GuiHelper.SetMouseFree(false);
 
             LoginGuiHandler.OnHandlerDisable();
 
