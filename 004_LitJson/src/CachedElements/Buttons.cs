@@ -56,6 +56,14 @@ namespace CachedElements
             return style;
         }
 
+        /// <summary>
+        /// Called when the dye window closes. No window of this client puts controls on a white
+        /// list, so there is nothing to clear.
+        /// </summary>
+        public static void ClearWhiteListControls()
+        {
+        }
+
         private static Texture2D LoadTexture(string path)
         {
             if (string.IsNullOrEmpty(path)) return null;
