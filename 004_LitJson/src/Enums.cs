@@ -96,15 +96,16 @@ public enum eLocal
 	LocalMax = 1,
 	KOREA = 2,
 	/// <summary>
-	/// The login reply's name for US, whose branch opens the server list.
+	/// Other names of US (North America): the login reply's branch that opens the server list,
+	/// the event scene's and the naming screen's US branches.
 	/// </summary>
 	USA = US,
+	UnitedState = US,
+	eLangType_Net_North = US,
 	// Regions the login, naming and shard code branch on; none is ever set (localized keeps US).
 	CN = 3,
 	SELECT = 4,
-	UnitedState = 5,
 	THAI = 6,
-	eLangType_Net_North = 7,
 	eLangType_Net_JP_Jpn = 8,
 	// Other names the callers use for US and KOREA, and a region no preset sets up.
 	usLocal = US,
