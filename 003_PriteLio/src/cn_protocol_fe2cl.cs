@@ -561,8 +561,8 @@ public struct sP_FE2CL_PC_QUICK_SLOT_INFO
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_PC_REGEN
 {
-	[MarshalAs(UnmanagedType.I4)]
-	public int PCRegenDataForOtherPC;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sPCRegenDataForOtherPC PCRegenDataForOtherPC;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_PC_RIDING
@@ -761,8 +761,8 @@ public struct sP_FE2CL_REP_PC_DISASSEMBLE_ITEM_SUCC
 {
 	[MarshalAs(UnmanagedType.I4)]
 	public int iNewItemSlot;
-	[MarshalAs(UnmanagedType.I4)]
-	public int sNewItem;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sItemBase sNewItem;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_DISMANTLE_ITEMS_FAIL
@@ -777,8 +777,8 @@ public struct sP_FE2CL_REP_PC_DISMANTLE_ITEMS_SUCC
 	public int[] aiBrokenSlot;
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
 	public sItemBase[] aBrokenItem;
-	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 10, ArraySubType = UnmanagedType.I4)]
-	public int[] aRewards;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+	public sDismantleReward[] aRewards;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iRewardCnt;
 	[MarshalAs(UnmanagedType.I4)]
@@ -903,8 +903,8 @@ public struct sP_FE2CL_REP_PC_ITEM_COMBINATION_SUCC
 	public int iCandy;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iNewItemSlot;
-	[MarshalAs(UnmanagedType.I4)]
-	public int sNewItem;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sItemBase sNewItem;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iStatItemSlot;
 }
@@ -929,8 +929,8 @@ public struct sP_FE2CL_REP_PC_ITEM_ENCHANT_SUCC
 	public int iCandy;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iEnchantItemSlot;
-	[MarshalAs(UnmanagedType.I4)]
-	public int sEnchantItem;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sItemBase sEnchantItem;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iWeaponMaterialItemSlot;
 	[MarshalAs(UnmanagedType.I4)]
@@ -1137,8 +1137,8 @@ public struct sP_FE2CL_REP_PC_RECV_EMAIL_PAGE_LIST_SUCC
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_REGEN_SUCC
 {
-	[MarshalAs(UnmanagedType.I4)]
-	public int PCRegenData;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sPCRegenData PCRegenData;
 	[MarshalAs(UnmanagedType.I4)]
 	public int bMoveLocation;
 	[MarshalAs(UnmanagedType.I4)]
@@ -1167,10 +1167,10 @@ public struct sP_FE2CL_REP_PC_REGIST_TRANSPORTATION_LOCATION_SUCC
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_REPEAT_QUEST_FLAG
 {
-	[MarshalAs(UnmanagedType.I4)]
-	public int aRepeatPeriod;
-	[MarshalAs(UnmanagedType.I4)]
-	public int aRepeatQuestFlag;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 64, ArraySubType = UnmanagedType.I4)]
+	public int[] aRepeatPeriod;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 8, ArraySubType = UnmanagedType.I8)]
+	public long[] aRepeatQuestFlag;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_RIDING_SUCC

@@ -414,3 +414,45 @@ public struct sPCBullet
 	[MarshalAs(UnmanagedType.I4)]
 	public int bCharged;
 }
+
+/// <summary>
+/// The own character after a regeneration: position, HP and its nanos' stamina.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
+public struct sPCRegenData
+{
+	[MarshalAs(UnmanagedType.I4)]
+	public int iHP;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iX;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iY;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iZ;
+	[MarshalAs(UnmanagedType.I2)]
+	public short iActiveNanoSlotNum;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
+	public sNano[] Nanos;
+}
+
+/// <summary>
+/// Another player after a regeneration.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
+public struct sPCRegenDataForOtherPC
+{
+	[MarshalAs(UnmanagedType.I4)]
+	public int iPC_ID;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iHP;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iX;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iY;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iZ;
+	[MarshalAs(UnmanagedType.I1)]
+	public sbyte iSpecialState;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iConditionBitFlag;
+}
