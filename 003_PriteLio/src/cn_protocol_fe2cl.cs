@@ -1129,10 +1129,10 @@ public struct sP_FE2CL_REP_PC_RECV_EMAIL_PAGE_LIST_FAIL
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_RECV_EMAIL_PAGE_LIST_SUCC
 {
-	[MarshalAs(UnmanagedType.I4)]
-	public int iPageNum;
-	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 10, ArraySubType = UnmanagedType.I4)]
-	public int[] aEmailInfo;
+	[MarshalAs(UnmanagedType.I1)]
+	public sbyte iPageNum;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 5)]
+	public sEmailInfo[] aEmailInfo;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_REGEN_SUCC

@@ -354,8 +354,8 @@ public struct sPCGroupMemberInfo
 	public int iY;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iZ;
-	[MarshalAs(UnmanagedType.I8)]
-	public long iPCUID;
+	[MarshalAs(UnmanagedType.U8)]
+	public ulong iPCUID;
 	[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 9)]
 	public string szFirstName;
 	[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 17)]
