@@ -49,11 +49,11 @@ namespace PriteLio.ActivitiesGui {
 			try {
 				
 				// Texture path must match the normal-state image the notify coroutine restores.
-				AttendanceEventStyle = CachedElements.Buttons.CreateButtonStyle("ActivitiesGui48662", "FFRGui/AttendanceEvent/attendance_event_btn_n.png", "", "", 0, new Color(0f, 0f, 0f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(0.6470588f, 1f, 0.8039216f), new Color(1f, 1f, 1f), TextAnchor.UpperLeft, this.CachedElements.Fonts.GetRectOffset(new Vector4(0f, 0f, 0f, 0f)));
+				AttendanceEventStyle = CachedElements.Buttons.CreateButtonStyle("ActivitiesGui48662", "FFRGui/AttendanceEvent/attendance_event_btn_n.png", "", "", 0, new Color(0f, 0f, 0f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(0.6470588f, 1f, 0.8039216f), new Color(1f, 1f, 1f), TextAnchor.UpperLeft, CachedElements.Fonts.GetRectOffset(new Vector4(0f, 0f, 0f, 0f)));
 
 				AttendanceEvent=new CnButton(AttendanceEventStyle, new Rect(0f,0f,0f,0f), CnButton.PressEffect.Scale);
 
-				DexlabsLeaderboardStyle = CachedElements.Buttons.CreateButtonStyle("ActivitiesGui-4494", "FFRGui/Ranking/dexboard_btn_n.png", "", "", 0, new Color(0f, 0f, 0f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(0.6470588f, 1f, 0.8039216f), new Color(1f, 1f, 1f), TextAnchor.UpperLeft, this.CachedElements.Fonts.GetRectOffset(new Vector4(0f, 0f, 0f, 0f)));
+				DexlabsLeaderboardStyle = CachedElements.Buttons.CreateButtonStyle("ActivitiesGui-4494", "FFRGui/Ranking/dexboard_btn_n.png", "", "", 0, new Color(0f, 0f, 0f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(0.6470588f, 1f, 0.8039216f), new Color(1f, 1f, 1f), TextAnchor.UpperLeft, CachedElements.Fonts.GetRectOffset(new Vector4(0f, 0f, 0f, 0f)));
 
 				DexlabsLeaderboard=new CnButton(DexlabsLeaderboardStyle, new Rect(0f,0f,0f,0f), CnButton.PressEffect.Scale);
 

@@ -50,11 +50,11 @@ namespace PriteLio.FeatureMenuGui {
 				
 				// Slice borders of the background texture for SlicedTexture2D.
 				bg=new SlicedTexture2D(AssetLoader.LoadCustom("FFRGui/Common/featuremenubg.png",typeof(Texture2D),true,true) as Texture2D, 47f, 6f, 0f, 2f);
-				ItemCollectionBtnStyle = CachedElements.Buttons.CreateButtonStyle("FeatureMenuGui-32052", "FFRGui/Common/collectionicon.png", "", "", 0, new Color(0f, 0f, 0f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), TextAnchor.UpperLeft, this.CachedElements.Fonts.GetRectOffset(new Vector4(0f, 0f, 0f, 0f)));
+				ItemCollectionBtnStyle = CachedElements.Buttons.CreateButtonStyle("FeatureMenuGui-32052", "FFRGui/Common/collectionicon.png", "", "", 0, new Color(0f, 0f, 0f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), TextAnchor.UpperLeft, CachedElements.Fonts.GetRectOffset(new Vector4(0f, 0f, 0f, 0f)));
 
 				ItemCollectionBtn=new CnButton(ItemCollectionBtnStyle, new Rect(0f,0f,0f,0f), CnButton.PressEffect.Scale);
 
-				SettingsBtnStyle = CachedElements.Buttons.CreateButtonStyle("FeatureMenuGui-32174", "FFRGui/Common/settingsicon.png", "", "", 0, new Color(0f, 0f, 0f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), TextAnchor.UpperLeft, this.CachedElements.Fonts.GetRectOffset(new Vector4(0f, 0f, 0f, 0f)));
+				SettingsBtnStyle = CachedElements.Buttons.CreateButtonStyle("FeatureMenuGui-32174", "FFRGui/Common/settingsicon.png", "", "", 0, new Color(0f, 0f, 0f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), new Color(1f, 1f, 1f), TextAnchor.UpperLeft, CachedElements.Fonts.GetRectOffset(new Vector4(0f, 0f, 0f, 0f)));
 
 				SettingsBtn=new CnButton(SettingsBtnStyle, new Rect(0f,0f,0f,0f), CnButton.PressEffect.Scale);
 
