@@ -6,7 +6,7 @@ using Helpers;
 namespace PriteLio.MonsterCardGui
 {
     // Попап карточки монстра: подписи, требования разблокировки и кнопки.
-    public class CardPopupContentHandler : CnSystem.CnBehaviour
+    public class CardPopupContentHandler : CnBehaviour
     {
         public MonsterCardGui MonsterCardGui;
         public CardPopupContent CardPopupContent;

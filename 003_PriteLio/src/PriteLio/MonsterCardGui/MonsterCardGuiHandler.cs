@@ -3,7 +3,7 @@ namespace PriteLio.MonsterCardGui
     /// <summary>
     /// Its lifecycle hooks are all empty; it only holds the back-reference set in SetupHandler.
     /// </summary>
-    public class MonsterCardGuiHandler : CnSystem.CnBehaviour
+    public class MonsterCardGuiHandler : CnBehaviour
     {
         public MonsterCardGui MonsterCardGui;
 
