@@ -179,7 +179,7 @@ public struct sPCLoadData2CL
 	public sItemBase[] aInven;
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 50)]
 	public sItemBase[] aQInven;
-	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 37)]
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 42)]
 	public sNano[] aNanoBank;
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 3, ArraySubType = UnmanagedType.I2)]
 	public short[] aNanoSlots;
@@ -289,6 +289,8 @@ public struct sItemTrade
 	public int iOpt;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iInvenNum;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iSlotNum;
 }
 
 /// <summary>
@@ -352,6 +354,22 @@ public struct sPCGroupMemberInfo
 	public int iY;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iZ;
+	[MarshalAs(UnmanagedType.U8)]
+	public ulong iPCUID;
+	[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 9)]
+	public string szFirstName;
+	[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 17)]
+	public string szLastName;
+	[MarshalAs(UnmanagedType.I1)]
+	public sbyte iNameCheck;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iLv;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sNano Nano;
+	[MarshalAs(UnmanagedType.I4)]
+	public int bNano;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iConditionBitFlag;
 }
 
 /// <summary>
@@ -380,4 +398,61 @@ public struct sNPCBullet
 	public int eAT;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iID;
+}
+
+/// <summary>
+/// A player's bullet as the warhead hit handlers get it: eAT 2 a skill (iID in the skill table),
+/// else an item.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
+public struct sPCBullet
+{
+	[MarshalAs(UnmanagedType.I4)]
+	public int eAT;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iID;
+	[MarshalAs(UnmanagedType.I4)]
+	public int bCharged;
+}
+
+/// <summary>
+/// The own character after a regeneration: position, HP and its nanos' stamina.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
+public struct sPCRegenData
+{
+	[MarshalAs(UnmanagedType.I4)]
+	public int iHP;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iX;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iY;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iZ;
+	[MarshalAs(UnmanagedType.I2)]
+	public short iActiveNanoSlotNum;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
+	public sNano[] Nanos;
+}
+
+/// <summary>
+/// Another player after a regeneration.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
+public struct sPCRegenDataForOtherPC
+{
+	[MarshalAs(UnmanagedType.I4)]
+	public int iPC_ID;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iHP;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iX;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iY;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iZ;
+	[MarshalAs(UnmanagedType.I1)]
+	public sbyte iSpecialState;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iConditionBitFlag;
 }
