@@ -10,7 +10,7 @@ using System.Collections;
 //
 //  FntNumber	해당 매니저로 분류되는 Event ID Number 
 ////////////////////////////////////////////////////////////////////////////////////////
-public class CnEvent {
+public partial class CnEvent {
     public int iManager;
     public int FuncNumber;
     public int ElementFuncNumber;

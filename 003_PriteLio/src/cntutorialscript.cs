@@ -548,12 +548,12 @@ public partial class cntutorialscript : MonoBehaviour
 			VoiceOff();
 
 			CnEvent.SendEvent(new CnEvent((int)eCnEventKind.MainGameForcedQuit, 3));	// Quit summon ws_Shop
-			CnEvent.SendEvent(new CnEvent((int)eCnEventKind.AvatarLogicUnLock));		
-			CnEvent.SendEvent(new CnEvent((int)eCnEventKind.PortalLogicUnLock));
-			CnEvent.SendEvent(new CnEvent((int)eCnEventKind.OwnAvatarForcedQuit));
+			CnEvent.SendEvent(new CnEvent((int)eCnEventKind.AvatarLogicUnLock, 3));		
+			CnEvent.SendEvent(new CnEvent((int)eCnEventKind.PortalLogicUnLock, 3));
+			CnEvent.SendEvent(new CnEvent((int)eCnEventKind.OwnAvatarForcedQuit, 3));
 
 			Logger.Log("P_FE2CL_REP_PC_ENTER_SUCC");
-			CnEvent.SendEvent(new CnEvent((int)eCnEventKind.Game_Close_Process));
+			CnEvent.SendEvent(new CnEvent((int)eCnEventKind.Game_Close_Process, 3));
 
 			sP_FE2CL_REP_PC_ENTER_SUCC LoginRecvData = rPacket.GetStructT<sP_FE2CL_REP_PC_ENTER_SUCC>(0);
 
