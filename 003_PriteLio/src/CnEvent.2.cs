@@ -8,6 +8,22 @@
 /// </summary>
 public partial class CnEvent
 {
+    /// <summary>The event's values by index, as the indexer reads and appends them.</summary>
+    public CnEvent data
+    {
+        get { return this; }
+    }
+
+    /// <summary>
+    /// The launcher's names: PkgLibCall is UserContainer (5), whose function 10 gives the own
+    /// avatar; WindowGui is GameFrame (2).
+    /// </summary>
+    public enum NoticeType
+    {
+        WindowGui = 2,
+        PkgLibCall = 5,
+    }
+
     public enum fromForm
     {
         fromMode = 2,

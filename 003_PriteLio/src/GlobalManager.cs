@@ -118,6 +118,22 @@ public class GlobalManager : MonoBehaviour
 
 	private static GlobalManager instance;
 
+	/// <summary>Manager slots (and, for the chat, the main game's mode slot) by name.</summary>
+	public enum STATE
+	{
+		TABLEMANAGER = 1,
+		AVATARMANAGER = 5,
+		CHATMANAGER = 5,
+		INVENTORYMANAGER = 11,
+	}
+
+	/// <summary>Functions by name: WorldDataContainer's area name of a dong cell, UserContainer's own avatar.</summary>
+	public enum GlobalFuncType
+	{
+		GetAreaName = 5,
+		GetOwnAvatar = 10,
+	}
+
 	/// <summary>The hub's scene steps, as cnMainGame waits on them.</summary>
 	public enum EnumMode
 	{

@@ -492,7 +492,7 @@ class cnRaceRankMode : MonoBehaviour
         vecTmp.x = x;
         vecTmp.y = y;
 
-        CnEvent myEvent = new CnEvent((int)GlobalManager.STATE.GLOBALMANAGER, (int)GlobalManager.GlobalFuncType.GetAreaName);
+        CnEvent myEvent = new CnEvent(9, (int)GlobalManager.GlobalFuncType.GetAreaName);
         myEvent.data[0] = vecTmp;
         CnEvent.SendEvent(myEvent);
 
@@ -560,7 +560,7 @@ class cnRaceRankMode : MonoBehaviour
 
     void Exit()
     {
-        CnEvent.SendEvent(new CnEvent((int)GlobalManager.STATE.CNNETWORK, 1));
+        CnEvent.SendEvent(new CnEvent(2, 1));
         FreeAssets();
     }
 
