@@ -18,7 +18,7 @@ namespace UnityEngine
         internal static readonly List<InvokeEntry> Invokes = new List<InvokeEntry>();
         private static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
         private static readonly HashSet<GameObject> s_Kept = new HashSet<GameObject>(ReferenceEqualityComparer.Instance);
-        private static readonly Dictionary<string, MethodInfo[]> s_Methods = new Dictionary<string, MethodInfo[]>();
+        private static readonly Dictionary<(Type, string), MethodInfo[]> s_Methods = new Dictionary<(Type, string), MethodInfo[]>();
         private static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
         private static object s_PendingLevel;
         private static bool s_PendingAdditive;
@@ -59,7 +59,9 @@ namespace UnityEngine
             StepCoroutines(false);
             RunInvokes();
             SendAll("LateUpdate");
+            GUIText.DrawAll();
             SendAll("OnGUI");
+            ClickObjects();
             Host.EndFrameRecord();
             StepCoroutines(true);
             RunDestroys();
@@ -81,6 +83,7 @@ namespace UnityEngine
             {
                 if (!Runs(b) || Methods(b.GetType(), message).Length == 0) continue;
                 EnsureStarted(b);
+                if (message == "OnGUI") GUI.BeginOnGUI();
                 if (Runs(b)) Call(b, message, null);
             }
         }
@@ -104,13 +107,15 @@ namespace UnityEngine
             Input.Reset();
             Host.TypedTexts.Clear(); Host.PendingClicks.Clear(); Host.PressedKeys.Clear(); Host.FrameTexts.Clear(); Host.LastFrameTexts.Clear();
             Application.ResetLevel();
+            PlayerPrefs.DeleteAll();
+            AssetFiles.Reset();
         }
 
         // ---- messages ----
 
         private static MethodInfo[] Methods(Type type, string name)
         {
-            string key = type.AssemblyQualifiedName + ":" + name;
+            (Type, string) key = (type, name);
             MethodInfo[] found;
             if (s_Methods.TryGetValue(key, out found)) return found;
             List<MethodInfo> list = new List<MethodInfo>();
@@ -166,12 +171,29 @@ namespace UnityEngine
             return Invoke(target, name, value, false, out result);
         }
 
+        // Messages reach every script of an active object, enabled or not.
         internal static bool Send(GameObject go, string name, object value)
         {
             bool any = false;
+            if (!go.activeInHierarchy) return false;
             foreach (Component c in go.m_Components.ToArray())
                 if (c is MonoBehaviour && !c.m_Destroyed) any |= Call(c, name, value);
             return any;
+        }
+
+        // A click that no GUI control took goes to the active object of that name, as the player clicking it
+        // (its collider or GUI element): OnMouseDown, OnMouseUp, OnMouseUpAsButton.
+        private static void ClickObjects()
+        {
+            foreach (string label in Host.PendingClicks.ToArray())
+            {
+                GameObject go = Objects.Find(o => !o.m_Destroyed && o.activeInHierarchy && o.name == label);
+                if (go == null) continue;
+                Host.PendingClicks.Remove(label);
+                Send(go, "OnMouseDown", null);
+                Send(go, "OnMouseUp", null);
+                Send(go, "OnMouseUpAsButton", null);
+            }
         }
 
         // ---- components coming alive and going ----
@@ -485,9 +507,22 @@ namespace UnityEngine
                         for (int i = 0; i < arr.Length; i++) if ((object)arr[i] != null && map.TryGetValue(arr[i], out mapped)) arr[i] = mapped;
                         v = arr;
                     }
+                    else if (v != null) v = CopyCollection(v);
                     f.SetValue(to, v);
                 }
             }
+        }
+
+        // Arrays, lists and tables get a copy of their own, so that clones of one prefab don't share them.
+        private static object CopyCollection(object v)
+        {
+            if (v is Array) return ((Array)v).Clone();
+            if (v is ArrayList) return new ArrayList((ArrayList)v);
+            if (v is Hashtable) return new Hashtable((Hashtable)v);
+            Type t = v.GetType();
+            if (t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(List<>) || t.GetGenericTypeDefinition() == typeof(Dictionary<,>)))
+                return Activator.CreateInstance(t, v);
+            return v;
         }
 
         // ---- coroutines ----

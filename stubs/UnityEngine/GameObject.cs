@@ -44,7 +44,8 @@ namespace UnityEngine
                 return !m_Destroyed;
             }
         }
-        public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+        // The object's own flag, as the old engine kept it; whether it runs is activeInHierarchy.
+        public bool active { get { return m_ActiveSelf; } set { SetActive(value); } }
 
         public void SetActive(bool value)
         {
@@ -66,6 +67,7 @@ namespace UnityEngine
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
         public Light light { get { return GetComponent<Light>(); } }
+        public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 
         public Component AddComponent(Type componentType) { return Engine.AddComponent(this, componentType); }
         public Component AddComponent(string className) { return AddComponent(Engine.FindType(className)); }
