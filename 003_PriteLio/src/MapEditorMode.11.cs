@@ -164,10 +164,6 @@ public partial class MapEditorMode : CnBehaviour {
 
     // ---- Ground shadows ----
 
-    private string PropId(Transform t) {
-        return MapOverlay.GetIdPath(t, CurrentDongRoot());
-    }
-
     /// <summary>Whether the editor painted this prop's ground shadow (and keeps a copy to restore).</summary>
     private bool PropShadowPainted(Transform prop) {
         return m_shadowPainted.ContainsKey(prop);
