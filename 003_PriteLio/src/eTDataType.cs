@@ -1,0 +1,5 @@
+/// <summary>The skill table; its sub-table 2 holds the icons.</summary>
+public enum eTDataType
+{
+	eSkillIcon = (int)TableContainer.TableObject.SkillTable,
+}
