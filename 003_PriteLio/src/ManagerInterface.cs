@@ -1,0 +1,5 @@
+/// <summary>UserContainer function GetPlayer.</summary>
+public enum ManagerInterface
+{
+	GetPlayer = 10,
+}
