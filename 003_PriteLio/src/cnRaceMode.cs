@@ -246,7 +246,7 @@ public class cnRaceMode : MonoBehaviour
                     // An empty reward item is skipped.
                     if (c.RewardItem.eIL != (int)InvenLocationInfo.IL_NONE)
                     {
-                        CnEvent item = new CnEvent((uint)InventoryManager.FuncType.SetItem, 16, 2);
+                        CnEvent item = new CnEvent((int)InventoryManager.FuncType.SetItem, 16, 2);
                         item[0] = c.RewardItem.eIL;
                         item[1] = 0;
                         item[2] = c.RewardItem.iSlotNum;
@@ -257,7 +257,7 @@ public class cnRaceMode : MonoBehaviour
                         {
                             CnEvent.SendEvent(item);
                             // 아이템이 들어오는 슬롯으로 포커스이동함.
-                            item = new CnEvent((uint)InventoryManager.FuncType.SetFocusMove, 2);
+                            item = new CnEvent((int)InventoryManager.FuncType.SetFocusMove, 2);
                             CnEvent.SendEvent(item);
                         }
 
