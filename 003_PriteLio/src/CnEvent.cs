@@ -38,6 +38,34 @@ public class CnEvent {
         /// The hub: it has no camera effects, so their functions fall through its switch.
         /// </summary>
         EVENT_CAMERAEFFECT = 18,
+        // The enchant mode's names: tables (1), the own avatar's slots (5), the inventory
+        // screens (11), the hub for the end notice and the tutorial (18).
+        UPDATE_DATA = 1,
+        UPDATE_BAG = 5,
+        UI_ListenInput = 11,
+        UI_SHOWHIDE = 11,
+        QUEST_CALL = 11,
+        UPDATE_END = 18,
+        REQ_TUTORIAL = 18,
+    }
+
+    /// <summary>The enchant table's rows (sub-table 0).</summary>
+    public enum EnchantTablePar
+    {
+        EnchantT_Grade = 0,
+    }
+
+    /// <summary>UserContainer's slot function (16); the end notice goes to the hub.</summary>
+    public enum ItemTablePar
+    {
+        InvenItemT_EndBagEnchantItem = 3,
+        InvenItemT_UpdateBagEnchantItem = 16,
+    }
+
+    /// <summary>A tutorial request the hub drops.</summary>
+    public enum TutorialPar
+    {
+        TtrReqTalk = 3,
     }
 
     public enum TypeBroad

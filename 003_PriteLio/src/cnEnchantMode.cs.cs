@@ -1217,7 +1217,7 @@ public class cnEnchantMode : MonoBehaviour {
 			// server's total rather than subtracting the cost itself.
 			mInventoryManagerScript.ownstatus.iTaros = succ.iCandy;
 			
-			CnEvent	updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_DATA, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
+			CnEvent	updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_BAG, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
 
 			updatePlayerInfoEvent[0] = 1;
 			updatePlayerInfoEvent[1] = 0;
@@ -1232,7 +1232,7 @@ public class cnEnchantMode : MonoBehaviour {
 			// -1 means the slot was empty.
 			if(succ.iWeaponMaterialItemSlot != -1)
 			{
-				updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_DATA, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
+				updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_BAG, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
 			
 				updatePlayerInfoEvent[0] = 1;
 				updatePlayerInfoEvent[1] = 0;
@@ -1244,7 +1244,7 @@ public class cnEnchantMode : MonoBehaviour {
 			
 			if(succ.iDefenceMaterialItemSlot != -1)
 			{
-				updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_DATA, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
+				updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_BAG, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
 			
 				updatePlayerInfoEvent[0] = 1;
 				updatePlayerInfoEvent[1] = 0;
@@ -1256,7 +1256,7 @@ public class cnEnchantMode : MonoBehaviour {
 			
 			if(succ.iCashItemSlot1 != -1)
 			{
-				updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_DATA, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
+				updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_BAG, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
 			
 				updatePlayerInfoEvent[0] = 1;
 				updatePlayerInfoEvent[1] = 0;
@@ -1268,7 +1268,7 @@ public class cnEnchantMode : MonoBehaviour {
 			
 			if(succ.iCashItemSlot2 != -1)
 			{
-				updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_DATA, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
+				updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_BAG, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
 			
 				updatePlayerInfoEvent[0] = 1;
 				updatePlayerInfoEvent[1] = 0;
@@ -1280,7 +1280,7 @@ public class cnEnchantMode : MonoBehaviour {
 		
 			// The closing event marks the end of this batch of bag updates, so it must follow the
 			// individual slot updates.
-			updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_DATA, (int)CnEvent.ItemTablePar.InvenItemT_EndBagEnchantItem);
+			updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_END, (int)CnEvent.ItemTablePar.InvenItemT_EndBagEnchantItem);
 			
 			CnEvent.SendEvent(updatePlayerInfoEvent);
 
@@ -1316,7 +1316,7 @@ public class cnEnchantMode : MonoBehaviour {
 			var compatibleProtection = mInventoryManagerScript.PlayerInventoryList.Find(PII => PII.iSlotType == (int)InventoryManagerScript.sInvenSlotType.eSlotType_Enchant);
 			int iEnchantLevelOld = (compatibleProtection != null) ? (compatibleProtection.iOpt & 0xffff) : 0;
 			
-			CnEvent	updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_DATA, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
+			CnEvent	updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_BAG, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
 			
 			updatePlayerInfoEvent[0] = 1;
 			updatePlayerInfoEvent[1] = 0;
@@ -1328,7 +1328,7 @@ public class cnEnchantMode : MonoBehaviour {
 		
 			CnEvent.SendEvent(updatePlayerInfoEvent);
 			
-			updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_DATA, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
+			updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_BAG, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
 			
 			updatePlayerInfoEvent[0] = 1;
 			updatePlayerInfoEvent[1] = 0;
@@ -1342,7 +1342,7 @@ public class cnEnchantMode : MonoBehaviour {
 
 			if(succ.iDefenceMaterialItemSlot != -1)
 			{
-				updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_DATA, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
+				updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_BAG, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
 
 				updatePlayerInfoEvent[0] = 1;
 				updatePlayerInfoEvent[1] = 0;
@@ -1354,7 +1354,7 @@ public class cnEnchantMode : MonoBehaviour {
 			
 			if(succ.iCashItemSlot1 != -1)
 			{
-				updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_DATA, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
+				updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_BAG, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
 			
 				updatePlayerInfoEvent[0] = 1;
 				updatePlayerInfoEvent[1] = 0;
@@ -1368,7 +1368,7 @@ public class cnEnchantMode : MonoBehaviour {
 
 			if(succ.iCashItemSlot2 != -1)
 			{
-				updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_DATA, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
+				updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_BAG, (int)CnEvent.ItemTablePar.InvenItemT_UpdateBagEnchantItem, 2);
 			
 				updatePlayerInfoEvent[0] = 1;
 				updatePlayerInfoEvent[1] = 0;
@@ -1380,7 +1380,7 @@ public class cnEnchantMode : MonoBehaviour {
 			
 			Logger.LogWarning("sP_FE2CL_REP_PC_ITEM_ENCHANT_SUCC D");
 			
-			updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_DATA, (int)CnEvent.ItemTablePar.InvenItemT_EndBagEnchantItem);
+			updatePlayerInfoEvent = new CnEvent((int)CnEvent.EventType.UPDATE_END, (int)CnEvent.ItemTablePar.InvenItemT_EndBagEnchantItem);
 			
 			CnEvent.SendEvent(updatePlayerInfoEvent);
 
