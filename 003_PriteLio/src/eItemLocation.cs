@@ -7,6 +7,5 @@ public enum eItemLocation
 	eIL_EQUIP = 0,
 	eIL_Inven = 1,
 	eIL_TASK = 2,
-	eIL_BANK = 3,
 	eIL_WARP = 1,
 }
