@@ -1,6 +1,6 @@
 /// <summary>
 /// Item locations (eIL) as the packets and the slot functions number them: 0 the equipment, 1 the
-/// inventory, 2 the quest items, 3 the bank. A warp takes its items from the inventory.
+/// inventory, 2 the quest items. A warp takes its items from the inventory.
 /// </summary>
 public enum eItemLocation
 {
