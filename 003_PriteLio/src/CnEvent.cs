@@ -47,6 +47,11 @@ public class CnEvent {
         QUEST_CALL = 11,
         UPDATE_END = 18,
         REQ_TUTORIAL = 18,
+        // The tutorial's names: GameFrame's current mode (2, 2), NpcContainer's Search (4, 2),
+        // the own avatar's status functions (5, 9, f).
+        GetCurrentUIMode = 2,
+        GetNpc = 4,
+        Popup = 5,
     }
 
     /// <summary>The enchant table's rows (sub-table 0).</summary>
@@ -119,6 +124,8 @@ public class CnEvent {
         FuncNumber = Func1;
     }
     public CnEvent() { }
+    public CnEvent(EventType iM, int Func1) : this((int)iM, Func1) { }
+    public CnEvent(EventType iM, int Func1, int Func2) : this((int)iM, Func1, Func2) { }
 
     //----------------------------------------------------------------------------------////
     // VALUE에 자료를 추가한다.

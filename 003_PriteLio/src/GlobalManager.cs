@@ -127,6 +127,17 @@ public class GlobalManager : MonoBehaviour
 		INVENTORYMANAGER = 11,
 	}
 
+	/// <summary>Manager slots by the names cnMainGame and cnOptionMode use.</summary>
+	public static class ScriptType
+	{
+		public const int BuddySystemManager = 14;
+	}
+
+	public static class ManagerType
+	{
+		public const int InventoryManager = 11;
+	}
+
 	/// <summary>Functions by name: WorldDataContainer's area name of a dong cell, UserContainer's own avatar.</summary>
 	public enum GlobalFuncType
 	{

@@ -1,7 +1,7 @@
 /// <summary>
 /// The managers NpcIconMode addresses, by GlobalManager slot: windows and the screen fade are
 /// GameFrame (2), tables TableContainer (1), NPCs NpcContainer (4), the inventory
-/// cnMissionManager (12). The tutorial, the NPC interaction flag, the transport warp id and the
+/// cnMissionManager (12), cnGroupManager (13), cnBuddySystemManager (14). The tutorial, the NPC interaction flag, the transport warp id and the
 /// inventory checks have no manager function in this client: they go to the hub itself (18),
 /// which drops functions it does not have, so the event keeps the values the caller put in.
 /// </summary>
@@ -12,6 +12,8 @@ public enum ManagerType
 	ManagerWindow = 2,
 	ManagerGui = 2,
 	ManagerNpc = 4,
+	Group = 13,
+	ManagerBuddy = 14,
 	Mission = 12,
 	Tutorial = 18,
 	Hub = 18,

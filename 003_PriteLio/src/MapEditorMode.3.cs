@@ -253,7 +253,7 @@ public partial class MapEditorMode : CnBehaviour
 		float bestD = float.PositiveInfinity;
 		Transform fallback = null;
 		float fallbackD = float.PositiveInfinity;
-		foreach (Component c in FindObjectsOfType(typeof(Renderer)))
+		foreach (Component c in UnityEngine.Object.FindObjectsOfType(typeof(Renderer)))
 		{
 			Renderer r = c as Renderer;
 			if (r == null || !r.enabled)
@@ -387,7 +387,7 @@ public partial class MapEditorMode : CnBehaviour
 		// Reach is at least 4 units, so a tiny piece still gathers its small neighbours; e.g.
 		// largest extent 1.5 grows the box by 4.
 		grab.Expand(Mathf.Max(pieceMax, 4f));
-		Component[] all = FindObjectsOfType(typeof(Renderer));
+		Component[] all = UnityEngine.Object.FindObjectsOfType(typeof(Renderer));
 		int merged = 0;
 		// At most 200 extra pieces are added to bound the cost.
 		for (int i = 0; i < all.Length && merged < 200; i++)

@@ -300,7 +300,7 @@ public partial class MapEditorMode : CnBehaviour {
         // Re-asserted every call because the fog-off branch switches the camera back to a solid
         // colour.
         if (m_cam.clearFlags != CameraClearFlags.Skybox) m_cam.clearFlags = CameraClearFlags.Skybox;
-        DongLoader.GetPositionColor(m_cam.transform.position, ref fog, ref sky, ref light, ref depth);
+        DongLoader.GetPositionColor(m_cam.transform.position, out fog, out sky, out light, out depth);
         cnPlayerCamera.DefaultAmbience(ref fog, ref sky, ref light, depth);
         if (m_skybox != null && m_skybox.material != null) m_skybox.material.SetColor("_Tint", fog);
         if (m_glow != null) m_glow.filterColor = light;
@@ -316,7 +316,7 @@ public partial class MapEditorMode : CnBehaviour {
     private void EnvInitFromBaked() {
         Color fog = default(Color), sky = default(Color), light = default(Color);
         float depth = 0f;
-        DongLoader.GetPositionColor(DongCenter(TargetX, TargetY), ref fog, ref sky, ref light, ref depth);
+        DongLoader.GetPositionColor(DongCenter(TargetX, TargetY), out fog, out sky, out light, out depth);
         m_envFog = fog; m_envSky = sky; m_envLight = light;
         // A baked depth of 0.01 or less falls back to 1 so the fog depth slider never starts at
         // zero.

@@ -189,7 +189,7 @@ public class NpcIconMode : MonoBehaviour
                 pButtonTex[22] = AssetLoader.LoadCustom("FFRGui/Common/usericon_enchant.png", typeof(Texture2D), true, true) as Texture2D;
                 pButtonTex[26] = AssetLoader.LoadCustom("FFRGui/Common/usericon_break.png", typeof(Texture2D), true, true) as Texture2D;
             }catch (Exception e){
-                Helpers.Logger.LogError("NpcIconMode loadextra ERR: " + e);
+                Logger.LogError("NpcIconMode loadextra ERR: " + e);
            }finally{
                 // This is set in finally, so a failed load is logged once and never retried.
                 // Otherwise a second call would grow the array by another 3 slots.
@@ -1039,7 +1039,7 @@ public class NpcIconMode : MonoBehaviour
     {
         sP_CL2FE_REQ_PC_SPECIAL_STATE_SWITCH sss = new sP_CL2FE_REQ_PC_SPECIAL_STATE_SWITCH();
         sss.iPC_ID = Cached.localID;
-        sss.iSpecialStateFlag = (int)SpecialState.SSFlag_using_invention_mode;
+        sss.iSpecialStateFlag = (int)SpecialState.eFullUI;
         CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_SPECIAL_STATE_SWITCH)), (int)PacketType.PKTID_C2S.CL2FE_REQ_PC_SPECIAL_STATE_SWITCH, sss);
     }
 
@@ -2440,7 +2440,7 @@ public class NpcIconMode : MonoBehaviour
 					this.szReportNameField = GUI.TextField(rctNameField, this.szReportNameField, 55, (GUIStyle)objInput[4]);
             if (GUI.changed)
             {
-                string szFilteredText = Helpers.CoordUtil.StringSplit(this.szReportNameField, '\n');
+                string szFilteredText = CoordUtil.StringSplit(this.szReportNameField, '\n');
                 this.szReportNameField = szFilteredText;
             }
 					//exit button

@@ -688,7 +688,7 @@ public partial class PriteLioChat : MonoBehaviour
                 default(sP_CL2FE_REQ_GET_BUDDY_STATE));
             return;
         }
-        if (this.move.MoveTYPE != eCharBodyType.BodyType_Normal)
+        if (this.move.MoveTYPE != cnAvatarStatus.MoveType.Default)
         {
             SoundUtil.Playsound("Action_Failure01");
             priteLioNanocom.SendMessageBox(base.gameObject, 0, "You can't warp to a buddy in the middle of a ride. Try again once you're back on your feet.", 7, null, "", "", new string[0]);

@@ -240,7 +240,6 @@ public class cnMissionManager : MonoBehaviour
 	{
 		sP_CL2FE_REQ_PC_TASK_START pData = default(sP_CL2FE_REQ_PC_TASK_START);
 		pData.iTaskNum = (int)myEvent[0];
-		pData.iNPC_ID = NpcID((int)myEvent[1]);
 		CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_TASK_START)), 318767115, pData);
 	}
 

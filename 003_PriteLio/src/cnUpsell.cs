@@ -88,7 +88,7 @@ class cnUpsell : MonoBehaviour
 
         if (pData != null)
         {
-            byte packetType = pData.GetPacketType();
+            uint packetType = pData.GetPacketType();
         }
     }
 

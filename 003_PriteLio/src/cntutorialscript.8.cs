@@ -213,6 +213,13 @@ public partial class cntutorialscript : MonoBehaviour
 
 	public static bool bWayPointEvent = false;
 
+	private System.Collections.Generic.List<TutDisplay> TextureList = new System.Collections.Generic.List<TutDisplay>();
+
+	private System.Collections.Generic.List<StringDisplay> StringList = new System.Collections.Generic.List<StringDisplay>();
+
+	/// <summary>Effects the chapters spawn, destroyed together when they end.</summary>
+	private ArrayList arrEffect = new ArrayList();
+
 	private int[] pFlag = new int[(int)eTUTOLIAL_MAX_FLAG.MAXFLAG];
 
 	private int[] pEventFlag = new int[(int)eTUTOLIAL_MAX_EVENTFLAG.MAXEVENTFLAG];
@@ -236,6 +243,12 @@ public partial class cntutorialscript : MonoBehaviour
 
 	/// <summary>How fast the camera closes on its target, per second.</summary>
 	public float fDelta = 5f;
+
+	/// <summary>Equips an item in the slot of its type (weapon 0, and so on).</summary>
+	void EquipItem(int type, int id)
+	{
+		EquipItem(type, id, type);
+	}
 
 	/// <summary>The last chapter: the tutorial is over, so the character goes back to the login road.</summary>
 	private void Chapter_07()

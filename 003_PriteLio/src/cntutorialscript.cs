@@ -125,8 +125,8 @@ public partial class cntutorialscript : MonoBehaviour
 			KeyMove = Vector3.zero;
 		else
 		{
-			if(bInputLock[(int)eLock.Move_Forward] && KeyMove.z > 0) KeyMove.z = 0;
-			if(bInputLock[(int)eLock.Move_Backward] && KeyMove.z < 0) KeyMove.z = 0;
+			if(bInputLock[(int)eLock.Front] && KeyMove.z > 0) KeyMove.z = 0;
+			if(bInputLock[(int)eLock.Back] && KeyMove.z < 0) KeyMove.z = 0;
 
 			if(bInputLock[(int)eLock.Turn]) KeyMove.x = 0;
 		}
