@@ -216,6 +216,12 @@ public class CnEvent {
 	        SendEvent(NewEvent);
     }
 
+    /// <summary>iReturn of a packet handler: 1 marks the packet handled.</summary>
+    public enum RetFlag
+    {
+        BREAK_PACKET = 1,
+    }
+
     /// <summary>The event's values by index, as the indexer reads and appends them.</summary>
     public CnEvent data
     {
@@ -264,6 +270,16 @@ public class CnEvent {
 
 public class cnFirstUseSysManager : MonoBehaviour
 {
+    /// <summary>
+    /// The transport mode's names: a first-use condition (getting off a vehicle) and the cool-time
+    /// slot of a warp (12, as the chat's warp-away uses it).
+    /// </summary>
+    public enum hintType
+    {
+        GETOVERTOOLTIP = eConditon.MountingVehicle,
+        TELEPORT = 12,
+    }
+
     public enum eConditon
     {
         /// <summary>

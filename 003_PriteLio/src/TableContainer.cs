@@ -41,6 +41,30 @@ public class TableContainer : MonoBehaviour {
 		FilterTable, ClassTable, EnchantTable, ClassSkillTable, SkillBookTable, Max	
 	};
 
+	/// <summary>Tables and sub-tables by the names the world map and the nano wheel use.</summary>
+	public enum Type
+	{
+		TBL_MISSION = TableObject.MissionTable,
+		TBL_NPCIDX = TableObject.NpcTable,
+	}
+
+	public enum NPCIDX
+	{
+		TBL_NPC_TYPE = 0,
+		TBL_NPC_NAME_STRING = 1,
+	}
+
+	public enum MISSIONTBL
+	{
+		TBL_MISSION_JP = 1,
+	}
+
+	public enum TableIndex
+	{
+		nano = TableObject.NanoTable,
+		skill = TableObject.SkillTable,
+	}
+
 	/// <summary>The tables the NPC dialog asks for by name.</summary>
 	public enum TableDataType
 	{
