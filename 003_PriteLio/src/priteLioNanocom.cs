@@ -246,13 +246,13 @@ public class priteLioNanocom : MonoBehaviour {
         return pNanocom.SetMessageBox(pMode, iNpc, 0, AvatarUtil.PrintF(outstring, strlist), iButtonType, obj, funcName1, funcName2, tex,Title);
     }
     
-    public static cnNanoMessage SendMessageBox(GameObject pMode, int iNpc, int iStrNum, int iButtonType, object obj, string funcName1, string funcName2, params string[] strlist)
+    public static cnNanoMessage SendMessageBox(GameObject pMode, int iNpc, int iStrNum, int iButtonType, object obj = null, string funcName1 = "", string funcName2 = "", params string[] strlist)
 	{
 		string strMessage= ((MessageElement)TableContainer.GetTableData(6,0,iStrNum)).m_szString;
 		return pNanocom.SetMessageBox(pMode, iNpc, 0, AvatarUtil.PrintF(strMessage, strlist), iButtonType, obj, funcName1, funcName2, null,null);
 	}
 
-    public static cnNanoMessage SendMessageBox(GameObject pMode, int iNpc, string outstring, int iButtonType, object obj, string funcName1, string funcName2, params string[] strlist)
+    public static cnNanoMessage SendMessageBox(GameObject pMode, int iNpc, string outstring, int iButtonType, object obj = null, string funcName1 = "", string funcName2 = "", params string[] strlist)
     {
         return pNanocom.SetMessageBox(pMode, iNpc, 0, AvatarUtil.PrintF(outstring, strlist), iButtonType, obj, funcName1, funcName2, null, null);
     }
