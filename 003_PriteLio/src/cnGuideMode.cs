@@ -414,7 +414,7 @@ public class cnGuideMode : MonoBehaviour
 			}
 			
 			//설명 불러와서 채우기
-			CnEvent pEvt = new CnEvent((int)TextTableManager.FuncType.Find, (int)TableData.TABLE_TYPE.MENTOR_TABLE);						
+			CnEvent pEvt = new CnEvent((int)TextTableManager.FuncType.Find, 0);						
 			// The table is fetched again for every card on every GUI pass.
 			CnEvent.SendEvent(pEvt, new object[]{4});							//하드코딩...	
 			
