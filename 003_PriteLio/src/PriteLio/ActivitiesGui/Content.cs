@@ -5,8 +5,8 @@ using System.Collections.Generic;
 
 using PriteLio.ActivitiesGui;
 
-using PriteLio.ActivitiesGui.Models;
-using PriteLio.ActivitiesGui.Helpers;
+using Models;
+using Helpers;
 
 namespace PriteLio.ActivitiesGui {
 	//Contains all elements that are part of the GUI, regardless if they are child components or not
@@ -100,7 +100,7 @@ namespace PriteLio.ActivitiesGui {
 				return;
 			}
 			Cached.GlobalUIScaler.ApplyUIScale(GlobalUIScaler.GUIAnchor.TopRight);
-			var anchorRect=GUIAnchorUtility.AnchorRect(new Rect(412.1f,62.1f,653.5304f,132.6907f), GUIAnchorUtility.GUIAnchor.TopRight);
+			var anchorRect=GUIAnchorUtility.AnchorRect(new Rect(412.1f,62.1f,653.5304f,132.6907f), GUIAnchor.TopRight);
 			// Shifts the whole group down while a notice is shown so the buttons are not covered.
 			anchorRect.y+=priteLioNanocom.GetNoticePushDown();
 			GUI.BeginGroup(anchorRect, "");

@@ -1,13 +1,10 @@
-using PriteLio.Helpers;
-using PriteLio.HUDDmgTxt;
-using PriteLio.Utility;
+using Helpers;
 using static CnButton;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using UnityEngine;
-using static PriteLio.GabWorldState.GabWorldStateGui.Content;
 using CachedElements;
 
 namespace PriteLio.DyeCostumeGui
