@@ -103,7 +103,7 @@ public class cnSystemMessageManager : MonoBehaviour
 		return TestEvent[0] as cnSystemMessageElement;
 	}
 
-	public static cnSystemMessageElement SendSystemMessageBox(GameObject pMode, string iStr, string funcName1, string funcName2, params string[] stringlist)
+	public static cnSystemMessageElement SendSystemMessageBox(GameObject pMode, string iStr, string funcName1, string funcName2 = "", params string[] stringlist)
 	{
 		// FuncNumber MessageBox+2 routes to ReceiveMessageBoxStr, which formats iStr directly
 		// instead of using the table.
