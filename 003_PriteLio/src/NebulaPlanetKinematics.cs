@@ -70,7 +70,7 @@ public static class NebulaPlanetKinematics {
         return center + nextDir * currentRadius;
     }
 
-    public static int SelectBody(Vector3 position, int previous) {
+    public static int SelectBody(Vector3 position, int previous = -1) {
         var earth = GravityAt(position, 0);
         var mars = GravityAt(position, 1);
         // The current body is kept until the other pulls 25% harder, so the choice does not flip

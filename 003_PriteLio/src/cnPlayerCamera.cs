@@ -455,7 +455,7 @@ public class cnPlayerCamera : MonoBehaviour
             Color loc_skyColor = default(Color);
             Color loc_lightColor = default(Color);
             float loc_fogDepth = 0f;
-            DongLoader.GetPositionColor(transform.position, ref loc_fogColor, ref loc_skyColor, ref loc_lightColor, ref loc_fogDepth);
+            DongLoader.GetPositionColor(transform.position, out loc_fogColor, out loc_skyColor, out loc_lightColor, out loc_fogDepth);
             ambienceFunc(ref loc_fogColor, ref loc_skyColor, ref loc_lightColor, loc_fogDepth);
             if (cachedSkybox == null)
             {

@@ -67,6 +67,8 @@ namespace UnityEngine
         public Texture2D textureNonReadable { get { return texture; } }
         // The sound in the data: nothing plays sound here, so a blank clip named after the URL.
         public AudioClip audioClip { get { AudioClip clip = new AudioClip(); clip.name = System.IO.Path.GetFileNameWithoutExtension(url); return clip; } }
+        // The film in the data: nothing decodes video here, so a blank movie named after the URL.
+        public MovieTexture movie { get { MovieTexture m = new MovieTexture(); m.name = System.IO.Path.GetFileNameWithoutExtension(url); return m; } }
         public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
 
         // A folder URL gives a bundle of the folder's files; other data must be a bundle file (a zip archive).

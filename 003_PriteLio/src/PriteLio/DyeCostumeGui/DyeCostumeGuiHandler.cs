@@ -1,5 +1,6 @@
 using System.Collections.Concurrent;
 using UnityEngine;
+using Helpers;
 using static PriteLio.DyeCostumeGui.DyeCostumeGui;
 
 namespace PriteLio.DyeCostumeGui

@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using Enums;
 
 namespace PriteLio.PlayerInspectGui
 {
@@ -115,7 +116,7 @@ namespace PriteLio.PlayerInspectGui
             if (!CanRender)
                 return;
 
-            Cached.GlobalUIScaler.ApplyUIScale(PriteLio.Tools.Enums.GlobalUIScaler.GUIAnchor.Center);
+            Cached.GlobalUIScaler.ApplyUIScale(GlobalUIScaler.GUIAnchor.Center);
             // The group is 625 x 705, centre-anchored after scaling. The tab rects and anything
             // the handler draws are relative to its top-left corner.
             GUI.BeginGroup(GUIAnchorUtility.AnchorRect(new Rect(202, 32, 625, 705), GUIAnchor.Center), "");

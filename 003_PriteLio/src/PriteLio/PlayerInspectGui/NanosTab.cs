@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using Enums;
 
 namespace PriteLio.PlayerInspectGui
 {
@@ -88,7 +89,7 @@ namespace PriteLio.PlayerInspectGui
             if (!CanRender)
                 return;
 
-            Cached.GlobalUIScaler.ApplyUIScale(PriteLio.Tools.Enums.GlobalUIScaler.GUIAnchor.Center);
+            Cached.GlobalUIScaler.ApplyUIScale(GlobalUIScaler.GUIAnchor.Center);
             GUI.BeginGroup(GUIAnchorUtility.AnchorRect(new Rect(202, 32, 625, 705), GUIAnchor.Center), "");
 
             // Drawn before the handler so the list content appears on top of the background.
