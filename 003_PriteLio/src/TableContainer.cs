@@ -426,4 +426,15 @@ public class TableContainer : MonoBehaviour {
 	private ManagerFunc[]	arrayCallFunc = new ManagerFunc[ (int)FuncType.Max ];		
 			
 	public delegate void ManagerFunc( CnEvent myEvent );
+	/// <summary>Table objects by the game condition code's names: the status (condition) table.</summary>
+	public enum TableEnum
+	{
+		StatusTable = TableObject.ConditionTable
+	}
+
+	/// <summary>Table objects by the quick-slot cool-time code's names.</summary>
+	public enum eTableContainerEnum
+	{
+		GeneralItemTable = TableObject.GeneralItemTable
+	}
 }
