@@ -271,6 +271,20 @@ public class CnEvent {
         toHelpBtn_OpenClose = 21,
         toBackPack = 24,
     }
+
+    /// <summary>Manager numbers by the unequip popup's names: item moves go to the game frame, slot queries to the user container.</summary>
+    public static class E_TYPE
+    {
+        public const int ITEM = 2;
+        public const int UI = 5;
+    }
+
+    /// <summary>Function numbers by the unequip popup's names: the current mode's handler (CnEquip's item move), the user container's slot store (its free-slot search).</summary>
+    public static class E_DETAIL
+    {
+        public const int ITEM_USE = 3;
+        public const int UI_FIND_SLOT = (int)UserContainer.FuncType.ReceiveSlot;
+    }
 }
 
 public class cnFirstUseSysManager : MonoBehaviour

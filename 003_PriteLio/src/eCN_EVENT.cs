@@ -1,7 +1,8 @@
 /// <summary>
 /// Manager numbers of the CnEvent routing (GlobalManager slots) by the names the warhead, the
 /// zipline and the chest popup use: the game frame (user-interface events go to the current
-/// mode), the network manager, the NPC container and the user container.
+/// mode), the network manager, the NPC container and the user container (which also answers
+/// slot queries from its slot store).
 /// </summary>
 public static class eCN_EVENT
 {
@@ -9,4 +10,5 @@ public static class eCN_EVENT
 	public const int SOCKET = 3;
 	public const int EN_BASEOBJ_MGR = 4;
 	public const int AVATAR_MGR = 5;
+	public const int CN_INFO_EVENT = 5;
 }
