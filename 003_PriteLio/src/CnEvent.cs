@@ -279,6 +279,19 @@ public class CnEvent {
         public const int UI = 5;
     }
 
+    /// <summary>Manager numbers by the nano info's and the feature menu's names: table requests go to the table manager, windows to the game frame.</summary>
+    public enum CnEventType
+    {
+        CLIENT_INTERFACE = 1,
+        GUI = 2
+    }
+
+    /// <summary>The event's own values, for object initializers that fill them by index.</summary>
+    public CnEvent data
+    {
+        get { return this; }
+    }
+
     /// <summary>Function numbers by the unequip popup's names: the current mode's handler (CnEquip's item move), the user container's slot store (its free-slot search).</summary>
     public static class E_DETAIL
     {
