@@ -286,12 +286,6 @@ public class CnEvent {
         GUI = 2
     }
 
-    /// <summary>The event's own values, for object initializers that fill them by index.</summary>
-    public CnEvent data
-    {
-        get { return this; }
-    }
-
     /// <summary>Function numbers by the unequip popup's names: the current mode's handler (CnEquip's item move), the user container's slot store (its free-slot search).</summary>
     public static class E_DETAIL
     {
