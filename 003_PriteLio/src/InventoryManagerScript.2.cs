@@ -30,4 +30,15 @@ public partial class InventoryManagerScript
 	{
 		eItemBelongType_Client = 0
 	}
+
+	/// <summary>
+	/// The mail window's mode as the equip popup reads it (EmailMode's GetEmailMode): 0 the new
+	/// mail form, where an attached item can be taken off; 1 the player's mail list, where an
+	/// attached item can be accepted.
+	/// </summary>
+	public enum nFull
+	{
+		UNATTACH = 0,
+		ACCEPT = 1
+	}
 }
