@@ -432,6 +432,13 @@ public class TableContainer : MonoBehaviour {
 		StatusTable = TableObject.ConditionTable
 	}
 
+	/// <summary>Table objects by the nano container's names.</summary>
+	public static class eTable_Enum
+	{
+		public const int NANO = (int)TableObject.NanoTable;
+		public const int SKILL = (int)TableObject.SkillTable;
+	}
+
 	/// <summary>Table objects by the quick-slot cool-time code's names.</summary>
 	public enum eTableContainerEnum
 	{
