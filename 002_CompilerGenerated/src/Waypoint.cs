@@ -11,6 +11,7 @@ public class Waypoint : MonoBehaviour {
     public List<Waypoint> connected = new List<Waypoint>();
     // EP triggers (ropes, platforms) walk a chain: next is the following waypoint, point its position.
     public Waypoint next;
+    public Waypoint prev;
     public Vector3 point { get { return transform.position; } }
 
     public float size = 0;
