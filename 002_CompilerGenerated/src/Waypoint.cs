@@ -9,7 +9,7 @@ public class Waypoint : MonoBehaviour {
     public static bool showWaypoints = false;
 
     public List<Waypoint> connected = new List<Waypoint>();
-    // EP triggers (ropes, platforms) walk a chain: next is the following waypoint, point its position.
+    // EP triggers (ropes, platforms) walk a chain: next is the following waypoint, prev the one before, point its position.
     public Waypoint next;
     public Waypoint prev;
     public Vector3 point { get { return transform.position; } }
