@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -34,9 +35,36 @@ namespace UnityEngine
                 tex.LoadImage(bytes);
                 asset = tex;
             }
+            else if (name.EndsWith(".asset", StringComparison.OrdinalIgnoreCase))
+            {
+                // The file names the asset's script class, as the engine's asset files record their script.
+                ScriptableObject so = ScriptableObject.CreateInstance(System.Text.Encoding.UTF8.GetString(bytes).Trim());
+                if (so == null || !type.IsInstanceOfType(so))
+                {
+                    if (!typeof(ScriptableObject).IsAssignableFrom(type) || type.IsAbstract) return null;
+                    so = ScriptableObject.CreateInstance(type);
+                }
+                asset = (Object)Serialized(so, 0);
+            }
             else if (type.IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset(bytes);
             if (asset != null) asset.name = bare;
             return asset;
+        }
+
+        // A .asset file as a ScriptableObject of its script class. The stand-in reads no field values: the
+        // object comes with its serialized fields in place, as the engine's serializer leaves them (a field
+        // of a [Serializable] class is never null, an array field is at least empty).
+        private static object Serialized(object o, int depth)
+        {
+            foreach (FieldInfo f in o.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                Type t = f.FieldType;
+                if (f.GetValue(o) != null || f.IsNotSerialized || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t)) continue;
+                if (t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsSerializable && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null && depth < 8)
+                    f.SetValue(o, Serialized(Activator.CreateInstance(t), depth + 1));
+            }
+            return o;
         }
 
         // A blank stand-in of the asked type for missing art; null for anything else.

@@ -68,10 +68,22 @@ public class Part004Tests
     [Fact]
     public void TableLookupsAnswerFromTheRowsOfTheDataFile()
     {
-        NanoTableScript nano = NanoTable();
-        Assert.Equal(2, ((NanoElement)nano.GetAt((int)NanoTableScript.Type.Data, 2)).m_iNanoNumber);
-        Assert.Equal("nano_breeze", ((MeshNameElement)nano.GetAt((int)NanoTableScript.Type.Mesh, 2)).m_pstrMMeshModelString);
-        Assert.Equal(5, nano.GetNanoTuneDataByID(5).m_iSkillID);
+        // As the table manager does: the table asset through the loader, then its tables filled
+        // from the rows of FFRShared/xdtdatas.txt.
+        MountBundle("FFRShared.resourceFile");
+        XdtTableScript tables = (XdtTableScript)AssetLoader.Load("xdtdatas" + localized.attachStr[(int)localized.local] + ".asset", typeof(XdtTableScript), true, false, true);
+        JsonData nano = XdtData()["m_pNanoTable"];
+        tables.m_pNanoTable.m_pNanoData = Rows<NanoElement>(nano, "m_pNanoData");
+        tables.m_pNanoTable.m_pNanoMeshData = Rows<MeshNameElement>(nano, "m_pNanoMeshData");
+        tables.m_pNanoTable.m_pNanoTuneData = Rows<NanoTuneElement>(nano, "m_pNanoTuneData");
+        Assert.Equal(2, ((NanoElement)tables.m_pNanoTable.GetAt((int)NanoTableScript.Type.Data, 2)).m_iNanoNumber);
+        Assert.Equal("nano_breeze", ((MeshNameElement)tables.m_pNanoTable.GetAt((int)NanoTableScript.Type.Mesh, 2)).m_pstrMMeshModelString);
+        Assert.Equal(5, tables.m_pNanoTable.GetNanoTuneDataByID(5).m_iSkillID);
+        Assert.Empty(tables.m_pSkillTable.m_pSkillData);
+
+        GUILanguageXdtTableScript gui = Resources.Load("guixdtdatas") as GUILanguageXdtTableScript;
+        gui.m_pGUILanguageTable.Makedictionary();
+        Assert.Equal("Jump", gui.m_pGUILanguageTable.GetStr("Jump"));
     }
 
     // ---- table lookup rules ----
