@@ -89,6 +89,32 @@ public class Part004Tests
     // ---- table lookup rules ----
 
     [Fact]
+    public void EveryRowKeyInTheDataFileNamesAFieldOfItsTablesRowClass()
+    {
+        JsonData xdt = XdtData();
+        int checkedRows = 0;
+        foreach (string table in xdt.Keys)
+        {
+            // Tables the custom loader keeps outside the table asset (barter, cards, dyes) are its own.
+            var tableField = typeof(XdtTableScript).GetField(table);
+            if (tableField == null) continue;
+            foreach (string part in xdt[table].Keys)
+            {
+                var partField = tableField.FieldType.GetField(part);
+                Assert.True(partField != null, table + "." + part);
+                Type row = partField.FieldType.GetElementType();
+                foreach (JsonData r in (System.Collections.IEnumerable)xdt[table][part])
+                {
+                    foreach (string key in r.Keys)
+                        Assert.True(row.GetField(key) != null, table + "." + part + ": " + key);
+                    checkedRows++;
+                }
+            }
+        }
+        Assert.True(checkedRows > 100);
+    }
+
+    [Fact]
     public void TuneLookupByIdGivesTheRowPositionAndAMissGivesZero()
     {
         NanoTableScript nano = NanoTable();
