@@ -291,6 +291,24 @@ public class Part004Tests
         Assert.Equal(5.6f, at.z, 3);
     }
 
+    // ---- controls ----
+
+    [Fact]
+    public void ThePadSetupBindsTheNextFreePadButtonToTheChosenAction()
+    {
+        ConfigurableInput.ResetPadMap();
+        Program.ScriptScene("ConfigurableInputTest");
+        StringWriter shown = new StringWriter();
+        Program.Run(new StringReader("click JoystickButton3\nkey JoystickButton5\nkey JoystickButton11\nshow\n"), shown);
+        // The first button pressed belongs to another action and is refused.
+        Assert.True(ConfigurableInput.bSameKey);
+        Assert.Equal("JoystickButton11", ConfigurableInput.GetPadKeyName(ConfigurableInput.Key.Inventory));
+        Assert.Equal("JoystickButton5", ConfigurableInput.GetPadKeyName(ConfigurableInput.Key.SwitchWeapon));
+        Assert.Contains("JoystickButton11", shown.ToString());
+        ConfigurableInput.bSameKey = false;
+        ConfigurableInput.ResetPadMap();
+    }
+
     // ---- map overlay ----
 
     static Texture2D Lightmap(float light)
