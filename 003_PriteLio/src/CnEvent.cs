@@ -38,6 +38,39 @@ public class CnEvent {
         /// The hub: it has no camera effects, so their functions fall through its switch.
         /// </summary>
         EVENT_CAMERAEFFECT = 18,
+        // The enchant mode's names: tables (1), the own avatar's slots (5), the inventory
+        // screens (11), the hub for the end notice and the tutorial (18).
+        UPDATE_DATA = 1,
+        UPDATE_BAG = 5,
+        UI_ListenInput = 11,
+        UI_SHOWHIDE = 11,
+        QUEST_CALL = 11,
+        UPDATE_END = 18,
+        REQ_TUTORIAL = 18,
+        // The tutorial's names: GameFrame's current mode (2, 2), NpcContainer's Search (4, 2),
+        // the own avatar's status functions (5, 9, f).
+        GetCurrentUIMode = 2,
+        GetNpc = 4,
+        Popup = 5,
+    }
+
+    /// <summary>The enchant table's rows (sub-table 0).</summary>
+    public enum EnchantTablePar
+    {
+        EnchantT_Grade = 0,
+    }
+
+    /// <summary>UserContainer's slot function (16); the end notice goes to the hub.</summary>
+    public enum ItemTablePar
+    {
+        InvenItemT_EndBagEnchantItem = 3,
+        InvenItemT_UpdateBagEnchantItem = 16,
+    }
+
+    /// <summary>A tutorial request the hub drops.</summary>
+    public enum TutorialPar
+    {
+        TtrReqTalk = 3,
     }
 
     public enum TypeBroad
@@ -91,6 +124,8 @@ public class CnEvent {
         FuncNumber = Func1;
     }
     public CnEvent() { }
+    public CnEvent(EventType iM, int Func1) : this((int)iM, Func1) { }
+    public CnEvent(EventType iM, int Func1, int Func2) : this((int)iM, Func1, Func2) { }
 
     //----------------------------------------------------------------------------------////
     // VALUE에 자료를 추가한다.
@@ -159,6 +194,11 @@ public class CnEvent {
 		    pGManager.ReceiveEvent(sendevent);
     }
 
+    public static void SendPacket(int iSize, System.Enum iPackID, object Packet)
+    {
+        SendPacket(iSize, (int)System.Convert.ToUInt32(iPackID), Packet);
+    }
+
     public static void SendPacket(int iSize, uint iPackID, object Packet)
     {
         SendPacket(iSize, (int)iPackID, Packet);
@@ -180,10 +220,71 @@ public class CnEvent {
 		if (!GameFrame.bHack)
 	        SendEvent(NewEvent);
     }
+
+    /// <summary>iReturn of a packet handler: 1 marks the packet handled.</summary>
+    public enum RetFlag
+    {
+        BREAK_PACKET = 1,
+    }
+
+    /// <summary>The event's values by index, as the indexer reads and appends them.</summary>
+    public CnEvent data
+    {
+        get { return this; }
+    }
+
+    /// <summary>
+    /// The launcher's names: PkgLibCall is UserContainer (5), whose function 10 gives the own
+    /// avatar; WindowGui is GameFrame (2).
+    /// </summary>
+    public enum NoticeType
+    {
+        WindowGui = 2,
+        PkgLibCall = 5,
+    }
+
+    /// <summary>
+    /// The e-mail mode's (EmailMode, mode 18) names for the numeric events: fromForm names the
+    /// manager by GlobalManager slot, toForm its function. GameFrame (2): the inventory-key check
+    /// (24), leaving to the linked mode (1) and the help (21); UserContainer (5): an inventory slot
+    /// (16); InventoryManagerScript (11): the popup check (13) and redrawing the slots (6);
+    /// cnEmailSystemManager (15): refreshing the mission mail (7). The chat background has no
+    /// manager here: it goes to the hub (18), which drops it.
+    /// </summary>
+    public enum fromForm
+    {
+        fromMode = 2,
+        fromBackPack = 5,
+        All = 11,
+        fromEmailMode = 15,
+        MainUI = 18,
+    }
+
+    public enum toForm
+    {
+        toExit = 1,
+        toMainUI_SetChatBg = 3,
+        toBackPack_UpdateCase = 6,
+        toEmailMode_ComEmail = 7,
+        toEmailMode_NewEmailCancel = 13,
+        toBackPack_SetInvenItem = 16,
+        toHelpBtn_OpenClose = 21,
+        toBackPack = 24,
+    }
 }
 
 public class cnFirstUseSysManager : MonoBehaviour
 {
+    /// <summary>
+    /// The transport mode's names: a first-use condition (getting off a vehicle) and the cool-time
+    /// slot of a warp (12, as the chat's warp-away uses it).
+    /// </summary>
+    public enum hintType
+    {
+        GETOVERTOOLTIP = eConditon.MountingVehicle,
+        TELEPORT = 12,
+    }
+
     public enum eConditon
     {
         /// <summary>

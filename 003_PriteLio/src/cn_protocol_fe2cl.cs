@@ -103,6 +103,8 @@ public struct sP_FE2CL_AROUND_DEL_TRANSPORTATION
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_BOT_DEBUG_LOCATIONS
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iCnt;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_CHARACTER_ATTACK_CHARACTERs
@@ -215,8 +217,8 @@ public struct sP_FE2CL_PC_EQUIP_CHANGE
 {
 	[MarshalAs(UnmanagedType.I4)]
 	public int iEquipSlotNum;
-	[MarshalAs(UnmanagedType.I4)]
-	public int EquipSlotItem;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sItemBase EquipSlotItem;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iPC_ID;
 }
@@ -329,14 +331,20 @@ public struct sP_FE2CL_PC_ITEM_MOVE_SUCC
 	public int iFromSlotNum;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iToSlotNum;
-	[MarshalAs(UnmanagedType.I4)]
-	public int FromSlotItem;
-	[MarshalAs(UnmanagedType.I4)]
-	public int ToSlotItem;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sItemBase FromSlotItem;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sItemBase ToSlotItem;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_PC_ITEM_USE
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iTargetCnt;
+	[MarshalAs(UnmanagedType.I4)]
+	public int eST;
+	[MarshalAs(UnmanagedType.I4)]
+	public int iPC_ID;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_PC_JUMP
@@ -547,14 +555,14 @@ public struct sP_FE2CL_PC_NEW
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_PC_QUICK_SLOT_INFO
 {
-	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 10)]
-	public sItemBase[] aQuickSlot;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+	public sQuickSlot[] aQuickSlot;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_PC_REGEN
 {
-	[MarshalAs(UnmanagedType.I4)]
-	public int PCRegenDataForOtherPC;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sPCRegenDataForOtherPC PCRegenDataForOtherPC;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_PC_RIDING
@@ -607,20 +615,26 @@ public struct sP_FE2CL_REP_CASHSHOP_PAGE
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_GM_ONLINE_LIST
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iCnt;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_ITEM_BOUND_INFO
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iCnt;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_ITEM_CHEST_CONTENT
 {
-	[MarshalAs(UnmanagedType.I4)]
-	public int aChestDropItems;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 10)]
+	public sItemBase[] aChestDropItems;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_ITEM_COLLECTION_INFO
 {
+	[MarshalAs(UnmanagedType.I1)]
+	public sbyte iItemCnt;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_ITEM_COLLECTION_REGISTER_SUCC
@@ -641,14 +655,20 @@ public struct sP_FE2CL_REP_ITEM_COLLECTION_UNREGISTER_SUCC
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_ITEM_DYE_INFO
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iCnt;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_ITEM_LOCK_INFO
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iCnt;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_MONSTERCARD_INFO
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iCardCnt;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_MONSTERCARD_INSPECT_INFO
@@ -657,6 +677,8 @@ public struct sP_FE2CL_REP_MONSTERCARD_INSPECT_INFO
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_MONSTERCARD_UNLOCK_SUCC
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iCardID;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_BANK_OPEN_SUCC
@@ -739,8 +761,8 @@ public struct sP_FE2CL_REP_PC_DISASSEMBLE_ITEM_SUCC
 {
 	[MarshalAs(UnmanagedType.I4)]
 	public int iNewItemSlot;
-	[MarshalAs(UnmanagedType.I4)]
-	public int sNewItem;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sItemBase sNewItem;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_DISMANTLE_ITEMS_FAIL
@@ -753,10 +775,10 @@ public struct sP_FE2CL_REP_PC_DISMANTLE_ITEMS_SUCC
 {
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 10, ArraySubType = UnmanagedType.I4)]
 	public int[] aiBrokenSlot;
-	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 10, ArraySubType = UnmanagedType.I4)]
-	public int[] aBrokenItem;
-	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 10, ArraySubType = UnmanagedType.I4)]
-	public int[] aRewards;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+	public sItemBase[] aBrokenItem;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+	public sDismantleReward[] aRewards;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iRewardCnt;
 	[MarshalAs(UnmanagedType.I4)]
@@ -881,8 +903,8 @@ public struct sP_FE2CL_REP_PC_ITEM_COMBINATION_SUCC
 	public int iCandy;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iNewItemSlot;
-	[MarshalAs(UnmanagedType.I4)]
-	public int sNewItem;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sItemBase sNewItem;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iStatItemSlot;
 }
@@ -907,8 +929,8 @@ public struct sP_FE2CL_REP_PC_ITEM_ENCHANT_SUCC
 	public int iCandy;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iEnchantItemSlot;
-	[MarshalAs(UnmanagedType.I4)]
-	public int sEnchantItem;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sItemBase sEnchantItem;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iWeaponMaterialItemSlot;
 	[MarshalAs(UnmanagedType.I4)]
@@ -941,6 +963,8 @@ public struct sP_FE2CL_REP_PC_ITEM_USE_SUCC
 	public int RemainItem;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iTargetCnt;
+	[MarshalAs(UnmanagedType.I4)]
+	public int eST;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_KILL_QUEST_NPCs_SUCC
@@ -993,16 +1017,16 @@ public struct sP_FE2CL_REP_PC_PLAYER_INSPECT
 	public sItemBase[] aEquip;
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
 	public int[] aNanoSlots;
-	[MarshalAs(UnmanagedType.I4)]
-	public int aNanoBank;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 42)]
+	public sNano[] aNanoBank;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iPointDamage;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iGroupDamage;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iDefense;
-	[MarshalAs(UnmanagedType.I4)]
-	public int aNanoPowerItems;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
+	public sItemBase[] aNanoPowerItems;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iHideEquip;
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 12, ArraySubType = UnmanagedType.I4)]
@@ -1105,16 +1129,16 @@ public struct sP_FE2CL_REP_PC_RECV_EMAIL_PAGE_LIST_FAIL
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_RECV_EMAIL_PAGE_LIST_SUCC
 {
-	[MarshalAs(UnmanagedType.I4)]
-	public int iPageNum;
-	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 10, ArraySubType = UnmanagedType.I4)]
-	public int[] aEmailInfo;
+	[MarshalAs(UnmanagedType.I1)]
+	public sbyte iPageNum;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 5)]
+	public sEmailInfo[] aEmailInfo;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_REGEN_SUCC
 {
-	[MarshalAs(UnmanagedType.I4)]
-	public int PCRegenData;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sPCRegenData PCRegenData;
 	[MarshalAs(UnmanagedType.I4)]
 	public int bMoveLocation;
 	[MarshalAs(UnmanagedType.I4)]
@@ -1125,10 +1149,10 @@ public struct sP_FE2CL_REP_PC_REGIST_QUICK_SLOT_SUCC
 {
 	[MarshalAs(UnmanagedType.I4)]
 	public int iSlotNum;
-	[MarshalAs(UnmanagedType.I4)]
-	public int iItemID;
-	[MarshalAs(UnmanagedType.I4)]
-	public int iItemType;
+	[MarshalAs(UnmanagedType.I2)]
+	public short iItemID;
+	[MarshalAs(UnmanagedType.I2)]
+	public short iItemType;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_REGIST_TRANSPORTATION_LOCATION_SUCC
@@ -1143,14 +1167,16 @@ public struct sP_FE2CL_REP_PC_REGIST_TRANSPORTATION_LOCATION_SUCC
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_REPEAT_QUEST_FLAG
 {
-	[MarshalAs(UnmanagedType.I4)]
-	public int aRepeatPeriod;
-	[MarshalAs(UnmanagedType.I4)]
-	public int aRepeatQuestFlag;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 64, ArraySubType = UnmanagedType.I4)]
+	public int[] aRepeatPeriod;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 8, ArraySubType = UnmanagedType.I8)]
+	public long[] aRepeatQuestFlag;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_RIDING_SUCC
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int eRT;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_ROCKET_STYLE_FIRE_SUCC
@@ -1189,8 +1215,8 @@ public struct sP_FE2CL_REP_PC_SEND_EMAIL_FAIL
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_SEND_EMAIL_SUCC
 {
-	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 10)]
-	public sItemBase[] aItem;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
+	public sEmailItemInfoFromCL[] aItem;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iCandy;
 }
@@ -1207,6 +1233,8 @@ public struct sP_FE2CL_REP_PC_SPECIAL_STATE_SWITCH_SUCC
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_TASK_END_FAIL
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iTaskNum;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_TASK_END_SUCC
@@ -1217,6 +1245,8 @@ public struct sP_FE2CL_REP_PC_TASK_END_SUCC
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_TASK_START_FAIL
 {
+	[MarshalAs(UnmanagedType.I4)]
+	public int iTaskNum;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_TASK_START_SUCC
