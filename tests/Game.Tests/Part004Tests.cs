@@ -480,6 +480,12 @@ public class Part004Tests
     }
 
     [Fact]
+    public void TheExportReachesTheServerTheDataFolderNames()
+    {
+        Assert.StartsWith("Server=" + File.ReadAllText(DataFile("XDB/address.txt")).Trim() + ";Database=XDB;", XDB.GetConnectionString());
+    }
+
+    [Fact]
     public void EveryTableTheExportListsHasAVersion()
     {
         foreach (string table in new XDT().Table)
