@@ -36,24 +36,29 @@ namespace UnityEngine
                 asset = tex;
             }
             else if (name.EndsWith(".asset", StringComparison.OrdinalIgnoreCase))
-            {
-                // The file names the asset's script class, as the engine's asset files record their script.
-                ScriptableObject so = ScriptableObject.CreateInstance(System.Text.Encoding.UTF8.GetString(bytes).Trim());
-                if (so == null || !type.IsInstanceOfType(so))
-                {
-                    if (!typeof(ScriptableObject).IsAssignableFrom(type) || type.IsAbstract) return null;
-                    so = ScriptableObject.CreateInstance(type);
-                }
-                asset = (Object)Serialized(so, 0);
-            }
+                asset = ScriptableAsset(bytes, type) ?? (type.IsAssignableFrom(typeof(TextAsset)) ? new TextAsset(bytes) : null);
             else if (type.IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset(bytes);
             if (asset != null) asset.name = bare;
             return asset;
         }
 
-        // A .asset file as a ScriptableObject of its script class. The stand-in reads no field values: the
-        // object comes with its serialized fields in place, as the engine's serializer leaves them (a field
-        // of a [Serializable] class is never null, an array field is at least empty).
+        // The ScriptableObject a .asset file holds: of the script class the file names, as the engine's asset
+        // files record their script, else of the asked type; null when neither is one.
+        private static Object ScriptableAsset(byte[] bytes, Type type)
+        {
+            ScriptableObject so = null;
+            try { so = ScriptableObject.CreateInstance(System.Text.Encoding.UTF8.GetString(bytes).Trim()); } catch (ArgumentException) { }
+            if (so == null || !type.IsInstanceOfType(so))
+            {
+                if (!typeof(ScriptableObject).IsAssignableFrom(type) || type.IsAbstract) return null;
+                so = ScriptableObject.CreateInstance(type);
+            }
+            return (Object)Serialized(so, 0);
+        }
+
+        // The stand-in reads no field values from an asset file: the object comes with its serialized fields
+        // in place, as the engine's serializer leaves them (a field of a [Serializable] class is never null,
+        // an array field is at least empty).
         private static object Serialized(object o, int depth)
         {
             foreach (FieldInfo f in o.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
