@@ -5,7 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// The menu's part that the race scripts use: the one menu object, kept across levels, that holds
-/// the chosen game type, the player's own data and the teams, and hides while a race runs.
+/// the chosen game type and the player's own data, moves players between teams, and hides while a
+/// race runs.
 /// </summary>
 public partial class StartupGUIJs
 {
@@ -17,7 +18,15 @@ public partial class StartupGUIJs
 	}
 
 	public GameType selectedGameType;
-	public bool isInGame = false;
+
+	/// <summary>
+	/// A race is loading or running: the menu's own flag, which Play sets, so the menu shows again
+	/// only when the race gives control back.
+	/// </summary>
+	public bool isInGame {
+		get { return isLoading; }
+		set { isLoading = value; }
+	}
 	public bool isConfigurationScreen = true;
 	public GameObject cameraMain;
 
@@ -85,7 +94,6 @@ public partial class StartupGUIJs
 	public void GameFinished()
 	{
 		isInGame = false;
-		isLoading = false;
 	}
 
 	[RPC]

@@ -60,7 +60,11 @@ namespace UnityEngine
             RunInvokes();
             SendAll("LateUpdate");
             GUIText.DrawAll();
-            SendAll("OnGUI");
+            foreach (Event e in Event.FrameEvents())
+            {
+                Event.current = e;
+                SendAll("OnGUI");
+            }
             ClickObjects();
             Host.EndFrameRecord();
             StepCoroutines(true);
@@ -213,8 +217,11 @@ namespace UnityEngine
             {
                 Type[] types;
                 try { types = a.GetTypes(); } catch (ReflectionTypeLoadException e) { types = Array.FindAll(e.Types, t => t != null); }
+                // A UnityScript script is named after its file, which may hold '-' or ' ' ("Menu-discload"): its
+                // C# class has '_' there.
+                string script = name.Replace('-', '_').Replace(' ', '_');
                 foreach (Type t in types)
-                    if ((t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t)) { found = t; break; }
+                    if ((t.Name == name || t.FullName == name || t.Name == script) && typeof(Component).IsAssignableFrom(t)) { found = t; break; }
                 if (found != null) break;
             }
             s_Types[name] = found;
@@ -398,6 +405,7 @@ namespace UnityEngine
                 foreach (GameObject go in Objects.ToArray())
                     if (!go.m_Destroyed && go.transform.m_Parent == null && !HoldsKept(go)) DestroyNow(go);
             int index = Application.Loaded(level, additive);
+            Debug.Log((additive ? "Level added: " : "Level loaded: ") + (level is string ? level + " (" + index + ")" : "" + index));
             if (additive) return;
             Time.timeSinceLevelLoad = 0f;
             foreach (MonoBehaviour b in Live.ToArray()) if (!b.m_Destroyed) Call(b, "OnLevelWasLoaded", index);

@@ -1,6 +1,5 @@
 using System;
 
-using CqBoxNamespace;
 using Helpers;
 using Models;
 using UnityEngine;
@@ -171,7 +170,7 @@ namespace PriteLio.DissasemblerGui
                 || this.gears == null)
                 return;
 
-            this.Cached.GlobalUIScaler.ApplyUIScale(GlobalUIScaler.GUIAnchor.Center);
+            Cached.GlobalUIScaler.ApplyUIScale(GlobalUIScaler.GUIAnchor.Center);
 
             // All the machine art is drawn at depth 10.
             GUI.depth = 10;

@@ -5,8 +5,8 @@ using System.Collections.Generic;
 
 using PriteLio.FeatureMenuGui;
 
-using PriteLio.FeatureMenuGui.Models;
-using PriteLio.FeatureMenuGui.Helpers;
+using Models;
+using Helpers;
 
 namespace PriteLio.FeatureMenuGui {
 	//Contains all elements that are part of the GUI, regardless if they are child components or not
@@ -109,7 +109,7 @@ namespace PriteLio.FeatureMenuGui {
 			Cached.GlobalUIScaler.ApplyUIScale(GlobalUIScaler.GUIAnchor.BottomRight);
 			// The group is anchored bottom-right; its width of 440 covers the bgRect ending at x
 			// 441.
-			GUI.BeginGroup(GUIAnchorUtility.AnchorRect(new Rect(-436f,-30f,440f,33.86121f), GUIAnchorUtility.GUIAnchor.BottomRight), "");
+			GUI.BeginGroup(GUIAnchorUtility.AnchorRect(new Rect(-436f,-30f,440f,33.86121f), GUIAnchor.BottomRight), "");
 			bg.Draw(bgRect, GUI.color);
 			ItemCollectionBtn.Draw(ItemCollectionBtnRect, "");
 			SettingsBtn.Draw(SettingsBtnRect, "");
