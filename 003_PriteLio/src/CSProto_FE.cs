@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using CustomTypes;
 
 /// <summary>
 /// No Size is given, so the layout is exactly its three ints, 12 bytes; adding a field changes the
