@@ -270,7 +270,7 @@ public class priteLioNanocom : MonoBehaviour {
         pMessage.ButtonType = iButtonType;
         // Types at or above NPCGROUP_INVITE are prompts that need an answer; they get the full
         // timeout, and plain notices get half.
-        if (iButtonType >= ((int)cnNanoMessage.NanoComType.NPCGROUP_INVITE))
+        if (iButtonType >= ((int)NanoComType.NPCGROUP_INVITE))
         {
             pMessage.fMaxTimer = fNanoMessageTime;
         }
@@ -285,9 +285,9 @@ public class priteLioNanocom : MonoBehaviour {
         pMessage.IconTexture = tex;
         pMessage.TitleString = Gtitle;        
 
-        if (iButtonType < ((int)cnNanoMessage.NanoComType.NPCGROUP_INVITE))
+        if (iButtonType < ((int)NanoComType.NPCGROUP_INVITE))
         {
-            if (iNpc > 0 && iButtonType == ((int)cnNanoMessage.NanoComType.DATA_RECV))
+            if (iNpc > 0 && iButtonType == ((int)NanoComType.DATA_RECV))
             {
                 NpcTableElement Npc = (NpcTableElement)TableContainer.GetTableData((int)ETABLETYPE.NPC_TABLE, 0, iNpc);
                 IconElement pIconInfo = (IconElement)TableContainer.GetTableData((int)ETABLETYPE.NPC_TABLE, 3, Npc.m_iIcon1);
@@ -298,7 +298,7 @@ public class priteLioNanocom : MonoBehaviour {
                 pMessage.TitleString = NpcName.m_strName;
                 pMessage.soundName = NpcName.m_strComment2;
             }
-            else if (iNpc > 0 && iButtonType == ((int)cnNanoMessage.NanoComType.MISSION_INFO))
+            else if (iNpc > 0 && iButtonType == ((int)NanoComType.MISSION_INFO))
             {
                 int iNanoNum = iNano;
                 // During the tutorial the icon is always taken from nano 1, whatever iNano is.
@@ -318,7 +318,7 @@ public class priteLioNanocom : MonoBehaviour {
             }
             switch (iButtonType)
             {
-                case ((int)cnNanoMessage.NanoComType.TRADE_INVITE):                
+                case ((int)NanoComType.TRADE_INVITE):                
                 case 12:
                     if (string.IsNullOrEmpty(Gtitle))
                     {
@@ -326,7 +326,7 @@ public class priteLioNanocom : MonoBehaviour {
                     }
                     pMessage.IconIndex = 1;
                     break;
-                case ((int)cnNanoMessage.NanoComType.BUDDY_INVITE):
+                case ((int)NanoComType.BUDDY_INVITE):
                 case 5:
                 case 13:
                     pMessage.TitleString = TextManager.GetStr("Buddy request");
@@ -341,10 +341,10 @@ public class priteLioNanocom : MonoBehaviour {
                 case 15:
                     pMessage.TitleString = TextManager.GetStr("Club request");                    
                     break;
-                case ((int)cnNanoMessage.NanoComType.WARP_USE_POINT):
+                case ((int)NanoComType.WARP_USE_POINT):
                     pMessage.TitleString = TextManager.GetStr("Recall Point");
                     break;
-                case ((int)cnNanoMessage.NanoComType.SKILL_TIME):
+                case ((int)NanoComType.SKILL_TIME):
                     pMessage.TitleString = TextManager.GetStr("Skill Message");
                     break;
             }
@@ -359,7 +359,7 @@ public class priteLioNanocom : MonoBehaviour {
         {
             switch (iButtonType)
             {
-                case ((int)cnNanoMessage.NanoComType.TRADE_INVITE):
+                case ((int)NanoComType.TRADE_INVITE):
                 case 12:
                     if (string.IsNullOrEmpty(Gtitle))
                     {
@@ -367,7 +367,7 @@ public class priteLioNanocom : MonoBehaviour {
                     }
                     pMessage.IconIndex = 1;
                     break;
-                case ((int)cnNanoMessage.NanoComType.BUDDY_INVITE):
+                case ((int)NanoComType.BUDDY_INVITE):
                 case 5:
                 case 13:
                     pMessage.TitleString = TextManager.GetStr("Buddy request");
@@ -382,10 +382,10 @@ public class priteLioNanocom : MonoBehaviour {
                 case 15:
                     pMessage.TitleString = TextManager.GetStr("Club request");
                     break;
-                case ((int)cnNanoMessage.NanoComType.WARP_USE_POINT):
+                case ((int)NanoComType.WARP_USE_POINT):
                     pMessage.TitleString = TextManager.GetStr("Recall Point");
                     break;
-                case ((int)cnNanoMessage.NanoComType.SKILL_TIME):
+                case ((int)NanoComType.SKILL_TIME):
                     pMessage.TitleString = TextManager.GetStr("Skill Message");
                     break;
             }
@@ -402,7 +402,7 @@ public class priteLioNanocom : MonoBehaviour {
                 bool iOk = false;
                 for(int i = 0; i<MsgboxList.Count; i++)
                 {                     
-                    if (((cnNanoMessage)MsgboxList[i]).ButtonType < ((int)cnNanoMessage.NanoComType.NPCGROUP_INVITE))
+                    if (((cnNanoMessage)MsgboxList[i]).ButtonType < ((int)NanoComType.NPCGROUP_INVITE))
                     {
                         MsgboxList.Insert(i, pMessage);
                         // If the new prompt becomes the head, it slides in from the start.
@@ -1076,7 +1076,7 @@ public class priteLioNanocom : MonoBehaviour {
         // NanoComMessage Activate .. 등록된 경우 버튼 리프레쉬.
 	    bNanoComMsg = false;
 	    // While a prompt is at the head, the menu is disabled so the dialog is answered first.
-	    if (MsgboxList.Count > 0 && ((cnNanoMessage)MsgboxList[0]).ButtonType > ((int)cnNanoMessage.NanoComType.NPCGROUP_INVITE))
+	    if (MsgboxList.Count > 0 && ((cnNanoMessage)MsgboxList[0]).ButtonType > ((int)NanoComType.NPCGROUP_INVITE))
 	    {
 	        bNanoComMsg = true;
 	    }
@@ -1187,7 +1187,7 @@ public class priteLioNanocom : MonoBehaviour {
 
         switch (pMessage.ButtonType)
         {
-            case ((int)cnNanoMessage.NanoComType.MISSION_WARP):
+            case ((int)NanoComType.MISSION_WARP):
                 GUI.Label(NanoComNpcBox, NanoComEtcBg);
                 GUI.Label(NanoTitleRect, pMessage.TitleString, MenuBigFont14);
                 GUI.Label(NanoTextRect, pMessage.OutString, MenuMessageText);
@@ -1195,14 +1195,14 @@ public class priteLioNanocom : MonoBehaviour {
                     GUI.DrawTexture(NpcIconRect, pMessage.IconTexture);
 
                 break;
-            case ((int)cnNanoMessage.NanoComType.DATA_RECV):
+            case ((int)NanoComType.DATA_RECV):
                 GUI.Label(NanoComNpcBox, NanoComNPCBg);
                 GUI.Label(NanoTitleRect, pMessage.TitleString, MenuBigFont14);
                 GUI.Label(NanoTextRect, pMessage.OutString, MenuMessageText);
                 if (pMessage.IconTexture != null)
                     GUI.DrawTexture(NpcIconRect, pMessage.IconTexture);
                 break;
-            case ((int)cnNanoMessage.NanoComType.MISSION_INFO):
+            case ((int)NanoComType.MISSION_INFO):
                 GUI.Label(NanoComNanoBox, NanoComNanoBg);
                 GUI.Label(NanoTitleRect, pMessage.TitleString, MenuBigFont14);
                 GUI.Label(NanoTextRect, pMessage.OutString, MenuMessageText);
@@ -1213,7 +1213,7 @@ public class priteLioNanocom : MonoBehaviour {
             case 13:
             case 14:
             case 15:
-            case ((int)cnNanoMessage.NanoComType.SKILL_TIME):
+            case ((int)NanoComType.SKILL_TIME):
                 GUI.Label(NanoComNpcBox, NanoComEtcBg);
                 GUI.Label(NanoTitleRect, pMessage.TitleString, MenuBigFont14);
                 if (IconTexture[pMessage.IconIndex] != null)
@@ -1249,7 +1249,7 @@ public class priteLioNanocom : MonoBehaviour {
             return;
         }
         // Only prompts, not plain notices, open the modal dialog, and only while the menu is open.
-        if (pMessage.ButtonType <= ((int)cnNanoMessage.NanoComType.NPCGROUP_INVITE))
+        if (pMessage.ButtonType <= ((int)NanoComType.NPCGROUP_INVITE))
         {
             return;
         }
@@ -1288,7 +1288,7 @@ public class priteLioNanocom : MonoBehaviour {
             GUI.Label(new Rect(100, -5, 500, 50), TextManager.GetStr("GROUP INVITE RECEIVED"), "MessageTitle");
             outstring = outstring + "\n" + TextManager.GetStr("Group will expire") + " :" + pMessage.fMaxTimer.ToString("0") + " " + TextManager.GetStr("seconds");
         }
-        else if (pMessage.ButtonType == (int)cnNanoMessage.NanoComType.SKILL_TIME)
+        else if (pMessage.ButtonType == (int)NanoComType.SKILL_TIME)
         {
             outstring = outstring + "\n" + TextManager.GetStr("Skill will expire") + " :" + pMessage.fMaxTimer.ToString("0") + " " + TextManager.GetStr("seconds");
         }
@@ -1315,7 +1315,7 @@ public class priteLioNanocom : MonoBehaviour {
             GUI.Label(NanoPopupTextRect, pMessage.OutString, MenuCenterBox);
         }
 
-        if (pMessage.ButtonType >= 12 && pMessage.ButtonType <= (int)cnNanoMessage.NanoComType.SKILL_TIME)
+        if (pMessage.ButtonType >= 12 && pMessage.ButtonType <= (int)NanoComType.SKILL_TIME)
         {
             SelectButton(TextManager.GetStr("Accept"), GUI.skin.button,  TextManager.GetStr("Decline"), MenuRedButton, pMessage);
         }
