@@ -311,9 +311,9 @@ internal class cnBank : MonoBehaviour
         Transform player = UserContainer.GetPlayer();
         ownstatus = (cnOwnAvatarStatus)player.GetComponent(typeof(cnOwnAvatarStatus));
         status = (cnAvatarStatus)player.GetComponent(typeof(cnAvatarStatus));
-        Status status = (Status)player.GetComponent(typeof(Status));
+        Status pcStatus = (Status)player.GetComponent(typeof(Status));
         sP_CL2FE_REQ_PC_BANK_OPEN sP_CL2FE_REQ_PC_BANK_OPEN = default(sP_CL2FE_REQ_PC_BANK_OPEN);
-        sP_CL2FE_REQ_PC_BANK_OPEN.iPC_ID = status.iID;
+        sP_CL2FE_REQ_PC_BANK_OPEN.iPC_ID = pcStatus.iID;
         sP_CL2FE_REQ_PC_BANK_OPEN.iNPC_ID = (int)recEvent[1];
         CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_BANK_OPEN)), 318767150, sP_CL2FE_REQ_PC_BANK_OPEN);
         Send(true);
