@@ -387,7 +387,7 @@ public partial class MapEditorMode : CnBehaviour
 		// Reach is at least 4 units, so a tiny piece still gathers its small neighbours; e.g.
 		// largest extent 1.5 grows the box by 4.
 		grab.Expand(Mathf.Max(pieceMax, 4f));
-		Component[] all = UnityEngine.Object.FindObjectsOfType(typeof(Renderer));
+		Component[] all = System.Array.ConvertAll(UnityEngine.Object.FindObjectsOfType(typeof(Renderer)), o => (Component)o);
 		int merged = 0;
 		// At most 200 extra pieces are added to bound the cost.
 		for (int i = 0; i < all.Length && merged < 200; i++)

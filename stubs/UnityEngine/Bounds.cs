@@ -35,6 +35,14 @@ namespace UnityEngine
         }
         public bool IntersectRay(Ray ray)
         {
+            float distance;
+            return IntersectRay(ray, out distance);
+        }
+
+        /// <summary>Also gives the distance along the ray to where it enters the box (0 when it starts inside).</summary>
+        public bool IntersectRay(Ray ray, out float distance)
+        {
+            distance = 0f;
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
             for (int i = 0; i < 3; i++)
             {
@@ -45,7 +53,9 @@ namespace UnityEngine
                 tmin = Mathf.Max(tmin, t1); tmax = Mathf.Min(tmax, t2);
                 if (tmin > tmax) return false;
             }
-            return tmax >= 0f;
+            if (tmax < 0f) return false;
+            distance = Mathf.Max(0f, tmin);
+            return true;
         }
 
         public static bool operator ==(Bounds lhs, Bounds rhs) { return lhs.center == rhs.center && lhs.extents == rhs.extents; }
