@@ -9,4 +9,7 @@ public class GlowEffect : MonoBehaviour {
 	public float glowIntensity = 1.5f;
 	public float blurSpread = 0.7f;
 	public Color glowTint = new Color(1, 1, 1, 0);
+	public int blurIterations = 3;
+	public Color filterColor = Color.white;
+	public Shader downsampleShader;
 }
