@@ -38,7 +38,9 @@ public class TableContainer : MonoBehaviour {
 		NanoTable, NpcTable, ShinyTable, SkillTable, ConditionTable, TransportationTable, VendorTable , XComTable ,
 		BackItemTable, FaceItemTable, GlassItemTable , HatItemTable , HeadItemTable , PantsItemTable , ShirtsItemTable , ShoesItemTable ,
 		WeaponItemTable , VehicleItemTable , GeneralItemTable , ChestItemTable , QuestItemTable , CreationItemTable, FirstUseTable, RulesTable, HelpTable, CutSceneTable, CombiningTable, 
-		FilterTable, ClassTable, EnchantTable, ClassSkillTable, SkillBookTable, Max	
+		FilterTable, ClassTable, EnchantTable, ClassSkillTable, SkillBookTable, Max,
+		// The creation screen's names for the creation item, shirt, pants and shoe tables.
+		ItemColumnTable = CreationItemTable, ItemArmorTable = ShirtsItemTable, ItemPantsTable = PantsItemTable, ItemFootTable = ShoesItemTable
 	};
 
 	/// <summary>Tables and sub-tables by the names the world map and the nano wheel use.</summary>
