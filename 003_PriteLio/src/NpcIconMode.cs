@@ -1336,7 +1336,7 @@ public class NpcIconMode : MonoBehaviour
                 if (iWarpCode == 0 && warpElement.m_iLimit_ItemID != 0)
                 {
                     cn = new CnEvent((int)ManagerType.Hub, (int)InventoryManagerElement.ElementType.CheckItem);
-                    if (warpElement.m_iLimit_ItemType == (int)eItemType.eIT_MISSION)
+                    if (warpElement.m_iLimit_ItemType == (int)InventoryManagerScript.sItemType.eItemType_Quest)
                         cn[0] = (int)eItemLocation.eIL_TASK;
                     else
                         cn[0] = (int)eItemLocation.eIL_EQUIP;
@@ -1356,7 +1356,7 @@ public class NpcIconMode : MonoBehaviour
                 if (iWarpCode == 0 && warpElement.m_iLimit_UseItemID != 0)
                 {
                     cn = new CnEvent((int)ManagerType.Hub, (int)InventoryManagerElement.ElementType.CheckItem);
-                    if (warpElement.m_iLimit_ItemType == (int)eItemType.eIT_MISSION)
+                    if (warpElement.m_iLimit_ItemType == (int)InventoryManagerScript.sItemType.eItemType_Quest)
                         cn[0] = (int)eItemLocation.eIL_TASK;
                     else
                         cn[0] = (int)eItemLocation.eIL_EQUIP;
@@ -1401,7 +1401,7 @@ public class NpcIconMode : MonoBehaviour
                     // For group warps, every other group member has to stand within 5 units of the
                     // NPC, measured horizontally. The height difference is ignored.
                     for (int iMember = 0; iMember < groupManager.m_iGroupSize; ++iMember)
-                        if (groupManager.m_sGroupInfo[iMember].iPCUID != ownStatus.iUniqueID)
+                        if ((long)groupManager.m_sGroupInfo[iMember].iPCUID != ownStatus.iUniqueID)
                         {
                             Vector3 pos = new Vector3();
                             CoordUtil.ServerToClient(ref groupManager.m_sGroupInfo[iMember].iX,

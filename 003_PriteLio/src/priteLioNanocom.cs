@@ -1713,7 +1713,7 @@ public class priteLioNanocom : MonoBehaviour {
 			{
 				for(int i=0; i  < GroupManager.m_iGroupSize; i++)
 				{
-					if( myStatus.iUniqueID == GroupManager.m_sGroupInfo[i].iPCUID )
+					if( myStatus.iUniqueID == (long)GroupManager.m_sGroupInfo[i].iPCUID )
 						continue;
 
 					float	fGroupX = CoordUtil.Distance_SToC(GroupManager.m_sGroupInfo[i].iX);
