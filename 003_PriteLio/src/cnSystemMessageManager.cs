@@ -85,7 +85,7 @@ public class cnSystemMessageManager : MonoBehaviour
 	/// Table-driven box. iStrNum must be above zero to use the message table; otherwise the event
 	/// falls to the free-text branch, which reads slot 4 as an int and fails.
 	/// </summary>
-	public static cnSystemMessageElement SendSystemMessageBox(GameObject pMode, int iStrNum, string funcName1, string funcName2 = "", params string[] stringlist)
+	public static cnSystemMessageElement SendSystemMessageBox(GameObject pMode, int iStrNum, string funcName1 = "", string funcName2 = "", params string[] stringlist)
 	{
 		CnEvent TestEvent = new CnEvent(SYSTEM_MESSAGE_EVENT, (int)FuncType.MessageBox);
 		
