@@ -15,6 +15,25 @@ public class cnSystemMessageManager : MonoBehaviour
 		Max,
 	};
 
+	/// <summary>
+	/// Message rows by name, as the vendor uses them: the item-delete and disassemble prompts are
+	/// the rows the bank asks with (153, 257); the vendor's own failures follow from 300.
+	/// </summary>
+	public enum UISYSTEM_MESSAGE
+	{
+		SYSTEM_MESSAGE_INVEN_DELETE = 153,
+		AGITECH_DISASSEMBLE_ITEM_MSG = 257,
+		VENDOR_FAILED_STORE = 300,
+		VENDOR_FAILED_UPDATE,
+		VENDOR_BUY_FAIL,
+		VENDOR_BUY_INVENTORY_FULL,
+		VENDOR_SELL_FAIL,
+		VENDOR_SELL_FAIL_QUEST,
+		VENDOR_SELL_FAIL_CHEST,
+		VENDOR_SELL_UNABLE,
+		VENDOR_GENERAL_FAIL,
+	}
+
 	public enum IconIndex
 	{
 		IconIndex_warring = 0,
