@@ -60,12 +60,12 @@ public class priteLioHelp : MonoBehaviour
         {
             // On the first frame nothing is drawn and the texture is loaded instead; it appears
             // from the next frame.
-            texBG = (AssetLoader.Load("TutorialAssets/panelback.png", typeof(Texture), load_now: true, not_destroy: false, is_optional: true) as Texture);
+            texBG = (AssetLoader.Load("TutorialAssets/panelback.png", typeof(Texture), true, false, true) as Texture);
         }
 
         if (texSmallBG == null)
         {
-            texSmallBG = (AssetLoader.Load("CharacterCreationAssets/HelpSmallBG.png", typeof(Texture), load_now: true, not_destroy: false, is_optional: true) as Texture);
+            texSmallBG = (AssetLoader.Load("CharacterCreationAssets/HelpSmallBG.png", typeof(Texture), true, false, true) as Texture);
         }
 
         DoHelpPage();

@@ -370,7 +370,7 @@ public class cnCombiMode : MonoBehaviour
 				panelCombi.strLookDesc = "";
 				panelCombi.strLookLevel = "";
 			}
-			panelCombi.texLookIcon = lookItem.icon;
+			panelCombi.texLookIcon = lookItem.icon as Texture2D;
 		}
 		else
 		{

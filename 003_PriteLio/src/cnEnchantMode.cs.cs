@@ -583,7 +583,7 @@ public class cnEnchantMode : MonoBehaviour {
 				int nCombiID = ItemHelper.GetCombiID(pPII.iOpt);
 				
 				// 인첸트 슬롯의 아이템 정보
-				panelEnchant.texEnchantItem = pPII.icon;
+				panelEnchant.texEnchantItem = pPII.icon as Texture2D;
 				
 				// A nonzero combination ID replaces the base item ID for the name and description.
 				panelEnchant.strEnchantItemName = pEqipTable.m_pItemStringData[pEqipTable.m_pItemData[nCombiID > 0 ? nCombiID : pPII.iID].m_iItemName].m_strName;

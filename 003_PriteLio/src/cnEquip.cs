@@ -102,7 +102,7 @@ internal class CnEquip : MonoBehaviour
 		cnAvatarStatus cnAvatarStatus2 = UserContainer.GetPlayer().GetComponent(typeof(cnAvatarStatus)) as cnAvatarStatus;
 		if (cnAvatarAnimation2.iVehicle > 0)
 		{
-			cnAvatarStatus2.actorSkin.LinkObjectActive(ActorSkinCombiner.AttachName.RIDE_ITEM, isActive: false);
+			cnAvatarStatus2.actorSkin.LinkObjectActive(ActorSkinCombiner.AttachName.RIDE_ITEM, bActive: false);
 		}
 	}
 
@@ -224,7 +224,7 @@ internal class CnEquip : MonoBehaviour
 			// again after the refresh.
 			if (cnAvatarAnimation2.iVehicle > 0)
 			{
-				cnAvatarStatus3.actorSkin.LinkObjectActive(ActorSkinCombiner.AttachName.RIDE_ITEM, isActive: false);
+				cnAvatarStatus3.actorSkin.LinkObjectActive(ActorSkinCombiner.AttachName.RIDE_ITEM, bActive: false);
 			}
 			Send(send: false);
 			myEvent.iReturn = 1;
