@@ -2,6 +2,13 @@ using UnityEngine;
 
 public class BulletDamageData : MonoBehaviour
 {
+    /// <summary>m_iDamageType of a hit's damage number: 7 a hard hit, 0 an ordinary one (as GameFrame sets it).</summary>
+    public enum BULLET_DAMAGE_FALG
+    {
+        BULLET_DAMAGE_EASY = 0,
+        BULLET_DAMAGE_HARD = 7,
+    }
+
     public int m_iDamageType;
     public int m_iDamageValue;
 

@@ -424,11 +424,11 @@ public partial class cntutorialscript : MonoBehaviour
         bulletGenData.m_iPriority = 0;
         // Two bullets of types 76 and 77 are spawned at the raised point above the fallen NPC.
         // Only their types are taken from the gen data.
-        pContainer.AddBullet(bulletGenData.iBulletType, myuser.transform, null, vector);
+        pContainer.AddBullet(bulletGenData.iBulletType, myuser.transform, null, vector, bulletGenData.m_iDamageEvent, bulletGenData.m_iSrcStyle, bulletGenData.m_iTargetStyle, bulletGenData.m_bDamageNumber, bulletGenData.m_iDamageType, bulletGenData.m_iDamageValue, bulletGenData.m_bOniFlag, bulletGenData.m_iPriority);
         BulletGenData bulletGenData2 = new BulletGenData();
         bulletGenData2.iBulletType = 77;
         bulletGenData2.m_iPriority = 0;
-        pContainer.AddBullet(bulletGenData2.iBulletType, myuser.transform, null, vector);
+        pContainer.AddBullet(bulletGenData2.iBulletType, myuser.transform, null, vector, bulletGenData2.m_iDamageEvent, bulletGenData2.m_iSrcStyle, bulletGenData2.m_iTargetStyle, bulletGenData2.m_bDamageNumber, bulletGenData2.m_iDamageType, bulletGenData2.m_iDamageValue, bulletGenData2.m_bOniFlag, bulletGenData2.m_iPriority);
         yield return new WaitForSeconds(0.5f);
         SoundUtil.Playsound("Nano_Creation");
         EffectController.InstantiateEffect(705, tPlayerNPC.position, rotate, false);
