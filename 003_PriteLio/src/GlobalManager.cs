@@ -485,8 +485,8 @@ public class GlobalManager : MonoBehaviour
 		{
 			gameObject = (GameObject) Instantiate(MissionManager);
 		}
-		cnMissionManager cnMissionManager = ((cnMissionManager) gameObject.GetComponent(typeof (cnMissionManager)));
-		arrayCallFunc[12] = cnMissionManager.ReceiveEvent;
+		cnMissionManager missionManager = ((cnMissionManager) gameObject.GetComponent(typeof (cnMissionManager)));
+		arrayCallFunc[12] = missionManager.ReceiveEvent;
 		GameManagers[12] = gameObject;
 		// The font manager fills slot 16 but registers no callback. It is reached only through
 		// SendMessage("SetSkinFont").
