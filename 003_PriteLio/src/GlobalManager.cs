@@ -136,6 +136,7 @@ public class GlobalManager : MonoBehaviour
 	public static class ManagerType
 	{
 		public const int InventoryManager = 11;
+		public const int Buddy = 14;
 	}
 
 	/// <summary>Functions by name: WorldDataContainer's area name of a dong cell, UserContainer's own avatar.</summary>
@@ -430,8 +431,8 @@ public class GlobalManager : MonoBehaviour
 		{
 			gameObject = Instantiate(ShinyManager) as GameObject;
 		}
-		cnShinyContainer cnShinyContainer = gameObject.GetComponent(typeof(cnShinyContainer)) as cnShinyContainer;
-		arrayCallFunc[7] = cnShinyContainer.ReceiveEvent;
+		cnShinyContainer pShinyContainer = gameObject.GetComponent(typeof(cnShinyContainer)) as cnShinyContainer;
+		arrayCallFunc[7] = pShinyContainer.ReceiveEvent;
 		GameManagers[7] = gameObject;
 		gameObject = GameObject.Find(BulletContainer.OwnName);
 		if (gameObject == null)
@@ -446,17 +447,17 @@ public class GlobalManager : MonoBehaviour
 		{
 			gameObject = Instantiate(SystemMessageManager) as GameObject;
 		}
-		cnSystemMessageManager cnSystemMessageManager = gameObject.GetComponent(typeof(cnSystemMessageManager))
+		cnSystemMessageManager pSystemMessageManager = gameObject.GetComponent(typeof(cnSystemMessageManager))
             as cnSystemMessageManager;
-		arrayCallFunc[10] = cnSystemMessageManager.ReceiveEvent;
+		arrayCallFunc[10] = pSystemMessageManager.ReceiveEvent;
 		GameManagers[10] = gameObject;
 		gameObject = GameObject.Find(cnGroupManager.OwnName);
 		if (gameObject == null)
 		{
 			gameObject = Instantiate(GroupManager) as GameObject;
 		}
-		cnGroupManager cnGroupManager = gameObject.GetComponent(typeof(cnGroupManager)) as cnGroupManager;
-		arrayCallFunc[13] = cnGroupManager.ReceiveEvent;
+		cnGroupManager pGroupManager = gameObject.GetComponent(typeof(cnGroupManager)) as cnGroupManager;
+		arrayCallFunc[13] = pGroupManager.ReceiveEvent;
 		GameManagers[13] = gameObject;
 		
 		gameObject = GameObject.Find(cnBuddySystemManager.OwnName);
@@ -464,9 +465,9 @@ public class GlobalManager : MonoBehaviour
 		{
 			gameObject = Instantiate(BuddyManager) as GameObject;
 		}
-		cnBuddySystemManager cnBuddySystemManager = 
+		cnBuddySystemManager pBuddySystemManager = 
 			(gameObject.GetComponent(typeof(cnBuddySystemManager)) as cnBuddySystemManager);
-		arrayCallFunc[14] = cnBuddySystemManager.ReceiveEvent;
+		arrayCallFunc[14] = pBuddySystemManager.ReceiveEvent;
 		GameManagers[14] = gameObject;
 		gameObject = GameObject.Find(InventoryManagerScript.OwnName);
 		if (gameObject == null)
@@ -509,9 +510,9 @@ public class GlobalManager : MonoBehaviour
 		{
 			gameObject = Instantiate(EmailManager) as GameObject;
 		}
-		cnEmailSystemManager cnEmailSystemManager = gameObject.GetComponent(typeof(cnEmailSystemManager))
+		cnEmailSystemManager pEmailSystemManager = gameObject.GetComponent(typeof(cnEmailSystemManager))
             as cnEmailSystemManager;
-		arrayCallFunc[15] = cnEmailSystemManager.ReceiveEvent;
+		arrayCallFunc[15] = pEmailSystemManager.ReceiveEvent;
 		GameManagers[15] = gameObject;
 		// The desktop resolution is registered before the saved options are loaded.
 		cnOption.RegisterDesktopResolution();
