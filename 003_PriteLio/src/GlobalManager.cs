@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using LitJson;
 using UnityEngine;
-using Debug = UnityEngine.Debug;
 
 public class GlobalManager : MonoBehaviour
 {
