@@ -132,7 +132,7 @@ public class cnPlayerCamera : MonoBehaviour
             }
         }
         this.camera.cullingMask = num;
-        pname.SetVisible(visible: false);
+        pname.SetVisible(false);
     }
 
     public void HidePlayer(bool state)
@@ -158,7 +158,7 @@ public class cnPlayerCamera : MonoBehaviour
             num |= 1 << i;
         }
         camera.cullingMask = num;
-        pname.SetVisible(visible: true);
+        pname.SetVisible(true);
     }
 
     public void HideOwnTarget()
@@ -172,7 +172,7 @@ public class cnPlayerCamera : MonoBehaviour
             }
         }
         this.camera.cullingMask = num;
-        pname.SetVisible(visible: false);
+        pname.SetVisible(false);
     }
 
     public void ShowOwnTarget()
@@ -184,7 +184,7 @@ public class cnPlayerCamera : MonoBehaviour
             num |= 1 << i;
         }
         this.camera.cullingMask = num;
-        pname.SetVisible(visible: true);
+        pname.SetVisible(true);
     }
 
     private void SetAvatar(Transform tr)
@@ -455,7 +455,7 @@ public class cnPlayerCamera : MonoBehaviour
             Color loc_skyColor = default(Color);
             Color loc_lightColor = default(Color);
             float loc_fogDepth = 0f;
-            DongLoader.GetPositionColor(transform.position, ref loc_fogColor, ref loc_skyColor, ref loc_lightColor, ref loc_fogDepth);
+            DongLoader.GetPositionColor(transform.position, out loc_fogColor, out loc_skyColor, out loc_lightColor, out loc_fogDepth);
             ambienceFunc(ref loc_fogColor, ref loc_skyColor, ref loc_lightColor, loc_fogDepth);
             if (cachedSkybox == null)
             {
