@@ -792,7 +792,7 @@ public class EquipPopup : BagicPopup
         {
             if (tryOnAvatar == OwnAvatar) tryOnAvatar = null;
 
-            DestroyImmediate(OwnAvatar);
+            UnityEngine.Object.DestroyImmediate(OwnAvatar);
             OwnAvatar = null;
         }
 
@@ -2016,7 +2016,7 @@ public class EquipPopup : BagicPopup
         {
             // A vehicle shows its speed class in the range row. This cast throws if the vehicle
             // table entry is not an ItemElement.
-            ItemElement item = (ItemElement)TableContainer.GetTableData((int)GameDefine.eRootTable.eRootTable_Vehicle, (int)VehicleTableScript.Type.eType_Index, info.iID);
+            ItemElement item = (ItemElement)TableContainer.GetTableData((int)TableContainer.TableObject.VehicleItemTable, (int)EquipmentItemTableScript.Type.Data, info.iID);
             GUI.Label(rectRateVal, item.m_iUp_runSpeed.ToString() + " Class", centerLabel);
         }
         else if (info.RateOfFire == TextManager.GetStr("N/A"))
