@@ -272,6 +272,17 @@ public class CnEvent {
         toBackPack = 24,
     }
 
+    /// <summary>Manager and function numbers by the dye window's names: the bag's entities come from the user container's slot store.</summary>
+    public static class ItemOptType
+    {
+        public const int Bag = 5;
+    }
+
+    public static class ItemOptCommand
+    {
+        public const int Request = (int)UserContainer.FuncType.ReceiveSlot;
+    }
+
     /// <summary>Manager numbers by the unequip popup's names: item moves go to the game frame, slot queries to the user container.</summary>
     public static class E_TYPE
     {

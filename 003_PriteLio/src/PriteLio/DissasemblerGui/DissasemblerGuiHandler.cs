@@ -714,7 +714,7 @@ namespace PriteLio.DissasemblerGui
     {
       try
       {
-        AvatarChangeElement pr = AvatarUtil.GetEquipIconElement(item.iType, item.iID, item.iOpt);
+        IconElement pr = AvatarUtil.GetEquipIconElement(item.iType, item.iID, item.iOpt);
         return AvatarUtil.GetIconTexture(pr, 0);
       }
       catch (Exception ex)
