@@ -1,12 +1,13 @@
 /// <summary>
-/// Character time buffs as the virtual server fakes them: the poison buff's ID and time type,
-/// and the condition bits of poison and slow in iConditionBitFlag. eCSTB___ is no buff.
+/// Character time buffs as the virtual server fakes them: poison is the infection buff (its ID
+/// and its condition bit, as the buff icon pairs them), slow the slower-movement bit. eCSTB___ is
+/// no buff; TIME marks a buff that runs out with time.
 /// </summary>
 public enum eCSTB
 {
 	eCSTB___ = 0,
-	eCSTB___Poison = 1,
+	eCSTB___Poison = (int)eCharStatusTimeBuffID.eCSTB_Infection,
 	TIME = 1,
-	ECSB_SLOW = 1 << 1,
-	ECSB_POISON = 1 << 2,
+	ECSB_SLOW = 1 << 7,
+	ECSB_POISON = 1 << 16,
 }
