@@ -37,6 +37,10 @@ public class CnButton
     /// A selected button (a ticked check box, the current tab) shows its active texture.
     /// </summary>
     public bool selected;
+    /// <summary>
+    /// Whether the mouse was over the button when it was last drawn.
+    /// </summary>
+    public bool isMouseOver;
 
     private ButtonClickHandler clickListeners;
     private Action<CnButton> buttonClickListeners;
@@ -79,6 +83,15 @@ public class CnButton
         selected = select;
     }
 
+    /// <summary>
+    /// Drops the hover state and shows the normal texture again, as for a button not drawn.
+    /// </summary>
+    public void Reset()
+    {
+        isMouseOver = false;
+        if (!staticTexture) Texture = curStyle.normal.background;
+    }
+
     public void ClearListeners()
     {
         clickListeners = null;
@@ -91,6 +104,7 @@ public class CnButton
         if (curStyle == null) return false;
 
         bool hovered = rect.Contains(Event.current.mousePosition);
+        isMouseOver = hovered;
         bool pressed = hovered && Input.GetMouseButton(0);
         if (!staticTexture)
         {
