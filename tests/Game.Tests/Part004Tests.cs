@@ -68,13 +68,51 @@ public class Part004Tests
     [Fact]
     public void TableLookupsAnswerFromTheRowsOfTheDataFile()
     {
-        NanoTableScript nano = NanoTable();
-        Assert.Equal(2, ((NanoElement)nano.GetAt((int)NanoTableScript.Type.Data, 2)).m_iNanoNumber);
-        Assert.Equal("nano_breeze", ((MeshNameElement)nano.GetAt((int)NanoTableScript.Type.Mesh, 2)).m_pstrMMeshModelString);
-        Assert.Equal(5, nano.GetNanoTuneDataByID(5).m_iSkillID);
+        // As the table manager does: the table asset through the loader, then its tables filled
+        // from the rows of FFRShared/xdtdatas.txt.
+        MountBundle("FFRShared.resourceFile");
+        XdtTableScript tables = (XdtTableScript)AssetLoader.Load("xdtdatas" + localized.attachStr[(int)localized.local] + ".asset", typeof(XdtTableScript), true, false, true);
+        JsonData nano = XdtData()["m_pNanoTable"];
+        tables.m_pNanoTable.m_pNanoData = Rows<NanoElement>(nano, "m_pNanoData");
+        tables.m_pNanoTable.m_pNanoMeshData = Rows<MeshNameElement>(nano, "m_pNanoMeshData");
+        tables.m_pNanoTable.m_pNanoTuneData = Rows<NanoTuneElement>(nano, "m_pNanoTuneData");
+        Assert.Equal(2, ((NanoElement)tables.m_pNanoTable.GetAt((int)NanoTableScript.Type.Data, 2)).m_iNanoNumber);
+        Assert.Equal("nano_breeze", ((MeshNameElement)tables.m_pNanoTable.GetAt((int)NanoTableScript.Type.Mesh, 2)).m_pstrMMeshModelString);
+        Assert.Equal(5, tables.m_pNanoTable.GetNanoTuneDataByID(5).m_iSkillID);
+        Assert.Empty(tables.m_pSkillTable.m_pSkillData);
+
+        GUILanguageXdtTableScript gui = Resources.Load("guixdtdatas") as GUILanguageXdtTableScript;
+        gui.m_pGUILanguageTable.Makedictionary();
+        Assert.Equal("Jump", gui.m_pGUILanguageTable.GetStr("Jump"));
     }
 
     // ---- table lookup rules ----
+
+    [Fact]
+    public void EveryRowKeyInTheDataFileNamesAFieldOfItsTablesRowClass()
+    {
+        JsonData xdt = XdtData();
+        int checkedRows = 0;
+        foreach (string table in xdt.Keys)
+        {
+            // Tables the custom loader keeps outside the table asset (barter, cards, dyes) are its own.
+            var tableField = typeof(XdtTableScript).GetField(table);
+            if (tableField == null) continue;
+            foreach (string part in xdt[table].Keys)
+            {
+                var partField = tableField.FieldType.GetField(part);
+                Assert.True(partField != null, table + "." + part);
+                Type row = partField.FieldType.GetElementType();
+                foreach (JsonData r in (System.Collections.IEnumerable)xdt[table][part])
+                {
+                    foreach (string key in r.Keys)
+                        Assert.True(row.GetField(key) != null, table + "." + part + ": " + key);
+                    checkedRows++;
+                }
+            }
+        }
+        Assert.True(checkedRows > 100);
+    }
 
     [Fact]
     public void TuneLookupByIdGivesTheRowPositionAndAMissGivesZero()
@@ -253,6 +291,24 @@ public class Part004Tests
         Assert.Equal(5.6f, at.z, 3);
     }
 
+    // ---- controls ----
+
+    [Fact]
+    public void ThePadSetupBindsTheNextFreePadButtonToTheChosenAction()
+    {
+        ConfigurableInput.ResetPadMap();
+        Program.ScriptScene("ConfigurableInputTest");
+        StringWriter shown = new StringWriter();
+        Program.Run(new StringReader("click JoystickButton3\nkey JoystickButton5\nkey JoystickButton11\nshow\n"), shown);
+        // The first button pressed belongs to another action and is refused.
+        Assert.True(ConfigurableInput.bSameKey);
+        Assert.Equal("JoystickButton11", ConfigurableInput.GetPadKeyName(ConfigurableInput.Key.Inventory));
+        Assert.Equal("JoystickButton5", ConfigurableInput.GetPadKeyName(ConfigurableInput.Key.SwitchWeapon));
+        Assert.Contains("JoystickButton11", shown.ToString());
+        ConfigurableInput.bSameKey = false;
+        ConfigurableInput.ResetPadMap();
+    }
+
     // ---- map overlay ----
 
     static Texture2D Lightmap(float light)
@@ -421,6 +477,12 @@ public class Part004Tests
         File.WriteAllBytes(file, Xdt(2, new byte[] { 1 }, new object[] { 1 }));
         try { Assert.False(new AssetData.Reader().LoadFile(new XDT(), file)); }
         finally { File.Delete(file); }
+    }
+
+    [Fact]
+    public void TheExportReachesTheServerTheDataFolderNames()
+    {
+        Assert.StartsWith("Server=" + File.ReadAllText(DataFile("XDB/address.txt")).Trim() + ";Database=XDB;", XDB.GetConnectionString());
     }
 
     [Fact]
