@@ -776,7 +776,7 @@ class EmailMode : MonoBehaviour
 			aEmailInfo[i].iEmailIndex = 0;
 		}
 		
-		EmailList.SetUserEmail(aEmailInfo, in_packet.iPageNum);
+		EmailList.SetUserEmail(aEmailInfo, (sbyte)in_packet.iPageNum);
 	}
 	
 	private void PageList(int n)

@@ -41,7 +41,7 @@ public partial class MapEditorMode
 	{
 		if (AssetLoader.IsWWWLoaded(name)) return;
 		if (AssetLoader.bundleVersions == null || !AssetLoader.bundleVersions.ContainsKey(name)) return;
-		string ver = AssetLoader.bundleVersions[name];
+		int ver = AssetLoader.bundleVersions[name];
 		AssetLoader.RequestLoadWWW(name, ver);
 	}
 

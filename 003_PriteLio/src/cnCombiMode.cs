@@ -741,7 +741,7 @@ public class cnCombiMode : MonoBehaviour
 
 	public void Combine()
 	{
-		if (localized.korEnchant == localized.eKorEnchant.Enchant)
+		if (localized.korEnchant == eKorEnchant.eUse)
 		{
 			PlayerInventoryItem lookPII = mInventoryManagerScript.PlayerInventoryList.Find((PlayerInventoryItem PII) => PII.iSlotType == 19);
 			PlayerInventoryItem statPII = mInventoryManagerScript.PlayerInventoryList.Find((PlayerInventoryItem PII) => PII.iSlotType == 20);

@@ -117,7 +117,7 @@ public class cnGuideMode : MonoBehaviour
 		else{//아니면 명성 재서 보냄
 			// GetInputFM takes a guide number in slot 0, and the handler writes the fame cost back
 			// into that same slot. That is why slot 0 is read after SendEvent.
-			CnEvent pEvent = new CnEvent((int)cnOwnAvatarStatus.FuncType.GetInputFM, 9);
+			CnEvent pEvent = new CnEvent((int)cnButtonManager.FuncType.GetInputFM, 9);
 			pEvent[0] = iGuide;																		
 			CnEvent.SendEvent(pEvent);
 			iGuideChangeFM = (int)pEvent[0];
@@ -217,7 +217,7 @@ public class cnGuideMode : MonoBehaviour
 			}
 			else
 			{
-				CnEvent.SendEvent(new CnEvent((int)cnOwnAvatarStatus.FuncType.SetMBonus, 30));
+				CnEvent.SendEvent(new CnEvent((int)cnButtonManager.FuncType.SetMBonus, 30));
 				Exit();
 			}
 			break;
@@ -406,7 +406,7 @@ public class cnGuideMode : MonoBehaviour
 					
 					// Refreshes the displayed cost for the newly picked guide through the same
 					// slot-0 round trip as in InitMode.
-					CnEvent pEvent = new CnEvent((int)cnOwnAvatarStatus.FuncType.GetInputFM, 9);
+					CnEvent pEvent = new CnEvent((int)cnButtonManager.FuncType.GetInputFM, 9);
 					pEvent[0] = (object)GuideNumber[i];
 					CnEvent.SendEvent(pEvent);
 					iGuideChangeFM = (int)pEvent[0];

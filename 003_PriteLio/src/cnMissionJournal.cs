@@ -2605,7 +2605,7 @@ public class cnMissionJournal : UnityEngine.MonoBehaviour
 		else
 		{
 			num = currentReward.m_iMissionRewardItemID2[iSlot];
-			num2 = currentReward.m_iMissionRewarItemType2[iSlot];
+			num2 = currentReward.m_iMissionRewardItemType2[iSlot];
 		}
 		Models.PlayerInventoryItem mClickItem = new Models.PlayerInventoryItem
 		{

@@ -742,9 +742,10 @@ class cnVendor : MonoBehaviour
 		recEvent.iReturn = 1;
 		Logger.Log("SetVendorNpc");
 
-		// The inventory opens on the left equipment tab next to the vendor and equipment panels.
+		// The inventory opens on its first tab (0, the one Panel_PCStuffScript sells from while the
+		// vendor is open) next to the vendor and equipment panels.
 		panelVendor.ShowWindow();
-		panelPC.ActiveInventoryTab = (int)Panel_PCStuffScript.eInventoryTab.eInventoryTab_EquipLeft;
+		panelPC.ActiveInventoryTab = 0;
 		panelPC.ShowWindow();
 		panelEq.ShowWindow();
 	}
