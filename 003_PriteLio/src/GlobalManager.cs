@@ -5,7 +5,7 @@ using System.Diagnostics;
 using LitJson;
 using UnityEngine;
 
-public class GlobalManager : MonoBehaviour
+public partial class GlobalManager : MonoBehaviour
 {
 	public enum FuncType
 	{

@@ -12,4 +12,10 @@ public class GlowEffect : MonoBehaviour {
 	public int blurIterations = 3;
 	public Color filterColor = Color.white;
 	public Shader downsampleShader;
+
+	/// <summary>The shader that picks the bright parts before the blur.</summary>
+	public void SetDownsampleShader(Shader shader)
+	{
+		downsampleShader = shader;
+	}
 }
