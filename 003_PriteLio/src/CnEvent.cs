@@ -297,6 +297,49 @@ public class CnEvent {
         GUI = 2
     }
 
+    /// <summary>Managers by the gum popup's names: the table manager (1), the game frame for item requests (2), the user container's slot store (5).</summary>
+    public static class TYPE
+    {
+        public const int SYSTEM = 1;
+        public const int PACKET = 2;
+        public const int INVENTORY = 5;
+    }
+
+    /// <summary>Functions by the gum popup's names: a whole table (0) or one row (1) of the table manager, the user container's slot store (16).</summary>
+    public static class SYSTEM
+    {
+        public const int TABLE_GET_ALL = (int)TableContainer.FuncType.GetTable;
+        public const int TABLE_GET = (int)TableContainer.FuncType.GetTableData;
+        public const int FF_INVENTORY = (int)UserContainer.FuncType.ReceiveSlot;
+    }
+
+    /// <summary>Game frame functions by the gum popup's names: item requests go to the current mode's handler (3), the delete prompt to the mode's method by name (26).</summary>
+    public static class NET
+    {
+        public const int C2S_ITEM = 3;
+        public const int LOCAL_BUTTON_ANALY = 26;
+    }
+
+    /// <summary>
+    /// The current mode's handlers by the gum popup's names, in the mode the popup is drawn in, as the
+    /// equip popup sends them: CnEquip's item use; the vendor's buy, buy-back and sell; the trade's
+    /// item offer and its removal; the mail's attachment state and claim; the stall's item
+    /// registration and purchase.
+    /// </summary>
+    public static class INT
+    {
+        public const int c2s_ITEM_STIMPACK = (int)CnEquip.FuncType.UseItem;
+        public const int c2s_ITEM_NPCREQ = (int)cnVendor.FuncType.Buy;
+        public const int c2s_ITEM_MOVE = (int)cnVendor.FuncType.RecentBuy;
+        public const int c2s_ITEM_NPCREQ2 = (int)cnVendor.FuncType.Sell;
+        public const int C2S_ITEM_SECURE = (int)cnTrade.FuncType.SetTrade;
+        public const int C2S_ITEM_SECURE_CANCEL = (int)cnTrade.FuncType.Unregist;
+        public const int C2S_ITEM_QUERY_MAIL = (int)EmailMode.FuncType.GetEmailMode;
+        public const int C2S_ITEM_SEND_MAIL = (int)EmailMode.FuncType.ArrangeItem;
+        public const int C2S_ITEM_GSTORE_ADD = (int)cnStore.FuncType.SetItem;
+        public const int C2S_ITEM_GSTORE_SUB = (int)cnStore.FuncType.Buy;
+    }
+
     /// <summary>Function numbers by the unequip popup's names: the current mode's handler (CnEquip's item move), the user container's slot store (its free-slot search).</summary>
     public static class E_DETAIL
     {

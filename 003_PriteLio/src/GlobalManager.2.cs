@@ -19,4 +19,16 @@ public partial class GlobalManager
 	{
 		public const int eInventoryManager = 11;
 	}
+
+	/// <summary>Manager slots by the gum popup's names: the inventory is slot 11.</summary>
+	public enum GAME_MANAGER
+	{
+		INVENTORY_MANAGER = 11
+	}
+
+	/// <summary>Manager slots by the combine window's names: the inventory is slot 11.</summary>
+	public static class EManagerType
+	{
+		public const int Eqm_Inventory_1103 = 11;
+	}
 }

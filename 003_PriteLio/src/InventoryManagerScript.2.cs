@@ -41,4 +41,11 @@ public partial class InventoryManagerScript
 		UNATTACH = 0,
 		ACCEPT = 1
 	}
+
+	/// <summary>The user container's slot-store functions by the gum popup's names: one slot's entity, the first empty slot.</summary>
+	public enum eInventoryCMD
+	{
+		INVEN_LIST_GET = UserSlot.FuncType.GetEntity,
+		INVEN_MAIL_TARGET_GET = UserSlot.FuncType.GetEmptySlot
+	}
 }
