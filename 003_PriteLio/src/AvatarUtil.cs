@@ -397,7 +397,7 @@ public class AvatarUtil
 		AssetLoader.RequestPreload(path, typeof(Texture));
 	}
 
-	public static IconElement GetEquipIconElement( int iItemType, int iID, int iOpt )
+	public static IconElement GetEquipIconElement( int iItemType, int iID, int iOpt = 0 )
 	{
 		int iTypeNumber;
 		int iQuery;

@@ -650,7 +650,7 @@ public partial class PriteLioChat : MonoBehaviour
 	}
 
 	// GM item grant, echoed to chat
-	public static void GmGiveItem(int iType, int iID, int iOpt)
+	public static void GmGiveItem(int iType, int iID, int iOpt = 1)
 	{
 		GmGiveItem(iType, iID, iOpt, true);
 	}

@@ -102,7 +102,7 @@ public class PriteLioLauncher : MonoBehaviour
         winBack.height = Screen.height;
         if (CrossTexture == null)
         {
-            CrossTexture = (AssetLoader.Load("TutorialAssets/launchcross.png", typeof(Texture), load_now: true, not_destroy: false, is_optional: true) as Texture);
+            CrossTexture = (AssetLoader.Load("TutorialAssets/launchcross.png", typeof(Texture), true, false, true) as Texture);
         }
     }
 

@@ -412,7 +412,7 @@ public class PriteLioMonster_info : MonoBehaviour
 				displaytype = AvatarType.eOTHERUSER;
 				// The free-chat marker is shown only when the target is not in the blind state.
 				bFreeChat = !pStatus.CheckSpecialState(
-					(uint)TsPlatform.FileLoader.eCharacterStatus.EFFECT_STATE_BLIND);
+					CompressedState.SUE);
 				
 				NanoContainer Cline = obj.GetComponent(typeof(NanoContainer)) as NanoContainer;
 				

@@ -39,7 +39,7 @@ public class PriteLioWpnOverheat : MonoBehaviour
             // The heat rate depends on the cooling flag: m_iUseCool applies while it is set,
             // m_iUnuseCool otherwise. The rate is scaled by frame time, so the change per second
             // does not depend on frame rate.
-            if (GameCondition.IsCoolTime((int)EAvatar_Flag.Flag_CoolingMainWPN))
+            if (GameCondition.IsCoolTime(GameCondition.Time_Wpn1Overheat))
                 avattack.fMainWpnOverheat += Time.deltaTime * avattack.pMainWpnOverheat.m_iUseCool;
             else
                 avattack.fMainWpnOverheat += Time.deltaTime * avattack.pMainWpnOverheat.m_iUnuseCool;

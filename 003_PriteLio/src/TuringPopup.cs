@@ -399,15 +399,15 @@ public class TuringPopup : BagicPopup
 
                 Cached.InventoryManagerScript.DragButton
                 (
-                    rect: itemRect,
+                    position: itemRect,
                     content: itemContent,
                     style: itemSlotStyle,
-                    item: dropItem,
-                    bShowInfo: false,
-                    bDragbutton: false,
-                    itemType: dropItem.ItemType,
-                    bIcon: true,
-                    bAutoWearing: false
+                    mPlayerInvItem: dropItem,
+                    mIsDropTarget: false,
+                    mIsDraggable: false,
+                    mDropTargetType: dropItem.ItemType,
+                    isOtherItem: true,
+                    isOverlapping: false
                 );
 
                 if (cycleVariants && dropItem.icon != null)

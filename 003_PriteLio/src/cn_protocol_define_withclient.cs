@@ -408,3 +408,12 @@ namespace Packets
 		FE_PC_ITEM_ENCHANT_SUCC = 0x310001CB,
 	}
 }
+
+/// <summary>
+/// IDs as the chest popup uses them: the chest-content request, after the attendance request
+/// (0x130000A6), as its reply follows the attendance reply (0x31000132, 0x31000133).
+/// </summary>
+public enum EGAME_PROTOCOL : uint
+{
+	EP_CL2FE_REQ_ITEM_CHEST_CONTENT = 0x130000A7,
+}

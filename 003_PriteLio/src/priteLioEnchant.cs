@@ -217,7 +217,7 @@ public class priteLioEnchant : MonoBehaviour
 							new GUIContent( PII.icon ), 
 							matSlotStyle, PII, true, true, InventoryManagerScript.sItemType.eItemType_General );
 						
-				if( localized.combine == localized.eCombine.USE )
+				if( localized.combine == eCombine.On )
 				{
 					// The upper 16 bits of iOpt are read as a signed short. A positive value shows
 					// the combine icon, and only when localized.combine is USE.
@@ -244,7 +244,7 @@ public class priteLioEnchant : MonoBehaviour
 							new GUIContent( PII.icon ), 
 							matSlotStyle, PII, true, true, InventoryManagerScript.sItemType.eItemType_General );
 				
-				if( localized.combine == localized.eCombine.USE )
+				if( localized.combine == eCombine.On )
 				{
 					if( (short)(PII.iOpt >> 16) > 0 ) //fusion 확인
 					{

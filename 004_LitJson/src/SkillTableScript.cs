@@ -37,4 +37,15 @@ public class SkillTableScript : BaseTableObject
 		Debug.Log("cannot find table data [SkillTableScript : " + iTable + "]");
 		return null;
 	}
+
+	public StringTableElement GetSkillStringDataByID(int ID)
+	{
+		for (int i = 0; i < m_pSkillStringData.Length; ++i)
+		{
+			if (m_pSkillStringData[i].m_iID == ID)
+				return m_pSkillStringData[i];
+		}
+
+		return null;
+	}
 }
