@@ -52,6 +52,40 @@ public class CnEvent {
         GetCurrentUIMode = 2,
         GetNpc = 4,
         Popup = 5,
+        // The cash mall's names: its buttons, closing and showing go to the game frame (2), as
+        // the vendor panel's do; the bar popup has no manager here and goes to the hub (18),
+        // which has no function of that number and drops it.
+        EVENT_BUTTON = 2,
+        EVENT_PRODUCE = 2,
+        EVENT_SHOW = 2,
+        BARPOPUP = 18,
+    }
+
+    /// <summary>
+    /// Game frame functions by the cash mall's button names: the current mode's handler (3). The
+    /// cash mall mode has one handler (0, its Init), so its item buttons reach that; after "go to my
+    /// stuff" the handler is CnEquip's SetEquipMode.
+    /// </summary>
+    public enum ButtonEvent
+    {
+        INVEN_1 = 3,
+        EQUI_1 = 3,
+        CASHMALL_CLOSE = 3,
+    }
+
+    /// <summary>Closing the cash mall by its name: the game frame's ChangeGameMode (1), back to the linked mode.</summary>
+    public enum ProduceEvent
+    {
+        CASHMALL_CLOSE = 1,
+    }
+
+    /// <summary>
+    /// Showing my stuff by the cash mall's name: the game frame's CreateGameMode (0); as the argument
+    /// of CnEquip's SetEquipMode the same 0 is its item tab (eInvenMode_Item), as NanoCom opens it.
+    /// </summary>
+    public enum ShowEvent
+    {
+        MY_INFO = 0,
     }
 
     /// <summary>The enchant table's rows (sub-table 0).</summary>
@@ -358,6 +392,12 @@ public class cnFirstUseSysManager : MonoBehaviour
     {
         GETOVERTOOLTIP = eConditon.MountingVehicle,
         TELEPORT = 12,
+    }
+
+    /// <summary>The vendor panel's hint on going to my stuff: using an inventory item, as the cash mall's same button checks (3).</summary>
+    public enum eSysVendorSeriesConID
+    {
+        eSysVendorSeriesConID_6 = eConditon.UseInventory,
     }
 
     public enum eConditon

@@ -31,4 +31,10 @@ public partial class GlobalManager
 	{
 		public const int Eqm_Inventory_1103 = 11;
 	}
+
+	/// <summary>Manager slots by the cash mall's names: the inventory is slot 11.</summary>
+	public static class Content
+	{
+		public const int InventoryManager = 11;
+	}
 }
