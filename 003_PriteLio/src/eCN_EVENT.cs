@@ -11,4 +11,7 @@ public static class eCN_EVENT
 	public const int EN_BASEOBJ_MGR = 4;
 	public const int AVATAR_MGR = 5;
 	public const int CN_INFO_EVENT = 5;
+	// The zipline's end of ride: like the launcher (mode 13), it leaves through the game frame's
+	// ChangeGameMode (1), back to the linked mode and its camera.
+	public const int CAMERA_MGR = 2;
 }
