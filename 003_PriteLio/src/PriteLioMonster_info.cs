@@ -410,7 +410,7 @@ public class PriteLioMonster_info : MonoBehaviour
 				
 				name_String = pCstatus.szFirstName + " " + pCstatus.szLastName;		
 				displaytype = AvatarType.eOTHERUSER;
-				// The free-chat marker is shown only when the target is not in the blind state.
+				// The free-chat marker is shown only when the target is not muted (special state 64).
 				bFreeChat = !pStatus.CheckSpecialState(
 					CompressedState.SUE);
 				
