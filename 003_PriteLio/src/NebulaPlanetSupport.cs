@@ -236,7 +236,7 @@ public static class NebulaPlanetSupport
         cntutorialscript.FilterInput(ref input);
 
         cnOwnAvatarSkill skill = mover.GetComponent(typeof(cnOwnAvatarSkill)) as cnOwnAvatarSkill;
-        if (skill != null && localized.UserSkill == eUserSkill.STATIC && stats.iCurHP > 0
+        if (skill != null && localized.UserSkill == eUserSkill.Normal && stats.iCurHP > 0
             && (canInput || mover.MoveTYPE == cnAvatarStatus.MoveType.Skill))
             skill.ForceUpdate();
         bool skillMove = skill != null && mover.MoveTYPE == cnAvatarStatus.MoveType.Skill;
@@ -384,7 +384,7 @@ public static class NebulaPlanetSupport
             jump.iAngle = (int)mover.fCurAngle - 180;
             jump.iSpeed = (int)(speed * 100f);
             jump.cKeyValue = (byte)mover.iMoveDirNum;
-            CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_JUMP)), (int)P.CL2FE.REQ_PC_JUMP, jump);
+            CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_JUMP)), (int)E_eTYPE.CL2FE_REQ_PC_JUMP, jump);
         }
         else
         {
@@ -398,7 +398,7 @@ public static class NebulaPlanetSupport
             move.iAngle = (int)mover.fCurAngle - 180;
             move.iSpeed = (int)(speed * 100f);
             move.cKeyValue = (byte)mover.iMoveDirNum;
-            CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_MOVE)), (int)P.CL2FE.REQ_PC_MOVE, move);
+            CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_MOVE)), (int)E_eTYPE.CL2FE_REQ_PC_MOVE, move);
         }
     }
 

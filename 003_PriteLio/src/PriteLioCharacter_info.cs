@@ -84,12 +84,12 @@ public class PriteLioCharacter_info : MonoBehaviour
 		mInventoryManagerScript.OwnAvatar = null;
 		// The line after this reads OwnAvatar right away, so this relies on the CreateAvatar event
 		// having created it before SendEvent returns.
-		CnEvent.SendEvent( new CnEvent( 11, ( ushort)EventWorks.OAEvent.CreateAvatar));
+		CnEvent.SendEvent( new CnEvent( 11, ( ushort)InventoryManagerScript.FuncType.SetAvatarClothes));
 		myuser = mInventoryManagerScript.OwnAvatar.transform;
 		PlayerCamera.SendMessage( "SetAvatar", mInventoryManagerScript.OwnAvatar.transform);
 
 		// now we know we have our avatar, fetch neccesary components
-		if( GameFrame.localized.WpnOverheat == eWpnOverheat.Flag)
+		if( localized.WpnOverheat == eWpnOverheat.Flag)
 		{
 			overheat = base.GetComponent( typeof( PriteLioWpnOverheat)) as PriteLioWpnOverheat;
 			// Overheat is only initialised when the flag is on; OnOwnGUI checks the same flag
@@ -107,7 +107,7 @@ public class PriteLioCharacter_info : MonoBehaviour
 			// Min caps the fraction at 1 so HP above max never draws a bar wider than its rect.
 			character_hpValue = Mathf.Min( 1f, ( float)mystatus.iCurHP / ( float)mystatus.iMaxHP);
 			character_level_textString = mystatus.iLevel.ToString( "00");
-			bFreeChat = !mystatus.CheckSpecialState( ( uint)eAVATAR_SPECIAL_STATUS.CSTATUS_NEW_CHARACTER);
+			bFreeChat = !mystatus.CheckSpecialState( CompressedState.SUE);
 
 			int curHp = mystatus.iCurHP;
 			// prevCurHP starts at -1, which no HP reading produces, so this branch runs only on
@@ -212,7 +212,7 @@ public class PriteLioCharacter_info : MonoBehaviour
 		{
 			// The first check is needed because mInventoryManagerScript stays null until SetAvatar
 			// has run.
-			CnEvent.SendEvent( new CnEvent( 11, ( ushort)EventWorks.OAEvent.CreateAvatar));
+			CnEvent.SendEvent( new CnEvent( 11, ( ushort)InventoryManagerScript.FuncType.SetAvatarClothes));
 			myuser = mInventoryManagerScript.OwnAvatar.transform;
 			PlayerCamera.SendMessage( "SetAvatar", mInventoryManagerScript.OwnAvatar.transform);
 		}
@@ -274,7 +274,7 @@ public class PriteLioCharacter_info : MonoBehaviour
 			return;
 
 		// EXP bar
-		if( GameFrame.localized.expBartype == eExpBar.Flag)
+		if( localized.expBartype == eExpBar.Flag)
 		{
 			GUI.Label( new Rect( 0, 0, Screen.width, 7), "", pMenuSkin.GetStyle( "expbar"));
 			if( myOwnStatus)
@@ -370,7 +370,7 @@ public class PriteLioCharacter_info : MonoBehaviour
 		groupInfo.OnOwnGUI();
 	    
 		// optional
-		if( GameFrame.localized.WpnOverheat == eWpnOverheat.Flag)
+		if( localized.WpnOverheat == eWpnOverheat.Flag)
 		{
 			GUI.enabled = true;
 			GUI.color = Color.white;

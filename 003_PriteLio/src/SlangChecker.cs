@@ -38,7 +38,7 @@ public class SlangChecker : MonoBehaviour
 
     public void Init()
     {
-        CnEvent myReqEvent = new CnEvent((int)EVENT_DEFINE.TABLE, 0);
+        CnEvent myReqEvent = new CnEvent((int)GlobalManager.STATE.TABLEMANAGER, 0);
         CnEvent.SendEvent(myReqEvent, new object[1] { TableContainer.TableObject.FilterTable });
         FilterTableScript myTable = (FilterTableScript)myReqEvent[0];
 
@@ -309,7 +309,7 @@ public class SlangChecker : MonoBehaviour
     /// </summary>
     public bool NameCheck(string userName)
     {
-        CnEvent myReqEvent = new CnEvent((int)EVENT_DEFINE.TABLE, 0);
+        CnEvent myReqEvent = new CnEvent((int)GlobalManager.STATE.TABLEMANAGER, 0);
         myReqEvent[0] = 9;
 
         // One space is enough to give two parts and refuse the name.

@@ -45,7 +45,7 @@ public class SpriteSheetPlayer : CnBehaviour
             SheetInfo info = new SheetInfo();
             info.columns = columns;
             info.totalFrames = totalFrames;
-            info.spriteSheet = (AssetLoader.LoadCustom(sheetPath + "/" + realPath + "_" + i + ".png", typeof(Texture2D), memoryOnly: false, transparent: true) as Texture2D);
+            info.spriteSheet = (AssetLoader.LoadCustom(sheetPath + "/" + realPath + "_" + i + ".png", typeof(Texture2D), false, true) as Texture2D);
 
             if (info.spriteSheet != null)
             {
@@ -75,7 +75,7 @@ public class SpriteSheetPlayer : CnBehaviour
             info.columns = columns;
             info.totalFrames = totalFrames;
 
-            info.spriteSheet = (AssetLoader.LoadCustom(sheetPath + "/" + realPath + "_" + i + ".png", typeof(Texture2D), memoryOnly: false, transparent: true) as Texture2D);
+            info.spriteSheet = (AssetLoader.LoadCustom(sheetPath + "/" + realPath + "_" + i + ".png", typeof(Texture2D), false, true) as Texture2D);
             // Sheets that fail to load are still added; Render skips them, but the sizing below
             // reads the first one's width.
             sheets.Add(info);

@@ -219,7 +219,7 @@ public class cnBuddySystemManager : MonoBehaviour
         bBuddyWarpToGroup = false;
 
         Logger.Log("CL2FE_GROUP_LEAVE");
-        CnEvent.SendEvent(new CnEvent(13, (int)NInstanceGroupManager.FuncType.SendGroupLeaveEvent));
+        CnEvent.SendEvent(new CnEvent(13, (int)cnGroupManager.FuncType.OnBuddyWarpGroupLeave));
         sP_CL2FE_REQ_PC_GROUP_LEAVE rData = new sP_CL2FE_REQ_PC_GROUP_LEAVE();
         CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_GROUP_LEAVE)), (int)PACKET_ID.PC_GROUP_LEAVE, rData);
     }
@@ -309,7 +309,7 @@ public class cnBuddySystemManager : MonoBehaviour
                 rData.szLastName = rData.iPCUID.ToString();
             }
 
-            priteLioNanocom.SendMessageBox(gameObject, 0, iErrorCodeIndex, (int)priteLioNanocom.EventType.SHOW_ONLY, null, "", "", new string[] { rData.szFirstName + " " + rData.szLastName });
+            priteLioNanocom.SendMessageBox(gameObject, 0, iErrorCodeIndex, (int)cnNanoMessage.NanoComType.eBtn_OK, null, "", "", new string[] { rData.szFirstName + " " + rData.szLastName });
         }
     }
 
@@ -329,7 +329,7 @@ public class cnBuddySystemManager : MonoBehaviour
 
         if (iErrorCodeIndex > 0)
         {
-            priteLioNanocom.SendMessageBox(gameObject, 0, iErrorCodeIndex, (int)priteLioNanocom.EventType.SHOW_ONLY, null, "", "", new string[] { rData.szFirstName + " " + rData.szLastName });
+            priteLioNanocom.SendMessageBox(gameObject, 0, iErrorCodeIndex, (int)cnNanoMessage.NanoComType.eBtn_OK, null, "", "", new string[] { rData.szFirstName + " " + rData.szLastName });
         }
     }
 
@@ -455,7 +455,7 @@ public class cnBuddySystemManager : MonoBehaviour
                     {
                         str = "Player " + oldData.iPCUID;
                     }
-                    PriteLioChat.AddEventString((int)cnChatManager.Kind.SYSTEM, str + " is now " + (stData.iPCState > 0 ? "online" : "offline") + ".");
+                    PriteLioChat.AddEventString((int)PriteLioChat.eChatType.SystemMessage, str + " is now " + (stData.iPCState > 0 ? "online" : "offline") + ".");
                 }
             }
         }
@@ -489,9 +489,9 @@ public class cnBuddySystemManager : MonoBehaviour
 
         if(iErrorCode > 0) 
         {
-            if(m_sBuddyList[pGUIChat.iSendIndex].iNameCheckFlag != 1) priteLioNanocom.SendMessageBox(gameObject, 0, iErrorCode, (int)priteLioNanocom.EventType.SHOW_ONLY, null, "", "", new string[] { TextManager.GetStr("Player") +" "+ m_sBuddyList[pGUIChat.iSendIndex].iPCUID.ToString() });
+            if(m_sBuddyList[pGUIChat.iSendIndex].iNameCheckFlag != 1) priteLioNanocom.SendMessageBox(gameObject, 0, iErrorCode, (int)cnNanoMessage.NanoComType.eBtn_OK, null, "", "", new string[] { TextManager.GetStr("Player") +" "+ m_sBuddyList[pGUIChat.iSendIndex].iPCUID.ToString() });
             else
-                priteLioNanocom.SendMessageBox(gameObject, 0, iErrorCode, (int)priteLioNanocom.EventType.SHOW_ONLY, null, "", "", new string[] { m_sBuddyList[pGUIChat.iSendIndex].szFirstName + " " + m_sBuddyList[pGUIChat.iSendIndex].szLastName });
+                priteLioNanocom.SendMessageBox(gameObject, 0, iErrorCode, (int)cnNanoMessage.NanoComType.eBtn_OK, null, "", "", new string[] { m_sBuddyList[pGUIChat.iSendIndex].szFirstName + " " + m_sBuddyList[pGUIChat.iSendIndex].szLastName });
         }
         
         pGUIChat.ReceiveBuddyChatFail(rData);
@@ -662,7 +662,7 @@ public class cnBuddySystemManager : MonoBehaviour
 
                 Logger.Log("eBtn_BuddyDecline : " + rData.iBuddyID + " " + rData.iBuddyPCUID + " " + targetNameStr + "  , " + status.iUniqueID);
 
-                priteLioNanocom.SendMessageBox(gameObject, 0, idx, (int)priteLioNanocom.EventType.SHOW_ONLY, null, "", "", new string[] { targetNameStr });
+                priteLioNanocom.SendMessageBox(gameObject, 0, idx, (int)cnNanoMessage.NanoComType.eBtn_OK, null, "", "", new string[] { targetNameStr });
                 SoundUtil.Playsound("Action_Failure01");
         }
     }
@@ -763,7 +763,7 @@ public class cnBuddySystemManager : MonoBehaviour
 
             UnityEngine.Debug.Log("func_FE2CL_REQUEST_MAKE_BUDDY_FAIL ---- iErrorCode : " + rData.iErrorCode);
 
-            priteLioNanocom.SendMessageBox(gameObject, 0, iErr, (int)priteLioNanocom.EventType.SHOW_ONLY, null, "", "", new string[] { requestPlayerStatus.szFirstName });
+            priteLioNanocom.SendMessageBox(gameObject, 0, iErr, (int)cnNanoMessage.NanoComType.eBtn_OK, null, "", "", new string[] { requestPlayerStatus.szFirstName });
             SoundUtil.Playsound("Action_Failure01");
         }
     }
@@ -795,7 +795,7 @@ public class cnBuddySystemManager : MonoBehaviour
         m_sBuddyList[rData.iBuddySlot].iPCUID = rData.iBlock_PCUID;
         m_sBuddyList[rData.iBuddySlot].iID = rData.iBlock_ID;
         m_sBuddyList[rData.iBuddySlot].bBlocked = 1;
-        m_sBuddyList[rData.iBuddySlot].iNameCheckFlag = player.iNameCheck;
+        m_sBuddyList[rData.iBuddySlot].iNameCheckFlag = (sbyte)player.iNameCheck;
     }
 
     public void func_FE2CL_PC_BUDDY_WARP_FAIL(CnEvent myEvent)

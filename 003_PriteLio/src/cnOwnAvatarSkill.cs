@@ -350,7 +350,7 @@ public class cnOwnAvatarSkill : MonoBehaviour
         sP_CL2FE_REQ_PC_SKILL_USE p;
         p = new sP_CL2FE_REQ_PC_SKILL_USE();
         p.iSkillSlotNum = 0;
-        p.iSkillID = SkillEle.m_iSkillNumber;
+        p.iSkillID = (short)SkillEle.m_iSkillNumber;
         p.iMoveFlag = SkillEle.m_iMoveType;
         p.iMainTargetType = SkillEle.m_iTargetType;
 
@@ -422,7 +422,7 @@ public class cnOwnAvatarSkill : MonoBehaviour
             sP_CL2FE_REQ_PC_SKILL_USE p;
             p = new sP_CL2FE_REQ_PC_SKILL_USE();
             p.iSkillSlotNum = 0;
-            p.iSkillID = SkillEle.m_iSkillNumber;
+            p.iSkillID = (short)SkillEle.m_iSkillNumber;
             p.iMoveFlag = SkillEle.m_iMoveType;
             p.iMainTargetType = SkillEle.m_iTargetType;
 

@@ -331,6 +331,32 @@ public enum P : uint
 }
 
 /// <summary>
+/// IDs as the guide (mentor) screen uses them.
+/// </summary>
+public enum PACKET_TYPE : uint
+{
+	CS_PC_CHANGE_MENTOR = 0x1300014B,
+	SC_MENTOR_SERVER_MALFUNCTION = 0x310001EF,
+	SC_PC_CHANGE_MENTOR_SUCC = 0x31000093,
+}
+
+/// <summary>
+/// IDs as the chat's buddy request by name uses them.
+/// </summary>
+public enum eCL2FE : uint
+{
+	REQ_PC_FIND_NAME_MAKE_BUDDY = 0x1300014C,
+}
+
+/// <summary>
+/// IDs as the avatar's dance loop uses them.
+/// </summary>
+public enum eFECL : uint
+{
+	REQ_PC_AVATAR_EMOTES_CHAT = 0x13000050,
+}
+
+/// <summary>
 /// IDs as the inventory and the NPC icons use them: the flat names are int constants (passed
 /// straight to CnEvent.SendPacket), the nested enums split them by direction.
 /// </summary>

@@ -959,6 +959,11 @@ public class AssetLoader : MonoBehaviour
         return AssetLoader.Load(path, type, isCustomCache, true, overwriteAssetExt);
     }
 
+    static public UnityEngine.Object LoadCustom(string path)
+    {
+        return LoadCustom(path, typeof(Texture2D));
+    }
+
     static public UnityEngine.Object Load(string path, System.Type type, bool isCustomCache = true, bool isCustomAsset = false, bool overwriteAssetExt = true)
     {
 		if (!Application.isPlaying)

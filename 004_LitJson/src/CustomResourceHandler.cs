@@ -62,7 +62,7 @@ public class CustomResourceHandler : MonoBehaviour
     /// <summary>
     /// Only custom-cache loads are stored; null or empty keys and null assets are dropped.
     /// </summary>
-    public static void CacheAsset(string key, Object asset, bool isCustomCache)
+    public static void CacheAsset(string key, Object asset, bool isCustomCache = true)
     {
         if(!isCustomCache) return;
         if(string.IsNullOrEmpty(key) || asset == null)

@@ -182,8 +182,8 @@ namespace PriteLio.AttendanceEventGui
             CnEvent cnevent = new CnEvent(11, 13);
             CnEvent.SendEvent(cnevent);
 
-            // The window hides only when the UI manager reports success for the close event.
-            if ((int)cnevent[0] == (int)CnMsgUIManager.EXE_RESULT.SUCC)
+            // The window hides only when the close event found no popup to close (0), as in the other windows.
+            if ((int)cnevent[0] == 0)
             {
               GuiHelper.ShowGUI(this, false);
             }
