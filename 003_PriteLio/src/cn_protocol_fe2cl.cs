@@ -1015,8 +1015,8 @@ public struct sP_FE2CL_REP_PC_PLAYER_INSPECT
 	public int iGuide;
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 12)]
 	public sItemBase[] aEquip;
-	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
-	public int[] aNanoSlots;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 3, ArraySubType = UnmanagedType.I2)]
+	public short[] aNanoSlots;
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 42)]
 	public sNano[] aNanoBank;
 	[MarshalAs(UnmanagedType.I4)]
