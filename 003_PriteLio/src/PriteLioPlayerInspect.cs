@@ -51,8 +51,8 @@ public class PriteLioPlayerInspect : CnBehaviour
         while (backgroundTexture == null)
         {
             //Check for resource
-            backgroundTexture = (Texture2D)AssetLoader.Load(CustomResourceHandler.GetResourcePath("FFRGui/PlayerInspectFrame/PlayerInspectFrame_Background.png"), typeof(Texture2D), useCache: true);
-            backFillImage = (Texture)AssetLoader.Load(CustomResourceHandler.GetResourcePath("FFRGui/Common/panelback_3.png"), typeof(Texture), useCache: true);
+            backgroundTexture = (Texture2D)AssetLoader.Load(CustomResourceHandler.GetResourcePath("FFRGui/PlayerInspectFrame/PlayerInspectFrame_Background.png"), typeof(Texture2D), isCustomCache: true);
+            backFillImage = (Texture)AssetLoader.Load(CustomResourceHandler.GetResourcePath("FFRGui/Common/panelback_3.png"), typeof(Texture), isCustomCache: true);
             // Retries once per second until the frame texture has loaded. Both textures are
             // fetched again on every try.
             yield return new WaitForSeconds(1);
@@ -181,7 +181,7 @@ public class PriteLioPlayerInspect : CnBehaviour
         Panel_Equipment.iDefense = playerInspectStruct.iDefense;
 
         // The level lookup is capped at 36, so any level above 36 uses row 36.
-        AvatarGrowElement aElement = (AvatarGrowElement)TableContainer.GetTableData((int)TABLEDATA_TYPE.AVATARGROW_TABLE, (int)AVATAR_TYPE.MALE, Panel_Equipment.PlayerLevel > 36 ? 36 : Panel_Equipment.PlayerLevel);
+        AvatarGrowElement aElement = (AvatarGrowElement)TableContainer.GetTableData((int)TableContainer.TableObject.AvatarTable, (int)AvatarTableScript.Type.AvatarGrow, Panel_Equipment.PlayerLevel > 36 ? 36 : Panel_Equipment.PlayerLevel);
         Panel_Equipment.NextLevelFM = aElement.m_iReqBlob_NanoCreate;
 
         // Components are set up before the equipped items and the model are built from the fields
@@ -208,7 +208,7 @@ public class PriteLioPlayerInspect : CnBehaviour
         // component is inactive.
         Cached.cnNanoWheel.StartCoroutine(LoadEssentials());
 
-        mInventoryManager = GlobalManager.GetManager((int)MANAGERTYPE.Inventory);
+        mInventoryManager = GlobalManager.GetManager((int)GlobalManager.STATE.INVENTORYMANAGER);
         mInventoryManagerScript = (InventoryManagerScript)mInventoryManager.GetComponent(typeof(InventoryManagerScript));
 
         BuildTabs();
@@ -239,8 +239,8 @@ public class PriteLioPlayerInspect : CnBehaviour
         // The close button is placed relative to the frame's size, 82 px in from its right edge.
         if (GUI.Button(
             new Rect(
-                GlobalUIScaler.GetRelativeX(backgroundTexture.width - 82, windowOffset: 0),
-                GlobalUIScaler.GetRelativeY(backgroundTexture.height - 66, windowOffset: 0),
+                GlobalUIScaler.GetRelativeX(backgroundTexture.width - 82, additionalPos: 0),
+                GlobalUIScaler.GetRelativeY(backgroundTexture.height - 66, additionalPos: 0),
                 32,
                 32
                 ),
@@ -264,7 +264,7 @@ public class PriteLioPlayerInspect : CnBehaviour
                 // OnGUI can run several times per frame.
                 if ((now - lastExitTime).TotalSeconds >= 0.025f)
                 {
-                    var exitEvnt = new CnEvent((int)GUITYPE.PLAYERINSPECT, (int)EVENTTYPEMX.ESCEVENT);
+                    var exitEvnt = new CnEvent((int)GlobalManager.STATE.INVENTORYMANAGER, (int)InventoryManagerScript.FuncType.PopupExit);
                     CnEvent.SendEvent(exitEvnt);
                     // Listeners can set slot 0 to a nonzero value to keep the window open; zero
                     // means it closes.

@@ -357,6 +357,17 @@ public enum eFECL : uint
 }
 
 /// <summary>
+/// IDs as the ranking window uses them. Requests and replies run in step here: the attendance
+/// request 0x130000A6 is answered by 0x31000132, so the ranking replies 0x31000138 and 0x31000139
+/// answer 0x130000AC and 0x130000AD.
+/// </summary>
+public enum EventTypes : uint
+{
+	REQ_RANKING_PAGE_EVENT = 0x130000AC,
+	REQ_RANKING_PLAYER_EVENT = 0x130000AD,
+}
+
+/// <summary>
 /// IDs as the inventory and the NPC icons use them: the flat names are int constants (passed
 /// straight to CnEvent.SendPacket), the nested enums split them by direction.
 /// </summary>

@@ -1016,7 +1016,7 @@ public struct sP_FE2CL_REP_PC_PLAYER_INSPECT
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 12)]
 	public sItemBase[] aEquip;
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
-	public int[] aNanoSlots;
+	public short[] aNanoSlots;
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 42)]
 	public sNano[] aNanoBank;
 	[MarshalAs(UnmanagedType.I4)]

@@ -40,7 +40,7 @@ namespace PriteLio.PlayerInspect
                     // or -1), the icon variant, the outline and Unlocked.
                     Models.PlayerInventoryItem item = new Models.PlayerInventoryItem
                     {
-                        iSlotType = (int)NetPlayerCommonStructures.PlayerInventoryData.ItemSlotType.eSlotType_Nano,
+                        iSlotType = 5,
                         SlotID = i,
                         Name = "",
                         IconID = 0,

@@ -26,7 +26,7 @@ namespace PriteLio.RankingGui {
         /// elements that Render draws.
         /// </summary>
         public void SetupHandler () {
-            ContentHandler = CnComponentManager.AddCnComponent<ContentHandler> (GameObject, FFR.Gui.Enums.GUIType.None);
+            ContentHandler = CnComponentManager.AddCnComponent<ContentHandler> (GameObject, Enums.GUIType.None);
             ContentHandler.RankingGui = RankingGui;
             ContentHandler.Content = this;
 

@@ -137,11 +137,11 @@ namespace PriteLio.RankingGui
                     // Enforces a minimum gap of 0.025 seconds between exit requests.
                     if ((timeNow - lastExitTime).TotalSeconds >= 0.025f)
                     {
-                        CnEvent clsEvent = new CnEvent((int)EventHandeler.kEventWindow, (int)WindowEventHandler.kWindowRequestEvent_ShowExitMenu); //通知主程式要顯示結束視窗
+                        CnEvent clsEvent = new CnEvent(11, 13);
                         CnEvent.SendEvent(clsEvent);
-                        // The screen closes only if the handler of the event reports that the exit
-                        // menu was shown.
-                        if ((int)clsEvent[0] == (int)WindowEventHandler.kResult_ShowExitMenu_Success)
+                        // The screen closes only when the close event found no popup to close (0),
+                        // as in the other windows.
+                        if ((int)clsEvent[0] == 0)
                         {
                             GuiHelper.ShowGUI(this, false);
                         }

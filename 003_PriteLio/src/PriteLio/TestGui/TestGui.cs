@@ -108,7 +108,7 @@ namespace PriteLio.TestGui
                     return;
                 if ((newTime - lastExitTime).TotalSeconds >= 0.025000000372529030)
                 {
-                    CnEvent windowEvent = new CnEvent((int)Networking.ReadStatusObjectType.eSTATUS_OBJECT_INVENTORY_GUI, (int)Enums.ObjectInputType.eOBJECT_INPUT_STATUS_ESCAPE_);
+                    CnEvent windowEvent = new CnEvent(11, 13);
                     CnEvent.SendEvent(windowEvent);
                     // An event listener can set slot 0 to a non-zero value to keep the window
                     // open. lastExitTime is still updated in that case.
