@@ -410,9 +410,9 @@ public class PriteLioMonster_info : MonoBehaviour
 				
 				name_String = pCstatus.szFirstName + " " + pCstatus.szLastName;		
 				displaytype = AvatarType.eOTHERUSER;
-				// The free-chat marker is shown only when the target is not in the blind state.
+				// The free-chat marker is shown only when the target is not muted (special state 64).
 				bFreeChat = !pStatus.CheckSpecialState(
-					(uint)TsPlatform.FileLoader.eCharacterStatus.EFFECT_STATE_BLIND);
+					CompressedState.SUE);
 				
 				NanoContainer Cline = obj.GetComponent(typeof(NanoContainer)) as NanoContainer;
 				
