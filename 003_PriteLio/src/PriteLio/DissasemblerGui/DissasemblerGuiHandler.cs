@@ -725,7 +725,7 @@ namespace PriteLio.DissasemblerGui
     }
 
     //------------------------------------------------------------
-    // The item's own name from the string table; a card puts its comment
+    // The item's own name from the string table; a crate (chest) puts its comment
     // before the name.
     //------------------------------------------------------------
     public static string GetItemName(sItemBase item)
@@ -736,7 +736,7 @@ namespace PriteLio.DissasemblerGui
         // When there is no string entry, an empty name is returned instead of throwing.
         if (element == null)
           return "";
-        if (item.iType == (int)Enums.ItemType.CARD && !string.IsNullOrEmpty(element.m_strComment))
+        if (item.iType == (int)InventoryManagerScript.sItemType.eItemType_Chest && !string.IsNullOrEmpty(element.m_strComment))
           return element.m_strComment + " " + element.m_strName;
         return element.m_strName;
       }
