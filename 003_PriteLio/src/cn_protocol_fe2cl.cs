@@ -1015,16 +1015,8 @@ public struct sP_FE2CL_REP_PC_PLAYER_INSPECT
 	public int iGuide;
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 12)]
 	public sItemBase[] aEquip;
-<<<<<<< HEAD
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 3, ArraySubType = UnmanagedType.I2)]
 	public short[] aNanoSlots;
-||||||| 47c2bdb
-	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
-	public int[] aNanoSlots;
-=======
-	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
-	public short[] aNanoSlots;
->>>>>>> fixb
 	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 42)]
 	public sNano[] aNanoBank;
 	[MarshalAs(UnmanagedType.I4)]
