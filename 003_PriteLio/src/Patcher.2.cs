@@ -2,7 +2,6 @@ using UnityEngine;
 using System.IO;
 using System.Collections;
 using System.Diagnostics;
-using Debug = UnityEngine.Debug;
 
 public class Patcher : MonoBehaviour
 {
