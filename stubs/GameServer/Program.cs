@@ -1,6 +1,7 @@
 // Stand-in for the game's login and shard server: `dotnet run --project stubs/GameServer -- [port]`.
 // Listens on 127.0.0.1 only; the client finds it through Start/Data/WWW/loginInfo.txt.
 using System;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace GameServer
@@ -16,8 +17,10 @@ namespace GameServer
                 service.Start();
                 Console.WriteLine("game server listening on 127.0.0.1:" + service.Port);
                 var done = new ManualResetEvent(false);
-                Console.CancelKeyPress += (s, e) => { e.Cancel = true; done.Set(); };
-                done.WaitOne();
+                // Ctrl-C or a termination request stops it.
+                using (PosixSignalRegistration.Create(PosixSignal.SIGINT, c => { c.Cancel = true; done.Set(); }))
+                using (PosixSignalRegistration.Create(PosixSignal.SIGTERM, c => { c.Cancel = true; done.Set(); }))
+                    done.WaitOne();
             }
             return 0;
         }
