@@ -70,8 +70,20 @@ public static class ClientScene
         { "FirstUse", new[] { "priteLioFirstUse" } },
     };
 
+    // Prefab fields of the managers and modes that hold further prefabs, and the components of each.
+    public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
+    {
+        { "UserContainer.userSlot", new[] { "UserSlot" } },
+        { "cnMainGame.HUD", new[] { "PriteLioMonster_info", "cnNanoWheel", "PriteLioChat", "PriteLioCharacter_info", "priteLioNanocom" } },
+        { "cnTrans.pCameraPrefab", new[] { "Camera" } },
+    };
+
+    // The project's user layers (its tag manager settings), from layer 8 on.
+    public static readonly string[] Layers = { "TinyStuff", "SmallStuff", "BigStuff", "Terrain", "EpElement", "OwnUser", "User", "Npc", "Nano", "OwnAvatar" };
+
     public static GameObject Build()
     {
+        for (int i = 0; i < Layers.Length; i++) LayerMask.ProjectLayers[8 + i] = Layers[i];
         GameObject templates = new GameObject("Templates");
         templates.SetActive(false);
         UnityEngine.Object.DontDestroyOnLoad(templates);
@@ -120,10 +132,74 @@ public static class ClientScene
                 Console.WriteLine("Start: " + entry.Key + " left empty: " + entry.Value[missing] + " is not in the build yet.");
                 continue;
             }
-            GameObject template = new GameObject(entry.Key);
-            template.transform.parent = holder;
-            foreach (Type t in types) template.AddComponent(t);
-            field.SetValue(owner, template);
+            field.SetValue(owner, Template(entry.Key, types, holder));
         }
+    }
+
+    // A template child of the holder carrying the components, each with the assets its prefab holds.
+    private static GameObject Template(string name, Type[] types, Transform holder)
+    {
+        GameObject template = new GameObject(name);
+        template.transform.parent = holder;
+        foreach (Type t in types) Assets(template.AddComponent(t), holder);
+        return template;
+    }
+
+    // What a prefab's inspector holds beyond its components: the values its serialized fields load with (see
+    // Serialized), each skin a skin (its styles blank, made as they are
+    // looked up), each texture a blank one, each prefab field of Prefabs its template, the asset loader's caching
+    // manifest an empty list for every group.
+    private static void Assets(Component c, Transform holder)
+    {
+        Serialized(c, 0);
+        foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+        {
+            if (!IsSerialized(f) || f.GetValue(c) != null) continue;
+            string[] parts;
+            if (f.FieldType == typeof(GUISkin)) f.SetValue(c, new GUISkin { name = f.Name });
+            else if (f.FieldType == typeof(Texture) || f.FieldType == typeof(Texture2D)) f.SetValue(c, new Texture2D(1, 1) { name = f.Name });
+            else if (f.FieldType == typeof(GameObject) && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out parts))
+                f.SetValue(c, Template(f.Name, Array.ConvertAll(parts, Engine.FindType), holder));
+            else if (f.FieldType.Name == "CachingManifest")
+            {
+                ScriptableObject manifest = ScriptableObject.CreateInstance(f.FieldType);
+                foreach (FieldInfo g in f.FieldType.GetFields())
+                    if (g.FieldType.IsArray && g.GetValue(manifest) == null) g.SetValue(manifest, Array.CreateInstance(g.FieldType.GetElementType(), 0));
+                f.SetValue(c, manifest);
+            }
+        }
+    }
+
+    private static bool IsSerialized(FieldInfo f)
+    {
+        return !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
+    }
+
+    // A prefab's serialized fields are never null when it loads: a string is empty, a list or array of
+    // serializable values empty, a serializable class (the engine's GUIStyle, RectOffset, ... among them) a new
+    // one with its own fields so filled, to the engine's depth of 7.
+    private static void Serialized(object owner, int depth)
+    {
+        for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!IsSerialized(f) || f.GetValue(owner) != null) continue;
+                Type ft = f.FieldType;
+                if (ft == typeof(string)) f.SetValue(owner, "");
+                else if (ft.IsArray && ft.GetArrayRank() == 1 && Serializable(ft.GetElementType())) f.SetValue(owner, Array.CreateInstance(ft.GetElementType(), 0));
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Serializable(ft.GetGenericArguments()[0])) f.SetValue(owner, Activator.CreateInstance(ft));
+                else if (ft.IsClass && Serializable(ft) && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && depth < 7 && ft.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    object value = Activator.CreateInstance(ft);
+                    f.SetValue(owner, value);
+                    Serialized(value, depth + 1);
+                }
+            }
+    }
+
+    private static bool Serializable(Type t)
+    {
+        return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(UnityEngine.Object).IsAssignableFrom(t)
+            || (!t.IsAbstract && !t.IsInterface && !t.IsGenericType && (t.Namespace == "UnityEngine" || t.IsDefined(typeof(SerializableAttribute), false)));
     }
 }

@@ -7,8 +7,10 @@ namespace UnityEngine
         public int value { get { return mask; } set { mask = value; } }
         public static implicit operator int(LayerMask mask) { return mask.mask; }
         public static implicit operator LayerMask(int intVal) { LayerMask m; m.mask = intVal; return m; }
-        public static int NameToLayer(string layerName) { return layerName == "Default" ? 0 : -1; }
-        public static string LayerToName(int layer) { return layer == 0 ? "Default" : ""; }
-        private static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
+        /// <summary>The layer names: the engine's first eight, then the project's (its tag manager settings, which the start fills).</summary>
+        public static readonly string[] ProjectLayers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
+            "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "" };
+        public static int NameToLayer(string layerName) { return string.IsNullOrEmpty(layerName) ? -1 : System.Array.IndexOf(ProjectLayers, layerName); }
+        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? ProjectLayers[layer] : ""; }
     }
 }
