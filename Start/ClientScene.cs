@@ -76,7 +76,12 @@ public static class ClientScene
         { "UserContainer.userSlot", new[] { "UserSlot" } },
         { "cnMainGame.HUD", new[] { "PriteLioMonster_info", "cnNanoWheel", "PriteLioChat", "PriteLioCharacter_info", "priteLioNanocom" } },
         { "cnTrans.pCameraPrefab", new[] { "Camera" } },
+        { "PriteLioMonster_info.UserCamera", new[] { "Camera" } },
+        { "PriteLioCharacter_info.PlayerCamera", new[] { "Camera" } },
     };
+
+    // Prefabs whose behaviours are saved switched off (the HUD's are switched on with the main game's mode).
+    public static readonly HashSet<string> SavedDisabled = new HashSet<string> { "cnMainGame.HUD" };
 
     // The project's user layers (its tag manager settings), from layer 8 on.
     public static readonly string[] Layers = { "TinyStuff", "SmallStuff", "BigStuff", "Terrain", "EpElement", "OwnUser", "User", "Npc", "Nano", "OwnAvatar" };
@@ -91,7 +96,7 @@ public static class ClientScene
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
         camera.AddComponent(typeof(Camera));
-        foreach (string name in new[] { "cnPlayerCamera", "AudioListener" })
+        foreach (string name in new[] { "cnPlayerCamera", "AudioListener", "SoundUtil" })
         {
             Type t = Engine.FindType(name);
             if (t != null) camera.AddComponent(t);
@@ -159,7 +164,12 @@ public static class ClientScene
             if (f.FieldType == typeof(GUISkin)) f.SetValue(c, new GUISkin { name = f.Name });
             else if (f.FieldType == typeof(Texture) || f.FieldType == typeof(Texture2D)) f.SetValue(c, new Texture2D(1, 1) { name = f.Name });
             else if (f.FieldType == typeof(GameObject) && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out parts))
-                f.SetValue(c, Template(f.Name, Array.ConvertAll(parts, Engine.FindType), holder));
+            {
+                GameObject prefab = Template(f.Name, Array.ConvertAll(parts, Engine.FindType), holder);
+                if (SavedDisabled.Contains(c.GetType().Name + "." + f.Name))
+                    foreach (Behaviour b in prefab.GetComponents(typeof(Behaviour))) b.enabled = false;
+                f.SetValue(c, prefab);
+            }
             else if (f.FieldType.Name == "CachingManifest")
             {
                 ScriptableObject manifest = ScriptableObject.CreateInstance(f.FieldType);
