@@ -1982,9 +1982,9 @@ public partial class InventoryManagerScript : MonoBehaviour
 	private void OnGUI()
 	{
 		Cached.GlobalUIScaler.ApplyUIScale();
-		// Styles are read once from the skin after the font loads. An empty name means they have
-		// not been set up yet.
-		if (FFInvBack.name == "" && localized.bIsFontLoad)
+		// Styles are read once from the skin after the font loads and the slot styles are cached. An
+		// empty name means they have not been set up yet.
+		if (FFInvBack.name == "" && localized.bIsFontLoad && Cached.BundlesReady)
 		{
 			FFInvBack = FFGuiSkin.GetStyle("invslotback");
 			FFBankBack = FFGuiSkin.GetStyle("bankslotback");
