@@ -324,9 +324,6 @@ public partial class GlobalManager : MonoBehaviour
 				CnComponentManager.AddCnComponent<DiscordStatusUpdater>(gameObject, Enums.GUIType.None);
 			GCWatcher = CnComponentManager.AddCnComponent<GCWatcher>(
 				gameObject, Enums.GUIType.None);
-			// Depends on slot 11 of GameManagers. Awake fills that slot only after this returns,
-			// so the coroutine's first pass can run before the inventory manager is registered.
-			StartCoroutine(TryLoadCachedElements());
 		} 
 		catch (Exception e)
 		{
@@ -477,6 +474,8 @@ public partial class GlobalManager : MonoBehaviour
             as InventoryManagerScript);
 		arrayCallFunc[11] = inventoryManagerScript.ReceiveEvent;
 		GameManagers[11] = gameObject;
+		// Started once slot 11 holds the inventory manager, which its first pass reads.
+		StartCoroutine(TryLoadCachedElements());
 		
 		gameObject = GameObject.Find(cnMissionManager.OwnName);
 		// Unlike the other managers, this one is instantiated only when its prefab is assigned. If

@@ -11,6 +11,7 @@ namespace UnityEngine
     {
         private static readonly string[] s_Images = { ".png", ".jpg", ".jpeg", ".tga", ".dds", ".bmp", ".tif", ".psd" };
         private static readonly string[] s_ArtNames = { "Material", "AudioClip", "Mesh", "Font", "Shader", "AnimationClip", "Sprite", "Cubemap", "MovieTexture", "PhysicMaterial", "GUISkin" };
+        private static readonly string[] s_Models = { ".fbx", ".kfm", ".nif", ".obj", ".dae", ".blend", ".max", ".3ds" };
         private static GameObject s_PrefabHolder;
 
         internal static bool IsImage(string name) { return Array.IndexOf(s_Images, Path.GetExtension(name).ToLowerInvariant()) >= 0; }
@@ -87,6 +88,8 @@ namespace UnityEngine
                 }
                 GameObject go = new GameObject(bare);
                 go.transform.parent = s_PrefabHolder.transform;
+                // A model file imports with an Animation, as the engine's legacy importer gives every model.
+                if (Array.IndexOf(s_Models, Path.GetExtension(name).ToLowerInvariant()) >= 0) go.AddComponent(typeof(Animation));
                 return go;
             }
             if (type.IsAssignableFrom(typeof(Texture2D))) { Texture2D t = new Texture2D(2, 2); t.name = bare; return t; }

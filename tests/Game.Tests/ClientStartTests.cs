@@ -1,0 +1,32 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The client's scene as the start builds it, run through the engine stand-in's frame loop.
+public class ClientStartTests : IDisposable
+{
+    public ClientStartTests() { Engine.Reset(); }
+    public void Dispose() { Engine.Reset(); }
+
+    [Fact]
+    public void ClientSceneRunsFromStartUpToTheLoginForm()
+    {
+        StringWriter log = new StringWriter(), shown = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+            ClientScene.Build();
+            Program.Run(new StringReader("frames 300\nshow\n"), shown);
+        }
+        finally { Console.SetOut(console); }
+
+        string[] texts = shown.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+        Assert.Contains("username", texts);
+        Assert.Contains("password", texts);
+        Assert.Contains("login", texts);
+        Assert.DoesNotContain("Could not load all assets.", texts);
+        Assert.DoesNotContain("Exception:", log.ToString());
+    }
+}
