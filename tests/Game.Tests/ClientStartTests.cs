@@ -28,5 +28,7 @@ public class ClientStartTests : IDisposable
         Assert.Contains("login", texts);
         Assert.DoesNotContain("Could not load all assets.", texts);
         Assert.DoesNotContain("Exception:", log.ToString());
+        // Loaded at start-up from the FFR bundles that AssetLoader downloaded from the data folder.
+        Assert.True(MusicController.mc.musicDataStorage.musicDatas.Length > 0);
     }
 }
