@@ -39,33 +39,33 @@ public static class ClientScene
     {
         { "LoginMode", new[] { "CnLoginMode", "PriteLioLogin" } },
         { "CharacterSelection", new[] { "CnCharSelectionMode", "PriteLioCharSelection" } },
-        { "CharacterCreation", new[] { "CnCharCreationMode" } },
+        { "CharacterCreation", new[] { "CnCharCreationMode", "PriteLioCharCreation" } },
         { "NameCreation", new[] { "CnCharNameCreationMode" } },
         { "MainGame", new[] { "cnMainGame", "cntutorialscript", "cnDisplayMapName" } },
-        { "UserEquip", new[] { "CnEquip" } },
+        { "UserEquip", new[] { "CnEquip", "Panel_Equip", "Panel_PCStuffScript", "Panel_UserClothes" } },
         { "Mission", new[] { "cnMissionJournal" } },
-        { "Vendor", new[] { "cnVendor" } },
-        { "Pc2Pc", new[] { "cnTrade" } },
+        { "Vendor", new[] { "cnVendor", "Panel_Equip", "Panel_PCStuffScript", "Panel_Vendor" } },
+        { "Pc2Pc", new[] { "cnTrade", "MenuChatScript", "Panel_Equip", "Panel_PCStuffScript", "Panel_Trade" } },
         { "NpcIcon", new[] { "NpcIconMode" } },
-        { "Bank", new[] { "cnBank" } },
+        { "Bank", new[] { "cnBank", "Panel_BankScript", "Panel_Equip", "Panel_PCStuffScript" } },
         { "Option", new[] { "cnOptionMode" } },
-        { "Launcher", new[] { "cnLauncher" } },
+        { "Launcher", new[] { "cnLauncher", "PriteLioLauncher" } },
         { "Resurrect", new[] { "ResurrectMode" } },
         { "WorldMap", new[] { "WorldMapMode" } },
         { "RaceMode", new[] { "cnRaceMode" } },
         { "RaceRankMode", new[] { "cnRaceRankMode" } },
-        { "Email", new[] { "EmailMode" } },
+        { "Email", new[] { "EmailMode", "Panel_EmailList", "Panel_NewEmail", "Panel_PCStuffScript" } },
         { "Transportation", new[] { "cnTrans" } },
         { "Guide", new[] { "cnGuideMode" } },
         { "SelnorixScene", new[] { "cnSelnorixShipEventScene" } },
         { "NanoFreeTuning", new[] { "NanoFreeTuningMode" } },
         { "QuitMenu", new[] { "cnQuit" } },
         { "Upsell", new[] { "cnUpsell" } },
-        { "Combi", new[] { "cnCombiMode" } },
+        { "Combi", new[] { "cnCombiMode", "Panel_Equip", "Panel_PCStuffScript", "priteLioCombi" } },
         { "ServerSelection", new[] { "CnServerSelectionMode", "PriteLioServerSelection" } },
-        { "Cashmall", new[] { "cnCashmallMode" } },
-        { "UserStore", new[] { "cnStore" } },
-        { "Enchant", new[] { "cnEnchantMode" } },
+        { "Cashmall", new[] { "cnCashmallMode", "Panel_Cashmall", "Panel_Equip", "Panel_PCStuffScript" } },
+        { "UserStore", new[] { "cnStore", "Panel_Equip", "Panel_PCStuffScript", "Panel_UserStore" } },
+        { "Enchant", new[] { "cnEnchantMode", "Panel_Equip", "Panel_PCStuffScript", "priteLioEnchant" } },
         { "Rule", new[] { "cnRule" } },
         { "FirstUse", new[] { "priteLioFirstUse" } },
     };
@@ -78,6 +78,12 @@ public static class ClientScene
         { "cnTrans.pCameraPrefab", new[] { "Camera" } },
         { "PriteLioMonster_info.UserCamera", new[] { "Camera" } },
         { "PriteLioCharacter_info.PlayerCamera", new[] { "Camera" } },
+        { "Panel_Trade.userCamera", new[] { "Camera" } },
+        { "Panel_Trade.ownCamera", new[] { "Camera" } },
+        // Cameras inside a mode's prefab, looking at the NPC the mode deals with.
+        { "Panel_Vendor.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
+        { "cnEnchantMode.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
+        { "cnEnchantMode.cNPC2", new[] { "Camera", "cnCharRenderCamera" } },
     };
 
     // Prefabs whose behaviours are saved switched off (the HUD's are switched on with the main game's mode).
@@ -163,6 +169,11 @@ public static class ClientScene
             string[] parts;
             if (f.FieldType == typeof(GUISkin)) f.SetValue(c, new GUISkin { name = f.Name });
             else if (f.FieldType == typeof(Texture) || f.FieldType == typeof(Texture2D)) f.SetValue(c, new Texture2D(1, 1) { name = f.Name });
+            else if (typeof(Component).IsAssignableFrom(f.FieldType) && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out parts))
+            {
+                GameObject child = Template(f.Name, Array.ConvertAll(parts, Engine.FindType), c.transform);
+                f.SetValue(c, child.GetComponent(f.FieldType));
+            }
             else if (f.FieldType == typeof(GameObject) && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out parts))
             {
                 GameObject prefab = Template(f.Name, Array.ConvertAll(parts, Engine.FindType), holder);
