@@ -40,7 +40,7 @@ public static class ClientScene
         { "LoginMode", new[] { "CnLoginMode", "PriteLioLogin" } },
         { "CharacterSelection", new[] { "CnCharSelectionMode", "PriteLioCharSelection" } },
         { "CharacterCreation", new[] { "CnCharCreationMode", "PriteLioCharCreation" } },
-        { "NameCreation", new[] { "CnCharNameCreationMode" } },
+        { "NameCreation", new[] { "CnCharNameCreationMode", "PriteLioNameCreation", "PriteLioSubmitName" } },
         { "MainGame", new[] { "cnMainGame", "cntutorialscript", "cnDisplayMapName" } },
         { "UserEquip", new[] { "CnEquip", "Panel_Equip", "Panel_PCStuffScript", "Panel_UserClothes" } },
         { "Mission", new[] { "cnMissionJournal" } },
@@ -84,6 +84,9 @@ public static class ClientScene
         { "Panel_Vendor.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         { "cnEnchantMode.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         { "cnEnchantMode.cNPC2", new[] { "Camera", "cnCharRenderCamera" } },
+        // The character selection's camera on the chosen character.
+        { "PriteLioCharSelection.cam", new[] { "Camera", "cnSimpleCharRenderCamera" } },
+        { "cnSelnorixShipEventScene.OtherUserCameraPrefab", new[] { "Camera" } },
     };
 
     // Prefabs whose behaviours are saved switched off (the HUD's are switched on with the main game's mode).
@@ -158,7 +161,7 @@ public static class ClientScene
 
     // What a prefab's inspector holds beyond its components: the values its serialized fields load with (see
     // Serialized), each skin a skin (its styles blank, made as they are
-    // looked up), each texture a blank one, each prefab field of Prefabs its template, the asset loader's caching
+    // looked up), each texture and material a blank one, each prefab field of Prefabs its template, the asset loader's caching
     // manifest an empty list for every group.
     private static void Assets(Component c, Transform holder)
     {
@@ -169,6 +172,7 @@ public static class ClientScene
             string[] parts;
             if (f.FieldType == typeof(GUISkin)) f.SetValue(c, new GUISkin { name = f.Name });
             else if (f.FieldType == typeof(Texture) || f.FieldType == typeof(Texture2D)) f.SetValue(c, new Texture2D(1, 1) { name = f.Name });
+            else if (f.FieldType == typeof(Material)) f.SetValue(c, new Material((Shader)null) { name = f.Name });
             else if (typeof(Component).IsAssignableFrom(f.FieldType) && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out parts))
             {
                 GameObject child = Template(f.Name, Array.ConvertAll(parts, Engine.FindType), c.transform);

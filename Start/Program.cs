@@ -19,7 +19,12 @@ public static class Program
             if (camera == null) return 1;
             if (args[0] == "Wizard") WizardScene.Build(camera, args.Length > 1 ? args[1] : null);
         }
-        else ClientScene.Build();
+        else
+        {
+            ClientScene.Build();
+            // The client talks to a server on this machine: its frames take real time, as the game's do.
+            Engine.RealFrameTime = 0.001f;
+        }
         Run(Console.In, Console.Out);
         return 0;
     }

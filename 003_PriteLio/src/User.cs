@@ -56,11 +56,11 @@ public class csSocket : TcpClient
         Array.Copy(p.m_PacketData, 0, buffer, offset, p.m_iPacketSize);
         offset += (int)p.m_iPacketSize;
 
-        NetworkStream networkStream = GetStream();
 		if ( csSocketManager.bConnetOut == true )
 		{
 			return;
 		}
+        NetworkStream networkStream = GetStream();
 
         try{
         	if (networkStream != null && networkStream.CanWrite)
@@ -107,11 +107,11 @@ public class csSocket : TcpClient
         if (this.Active == false)
             return;
 
-        NetworkStream networkStream = GetStream();
 		if ( csSocketManager.bConnetOut == true )
 		{
 			return;
 		}
+        NetworkStream networkStream = GetStream();
 
         try
         {

@@ -479,6 +479,12 @@ public class cnSystemMessageManager : MonoBehaviour
 		Cached.GlobalUIScaler.ApplyUIScale(GlobalUIScaler.GUIAnchor.Center);
 		ms_SystemMessageManager.DrawAll();
 	}
+
+	// The boxes are drawn by the manager itself: nothing else calls OnOwnGUI.
+	void OnGUI()
+	{
+		OnOwnGUI();
+	}
 	
 	void DrawAll()
 	{

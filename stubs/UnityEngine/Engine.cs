@@ -26,6 +26,10 @@ namespace UnityEngine
         // Set by Application.Quit: the start stops running frames.
         public static bool QuitRequested;
 
+        // The real time (seconds) each frame takes at least, as a running game's frames do, so that a server on this
+        // machine answers within a few frames; 0 runs frames at once.
+        public static float RealFrameTime;
+
         internal sealed class InvokeEntry
         {
             public MonoBehaviour Target;
@@ -51,6 +55,7 @@ namespace UnityEngine
                 Time.timeSinceLevelLoad += Time.deltaTime;
                 Time.realtimeSinceStartup += Step;
             }
+            if (RealFrameTime > 0f) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(RealFrameTime));
             Time.frameCount++;
             Input.NewFrame();
             foreach (MonoBehaviour b in Live.ToArray()) if (Runs(b)) EnsureStarted(b);
@@ -106,6 +111,7 @@ namespace UnityEngine
             Objects.Clear(); Live.Clear(); Coroutines.Clear(); Invokes.Clear(); s_PendingDestroy.Clear(); s_Kept.Clear();
             s_PendingLevel = null;
             QuitRequested = false;
+            RealFrameTime = 0f;
             Time.time = 0f; Time.frameCount = 0; Time.fixedTime = 0f; Time.timeSinceLevelLoad = 0f; Time.realtimeSinceStartup = 0f;
             Time.deltaTime = Step; Time.timeScale = 1f;
             Input.Reset();

@@ -54,12 +54,45 @@ namespace UnityEngine
             if (Event.current.type == EventType.Repaint) Host.Drew(text);
         }
 
-        internal static bool Clicked(GUIContent content)
+        internal static bool Clicked(GUIContent content) { return Clicked(content, null); }
+
+        // A control at a position also answers a click on a text that a label drew over it last frame, as a click at
+        // that text's place would reach the control under it.
+        internal static bool Clicked(GUIContent content, Rect? position)
         {
             TakeControlName();
-            if (!enabled || !Host.TakeClick(content.Labels())) return false;
+            if (!enabled || !(Host.TakeClick(content.Labels()) || position.HasValue && TakeClickAt(position.Value))) return false;
             changed = true;
             return true;
+        }
+
+        // The screen rects of the texts that labels drew this frame and the last.
+        static readonly Dictionary<string, Rect> s_Texts = new Dictionary<string, Rect>(), s_LastTexts = new Dictionary<string, Rect>();
+        static int s_TextFrame = -1;
+        static void TurnTexts()
+        {
+            if (s_TextFrame == Time.frameCount) return;
+            s_LastTexts.Clear();
+            foreach (KeyValuePair<string, Rect> t in s_Texts) s_LastTexts[t.Key] = t.Value;
+            s_Texts.Clear();
+            s_TextFrame = Time.frameCount;
+        }
+        static void Place(string text, Rect position)
+        {
+            TurnTexts();
+            if (!string.IsNullOrEmpty(text) && Event.current.type == EventType.Repaint && !s_Texts.ContainsKey(text))
+                s_Texts[text] = new Rect(position.position + ClipOffset, position.size);
+        }
+        static bool TakeClickAt(Rect position)
+        {
+            TurnTexts();
+            Rect screen = new Rect(position.position + ClipOffset, position.size);
+            foreach (string label in Host.PendingClicks)
+            {
+                Rect text;
+                if (s_LastTexts.TryGetValue(label, out text) && screen.Contains(text.center)) return Host.TakeClick(label);
+            }
+            return false;
         }
 
         static string TakeControlName() { string n = s_NextControlName; s_NextControlName = null; return n; }
@@ -72,7 +105,7 @@ namespace UnityEngine
         public static void Label(Rect position, GUIContent content) { Label(position, content, skin.label); }
         public static void Label(Rect position, string text, GUIStyle style) { Label(position, C(text), style); }
         public static void Label(Rect position, Texture image, GUIStyle style) { Label(position, C(image), style); }
-        public static void Label(Rect position, GUIContent content, GUIStyle style) { Record(content.text); }
+        public static void Label(Rect position, GUIContent content, GUIStyle style) { Record(content.text); Place(content.text, position); }
 
         public static void Box(Rect position, string text) { Box(position, C(text), skin.box); }
         public static void Box(Rect position, Texture image) { Box(position, C(image), skin.box); }
@@ -86,7 +119,7 @@ namespace UnityEngine
         public static bool Button(Rect position, GUIContent content) { return Button(position, content, skin.button); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, C(text), style); }
         public static bool Button(Rect position, Texture image, GUIStyle style) { return Button(position, C(image), style); }
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) { Record(content.text); return Clicked(content); }
+        public static bool Button(Rect position, GUIContent content, GUIStyle style) { Record(content.text); return Clicked(content, position); }
 
         public static bool RepeatButton(Rect position, string text) { return Button(position, C(text), skin.button); }
         public static bool RepeatButton(Rect position, Texture image) { return Button(position, C(image), skin.button); }
@@ -108,12 +141,26 @@ namespace UnityEngine
         public static string TextArea(Rect position, string text, GUIStyle style) { return DoTextField(text, -1, style, '\0'); }
         public static string TextArea(Rect position, string text, int maxLength, GUIStyle style) { return DoTextField(text, maxLength, style, '\0'); }
 
-        // A field takes the next typed text (and the focus); a password field records its mask only.
+        // The named text fields drawn this frame and the last, for the keyboard focus.
+        static readonly List<string> s_Fields = new List<string>(), s_LastFields = new List<string>();
+        static int s_FieldFrame = -1;
+
+        // A field takes the next typed text (and the focus); a password field records its mask only. Typing goes to
+        // the focused field, or while no field drawn last frame has the focus, to the first field drawn; Tab moves the
+        // focus to the next named field, as in the engine.
         static string DoTextField(string text, int maxLength, GUIStyle style, char maskChar)
         {
             string name = TakeControlName();
+            if (s_FieldFrame != Time.frameCount) { s_LastFields.Clear(); s_LastFields.AddRange(s_Fields); s_Fields.Clear(); s_FieldFrame = Time.frameCount; }
+            if (name != null && !s_Fields.Contains(name)) s_Fields.Add(name);
+            Event e = Event.current;
+            if (e.type == EventType.KeyDown && e.keyCode == KeyCode.Tab && s_LastFields.Count > 0)
+            {
+                s_FocusedControl = s_LastFields[(s_LastFields.IndexOf(s_FocusedControl) + 1) % s_LastFields.Count];
+                e.Use();
+            }
             string result = text ?? "";
-            if (enabled && Host.TypedTexts.Count > 0)
+            if (enabled && Host.TypedTexts.Count > 0 && (name == s_FocusedControl || !s_LastFields.Contains(s_FocusedControl)))
             {
                 result = Host.TakeText(result);
                 if (maxLength >= 0 && result.Length > maxLength) result = result.Substring(0, maxLength);
@@ -129,7 +176,7 @@ namespace UnityEngine
         public static bool Toggle(Rect position, bool value, GUIContent content) { return Toggle(position, value, content, skin.toggle); }
         public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Toggle(position, value, C(text), style); }
         public static bool Toggle(Rect position, bool value, Texture image, GUIStyle style) { return Toggle(position, value, C(image), style); }
-        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { Record(content.text); return Clicked(content) ? !value : value; }
+        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { Record(content.text); return Clicked(content, position) ? !value : value; }
 
         static GUIContent[] Cs(string[] texts) { GUIContent[] r = new GUIContent[texts.Length]; for (int i = 0; i < r.Length; i++) r[i] = C(texts[i]); return r; }
         static GUIContent[] Cs(Texture[] images) { GUIContent[] r = new GUIContent[images.Length]; for (int i = 0; i < r.Length; i++) r[i] = C(images[i]); return r; }
