@@ -6,7 +6,13 @@ using Xunit;
 // The client's scene as the start builds it, run through the engine stand-in's frame loop.
 public class ClientStartTests : IDisposable
 {
-    public ClientStartTests() { Engine.Reset(); }
+    public ClientStartTests() { Engine.Reset(); NoSocket.Forget(); }
+
+    // A start is a new process: no socket is left from another test's connection.
+    class NoSocket : csSocketManager
+    {
+        public static void Forget() { m_Socket = null; bConnetOut = false; }
+    }
     public void Dispose() { Engine.Reset(); }
 
     [Fact]
@@ -27,7 +33,9 @@ public class ClientStartTests : IDisposable
         Assert.Contains("password", texts);
         Assert.Contains("login", texts);
         Assert.DoesNotContain("Could not load all assets.", texts);
-        Assert.DoesNotContain("Exception:", log.ToString());
+        string text = log.ToString();
+        int at = text.IndexOf("Exception:");
+        Assert.True(at < 0, at < 0 ? "" : text.Substring(at, Math.Min(800, text.Length - at)));
         // Loaded at start-up from the FFR bundles that AssetLoader downloaded from the data folder.
         Assert.True(MusicController.mc.musicDataStorage.musicDatas.Length > 0);
     }
