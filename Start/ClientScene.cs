@@ -89,6 +89,9 @@ public static class ClientScene
     // Prefabs whose behaviours are saved switched off (the HUD's are switched on with the main game's mode).
     public static readonly HashSet<string> SavedDisabled = new HashSet<string> { "cnMainGame.HUD" };
 
+    // The player's launcher (2 is the developers' one with test-account keys; 3 and 4 open the map and effect editors).
+    public const int LaunchType = 1;
+
     // The project's user layers (its tag manager settings), from layer 8 on.
     public static readonly string[] Layers = { "TinyStuff", "SmallStuff", "BigStuff", "Terrain", "EpElement", "OwnUser", "User", "Npc", "Nano", "OwnAvatar" };
 
@@ -108,6 +111,18 @@ public static class ClientScene
             if (t != null) camera.AddComponent(t);
         }
 
+        // The fusion star in the sky, which the player camera turns on and off, a star model under it.
+        Type fusionStar = Engine.FindType("FusionStar");
+        if (fusionStar != null)
+        {
+            GameObject sky = new GameObject("FusionStar");
+            sky.transform.parent = camera.transform;
+            GameObject star = new GameObject("Star");
+            star.transform.parent = sky.transform;
+            star.AddComponent(typeof(MeshRenderer));
+            sky.AddComponent(fusionStar);
+        }
+
         Type managerType = Engine.FindType("GlobalManager");
         if (managerType == null)
         {
@@ -125,6 +140,8 @@ public static class ClientScene
         Type frameType = Engine.FindType("GameFrame");
         if (frame != null && frameType != null) Fill(frame.GetComponent(frameType), Modes, templates.transform);
         global.SetActive(true);
+        // The launcher tells the player how it was started, by a message to GlobalManager.
+        global.SendMessage("LauncherType", LaunchType);
         return global;
     }
 
