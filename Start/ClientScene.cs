@@ -103,12 +103,13 @@ public static class ClientScene
         UnityEngine.Object.DontDestroyOnLoad(templates);
 
         GameObject camera = new GameObject("Main Camera");
+        camera.SetActive(false);
         camera.tag = "MainCamera";
         camera.AddComponent(typeof(Camera));
         foreach (string name in new[] { "cnPlayerCamera", "AudioListener", "SoundUtil" })
         {
             Type t = Engine.FindType(name);
-            if (t != null) camera.AddComponent(t);
+            if (t != null) Assets(camera.AddComponent(t), templates.transform);
         }
 
         // The fusion star in the sky, which the player camera turns on and off, a star model under it.
@@ -122,6 +123,7 @@ public static class ClientScene
             star.AddComponent(typeof(MeshRenderer));
             sky.AddComponent(fusionStar);
         }
+        camera.SetActive(true);
 
         Type managerType = Engine.FindType("GlobalManager");
         if (managerType == null)
