@@ -176,8 +176,8 @@ public static class ClientScene
     }
 
     // What a prefab's inspector holds beyond its components: the values its serialized fields load with (see
-    // Serialized), each skin a skin (its styles blank, made as they are
-    // looked up), each texture a blank one, each prefab field of Prefabs its template, the asset loader's caching
+    // Serialized), each skin a skin (its styles blank, made as they are looked up), each texture a blank one, each
+    // field named in Prefabs its prefab (a component field: a child of this one), the asset loader's caching
     // manifest an empty list for every group.
     private static void Assets(Component c, Transform holder)
     {
