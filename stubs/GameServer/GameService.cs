@@ -53,6 +53,12 @@ namespace GameServer
         public sPCStyle2 Style2;
         public sOnItem Items;
         public int X, Y, Z, Angle;
+        public int HP = GameService.StartHP;
+        public int Taros;
+        public int BatteryW;
+        public sItemBase[] Inven = new sItemBase[GameService.InvenSlots];
+
+        public string Name { get { return Style.szFirstName + " " + Style.szLastName; } }
     }
 
     public class Account
@@ -80,11 +86,16 @@ namespace GameServer
         public uint LastType;
         public Account Account;
         public Character Selected;
+        public bool InWorld;
     }
 
-    public class GameService : IDisposable
+    public partial class GameService : IDisposable
     {
         public const int DefaultPort = 23000;
+        /// <summary>
+        /// Inventory slots, as many as the enter reply's aInven holds.
+        /// </summary>
+        public const int InvenSlots = 50;
         /// <summary>
         /// HP of a character entering the world; the server has no level tables.
         /// </summary>
@@ -102,9 +113,13 @@ namespace GameServer
         public Action<string> Log = s => { };
         public int Port { get; private set; }
 
-        public GameService(int port)
+        readonly ServerSettings settings;
+
+        public GameService(int port, ServerSettings settings = null)
         {
             listener = new TcpListener(IPAddress.Loopback, port);
+            this.settings = settings ?? new ServerSettings();
+            foreach (ServerSettings.NpcSetting n in this.settings.Npcs) npcs[n.Id] = new Npc(n);
         }
 
         public void Start()
@@ -159,6 +174,10 @@ namespace GameServer
             }
             catch (IOException) { }
             catch (ObjectDisposedException) { }
+            finally
+            {
+                lock (gate) Leave(session);
+            }
         }
 
         static bool ReadFully(Stream stream, byte[] buffer, int count)
@@ -177,18 +196,59 @@ namespace GameServer
         /// Frames [size][type + body] as csSocket.Send does, encrypted with the key the client
         /// will decrypt it with.
         /// </summary>
+        /// <summary>
+        /// csSocketData.GetStructT and SetStruct marshal through one static buffer, which a client
+        /// in the same process (the tests) uses at the same time; the server marshals through its own.
+        /// </summary>
+        static T Get<T>(csSocketData p, int offset) where T : struct
+        {
+            int size = Marshal.SizeOf(typeof(T));
+            if (p.m_iPacketSize < 4 + offset + size) throw new IOException("short packet");
+            IntPtr buffer = Marshal.AllocHGlobal(size);
+            try
+            {
+                Marshal.Copy(p.m_PacketData, 4 + offset, buffer, size);
+                return Marshal.PtrToStructure<T>(buffer);
+            }
+            finally { Marshal.FreeHGlobal(buffer); }
+        }
+
+        static void Put(csSocketData p, object body, int offset)
+        {
+            int size = Marshal.SizeOf(body.GetType());
+            IntPtr buffer = Marshal.AllocHGlobal(size);
+            try
+            {
+                Marshal.StructureToPtr(body, buffer, false);
+                Marshal.Copy(buffer, p.m_PacketData, 4 + offset, size);
+            }
+            finally { Marshal.FreeHGlobal(buffer); }
+        }
+
         void Send(Session session, uint type, object body)
         {
             var packet = new csSocketData();
             packet.InitPacket(Marshal.SizeOf(body.GetType()), type);
-            packet.SetStruct(body, 0);
+            Put(packet, body, 0);
+            Send(session, packet);
+            Log(string.Format("  -> 0x{0:X8} {1}", type, body.GetType().Name));
+        }
+
+        /// <summary>
+        /// Encrypts a copy, so that one packet can go to several players.
+        /// </summary>
+        void Send(Session session, csSocketData packet)
+        {
             int size = (int)packet.m_iPacketSize;
-            SessionCipher.Encrypt(packet.m_PacketData, size, session.LastType >= 0x13000000u ? session.FEKey : session.Key);
             byte[] frame = new byte[size + 4];
             BitConverter.GetBytes((uint)size).CopyTo(frame, 0);
-            Array.Copy(packet.m_PacketData, 0, frame, 4, size);
-            session.Stream.Write(frame, 0, frame.Length);
-            Log(string.Format("  -> 0x{0:X8} {1}", type, body.GetType().Name));
+            byte[] data = new byte[size];
+            Array.Copy(packet.m_PacketData, data, size);
+            SessionCipher.Encrypt(data, size, session.LastType >= 0x13000000u ? session.FEKey : session.Key);
+            Array.Copy(data, 0, frame, 4, size);
+            try { session.Stream.Write(frame, 0, frame.Length); }
+            catch (IOException) { }             // another player's connection that has gone
+            catch (ObjectDisposedException) { }
         }
 
         static ulong ServerTime()
@@ -202,7 +262,7 @@ namespace GameServer
             Log(string.Format("<-  0x{0:X8}", type));
             switch ((P_CL2LS)type)
             {
-                case P_CL2LS.REQ_LOGIN: Login(s, p.GetStructT<sP_CL2LS_REQ_LOGIN>(0)); return;
+                case P_CL2LS.REQ_LOGIN: Login(s, Get<sP_CL2LS_REQ_LOGIN>(p, 0)); return;
                 case P_CL2LS.REQ_SHARD_LIST_INFO:
                     {
                         var list = new sP_LS2CL_REP_SHARD_LIST_INFO_SUCC { aShardConnectFlag = new byte[26] };
@@ -215,20 +275,20 @@ namespace GameServer
                     if (s.Account == null) return;
                     foreach (Character c in s.Account.Characters) Send(s, (uint)P_LS2CL.REP_CHAR_INFO, CharInfo(c));
                     return;
-                case P_CL2LS.REQ_CHECK_CHAR_NAME: CheckName(s, p.GetStructT<sP_CL2LS_REQ_CHECK_CHAR_NAME>(0)); return;
-                case P_CL2LS.REQ_SAVE_CHAR_NAME: SaveName(s, p.GetStructT<sP_CL2LS_REQ_SAVE_CHAR_NAME>(0)); return;
-                case P_CL2LS.REQ_CHANGE_CHAR_NAME: ChangeName(s, p.GetStructT<sP_CL2LS_REQ_CHANGE_CHAR_NAME>(0)); return;
-                case P_CL2LS.REQ_CHAR_CREATE: Create(s, p.GetStructT<sP_CL2LS_REQ_CHAR_CREATE>(0)); return;
+                case P_CL2LS.REQ_CHECK_CHAR_NAME: CheckName(s, Get<sP_CL2LS_REQ_CHECK_CHAR_NAME>(p, 0)); return;
+                case P_CL2LS.REQ_SAVE_CHAR_NAME: SaveName(s, Get<sP_CL2LS_REQ_SAVE_CHAR_NAME>(p, 0)); return;
+                case P_CL2LS.REQ_CHANGE_CHAR_NAME: ChangeName(s, Get<sP_CL2LS_REQ_CHANGE_CHAR_NAME>(p, 0)); return;
+                case P_CL2LS.REQ_CHAR_CREATE: Create(s, Get<sP_CL2LS_REQ_CHAR_CREATE>(p, 0)); return;
                 case P_CL2LS.REQ_SAVE_CHAR_TUTOR:
                     {
-                        var req = p.GetStructT<sP_CL2LS_REQ_SAVE_CHAR_TUTOR>(0);
+                        var req = Get<sP_CL2LS_REQ_SAVE_CHAR_TUTOR>(p, 0);
                         Character c = s.Account == null ? null : s.Account.Find(req.iPC_UID);
                         if (c != null) c.Style2.iTutorialFlag = req.iTutorialFlag;
                         return;
                     }
                 case P_CL2LS.REQ_CHAR_SELECT:
                     {
-                        var req = p.GetStructT<sP_CL2LS_REQ_CHAR_SELECT>(0);
+                        var req = Get<sP_CL2LS_REQ_CHAR_SELECT>(p, 0);
                         s.Selected = s.Account == null ? null : s.Account.Find(req.iPC_UID);
                         if (s.Selected == null)
                         {
@@ -241,7 +301,7 @@ namespace GameServer
                     }
                 case P_CL2LS.REQ_CHAR_DELETE:
                     {
-                        var req = p.GetStructT<sP_CL2LS_REQ_CHAR_DELETE>(0);
+                        var req = Get<sP_CL2LS_REQ_CHAR_DELETE>(p, 0);
                         Character c = s.Account == null ? null : s.Account.Find(req.iPC_UID);
                         if (c == null)
                         {
@@ -256,13 +316,11 @@ namespace GameServer
             }
             switch ((P_CL2FE)type)
             {
-                case P_CL2FE.REQ_PC_ENTER: Enter(s, p.GetStructT<sP_CL2FE_REQ_PC_ENTER>(0)); return;
-                case P_CL2FE.REQ_PC_LOADING_COMPLETE:
-                    if (s.Selected != null)
-                        Send(s, (uint)P_FE2CL.REP_PC_LOADING_COMPLETE_SUCC, new sP_FE2CL_REP_PC_LOADING_COMPLETE_SUCC { iPC_ID = s.Selected.Id });
-                    return;
+                case P_CL2FE.REQ_PC_ENTER: Enter(s, Get<sP_CL2FE_REQ_PC_ENTER>(p, 0)); return;
+                case P_CL2FE.REQ_PC_LOADING_COMPLETE: LoadingComplete(s); return;
             }
-            // Keep-alive answers, duplicate-exit requests and world packets need no reply here.
+            if (s.InWorld) HandleWorld(s, type, p);
+            // Keep-alive answers and duplicate-exit requests need no reply here.
         }
 
         void Login(Session s, sP_CL2LS_REQ_LOGIN req)
@@ -329,7 +387,7 @@ namespace GameServer
                 Send(s, (uint)P_LS2CL.REP_SAVE_CHAR_NAME_FAIL, new sP_LS2CL_REP_SAVE_CHAR_NAME_FAIL { iErrorCode = 1 });
                 return;
             }
-            var character = new Character { Uid = nextUid++, Id = nextId++, Slot = req.iSlotNum };
+            var character = new Character { Uid = nextUid++, Id = nextId++, Slot = req.iSlotNum, Taros = settings.StartTaros };
             character.Style.iPC_UID = character.Uid;
             character.Style.iNameCheck = 1;
             character.Style.iGender = req.iGender;
@@ -471,18 +529,20 @@ namespace GameServer
             Character c = s.Selected;
             var load = new sPCLoadData2CL
             {
-                iUserLevel = 1,
+                iUserLevel = settings.StaffAccounts.Contains(s.Account.Id) ? StaffUserLevel : NormalUserLevel,
                 PCStyle = c.Style,
                 PCStyle2 = c.Style2,
                 iLevel = c.Level,
                 iMentor = 5,
-                iHP = StartHP,
+                iHP = c.HP,
+                iCandy = c.Taros,
+                iBatteryW = c.BatteryW,
                 iX = c.X,
                 iY = c.Y,
                 iZ = c.Z,
                 iAngle = c.Angle,
                 aEquip = Equip(c),
-                aInven = new sItemBase[50],
+                aInven = (sItemBase[])c.Inven.Clone(),
                 aQInven = new sItemBase[50],
                 aNanoBank = new sNano[42],
                 aNanoSlots = new short[3],

@@ -1,6 +1,8 @@
-// Stand-in for the game's login and shard server: `dotnet run --project stubs/GameServer -- [port]`.
-// Listens on 127.0.0.1 only; the client finds it through Start/Data/WWW/loginInfo.txt.
+// Stand-in for the game's login and shard server:
+// `dotnet run --project stubs/GameServer -- [port] [settings.json]` (settings: gameserver.json beside
+// the program). Listens on 127.0.0.1 only; the client finds it through Start/Data/WWW/loginInfo.txt.
 using System;
+using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading;
 
@@ -11,7 +13,8 @@ namespace GameServer
         public static int Main(string[] args)
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : GameService.DefaultPort;
-            using (var service = new GameService(port))
+            string path = args.Length > 1 ? args[1] : Path.Combine(AppContext.BaseDirectory, "gameserver.json");
+            using (var service = new GameService(port, ServerSettings.Load(path)))
             {
                 service.Log = Console.WriteLine;
                 service.Start();

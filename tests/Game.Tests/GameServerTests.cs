@@ -10,7 +10,13 @@ using Xunit;
 
 public class GameServerTests : IDisposable
 {
-    readonly GameServer.GameService server = new GameServer.GameService(0);
+    readonly GameServer.GameService server = new GameServer.GameService(0, new GameServer.ServerSettings
+    {
+        StaffAccounts = { "gm" },
+        StartTaros = 1000,
+        Npcs = { new GameServer.ServerSettings.NpcSetting { Id = 7, Type = 1, HP = 500, VendorId = 3 } },
+        Vendors = { new GameServer.ServerSettings.VendorSetting { Id = 3, Items = { new GameServer.ServerSettings.VendorItem { Type = 0, Id = 5, Opt = 1, Price = 300, SellPrice = 120 } } } },
+    });
 
     public GameServerTests() { server.Start(); }
     public void Dispose() { server.Dispose(); csSocketManager.Disconnect(); }
@@ -23,7 +29,8 @@ public class GameServerTests : IDisposable
         csSocketManager.Send(p);
     }
 
-    // As cnNetworkManager.Update reads packets.
+    // As cnNetworkManager.Update reads packets; packets of other types (the world the server sends
+    // after loading) are passed over.
     static csSocketData Receive(uint type)
     {
         for (int i = 0; i < 500; i++)
@@ -32,8 +39,7 @@ public class GameServerTests : IDisposable
             csSocketData p = csSocketManager.GetPacket();
             if (p == null) { Thread.Sleep(5); continue; }
             csSocketManager.Decrypt_Data(p.m_PacketData, (int)p.m_iPacketSize);
-            Assert.Equal(type, p.GetPacketType());
-            return p;
+            if (p.GetPacketType() == type) return p;
         }
         throw new TimeoutException("no reply 0x" + type.ToString("X8"));
     }
@@ -92,5 +98,87 @@ public class GameServerTests : IDisposable
         csSocketManager.Connect("127.0.0.1", server.Port);
         Send((uint)P_CL2LS.REQ_LOGIN, new sP_CL2LS_REQ_LOGIN { szID = "bob", szPassword = "wrong", iLoginType = 1 });
         Assert.Equal(2, Receive((uint)P_LS2CL.REP_LOGIN_FAIL).GetStructT<sP_LS2CL_REP_LOGIN_FAIL>(0).iErrorCode);
+    }
+
+    // A new account's character from login into the world, as the road above takes it.
+    sP_FE2CL_REP_PC_ENTER_SUCC EnterWorld(string id)
+    {
+        Login(id, "pw");
+        Send((uint)P_CL2LS.REQ_SAVE_CHAR_NAME, new sP_CL2LS_REQ_SAVE_CHAR_NAME { iSlotNum = 1, szFirstName = id, szLastName = "Lee" });
+        long uid = Receive((uint)P_LS2CL.REP_SAVE_CHAR_NAME_SUCC).GetStructT<sP_LS2CL_REP_SAVE_CHAR_NAME_SUCC>(0).iPC_UID;
+        Send((uint)P_CL2LS.REQ_CHAR_SELECT, new sP_CL2LS_REQ_CHAR_SELECT { iPC_UID = uid });
+        Receive((uint)P_LS2CL.REP_CHAR_SELECT_SUCC);
+        Send((uint)P_CL2LS.REQ_SHARD_SELECT, new sP_CL2LS_REQ_SHARD_SELECT { ShardNum = 1 });
+        var shard = Receive((uint)P_LS2CL.REP_SHARD_SELECT_SUCC).GetStructT<sP_LS2CL_REP_SHARD_SELECT_SUCC>(0);
+        csSocketManager.Connect(Encoding.Default.GetString(shard.g_FE_ServerIP), shard.g_FE_ServerPort);
+        Send((uint)P_CL2FE.REQ_PC_ENTER, new sP_CL2FE_REQ_PC_ENTER { szID = id, iEnterSerialKey = shard.iEnterSerialKey });
+        var enter = Receive((uint)P_FE2CL.REP_PC_ENTER_SUCC).GetStructT<sP_FE2CL_REP_PC_ENTER_SUCC>(0);
+        csSocketManager.EKey = csSocketManager.Creat_64Bit_Key(enter.uiSvrTime, enter.iID + 1, enter.PCLoadData2CL.iFusionMatter + 1);
+        Send((uint)P_CL2FE.REQ_PC_LOADING_COMPLETE, new sP_CL2FE_REQ_PC_LOADING_COMPLETE { iPC_ID = enter.iID });
+        Receive((uint)P_FE2CL.REP_PC_LOADING_COMPLETE_SUCC);
+        return enter;
+    }
+
+    [Fact]
+    public void StaffUserLevelOnlyForAnAccountTheSettingsName()
+    {
+        Assert.True(EnterWorld("ann").PCLoadData2CL.iUserLevel > 50);
+        Assert.True(EnterWorld("gm").PCLoadData2CL.iUserLevel <= 50);
+    }
+
+    [Fact]
+    public void ChatLineIsEchoedAndANormalUsersCommandRefused()
+    {
+        int id = EnterWorld("ann").iID;
+        Send((uint)PACKET_ID.P_CL2FE_REQ_SEND_FREECHAT_MESSAGE, new sP_CL2FE_REQ_SEND_FREECHAT_MESSAGE { szFreeChat = "hello" });
+        var line = Receive((uint)FEPacketType.P_FE2CL_REP_SEND_FREECHAT_MESSAGE_SUCC).GetStructT<sP_FE2CL_REP_SEND_FREECHAT_MESSAGE_SUCC>(0);
+        Assert.Equal((id, "hello", "ann Lee"), (line.iPC_ID, line.szFreeChat, line.szPlayerName));
+        Send((uint)PACKET_ID.P_CL2FE_REQ_SEND_FREECHAT_MESSAGE, new sP_CL2FE_REQ_SEND_FREECHAT_MESSAGE { szFreeChat = "/cashmall" });
+        Assert.Equal("/cashmall", Receive((uint)FEPacketType.P_FE2CL_REP_SEND_FREECHAT_MESSAGE_FAIL).GetStructT<sP_FE2CL_REP_SEND_FREECHAT_MESSAGE_FAIL>(0).szFreeChat);
+    }
+
+    [Fact]
+    public void VendorBuyAndSellChangeInventoryAndTaros()
+    {
+        EnterWorld("ann");
+        Send((uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_START, new sP_CL2FE_REQ_PC_VENDOR_START { iNPC_ID = 7, iVendorID = 3 });
+        Receive((uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_START_SUCC);
+        var item = new sItemBase { iType = 0, iID = 5, iOpt = 1 };
+        Send((uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_BUY, new sP_CL2FE_REQ_PC_VENDOR_ITEM_BUY { iVendorID = 3, Item = item, iInvenSlotNum = 4 });
+        var buy = Receive((uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC).GetStructT<sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC>(0);
+        Assert.Equal((700, 4, (short)5), (buy.iCandy, buy.iInvenSlotNum, buy.Item.iID));
+        // The slot is taken now.
+        Send((uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_BUY, new sP_CL2FE_REQ_PC_VENDOR_ITEM_BUY { iVendorID = 3, Item = item, iInvenSlotNum = 4 });
+        Receive((uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_BUY_FAIL);
+        Send((uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_SELL, new sP_CL2FE_REQ_PC_VENDOR_ITEM_SELL { iInvenSlotNum = 4, iItemCnt = 1 });
+        var sell = Receive((uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_SELL_SUCC).GetStructT<sP_FE2CL_REP_PC_VENDOR_ITEM_SELL_SUCC>(0);
+        Assert.Equal((820, (short)5, (short)0), (sell.iCandy, sell.Item.iID, sell.ItemStay.iID));
+    }
+
+    [Fact]
+    public void InspectAnswersAboutAHeldCharacterAndErrsForNone()
+    {
+        int id = EnterWorld("ann").iID;
+        Send((uint)PACKETTYPE.P_CL2FE_REQ_PC_PLAYER_INSPECT, new sP_CL2FE_REQ_PC_PLAYER_INSPECT { reqCharacterID = id });
+        Assert.Equal("ann", Receive((uint)FEPacketType.P_FE2CL_REP_PC_PLAYER_INSPECT).GetStructT<sP_FE2CL_REP_PC_PLAYER_INSPECT>(0).PCStyle.szFirstName);
+        Send((uint)PACKETTYPE.P_CL2FE_REQ_PC_PLAYER_INSPECT, new sP_CL2FE_REQ_PC_PLAYER_INSPECT { reqCharacterID = id + 100 });
+        Assert.Equal(10, Receive((uint)FEPacketType.P_FE2CL_ERROR).GetStructT<sP_FE2CL_ERROR>(0).iErrorCode);
+    }
+
+    [Fact]
+    public void AttackOnAnNpcLowersItsHP()
+    {
+        EnterWorld("ann");
+        var npc = Receive(0x3100000B).GetStructT<sP_FE2CL_NPC_ENTER>(0).NPCAppearanceData;
+        // As cnAvatarAttack sends it: the NPC ids follow the header.
+        var p = new csSocketData();
+        p.InitPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_ATTACK_NPCs)) + 4, (uint)PACKETDEF.PacketType.CL2FE_REQ_PC_ATTACK_NPCs);
+        p.SetStruct(new sP_CL2FE_REQ_PC_ATTACK_NPCs { iNPCCnt = 1 }, 0);
+        p.SetStruct(npc.iNPC_ID, Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_ATTACK_NPCs)));
+        csSocketManager.Send(p);
+        var reply = Receive((uint)PACKET_ID.P_FE2CL_PC_ATTACK_NPCs_SUCC);
+        var hit = reply.GetStructT<sAttackResult>(Marshal.SizeOf(typeof(sP_FE2CL_PC_ATTACK_NPCs_SUCC)));
+        Assert.Equal((7, 500 - GameServer.GameService.HitDamage), (hit.iID, hit.iHP));
+        Assert.Equal(hit.iHP, server.NpcHP(7));
     }
 }

@@ -1,0 +1,58 @@
+// Chat and player inspect.
+namespace GameServer
+{
+    public partial class GameService
+    {
+        /// <summary>
+        /// A chat line goes to every player in the shard, the sender too (cnMainGame hands the
+        /// reply to the chat window). A slash command is for staff: a normal user's is refused with
+        /// the failure reply and goes to no one.
+        /// </summary>
+        void Chat(Session s, sP_CL2FE_REQ_SEND_FREECHAT_MESSAGE req)
+        {
+            string text = req.szFreeChat ?? "";
+            if (text.StartsWith("/") && !settings.StaffAccounts.Contains(s.Account.Id))
+            {
+                Send(s, (uint)FEPacketType.P_FE2CL_REP_SEND_FREECHAT_MESSAGE_FAIL, new sP_FE2CL_REP_SEND_FREECHAT_MESSAGE_FAIL { iErrorCode = 1, szFreeChat = text });
+                return;
+            }
+            var line = new sP_FE2CL_REP_SEND_FREECHAT_MESSAGE_SUCC { iPC_ID = s.Selected.Id, szFreeChat = text, szPlayerName = s.Selected.Name };
+            foreach (Session other in world)
+                Send(other, (uint)FEPacketType.P_FE2CL_REP_SEND_FREECHAT_MESSAGE_SUCC, line);
+        }
+
+        Character FindCharacter(int id)
+        {
+            foreach (Account a in accounts.Values)
+                foreach (Character c in a.Characters)
+                    if (c.Id == id) return c;
+            return null;
+        }
+
+        /// <summary>
+        /// Any character the server holds can be inspected, in the world or not. For an unknown one
+        /// the answer is the error reply whose code cnMainGame shows as "Target PC is null".
+        /// </summary>
+        void Inspect(Session s, sP_CL2FE_REQ_PC_PLAYER_INSPECT req)
+        {
+            Character c = FindCharacter(req.reqCharacterID);
+            if (c == null)
+            {
+                Send(s, (uint)FEPacketType.P_FE2CL_ERROR, new sP_FE2CL_ERROR { iErrorCode = 10 });
+                return;
+            }
+            Send(s, (uint)FEPacketType.P_FE2CL_REP_PC_PLAYER_INSPECT, new sP_FE2CL_REP_PC_PLAYER_INSPECT
+            {
+                PCStyle = c.Style,
+                iLevel = c.Level,
+                iHP = c.HP,
+                aEquip = Equip(c),
+                aNanoSlots = new short[3],
+                aNanoBank = new sNano[42],
+                aNanoPowerItems = new sItemBase[3],
+                aiDyeColors = new int[12],
+                iBatteryW = c.BatteryW,
+            });
+        }
+    }
+}

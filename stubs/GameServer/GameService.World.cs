@@ -1,0 +1,153 @@
+// The shard: who is in the world, the NPCs, moves and attacks. Packet ids are the client's own
+// enum members where it has them, else the literals GameFrame.4 switches on.
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+namespace GameServer
+{
+    public partial class GameService
+    {
+        const uint FE2CL_PC_NEW = 0x31000003;           // GameFrame.4: UserContainer.AddPlayer
+        const uint FE2CL_PC_MOVE = 0x31000008;          // GameFrame.4: UserMoveController.Move
+        const uint FE2CL_NPC_ENTER = 0x3100000B;        // GameFrame.4: NpcContainer.AddNpc
+        const uint FE2CL_AROUND_DEL_PC = 0x31000010;    // GameFrame.4: UserContainer.DelayDeletePlayer
+        /// <summary>
+        /// Damage of one hit: the base the client's own virtual server deals (cnVirtualServer); the
+        /// stand-in has no style tables to scale it by.
+        /// </summary>
+        public const int HitDamage = 200;
+        /// <summary>
+        /// The client treats a user level of 50 or less as staff (PriteLioChat.IsLocalGM) and gives
+        /// the GM commands to 0..30; the code names no normal level, so a normal user gets 99.
+        /// </summary>
+        public const int StaffUserLevel = 30, NormalUserLevel = 99;
+
+        readonly List<Session> world = new List<Session>();
+        readonly Dictionary<int, Npc> npcs = new Dictionary<int, Npc>();
+
+        /// <summary>The HP the server holds for an NPC, -1 for none.</summary>
+        public int NpcHP(int id)
+        {
+            lock (gate) return npcs.ContainsKey(id) ? npcs[id].Data.iHP : -1;
+        }
+
+        static sPCAppearanceData Appearance(Character c)
+        {
+            return new sPCAppearanceData
+            {
+                iID = c.Id,
+                PCStyle = c.Style,
+                iLv = c.Level,
+                iHP = c.HP,
+                iX = c.X,
+                iY = c.Y,
+                iZ = c.Z,
+                iAngle = c.Angle,
+                ItemEquip = Equip(c),
+                aiEnchantLevels = new int[3],
+            };
+        }
+
+        /// <summary>
+        /// The world's NPCs and the players already in the shard come to the newcomer, and the
+        /// newcomer to those players.
+        /// </summary>
+        void LoadingComplete(Session s)
+        {
+            if (s.Selected == null) return;
+            Send(s, (uint)P_FE2CL.REP_PC_LOADING_COMPLETE_SUCC, new sP_FE2CL_REP_PC_LOADING_COMPLETE_SUCC { iPC_ID = s.Selected.Id });
+            if (s.InWorld) return;
+            foreach (Npc n in npcs.Values)
+                Send(s, FE2CL_NPC_ENTER, new sP_FE2CL_NPC_ENTER { NPCAppearanceData = n.Data });
+            foreach (Session other in world)
+            {
+                Send(s, FE2CL_PC_NEW, new sP_FE2CL_PC_NEW { PCAppearanceData = Appearance(other.Selected) });
+                Send(other, FE2CL_PC_NEW, new sP_FE2CL_PC_NEW { PCAppearanceData = Appearance(s.Selected) });
+            }
+            world.Add(s);
+            s.InWorld = true;
+        }
+
+        void Leave(Session s)
+        {
+            if (!world.Remove(s)) return;
+            s.InWorld = false;
+            var packet = new csSocketData();
+            packet.InitPacket(Marshal.SizeOf(typeof(sP_FE2CL_AROUND_DEL_PC)) + 4, FE2CL_AROUND_DEL_PC);
+            Put(packet, new sP_FE2CL_AROUND_DEL_PC { iPCCnt = 1 }, 0);
+            Put(packet, s.Selected.Id, Marshal.SizeOf(typeof(sP_FE2CL_AROUND_DEL_PC)));
+            foreach (Session other in world) Send(other, packet);
+        }
+
+        void HandleWorld(Session s, uint type, csSocketData p)
+        {
+            switch (type)
+            {
+                case (uint)E_eTYPE.CL2FE_REQ_PC_MOVE: Move(s, Get<sP_CL2FE_REQ_PC_MOVE>(p, 0)); return;
+                case (uint)PACKET_ID.P_CL2FE_REQ_PC_ATTACK_NPCs: AttackNpcs(s, p); return;
+                case (uint)PACKET_ID.P_CL2FE_REQ_SEND_FREECHAT_MESSAGE: Chat(s, Get<sP_CL2FE_REQ_SEND_FREECHAT_MESSAGE>(p, 0)); return;
+                case (uint)PACKETTYPE.P_CL2FE_REQ_PC_PLAYER_INSPECT: Inspect(s, Get<sP_CL2FE_REQ_PC_PLAYER_INSPECT>(p, 0)); return;
+                case (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_START: VendorStart(s, Get<sP_CL2FE_REQ_PC_VENDOR_START>(p, 0)); return;
+                case (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_TABLE_UPDATE: VendorTable(s, Get<sP_CL2FE_REQ_PC_VENDOR_TABLE_UPDATE>(p, 0)); return;
+                case (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_BUY: VendorBuy(s, Get<sP_CL2FE_REQ_PC_VENDOR_ITEM_BUY>(p, 0)); return;
+                case (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_SELL: VendorSell(s, Get<sP_CL2FE_REQ_PC_VENDOR_ITEM_SELL>(p, 0)); return;
+            }
+        }
+
+        /// <summary>
+        /// The server keeps the position and hands the move on to the other players as the move
+        /// packet UserMoveController replays.
+        /// </summary>
+        void Move(Session s, sP_CL2FE_REQ_PC_MOVE req)
+        {
+            Character c = s.Selected;
+            c.X = req.iX;
+            c.Y = req.iY;
+            c.Z = req.iZ;
+            c.Angle = req.iAngle;
+            var move = new sP_FE2CL_PC_MOVE
+            {
+                iID = c.Id,
+                iX = req.iX,
+                iY = req.iY,
+                iZ = req.iZ,
+                cKeyValue = req.cKeyValue,
+                iAngle = req.iAngle,
+                iSpeed = req.iSpeed,
+                fVX = req.fVX,
+                fVY = req.fVY,
+                fVZ = req.fVZ,
+                iSvrTime = ServerTime(),
+            };
+            foreach (Session other in world)
+                if (other != s) Send(other, FE2CL_PC_MOVE, move);
+        }
+
+        /// <summary>
+        /// The request's NPC ids follow its header as 4-byte ints (cnAvatarAttack); the reply has one
+        /// sAttackResult per NPC the server holds, with the HP left after the hit.
+        /// </summary>
+        void AttackNpcs(Session s, csSocketData p)
+        {
+            int head = Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_ATTACK_NPCs));
+            var req = Get<sP_CL2FE_REQ_PC_ATTACK_NPCs>(p, 0);
+            var results = new List<sAttackResult>();
+            for (int i = 0; i < req.iNPCCnt; i++)
+            {
+                Npc n;
+                if (!npcs.TryGetValue(Get<int>(p, head + 4 * i), out n) || n.Data.iHP <= 0) continue;
+                int damage = Math.Min(HitDamage, n.Data.iHP);
+                n.Data.iHP -= damage;
+                results.Add(new sAttackResult { iID = n.Data.iNPC_ID, iDamage = damage, iHP = n.Data.iHP });
+            }
+            int replyHead = Marshal.SizeOf(typeof(sP_FE2CL_PC_ATTACK_NPCs_SUCC));
+            int size = Marshal.SizeOf(typeof(sAttackResult));
+            var reply = new csSocketData();
+            reply.InitPacket(replyHead + size * results.Count, (uint)PACKET_ID.P_FE2CL_PC_ATTACK_NPCs_SUCC);
+            Put(reply, new sP_FE2CL_PC_ATTACK_NPCs_SUCC { iBatteryW = s.Selected.BatteryW, iNPCCnt = results.Count }, 0);
+            for (int i = 0; i < results.Count; i++) Put(reply, results[i], replyHead + size * i);
+            Send(s, reply);
+        }
+    }
+}

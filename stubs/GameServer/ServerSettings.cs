@@ -1,0 +1,52 @@
+// The stand-in game server's setting file (gameserver.json beside the program): the accounts that
+// are staff (none by default), a new character's taros, the NPCs in the shard and what each vendor
+// sells. The server has no game tables; these stand in for them.
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace GameServer
+{
+    public class ServerSettings
+    {
+        public class NpcSetting
+        {
+            public int Id { get; set; }
+            public int Type { get; set; }
+            public int HP { get; set; }
+            public int X { get; set; }
+            public int Y { get; set; }
+            public int Z { get; set; }
+            public int Angle { get; set; }
+            /// <summary>The vendor this NPC runs, 0 for none.</summary>
+            public int VendorId { get; set; }
+        }
+
+        public class VendorItem
+        {
+            public short Type { get; set; }
+            public short Id { get; set; }
+            public int Opt { get; set; }
+            public int TimeLimit { get; set; }
+            public int Price { get; set; }
+            public int SellPrice { get; set; }
+        }
+
+        public class VendorSetting
+        {
+            public int Id { get; set; }
+            public List<VendorItem> Items { get; set; } = new List<VendorItem>();
+        }
+
+        public List<string> StaffAccounts { get; set; } = new List<string>();
+        public int StartTaros { get; set; }
+        public List<NpcSetting> Npcs { get; set; } = new List<NpcSetting>();
+        public List<VendorSetting> Vendors { get; set; } = new List<VendorSetting>();
+
+        public static ServerSettings Load(string path)
+        {
+            if (!File.Exists(path)) return new ServerSettings();
+            return JsonSerializer.Deserialize<ServerSettings>(File.ReadAllText(path));
+        }
+    }
+}
