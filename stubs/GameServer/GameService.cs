@@ -15,31 +15,40 @@ namespace GameServer
     /// <summary>
     /// The client's cipher, run with the key of one connection. csSocketManager keeps its keys
     /// and direction flag in statics; they are put back afterwards, so that a client in the same
-    /// process keeps its own.
+    /// process keeps its own; a lock keeps two users of this class (server threads, a test's
+    /// second client) from swapping them at once.
     /// </summary>
     public class SessionCipher : csSocketManager
     {
+        static readonly object swap = new object();
+
         public static ulong Default { get { return DefaultKey; } }
 
         public static void Encrypt(byte[] data, int size, ulong key)
         {
-            ulong oldKey = EKey;
-            bool oldGame = bGameSvn;
-            EKey = key;
-            Encrypt_Data(data, size);
-            EKey = oldKey;
-            bGameSvn = oldGame;
+            lock (swap)
+            {
+                ulong oldKey = EKey;
+                bool oldGame = bGameSvn;
+                EKey = key;
+                Encrypt_Data(data, size);
+                EKey = oldKey;
+                bGameSvn = oldGame;
+            }
         }
 
         public static void Decrypt(byte[] data, int size, ulong key)
         {
-            ulong oldKey = EKey;
-            bool oldGame = bGameSvn;
-            bGameSvn = false;
-            EKey = key;
-            Decrypt_Data(data, size);
-            EKey = oldKey;
-            bGameSvn = oldGame;
+            lock (swap)
+            {
+                ulong oldKey = EKey;
+                bool oldGame = bGameSvn;
+                bGameSvn = false;
+                EKey = key;
+                Decrypt_Data(data, size);
+                EKey = oldKey;
+                bGameSvn = oldGame;
+            }
         }
     }
 

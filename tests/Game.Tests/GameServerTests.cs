@@ -3,6 +3,7 @@
 // process, so every step waits for its single reply before the next request.
 using System;
 using System.Net;
+using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
@@ -180,5 +181,88 @@ public class GameServerTests : IDisposable
         var hit = reply.GetStructT<sAttackResult>(Marshal.SizeOf(typeof(sP_FE2CL_PC_ATTACK_NPCs_SUCC)));
         Assert.Equal((7, 500 - GameServer.GameService.HitDamage), (hit.iID, hit.iHP));
         Assert.Equal(hit.iHP, server.NpcHP(7));
+    }
+
+    // A second player beside csSocketManager's one: its own socket and keys, the client's cipher.
+    sealed class SecondClient : IDisposable
+    {
+        TcpClient tcp;
+        ulong key, feKey;
+
+        static void Read(NetworkStream stream, byte[] buffer, int count)
+        {
+            for (int read = 0; read < count; ) read += Math.Max(1, stream.Read(buffer, read, count - read));
+        }
+
+        public void Send(uint type, object body)
+        {
+            var p = new csSocketData();
+            p.InitPacket(Marshal.SizeOf(body.GetType()), type);
+            p.SetStruct(body, 0);
+            GameServer.SessionCipher.Encrypt(p.m_PacketData, (int)p.m_iPacketSize, key);
+            tcp.GetStream().Write(BitConverter.GetBytes(p.m_iPacketSize));
+            tcp.GetStream().Write(p.m_PacketData, 0, (int)p.m_iPacketSize);
+        }
+
+        // Replies to game server requests come with the FE key (bGameSvn).
+        public csSocketData Receive(uint type)
+        {
+            while (true)
+            {
+                var p = new csSocketData();
+                Read(tcp.GetStream(), p.m_PacketData, 4);
+                p.m_iPacketSize = BitConverter.ToUInt32(p.m_PacketData, 0);
+                Read(tcp.GetStream(), p.m_PacketData, (int)p.m_iPacketSize);
+                GameServer.SessionCipher.Decrypt(p.m_PacketData, (int)p.m_iPacketSize, type >= 0x31000000 ? feKey : key);
+                if (p.GetPacketType() == type) return p;
+            }
+        }
+
+        public int Enter(int port, string id)
+        {
+            Connect(port);
+            Send((uint)P_CL2LS.REQ_LOGIN, new sP_CL2LS_REQ_LOGIN { szID = id, szPassword = "pw", iLoginType = 1, iClientVerC = 44 });
+            var login = Receive((uint)P_LS2CL.REP_LOGIN_SUCC).GetStructT<sP_LS2CL_REP_LOGIN_SUCC>(0);
+            key = csSocketManager.Creat_64Bit_Key(login.uiSvrTime, 1, login.iSlotNum + 1);
+            feKey = csSocketManager.Creat_64Bit_Key(GameServer.SessionCipher.Default, 44, 1);
+            Send((uint)P_CL2LS.REQ_SAVE_CHAR_NAME, new sP_CL2LS_REQ_SAVE_CHAR_NAME { iSlotNum = 1, szFirstName = id, szLastName = "Lee" });
+            long uid = Receive((uint)P_LS2CL.REP_SAVE_CHAR_NAME_SUCC).GetStructT<sP_LS2CL_REP_SAVE_CHAR_NAME_SUCC>(0).iPC_UID;
+            Send((uint)P_CL2LS.REQ_CHAR_SELECT, new sP_CL2LS_REQ_CHAR_SELECT { iPC_UID = uid });
+            Receive((uint)P_LS2CL.REP_CHAR_SELECT_SUCC);
+            Send((uint)P_CL2LS.REQ_SHARD_SELECT, new sP_CL2LS_REQ_SHARD_SELECT { ShardNum = 1 });
+            var shard = Receive((uint)P_LS2CL.REP_SHARD_SELECT_SUCC).GetStructT<sP_LS2CL_REP_SHARD_SELECT_SUCC>(0);
+            Connect(shard.g_FE_ServerPort);
+            Send((uint)P_CL2FE.REQ_PC_ENTER, new sP_CL2FE_REQ_PC_ENTER { szID = id, iEnterSerialKey = shard.iEnterSerialKey });
+            var enter = Receive((uint)P_FE2CL.REP_PC_ENTER_SUCC).GetStructT<sP_FE2CL_REP_PC_ENTER_SUCC>(0);
+            key = csSocketManager.Creat_64Bit_Key(enter.uiSvrTime, enter.iID + 1, enter.PCLoadData2CL.iFusionMatter + 1);
+            Send((uint)P_CL2FE.REQ_PC_LOADING_COMPLETE, new sP_CL2FE_REQ_PC_LOADING_COMPLETE { iPC_ID = enter.iID });
+            Receive((uint)P_FE2CL.REP_PC_LOADING_COMPLETE_SUCC);
+            return enter.iID;
+        }
+
+        void Connect(int port)
+        {
+            tcp?.Dispose();
+            tcp = new TcpClient("127.0.0.1", port);
+            tcp.GetStream().ReadTimeout = 5000;
+            key = GameServer.SessionCipher.Default;
+        }
+
+        public void Dispose() { tcp?.Dispose(); }
+    }
+
+    [Fact]
+    public void PlayersInTheShardSeeEachOtherAndMovesAreForwarded()
+    {
+        using (var bob = new SecondClient())
+        {
+            int bobId = bob.Enter(server.Port, "bob");
+            int annId = EnterWorld("ann").iID;
+            Assert.Equal(bobId, Receive(0x31000003).GetStructT<sP_FE2CL_PC_NEW>(0).PCAppearanceData.iID);
+            Assert.Equal(annId, bob.Receive(0x31000003).GetStructT<sP_FE2CL_PC_NEW>(0).PCAppearanceData.iID);
+            Send((uint)E_eTYPE.CL2FE_REQ_PC_MOVE, new sP_CL2FE_REQ_PC_MOVE { iX = 120, iZ = -40, iAngle = 90 });
+            var move = bob.Receive(0x31000008).GetStructT<sP_FE2CL_PC_MOVE>(0);
+            Assert.Equal((annId, 120, -40, 90), (move.iID, move.iX, move.iZ, move.iAngle));
+        }
     }
 }
