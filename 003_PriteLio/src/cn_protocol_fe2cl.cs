@@ -683,8 +683,8 @@ public struct sP_FE2CL_REP_MONSTERCARD_UNLOCK_SUCC
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_BANK_OPEN_SUCC
 {
-	[MarshalAs(UnmanagedType.I4)]
-	public int aBank;
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 119)]
+	public sItemBase[] aBank;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iExtraBank;
 }

@@ -46,7 +46,7 @@ namespace GameServer
                 PCStyle = c.Style,
                 iLevel = c.Level,
                 iHP = c.HP,
-                aEquip = Equip(c),
+                aEquip = c.Worn,
                 aNanoSlots = new short[3],
                 aNanoBank = new sNano[42],
                 aNanoPowerItems = new sItemBase[3],

@@ -44,7 +44,7 @@ namespace GameServer
                 iY = c.Y,
                 iZ = c.Z,
                 iAngle = c.Angle,
-                ItemEquip = Equip(c),
+                ItemEquip = c.Worn,
                 aiEnchantLevels = new int[3],
             };
         }
@@ -92,6 +92,10 @@ namespace GameServer
                 case (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_TABLE_UPDATE: VendorTable(s, Get<sP_CL2FE_REQ_PC_VENDOR_TABLE_UPDATE>(p, 0)); return;
                 case (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_BUY: VendorBuy(s, Get<sP_CL2FE_REQ_PC_VENDOR_ITEM_BUY>(p, 0)); return;
                 case (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_SELL: VendorSell(s, Get<sP_CL2FE_REQ_PC_VENDOR_ITEM_SELL>(p, 0)); return;
+                case (uint)PacketType.PKTID_C2S.CL2FE_REQ_PC_TRADE_OFFER: TradeOffer(s, Get<sP_CL2FE_REQ_PC_TRADE_OFFER>(p, 0)); return;
+                case CL2FE_REQ_PC_TRADE_OFFER_REFUSAL: TradeRefusal(s, Get<sP_CL2FE_REQ_PC_TRADE_OFFER_REFUSAL>(p, 0)); return;
+                case CL2FE_REQ_PC_BANK_OPEN: BankOpen(s, Get<sP_CL2FE_REQ_PC_BANK_OPEN>(p, 0)); return;
+                case (uint)PACKET_ID.P_CL2FE_REQ_ITEM_MOVE: ItemMove(s, Get<sP_CL2FE_REQ_ITEM_MOVE>(p, 0)); return;
             }
         }
 

@@ -66,6 +66,8 @@ namespace GameServer
         public int Taros;
         public int BatteryW;
         public sItemBase[] Inven = new sItemBase[GameService.InvenSlots];
+        public sItemBase[] Worn = new sItemBase[12];
+        public sItemBase[] Bank = new sItemBase[GameService.BankSlots];
 
         public string Name { get { return Style.szFirstName + " " + Style.szLastName; } }
     }
@@ -452,6 +454,7 @@ namespace GameServer
             look.iNameCheck = c.Style.iNameCheck;
             c.Style = look;
             c.Items = req.sOn_Item;
+            c.Worn = Equip(c);
             c.Style2.iAppearanceFlag = 1;
             Send(s, (uint)P_LS2CL.REP_CHAR_CREATE_SUCC, new sP_LS2CL_REP_CHAR_CREATE_SUCC
             {
@@ -463,7 +466,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The worn items as equip slots (the slot number is the item type): 0 hand, 1 upper body,
+        /// The items a new character wears as equip slots (the slot number is the item type): 0 hand, 1 upper body,
         /// 2 lower body, 3 feet, 4 head, 5 face, 6 back.
         /// </summary>
         static sItemBase[] Equip(Character c)
@@ -489,7 +492,7 @@ namespace GameServer
                 iX = c.X,
                 iY = c.Y,
                 iZ = c.Z,
-                aEquip = Equip(c),
+                aEquip = c.Worn,
                 aiDyeColors = new int[12],
             };
         }
@@ -550,7 +553,7 @@ namespace GameServer
                 iY = c.Y,
                 iZ = c.Z,
                 iAngle = c.Angle,
-                aEquip = Equip(c),
+                aEquip = c.Worn,
                 aInven = (sItemBase[])c.Inven.Clone(),
                 aQInven = new sItemBase[50],
                 aNanoBank = new sNano[42],

@@ -265,4 +265,19 @@ public class GameServerTests : IDisposable
             Assert.Equal((annId, 120, -40, 90), (move.iID, move.iX, move.iZ, move.iAngle));
         }
     }
+
+    [Fact]
+    public void BankIsTheUnpaidHalfAndItemsMoveIntoIt()
+    {
+        EnterWorld("ann");
+        Send((uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_BUY, new sP_CL2FE_REQ_PC_VENDOR_ITEM_BUY { iVendorID = 3, Item = new sItemBase { iType = 0, iID = 5 }, iInvenSlotNum = 2 });
+        Receive((uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC);
+        Send(0x1300002E, new sP_CL2FE_REQ_PC_BANK_OPEN { iNPC_ID = 7 });
+        Assert.Equal(0, Receive(0x31000056).GetStructT<sP_FE2CL_REP_PC_BANK_OPEN_SUCC>(0).iExtraBank);
+        Send((uint)PACKET_ID.P_CL2FE_REQ_ITEM_MOVE, new sP_CL2FE_REQ_ITEM_MOVE { eFrom = 1, iFromSlotNum = 2, eTo = 3, iToSlotNum = 59 });
+        var move = Receive((uint)PACKET_ID.P_FE2CL_PC_ITEM_MOVE_SUCC).GetStructT<sP_FE2CL_PC_ITEM_MOVE_SUCC>(0);
+        Assert.Equal(((short)0, (short)5), (move.FromSlotItem.iID, move.ToSlotItem.iID));
+        Send(0x1300002E, new sP_CL2FE_REQ_PC_BANK_OPEN { iNPC_ID = 7 });
+        Assert.Equal(5, Receive(0x31000056).GetStructT<sP_FE2CL_REP_PC_BANK_OPEN_SUCC>(0).aBank[59].iID);
+    }
 }
