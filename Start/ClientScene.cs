@@ -92,6 +92,9 @@ public static class ClientScene
     // Prefabs whose behaviours are saved switched off (the HUD's are switched on with the main game's mode).
     public static readonly HashSet<string> SavedDisabled = new HashSet<string> { "cnMainGame.HUD" };
 
+    // The player's launcher (2 is the developers' one with test-account keys; 3 and 4 open the map and effect editors).
+    public const int LaunchType = 1;
+
     // The project's user layers (its tag manager settings), from layer 8 on.
     public static readonly string[] Layers = { "TinyStuff", "SmallStuff", "BigStuff", "Terrain", "EpElement", "OwnUser", "User", "Npc", "Nano", "OwnAvatar" };
 
@@ -103,13 +106,27 @@ public static class ClientScene
         UnityEngine.Object.DontDestroyOnLoad(templates);
 
         GameObject camera = new GameObject("Main Camera");
+        camera.SetActive(false);
         camera.tag = "MainCamera";
         camera.AddComponent(typeof(Camera));
         foreach (string name in new[] { "cnPlayerCamera", "AudioListener", "SoundUtil" })
         {
             Type t = Engine.FindType(name);
-            if (t != null) camera.AddComponent(t);
+            if (t != null) Assets(camera.AddComponent(t), templates.transform);
         }
+
+        // The fusion star in the sky, which the player camera turns on and off, a star model under it.
+        Type fusionStar = Engine.FindType("FusionStar");
+        if (fusionStar != null)
+        {
+            GameObject sky = new GameObject("FusionStar");
+            sky.transform.parent = camera.transform;
+            GameObject star = new GameObject("Star");
+            star.transform.parent = sky.transform;
+            star.AddComponent(typeof(MeshRenderer));
+            sky.AddComponent(fusionStar);
+        }
+        camera.SetActive(true);
 
         Type managerType = Engine.FindType("GlobalManager");
         if (managerType == null)
@@ -128,6 +145,8 @@ public static class ClientScene
         Type frameType = Engine.FindType("GameFrame");
         if (frame != null && frameType != null) Fill(frame.GetComponent(frameType), Modes, templates.transform);
         global.SetActive(true);
+        // The launcher tells the player how it was started, by a message to GlobalManager.
+        global.SendMessage("LauncherType", LaunchType);
         return global;
     }
 
@@ -160,8 +179,8 @@ public static class ClientScene
     }
 
     // What a prefab's inspector holds beyond its components: the values its serialized fields load with (see
-    // Serialized), each skin a skin (its styles blank, made as they are
-    // looked up), each texture and material a blank one, each prefab field of Prefabs its template, the asset loader's caching
+    // Serialized), each skin a skin (its styles blank, made as they are looked up), each texture and material a blank
+    // one, each field named in Prefabs its prefab (a component field: a child of this one), the asset loader's caching
     // manifest an empty list for every group.
     private static void Assets(Component c, Transform holder)
     {
