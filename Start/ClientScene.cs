@@ -87,6 +87,8 @@ public static class ClientScene
         // The character selection's camera on the chosen character.
         { "PriteLioCharSelection.cam", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "cnSelnorixShipEventScene.OtherUserCameraPrefab", new[] { "Camera" } },
+        // The player's own avatar, made on entering the world.
+        { "UserContainer.pOwnUserPrefab", new[] { "CharacterController", "Status", "cnAvatarStatus", "cnOwnAvatarStatus", "cnAvatarThirdPersonMove", "cnAvatarAnimation", "cnAvatarAttack", "NanoContainer", "PrintName" } },
     };
 
     // Prefabs whose behaviours are saved switched off (the HUD's are switched on with the main game's mode).
