@@ -91,6 +91,9 @@ public static class ClientScene
         { "UserContainer.pOwnUserPrefab", new[] { "CharacterController", "Status", "cnAvatarStatus", "cnOwnAvatarStatus", "cnAvatarThirdPersonMove", "cnAvatarAnimation", "cnAvatarAttack", "NanoContainer", "PrintName" } },
     };
 
+    // Component fields of Prefabs that hold a prefab of its own rather than a child of the component's.
+    public static readonly HashSet<string> OwnPrefabs = new HashSet<string> { "UserContainer.pOwnUserPrefab" };
+
     // Prefabs whose behaviours are saved switched off (the HUD's are switched on with the main game's mode).
     public static readonly HashSet<string> SavedDisabled = new HashSet<string> { "cnMainGame.HUD" };
 
@@ -196,7 +199,7 @@ public static class ClientScene
             else if (f.FieldType == typeof(Material)) f.SetValue(c, new Material((Shader)null) { name = f.Name });
             else if (typeof(Component).IsAssignableFrom(f.FieldType) && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out parts))
             {
-                GameObject child = Template(f.Name, Array.ConvertAll(parts, Engine.FindType), c.transform);
+                GameObject child = Template(f.Name, Array.ConvertAll(parts, Engine.FindType), OwnPrefabs.Contains(c.GetType().Name + "." + f.Name) ? holder : c.transform);
                 f.SetValue(c, child.GetComponent(f.FieldType));
             }
             else if (f.FieldType == typeof(GameObject) && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out parts))
