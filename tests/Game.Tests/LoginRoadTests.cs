@@ -72,14 +72,93 @@ public class LoginRoadTests : IDisposable
         lock (received) return received.Contains(line);
     }
 
+    // Requests of a client of the test's own through the client's socket code, each waiting for its reply, before the
+    // client's scene starts (the account and characters the server then keeps).
+    static void Send(uint type, object body)
+    {
+        var p = new csSocketData();
+        p.InitPacket(System.Runtime.InteropServices.Marshal.SizeOf(body.GetType()), type);
+        p.SetStruct(body, 0);
+        csSocketManager.Send(p);
+    }
+
+    static csSocketData Reply()
+    {
+        for (int i = 0; i < 400; i++)
+        {
+            csSocketManager.Update();
+            csSocketData p = csSocketManager.GetPacket();
+            if (p == null) { System.Threading.Thread.Sleep(5); continue; }
+            csSocketManager.Decrypt_Data(p.m_PacketData, (int)p.m_iPacketSize);
+            return p;
+        }
+        throw new TimeoutException("no reply");
+    }
+
+    void RawLogin(string id, string password)
+    {
+        csSocketManager.Connect("127.0.0.1", server.Port);
+        Send((uint)P_CL2LS.REQ_LOGIN, new sP_CL2LS_REQ_LOGIN { szID = id, szPassword = password, iLoginType = 1, iClientVerC = 44 });
+        var succ = Reply().GetStructT<sP_LS2CL_REP_LOGIN_SUCC>(0);
+        csSocketManager.EKey = csSocketManager.Creat_64Bit_Key(succ.uiSvrTime, succ.iCharCount + 1, succ.iSlotNum + 1);
+    }
+
+    // A named character with a look, past its tutorial, in the account's first slot.
+    void RawCharacter(string first, string last)
+    {
+        Send((uint)P_CL2LS.REQ_SAVE_CHAR_NAME, new sP_CL2LS_REQ_SAVE_CHAR_NAME { iSlotNum = 1, iGender = 1, szFirstName = first, szLastName = last });
+        long uid = Reply().GetStructT<sP_LS2CL_REP_SAVE_CHAR_NAME_SUCC>(0).iPC_UID;
+        Send((uint)P_CL2LS.REQ_CHAR_CREATE, new sP_CL2LS_REQ_CHAR_CREATE { PCStyle = new sPCStyle { iPC_UID = uid, iGender = 1 } });
+        Reply();
+        Send((uint)P_CL2LS.REQ_SAVE_CHAR_TUTOR, new sP_CL2LS_REQ_SAVE_CHAR_TUTOR { iPC_UID = uid, iTutorialFlag = 1 });
+        System.Threading.Thread.Sleep(20);
+    }
+
+    static void ChooseServer()
+    {
+        Assert.True(Until("+ Server 1 ----------------"), "the server list shows");
+        Host.Click("+ Server 1 ----------------");
+        Assert.True(Until("- Channel 1  -------"));
+        Host.Click("- Channel 1  -------");
+        Engine.RunFrames(2);
+        Host.Click("Connect");
+    }
+
     [Fact]
-    public void LoginOpensTheServerList()
+    public void NewAccountNamesItsCharacterAndComesToItsLook()
     {
         StartClient();
         LogIn("ann", "secret");
-        Assert.True(Until("Server / Channel"), "the server list shows");
-        Assert.True(Until("+ Server 1 ----------------"));
-        Assert.True(Logged("<-  0x12000008"), "the list was asked for");
+        ChooseServer();
+        // No character yet: the ship scene, which the player may skip, then the name.
+        Assert.True(Until("Press SPACE BAR to skip."));
+        Host.Key("space");
+        Assert.True(Until("CREATE YOUR OWN"));
+        Host.Type("Ann Lee");
+        Engine.RunFrames(2);
+        Host.Click("CONTINUE");
+        Assert.True(Until("Your name has been sent for review. Until it is approved you are known as Player 1."));
+        Host.Click("OKAY");
+        Assert.True(Until("1. CHOOSE BODY"), "the look is chosen next");
+        Assert.True(Logged("<-  0x12000003"), "the name was saved");
+    }
+
+    [Fact]
+    public void ACharacterInTheListEntersTheWorld()
+    {
+        RawLogin("cy", "secret");
+        RawCharacter("Cy", "Moss");
+        csSocketManager.Disconnect();
+        StartClient();
+        LogIn("cy", "secret");
+        ChooseServer();
+        Assert.True(Until("Cy Moss"), "the character is listed");
+        Assert.True(Until("HOME TOWN - PLAZA"));
+        Host.Click("ENTER THE GAME");
+        for (int i = 0; i < 300 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+        Assert.Equal(5, GameFrame.Instance().iCurMode);
+        Assert.True(Logged("<-  0x13000001"), "the shard got the enter request");
+        Assert.True(Logged("-> 0x31000002 sP_FE2CL_REP_PC_ENTER_SUCC"));
     }
 
     [Fact]
@@ -95,12 +174,7 @@ public class LoginRoadTests : IDisposable
     public void WrongPasswordShowsTheServersReply()
     {
         // The account exists: made by a login of its own before the client starts.
-        csSocketManager.Connect("127.0.0.1", server.Port);
-        var p = new csSocketData();
-        p.InitPacket(System.Runtime.InteropServices.Marshal.SizeOf(typeof(sP_CL2LS_REQ_LOGIN)), (uint)P_CL2LS.REQ_LOGIN);
-        p.SetStruct(new sP_CL2LS_REQ_LOGIN { szID = "bob", szPassword = "right", iLoginType = 1 }, 0);
-        csSocketManager.Send(p);
-        for (int i = 0; i < 200 && !Logged("-> 0x21000001 sP_LS2CL_REP_LOGIN_SUCC"); i++) System.Threading.Thread.Sleep(5);
+        RawLogin("bob", "right");
         csSocketManager.Disconnect();
         StartClient();
         LogIn("bob", "wrong");
