@@ -43,21 +43,58 @@ namespace UnityEngine
             return asset;
         }
 
-        // The ScriptableObject a .asset file holds: of the script class the file names, as the engine's asset
-        // files record their script, else of the asked type; null when neither is one.
+        // The ScriptableObject a .asset file holds: of the script class the file names on its first line, as the
+        // engine's asset files record their script, else of the asked type; null when neither is one. The lines after
+        // the name, when there are any, are a JSON object of the field values the asset sets (the engine's files hold
+        // them as YAML).
         private static Object ScriptableAsset(byte[] bytes, Type type)
         {
+            string text = System.Text.Encoding.UTF8.GetString(bytes).Trim();
+            int line = text.IndexOf('\n');
+            string fields = line < 0 ? "" : text.Substring(line + 1).Trim();
             ScriptableObject so = null;
-            try { so = ScriptableObject.CreateInstance(System.Text.Encoding.UTF8.GetString(bytes).Trim()); } catch (ArgumentException) { }
+            try { so = ScriptableObject.CreateInstance(line < 0 ? text : text.Substring(0, line).Trim()); } catch (ArgumentException) { }
             if (so == null || !type.IsInstanceOfType(so))
             {
                 if (!typeof(ScriptableObject).IsAssignableFrom(type) || type.IsAbstract) return null;
                 so = ScriptableObject.CreateInstance(type);
             }
-            return (Object)Serialized(so, 0);
+            Serialized(so, 0);
+            if (fields.Length > 0)
+                using (System.Text.Json.JsonDocument json = System.Text.Json.JsonDocument.Parse(fields)) Apply(so, json.RootElement);
+            return so;
         }
 
-        // The stand-in reads no field values from an asset file: the object comes with its serialized fields
+        // Sets the fields a JSON object names, each to its value: a number, string or bool, an array, or an object of
+        // the field's class or struct.
+        private static void Apply(object o, System.Text.Json.JsonElement json)
+        {
+            foreach (System.Text.Json.JsonProperty p in json.EnumerateObject())
+            {
+                FieldInfo f = o.GetType().GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f != null) f.SetValue(o, Value(f.FieldType, p.Value, f.GetValue(o)));
+            }
+        }
+
+        private static object Value(Type t, System.Text.Json.JsonElement v, object current)
+        {
+            if (t == typeof(string)) return v.GetString();
+            if (t == typeof(bool)) return v.GetBoolean();
+            if (t.IsEnum) return Enum.ToObject(t, v.GetInt64());
+            if (t.IsPrimitive) return Convert.ChangeType(v.GetDouble(), t);
+            if (t.IsArray)
+            {
+                Array a = Array.CreateInstance(t.GetElementType(), v.GetArrayLength());
+                int i = 0;
+                foreach (System.Text.Json.JsonElement e in v.EnumerateArray()) a.SetValue(Value(t.GetElementType(), e, null), i++);
+                return a;
+            }
+            object o = current ?? Serialized(Activator.CreateInstance(t), 0);
+            Apply(o, v);
+            return o;
+        }
+
+        // Before the values an asset file sets, the object comes with its serialized fields
         // in place, as the engine's serializer leaves them (a field of a [Serializable] class is never null,
         // an array field is at least empty).
         private static object Serialized(object o, int depth)
