@@ -125,7 +125,7 @@ public class LoginRoadTests : IDisposable
     }
 
     [Fact]
-    public void NewAccountNamesItsCharacterAndComesToItsLook()
+    public void NewAccountMakesACharacterAndStartsItsTutorial()
     {
         StartClient();
         LogIn("ann", "secret");
@@ -141,6 +141,15 @@ public class LoginRoadTests : IDisposable
         Host.Click("OKAY");
         Assert.True(Until("1. CHOOSE BODY"), "the look is chosen next");
         Assert.True(Logged("<-  0x12000003"), "the name was saved");
+        Host.Click("CONTINUE");
+        Assert.True(Until("Marksman"), "then the class");
+        Host.Click("SELECT");
+        // The server makes the character; a new character's tutorial starts with the ship scene, then the world.
+        Assert.True(Until("Press SPACE BAR to skip."));
+        Assert.True(Logged("-> 0x21000008 sP_LS2CL_REP_CHAR_CREATE_SUCC"));
+        Host.Key("space");
+        for (int i = 0; i < 100 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+        Assert.Equal(5, GameFrame.Instance().iCurMode);
     }
 
     [Fact]
