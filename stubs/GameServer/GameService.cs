@@ -61,7 +61,9 @@ namespace GameServer
         public sPCStyle Style;
         public sPCStyle2 Style2;
         public sOnItem Items;
-        public int X, Y, Z, Angle;
+        // A new character starts in the middle of dong (12, 2) of the free zone, whose map the data folder holds
+        // (server units: client metres × 100; a dong is 512 m).
+        public int X = 640000, Y = 128000, Z, Angle;
         public int HP = GameService.StartHP;
         public int Taros;
         public int BatteryW;

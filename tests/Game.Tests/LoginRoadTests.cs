@@ -32,6 +32,8 @@ public class LoginRoadTests : IDisposable
         Engine.Reset();
         Cached.BundlesReady = false;
         cnSystemMessageManager.SetSysPopUp(false);
+        // The map streaming's state before any position, as a new process has it.
+        typeof(DongLoader).GetField("m_IsReadyForPlay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -1);
     }
 
     // The client's scene up to its login form, pointed at the test's server (as WWW/loginInfo.txt points the start
@@ -168,6 +170,10 @@ public class LoginRoadTests : IDisposable
         Assert.Equal(5, GameFrame.Instance().iCurMode);
         Assert.True(Logged("<-  0x13000001"), "the shard got the enter request");
         Assert.True(Logged("-> 0x31000002 sP_FE2CL_REP_PC_ENTER_SUCC"));
+        // The dongs around the start load, the client says so and the server's answer readies play.
+        for (int i = 0; i < 300 && !GameFrame.IsReadyForPlay(); i++) Engine.Frame();
+        Assert.True(Logged("-> 0x310000F9 sP_FE2CL_REP_PC_LOADING_COMPLETE_SUCC"));
+        Assert.True(GameFrame.IsReadyForPlay());
     }
 
     [Fact]
