@@ -28,11 +28,17 @@ public class LoginRoadTests : IDisposable
     {
         Console.SetOut(console);
         server.Dispose();
+        EndClient();
+    }
+
+    // Ends the client's run, leaving what a new process would find.
+    static void EndClient()
+    {
         csSocketManager.Disconnect();
         Engine.Reset();
         Cached.BundlesReady = false;
         cnSystemMessageManager.SetSysPopUp(false);
-        // The map streaming's state before any position, as a new process has it.
+        // The map streaming's state before any position.
         typeof(DongLoader).GetField("m_IsReadyForPlay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -1);
     }
 
@@ -174,6 +180,41 @@ public class LoginRoadTests : IDisposable
         for (int i = 0; i < 300 && !GameFrame.IsReadyForPlay(); i++) Engine.Frame();
         Assert.True(Logged("-> 0x310000F9 sP_FE2CL_REP_PC_LOADING_COMPLETE_SUCC"));
         Assert.True(GameFrame.IsReadyForPlay());
+    }
+
+    [Fact]
+    public void ASecondCharacterIsListedBesideTheFirst()
+    {
+        RawLogin("cy", "secret");
+        RawCharacter("Cy", "Moss");
+        csSocketManager.Disconnect();
+        StartClient();
+        LogIn("cy", "secret");
+        ChooseServer();
+        Assert.True(Until("Cy Moss"));
+        Host.Click("CREATE CHARACTER");
+        Assert.True(Until("Press SPACE BAR to skip."));
+        Host.Key("space");
+        Assert.True(Until("CREATE YOUR OWN"));
+        Host.Type("Bo Kay");
+        Engine.RunFrames(2);
+        Host.Click("CONTINUE");
+        Assert.True(Until("OKAY"));
+        Host.Click("OKAY");
+        Assert.True(Until("1. CHOOSE BODY"));
+        Host.Click("CONTINUE");
+        Assert.True(Until("Marksman"));
+        Host.Click("SELECT");
+        Assert.True(Until("Press SPACE BAR to skip."));
+        Assert.True(Logged("-> 0x21000008 sP_LS2CL_REP_CHAR_CREATE_SUCC"));
+
+        // The next visit to the list shows both.
+        EndClient();
+        StartClient();
+        LogIn("cy", "secret");
+        ChooseServer();
+        Assert.True(Until("Bo Kay"));
+        Assert.Contains("Cy Moss", Host.LastFrameTexts);
     }
 
     [Fact]
