@@ -96,6 +96,13 @@ namespace GameServer
                 case CL2FE_REQ_PC_TRADE_OFFER_REFUSAL: TradeRefusal(s, Get<sP_CL2FE_REQ_PC_TRADE_OFFER_REFUSAL>(p, 0)); return;
                 case CL2FE_REQ_PC_BANK_OPEN: BankOpen(s, Get<sP_CL2FE_REQ_PC_BANK_OPEN>(p, 0)); return;
                 case (uint)PACKET_ID.P_CL2FE_REQ_ITEM_MOVE: ItemMove(s, Get<sP_CL2FE_REQ_ITEM_MOVE>(p, 0)); return;
+                case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_PAGE_LIST: MailPageList(s, Get<sP_CL2FE_REQ_PC_RECV_EMAIL_PAGE_LIST>(p, 0)); return;
+                case (uint)PACKETTYPE.P_CL2FE_REQ_PC_READ_EMAIL: MailRead(s, Get<sP_CL2FE_REQ_PC_READ_EMAIL>(p, 0)); return;
+                case (uint)PACKETTYPE.P_CL2FE_REQ_PC_SEND_EMAIL: MailSend(s, Get<sP_CL2FE_REQ_PC_SEND_EMAIL>(p, 0)); return;
+                case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_CANDY: MailTakeTaros(s, Get<sP_CL2FE_REQ_PC_RECV_EMAIL_CANDY>(p, 0)); return;
+                case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_ITEM: MailTakeItem(s, Get<sP_CL2FE_REQ_PC_RECV_EMAIL_ITEM>(p, 0)); return;
+                case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_ITEM_ALL: MailTakeAll(s, Get<sP_CL2FE_REQ_PC_RECV_EMAIL_ITEM_ALL>(p, 0)); return;
+                case (uint)PACKETTYPE.P_CL2FE_REQ_PC_DELETE_EMAIL: MailDelete(s, Get<sP_CL2FE_REQ_PC_DELETE_EMAIL>(p, 0)); return;
             }
         }
 

@@ -68,6 +68,8 @@ namespace GameServer
         public sItemBase[] Inven = new sItemBase[GameService.InvenSlots];
         public sItemBase[] Worn = new sItemBase[12];
         public sItemBase[] Bank = new sItemBase[GameService.BankSlots];
+        /// <summary>Newest first.</summary>
+        public List<Email> Mail = new List<Email>();
 
         public string Name { get { return Style.szFirstName + " " + Style.szLastName; } }
     }

@@ -218,7 +218,7 @@ public class GameServerTests : IDisposable
             }
         }
 
-        public int Enter(int port, string id)
+        public sP_FE2CL_REP_PC_ENTER_SUCC Enter(int port, string id)
         {
             Connect(port);
             Send((uint)P_CL2LS.REQ_LOGIN, new sP_CL2LS_REQ_LOGIN { szID = id, szPassword = "pw", iLoginType = 1, iClientVerC = 44 });
@@ -237,7 +237,7 @@ public class GameServerTests : IDisposable
             key = csSocketManager.Creat_64Bit_Key(enter.uiSvrTime, enter.iID + 1, enter.PCLoadData2CL.iFusionMatter + 1);
             Send((uint)P_CL2FE.REQ_PC_LOADING_COMPLETE, new sP_CL2FE_REQ_PC_LOADING_COMPLETE { iPC_ID = enter.iID });
             Receive((uint)P_FE2CL.REP_PC_LOADING_COMPLETE_SUCC);
-            return enter.iID;
+            return enter;
         }
 
         void Connect(int port)
@@ -256,7 +256,7 @@ public class GameServerTests : IDisposable
     {
         using (var bob = new SecondClient())
         {
-            int bobId = bob.Enter(server.Port, "bob");
+            int bobId = bob.Enter(server.Port, "bob").iID;
             int annId = EnterWorld("ann").iID;
             Assert.Equal(bobId, Receive(0x31000003).GetStructT<sP_FE2CL_PC_NEW>(0).PCAppearanceData.iID);
             Assert.Equal(annId, bob.Receive(0x31000003).GetStructT<sP_FE2CL_PC_NEW>(0).PCAppearanceData.iID);
@@ -279,5 +279,30 @@ public class GameServerTests : IDisposable
         Assert.Equal(((short)0, (short)5), (move.FromSlotItem.iID, move.ToSlotItem.iID));
         Send(0x1300002E, new sP_CL2FE_REQ_PC_BANK_OPEN { iNPC_ID = 7 });
         Assert.Equal(5, Receive(0x31000056).GetStructT<sP_FE2CL_REP_PC_BANK_OPEN_SUCC>(0).aBank[59].iID);
+    }
+
+    [Fact]
+    public void MailCarriesTarosAndAnItemToTheAddressee()
+    {
+        using (var bob = new SecondClient())
+        {
+            long bobUid = bob.Enter(server.Port, "bob").PCLoadData2CL.PCStyle.iPC_UID;
+            EnterWorld("ann");
+            Send((uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_BUY, new sP_CL2FE_REQ_PC_VENDOR_ITEM_BUY { iVendorID = 3, Item = new sItemBase { iType = 0, iID = 5 }, iInvenSlotNum = 1 });
+            Receive((uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC);
+            var items = new sEmailItemInfoFromCL[4];
+            items[0] = new sEmailItemInfoFromCL { iSlotNum = 1, ItemInven = new sItemBase { iType = 0, iID = 5 } };
+            Send((uint)PACKETTYPE.P_CL2FE_REQ_PC_SEND_EMAIL, new sP_CL2FE_REQ_PC_SEND_EMAIL { iTo_PCUID = bobUid, iCash = 200, aItem = items, szSubject = "hi", szContent = "for you" });
+            Assert.Equal(500, Receive((uint)PACKETTYPE.P_FE2CL_REP_PC_SEND_EMAIL_SUCC).GetStructT<sP_FE2CL_REP_PC_SEND_EMAIL_SUCC>(0).iCandy);
+
+            bob.Send((uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_PAGE_LIST, new sP_CL2FE_REQ_PC_RECV_EMAIL_PAGE_LIST { iPageNum = 1 });
+            sEmailInfo mail = bob.Receive((uint)PACKETTYPE.P_FE2CL_REP_PC_RECV_EMAIL_PAGE_LIST_SUCC).GetStructT<sP_FE2CL_REP_PC_RECV_EMAIL_PAGE_LIST_SUCC>(0).aEmailInfo[0];
+            Assert.Equal(("hi", "ann", 1), (mail.szSubject, mail.szFirstName, mail.iItemCandyFlag));
+            bob.Send((uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_CANDY, new sP_CL2FE_REQ_PC_RECV_EMAIL_CANDY { iEmailIndex = mail.iEmailIndex });
+            Assert.Equal(1200, bob.Receive((uint)PACKETTYPE.P_FE2CL_REP_PC_RECV_EMAIL_CANDY_SUCC).GetStructT<sP_FE2CL_REP_PC_RECV_EMAIL_CANDY_SUCC>(0).iCandy);
+            bob.Send((uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_ITEM, new sP_CL2FE_REQ_PC_RECV_EMAIL_ITEM { iEmailIndex = mail.iEmailIndex, iEmailItemSlot = 1, iSlotNum = 0 });
+            Assert.Equal(5, bob.Receive((uint)PACKETTYPE.P_FE2CL_REP_PC_GIVE_ITEM_SUCC).GetStructT<sP_FE2CL_REP_PC_GIVE_ITEM_SUCC>(0).Item.iID);
+            bob.Receive((uint)PACKETTYPE.P_FE2CL_REP_PC_RECV_EMAIL_ITEM_SUCC);
+        }
     }
 }
