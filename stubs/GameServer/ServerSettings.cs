@@ -1,6 +1,6 @@
 // The stand-in game server's setting file (gameserver.json beside the program): the accounts that
-// are staff (none by default), a new character's taros, the NPCs in the shard and what each vendor
-// sells. The server has no game tables; these stand in for them.
+// are staff (none by default), a new character's taros, the NPCs in the shard, what each vendor
+// sells and the transport routes. The server has no game tables; these stand in for them.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -38,10 +38,22 @@ namespace GameServer
             public List<VendorItem> Items { get; set; } = new List<VendorItem>();
         }
 
+        /// <summary>A transport route: where it takes the player (eTT 1 is a warp) and its fare in taros.</summary>
+        public class TransportSetting
+        {
+            public int Id { get; set; }
+            public int Type { get; set; }
+            public int X { get; set; }
+            public int Y { get; set; }
+            public int Z { get; set; }
+            public int Cost { get; set; }
+        }
+
         public List<string> StaffAccounts { get; set; } = new List<string>();
         public int StartTaros { get; set; }
         public List<NpcSetting> Npcs { get; set; } = new List<NpcSetting>();
         public List<VendorSetting> Vendors { get; set; } = new List<VendorSetting>();
+        public List<TransportSetting> Transports { get; set; } = new List<TransportSetting>();
 
         public static ServerSettings Load(string path)
         {

@@ -17,6 +17,7 @@ public class GameServerTests : IDisposable
         StartTaros = 1000,
         Npcs = { new GameServer.ServerSettings.NpcSetting { Id = 7, Type = 1, HP = 500, VendorId = 3 } },
         Vendors = { new GameServer.ServerSettings.VendorSetting { Id = 3, Items = { new GameServer.ServerSettings.VendorItem { Type = 0, Id = 5, Opt = 1, Price = 300, SellPrice = 120 } } } },
+        Transports = { new GameServer.ServerSettings.TransportSetting { Id = 2, Type = 1, X = 800, Z = -300, Cost = 950 } },
     });
 
     public GameServerTests() { server.Start(); }
@@ -304,5 +305,16 @@ public class GameServerTests : IDisposable
             Assert.Equal(5, bob.Receive((uint)PACKETTYPE.P_FE2CL_REP_PC_GIVE_ITEM_SUCC).GetStructT<sP_FE2CL_REP_PC_GIVE_ITEM_SUCC>(0).Item.iID);
             bob.Receive((uint)PACKETTYPE.P_FE2CL_REP_PC_RECV_EMAIL_ITEM_SUCC);
         }
+    }
+
+    [Fact]
+    public void TransportTakesTheFareAndMovesThePlayerOrIsRefused()
+    {
+        EnterWorld("ann");
+        Send((uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION, new sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION { iNPC_ID = 7, iTransporationID = 2, eIL = 4 });
+        var warp = Receive(0x310000C1).GetStructT<sP_FE2CL_REP_PC_WARP_USE_TRANSPORTATION_SUCC>(0);
+        Assert.Equal((1, 800, -300, 50), (warp.eTT, warp.iX, warp.iZ, warp.iCandy));
+        Send((uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION, new sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION { iNPC_ID = 7, iTransporationID = 2, eIL = 4 });
+        Assert.Equal((int)CI_ERROR.CI_NO_ENOUGH_MONEY, Receive((uint)FECL_TYPE.P_FE2CL_REP_PC_WARP_USE_TRANSPORTATION_FAIL).GetStructT<sP_FE2CL_REP_PC_WARP_USE_TRANSPORTATION_FAIL>(0).iErrorCode);
     }
 }
