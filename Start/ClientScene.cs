@@ -39,51 +39,91 @@ public static class ClientScene
     {
         { "LoginMode", new[] { "CnLoginMode", "PriteLioLogin" } },
         { "CharacterSelection", new[] { "CnCharSelectionMode", "PriteLioCharSelection" } },
-        { "CharacterCreation", new[] { "CnCharCreationMode" } },
+        { "CharacterCreation", new[] { "CnCharCreationMode", "PriteLioCharCreation" } },
         { "NameCreation", new[] { "CnCharNameCreationMode" } },
         { "MainGame", new[] { "cnMainGame", "cntutorialscript", "cnDisplayMapName" } },
-        { "UserEquip", new[] { "CnEquip" } },
+        { "UserEquip", new[] { "CnEquip", "Panel_Equip", "Panel_PCStuffScript", "Panel_UserClothes" } },
         { "Mission", new[] { "cnMissionJournal" } },
-        { "Vendor", new[] { "cnVendor" } },
-        { "Pc2Pc", new[] { "cnTrade" } },
+        { "Vendor", new[] { "cnVendor", "Panel_Equip", "Panel_PCStuffScript", "Panel_Vendor" } },
+        { "Pc2Pc", new[] { "cnTrade", "MenuChatScript", "Panel_Equip", "Panel_PCStuffScript", "Panel_Trade" } },
         { "NpcIcon", new[] { "NpcIconMode" } },
-        { "Bank", new[] { "cnBank" } },
+        { "Bank", new[] { "cnBank", "Panel_BankScript", "Panel_Equip", "Panel_PCStuffScript" } },
         { "Option", new[] { "cnOptionMode" } },
-        { "Launcher", new[] { "cnLauncher" } },
+        { "Launcher", new[] { "cnLauncher", "PriteLioLauncher" } },
         { "Resurrect", new[] { "ResurrectMode" } },
         { "WorldMap", new[] { "WorldMapMode" } },
         { "RaceMode", new[] { "cnRaceMode" } },
         { "RaceRankMode", new[] { "cnRaceRankMode" } },
-        { "Email", new[] { "EmailMode" } },
+        { "Email", new[] { "EmailMode", "Panel_EmailList", "Panel_NewEmail", "Panel_PCStuffScript" } },
         { "Transportation", new[] { "cnTrans" } },
         { "Guide", new[] { "cnGuideMode" } },
         { "SelnorixScene", new[] { "cnSelnorixShipEventScene" } },
         { "NanoFreeTuning", new[] { "NanoFreeTuningMode" } },
         { "QuitMenu", new[] { "cnQuit" } },
         { "Upsell", new[] { "cnUpsell" } },
-        { "Combi", new[] { "cnCombiMode" } },
+        { "Combi", new[] { "cnCombiMode", "Panel_Equip", "Panel_PCStuffScript", "priteLioCombi" } },
         { "ServerSelection", new[] { "CnServerSelectionMode", "PriteLioServerSelection" } },
-        { "Cashmall", new[] { "cnCashmallMode" } },
-        { "UserStore", new[] { "cnStore" } },
-        { "Enchant", new[] { "cnEnchantMode" } },
+        { "Cashmall", new[] { "cnCashmallMode", "Panel_Cashmall", "Panel_Equip", "Panel_PCStuffScript" } },
+        { "UserStore", new[] { "cnStore", "Panel_Equip", "Panel_PCStuffScript", "Panel_UserStore" } },
+        { "Enchant", new[] { "cnEnchantMode", "Panel_Equip", "Panel_PCStuffScript", "priteLioEnchant" } },
         { "Rule", new[] { "cnRule" } },
         { "FirstUse", new[] { "priteLioFirstUse" } },
     };
 
+    // Prefab fields of the managers and modes that hold further prefabs, and the components of each.
+    public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
+    {
+        { "UserContainer.userSlot", new[] { "UserSlot" } },
+        { "cnMainGame.HUD", new[] { "PriteLioMonster_info", "cnNanoWheel", "PriteLioChat", "PriteLioCharacter_info", "priteLioNanocom" } },
+        { "cnTrans.pCameraPrefab", new[] { "Camera" } },
+        { "PriteLioMonster_info.UserCamera", new[] { "Camera" } },
+        { "PriteLioCharacter_info.PlayerCamera", new[] { "Camera" } },
+        { "Panel_Trade.userCamera", new[] { "Camera" } },
+        { "Panel_Trade.ownCamera", new[] { "Camera" } },
+        // Cameras inside a mode's prefab, looking at the NPC the mode deals with.
+        { "Panel_Vendor.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
+        { "cnEnchantMode.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
+        { "cnEnchantMode.cNPC2", new[] { "Camera", "cnCharRenderCamera" } },
+    };
+
+    // Prefabs whose behaviours are saved switched off (the HUD's are switched on with the main game's mode).
+    public static readonly HashSet<string> SavedDisabled = new HashSet<string> { "cnMainGame.HUD" };
+
+    // The player's launcher (2 is the developers' one with test-account keys; 3 and 4 open the map and effect editors).
+    public const int LaunchType = 1;
+
+    // The project's user layers (its tag manager settings), from layer 8 on.
+    public static readonly string[] Layers = { "TinyStuff", "SmallStuff", "BigStuff", "Terrain", "EpElement", "OwnUser", "User", "Npc", "Nano", "OwnAvatar" };
+
     public static GameObject Build()
     {
+        for (int i = 0; i < Layers.Length; i++) LayerMask.ProjectLayers[8 + i] = Layers[i];
         GameObject templates = new GameObject("Templates");
         templates.SetActive(false);
         UnityEngine.Object.DontDestroyOnLoad(templates);
 
         GameObject camera = new GameObject("Main Camera");
+        camera.SetActive(false);
         camera.tag = "MainCamera";
         camera.AddComponent(typeof(Camera));
-        foreach (string name in new[] { "cnPlayerCamera", "AudioListener" })
+        foreach (string name in new[] { "cnPlayerCamera", "AudioListener", "SoundUtil" })
         {
             Type t = Engine.FindType(name);
-            if (t != null) camera.AddComponent(t);
+            if (t != null) Assets(camera.AddComponent(t), templates.transform);
         }
+
+        // The fusion star in the sky, which the player camera turns on and off, a star model under it.
+        Type fusionStar = Engine.FindType("FusionStar");
+        if (fusionStar != null)
+        {
+            GameObject sky = new GameObject("FusionStar");
+            sky.transform.parent = camera.transform;
+            GameObject star = new GameObject("Star");
+            star.transform.parent = sky.transform;
+            star.AddComponent(typeof(MeshRenderer));
+            sky.AddComponent(fusionStar);
+        }
+        camera.SetActive(true);
 
         Type managerType = Engine.FindType("GlobalManager");
         if (managerType == null)
@@ -102,6 +142,8 @@ public static class ClientScene
         Type frameType = Engine.FindType("GameFrame");
         if (frame != null && frameType != null) Fill(frame.GetComponent(frameType), Modes, templates.transform);
         global.SetActive(true);
+        // The launcher tells the player how it was started, by a message to GlobalManager.
+        global.SendMessage("LauncherType", LaunchType);
         return global;
     }
 
@@ -120,10 +162,84 @@ public static class ClientScene
                 Console.WriteLine("Start: " + entry.Key + " left empty: " + entry.Value[missing] + " is not in the build yet.");
                 continue;
             }
-            GameObject template = new GameObject(entry.Key);
-            template.transform.parent = holder;
-            foreach (Type t in types) template.AddComponent(t);
-            field.SetValue(owner, template);
+            field.SetValue(owner, Template(entry.Key, types, holder));
         }
+    }
+
+    // A template child of the holder carrying the components, each with the assets its prefab holds.
+    private static GameObject Template(string name, Type[] types, Transform holder)
+    {
+        GameObject template = new GameObject(name);
+        template.transform.parent = holder;
+        foreach (Type t in types) Assets(template.AddComponent(t), holder);
+        return template;
+    }
+
+    // What a prefab's inspector holds beyond its components: the values its serialized fields load with (see
+    // Serialized), each skin a skin (its styles blank, made as they are looked up), each texture a blank one, each
+    // field named in Prefabs its prefab (a component field: a child of this one), the asset loader's caching
+    // manifest an empty list for every group.
+    private static void Assets(Component c, Transform holder)
+    {
+        Serialized(c, 0);
+        foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+        {
+            if (!IsSerialized(f) || f.GetValue(c) != null) continue;
+            string[] parts;
+            if (f.FieldType == typeof(GUISkin)) f.SetValue(c, new GUISkin { name = f.Name });
+            else if (f.FieldType == typeof(Texture) || f.FieldType == typeof(Texture2D)) f.SetValue(c, new Texture2D(1, 1) { name = f.Name });
+            else if (typeof(Component).IsAssignableFrom(f.FieldType) && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out parts))
+            {
+                GameObject child = Template(f.Name, Array.ConvertAll(parts, Engine.FindType), c.transform);
+                f.SetValue(c, child.GetComponent(f.FieldType));
+            }
+            else if (f.FieldType == typeof(GameObject) && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out parts))
+            {
+                GameObject prefab = Template(f.Name, Array.ConvertAll(parts, Engine.FindType), holder);
+                if (SavedDisabled.Contains(c.GetType().Name + "." + f.Name))
+                    foreach (Behaviour b in prefab.GetComponents(typeof(Behaviour))) b.enabled = false;
+                f.SetValue(c, prefab);
+            }
+            else if (f.FieldType.Name == "CachingManifest")
+            {
+                ScriptableObject manifest = ScriptableObject.CreateInstance(f.FieldType);
+                foreach (FieldInfo g in f.FieldType.GetFields())
+                    if (g.FieldType.IsArray && g.GetValue(manifest) == null) g.SetValue(manifest, Array.CreateInstance(g.FieldType.GetElementType(), 0));
+                f.SetValue(c, manifest);
+            }
+        }
+    }
+
+    private static bool IsSerialized(FieldInfo f)
+    {
+        return !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
+    }
+
+    // A prefab's serialized fields are never null when it loads: a string is empty, a list or array of
+    // serializable values empty, a serializable class (the engine's GUIStyle, RectOffset, ... among them) a new
+    // one with its own fields so filled, to the engine's depth of 7.
+    private static void Serialized(object owner, int depth)
+    {
+        for (Type t = owner.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!IsSerialized(f) || f.GetValue(owner) != null) continue;
+                Type ft = f.FieldType;
+                if (ft == typeof(string)) f.SetValue(owner, "");
+                else if (ft.IsArray && ft.GetArrayRank() == 1 && Serializable(ft.GetElementType())) f.SetValue(owner, Array.CreateInstance(ft.GetElementType(), 0));
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Serializable(ft.GetGenericArguments()[0])) f.SetValue(owner, Activator.CreateInstance(ft));
+                else if (ft.IsClass && Serializable(ft) && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && depth < 7 && ft.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    object value = Activator.CreateInstance(ft);
+                    f.SetValue(owner, value);
+                    Serialized(value, depth + 1);
+                }
+            }
+    }
+
+    private static bool Serializable(Type t)
+    {
+        return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(UnityEngine.Object).IsAssignableFrom(t)
+            || (!t.IsAbstract && !t.IsInterface && !t.IsGenericType && (t.Namespace == "UnityEngine" || t.IsDefined(typeof(SerializableAttribute), false)));
     }
 }
