@@ -12,6 +12,7 @@ namespace GameServer
         const uint FE2CL_PC_MOVE = 0x31000008;          // GameFrame.4: UserMoveController.Move
         const uint FE2CL_NPC_ENTER = 0x3100000B;        // GameFrame.4: NpcContainer.AddNpc
         const uint FE2CL_AROUND_DEL_PC = 0x31000010;    // GameFrame.4: UserContainer.DelayDeletePlayer
+        const uint FE2CL_REP_PC_EXIT_SUCC = 0x31000005; // GameFrame.4: exit code 1 ends the game
         /// <summary>
         /// Damage of one hit: the base the client's own virtual server deals (cnVirtualServer); the
         /// stand-in has no style tables to scale it by.
@@ -102,6 +103,13 @@ namespace GameServer
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_CANDY: MailTakeTaros(s, Get<sP_CL2FE_REQ_PC_RECV_EMAIL_CANDY>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_ITEM: MailTakeItem(s, Get<sP_CL2FE_REQ_PC_RECV_EMAIL_ITEM>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_ITEM_ALL: MailTakeAll(s, Get<sP_CL2FE_REQ_PC_RECV_EMAIL_ITEM_ALL>(p, 0)); return;
+                case (uint)FEPacketType.P_CL2FE_REQ_PC_EXIT:
+                    Send(s, FE2CL_REP_PC_EXIT_SUCC, new sP_FE2CL_REP_PC_EXIT_SUCC { iExitCode = 1 });
+                    Leave(s);
+                    return;
+                case CL2FE_REQ_PC_TASK_START: TaskStart(s, Get<sP_CL2FE_REQ_PC_TASK_START>(p, 0)); return;
+                case CL2FE_REQ_PC_TASK_END: TaskEnd(s, Get<sP_CL2FE_REQ_PC_TASK_END>(p, 0)); return;
+                case CL2FE_REQ_PC_TASK_STOP: TaskStop(s, Get<sP_CL2FE_REQ_PC_TASK_STOP>(p, 0)); return;
                 case (uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION: Transport(s, Get<sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_DELETE_EMAIL: MailDelete(s, Get<sP_CL2FE_REQ_PC_DELETE_EMAIL>(p, 0)); return;
             }

@@ -70,6 +70,7 @@ namespace GameServer
         public sItemBase[] Bank = new sItemBase[GameService.BankSlots];
         /// <summary>Newest first.</summary>
         public List<Email> Mail = new List<Email>();
+        public List<int> Tasks = new List<int>();
 
         public string Name { get { return Style.szFirstName + " " + Style.szLastName; } }
     }
@@ -561,11 +562,12 @@ namespace GameServer
                 aNanoBank = new sNano[42],
                 aNanoSlots = new short[3],
                 iActiveNanoSlotNum = -1,
-                aRunningQuest = new sRunningQuest[9],
+                aRunningQuest = new sRunningQuest[RunningTasks],
                 aQuestFlag = new long[32],
                 aWyvernLocationFlag = new long[2],
                 iFatigue_Level = 1,
             };
+            for (int i = 0; i < c.Tasks.Count; i++) load.aRunningQuest[i].m_aCurrTaskID = c.Tasks[i];
             ulong time = ServerTime();
             Send(s, (uint)P_FE2CL.REP_PC_ENTER_SUCC, new sP_FE2CL_REP_PC_ENTER_SUCC { iID = c.Id, PCLoadData2CL = load, uiSvrTime = time });
             // As GameFrame does on reading the reply.

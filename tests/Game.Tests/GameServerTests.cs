@@ -317,4 +317,18 @@ public class GameServerTests : IDisposable
         Send((uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION, new sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION { iNPC_ID = 7, iTransporationID = 2, eIL = 4 });
         Assert.Equal((int)CI_ERROR.CI_NO_ENOUGH_MONEY, Receive((uint)FECL_TYPE.P_FE2CL_REP_PC_WARP_USE_TRANSPORTATION_FAIL).GetStructT<sP_FE2CL_REP_PC_WARP_USE_TRANSPORTATION_FAIL>(0).iErrorCode);
     }
+
+    [Fact]
+    public void TaskRunsOnceUntilStopped()
+    {
+        EnterWorld("ann");
+        Send(0x1300000B, new sP_CL2FE_REQ_PC_TASK_START { iTaskNum = 12 });
+        Assert.Equal(12, Receive(0x3100001C).GetStructT<sP_FE2CL_REP_PC_TASK_START_SUCC>(0).iTaskNum);
+        Send(0x1300000B, new sP_CL2FE_REQ_PC_TASK_START { iTaskNum = 12 });
+        Receive(0x3100001D);
+        Send(0x13000012, new sP_CL2FE_REQ_PC_TASK_STOP { iTaskNum = 12 });
+        Receive(0x3100002D);
+        Send(0x1300000C, new sP_CL2FE_REQ_PC_TASK_END { iTaskNum = 12 });
+        Receive(0x3100001F);
+    }
 }
