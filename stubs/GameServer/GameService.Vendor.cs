@@ -7,6 +7,8 @@ namespace GameServer
     public partial class GameService
     {
         const int GeneralItem = 7;     // InventoryManagerScript.sItemType.eItemType_General: a stack, iOpt its count
+        /// <summary>InventoryManagerScript's buy-back list: the last five sold, oldest first.</summary>
+        const int BuyBackMax = 5;
 
         ServerSettings.VendorSetting Vendor(int id)
         {
@@ -98,7 +100,29 @@ namespace GameServer
             if (item.iType != GeneralItem || stay.iOpt == 0) stay = default(sItemBase);
             c.Inven[req.iInvenSlotNum] = stay;
             c.Taros += goods.SellPrice * count;
+            if (c.Sold.Count == BuyBackMax) c.Sold.RemoveAt(0);
+            c.Sold.Add(Tuple.Create(sold, goods.SellPrice * count));
             Send(s, (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_SELL_SUCC, new sP_FE2CL_REP_PC_VENDOR_ITEM_SELL_SUCC { iCandy = c.Taros, iInvenSlotNum = req.iInvenSlotNum, Item = sold, ItemStay = stay });
+        }
+
+        /// <summary>
+        /// Buys back row iListID of the buy-back list, for what it was sold for, into the free slot
+        /// the client picked.
+        /// </summary>
+        void VendorBuyBack(Session s, sP_CL2FE_REQ_PC_VENDOR_ITEM_RESTORE_BUY req)
+        {
+            Character c = s.Selected;
+            Tuple<sItemBase, int> row = req.iListID >= 0 && req.iListID < c.Sold.Count ? c.Sold[req.iListID] : null;
+            if (row == null || row.Item1.iType != req.Item.iType || row.Item1.iID != req.Item.iID || row.Item2 > c.Taros
+                || req.iInvenSlotNum < 0 || req.iInvenSlotNum >= InvenSlots || c.Inven[req.iInvenSlotNum].iID != 0)
+            {
+                Send(s, (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_FAIL, new sP_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_FAIL { iErrorCode = 1 });
+                return;
+            }
+            c.Sold.RemoveAt(req.iListID);
+            c.Taros -= row.Item2;
+            c.Inven[req.iInvenSlotNum] = row.Item1;
+            Send(s, (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_SUCC, new sP_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_SUCC { iCandy = c.Taros, iInvenSlotNum = req.iInvenSlotNum, Item = row.Item1 });
         }
     }
 }

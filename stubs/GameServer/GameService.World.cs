@@ -93,6 +93,7 @@ namespace GameServer
                 case (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_TABLE_UPDATE: VendorTable(s, Get<sP_CL2FE_REQ_PC_VENDOR_TABLE_UPDATE>(p, 0)); return;
                 case (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_BUY: VendorBuy(s, Get<sP_CL2FE_REQ_PC_VENDOR_ITEM_BUY>(p, 0)); return;
                 case (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_SELL: VendorSell(s, Get<sP_CL2FE_REQ_PC_VENDOR_ITEM_SELL>(p, 0)); return;
+                case (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_RESTORE_BUY: VendorBuyBack(s, Get<sP_CL2FE_REQ_PC_VENDOR_ITEM_RESTORE_BUY>(p, 0)); return;
                 case (uint)PacketType.PKTID_C2S.CL2FE_REQ_PC_TRADE_OFFER: TradeOffer(s, Get<sP_CL2FE_REQ_PC_TRADE_OFFER>(p, 0)); return;
                 case CL2FE_REQ_PC_TRADE_OFFER_REFUSAL: TradeRefusal(s, Get<sP_CL2FE_REQ_PC_TRADE_OFFER_REFUSAL>(p, 0)); return;
                 case CL2FE_REQ_PC_BANK_OPEN: BankOpen(s, Get<sP_CL2FE_REQ_PC_BANK_OPEN>(p, 0)); return;

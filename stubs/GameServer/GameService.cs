@@ -71,6 +71,8 @@ namespace GameServer
         /// <summary>Newest first.</summary>
         public List<Email> Mail = new List<Email>();
         public List<int> Tasks = new List<int>();
+        /// <summary>The buy-back list: items sold to vendors and what they fetched.</summary>
+        public List<Tuple<sItemBase, int>> Sold = new List<Tuple<sItemBase, int>>();
 
         public string Name { get { return Style.szFirstName + " " + Style.szLastName; } }
     }

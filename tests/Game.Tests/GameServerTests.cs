@@ -155,6 +155,9 @@ public class GameServerTests : IDisposable
         Send((uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_SELL, new sP_CL2FE_REQ_PC_VENDOR_ITEM_SELL { iInvenSlotNum = 4, iItemCnt = 1 });
         var sell = Receive((uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_SELL_SUCC).GetStructT<sP_FE2CL_REP_PC_VENDOR_ITEM_SELL_SUCC>(0);
         Assert.Equal((820, (short)5, (short)0), (sell.iCandy, sell.Item.iID, sell.ItemStay.iID));
+        // Bought back for what it fetched, from row 0 of the buy-back list.
+        Send((uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_RESTORE_BUY, new sP_CL2FE_REQ_PC_VENDOR_ITEM_RESTORE_BUY { iVendorID = 3, iListID = 0, Item = item, iInvenSlotNum = 9 });
+        Assert.Equal(700, Receive((uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_SUCC).GetStructT<sP_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_SUCC>(0).iCandy);
     }
 
     [Fact]
