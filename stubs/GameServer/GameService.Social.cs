@@ -46,6 +46,7 @@ namespace GameServer
                 PCStyle = c.Style,
                 iLevel = c.Level,
                 iHP = c.HP,
+                iFusionMatter = c.FusionMatter,
                 aEquip = c.Worn,
                 aNanoSlots = new short[3],
                 aNanoBank = new sNano[42],

@@ -104,6 +104,8 @@ namespace GameServer
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_CANDY: MailTakeTaros(s, Get<sP_CL2FE_REQ_PC_RECV_EMAIL_CANDY>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_ITEM: MailTakeItem(s, Get<sP_CL2FE_REQ_PC_RECV_EMAIL_ITEM>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_ITEM_ALL: MailTakeAll(s, Get<sP_CL2FE_REQ_PC_RECV_EMAIL_ITEM_ALL>(p, 0)); return;
+                case (uint)EventTypes.REQ_RANKING_PAGE_EVENT: RankingPageRequest(s, Get<sP_CL2FE_REQ_RANKING_PAGE>(p, 0)); return;
+                case (uint)EventTypes.REQ_RANKING_PLAYER_EVENT: RankingPlayerRequest(s, Get<sP_CL2FE_REQ_RANKING_PLAYER>(p, 0)); return;
                 case (uint)FEPacketType.P_CL2FE_REQ_PC_EXIT:
                     Send(s, FE2CL_REP_PC_EXIT_SUCC, new sP_FE2CL_REP_PC_EXIT_SUCC { iExitCode = 1 });
                     Leave(s);

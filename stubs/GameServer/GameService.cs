@@ -65,6 +65,7 @@ namespace GameServer
         public int HP = GameService.StartHP;
         public int Taros;
         public int BatteryW;
+        public int FusionMatter;
         public sItemBase[] Inven = new sItemBase[GameService.InvenSlots];
         public sItemBase[] Worn = new sItemBase[12];
         public sItemBase[] Bank = new sItemBase[GameService.BankSlots];
@@ -554,6 +555,7 @@ namespace GameServer
                 iHP = c.HP,
                 iCandy = c.Taros,
                 iBatteryW = c.BatteryW,
+                iFusionMatter = c.FusionMatter,
                 iX = c.X,
                 iY = c.Y,
                 iZ = c.Z,

@@ -334,4 +334,15 @@ public class GameServerTests : IDisposable
         Send(0x1300000C, new sP_CL2FE_REQ_PC_TASK_END { iTaskNum = 12 });
         Receive(0x3100001F);
     }
+
+    [Fact]
+    public void RankingPageListsHeldCharactersAndShowsOne()
+    {
+        int id = EnterWorld("ann").iID;
+        Send((uint)EventTypes.REQ_RANKING_PAGE_EVENT, new sP_CL2FE_REQ_RANKING_PAGE { reqCategory = 0, reqPageNum = 1 });
+        var page = Receive(0x31000138).GetStructT<sP_FE2CL_REP_RANKING_PAGE>(0);
+        Assert.Equal((1, id, "ann Lee", 0), (page.iTotalPage, page.aRankingSlots[0].iID, page.aRankingSlots[0].szName, page.aRankingSlots[1].iID));
+        Send((uint)EventTypes.REQ_RANKING_PLAYER_EVENT, new sP_CL2FE_REQ_RANKING_PLAYER { iPlayerID = id });
+        Assert.Equal("ann", Receive(0x31000139).GetStructT<sP_FE2CL_REP_RANKING_PLAYER>(0).PCStyle.szFirstName);
+    }
 }
