@@ -1,5 +1,5 @@
-// The bank and item moves between the worn slots, the inventory and the bank, all kept for the
-// character in the server.
+// The bank, and items moved between the worn slots, the inventory and the bank, deleted, or given
+// by staff: all kept for the character in the server.
 using System;
 
 namespace GameServer
@@ -63,6 +63,33 @@ namespace GameServer
                 FromSlotItem = from[req.iFromSlotNum],
                 ToSlotItem = to[req.iToSlotNum],
             });
+        }
+
+        /// <summary>Empties a slot; the failure reply has no body.</summary>
+        void ItemDelete(Session s, sP_CL2FE_REQ_PC_ITEM_DELETE req)
+        {
+            sItemBase[] slots = Place(s.Selected, req.eIL);
+            if (slots == null || req.iSlotNum < 0 || req.iSlotNum >= slots.Length || slots[req.iSlotNum].iID == 0)
+            {
+                SendBare(s, (uint)Packets.PacketType.FE_PC_ITEM_DELETE_FAIL);
+                return;
+            }
+            slots[req.iSlotNum] = default(sItemBase);
+            Send(s, (uint)PACKETTYPE.P_FE2CL_REP_PC_ITEM_DELETE_SUCC, new sP_FE2CL_REP_PC_ITEM_DELETE_SUCC { iSlotNum = req.iSlotNum, eIL = req.eIL });
+        }
+
+        /// <summary>
+        /// The staff command that creates an item in an inventory slot: for a staff account only;
+        /// anyone else gets the failure reply (no body).
+        /// </summary>
+        void GiveItem(Session s, sP_CL2FE_REQ_PC_GIVE_ITEM req)
+        {
+            if (!settings.StaffAccounts.Contains(s.Account.Id) || req.eIL != 1 || req.iSlotNum < 0 || req.iSlotNum >= InvenSlots || req.Item.iID == 0)
+            {
+                SendBare(s, (uint)PACKETTYPE.P_FE2CL_REP_PC_GIVE_ITEM_FAIL);
+                return;
+            }
+            Give(s, req.iSlotNum, req.Item);
         }
     }
 }

@@ -159,14 +159,12 @@ namespace GameServer
             Send(s, (uint)PACKETTYPE.P_FE2CL_REP_PC_RECV_EMAIL_ITEM_ALL_SUCC, new sP_FE2CL_REP_PC_RECV_EMAIL_ITEM_ALL_SUCC());
         }
 
-        /// <summary>The success reply has no body (EmailMode reads none).</summary>
+        /// <summary>EmailMode reads no body from the success reply.</summary>
         void MailDelete(Session s, sP_CL2FE_REQ_PC_DELETE_EMAIL req)
         {
             foreach (long index in req.iEmailIndexArray ?? new long[0])
                 if (index != 0) s.Selected.Mail.RemoveAll(m => m.Index == index);
-            var reply = new csSocketData();
-            reply.InitPacket(0, (uint)PACKETTYPE.P_FE2CL_REP_PC_DELETE_EMAIL_SUCC);
-            Send(s, reply);
+            SendBare(s, (uint)PACKETTYPE.P_FE2CL_REP_PC_DELETE_EMAIL_SUCC);
         }
     }
 }

@@ -21,6 +21,25 @@ namespace GameServer
                 Send(other, (uint)FEPacketType.P_FE2CL_REP_SEND_FREECHAT_MESSAGE_SUCC, line);
         }
 
+        const uint CL2FE_REQ_SEND_MENUCHAT_MESSAGE = 0x13000008;    // PriteLioChat.3 sends it as a literal
+        const uint FE2CL_REP_PC_AVATAR_EMOTES_CHAT = 0x31000092;    // GameFrame.4's case
+
+        /// <summary>A menu chat line goes to every player in the shard, as cnMainGame hands it to the HUD.</summary>
+        void MenuChat(Session s, sP_CL2FE_REQ_SEND_MENUCHAT_MESSAGE req)
+        {
+            var line = new sP_FE2CL_REP_SEND_MENUCHAT_MESSAGE_SUCC { iPC_ID = s.Selected.Id, szFreeChat = req.szFreeChat, iEmoteCode = req.iEmoteCode };
+            foreach (Session other in world)
+                Send(other, (uint)FEPacketType.P_FE2CL_REP_SEND_MENUCHAT_MESSAGE_SUCC, line);
+        }
+
+        /// <summary>An emote plays on the sender's avatar for every player in the shard.</summary>
+        void Emote(Session s, sP_CL2FE_REQ_PC_AVATAR_EMOTES_CHAT req)
+        {
+            var emote = new sP_FE2CL_REP_PC_AVATAR_EMOTES_CHAT { iID_From = s.Selected.Id, iEmoteCode = req.iEmoteCode };
+            foreach (Session other in world)
+                Send(other, FE2CL_REP_PC_AVATAR_EMOTES_CHAT, emote);
+        }
+
         Character FindCharacter(int id)
         {
             foreach (Account a in accounts.Values)

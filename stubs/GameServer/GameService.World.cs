@@ -106,6 +106,10 @@ namespace GameServer
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_ITEM_ALL: MailTakeAll(s, Get<sP_CL2FE_REQ_PC_RECV_EMAIL_ITEM_ALL>(p, 0)); return;
                 case (uint)EventTypes.REQ_RANKING_PAGE_EVENT: RankingPageRequest(s, Get<sP_CL2FE_REQ_RANKING_PAGE>(p, 0)); return;
                 case (uint)EventTypes.REQ_RANKING_PLAYER_EVENT: RankingPlayerRequest(s, Get<sP_CL2FE_REQ_RANKING_PLAYER>(p, 0)); return;
+                case CL2FE_REQ_SEND_MENUCHAT_MESSAGE: MenuChat(s, Get<sP_CL2FE_REQ_SEND_MENUCHAT_MESSAGE>(p, 0)); return;
+                case (uint)eFECL.REQ_PC_AVATAR_EMOTES_CHAT: Emote(s, Get<sP_CL2FE_REQ_PC_AVATAR_EMOTES_CHAT>(p, 0)); return;
+                case (uint)PACKETTYPE.P_CL2FE_REQ_PC_ITEM_DELETE: ItemDelete(s, Get<sP_CL2FE_REQ_PC_ITEM_DELETE>(p, 0)); return;
+                case 0x1300001A: GiveItem(s, Get<sP_CL2FE_REQ_PC_GIVE_ITEM>(p, 0)); return;     // PriteLioChat.4's literal
                 case (uint)FEPacketType.P_CL2FE_REQ_PC_EXIT:
                     Send(s, FE2CL_REP_PC_EXIT_SUCC, new sP_FE2CL_REP_PC_EXIT_SUCC { iExitCode = 1 });
                     Leave(s);

@@ -252,6 +252,19 @@ namespace GameServer
         }
 
         /// <summary>
+        /// A reply whose reader reads no body. csSocket.Update takes a packet only while more than
+        /// 8 bytes are buffered, so a lone reply of type alone would never be read: it carries one
+        /// zero int.
+        /// </summary>
+        void SendBare(Session session, uint type)
+        {
+            var packet = new csSocketData();
+            packet.InitPacket(4, type);
+            Put(packet, 0, 0);
+            Send(session, packet);
+        }
+
+        /// <summary>
         /// Encrypts a copy, so that one packet can go to several players.
         /// </summary>
         void Send(Session session, csSocketData packet)

@@ -122,10 +122,15 @@ public class GameServerTests : IDisposable
     }
 
     [Fact]
-    public void StaffUserLevelOnlyForAnAccountTheSettingsName()
+    public void StaffUserLevelAndTheStaffGiveItemOnlyForAnAccountTheSettingsName()
     {
+        var give = new sP_CL2FE_REQ_PC_GIVE_ITEM { eIL = 1, iSlotNum = 3, Item = new sItemBase { iType = 0, iID = 9 } };
         Assert.True(EnterWorld("ann").PCLoadData2CL.iUserLevel > 50);
+        Send(0x1300001A, give);
+        Receive((uint)PACKETTYPE.P_FE2CL_REP_PC_GIVE_ITEM_FAIL);
         Assert.True(EnterWorld("gm").PCLoadData2CL.iUserLevel <= 50);
+        Send(0x1300001A, give);
+        Assert.Equal(9, Receive((uint)PACKETTYPE.P_FE2CL_REP_PC_GIVE_ITEM_SUCC).GetStructT<sP_FE2CL_REP_PC_GIVE_ITEM_SUCC>(0).Item.iID);
     }
 
     [Fact]
