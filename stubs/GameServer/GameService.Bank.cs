@@ -65,7 +65,7 @@ namespace GameServer
             });
         }
 
-        /// <summary>Empties a slot; the failure reply has no body.</summary>
+        /// <summary>Empties a slot, or answers with the failure reply.</summary>
         void ItemDelete(Session s, sP_CL2FE_REQ_PC_ITEM_DELETE req)
         {
             sItemBase[] slots = Place(s.Selected, req.eIL);
@@ -80,7 +80,7 @@ namespace GameServer
 
         /// <summary>
         /// The staff command that creates an item in an inventory slot: for a staff account only;
-        /// anyone else gets the failure reply (no body).
+        /// anyone else gets the failure reply.
         /// </summary>
         void GiveItem(Session s, sP_CL2FE_REQ_PC_GIVE_ITEM req)
         {
