@@ -40,6 +40,29 @@ namespace GameServer
                 Send(other, FE2CL_REP_PC_AVATAR_EMOTES_CHAT, emote);
         }
 
+        const uint FE2CL_REP_PC_DND_STATE = 0x31000146, FE2CL_REP_PC_INSPECT_STATE = 0x31000149, FE2CL_REP_PC_BUDDY_WARP_STATE = 0x3100014B;   // GameFrame.4's cases
+
+        /// <summary>
+        /// The social options (cnOptionMode) are kept for the character; they come back on entering
+        /// the world and after each setting, in the state packets GameFrame.4 reads.
+        /// </summary>
+        void SendOptions(Session s)
+        {
+            Character c = s.Selected;
+            Send(s, FE2CL_REP_PC_DND_STATE, new sP_FE2CL_REP_PC_DND_STATE { iDoNotDisturb = c.DoNotDisturb });
+            Send(s, FE2CL_REP_PC_INSPECT_STATE, new sP_FE2CL_REP_PC_INSPECT_STATE { iBlockInspect = c.BlockInspect });
+            Send(s, FE2CL_REP_PC_BUDDY_WARP_STATE, new sP_FE2CL_REP_PC_BUDDY_WARP_STATE { iBlockBuddyWarp = c.BlockBuddyWarp });
+        }
+
+        void SetOption(Session s, uint type, csSocketData p)
+        {
+            Character c = s.Selected;
+            if (type == (uint)PACKETID.ID_CL2FE_REQ_PC_SET_DND) c.DoNotDisturb = Get<sP_CL2FE_REQ_PC_SET_DND>(p, 0).iDoNotDisturb;
+            else if (type == (uint)PACKETID.ID_CL2FE_REQ_PC_SET_INSPECT) c.BlockInspect = Get<sP_CL2FE_REQ_PC_SET_INSPECT>(p, 0).iBlockInspect;
+            else c.BlockBuddyWarp = Get<sP_CL2FE_REQ_PC_SET_BUDDY_WARP>(p, 0).iBlockBuddyWarp;
+            SendOptions(s);
+        }
+
         Character FindCharacter(int id)
         {
             foreach (Account a in accounts.Values)

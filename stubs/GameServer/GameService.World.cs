@@ -59,6 +59,7 @@ namespace GameServer
             if (s.Selected == null) return;
             Send(s, (uint)P_FE2CL.REP_PC_LOADING_COMPLETE_SUCC, new sP_FE2CL_REP_PC_LOADING_COMPLETE_SUCC { iPC_ID = s.Selected.Id });
             if (s.InWorld) return;
+            SendOptions(s);
             foreach (Npc n in npcs.Values)
                 Send(s, FE2CL_NPC_ENTER, new sP_FE2CL_NPC_ENTER { NPCAppearanceData = n.Data });
             foreach (Session other in world)
@@ -110,6 +111,9 @@ namespace GameServer
                 case (uint)eFECL.REQ_PC_AVATAR_EMOTES_CHAT: Emote(s, Get<sP_CL2FE_REQ_PC_AVATAR_EMOTES_CHAT>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_ITEM_DELETE: ItemDelete(s, Get<sP_CL2FE_REQ_PC_ITEM_DELETE>(p, 0)); return;
                 case 0x1300001A: GiveItem(s, Get<sP_CL2FE_REQ_PC_GIVE_ITEM>(p, 0)); return;     // PriteLioChat.4's literal
+                case (uint)PACKETID.ID_CL2FE_REQ_PC_SET_DND:
+                case (uint)PACKETID.ID_CL2FE_REQ_PC_SET_INSPECT:
+                case (uint)PACKETID.ID_CL2FE_REQ_PC_SET_BUDDY_WARP: SetOption(s, type, p); return;
                 case (uint)FEPacketType.P_CL2FE_REQ_PC_EXIT:
                     Send(s, FE2CL_REP_PC_EXIT_SUCC, new sP_FE2CL_REP_PC_EXIT_SUCC { iExitCode = 1 });
                     Leave(s);

@@ -72,6 +72,7 @@ namespace GameServer
         /// <summary>Newest first.</summary>
         public List<Email> Mail = new List<Email>();
         public List<int> Tasks = new List<int>();
+        public int DoNotDisturb, BlockInspect, BlockBuddyWarp;
         /// <summary>The buy-back list: items sold to vendors and what they fetched.</summary>
         public List<Tuple<sItemBase, int>> Sold = new List<Tuple<sItemBase, int>>();
 
