@@ -1,5 +1,6 @@
-// The shard: who is in the world, the NPCs, moves and attacks. Packet ids are the client's own
-// enum members where it has them, else the literals GameFrame.4 switches on.
+// The shard: who is in the world, the NPCs, moves and attacks, and which handler takes each
+// in-game request. Packet ids are the client's own enum members where it has them, else the
+// literals its senders and GameFrame.4 use.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -87,7 +88,7 @@ namespace GameServer
             switch (type)
             {
                 case (uint)E_eTYPE.CL2FE_REQ_PC_MOVE: Move(s, Get<sP_CL2FE_REQ_PC_MOVE>(p, 0)); return;
-                case (uint)PACKET_ID.P_CL2FE_REQ_PC_ATTACK_NPCs: AttackNpcs(s, p); return;
+                case (uint)PACKETDEF.PacketType.CL2FE_REQ_PC_ATTACK_NPCs: AttackNpcs(s, p); return;
                 case (uint)PACKET_ID.P_CL2FE_REQ_SEND_FREECHAT_MESSAGE: Chat(s, Get<sP_CL2FE_REQ_SEND_FREECHAT_MESSAGE>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_PLAYER_INSPECT: Inspect(s, Get<sP_CL2FE_REQ_PC_PLAYER_INSPECT>(p, 0)); return;
                 case (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_START: VendorStart(s, Get<sP_CL2FE_REQ_PC_VENDOR_START>(p, 0)); return;
@@ -110,7 +111,7 @@ namespace GameServer
                 case CL2FE_REQ_SEND_MENUCHAT_MESSAGE: MenuChat(s, Get<sP_CL2FE_REQ_SEND_MENUCHAT_MESSAGE>(p, 0)); return;
                 case (uint)eFECL.REQ_PC_AVATAR_EMOTES_CHAT: Emote(s, Get<sP_CL2FE_REQ_PC_AVATAR_EMOTES_CHAT>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_ITEM_DELETE: ItemDelete(s, Get<sP_CL2FE_REQ_PC_ITEM_DELETE>(p, 0)); return;
-                case 0x1300001A: GiveItem(s, Get<sP_CL2FE_REQ_PC_GIVE_ITEM>(p, 0)); return;     // PriteLioChat.4's literal
+                case CL2FE_REQ_PC_GIVE_ITEM: GiveItem(s, Get<sP_CL2FE_REQ_PC_GIVE_ITEM>(p, 0)); return;
                 case (uint)PACKETID.ID_CL2FE_REQ_PC_SET_DND:
                 case (uint)PACKETID.ID_CL2FE_REQ_PC_SET_INSPECT:
                 case (uint)PACKETID.ID_CL2FE_REQ_PC_SET_BUDDY_WARP: SetOption(s, type, p); return;
