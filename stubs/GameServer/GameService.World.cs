@@ -11,6 +11,8 @@ namespace GameServer
     {
         const uint FE2CL_PC_NEW = 0x31000003;           // GameFrame.4: UserContainer.AddPlayer
         const uint FE2CL_PC_MOVE = 0x31000008;          // GameFrame.4: UserMoveController.Move
+        const uint FE2CL_PC_STOP = 0x31000009;          // GameFrame.4: UserMoveController.Stop
+        const uint FE2CL_PC_JUMP = 0x3100000A;          // GameFrame.4: UserMoveController.Jump
         const uint FE2CL_NPC_ENTER = 0x3100000B;        // GameFrame.4: NpcContainer.AddNpc
         const uint FE2CL_AROUND_DEL_PC = 0x31000010;    // GameFrame.4: UserContainer.DelayDeletePlayer
         const uint FE2CL_REP_PC_EXIT_SUCC = 0x31000005; // GameFrame.4: exit code 1 ends the game
@@ -88,6 +90,8 @@ namespace GameServer
             switch (type)
             {
                 case (uint)E_eTYPE.CL2FE_REQ_PC_MOVE: Move(s, Get<sP_CL2FE_REQ_PC_MOVE>(p, 0)); return;
+                case (uint)E_eTYPE.CL2FE_REQ_PC_STOP: Stop(s, Get<sP_CL2FE_REQ_PC_STOP>(p, 0)); return;
+                case (uint)E_eTYPE.CL2FE_REQ_PC_JUMP: Jump(s, Get<sP_CL2FE_REQ_PC_JUMP>(p, 0)); return;
                 case (uint)PACKETDEF.PacketType.CL2FE_REQ_PC_ATTACK_NPCs: AttackNpcs(s, p); return;
                 case (uint)PACKET_ID.P_CL2FE_REQ_SEND_FREECHAT_MESSAGE: Chat(s, Get<sP_CL2FE_REQ_SEND_FREECHAT_MESSAGE>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_PLAYER_INSPECT: Inspect(s, Get<sP_CL2FE_REQ_PC_PLAYER_INSPECT>(p, 0)); return;
@@ -152,8 +156,36 @@ namespace GameServer
                 fVZ = req.fVZ,
                 iSvrTime = ServerTime(),
             };
+            ToOthers(s, FE2CL_PC_MOVE, move);
+        }
+
+        void ToOthers(Session s, uint type, object body)
+        {
             foreach (Session other in world)
-                if (other != s) Send(other, FE2CL_PC_MOVE, move);
+                if (other != s) Send(other, type, body);
+        }
+
+        void Stop(Session s, sP_CL2FE_REQ_PC_STOP req)
+        {
+            Character c = s.Selected;
+            c.X = req.iX;
+            c.Y = req.iY;
+            c.Z = req.iZ;
+            ToOthers(s, FE2CL_PC_STOP, new sP_FE2CL_PC_STOP { iCliTime = req.iCliTime, iX = c.X, iY = c.Y, iZ = c.Z, iID = c.Id, iSvrTime = ServerTime() });
+        }
+
+        void Jump(Session s, sP_CL2FE_REQ_PC_JUMP req)
+        {
+            Character c = s.Selected;
+            c.X = req.iX;
+            c.Y = req.iY;
+            c.Z = req.iZ;
+            c.Angle = req.iAngle;
+            ToOthers(s, FE2CL_PC_JUMP, new sP_FE2CL_PC_JUMP
+            {
+                iX = c.X, iY = c.Y, iZ = c.Z, iSpeed = req.iSpeed, iVX = req.iVX, iVY = req.iVY, iVZ = req.iVZ,
+                iAngle = c.Angle, cKeyValue = req.cKeyValue, iID = c.Id, iSvrTime = ServerTime(),
+            });
         }
 
         /// <summary>
