@@ -410,9 +410,16 @@ namespace GameServer
                 Send(s, (uint)P_LS2CL.REP_CHECK_CHAR_NAME_SUCC, new sP_LS2CL_REP_CHECK_CHAR_NAME_SUCC { szFirstName = req.szFirstName, szLastName = req.szLastName });
         }
 
+        /// <summary>
+        /// Slots 3 and 4 are for paying accounts (PriteLioCharSelection locks them while
+        /// iPaymentFlag is 0); every account here is unpaid, so only slots 1 and 2 take a character.
+        /// </summary>
+        const int FreeSlots = 2;
+
         void SaveName(Session s, sP_CL2LS_REQ_SAVE_CHAR_NAME req)
         {
             if (s.Account == null || NameTaken(req.szFirstName, req.szLastName, null)
+                || req.iSlotNum < 1 || req.iSlotNum > FreeSlots
                 || s.Account.Characters.Exists(c => c.Slot == req.iSlotNum))
             {
                 Send(s, (uint)P_LS2CL.REP_SAVE_CHAR_NAME_FAIL, new sP_LS2CL_REP_SAVE_CHAR_NAME_FAIL { iErrorCode = 1 });

@@ -350,4 +350,12 @@ public class GameServerTests : IDisposable
         Send((uint)EventTypes.REQ_RANKING_PLAYER_EVENT, new sP_CL2FE_REQ_RANKING_PLAYER { iPlayerID = id });
         Assert.Equal("ann", Receive(0x31000139).GetStructT<sP_FE2CL_REP_RANKING_PLAYER>(0).PCStyle.szFirstName);
     }
+
+    [Fact]
+    public void UnpaidAccountGetsNoPaidCharacterSlot()
+    {
+        Login("ann", "pw");
+        Send((uint)P_CL2LS.REQ_SAVE_CHAR_NAME, new sP_CL2LS_REQ_SAVE_CHAR_NAME { iSlotNum = 3, szFirstName = "ann", szLastName = "Lee" });
+        Receive((uint)P_LS2CL.REP_SAVE_CHAR_NAME_FAIL);
+    }
 }
