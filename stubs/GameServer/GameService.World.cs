@@ -1,5 +1,6 @@
-// The shard: who is in the world, the NPCs, moves and attacks. Packet ids are the client's own
-// enum members where it has them, else the literals GameFrame.4 switches on.
+// The shard: who is in the world, the NPCs, moves and attacks, and which handler takes each
+// in-game request. Packet ids are the client's own enum members where it has them, else the
+// literals its senders and GameFrame.4 use.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -10,8 +11,11 @@ namespace GameServer
     {
         const uint FE2CL_PC_NEW = 0x31000003;           // GameFrame.4: UserContainer.AddPlayer
         const uint FE2CL_PC_MOVE = 0x31000008;          // GameFrame.4: UserMoveController.Move
+        const uint FE2CL_PC_STOP = 0x31000009;          // GameFrame.4: UserMoveController.Stop
+        const uint FE2CL_PC_JUMP = 0x3100000A;          // GameFrame.4: UserMoveController.Jump
         const uint FE2CL_NPC_ENTER = 0x3100000B;        // GameFrame.4: NpcContainer.AddNpc
         const uint FE2CL_AROUND_DEL_PC = 0x31000010;    // GameFrame.4: UserContainer.DelayDeletePlayer
+        const uint FE2CL_REP_PC_EXIT_SUCC = 0x31000005; // GameFrame.4: exit code 1 ends the game
         /// <summary>
         /// Damage of one hit: the base the client's own virtual server deals (cnVirtualServer); the
         /// stand-in has no style tables to scale it by.
@@ -58,6 +62,7 @@ namespace GameServer
             if (s.Selected == null) return;
             Send(s, (uint)P_FE2CL.REP_PC_LOADING_COMPLETE_SUCC, new sP_FE2CL_REP_PC_LOADING_COMPLETE_SUCC { iPC_ID = s.Selected.Id });
             if (s.InWorld) return;
+            SendOptions(s);
             foreach (Npc n in npcs.Values)
                 Send(s, FE2CL_NPC_ENTER, new sP_FE2CL_NPC_ENTER { NPCAppearanceData = n.Data });
             foreach (Session other in world)
@@ -85,17 +90,44 @@ namespace GameServer
             switch (type)
             {
                 case (uint)E_eTYPE.CL2FE_REQ_PC_MOVE: Move(s, Get<sP_CL2FE_REQ_PC_MOVE>(p, 0)); return;
-                case (uint)PACKET_ID.P_CL2FE_REQ_PC_ATTACK_NPCs: AttackNpcs(s, p); return;
+                case (uint)E_eTYPE.CL2FE_REQ_PC_STOP: Stop(s, Get<sP_CL2FE_REQ_PC_STOP>(p, 0)); return;
+                case (uint)E_eTYPE.CL2FE_REQ_PC_JUMP: Jump(s, Get<sP_CL2FE_REQ_PC_JUMP>(p, 0)); return;
+                case (uint)PACKETDEF.PacketType.CL2FE_REQ_PC_ATTACK_NPCs: AttackNpcs(s, p); return;
                 case (uint)PACKET_ID.P_CL2FE_REQ_SEND_FREECHAT_MESSAGE: Chat(s, Get<sP_CL2FE_REQ_SEND_FREECHAT_MESSAGE>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_PLAYER_INSPECT: Inspect(s, Get<sP_CL2FE_REQ_PC_PLAYER_INSPECT>(p, 0)); return;
                 case (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_START: VendorStart(s, Get<sP_CL2FE_REQ_PC_VENDOR_START>(p, 0)); return;
                 case (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_TABLE_UPDATE: VendorTable(s, Get<sP_CL2FE_REQ_PC_VENDOR_TABLE_UPDATE>(p, 0)); return;
                 case (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_BUY: VendorBuy(s, Get<sP_CL2FE_REQ_PC_VENDOR_ITEM_BUY>(p, 0)); return;
                 case (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_SELL: VendorSell(s, Get<sP_CL2FE_REQ_PC_VENDOR_ITEM_SELL>(p, 0)); return;
+                case (uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_RESTORE_BUY: VendorBuyBack(s, Get<sP_CL2FE_REQ_PC_VENDOR_ITEM_RESTORE_BUY>(p, 0)); return;
                 case (uint)PacketType.PKTID_C2S.CL2FE_REQ_PC_TRADE_OFFER: TradeOffer(s, Get<sP_CL2FE_REQ_PC_TRADE_OFFER>(p, 0)); return;
                 case CL2FE_REQ_PC_TRADE_OFFER_REFUSAL: TradeRefusal(s, Get<sP_CL2FE_REQ_PC_TRADE_OFFER_REFUSAL>(p, 0)); return;
                 case CL2FE_REQ_PC_BANK_OPEN: BankOpen(s, Get<sP_CL2FE_REQ_PC_BANK_OPEN>(p, 0)); return;
                 case (uint)PACKET_ID.P_CL2FE_REQ_ITEM_MOVE: ItemMove(s, Get<sP_CL2FE_REQ_ITEM_MOVE>(p, 0)); return;
+                case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_PAGE_LIST: MailPageList(s, Get<sP_CL2FE_REQ_PC_RECV_EMAIL_PAGE_LIST>(p, 0)); return;
+                case (uint)PACKETTYPE.P_CL2FE_REQ_PC_READ_EMAIL: MailRead(s, Get<sP_CL2FE_REQ_PC_READ_EMAIL>(p, 0)); return;
+                case (uint)PACKETTYPE.P_CL2FE_REQ_PC_SEND_EMAIL: MailSend(s, Get<sP_CL2FE_REQ_PC_SEND_EMAIL>(p, 0)); return;
+                case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_CANDY: MailTakeTaros(s, Get<sP_CL2FE_REQ_PC_RECV_EMAIL_CANDY>(p, 0)); return;
+                case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_ITEM: MailTakeItem(s, Get<sP_CL2FE_REQ_PC_RECV_EMAIL_ITEM>(p, 0)); return;
+                case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_ITEM_ALL: MailTakeAll(s, Get<sP_CL2FE_REQ_PC_RECV_EMAIL_ITEM_ALL>(p, 0)); return;
+                case (uint)EventTypes.REQ_RANKING_PAGE_EVENT: RankingPageRequest(s, Get<sP_CL2FE_REQ_RANKING_PAGE>(p, 0)); return;
+                case (uint)EventTypes.REQ_RANKING_PLAYER_EVENT: RankingPlayerRequest(s, Get<sP_CL2FE_REQ_RANKING_PLAYER>(p, 0)); return;
+                case CL2FE_REQ_SEND_MENUCHAT_MESSAGE: MenuChat(s, Get<sP_CL2FE_REQ_SEND_MENUCHAT_MESSAGE>(p, 0)); return;
+                case (uint)eFECL.REQ_PC_AVATAR_EMOTES_CHAT: Emote(s, Get<sP_CL2FE_REQ_PC_AVATAR_EMOTES_CHAT>(p, 0)); return;
+                case (uint)PACKETTYPE.P_CL2FE_REQ_PC_ITEM_DELETE: ItemDelete(s, Get<sP_CL2FE_REQ_PC_ITEM_DELETE>(p, 0)); return;
+                case CL2FE_REQ_PC_GIVE_ITEM: GiveItem(s, Get<sP_CL2FE_REQ_PC_GIVE_ITEM>(p, 0)); return;
+                case (uint)PACKETID.ID_CL2FE_REQ_PC_SET_DND:
+                case (uint)PACKETID.ID_CL2FE_REQ_PC_SET_INSPECT:
+                case (uint)PACKETID.ID_CL2FE_REQ_PC_SET_BUDDY_WARP: SetOption(s, type, p); return;
+                case (uint)FEPacketType.P_CL2FE_REQ_PC_EXIT:
+                    Send(s, FE2CL_REP_PC_EXIT_SUCC, new sP_FE2CL_REP_PC_EXIT_SUCC { iExitCode = 1 });
+                    Leave(s);
+                    return;
+                case CL2FE_REQ_PC_TASK_START: TaskStart(s, Get<sP_CL2FE_REQ_PC_TASK_START>(p, 0)); return;
+                case CL2FE_REQ_PC_TASK_END: TaskEnd(s, Get<sP_CL2FE_REQ_PC_TASK_END>(p, 0)); return;
+                case CL2FE_REQ_PC_TASK_STOP: TaskStop(s, Get<sP_CL2FE_REQ_PC_TASK_STOP>(p, 0)); return;
+                case (uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION: Transport(s, Get<sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION>(p, 0)); return;
+                case (uint)PACKETTYPE.P_CL2FE_REQ_PC_DELETE_EMAIL: MailDelete(s, Get<sP_CL2FE_REQ_PC_DELETE_EMAIL>(p, 0)); return;
             }
         }
 
@@ -124,8 +156,36 @@ namespace GameServer
                 fVZ = req.fVZ,
                 iSvrTime = ServerTime(),
             };
+            ToOthers(s, FE2CL_PC_MOVE, move);
+        }
+
+        void ToOthers(Session s, uint type, object body)
+        {
             foreach (Session other in world)
-                if (other != s) Send(other, FE2CL_PC_MOVE, move);
+                if (other != s) Send(other, type, body);
+        }
+
+        void Stop(Session s, sP_CL2FE_REQ_PC_STOP req)
+        {
+            Character c = s.Selected;
+            c.X = req.iX;
+            c.Y = req.iY;
+            c.Z = req.iZ;
+            ToOthers(s, FE2CL_PC_STOP, new sP_FE2CL_PC_STOP { iCliTime = req.iCliTime, iX = c.X, iY = c.Y, iZ = c.Z, iID = c.Id, iSvrTime = ServerTime() });
+        }
+
+        void Jump(Session s, sP_CL2FE_REQ_PC_JUMP req)
+        {
+            Character c = s.Selected;
+            c.X = req.iX;
+            c.Y = req.iY;
+            c.Z = req.iZ;
+            c.Angle = req.iAngle;
+            ToOthers(s, FE2CL_PC_JUMP, new sP_FE2CL_PC_JUMP
+            {
+                iX = c.X, iY = c.Y, iZ = c.Z, iSpeed = req.iSpeed, iVX = req.iVX, iVY = req.iVY, iVZ = req.iVZ,
+                iAngle = c.Angle, cKeyValue = req.cKeyValue, iID = c.Id, iSvrTime = ServerTime(),
+            });
         }
 
         /// <summary>

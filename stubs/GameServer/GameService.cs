@@ -67,9 +67,16 @@ namespace GameServer
         public int HP = GameService.StartHP;
         public int Taros;
         public int BatteryW;
+        public int FusionMatter;
         public sItemBase[] Inven = new sItemBase[GameService.InvenSlots];
         public sItemBase[] Worn = new sItemBase[12];
         public sItemBase[] Bank = new sItemBase[GameService.BankSlots];
+        /// <summary>Newest first.</summary>
+        public List<Email> Mail = new List<Email>();
+        public List<int> Tasks = new List<int>();
+        public int DoNotDisturb, BlockInspect, BlockBuddyWarp;
+        /// <summary>The buy-back list: items sold to vendors and what they fetched.</summary>
+        public List<Tuple<sItemBase, int>> Sold = new List<Tuple<sItemBase, int>>();
 
         public string Name { get { return Style.szFirstName + " " + Style.szLastName; } }
     }
@@ -248,6 +255,19 @@ namespace GameServer
         }
 
         /// <summary>
+        /// A reply whose reader reads no body. csSocket.Update takes a packet only while more than
+        /// 8 bytes are buffered, so a lone reply of type alone would never be read: it carries one
+        /// zero int.
+        /// </summary>
+        void SendBare(Session session, uint type)
+        {
+            var packet = new csSocketData();
+            packet.InitPacket(4, type);
+            Put(packet, 0, 0);
+            Send(session, packet);
+        }
+
+        /// <summary>
         /// Encrypts a copy, so that one packet can go to several players.
         /// </summary>
         void Send(Session session, csSocketData packet)
@@ -392,9 +412,16 @@ namespace GameServer
                 Send(s, (uint)P_LS2CL.REP_CHECK_CHAR_NAME_SUCC, new sP_LS2CL_REP_CHECK_CHAR_NAME_SUCC { szFirstName = req.szFirstName, szLastName = req.szLastName });
         }
 
+        /// <summary>
+        /// Slots 3 and 4 are for paying accounts (PriteLioCharSelection locks them while
+        /// iPaymentFlag is 0); every account here is unpaid, so only slots 1 and 2 take a character.
+        /// </summary>
+        const int FreeSlots = 2;
+
         void SaveName(Session s, sP_CL2LS_REQ_SAVE_CHAR_NAME req)
         {
             if (s.Account == null || NameTaken(req.szFirstName, req.szLastName, null)
+                || req.iSlotNum < 1 || req.iSlotNum > FreeSlots
                 || s.Account.Characters.Exists(c => c.Slot == req.iSlotNum))
             {
                 Send(s, (uint)P_LS2CL.REP_SAVE_CHAR_NAME_FAIL, new sP_LS2CL_REP_SAVE_CHAR_NAME_FAIL { iErrorCode = 1 });
@@ -551,6 +578,7 @@ namespace GameServer
                 iHP = c.HP,
                 iCandy = c.Taros,
                 iBatteryW = c.BatteryW,
+                iFusionMatter = c.FusionMatter,
                 iX = c.X,
                 iY = c.Y,
                 iZ = c.Z,
@@ -561,11 +589,12 @@ namespace GameServer
                 aNanoBank = new sNano[42],
                 aNanoSlots = new short[3],
                 iActiveNanoSlotNum = -1,
-                aRunningQuest = new sRunningQuest[9],
+                aRunningQuest = new sRunningQuest[RunningTasks],
                 aQuestFlag = new long[32],
                 aWyvernLocationFlag = new long[2],
                 iFatigue_Level = 1,
             };
+            for (int i = 0; i < c.Tasks.Count; i++) load.aRunningQuest[i].m_aCurrTaskID = c.Tasks[i];
             ulong time = ServerTime();
             Send(s, (uint)P_FE2CL.REP_PC_ENTER_SUCC, new sP_FE2CL_REP_PC_ENTER_SUCC { iID = c.Id, PCLoadData2CL = load, uiSvrTime = time });
             // As GameFrame does on reading the reply.

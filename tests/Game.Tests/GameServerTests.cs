@@ -17,6 +17,7 @@ public class GameServerTests : IDisposable
         StartTaros = 1000,
         Npcs = { new GameServer.ServerSettings.NpcSetting { Id = 7, Type = 1, HP = 500, VendorId = 3 } },
         Vendors = { new GameServer.ServerSettings.VendorSetting { Id = 3, Items = { new GameServer.ServerSettings.VendorItem { Type = 0, Id = 5, Opt = 1, Price = 300, SellPrice = 120 } } } },
+        Transports = { new GameServer.ServerSettings.TransportSetting { Id = 2, Type = 1, X = 800, Z = -300, Cost = 950 } },
     });
 
     public GameServerTests() { server.Start(); }
@@ -121,10 +122,15 @@ public class GameServerTests : IDisposable
     }
 
     [Fact]
-    public void StaffUserLevelOnlyForAnAccountTheSettingsName()
+    public void StaffUserLevelAndTheStaffGiveItemOnlyForAnAccountTheSettingsName()
     {
+        var give = new sP_CL2FE_REQ_PC_GIVE_ITEM { eIL = 1, iSlotNum = 3, Item = new sItemBase { iType = 0, iID = 9 } };
         Assert.True(EnterWorld("ann").PCLoadData2CL.iUserLevel > 50);
+        Send(0x1300001A, give);
+        Receive((uint)PACKETTYPE.P_FE2CL_REP_PC_GIVE_ITEM_FAIL);
         Assert.True(EnterWorld("gm").PCLoadData2CL.iUserLevel <= 50);
+        Send(0x1300001A, give);
+        Assert.Equal(9, Receive((uint)PACKETTYPE.P_FE2CL_REP_PC_GIVE_ITEM_SUCC).GetStructT<sP_FE2CL_REP_PC_GIVE_ITEM_SUCC>(0).Item.iID);
     }
 
     [Fact]
@@ -154,6 +160,9 @@ public class GameServerTests : IDisposable
         Send((uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_SELL, new sP_CL2FE_REQ_PC_VENDOR_ITEM_SELL { iInvenSlotNum = 4, iItemCnt = 1 });
         var sell = Receive((uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_SELL_SUCC).GetStructT<sP_FE2CL_REP_PC_VENDOR_ITEM_SELL_SUCC>(0);
         Assert.Equal((820, (short)5, (short)0), (sell.iCandy, sell.Item.iID, sell.ItemStay.iID));
+        // Bought back for what it fetched, from row 0 of the buy-back list.
+        Send((uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_RESTORE_BUY, new sP_CL2FE_REQ_PC_VENDOR_ITEM_RESTORE_BUY { iVendorID = 3, iListID = 0, Item = item, iInvenSlotNum = 9 });
+        Assert.Equal(700, Receive((uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_SUCC).GetStructT<sP_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_SUCC>(0).iCandy);
     }
 
     [Fact]
@@ -218,7 +227,7 @@ public class GameServerTests : IDisposable
             }
         }
 
-        public int Enter(int port, string id)
+        public sP_FE2CL_REP_PC_ENTER_SUCC Enter(int port, string id)
         {
             Connect(port);
             Send((uint)P_CL2LS.REQ_LOGIN, new sP_CL2LS_REQ_LOGIN { szID = id, szPassword = "pw", iLoginType = 1, iClientVerC = 44 });
@@ -237,7 +246,7 @@ public class GameServerTests : IDisposable
             key = csSocketManager.Creat_64Bit_Key(enter.uiSvrTime, enter.iID + 1, enter.PCLoadData2CL.iFusionMatter + 1);
             Send((uint)P_CL2FE.REQ_PC_LOADING_COMPLETE, new sP_CL2FE_REQ_PC_LOADING_COMPLETE { iPC_ID = enter.iID });
             Receive((uint)P_FE2CL.REP_PC_LOADING_COMPLETE_SUCC);
-            return enter.iID;
+            return enter;
         }
 
         void Connect(int port)
@@ -256,7 +265,7 @@ public class GameServerTests : IDisposable
     {
         using (var bob = new SecondClient())
         {
-            int bobId = bob.Enter(server.Port, "bob");
+            int bobId = bob.Enter(server.Port, "bob").iID;
             int annId = EnterWorld("ann").iID;
             Assert.Equal(bobId, Receive(0x31000003).GetStructT<sP_FE2CL_PC_NEW>(0).PCAppearanceData.iID);
             Assert.Equal(annId, bob.Receive(0x31000003).GetStructT<sP_FE2CL_PC_NEW>(0).PCAppearanceData.iID);
@@ -279,5 +288,74 @@ public class GameServerTests : IDisposable
         Assert.Equal(((short)0, (short)5), (move.FromSlotItem.iID, move.ToSlotItem.iID));
         Send(0x1300002E, new sP_CL2FE_REQ_PC_BANK_OPEN { iNPC_ID = 7 });
         Assert.Equal(5, Receive(0x31000056).GetStructT<sP_FE2CL_REP_PC_BANK_OPEN_SUCC>(0).aBank[59].iID);
+    }
+
+    [Fact]
+    public void MailCarriesTarosAndAnItemToTheAddressee()
+    {
+        using (var bob = new SecondClient())
+        {
+            long bobUid = bob.Enter(server.Port, "bob").PCLoadData2CL.PCStyle.iPC_UID;
+            EnterWorld("ann");
+            Send((uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_BUY, new sP_CL2FE_REQ_PC_VENDOR_ITEM_BUY { iVendorID = 3, Item = new sItemBase { iType = 0, iID = 5 }, iInvenSlotNum = 1 });
+            Receive((uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC);
+            var items = new sEmailItemInfoFromCL[4];
+            items[0] = new sEmailItemInfoFromCL { iSlotNum = 1, ItemInven = new sItemBase { iType = 0, iID = 5 } };
+            Send((uint)PACKETTYPE.P_CL2FE_REQ_PC_SEND_EMAIL, new sP_CL2FE_REQ_PC_SEND_EMAIL { iTo_PCUID = bobUid, iCash = 200, aItem = items, szSubject = "hi", szContent = "for you" });
+            Assert.Equal(500, Receive((uint)PACKETTYPE.P_FE2CL_REP_PC_SEND_EMAIL_SUCC).GetStructT<sP_FE2CL_REP_PC_SEND_EMAIL_SUCC>(0).iCandy);
+
+            bob.Send((uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_PAGE_LIST, new sP_CL2FE_REQ_PC_RECV_EMAIL_PAGE_LIST { iPageNum = 1 });
+            sEmailInfo mail = bob.Receive((uint)PACKETTYPE.P_FE2CL_REP_PC_RECV_EMAIL_PAGE_LIST_SUCC).GetStructT<sP_FE2CL_REP_PC_RECV_EMAIL_PAGE_LIST_SUCC>(0).aEmailInfo[0];
+            Assert.Equal(("hi", "ann", 1), (mail.szSubject, mail.szFirstName, mail.iItemCandyFlag));
+            bob.Send((uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_CANDY, new sP_CL2FE_REQ_PC_RECV_EMAIL_CANDY { iEmailIndex = mail.iEmailIndex });
+            Assert.Equal(1200, bob.Receive((uint)PACKETTYPE.P_FE2CL_REP_PC_RECV_EMAIL_CANDY_SUCC).GetStructT<sP_FE2CL_REP_PC_RECV_EMAIL_CANDY_SUCC>(0).iCandy);
+            bob.Send((uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_ITEM, new sP_CL2FE_REQ_PC_RECV_EMAIL_ITEM { iEmailIndex = mail.iEmailIndex, iEmailItemSlot = 1, iSlotNum = 0 });
+            Assert.Equal(5, bob.Receive((uint)PACKETTYPE.P_FE2CL_REP_PC_GIVE_ITEM_SUCC).GetStructT<sP_FE2CL_REP_PC_GIVE_ITEM_SUCC>(0).Item.iID);
+            bob.Receive((uint)PACKETTYPE.P_FE2CL_REP_PC_RECV_EMAIL_ITEM_SUCC);
+        }
+    }
+
+    [Fact]
+    public void TransportTakesTheFareAndMovesThePlayerOrIsRefused()
+    {
+        EnterWorld("ann");
+        Send((uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION, new sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION { iNPC_ID = 7, iTransporationID = 2, eIL = 4 });
+        var warp = Receive(0x310000C1).GetStructT<sP_FE2CL_REP_PC_WARP_USE_TRANSPORTATION_SUCC>(0);
+        Assert.Equal((1, 800, -300, 50), (warp.eTT, warp.iX, warp.iZ, warp.iCandy));
+        Send((uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION, new sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION { iNPC_ID = 7, iTransporationID = 2, eIL = 4 });
+        Assert.Equal((int)CI_ERROR.CI_NO_ENOUGH_MONEY, Receive((uint)FECL_TYPE.P_FE2CL_REP_PC_WARP_USE_TRANSPORTATION_FAIL).GetStructT<sP_FE2CL_REP_PC_WARP_USE_TRANSPORTATION_FAIL>(0).iErrorCode);
+    }
+
+    [Fact]
+    public void TaskRunsOnceUntilStopped()
+    {
+        EnterWorld("ann");
+        Send(0x1300000B, new sP_CL2FE_REQ_PC_TASK_START { iTaskNum = 12 });
+        Assert.Equal(12, Receive(0x3100001C).GetStructT<sP_FE2CL_REP_PC_TASK_START_SUCC>(0).iTaskNum);
+        Send(0x1300000B, new sP_CL2FE_REQ_PC_TASK_START { iTaskNum = 12 });
+        Receive(0x3100001D);
+        Send(0x13000012, new sP_CL2FE_REQ_PC_TASK_STOP { iTaskNum = 12 });
+        Receive(0x3100002D);
+        Send(0x1300000C, new sP_CL2FE_REQ_PC_TASK_END { iTaskNum = 12 });
+        Receive(0x3100001F);
+    }
+
+    [Fact]
+    public void RankingPageListsHeldCharactersAndShowsOne()
+    {
+        int id = EnterWorld("ann").iID;
+        Send((uint)EventTypes.REQ_RANKING_PAGE_EVENT, new sP_CL2FE_REQ_RANKING_PAGE { reqCategory = 0, reqPageNum = 1 });
+        var page = Receive(0x31000138).GetStructT<sP_FE2CL_REP_RANKING_PAGE>(0);
+        Assert.Equal((1, id, "ann Lee", 0), (page.iTotalPage, page.aRankingSlots[0].iID, page.aRankingSlots[0].szName, page.aRankingSlots[1].iID));
+        Send((uint)EventTypes.REQ_RANKING_PLAYER_EVENT, new sP_CL2FE_REQ_RANKING_PLAYER { iPlayerID = id });
+        Assert.Equal("ann", Receive(0x31000139).GetStructT<sP_FE2CL_REP_RANKING_PLAYER>(0).PCStyle.szFirstName);
+    }
+
+    [Fact]
+    public void UnpaidAccountGetsNoPaidCharacterSlot()
+    {
+        Login("ann", "pw");
+        Send((uint)P_CL2LS.REQ_SAVE_CHAR_NAME, new sP_CL2LS_REQ_SAVE_CHAR_NAME { iSlotNum = 3, szFirstName = "ann", szLastName = "Lee" });
+        Receive((uint)P_LS2CL.REP_SAVE_CHAR_NAME_FAIL);
     }
 }
