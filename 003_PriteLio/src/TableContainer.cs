@@ -156,13 +156,12 @@ public class TableContainer : MonoBehaviour {
 
 				//remove json resources
 				xdtJson = null;
-				// Cleared through the static instance, not this. The clearing assumes both jsData
-				// and wjsData were filled, presumably by the LoadTable calls above; a null one
-				// throws here.
-				ms_tableContainer.jsData.Nuke();
-				ms_tableContainer.jsData.Clear();
-				ms_tableContainer.wjsData.Nuke();
-				ms_tableContainer.wjsData.Clear();
+				// Cleared through the static instance, not this; nothing fills jsData and wjsData, so
+				// each is cleared only when set.
+				ms_tableContainer.jsData?.Nuke();
+				ms_tableContainer.jsData?.Clear();
+				ms_tableContainer.wjsData?.Nuke();
+				ms_tableContainer.wjsData?.Clear();
 				
 				ms_tableContainer.wjsData = null;
 				ms_tableContainer.jsData = null;
