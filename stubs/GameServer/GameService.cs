@@ -211,10 +211,6 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Frames [size][type + body] as csSocket.Send does, encrypted with the key the client
-        /// will decrypt it with.
-        /// </summary>
-        /// <summary>
         /// csSocketData.GetStructT and SetStruct marshal through one static buffer, which a client
         /// in the same process (the tests) uses at the same time; the server marshals through its own.
         /// </summary>
@@ -249,7 +245,6 @@ namespace GameServer
             packet.InitPacket(Marshal.SizeOf(body.GetType()), type);
             Put(packet, body, 0);
             Send(session, packet);
-            Log(string.Format("  -> 0x{0:X8} {1}", type, body.GetType().Name));
         }
 
         /// <summary>
@@ -266,10 +261,12 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Encrypts a copy, so that one packet can go to several players.
+        /// Frames [size][type + body] as csSocket.Send does, encrypted with the key the client
+        /// will decrypt it with. Encrypts a copy, so that one packet can go to several players.
         /// </summary>
         void Send(Session session, csSocketData packet)
         {
+            Log(string.Format("  -> 0x{0:X8}", packet.GetPacketType()));
             int size = (int)packet.m_iPacketSize;
             byte[] frame = new byte[size + 4];
             BitConverter.GetBytes((uint)size).CopyTo(frame, 0);
