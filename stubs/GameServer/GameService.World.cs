@@ -63,6 +63,7 @@ namespace GameServer
             Send(s, (uint)P_FE2CL.REP_PC_LOADING_COMPLETE_SUCC, new sP_FE2CL_REP_PC_LOADING_COMPLETE_SUCC { iPC_ID = s.Selected.Id });
             if (s.InWorld) return;
             SendOptions(s);
+            if (settings.Attendance.Days.Count > 0) SendAttendance(s);
             foreach (Npc n in npcs.Values)
                 Send(s, FE2CL_NPC_ENTER, new sP_FE2CL_NPC_ENTER { NPCAppearanceData = n.Data });
             foreach (Session other in world)
@@ -110,6 +111,7 @@ namespace GameServer
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_CANDY: MailTakeTaros(s, Get<sP_CL2FE_REQ_PC_RECV_EMAIL_CANDY>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_ITEM: MailTakeItem(s, Get<sP_CL2FE_REQ_PC_RECV_EMAIL_ITEM>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_ITEM_ALL: MailTakeAll(s, Get<sP_CL2FE_REQ_PC_RECV_EMAIL_ITEM_ALL>(p, 0)); return;
+                case CL2FE_REQ_ATTENDANCE_EVENT: if (settings.Attendance.Days.Count > 0) AttendanceClaim(s, Get<sP_CL2FE_REQ_ATTENDANCE_EVENT>(p, 0)); return;
                 case (uint)EventTypes.REQ_RANKING_PAGE_EVENT: RankingPageRequest(s, Get<sP_CL2FE_REQ_RANKING_PAGE>(p, 0)); return;
                 case (uint)EventTypes.REQ_RANKING_PLAYER_EVENT: RankingPlayerRequest(s, Get<sP_CL2FE_REQ_RANKING_PLAYER>(p, 0)); return;
                 case CL2FE_REQ_SEND_MENUCHAT_MESSAGE: MenuChat(s, Get<sP_CL2FE_REQ_SEND_MENUCHAT_MESSAGE>(p, 0)); return;

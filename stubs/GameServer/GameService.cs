@@ -73,6 +73,8 @@ namespace GameServer
         public List<Email> Mail = new List<Email>();
         public List<int> Tasks = new List<int>();
         public int DoNotDisturb, BlockInspect, BlockBuddyWarp;
+        public int AttendanceClaimed, AttendanceStreak;
+        public DateTime LastAttendance;
         /// <summary>The buy-back list: items sold to vendors and what they fetched.</summary>
         public List<Tuple<sItemBase, int>> Sold = new List<Tuple<sItemBase, int>>();
 

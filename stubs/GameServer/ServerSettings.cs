@@ -1,6 +1,6 @@
 // The stand-in game server's setting file (gameserver.json beside the program): the accounts that
 // are staff (none by default), a new character's taros, the NPCs in the shard, what each vendor
-// sells and the transport routes. The server has no game tables; these stand in for them.
+// sells, the transport routes and the attendance event. The server has no game tables; these stand in for them.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -49,11 +49,32 @@ namespace GameServer
             public int Cost { get; set; }
         }
 
+        /// <summary>One day of the attendance event: its reward (an item and/or taros) and the level it needs.</summary>
+        public class AttendanceDay
+        {
+            public short Day { get; set; }
+            public short Rare { get; set; }
+            public short Type { get; set; }
+            public short Id { get; set; }
+            public int Opt { get; set; }
+            public int Taros { get; set; }
+            public int ReqLevel { get; set; }
+        }
+
+        /// <summary>The attendance event; none when it has no days.</summary>
+        public class AttendanceSetting
+        {
+            public string Title { get; set; }
+            public string Desc { get; set; }
+            public List<AttendanceDay> Days { get; set; } = new List<AttendanceDay>();
+        }
+
         public List<string> StaffAccounts { get; set; } = new List<string>();
         public int StartTaros { get; set; }
         public List<NpcSetting> Npcs { get; set; } = new List<NpcSetting>();
         public List<VendorSetting> Vendors { get; set; } = new List<VendorSetting>();
         public List<TransportSetting> Transports { get; set; } = new List<TransportSetting>();
+        public AttendanceSetting Attendance { get; set; } = new AttendanceSetting();
 
         public static ServerSettings Load(string path)
         {

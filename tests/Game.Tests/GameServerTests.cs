@@ -18,6 +18,7 @@ public class GameServerTests : IDisposable
         Npcs = { new GameServer.ServerSettings.NpcSetting { Id = 7, Type = 1, HP = 500, VendorId = 3 } },
         Vendors = { new GameServer.ServerSettings.VendorSetting { Id = 3, Items = { new GameServer.ServerSettings.VendorItem { Type = 0, Id = 5, Opt = 1, Price = 300, SellPrice = 120 } } } },
         Transports = { new GameServer.ServerSettings.TransportSetting { Id = 2, Type = 1, X = 800, Z = -300, Cost = 950 } },
+        Attendance = { Days = { new GameServer.ServerSettings.AttendanceDay { Day = 1, Type = 0, Id = 6, Opt = 1 }, new GameServer.ServerSettings.AttendanceDay { Day = 2, Taros = 50 } } },
     });
 
     public GameServerTests() { server.Start(); }
@@ -357,5 +358,16 @@ public class GameServerTests : IDisposable
         Login("ann", "pw");
         Send((uint)P_CL2LS.REQ_SAVE_CHAR_NAME, new sP_CL2LS_REQ_SAVE_CHAR_NAME { iSlotNum = 3, szFirstName = "ann", szLastName = "Lee" });
         Receive((uint)P_LS2CL.REP_SAVE_CHAR_NAME_FAIL);
+    }
+
+    [Fact]
+    public void AttendanceGivesOneDayInOrderOncePerCalendarDay()
+    {
+        EnterWorld("ann");
+        Assert.Equal(new short[] { 1, 0 }, Receive(0x31000132).GetStructT<sP_FE2CL_REP_ATTENDANCE_EVENT>(0).aPlayerDayRewardArr[..2]);
+        Send(0x130000A6, new sP_CL2FE_REQ_ATTENDANCE_EVENT { reqAttendanceDay = 0 });
+        Assert.Equal(6, Receive((uint)PACKETTYPE.P_FE2CL_REP_PC_GIVE_ITEM_SUCC).GetStructT<sP_FE2CL_REP_PC_GIVE_ITEM_SUCC>(0).Item.iID);
+        var claimed = Receive(0x31000132).GetStructT<sP_FE2CL_REP_ATTENDANCE_EVENT>(0);
+        Assert.Equal((1, (short)2, (short)0), (claimed.iPlayerDayStreak, claimed.aPlayerDayRewardArr[0], claimed.aPlayerDayRewardArr[1]));
     }
 }
