@@ -74,6 +74,10 @@ namespace GameServer
         public List<int> Tasks = new List<int>();
         public int DoNotDisturb, BlockInspect, BlockBuddyWarp;
         public int AttendanceClaimed, AttendanceStreak;
+        /// <summary>The nano bank by nano id (id 1 at 0), the three nano slots and the active one.</summary>
+        public sNano[] Nanos = new sNano[42];
+        public short[] NanoSlots = new short[3];
+        public short ActiveNano = -1;
         public DateTime LastAttendance;
         /// <summary>The buy-back list: items sold to vendors and what they fetched.</summary>
         public List<Tuple<sItemBase, int>> Sold = new List<Tuple<sItemBase, int>>();
@@ -583,9 +587,9 @@ namespace GameServer
                 aEquip = c.Worn,
                 aInven = (sItemBase[])c.Inven.Clone(),
                 aQInven = new sItemBase[50],
-                aNanoBank = new sNano[42],
-                aNanoSlots = new short[3],
-                iActiveNanoSlotNum = -1,
+                aNanoBank = c.Nanos,
+                aNanoSlots = c.NanoSlots,
+                iActiveNanoSlotNum = c.ActiveNano,
                 aRunningQuest = new sRunningQuest[RunningTasks],
                 aQuestFlag = new long[32],
                 aWyvernLocationFlag = new long[2],

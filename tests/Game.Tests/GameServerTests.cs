@@ -370,4 +370,18 @@ public class GameServerTests : IDisposable
         var claimed = Receive(0x31000132).GetStructT<sP_FE2CL_REP_ATTENDANCE_EVENT>(0);
         Assert.Equal((1, (short)2, (short)0), (claimed.iPlayerDayStreak, claimed.aPlayerDayRewardArr[0], claimed.aPlayerDayRewardArr[1]));
     }
+
+    [Fact]
+    public void StaffGivenNanoIsEquippedSummonedAndPutAwayByReequipping()
+    {
+        EnterWorld("gm");
+        Send(0x13000044, new sP_CL2FE_REQ_PC_GIVE_NANO { iNanoID = 2 });
+        Assert.Equal((short)2, Receive(0x31000053).GetStructT<sP_FE2CL_REP_PC_NANO_CREATE_SUCC>(0).iPC_Level);
+        Send((uint)PACKET_ID.P_CL2FE_REQ_NANO_EQUIP, new sP_CL2FE_REQ_NANO_EQUIP { iNanoID = 2, iNanoSlotNum = 0 });
+        Assert.Equal(0, Receive((uint)PACKET_ID.P_FE2CL_REP_NANO_EQUIP_SUCC).GetStructT<sP_FE2CL_REP_NANO_EQUIP_SUCC>(0).bNanoDeactive);
+        Send((uint)PACKET_ID.P_CL2FE_REQ_NANO_ACTIVE, new sP_CL2FE_REQ_NANO_ACTIVE { iNanoSlotNum = 0 });
+        Assert.Equal((short)0, Receive((uint)PACKET_ID.P_FE2CL_REP_NANO_ACTIVE_SUCC).GetStructT<sP_FE2CL_REP_NANO_ACTIVE_SUCC>(0).iActiveNanoSlotNum);
+        Send((uint)PACKET_ID.P_CL2FE_REQ_NANO_EQUIP, new sP_CL2FE_REQ_NANO_EQUIP { iNanoID = 2, iNanoSlotNum = 0 });
+        Assert.Equal(1, Receive((uint)PACKET_ID.P_FE2CL_REP_NANO_EQUIP_SUCC).GetStructT<sP_FE2CL_REP_NANO_EQUIP_SUCC>(0).bNanoDeactive);
+    }
 }
