@@ -250,7 +250,14 @@ namespace GameServer
             var packet = new csSocketData();
             packet.InitPacket(Marshal.SizeOf(body.GetType()), type);
             Put(packet, body, 0);
-            Send(session, packet);
+            Write(session, packet);
+            Log(string.Format("  -> 0x{0:X8} {1}", type, body.GetType().Name));
+        }
+
+        void Send(Session session, csSocketData packet)
+        {
+            Write(session, packet);
+            Log(string.Format("  -> 0x{0:X8}", packet.GetPacketType()));
         }
 
         /// <summary>
@@ -270,9 +277,8 @@ namespace GameServer
         /// Frames [size][type + body] as csSocket.Send does, encrypted with the key the client
         /// will decrypt it with. Encrypts a copy, so that one packet can go to several players.
         /// </summary>
-        void Send(Session session, csSocketData packet)
+        void Write(Session session, csSocketData packet)
         {
-            Log(string.Format("  -> 0x{0:X8}", packet.GetPacketType()));
             int size = (int)packet.m_iPacketSize;
             byte[] frame = new byte[size + 4];
             BitConverter.GetBytes((uint)size).CopyTo(frame, 0);
