@@ -28,10 +28,18 @@ public class LoginRoadTests : IDisposable
     {
         Console.SetOut(console);
         server.Dispose();
+        EndClient();
+    }
+
+    // Ends the client's run, leaving what a new process would find.
+    static void EndClient()
+    {
         csSocketManager.Disconnect();
         Engine.Reset();
         Cached.BundlesReady = false;
         cnSystemMessageManager.SetSysPopUp(false);
+        // The map streaming's state before any position.
+        typeof(DongLoader).GetField("m_IsReadyForPlay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -1);
     }
 
     // The client's scene up to its login form, pointed at the test's server (as WWW/loginInfo.txt points the start
@@ -168,6 +176,45 @@ public class LoginRoadTests : IDisposable
         Assert.Equal(5, GameFrame.Instance().iCurMode);
         Assert.True(Logged("<-  0x13000001"), "the shard got the enter request");
         Assert.True(Logged("-> 0x31000002 sP_FE2CL_REP_PC_ENTER_SUCC"));
+        // The dongs around the start load, the client says so and the server's answer readies play.
+        for (int i = 0; i < 300 && !GameFrame.IsReadyForPlay(); i++) Engine.Frame();
+        Assert.True(Logged("-> 0x310000F9 sP_FE2CL_REP_PC_LOADING_COMPLETE_SUCC"));
+        Assert.True(GameFrame.IsReadyForPlay());
+    }
+
+    [Fact]
+    public void ASecondCharacterIsListedBesideTheFirst()
+    {
+        RawLogin("cy", "secret");
+        RawCharacter("Cy", "Moss");
+        csSocketManager.Disconnect();
+        StartClient();
+        LogIn("cy", "secret");
+        ChooseServer();
+        Assert.True(Until("Cy Moss"));
+        Host.Click("CREATE CHARACTER");
+        Assert.True(Until("Press SPACE BAR to skip."));
+        Host.Key("space");
+        Assert.True(Until("CREATE YOUR OWN"));
+        Host.Type("Bo Kay");
+        Engine.RunFrames(2);
+        Host.Click("CONTINUE");
+        Assert.True(Until("OKAY"));
+        Host.Click("OKAY");
+        Assert.True(Until("1. CHOOSE BODY"));
+        Host.Click("CONTINUE");
+        Assert.True(Until("Marksman"));
+        Host.Click("SELECT");
+        Assert.True(Until("Press SPACE BAR to skip."));
+        Assert.True(Logged("-> 0x21000008 sP_LS2CL_REP_CHAR_CREATE_SUCC"));
+
+        // The next visit to the list shows both.
+        EndClient();
+        StartClient();
+        LogIn("cy", "secret");
+        ChooseServer();
+        Assert.True(Until("Bo Kay"));
+        Assert.Contains("Cy Moss", Host.LastFrameTexts);
     }
 
     [Fact]
