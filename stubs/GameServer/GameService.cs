@@ -75,6 +75,12 @@ namespace GameServer
         public List<Email> Mail = new List<Email>();
         public List<int> Tasks = new List<int>();
         public int DoNotDisturb, BlockInspect, BlockBuddyWarp;
+        public int AttendanceClaimed, AttendanceStreak;
+        /// <summary>The nano bank by nano id (id 1 at 0), the three nano slots and the active one.</summary>
+        public sNano[] Nanos = new sNano[42];
+        public short[] NanoSlots = new short[3];
+        public short ActiveNano = -1;
+        public DateTime LastAttendance;
         /// <summary>The buy-back list: items sold to vendors and what they fetched.</summary>
         public List<Tuple<sItemBase, int>> Sold = new List<Tuple<sItemBase, int>>();
 
@@ -213,10 +219,6 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Frames [size][type + body] as csSocket.Send does, encrypted with the key the client
-        /// will decrypt it with.
-        /// </summary>
-        /// <summary>
         /// csSocketData.GetStructT and SetStruct marshal through one static buffer, which a client
         /// in the same process (the tests) uses at the same time; the server marshals through its own.
         /// </summary>
@@ -250,8 +252,14 @@ namespace GameServer
             var packet = new csSocketData();
             packet.InitPacket(Marshal.SizeOf(body.GetType()), type);
             Put(packet, body, 0);
-            Send(session, packet);
+            Write(session, packet);
             Log(string.Format("  -> 0x{0:X8} {1}", type, body.GetType().Name));
+        }
+
+        void Send(Session session, csSocketData packet)
+        {
+            Write(session, packet);
+            Log(string.Format("  -> 0x{0:X8}", packet.GetPacketType()));
         }
 
         /// <summary>
@@ -268,9 +276,10 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Encrypts a copy, so that one packet can go to several players.
+        /// Frames [size][type + body] as csSocket.Send does, encrypted with the key the client
+        /// will decrypt it with. Encrypts a copy, so that one packet can go to several players.
         /// </summary>
-        void Send(Session session, csSocketData packet)
+        void Write(Session session, csSocketData packet)
         {
             int size = (int)packet.m_iPacketSize;
             byte[] frame = new byte[size + 4];
@@ -586,9 +595,9 @@ namespace GameServer
                 aEquip = c.Worn,
                 aInven = (sItemBase[])c.Inven.Clone(),
                 aQInven = new sItemBase[50],
-                aNanoBank = new sNano[42],
-                aNanoSlots = new short[3],
-                iActiveNanoSlotNum = -1,
+                aNanoBank = c.Nanos,
+                aNanoSlots = c.NanoSlots,
+                iActiveNanoSlotNum = c.ActiveNano,
                 aRunningQuest = new sRunningQuest[RunningTasks],
                 aQuestFlag = new long[32],
                 aWyvernLocationFlag = new long[2],
