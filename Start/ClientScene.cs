@@ -74,7 +74,7 @@ public static class ClientScene
     public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
     {
         { "UserContainer.userSlot", new[] { "UserSlot" } },
-        { "cnMainGame.HUD", new[] { "PriteLioMonster_info", "cnNanoWheel", "PriteLioChat", "PriteLioCharacter_info", "priteLioNanocom" } },
+        { "cnMainGame.HUD", new[] { "PriteLioMonster_info", "cnNanoWheel", "PriteLioChat", "PriteLioCharacter_info", "priteLioNanocom", "PriteLioSkillBuffIcon", "cnQuickSlot", "MenuChatScript", "PriteLioNano_info", "PriteLioGroup_info", "PriteLioWpnOverheat" } },
         { "cnTrans.pCameraPrefab", new[] { "Camera" } },
         { "PriteLioMonster_info.UserCamera", new[] { "Camera" } },
         { "PriteLioCharacter_info.PlayerCamera", new[] { "Camera" } },

@@ -38,6 +38,14 @@ namespace UnityEngine
             }
             else if (name.EndsWith(".asset", StringComparison.OrdinalIgnoreCase))
                 asset = ScriptableAsset(bytes, type) ?? (type.IsAssignableFrom(typeof(TextAsset)) ? new TextAsset(bytes) : null);
+            else if (type == typeof(GameObject) && Array.IndexOf(s_Models, Path.GetExtension(name).ToLowerInvariant()) >= 0)
+            {
+                // A model: the lines of its file name the scripts that the project's import step puts on its prefab.
+                GameObject model = (GameObject)Placeholder(name, type);
+                foreach (string line in System.Text.Encoding.UTF8.GetString(bytes).Split('\n'))
+                    if (Engine.FindType(line.Trim()) != null) model.AddComponent(Engine.FindType(line.Trim()));
+                asset = model;
+            }
             else if (type.IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset(bytes);
             if (asset != null) asset.name = bare;
             return asset;
