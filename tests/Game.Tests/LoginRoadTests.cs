@@ -180,6 +180,9 @@ public class LoginRoadTests : IDisposable
         for (int i = 0; i < 300 && !GameFrame.IsReadyForPlay(); i++) Engine.Frame();
         Assert.True(Logged("-> 0x310000F9 sP_FE2CL_REP_PC_LOADING_COMPLETE_SUCC"));
         Assert.True(GameFrame.IsReadyForPlay());
+        // The HUD draws: the chat's tab and the quick slots' keys.
+        Assert.True(Until("ALL"));
+        Assert.Contains("0", Host.LastFrameTexts);
     }
 
     [Fact]
