@@ -86,6 +86,7 @@ public static class ClientScene
         { "cnEnchantMode.cNPC2", new[] { "Camera", "cnCharRenderCamera" } },
         // The character selection's camera on the chosen character.
         { "PriteLioCharSelection.cam", new[] { "Camera", "cnSimpleCharRenderCamera" } },
+        { "InventoryManagerScript.cmOwnAvatar", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "cnSelnorixShipEventScene.OtherUserCameraPrefab", new[] { "Camera" } },
         // The player's own avatar, made on entering the world.
         { "UserContainer.pOwnUserPrefab", new[] { "CharacterController", "Status", "cnAvatarStatus", "cnOwnAvatarStatus", "cnAvatarThirdPersonMove", "cnAvatarAnimation", "cnAvatarAttack", "NanoContainer", "PrintName" } },
