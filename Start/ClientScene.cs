@@ -90,10 +90,13 @@ public static class ClientScene
         { "cnSelnorixShipEventScene.OtherUserCameraPrefab", new[] { "Camera" } },
         // The player's own avatar, made on entering the world.
         { "UserContainer.pOwnUserPrefab", new[] { "CharacterController", "Status", "cnAvatarStatus", "cnOwnAvatarStatus", "cnAvatarThirdPersonMove", "cnAvatarAnimation", "cnAvatarAttack", "NanoContainer", "PrintName" } },
+        // The other players and the NPCs the server sends.
+        { "UserContainer.pOtherUserPrefab", new[] { "CharacterController", "Status", "cnAvatarStatus", "UserMoveController", "cnAvatarAnimation", "DamageMotion", "NanoContainer", "PrintName" } },
+        { "NpcContainer.pNpcPrefab", new[] { "CharacterController", "Status", "NpcMoveController", "NpcAnimation", "DamageMotion", "DeadMotion", "PrintName" } },
     };
 
     // Component fields of Prefabs that hold a prefab of its own rather than a child of the component's.
-    public static readonly HashSet<string> OwnPrefabs = new HashSet<string> { "UserContainer.pOwnUserPrefab" };
+    public static readonly HashSet<string> OwnPrefabs = new HashSet<string> { "UserContainer.pOwnUserPrefab", "UserContainer.pOtherUserPrefab", "NpcContainer.pNpcPrefab" };
 
     // Prefabs whose behaviours are saved switched off (the HUD's are switched on with the main game's mode).
     public static readonly HashSet<string> SavedDisabled = new HashSet<string> { "cnMainGame.HUD" };

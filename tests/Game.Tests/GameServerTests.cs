@@ -107,7 +107,7 @@ public class GameServerTests : IDisposable
     sP_FE2CL_REP_PC_ENTER_SUCC EnterWorld(string id)
     {
         Login(id, "pw");
-        Send((uint)P_CL2LS.REQ_SAVE_CHAR_NAME, new sP_CL2LS_REQ_SAVE_CHAR_NAME { iSlotNum = 1, szFirstName = id, szLastName = "Lee" });
+        Send((uint)P_CL2LS.REQ_SAVE_CHAR_NAME, new sP_CL2LS_REQ_SAVE_CHAR_NAME { iSlotNum = 1, iGender = 1, szFirstName = id, szLastName = "Lee" });
         long uid = Receive((uint)P_LS2CL.REP_SAVE_CHAR_NAME_SUCC).GetStructT<sP_LS2CL_REP_SAVE_CHAR_NAME_SUCC>(0).iPC_UID;
         Send((uint)P_CL2LS.REQ_CHAR_SELECT, new sP_CL2LS_REQ_CHAR_SELECT { iPC_UID = uid });
         Receive((uint)P_LS2CL.REP_CHAR_SELECT_SUCC);
@@ -194,7 +194,7 @@ public class GameServerTests : IDisposable
     }
 
     // A second player beside csSocketManager's one: its own socket and keys, the client's cipher.
-    sealed class SecondClient : IDisposable
+    internal sealed class SecondClient : IDisposable
     {
         TcpClient tcp;
         ulong key, feKey;
@@ -235,7 +235,7 @@ public class GameServerTests : IDisposable
             var login = Receive((uint)P_LS2CL.REP_LOGIN_SUCC).GetStructT<sP_LS2CL_REP_LOGIN_SUCC>(0);
             key = csSocketManager.Creat_64Bit_Key(login.uiSvrTime, 1, login.iSlotNum + 1);
             feKey = csSocketManager.Creat_64Bit_Key(GameServer.SessionCipher.Default, 44, 1);
-            Send((uint)P_CL2LS.REQ_SAVE_CHAR_NAME, new sP_CL2LS_REQ_SAVE_CHAR_NAME { iSlotNum = 1, szFirstName = id, szLastName = "Lee" });
+            Send((uint)P_CL2LS.REQ_SAVE_CHAR_NAME, new sP_CL2LS_REQ_SAVE_CHAR_NAME { iSlotNum = 1, iGender = 1, szFirstName = id, szLastName = "Lee" });
             long uid = Receive((uint)P_LS2CL.REP_SAVE_CHAR_NAME_SUCC).GetStructT<sP_LS2CL_REP_SAVE_CHAR_NAME_SUCC>(0).iPC_UID;
             Send((uint)P_CL2LS.REQ_CHAR_SELECT, new sP_CL2LS_REQ_CHAR_SELECT { iPC_UID = uid });
             Receive((uint)P_LS2CL.REP_CHAR_SELECT_SUCC);
