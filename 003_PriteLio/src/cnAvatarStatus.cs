@@ -13,7 +13,7 @@ public class cnAvatarStatus : MonoBehaviour
 	public enum MoveType
 	{
 		None,
-		Default,
+		Default = None,
 		Run,
 		Dash,
 		Skill,

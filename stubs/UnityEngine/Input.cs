@@ -83,8 +83,9 @@ namespace UnityEngine
 
         public static bool GetKey(string name) { return s_Down.Contains(KeyName(name)); }
         public static bool GetKey(KeyCode key) { return s_Down.Contains(KeyName(key)); }
-        public static bool GetKeyDown(string name) { return s_Down.Contains(KeyName(name)); }
-        public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(KeyName(key)); }
+        // Down only in the frame the key went down, not while it is held.
+        public static bool GetKeyDown(string name) { string k = KeyName(name); return s_Down.Contains(k) && !s_Previous.Contains(k); }
+        public static bool GetKeyDown(KeyCode key) { return GetKeyDown(KeyName(key)); }
         public static bool GetKeyUp(string name) { string k = KeyName(name); return s_Previous.Contains(k) && !s_Down.Contains(k); }
         public static bool GetKeyUp(KeyCode key) { return GetKeyUp(KeyName(key)); }
 

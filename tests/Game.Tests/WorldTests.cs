@@ -8,10 +8,10 @@ using Xunit;
 
 public class WorldTests : IDisposable
 {
-    // A monster three steps ahead of the players' start (server 640000, 128000, 0).
+    // A monster three steps ahead of the players' start (server 640000, 128000, 0; facing -y).
     readonly GameServer.GameService server = new GameServer.GameService(0, new GameServer.ServerSettings
     {
-        Npcs = { new GameServer.ServerSettings.NpcSetting { Id = 1, Type = 2, HP = 500, X = 640000, Y = 128300 } },
+        Npcs = { new GameServer.ServerSettings.NpcSetting { Id = 1, Type = 2, HP = 500, X = 640000, Y = 127700 } },
     });
     readonly List<string> received = new List<string>();
     readonly StringWriter log = new StringWriter();
@@ -33,7 +33,6 @@ public class WorldTests : IDisposable
     public void Dispose()
     {
         Console.SetOut(console);
-        File.WriteAllText("/tmp/wld.log", log.ToString());
         server.Dispose();
         csSocketManager.Disconnect();
         Engine.Reset();
@@ -124,9 +123,11 @@ public class WorldTests : IDisposable
         EnterWorld();
         Transform me = UserContainer.GetPlayer();
         Assert.NotNull(me);
+        // Ahead on the ground (the stand-in's map has no ground, so the avatar also falls).
         Vector3 start = me.position;
+        Assert.Equal((6400f, 1280f), (start.x, start.z)); // the enter reply's place (server 640000, 128000)
         for (int i = 0; i < 30; i++) { Host.Key("up"); Engine.Frame(); }
-        Assert.NotEqual(start, me.position);
+        Assert.NotEqual(new Vector2(start.x, start.z), new Vector2(me.position.x, me.position.z));
         for (int i = 0; i < 50 && !Logged("<-  " + string.Format("0x{0:X8}", (uint)E_eTYPE.CL2FE_REQ_PC_MOVE)); i++) Engine.Frame();
         Assert.True(Logged("<-  " + string.Format("0x{0:X8}", (uint)E_eTYPE.CL2FE_REQ_PC_MOVE)));
     }
@@ -142,5 +143,26 @@ public class WorldTests : IDisposable
             for (int i = 0; i < 100 && UserContainer.SearchPlayer(bobId) == null; i++) Engine.Frame();
             Assert.NotNull(UserContainer.SearchPlayer(bobId));
         }
+    }
+
+    [Fact]
+    public void AnAttackOnTheNpcAheadLowersItsHPByTheServersReply()
+    {
+        EnterWorld();
+        Transform npc = NpcContainer.SearchNpc(1);
+        Assert.NotNull(npc);
+        var status = (Status)npc.GetComponent(typeof(Status));
+        Assert.Equal(500, status.iCurHP);
+        // The stand-in's map has no ground, so the avatar falls; each frame puts it back at the NPC's level.
+        Transform me = UserContainer.GetPlayer();
+        for (int i = 0; i < 60 && status.iCurHP == 500; i++)
+        {
+            me.position = new Vector3(me.position.x, npc.position.y, me.position.z);
+            Host.Key("mouse 0");
+            Engine.Frame();
+        }
+        Assert.True(Logged("<-  " + string.Format("0x{0:X8}", (uint)PACKETDEF.PacketType.CL2FE_REQ_PC_ATTACK_NPCs)));
+        Assert.Equal(500 - GameServer.GameService.HitDamage, status.iCurHP);
+        Assert.Equal(status.iCurHP, server.NpcHP(1));
     }
 }
