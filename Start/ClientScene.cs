@@ -93,7 +93,7 @@ public static class ClientScene
         // The other players and the NPCs the server sends.
         { "UserContainer.pOtherUserPrefab", new[] { "CharacterController", "Status", "cnAvatarStatus", "UserMoveController", "cnAvatarAnimation", "DamageMotion", "NanoContainer", "PrintName" } },
         { "BulletContainer.pBulletPrefab", new[] { "BulletMoveScript", "OniMoveScript" } },
-        { "NpcContainer.pNpcPrefab", new[] { "CharacterController", "Status", "NpcMoveController", "NpcAnimation", "DamageMotion", "DeadMotion", "PrintName" } },
+        { "NpcContainer.pNpcPrefab", new[] { "CharacterController", "Status", "NpcMoveController", "NpcAnimation", "DamageMotion", "DeadMotion", "VisibleNpc", "PrintName" } },
     };
 
     // Component fields of Prefabs that hold a prefab of its own rather than a child of the component's.
@@ -119,7 +119,7 @@ public static class ClientScene
         camera.SetActive(false);
         camera.tag = "MainCamera";
         camera.AddComponent(typeof(Camera));
-        foreach (string name in new[] { "cnPlayerCamera", "AudioListener", "SoundUtil" })
+        foreach (string name in new[] { "Skybox", "GlowEffect", "cnPlayerCamera", "AudioListener", "SoundUtil" })
         {
             Type t = Engine.FindType(name);
             if (t != null) Assets(camera.AddComponent(t), templates.transform);
