@@ -74,7 +74,7 @@ public static class ClientScene
     public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
     {
         { "UserContainer.userSlot", new[] { "UserSlot" } },
-        { "cnMainGame.HUD", new[] { "PriteLioMonster_info", "cnNanoWheel", "PriteLioChat", "PriteLioCharacter_info", "priteLioNanocom" } },
+        { "cnMainGame.HUD", new[] { "PriteLioSkillBuffIcon", "PriteLioMonster_info", "PriteLioGroup_info", "PriteLioNano_info", "cnNanoWheel", "cnQuickSlot", "MenuChatScript", "PriteLioChat", "PriteLioCharacter_info", "priteLioNanocom" } },
         { "cnTrans.pCameraPrefab", new[] { "Camera" } },
         { "PriteLioMonster_info.UserCamera", new[] { "Camera" } },
         { "PriteLioCharacter_info.PlayerCamera", new[] { "Camera" } },
@@ -84,6 +84,9 @@ public static class ClientScene
         { "Panel_Vendor.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         { "cnEnchantMode.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         { "cnEnchantMode.cNPC2", new[] { "Camera", "cnCharRenderCamera" } },
+        // The inventory's cameras on the player's own avatar and on the NPC it deals with.
+        { "InventoryManagerScript.cmOwnAvatar", new[] { "Camera", "cnSimpleCharRenderCamera" } },
+        { "InventoryManagerScript.cmNpc", new[] { "Camera", "cnCharRenderCamera" } },
         // The character selection's camera on the chosen character.
         { "PriteLioCharSelection.cam", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "cnSelnorixShipEventScene.OtherUserCameraPrefab", new[] { "Camera" } },
@@ -185,13 +188,17 @@ public static class ClientScene
 
     // What a prefab's inspector holds beyond its components: the values its serialized fields load with (see
     // Serialized), each skin a skin (its styles blank, made as they are looked up), each texture and material a blank
-    // one, each field named in Prefabs its prefab (a component field: a child of this one), the asset loader's caching
+    // one (each slot of a texture list too), each field named in Prefabs its prefab (a component field: a child of this one), the asset loader's caching
     // manifest an empty list for every group.
     private static void Assets(Component c, Transform holder)
     {
         Serialized(c, 0);
         foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
         {
+            // A list of textures that the script sizes: each slot holds its texture.
+            if (IsSerialized(f) && f.GetValue(c) is Texture[] textures)
+                for (int i = 0; i < textures.Length; i++)
+                    if (textures[i] == null && textures.GetType().GetElementType().IsAssignableFrom(typeof(Texture2D))) textures[i] = new Texture2D(1, 1) { name = f.Name + i };
             if (!IsSerialized(f) || f.GetValue(c) != null) continue;
             string[] parts;
             if (f.FieldType == typeof(GUISkin)) f.SetValue(c, new GUISkin { name = f.Name });

@@ -39,6 +39,17 @@ namespace UnityEngine
             else if (name.EndsWith(".asset", StringComparison.OrdinalIgnoreCase))
                 asset = ScriptableAsset(bytes, type) ?? (type.IsAssignableFrom(typeof(TextAsset)) ? new TextAsset(bytes) : null);
             else if (type.IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset(bytes);
+            else if (type == typeof(GameObject) && Array.IndexOf(s_Models, Path.GetExtension(name).ToLowerInvariant()) >= 0)
+            {
+                // A model prefab: its file's lines name the scripts its root carries, as the engine's prefab records them.
+                GameObject go = (GameObject)Placeholder(name, type);
+                foreach (string line in System.Text.Encoding.UTF8.GetString(bytes).Split('\n'))
+                {
+                    Type script = line.Trim().Length > 0 ? Engine.FindType(line.Trim()) : null;
+                    if (script != null && typeof(Component).IsAssignableFrom(script)) go.AddComponent(script);
+                }
+                asset = go;
+            }
             if (asset != null) asset.name = bare;
             return asset;
         }

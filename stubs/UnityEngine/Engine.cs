@@ -86,9 +86,10 @@ namespace UnityEngine
             Call(b, "Start", null);
         }
 
+        // A script switched on while the others get the message gets it from the next pass on, as the engine's.
         private static void SendAll(string message)
         {
-            foreach (MonoBehaviour b in Live.ToArray())
+            foreach (MonoBehaviour b in Live.FindAll(Runs))
             {
                 if (!Runs(b) || Methods(b.GetType(), message).Length == 0) continue;
                 EnsureStarted(b);
