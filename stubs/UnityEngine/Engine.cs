@@ -270,7 +270,7 @@ namespace UnityEngine
         {
             bool now = go.activeInHierarchy;
             if (!was && now) Activate(go);
-            else if (was && !now) Deactivate(go);
+            else if (was && !now) Deactivate(go, true);
         }
 
         private static void Activate(GameObject go)
@@ -289,9 +289,10 @@ namespace UnityEngine
             foreach (Transform child in go.transform.m_Children.ToArray()) Activate(child.m_GameObject);
         }
 
-        private static void Deactivate(GameObject go)
+        // The object whose own flag was just cleared (self) still has its components to disable.
+        private static void Deactivate(GameObject go, bool self = false)
         {
-            if (!go.m_ActiveSelf) return;
+            if (!go.m_ActiveSelf && !self) return;
             foreach (Component c in go.m_Components.ToArray()) Disable(c);
             foreach (Transform child in go.transform.m_Children.ToArray()) Deactivate(child.m_GameObject);
         }
