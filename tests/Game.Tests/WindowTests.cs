@@ -6,21 +6,40 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class WindowTests : IDisposable
+// One world for the class: a character of the stand-in's, entered through the client's road once.
+public class WorldFixture : IDisposable
 {
-    readonly GameServer.GameService server = new GameServer.GameService(0);
-    readonly List<string> received = new List<string>();
-    readonly StringWriter log = new StringWriter();
+    // The stand-in's attendance event of three days (as its setting file has it).
+    readonly GameServer.GameService server = new GameServer.GameService(0, new GameServer.ServerSettings
+    {
+        Attendance = new GameServer.ServerSettings.AttendanceSetting
+        {
+            Title = "Daily attendance",
+            Desc = "Come back every day for a reward.",
+            Days =
+            {
+                new GameServer.ServerSettings.AttendanceDay { Day = 1, Type = 0, Taros = 100, ReqLevel = 1 },
+                new GameServer.ServerSettings.AttendanceDay { Day = 2, Type = 0, Taros = 200, ReqLevel = 1 },
+                new GameServer.ServerSettings.AttendanceDay { Day = 3, Type = 0, Taros = 300, ReqLevel = 1 },
+            },
+        },
+    });
+    public readonly List<string> received = new List<string>();
+    public readonly StringWriter log = new StringWriter();
     readonly TextWriter console = Console.Out;
 
-    public WindowTests()
+    public WorldFixture()
     {
         Engine.Reset();
         Cached.BundlesReady = false;
         cnSystemMessageManager.SetSysPopUp(false);
+        // A world entered before in this process left its avatar models, built once, destroyed with its scene.
+        AvatarAnimationChanger.AvatarModels.Clear();
+        AvatarAnimationChanger.isSet = false;
         server.Log = s => { lock (received) received.Add(s.Trim()); };
         server.Start();
         Console.SetOut(log);
+        EnterWorld("wen", "Wen", "Dee");
     }
 
     public void Dispose()
@@ -36,7 +55,7 @@ public class WindowTests : IDisposable
         typeof(DongLoader).GetField("m_IsReadyForPlay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -1);
     }
 
-    static bool Until(string text, int frames = 300)
+    public static bool Until(string text, int frames = 300)
     {
         for (int i = 0; i < frames; i++)
         {
@@ -46,9 +65,16 @@ public class WindowTests : IDisposable
         return false;
     }
 
-    bool Logged(string line)
+    public bool Logged(string line)
     {
         lock (received) return received.Contains(line);
+    }
+
+    // Runs frames until the server logged the line; false when it never did.
+    public bool Reached(string line, int frames = 100)
+    {
+        for (int i = 0; i < frames && !Logged(line); i++) Engine.Frame();
+        return Logged(line);
     }
 
     static void Send(uint type, object body)
@@ -111,20 +137,62 @@ public class WindowTests : IDisposable
         Assert.True(GameFrame.IsReadyForPlay());
         Assert.True(Until("ALL"));
     }
+}
+
+public class WindowTests : IClassFixture<WorldFixture>
+{
+    readonly WorldFixture w;
+    public WindowTests(WorldFixture w) { this.w = w; }
+
+    // The window's close button (an image) hides it.
+    static void Close<T>() where T : CnBehaviour
+    {
+        Host.Click("close_normal");
+        for (int i = 0; i < 20 && Helpers.GuiHelper.GetGUI<T>().GameObject.activeSelf; i++) Engine.Frame();
+        Assert.False(Helpers.GuiHelper.GetGUI<T>().GameObject.activeSelf);
+    }
 
     // GameFrame shows both on PC_ENTER_SUCC: Server Info draws the server's clock, Activities starts once shown and
     // finds the Attendance window it opens.
     [Fact]
     public void ServerInfoAndActivitiesShowOnEntering()
     {
-        EnterWorld("wen", "Wen", "Dee");
         Engine.RunFrames(20);
         Assert.Contains(Host.LastFrameTexts, t => System.Text.RegularExpressions.Regex.IsMatch(t, @"^\d\d:\d\d$"));
         var activities = Helpers.GuiHelper.GetGUI<PriteLio.ActivitiesGui.ActivitiesGui>();
         Assert.True(activities.GameObject.activeInHierarchy);
         // Its handler reads the Attendance window each frame, without error once started.
-        int seen = log.ToString().Length;
+        int seen = w.log.ToString().Length;
         Engine.RunFrames(10);
-        Assert.DoesNotContain("RenderHandler:", log.ToString().Substring(seen));
+        Assert.DoesNotContain("RenderHandler:", w.log.ToString().Substring(seen));
+    }
+
+    // The Activities' leaderboard button (an image) opens Ranking, whose page and first player come from the stand-in.
+    [Fact]
+    public void RankingOpensFromActivities()
+    {
+        Engine.RunFrames(20);
+        Host.Click("dexboard_btn_n");
+        Assert.True(WorldFixture.Until("FENVALIO LEADERBOARD"));
+        Assert.True(WorldFixture.Until("Wen Dee"), "the page's player");
+        Assert.True(w.Reached("-> 0x31000138 sP_FE2CL_REP_RANKING_PAGE"));
+        Assert.True(w.Reached("-> 0x31000139 sP_FE2CL_REP_RANKING_PLAYER"));
+    }
+
+    // The stand-in's event reply shows the Activities' attendance button; it opens the event's days, and "receive"
+    // claims the first day, whose taros the stand-in adds.
+    [Fact]
+    public void AttendanceOpensFromActivitiesAndClaimsADay()
+    {
+        Engine.RunFrames(20);
+        Host.Click("attendance_event_btn_n");
+        Assert.True(WorldFixture.Until("Daily attendance", 100), "the event's title from the stand-in");
+        Assert.Contains("Come back every day for a reward.", Host.LastFrameTexts);
+        Assert.True(WorldFixture.Until("1 Day", 100), "the days from the reply");
+        Assert.Contains("receive", Host.LastFrameTexts);
+        Host.Click("receive");
+        Assert.True(w.Reached("<-  0x130000A6"), "the claim reached the stand-in");
+        Assert.True(WorldFixture.Until("Current Streak: 1", 100));
+        Close<PriteLio.AttendanceEventGui.AttendanceEventGui>();
     }
 }
