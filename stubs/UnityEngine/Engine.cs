@@ -86,9 +86,10 @@ namespace UnityEngine
             Call(b, "Start", null);
         }
 
+        // A script switched on while the others get the message gets it from the next pass on, as the engine's.
         private static void SendAll(string message)
         {
-            foreach (MonoBehaviour b in Live.ToArray())
+            foreach (MonoBehaviour b in Live.FindAll(Runs))
             {
                 if (!Runs(b) || Methods(b.GetType(), message).Length == 0) continue;
                 EnsureStarted(b);
@@ -270,7 +271,7 @@ namespace UnityEngine
         {
             bool now = go.activeInHierarchy;
             if (!was && now) Activate(go);
-            else if (was && !now) Deactivate(go);
+            else if (was && !now) Deactivate(go, true);
         }
 
         private static void Activate(GameObject go)
@@ -289,9 +290,10 @@ namespace UnityEngine
             foreach (Transform child in go.transform.m_Children.ToArray()) Activate(child.m_GameObject);
         }
 
-        private static void Deactivate(GameObject go)
+        // The object whose own flag was just cleared (self) still has its components to disable.
+        private static void Deactivate(GameObject go, bool self = false)
         {
-            if (!go.m_ActiveSelf) return;
+            if (!go.m_ActiveSelf && !self) return;
             foreach (Component c in go.m_Components.ToArray()) Disable(c);
             foreach (Transform child in go.transform.m_Children.ToArray()) Deactivate(child.m_GameObject);
         }
