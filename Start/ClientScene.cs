@@ -203,6 +203,9 @@ public static class ClientScene
             if (IsSerialized(f) && f.GetValue(c) is Texture[] textures)
                 for (int i = 0; i < textures.Length; i++)
                     if (textures[i] == null && textures.GetType().GetElementType().IsAssignableFrom(typeof(Texture2D))) textures[i] = new Texture2D(1, 1) { name = f.Name + i };
+            // Each slot of a texture array (icon sets) holds a blank texture.
+            if (IsSerialized(f) && f.GetValue(c) is Texture[] icons)
+                for (int i = 0; i < icons.Length; i++) if (icons[i] == null) icons[i] = new Texture2D(1, 1) { name = f.Name + i };
             if (!IsSerialized(f) || f.GetValue(c) != null) continue;
             string[] parts;
             if (f.FieldType == typeof(GUISkin)) f.SetValue(c, new GUISkin { name = f.Name });
