@@ -39,7 +39,9 @@ public class WorldFixture : IDisposable
         server.Log = s => { lock (received) received.Add(s.Trim()); };
         server.Start();
         Console.SetOut(log);
-        EnterWorld("wen", "Wen", "Dee");
+        cntutorialscript.bTutorial = false;
+        try { EnterWorld("wen", "Wen", "Dee"); }
+        catch { Dispose(); throw; }
     }
 
     public void Dispose()
@@ -135,7 +137,13 @@ public class WorldFixture : IDisposable
         Host.Click("ENTER THE GAME");
         for (int i = 0; i < 300 && !GameFrame.IsReadyForPlay(); i++) Engine.Frame();
         Assert.True(GameFrame.IsReadyForPlay());
-        Assert.True(Until("ALL"));
+        // The unpaid account's offer may come first (by its timer); the player goes on playing.
+        for (int i = 0; i < 300 && !Host.LastFrameTexts.Contains("ALL"); i++)
+        {
+            if (Host.LastFrameTexts.Contains("CONTINUE PLAYING")) Host.Click("CONTINUE PLAYING");
+            Engine.Frame();
+        }
+        Assert.Contains("ALL", Host.LastFrameTexts);
     }
 }
 
