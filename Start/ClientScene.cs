@@ -74,7 +74,7 @@ public static class ClientScene
     public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
     {
         { "UserContainer.userSlot", new[] { "UserSlot" } },
-        { "cnMainGame.HUD", new[] { "PriteLioSkillBuffIcon", "PriteLioMonster_info", "PriteLioGroup_info", "PriteLioNano_info", "cnNanoWheel", "cnQuickSlot", "MenuChatScript", "PriteLioChat", "PriteLioCharacter_info", "priteLioNanocom" } },
+        { "cnMainGame.HUD", new[] { "PriteLioMonster_info", "cnNanoWheel", "PriteLioChat", "PriteLioCharacter_info", "priteLioNanocom", "PriteLioSkillBuffIcon", "cnQuickSlot", "MenuChatScript", "PriteLioNano_info", "PriteLioGroup_info", "PriteLioWpnOverheat" } },
         { "cnTrans.pCameraPrefab", new[] { "Camera" } },
         { "PriteLioMonster_info.UserCamera", new[] { "Camera" } },
         { "PriteLioCharacter_info.PlayerCamera", new[] { "Camera" } },
@@ -84,11 +84,11 @@ public static class ClientScene
         { "Panel_Vendor.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         { "cnEnchantMode.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         { "cnEnchantMode.cNPC2", new[] { "Camera", "cnCharRenderCamera" } },
-        // The inventory's cameras on the player's own avatar and on the NPC it deals with.
-        { "InventoryManagerScript.cmOwnAvatar", new[] { "Camera", "cnSimpleCharRenderCamera" } },
+        // The inventory's camera on the NPC it deals with.
         { "InventoryManagerScript.cmNpc", new[] { "Camera", "cnCharRenderCamera" } },
         // The character selection's camera on the chosen character.
         { "PriteLioCharSelection.cam", new[] { "Camera", "cnSimpleCharRenderCamera" } },
+        { "InventoryManagerScript.cmOwnAvatar", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "cnSelnorixShipEventScene.OtherUserCameraPrefab", new[] { "Camera" } },
         // The player's own avatar, made on entering the world.
         { "UserContainer.pOwnUserPrefab", new[] { "CharacterController", "Status", "cnAvatarStatus", "cnOwnAvatarStatus", "cnAvatarThirdPersonMove", "cnAvatarAnimation", "cnAvatarAttack", "NanoContainer", "PrintName" } },
