@@ -84,8 +84,7 @@ public static class ClientScene
         { "Panel_Vendor.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         { "cnEnchantMode.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         { "cnEnchantMode.cNPC2", new[] { "Camera", "cnCharRenderCamera" } },
-        // The inventory's cameras on the player's own avatar and on the NPC it deals with.
-        { "InventoryManagerScript.cmOwnAvatar", new[] { "Camera", "cnSimpleCharRenderCamera" } },
+        // The inventory's camera on the NPC it deals with.
         { "InventoryManagerScript.cmNpc", new[] { "Camera", "cnCharRenderCamera" } },
         // The character selection's camera on the chosen character.
         { "PriteLioCharSelection.cam", new[] { "Camera", "cnSimpleCharRenderCamera" } },
