@@ -84,7 +84,8 @@ public static class ClientScene
         { "Panel_Vendor.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         { "cnEnchantMode.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         { "cnEnchantMode.cNPC2", new[] { "Camera", "cnCharRenderCamera" } },
-        // The inventory's camera on the NPC it deals with.
+        // The inventory's cameras on the player's own avatar and on the NPC it deals with.
+        { "InventoryManagerScript.cmOwnAvatar", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "InventoryManagerScript.cmNpc", new[] { "Camera", "cnCharRenderCamera" } },
         // The character selection's camera on the chosen character.
         { "PriteLioCharSelection.cam", new[] { "Camera", "cnSimpleCharRenderCamera" } },
@@ -198,10 +199,6 @@ public static class ClientScene
         Serialized(c, 0);
         foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
         {
-            // A list of textures that the script sizes: each slot holds its texture.
-            if (IsSerialized(f) && f.GetValue(c) is Texture[] textures)
-                for (int i = 0; i < textures.Length; i++)
-                    if (textures[i] == null && textures.GetType().GetElementType().IsAssignableFrom(typeof(Texture2D))) textures[i] = new Texture2D(1, 1) { name = f.Name + i };
             // Each slot of a texture array (icon sets) holds a blank texture.
             if (IsSerialized(f) && f.GetValue(c) is Texture[] icons)
                 for (int i = 0; i < icons.Length; i++) if (icons[i] == null) icons[i] = new Texture2D(1, 1) { name = f.Name + i };
