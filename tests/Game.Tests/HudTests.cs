@@ -178,4 +178,22 @@ public class HudTests : IClassFixture<HudTests.World>
         Assert.Contains("SAVE AND EXIT", shown);
         Assert.Contains("MASTER VOLUME:", shown);
     }
+
+    [Fact]
+    public void TheNanoComMenuOpensOnItsKeyAndEachButtonOpensItsMode()
+    {
+        foreach (var (button, mode) in new[] { ("MY STUFF", 6), ("JOURNAL", 7), ("E-MAIL", 18), ("MAP", 15), ("SETTINGS", 12) })
+        {
+            Host.Key("`");
+            Assert.True(Until(button, 20), "the menu lists " + button);
+            Assert.Contains("EXIT GAME", Host.LastFrameTexts);
+            Engine.RunFrames(20); // the menu has slid in
+            Host.Click(button);
+            for (int i = 0; i < 20 && GameFrame.Instance().iCurMode != mode; i++) Engine.Frame();
+            Assert.Equal(mode, GameFrame.Instance().iCurMode);
+            Host.Key("escape");
+            for (int i = 0; i < 20 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+            Assert.Equal(5, GameFrame.Instance().iCurMode);
+        }
+    }
 }
