@@ -196,4 +196,26 @@ public class HudTests : IClassFixture<HudTests.World>
             Assert.Equal(5, GameFrame.Instance().iCurMode);
         }
     }
+
+    [Fact]
+    public void AChatLineGoesToTheServerAndItsEchoShowsInTheChat()
+    {
+        // The chat refuses lines in the game's first 15 seconds (its spam window starts at 0).
+        while (Time.time < 16f) Engine.Frame();
+        Host.Key("`");
+        Engine.RunFrames(20);
+        Host.Type("hello there");
+        Engine.RunFrames(5);
+        Host.Key("`");
+        for (int i = 0; i < 100 && !world.Logged("-> 0x310001ED sP_FE2CL_REP_SEND_FREECHAT_MESSAGE_SUCC"); i++) Engine.Frame();
+        Assert.True(world.Logged("<-  0x13000007"), "the server got the line");
+        Assert.True(world.Logged("-> 0x310001ED sP_FE2CL_REP_SEND_FREECHAT_MESSAGE_SUCC"), "and echoed it");
+        // The open chat window lists the echoed line (the client lists a line only when the server's echo comes).
+        Host.Key("`");
+        Engine.RunFrames(20);
+        List<string> shown = new List<string>(Host.LastFrameTexts);
+        Host.Key("`");
+        Engine.RunFrames(20);
+        Assert.Contains("hello there", shown);
+    }
 }
