@@ -71,6 +71,12 @@ public class HudTests : IClassFixture<HudTests.World>
             lock (received) return received.Contains(line);
         }
 
+        // The requests of the type the server got, "<-  TYPE" (the log keeps one line for each).
+        public int Count(string line)
+        {
+            lock (received) return received.FindAll(l => l == line).Count;
+        }
+
         // An account with a named character past its tutorial, made through the client's socket code.
         void MakeCharacter()
         {
@@ -215,7 +221,29 @@ public class HudTests : IClassFixture<HudTests.World>
         Engine.RunFrames(20);
         List<string> shown = new List<string>(Host.LastFrameTexts);
         Host.Key("`");
-        Engine.RunFrames(20);
+        Engine.RunFrames(30); // the menu has slid out
         Assert.Contains("hello there", shown);
+    }
+
+    [Fact]
+    public void AStaffCommandOfANormalUserIsSwallowed()
+    {
+        while (Time.time < 16f) Engine.Frame();
+        Assert.True(((cnOwnAvatarStatus)UserContainer.GetPlayer().GetComponent(typeof(cnOwnAvatarStatus))).iUserLevel > 50, "a normal user");
+        int before = world.Count("<-  0x13000007");
+        Host.Key("`");
+        Engine.RunFrames(20);
+        Host.Type("/taros 99999");
+        Engine.RunFrames(5);
+        Host.Key("`");
+        Engine.RunFrames(40);
+        // Neither sent as chat nor listed in the chat window.
+        Assert.Equal(before, world.Count("<-  0x13000007"));
+        Host.Key("`");
+        Engine.RunFrames(20);
+        List<string> shown = new List<string>(Host.LastFrameTexts);
+        Host.Key("`");
+        Engine.RunFrames(30); // the menu has slid out
+        Assert.DoesNotContain(shown, t => t.Contains("/taros"));
     }
 }
