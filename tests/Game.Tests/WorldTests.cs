@@ -115,6 +115,8 @@ public class WorldTests : IDisposable
         for (int i = 0; i < 600 && !GameFrame.IsReadyForPlay(); i++) Engine.Frame();
         Assert.True(GameFrame.IsReadyForPlay());
         Engine.RunFrames(20);
+        // The server's NPC comes after loading completes, as fast as the machine lets its reply through.
+        for (int i = 0; i < 300 && NpcContainer.SearchNpc(1) == null; i++) Engine.Frame();
     }
 
     [Fact]
