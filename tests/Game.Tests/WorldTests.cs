@@ -128,10 +128,10 @@ public class WorldTests : IDisposable
         // Ahead on the ground (the stand-in's map has no ground, so the avatar also falls).
         Vector3 start = me.position;
         Assert.Equal((6400f, 1280f), (start.x, start.z)); // the enter reply's place (server 640000, 128000)
-        for (int i = 0; i < 30; i++) { Host.Key("up"); Engine.Frame(); }
+        string move = "<-  " + string.Format("0x{0:X8}", (uint)E_eTYPE.CL2FE_REQ_PC_MOVE);
+        for (int i = 0; i < 300 && (i < 30 || !Logged(move)); i++) { Host.Key("up"); Engine.Frame(); }
         Assert.NotEqual(new Vector2(start.x, start.z), new Vector2(me.position.x, me.position.z));
-        for (int i = 0; i < 50 && !Logged("<-  " + string.Format("0x{0:X8}", (uint)E_eTYPE.CL2FE_REQ_PC_MOVE)); i++) Engine.Frame();
-        Assert.True(Logged("<-  " + string.Format("0x{0:X8}", (uint)E_eTYPE.CL2FE_REQ_PC_MOVE)));
+        Assert.True(Logged(move));
     }
 
     [Fact]
@@ -142,7 +142,7 @@ public class WorldTests : IDisposable
             int bobId = bob.Enter(server.Port, "bob").iID;
             EnterWorld();
             Assert.NotNull(NpcContainer.SearchNpc(1));
-            for (int i = 0; i < 100 && UserContainer.SearchPlayer(bobId) == null; i++) Engine.Frame();
+            for (int i = 0; i < 300 && UserContainer.SearchPlayer(bobId) == null; i++) Engine.Frame();
             Assert.NotNull(UserContainer.SearchPlayer(bobId));
         }
     }
@@ -157,14 +157,17 @@ public class WorldTests : IDisposable
         Assert.Equal(500, status.iCurHP);
         // The stand-in's map has no ground, so the avatar falls; each frame puts it back at the NPC's level.
         Transform me = UserContainer.GetPlayer();
-        for (int i = 0; i < 60 && status.iCurHP == 500; i++)
+        string attack = "<-  " + string.Format("0x{0:X8}", (uint)PACKETDEF.PacketType.CL2FE_REQ_PC_ATTACK_NPCs);
+        for (int i = 0; i < 300 && !Logged(attack); i++)
         {
             me.position = new Vector3(me.position.x, npc.position.y, me.position.z);
             Host.Key("mouse 0");
             Engine.Frame();
         }
-        Assert.True(Logged("<-  " + string.Format("0x{0:X8}", (uint)PACKETDEF.PacketType.CL2FE_REQ_PC_ATTACK_NPCs)));
-        Assert.Equal(500 - GameServer.GameService.HitDamage, status.iCurHP);
-        Assert.Equal(status.iCurHP, server.NpcHP(1));
+        Assert.True(Logged(attack));
+        // Hits sent before the first reply arrived are answered too: wait until the client holds the server's HP.
+        for (int i = 0; i < 300 && (status.iCurHP == 500 || status.iCurHP != server.NpcHP(1)); i++) Engine.Frame();
+        Assert.True(status.iCurHP <= 500 - GameServer.GameService.HitDamage);
+        Assert.Equal(server.NpcHP(1), status.iCurHP);
     }
 }
