@@ -324,6 +324,7 @@ public partial class GlobalManager : MonoBehaviour
 				CnComponentManager.AddCnComponent<DiscordStatusUpdater>(gameObject, Enums.GUIType.None);
 			GCWatcher = CnComponentManager.AddCnComponent<GCWatcher>(
 				gameObject, Enums.GUIType.None);
+			StartCoroutine(TryLoadCachedEssentials());
 		} 
 		catch (Exception e)
 		{

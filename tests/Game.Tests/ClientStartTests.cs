@@ -38,5 +38,7 @@ public class ClientStartTests : IDisposable
         Assert.True(at < 0, at < 0 ? "" : text.Substring(at, Math.Min(800, text.Length - at)));
         // Loaded at start-up from the FFR bundles that AssetLoader downloaded from the data folder.
         Assert.True(MusicController.mc.musicDataStorage.musicDatas.Length > 0);
+        // GlobalManager's essentials: the tables' text from the shared bundle, parsed.
+        Assert.True(Cached.NanoTable["m_pAvatarTable"]["m_pAvatarGrowData"].Count > 1);
     }
 }

@@ -9,109 +9,12 @@ using Xunit;
 public class HudTests : IClassFixture<HudTests.World>
 {
     // The client in the world with a character past its tutorial, once for the class.
-    public class World : IDisposable
+    public class World : ClientRun
     {
-        public readonly GameServer.GameService Server = new GameServer.GameService(0);
-        readonly List<string> received = new List<string>();
-        readonly StringWriter log = new StringWriter();
-        readonly TextWriter console = Console.Out;
-
         public World()
         {
-            Engine.Reset();
-            Cached.BundlesReady = false;
-            cnSystemMessageManager.SetSysPopUp(false);
-            Server.Log = s => { lock (received) received.Add(s.Trim()); };
-            Server.Start();
-            Console.SetOut(log);
-            // A start is a new process: no packet of another test's connection is left to read, no avatar model
-            // of another test's scene is kept, no tutorial of another test's character runs
-            // and no upsell of it was switched on.
-            while (csSocketManager.GetPacket() != null) { }
-            AvatarAnimationChanger.AvatarModels.Clear();
-            AvatarAnimationChanger.isSet = false;
-            cntutorialscript.bTutorial = false;
-            localized.Upsell = eLocalSysInOut.eLocalSysOut;
-            MakeCharacter();
-            ClientScene.Build();
-            Assert.True(Until("login", 400), "the login form shows");
-            CnLoginMode.nLoginServerPort = Server.Port;
-            Engine.RealFrameTime = 0.001f;
-            Host.Type("cy"); Engine.RunFrames(2); Host.Key("tab"); Engine.RunFrames(2);
-            Host.Type("secret"); Engine.RunFrames(2); Host.Click("login");
-            Assert.True(Until("+ Server 1 ----------------"));
-            Host.Click("+ Server 1 ----------------");
-            Assert.True(Until("- Channel 1  -------"));
-            Host.Click("- Channel 1  -------");
-            Engine.RunFrames(2);
-            Host.Click("Connect");
-            Assert.True(Until("HOME TOWN - PLAZA"));
-            Host.Click("ENTER THE GAME");
-            // The world is ready for play once the server has answered the map's loading.
-            for (int i = 0; i < 400 && !(GameFrame.Instance().iCurMode == 5 && GameFrame.IsReadyForPlay()); i++) Engine.Frame();
-            Assert.True(GameFrame.IsReadyForPlay(), "the world is ready for play");
+            EnterWorld("cy", "Cy", "Moss");
             Assert.True(Until("Plaza"), "the NanoCom shows where the player is");
-        }
-
-        public void Dispose()
-        {
-            Console.SetOut(console);
-            // The next start is a new process: no map of this one is loaded and ready.
-            typeof(DongLoader).GetField("m_IsReadyForPlay", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, -1);
-            Server.Dispose();
-            csSocketManager.Disconnect();
-            Engine.Reset();
-            Cached.BundlesReady = false;
-            cnSystemMessageManager.SetSysPopUp(false);
-        }
-
-        // Whether the server logged the line: "<-  TYPE" for a request it got, "-> TYPE NAME" for a reply it sent.
-        public bool Logged(string line)
-        {
-            lock (received) return received.Contains(line);
-        }
-
-        // The requests of the type the server got, "<-  TYPE" (the log keeps one line for each).
-        public int Count(string line)
-        {
-            lock (received) return received.FindAll(l => l == line).Count;
-        }
-
-        // An account with a named character past its tutorial, made through the client's socket code.
-        void MakeCharacter()
-        {
-            csSocketManager.Connect("127.0.0.1", Server.Port);
-            Send((uint)P_CL2LS.REQ_LOGIN, new sP_CL2LS_REQ_LOGIN { szID = "cy", szPassword = "secret", iLoginType = 1, iClientVerC = 44 });
-            var succ = Reply().GetStructT<sP_LS2CL_REP_LOGIN_SUCC>(0);
-            csSocketManager.EKey = csSocketManager.Creat_64Bit_Key(succ.uiSvrTime, succ.iCharCount + 1, succ.iSlotNum + 1);
-            Send((uint)P_CL2LS.REQ_SAVE_CHAR_NAME, new sP_CL2LS_REQ_SAVE_CHAR_NAME { iSlotNum = 1, iGender = 1, szFirstName = "Cy", szLastName = "Moss" });
-            long uid = Reply().GetStructT<sP_LS2CL_REP_SAVE_CHAR_NAME_SUCC>(0).iPC_UID;
-            Send((uint)P_CL2LS.REQ_CHAR_CREATE, new sP_CL2LS_REQ_CHAR_CREATE { PCStyle = new sPCStyle { iPC_UID = uid, iGender = 1 } });
-            Reply();
-            Send((uint)P_CL2LS.REQ_SAVE_CHAR_TUTOR, new sP_CL2LS_REQ_SAVE_CHAR_TUTOR { iPC_UID = uid, iTutorialFlag = 1 });
-            for (int i = 0; i < 200 && !Logged("<-  0x12000010"); i++) System.Threading.Thread.Sleep(5);
-            csSocketManager.Disconnect();
-        }
-
-        static void Send(uint type, object body)
-        {
-            var p = new csSocketData();
-            p.InitPacket(System.Runtime.InteropServices.Marshal.SizeOf(body.GetType()), type);
-            p.SetStruct(body, 0);
-            csSocketManager.Send(p);
-        }
-
-        static csSocketData Reply()
-        {
-            for (int i = 0; i < 400; i++)
-            {
-                csSocketManager.Update();
-                csSocketData p = csSocketManager.GetPacket();
-                if (p == null) { System.Threading.Thread.Sleep(5); continue; }
-                csSocketManager.Decrypt_Data(p.m_PacketData, (int)p.m_iPacketSize);
-                return p;
-            }
-            throw new TimeoutException("no reply");
         }
     }
 
@@ -119,16 +22,7 @@ public class HudTests : IClassFixture<HudTests.World>
 
     public HudTests(World world) { this.world = world; }
 
-    // Runs frames until the last one drew the text; false when it never did.
-    static bool Until(string text, int frames = 300)
-    {
-        for (int i = 0; i < frames; i++)
-        {
-            Engine.Frame();
-            if (Host.LastFrameTexts.Contains(text)) return true;
-        }
-        return false;
-    }
+    static bool Until(string text, int frames = 300) => ClientRun.Until(text, frames);
 
     // Presses the key in the world, then shows what the mode it opened draws; Escape closes the mode again.
     static List<string> Open(string key, int mode)

@@ -7,10 +7,10 @@ using UnityEngine;
 using Xunit;
 
 // One world for the class: a character of the stand-in's, entered through the client's road once.
-public class WorldFixture : IDisposable
+public class WorldFixture : ClientRun
 {
     // The stand-in's attendance event of three days (as its setting file has it).
-    readonly GameServer.GameService server = new GameServer.GameService(0, new GameServer.ServerSettings
+    public WorldFixture() : base(new GameServer.ServerSettings
     {
         Attendance = new GameServer.ServerSettings.AttendanceSetting
         {
@@ -23,127 +23,20 @@ public class WorldFixture : IDisposable
                 new GameServer.ServerSettings.AttendanceDay { Day = 3, Type = 0, Taros = 300, ReqLevel = 1 },
             },
         },
-    });
-    public readonly List<string> received = new List<string>();
-    public readonly StringWriter log = new StringWriter();
-    readonly TextWriter console = Console.Out;
-
-    public WorldFixture()
+    })
     {
-        Engine.Reset();
-        Cached.BundlesReady = false;
-        cnSystemMessageManager.SetSysPopUp(false);
-        // A world entered before in this process left its avatar models, built once, destroyed with its scene.
-        AvatarAnimationChanger.AvatarModels.Clear();
-        AvatarAnimationChanger.isSet = false;
-        server.Log = s => { lock (received) received.Add(s.Trim()); };
-        server.Start();
-        Console.SetOut(log);
-        cntutorialscript.bTutorial = false;
-        try { EnterWorld("wen", "Wen", "Dee"); }
+        try
+        {
+            EnterWorld("wen", "Wen", "Dee");
+            // The unpaid account's offer may come first (by its timer); the player goes on playing.
+            for (int i = 0; i < 300 && !Host.LastFrameTexts.Contains("ALL"); i++)
+            {
+                if (Host.LastFrameTexts.Contains("CONTINUE PLAYING")) Host.Click("CONTINUE PLAYING");
+                Engine.Frame();
+            }
+            Assert.Contains("ALL", Host.LastFrameTexts);
+        }
         catch { Dispose(); throw; }
-    }
-
-    public void Dispose()
-    {
-        Console.SetOut(console);
-        server.Dispose();
-        csSocketManager.Disconnect();
-        // Replies the world got but no frame read any more.
-        while (csSocketManager.GetPacket() != null) { }
-        Engine.Reset();
-        Cached.BundlesReady = false;
-        cnSystemMessageManager.SetSysPopUp(false);
-        typeof(DongLoader).GetField("m_IsReadyForPlay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -1);
-    }
-
-    public static bool Until(string text, int frames = 300)
-    {
-        for (int i = 0; i < frames; i++)
-        {
-            Engine.Frame();
-            if (Host.LastFrameTexts.Contains(text)) return true;
-        }
-        return false;
-    }
-
-    public bool Logged(string line)
-    {
-        lock (received) return received.Contains(line);
-    }
-
-    // Runs frames until the server logged the line; false when it never did.
-    public bool Reached(string line, int frames = 100)
-    {
-        for (int i = 0; i < frames && !Logged(line); i++) Engine.Frame();
-        return Logged(line);
-    }
-
-    static void Send(uint type, object body)
-    {
-        var p = new csSocketData();
-        p.InitPacket(System.Runtime.InteropServices.Marshal.SizeOf(body.GetType()), type);
-        p.SetStruct(body, 0);
-        csSocketManager.Send(p);
-    }
-
-    static csSocketData Reply()
-    {
-        for (int i = 0; i < 400; i++)
-        {
-            csSocketManager.Update();
-            csSocketData p = csSocketManager.GetPacket();
-            if (p == null) { System.Threading.Thread.Sleep(5); continue; }
-            csSocketManager.Decrypt_Data(p.m_PacketData, (int)p.m_iPacketSize);
-            return p;
-        }
-        throw new TimeoutException("no reply");
-    }
-
-    // An account with a named character past its tutorial, made before the client starts; then the client's road
-    // from its login form to that character in the world, ready for play.
-    void EnterWorld(string id, string first, string last)
-    {
-        csSocketManager.Connect("127.0.0.1", server.Port);
-        Send((uint)P_CL2LS.REQ_LOGIN, new sP_CL2LS_REQ_LOGIN { szID = id, szPassword = "secret", iLoginType = 1, iClientVerC = 44 });
-        var succ = Reply().GetStructT<sP_LS2CL_REP_LOGIN_SUCC>(0);
-        csSocketManager.EKey = csSocketManager.Creat_64Bit_Key(succ.uiSvrTime, succ.iCharCount + 1, succ.iSlotNum + 1);
-        Send((uint)P_CL2LS.REQ_SAVE_CHAR_NAME, new sP_CL2LS_REQ_SAVE_CHAR_NAME { iSlotNum = 1, iGender = 1, szFirstName = first, szLastName = last });
-        long uid = Reply().GetStructT<sP_LS2CL_REP_SAVE_CHAR_NAME_SUCC>(0).iPC_UID;
-        Send((uint)P_CL2LS.REQ_CHAR_CREATE, new sP_CL2LS_REQ_CHAR_CREATE { PCStyle = new sPCStyle { iPC_UID = uid, iGender = 1 } });
-        Reply();
-        Send((uint)P_CL2LS.REQ_SAVE_CHAR_TUTOR, new sP_CL2LS_REQ_SAVE_CHAR_TUTOR { iPC_UID = uid, iTutorialFlag = 1 });
-        System.Threading.Thread.Sleep(20);
-        csSocketManager.Disconnect();
-
-        ClientScene.Build();
-        Assert.True(Until("login", 400));
-        CnLoginMode.nLoginServerPort = server.Port;
-        Engine.RealFrameTime = 0.001f;
-        Host.Type(id);
-        Engine.RunFrames(2);
-        Host.Key("tab");
-        Engine.RunFrames(2);
-        Host.Type("secret");
-        Engine.RunFrames(2);
-        Host.Click("login");
-        Assert.True(Until("+ Server 1 ----------------"));
-        Host.Click("+ Server 1 ----------------");
-        Assert.True(Until("- Channel 1  -------"));
-        Host.Click("- Channel 1  -------");
-        Engine.RunFrames(2);
-        Host.Click("Connect");
-        Assert.True(Until("HOME TOWN - PLAZA"));
-        Host.Click("ENTER THE GAME");
-        for (int i = 0; i < 300 && !GameFrame.IsReadyForPlay(); i++) Engine.Frame();
-        Assert.True(GameFrame.IsReadyForPlay());
-        // The unpaid account's offer may come first (by its timer); the player goes on playing.
-        for (int i = 0; i < 300 && !Host.LastFrameTexts.Contains("ALL"); i++)
-        {
-            if (Host.LastFrameTexts.Contains("CONTINUE PLAYING")) Host.Click("CONTINUE PLAYING");
-            Engine.Frame();
-        }
-        Assert.Contains("ALL", Host.LastFrameTexts);
     }
 }
 
@@ -170,9 +63,9 @@ public class WindowTests : IClassFixture<WorldFixture>
         var activities = Helpers.GuiHelper.GetGUI<PriteLio.ActivitiesGui.ActivitiesGui>();
         Assert.True(activities.GameObject.activeInHierarchy);
         // Its handler reads the Attendance window each frame, without error once started.
-        int seen = w.log.ToString().Length;
+        int seen = w.Log.ToString().Length;
         Engine.RunFrames(10);
-        Assert.DoesNotContain("RenderHandler:", w.log.ToString().Substring(seen));
+        Assert.DoesNotContain("RenderHandler:", w.Log.ToString().Substring(seen));
     }
 
     // The Activities' leaderboard button (an image) opens Ranking, whose page and first player come from the stand-in.

@@ -1,0 +1,176 @@
+// One run of the client's start against the stand-in game server started for it, as a start is a process of its
+// own: the client's statics as a new process finds them, the log kept, the server's record of what it got and sent;
+// and the player's road from the login form into the world.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class ClientRun : IDisposable
+{
+    public readonly GameServer.GameService Server;
+    readonly List<string> received = new List<string>();
+    public readonly StringWriter Log = new StringWriter();
+    readonly TextWriter console = Console.Out;
+
+    public ClientRun(GameServer.ServerSettings settings = null)
+    {
+        EndClient();
+        Server = new GameServer.GameService(0, settings);
+        Server.Log = s => { lock (received) received.Add(s.Trim()); };
+        Server.Start();
+        Console.SetOut(Log);
+    }
+
+    public virtual void Dispose()
+    {
+        Console.SetOut(console);
+        Server.Dispose();
+        EndClient();
+    }
+
+    // Ends the client's run, leaving what a new process finds: no connection or packet left to read, no scene, no
+    // bundles ready or message box open, no avatar models built, no map ready, no tutorial or upsell switched on.
+    public static void EndClient()
+    {
+        csSocketManager.Disconnect();
+        while (csSocketManager.GetPacket() != null) { }
+        Engine.Reset();
+        Cached.BundlesReady = false;
+        cnSystemMessageManager.SetSysPopUp(false);
+        AvatarAnimationChanger.AvatarModels.Clear();
+        AvatarAnimationChanger.isSet = false;
+        typeof(DongLoader).GetField("m_IsReadyForPlay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -1);
+        cntutorialscript.bTutorial = false;
+        localized.Upsell = eLocalSysInOut.eLocalSysOut;
+    }
+
+    // Whether the server logged the line: "<-  TYPE" for a request it got, "-> TYPE NAME" for a reply it sent.
+    public bool Logged(string line)
+    {
+        lock (received) return received.Contains(line);
+    }
+
+    // The lines of the server's log that are the line (one for each request of a type).
+    public int Count(string line)
+    {
+        lock (received) return received.FindAll(l => l == line).Count;
+    }
+
+    // Runs frames until the server logged the line; false when it never did.
+    public bool Reached(string line, int frames = 100)
+    {
+        for (int i = 0; i < frames && !Logged(line); i++) Engine.Frame();
+        return Logged(line);
+    }
+
+    // The server's log line of a request of the type.
+    public static string Request(uint type) => "<-  " + string.Format("0x{0:X8}", type);
+
+    // Runs frames until the last one drew the text; false when it never did.
+    public static bool Until(string text, int frames = 300)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            Engine.Frame();
+            if (Host.LastFrameTexts.Contains(text)) return true;
+        }
+        return false;
+    }
+
+    // Requests of a client of the test's own through the client's socket code, each waiting for its reply, before the
+    // client's scene starts (the account and characters the server then keeps).
+    public static void Send(uint type, object body)
+    {
+        var p = new csSocketData();
+        p.InitPacket(System.Runtime.InteropServices.Marshal.SizeOf(body.GetType()), type);
+        p.SetStruct(body, 0);
+        csSocketManager.Send(p);
+    }
+
+    public static csSocketData Reply()
+    {
+        for (int i = 0; i < 400; i++)
+        {
+            csSocketManager.Update();
+            csSocketData p = csSocketManager.GetPacket();
+            if (p == null) { System.Threading.Thread.Sleep(5); continue; }
+            csSocketManager.Decrypt_Data(p.m_PacketData, (int)p.m_iPacketSize);
+            return p;
+        }
+        throw new TimeoutException("no reply");
+    }
+
+    public void RawLogin(string id, string password)
+    {
+        csSocketManager.Connect("127.0.0.1", Server.Port);
+        Send((uint)P_CL2LS.REQ_LOGIN, new sP_CL2LS_REQ_LOGIN { szID = id, szPassword = password, iLoginType = 1, iClientVerC = 44 });
+        var succ = Reply().GetStructT<sP_LS2CL_REP_LOGIN_SUCC>(0);
+        csSocketManager.EKey = csSocketManager.Creat_64Bit_Key(succ.uiSvrTime, succ.iCharCount + 1, succ.iSlotNum + 1);
+    }
+
+    // A named character with a look, past its tutorial, in the account's first slot.
+    public void RawCharacter(string first, string last)
+    {
+        Send((uint)P_CL2LS.REQ_SAVE_CHAR_NAME, new sP_CL2LS_REQ_SAVE_CHAR_NAME { iSlotNum = 1, iGender = 1, szFirstName = first, szLastName = last });
+        long uid = Reply().GetStructT<sP_LS2CL_REP_SAVE_CHAR_NAME_SUCC>(0).iPC_UID;
+        Send((uint)P_CL2LS.REQ_CHAR_CREATE, new sP_CL2LS_REQ_CHAR_CREATE { PCStyle = new sPCStyle { iPC_UID = uid, iGender = 1 } });
+        Reply();
+        Send((uint)P_CL2LS.REQ_SAVE_CHAR_TUTOR, new sP_CL2LS_REQ_SAVE_CHAR_TUTOR { iPC_UID = uid, iTutorialFlag = 1 });
+        for (int i = 0; i < 200 && !Logged("<-  0x12000010"); i++) System.Threading.Thread.Sleep(5);
+    }
+
+    // An account "secret" with a character past its tutorial, made before the client starts.
+    public void MakeCharacter(string id, string first, string last)
+    {
+        RawLogin(id, "secret");
+        RawCharacter(first, last);
+        csSocketManager.Disconnect();
+    }
+
+    // The client's scene up to its login form, pointed at the test's server (as WWW/loginInfo.txt points the start
+    // at its server), its frames taking real time from then on so that the server's replies come within a few.
+    public void StartClient()
+    {
+        ClientScene.Build();
+        Assert.True(Until("login", 400), "the login form shows");
+        CnLoginMode.nLoginServerPort = Server.Port;
+        Engine.RealFrameTime = 0.001f;
+    }
+
+    public static void LogIn(string id, string password)
+    {
+        Host.Type(id);
+        Engine.RunFrames(2);
+        Host.Key("tab");
+        Engine.RunFrames(2);
+        if (password.Length > 0) Host.Type(password);
+        Engine.RunFrames(2);
+        Host.Click("login");
+    }
+
+    public static void ChooseServer()
+    {
+        Assert.True(Until("+ Server 1 ----------------"), "the server list shows");
+        Host.Click("+ Server 1 ----------------");
+        Assert.True(Until("- Channel 1  -------"));
+        Host.Click("- Channel 1  -------");
+        Engine.RunFrames(2);
+        Host.Click("Connect");
+    }
+
+    // The account's character made before the start, then the client's road from its login form to that character
+    // in the world, ready for play.
+    public void EnterWorld(string id, string first, string last)
+    {
+        MakeCharacter(id, first, last);
+        StartClient();
+        LogIn(id, "secret");
+        ChooseServer();
+        Assert.True(Until("HOME TOWN - PLAZA"));
+        Host.Click("ENTER THE GAME");
+        for (int i = 0; i < 600 && !(GameFrame.Instance().iCurMode == 5 && GameFrame.IsReadyForPlay()); i++) Engine.Frame();
+        Assert.True(GameFrame.IsReadyForPlay(), "the world is ready for play");
+    }
+}
