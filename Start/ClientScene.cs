@@ -84,8 +84,9 @@ public static class ClientScene
         { "Panel_Vendor.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         { "cnEnchantMode.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         { "cnEnchantMode.cNPC2", new[] { "Camera", "cnCharRenderCamera" } },
-        // The inventory's cameras on the player's own avatar and on the NPC it deals with.
+        // The inventory's cameras on the player's own avatar, its three nano slots and the NPC it deals with.
         { "InventoryManagerScript.cmOwnAvatar", new[] { "Camera", "cnSimpleCharRenderCamera" } },
+        { "InventoryManagerScript.cmNano", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "InventoryManagerScript.cmNpc", new[] { "Camera", "cnCharRenderCamera" } },
         // The character selection's camera on the chosen character.
         { "PriteLioCharSelection.cam", new[] { "Camera", "cnSimpleCharRenderCamera" } },
@@ -100,6 +101,10 @@ public static class ClientScene
 
     // Component fields of Prefabs that hold a prefab of its own rather than a child of the component's.
     public static readonly HashSet<string> OwnPrefabs = new HashSet<string> { "UserContainer.pOwnUserPrefab", "UserContainer.pOtherUserPrefab", "NpcContainer.pNpcPrefab", "BulletContainer.pBulletPrefab" };
+
+    // Arrays a prefab holds with a number of slots: the nano wheel's three nano animations (SetAvatar clears them
+    // before the wheel's Start), the font manager's fonts (the inventory's nano slots take the seventh).
+    public static readonly Dictionary<string, int> Slots = new Dictionary<string, int> { { "cnNanoWheel.nanoAnimations", 3 }, { "SkinFont.m_pFont", 7 } };
 
     // Prefabs whose behaviours are saved switched off (the HUD's are switched on with the main game's mode).
     public static readonly HashSet<string> SavedDisabled = new HashSet<string> { "cnMainGame.HUD" };
@@ -199,11 +204,19 @@ public static class ClientScene
         Serialized(c, 0);
         foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
         {
-            // Each slot of a texture array (icon sets) holds a blank texture.
+            string[] parts;
+            int slots;
+            if (IsSerialized(f) && f.FieldType.IsArray && Slots.TryGetValue(c.GetType().Name + "." + f.Name, out slots))
+                f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), slots));
+            // Each slot of a texture array (icon sets) holds a blank texture, of a font list a font, of a component
+            // list named in Prefabs a child carrying its components.
             if (IsSerialized(f) && f.GetValue(c) is Texture[] icons)
                 for (int i = 0; i < icons.Length; i++) if (icons[i] == null) icons[i] = new Texture2D(1, 1) { name = f.Name + i };
+            if (IsSerialized(f) && f.GetValue(c) is Font[] fonts)
+                for (int i = 0; i < fonts.Length; i++) if (fonts[i] == null) fonts[i] = new Font { name = f.Name + i };
+            if (IsSerialized(f) && f.GetValue(c) is Component[] held && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out parts))
+                for (int i = 0; i < held.Length; i++) if (held[i] == null) held[i] = Template(f.Name + i, Array.ConvertAll(parts, Engine.FindType), c.transform).GetComponent(f.FieldType.GetElementType());
             if (!IsSerialized(f) || f.GetValue(c) != null) continue;
-            string[] parts;
             if (f.FieldType == typeof(GUISkin)) f.SetValue(c, new GUISkin { name = f.Name });
             else if (f.FieldType == typeof(Texture) || f.FieldType == typeof(Texture2D)) f.SetValue(c, new Texture2D(1, 1) { name = f.Name });
             else if (f.FieldType == typeof(Material)) f.SetValue(c, new Material((Shader)null) { name = f.Name });

@@ -13,6 +13,12 @@ public class GlowEffect : MonoBehaviour {
 	public Color filterColor = Color.white;
 	public Shader downsampleShader;
 
+	/// <summary>The graphics option's glow switch (cnPlayerCamera sends it by message).</summary>
+	public void SetEnable(bool on)
+	{
+		enabled = on;
+	}
+
 	/// <summary>The shader that picks the bright parts before the blur.</summary>
 	public void SetDownsampleShader(Shader shader)
 	{

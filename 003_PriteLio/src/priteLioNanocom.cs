@@ -990,7 +990,7 @@ public class priteLioNanocom : MonoBehaviour {
 			Logger.Log("fNewUserMailTiem "); 
 			fNewUserMailTime = 600.0f;
 			sP_CL2FE_REQ_PC_EMAIL_UPDATE_CHECK packet = new sP_CL2FE_REQ_PC_EMAIL_UPDATE_CHECK();
-			CnEvent.SendPacket(0, (int)EPacketType.CL2FE_REQ_PC_EMAIL_UPDATE_CHECK, packet);
+			CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_EMAIL_UPDATE_CHECK)), (int)EPacketType.CL2FE_REQ_PC_EMAIL_UPDATE_CHECK, packet);
 		}
 	}
 

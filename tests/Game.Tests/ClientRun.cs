@@ -31,7 +31,8 @@ public class ClientRun : IDisposable
     }
 
     // Ends the client's run, leaving what a new process finds: no connection or packet left to read, no scene, no
-    // bundles ready or message box open, no avatar models built, no map ready, no tutorial or upsell switched on.
+    // bundles ready or message box open, no avatar models built, no map ready or dong unloading, no tutorial or upsell
+    // switched on.
     public static void EndClient()
     {
         csSocketManager.Disconnect();
@@ -42,6 +43,8 @@ public class ClientRun : IDisposable
         AvatarAnimationChanger.AvatarModels.Clear();
         AvatarAnimationChanger.isSet = false;
         typeof(DongLoader).GetField("m_IsReadyForPlay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -1);
+        // A dong unload that the run's end cut off leaves its count up, and the next run's loader would wait on it.
+        typeof(DongLoader).GetField("m_IsUnloading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
         cntutorialscript.bTutorial = false;
         localized.Upsell = eLocalSysInOut.eLocalSysOut;
     }
