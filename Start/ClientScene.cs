@@ -77,7 +77,7 @@ public static class ClientScene
         { "cnMainGame.HUD", new[] { "PriteLioMonster_info", "cnNanoWheel", "PriteLioChat", "PriteLioCharacter_info", "priteLioNanocom", "PriteLioSkillBuffIcon", "cnQuickSlot", "MenuChatScript", "PriteLioNano_info", "PriteLioGroup_info", "PriteLioWpnOverheat" } },
         { "cnTrans.pCameraPrefab", new[] { "Camera" } },
         { "PriteLioMonster_info.UserCamera", new[] { "Camera" } },
-        { "PriteLioCharacter_info.PlayerCamera", new[] { "Camera" } },
+        { "PriteLioCharacter_info.PlayerCamera", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "Panel_Trade.userCamera", new[] { "Camera" } },
         { "Panel_Trade.ownCamera", new[] { "Camera" } },
         // Cameras inside a mode's prefab, looking at the NPC the mode deals with.
@@ -88,8 +88,12 @@ public static class ClientScene
         { "InventoryManagerScript.cmOwnAvatar", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "InventoryManagerScript.cmNano", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "InventoryManagerScript.cmNpc", new[] { "Camera", "cnCharRenderCamera" } },
-        // The character selection's camera on the chosen character.
+        // My Stuff's cameras on the nano machine (the NPC met, none when it opens away from one) and on the nano tuned.
+        { "Panel_UserClothes.cmNanoMachine", new[] { "Camera", "cnSimpleCharRenderCamera" } },
+        { "Panel_UserClothes.cmNanoTuningAnimation", new[] { "Camera", "cnSimpleCharRenderCamera" } },
+        // The character selection's camera on the chosen character, and its portrait camera on each listed one.
         { "PriteLioCharSelection.cam", new[] { "Camera", "cnSimpleCharRenderCamera" } },
+        { "PriteLioCharSelection.camMyAvatars", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "cnSelnorixShipEventScene.OtherUserCameraPrefab", new[] { "Camera" } },
         // The player's own avatar, made on entering the world.
         { "UserContainer.pOwnUserPrefab", new[] { "CharacterController", "Status", "cnAvatarStatus", "cnOwnAvatarStatus", "cnAvatarThirdPersonMove", "cnAvatarAnimation", "cnAvatarAttack", "NanoContainer", "PrintName" } },
@@ -216,7 +220,8 @@ public static class ClientScene
                 for (int i = 0; i < fonts.Length; i++) if (fonts[i] == null) fonts[i] = new Font { name = f.Name + i };
             if (IsSerialized(f) && f.GetValue(c) is Component[] held && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out parts))
                 for (int i = 0; i < held.Length; i++) if (held[i] == null) held[i] = Template(f.Name + i, Array.ConvertAll(parts, Engine.FindType), c.transform).GetComponent(f.FieldType.GetElementType());
-            if (!IsSerialized(f) || f.GetValue(c) != null) continue;
+            // A component the constructor made with new (no object of its own) the prefab's own replaces as it loads.
+            if (!IsSerialized(f) || f.GetValue(c) != null && !(f.GetValue(c) is Component made && made.gameObject == null)) continue;
             if (f.FieldType == typeof(GUISkin)) f.SetValue(c, new GUISkin { name = f.Name });
             else if (f.FieldType == typeof(Texture) || f.FieldType == typeof(Texture2D)) f.SetValue(c, new Texture2D(1, 1) { name = f.Name });
             else if (f.FieldType == typeof(Material)) f.SetValue(c, new Material((Shader)null) { name = f.Name });

@@ -124,14 +124,26 @@ public class cnAvatarStatus : MonoBehaviour
 			actorSkin.highQuality = bHighQualitySkin;
 	}
 
-	/// <summary>A preview built in the scene carries its model as a child; find it once.</summary>
+	/// <summary>
+	/// The model: one set on the avatar or already a child of it, else (a bare preview object) a copy of the
+	/// gender's avatar model, made its child as the user container does for a player.
+	/// </summary>
 	private void FindModel()
 	{
 		if (Model != null)
 			return;
 		ActorSkinCombiner skin = GetComponentInChildren(typeof(ActorSkinCombiner)) as ActorSkinCombiner;
 		if (skin != null)
+		{
 			SetModel(skin.transform);
+			return;
+		}
+		GameObject prefab;
+		if (!AvatarAnimationChanger.AvatarModels.TryGetValue(iGender, out prefab) || prefab == null)
+			return;
+		GameObject model = (GameObject)Instantiate(prefab, transform.position, transform.rotation);
+		model.transform.parent = transform;
+		SetModel(model.transform);
 	}
 
 	private void ApplyStyle(sPCStyle style)
@@ -331,7 +343,8 @@ public class cnAvatarStatus : MonoBehaviour
 	/// <summary>Puts one item's mesh and textures in a clothes or attach slot; false when a part did not load.</summary>
 	private bool Wear(ActorSkinCombiner skin, InventoryManagerScript.sItemType type, int itemId, int clothes, int attach, Texture bodySkin)
 	{
-		BaseTableObject table = TableContainer.GetItemTable(type);
+		// Faces have a table of their own, which the item types do not name (the creation screen reads it by number).
+		BaseTableObject table = type == InventoryManagerScript.sItemType.eItemType_SkinFace ? TableContainer.GetTable((int)TableContainer.TableObject.FaceItemTable) : TableContainer.GetItemTable(type);
 		if (table == null || itemId <= 0)
 			return true;
 		ItemElement item = table.GetAt(0, itemId) as ItemElement;

@@ -6,8 +6,9 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        public Shader shader;
-        public Material(Shader shader) { this.shader = shader; }
+        // A material always has a shader: the engine's default (Diffuse) when none is given.
+        public Shader shader = Shader.Find("Diffuse");
+        public Material(Shader shader) { if (shader != null) this.shader = shader; }
         public Material(Material source) { if (source != null) { shader = source.shader; foreach (var kv in source.values) values[kv.Key] = kv.Value; } }
         public Material(string contents) { }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }

@@ -21,6 +21,31 @@ public class NreTests : IClassFixture<NreTests.World>
         Assert.True(world.Reached(ClientRun.Request((uint)EPacketType.CL2FE_REQ_PC_EMAIL_UPDATE_CHECK)));
     }
 
+    // The selection list dresses each listed character's preview from the gender's avatar model and switches its
+    // portrait camera to drawing on demand.
+    [Fact]
+    public void TheSelectionListDressesTheCharactersPreview()
+    {
+        CnCharSelectionMode selection = null;
+        foreach (CnCharSelectionMode m in Object.FindObjectsOfTypeAll(typeof(CnCharSelectionMode)))
+            if (m.arrMyAvatars[0] != null) selection = m;
+        Assert.NotNull((selection.arrMyAvatars[0].GetComponent(typeof(cnAvatarStatus)) as cnAvatarStatus).Model);
+        Assert.False((selection.GetComponent(typeof(PriteLioCharSelection)) as PriteLioCharSelection).camMyAvatars[0].enabled);
+    }
+
+    // My Stuff's portrait of the player: a copy of the avatar model, its face and hair combined into one skin.
+    [Fact]
+    public void MyStuffDressesThePlayersAvatar()
+    {
+        Host.Key("i");
+        Engine.RunFrames(10);
+        InventoryManagerScript inventory = GlobalManager.GetManager(11).GetComponent(typeof(InventoryManagerScript)) as InventoryManagerScript;
+        cnAvatarStatus avatar = inventory.OwnAvatar.GetComponent(typeof(cnAvatarStatus)) as cnAvatarStatus;
+        Host.Key("escape");
+        for (int i = 0; i < 20 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+        Assert.Equal(2, avatar.actorSkin.renderer.sharedMaterials.Length);
+    }
+
     // My Stuff draws the character's health and fusion matter after its nano slots' cameras (the inventory prefab's
     // three), which the panel draws first.
     [Fact]
