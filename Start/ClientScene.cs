@@ -87,6 +87,7 @@ public static class ClientScene
         // The inventory's cameras on the player's own avatar and on the NPC it deals with.
         { "InventoryManagerScript.cmOwnAvatar", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "InventoryManagerScript.cmNpc", new[] { "Camera", "cnCharRenderCamera" } },
+        { "InventoryManagerScript.cmNano", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         // The character selection's camera on the chosen character.
         { "PriteLioCharSelection.cam", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "cnSelnorixShipEventScene.OtherUserCameraPrefab", new[] { "Camera" } },
@@ -101,6 +102,17 @@ public static class ClientScene
     // Component fields of Prefabs that hold a prefab of its own rather than a child of the component's.
     public static readonly HashSet<string> OwnPrefabs = new HashSet<string> { "UserContainer.pOwnUserPrefab", "UserContainer.pOtherUserPrefab", "NpcContainer.pNpcPrefab", "BulletContainer.pBulletPrefab" };
 
+    // The bundles of the asset loader's caching manifest groups that the code waits for by name: the tutorial's data,
+    // its NPC textures and the nine maps of its zone (grid 0-2 by 0-2), which the data folder holds.
+    public static readonly Dictionary<string, string[]> ManifestGroups = new Dictionary<string, string[]>
+    {
+        { "m_Tutorial", new[] { "Tutorial.resourceFile", "NpcTexture.resourceFile", "Map_00_00.unity3d", "Map_01_00.unity3d", "Map_02_00.unity3d",
+            "Map_00_01.unity3d", "Map_01_01.unity3d", "Map_02_01.unity3d", "Map_00_02.unity3d", "Map_01_02.unity3d", "Map_02_02.unity3d" } },
+    };
+
+    // Prefabs saved with a tag: the player's own avatar, which the tutorial and the windows find by it.
+    public static readonly Dictionary<string, string> Tags = new Dictionary<string, string> { { "UserContainer.pOwnUserPrefab", "Player" } };
+
     // Prefabs whose behaviours are saved switched off (the HUD's are switched on with the main game's mode).
     public static readonly HashSet<string> SavedDisabled = new HashSet<string> { "cnMainGame.HUD" };
 
@@ -110,9 +122,15 @@ public static class ClientScene
     // The project's user layers (its tag manager settings), from layer 8 on.
     public static readonly string[] Layers = { "TinyStuff", "SmallStuff", "BigStuff", "Terrain", "EpElement", "OwnUser", "User", "Npc", "Nano", "OwnAvatar" };
 
+    // The project's input settings: its Horizontal and Vertical axes are a pad's stick alone. The keyboard moves the
+    // avatar through the keys the player may remap (ConfigurableInput adds them to these axes), and the nano-com
+    // takes these axes for its menu shortcuts whenever its menu is closed.
+    public static readonly string[] PadAxes = { "Horizontal", "Vertical" };
+
     public static GameObject Build()
     {
         for (int i = 0; i < Layers.Length; i++) LayerMask.ProjectLayers[8 + i] = Layers[i];
+        foreach (string axis in PadAxes) Input.PadAxes.Add(axis);
         GameObject templates = new GameObject("Templates");
         templates.SetActive(false);
         UnityEngine.Object.DontDestroyOnLoad(templates);
@@ -202,6 +220,10 @@ public static class ClientScene
             // Each slot of a texture array (icon sets) holds a blank texture.
             if (IsSerialized(f) && f.GetValue(c) is Texture[] icons)
                 for (int i = 0; i < icons.Length; i++) if (icons[i] == null) icons[i] = new Texture2D(1, 1) { name = f.Name + i };
+            // Each slot of a component array named in Prefabs (the inventory's nano cameras) holds a child of its own.
+            if (IsSerialized(f) && f.GetValue(c) is Component[] slots && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out string[] kinds))
+                for (int i = 0; i < slots.Length; i++)
+                    if (slots[i] == null) slots[i] = Template(f.Name + i, Array.ConvertAll(kinds, Engine.FindType), c.transform).GetComponent(f.FieldType.GetElementType());
             if (!IsSerialized(f) || f.GetValue(c) != null) continue;
             string[] parts;
             if (f.FieldType == typeof(GUISkin)) f.SetValue(c, new GUISkin { name = f.Name });
@@ -210,6 +232,7 @@ public static class ClientScene
             else if (typeof(Component).IsAssignableFrom(f.FieldType) && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out parts))
             {
                 GameObject child = Template(f.Name, Array.ConvertAll(parts, Engine.FindType), OwnPrefabs.Contains(c.GetType().Name + "." + f.Name) ? holder : c.transform);
+                if (Tags.TryGetValue(c.GetType().Name + "." + f.Name, out string tag)) child.tag = tag;
                 f.SetValue(c, child.GetComponent(f.FieldType));
             }
             else if (f.FieldType == typeof(GameObject) && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out parts))
@@ -223,7 +246,19 @@ public static class ClientScene
             {
                 ScriptableObject manifest = ScriptableObject.CreateInstance(f.FieldType);
                 foreach (FieldInfo g in f.FieldType.GetFields())
-                    if (g.FieldType.IsArray && g.GetValue(manifest) == null) g.SetValue(manifest, Array.CreateInstance(g.FieldType.GetElementType(), 0));
+                    if (g.FieldType.IsArray && g.GetValue(manifest) == null)
+                    {
+                        string[] files = ManifestGroups.TryGetValue(g.Name, out string[] named) ? named : new string[0];
+                        Type data = g.FieldType.GetElementType();
+                        Array group = Array.CreateInstance(data, files.Length);
+                        for (int i = 0; i < files.Length; i++)
+                        {
+                            object entry = Activator.CreateInstance(data);
+                            data.GetField("fileName").SetValue(entry, files[i]);
+                            group.SetValue(entry, i);
+                        }
+                        g.SetValue(manifest, group);
+                    }
                 f.SetValue(c, manifest);
             }
         }

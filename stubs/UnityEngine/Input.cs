@@ -20,7 +20,12 @@ namespace UnityEngine
             foreach (string k in Host.PressedKeys) s_Down.Add(KeyName(k));
             Host.PressedKeys.Clear();
         }
-        internal static void Reset() { s_Down.Clear(); s_Previous.Clear(); mousePosition = Vector3.zero; }
+        internal static void Reset() { s_Down.Clear(); s_Previous.Clear(); mousePosition = Vector3.zero; PadAxes.Clear(); }
+
+        // The project's own input settings where a scene's start sets them (as LayerMask.ProjectLayers): the axes that
+        // a pad's stick alone drives, which no key moves.
+        public static readonly HashSet<string> PadAxes = new HashSet<string>();
+
         // The keys that went down this frame, and those that came up (for the GUI's key events).
         internal static List<string> KeysDown() { return new List<string>(s_Down); }
         internal static List<string> KeysUp() { List<string> up = new List<string>(s_Previous); up.RemoveAll(s_Down.Contains); return up; }
@@ -134,6 +139,7 @@ namespace UnityEngine
 
         public static float GetAxis(string axisName)
         {
+            if (PadAxes.Contains(axisName)) return 0f;
             switch (axisName)
             {
                 case "Horizontal": return Axis("right", "d") - Axis("left", "a");

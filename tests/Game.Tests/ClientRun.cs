@@ -31,7 +31,7 @@ public class ClientRun : IDisposable
     }
 
     // Ends the client's run, leaving what a new process finds: no connection or packet left to read, no scene, no
-    // bundles ready or message box open, no avatar models built, no map ready, no tutorial or upsell switched on.
+    // bundles ready or message box open, no avatar models built, no map ready or loading, no tutorial or upsell switched on.
     public static void EndClient()
     {
         csSocketManager.Disconnect();
@@ -42,6 +42,8 @@ public class ClientRun : IDisposable
         AvatarAnimationChanger.AvatarModels.Clear();
         AvatarAnimationChanger.isSet = false;
         typeof(DongLoader).GetField("m_IsReadyForPlay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -1);
+        typeof(DongLoader).GetField("ms_IsLoading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+        typeof(DongLoader).GetField("m_IsUnloading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
         cntutorialscript.bTutorial = false;
         localized.Upsell = eLocalSysInOut.eLocalSysOut;
     }

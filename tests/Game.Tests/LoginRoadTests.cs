@@ -8,8 +8,9 @@ using Xunit;
 
 public class LoginRoadTests : ClientRun
 {
-    [Fact]
-    public void NewAccountMakesACharacterAndStartsItsTutorial()
+    // A new account's road: a character with a name and a look, the ship scene, then its tutorial, played on this
+    // machine in the tutorial zone with nothing sent to the shard.
+    void MakeCharacterIntoItsTutorial()
     {
         StartClient();
         LogIn("ann", "secret");
@@ -28,12 +29,64 @@ public class LoginRoadTests : ClientRun
         Host.Click("CONTINUE");
         Assert.True(Until("Marksman"), "then the class");
         Host.Click("SELECT");
-        // The server makes the character; a new character's tutorial starts with the ship scene, then the world.
+        // The server makes the character; a new character's tutorial starts with the ship scene.
         Assert.True(Until("Press SPACE BAR to skip."));
         Assert.True(Logged("-> 0x21000008 sP_LS2CL_REP_CHAR_CREATE_SUCC"));
         Host.Key("space");
+        // Escape cuts the tutorial's opening scene short; the first lesson speaks.
+        for (int i = 0; i < 300 && !cntutorialscript.IsEvent(); i++) Engine.Frame();
+        Assert.True(cntutorialscript.IsEvent(), "the opening scene plays");
+        Host.Key("escape");
+        Assert.True(Until(" Use the movement keys to walk."));
+        Assert.True(cntutorialscript.bTutorial);
+        Assert.Equal(5, GameFrame.Instance().iCurMode);
+        Assert.False(Logged("<-  0x12000005"), "no character was selected on the server");
+        // Escape again, once the lesson waits for the player, asks whether to skip the training.
+        Engine.RunFrames(100);
+        Host.Key("escape");
+        Assert.True(Until("Skip the training and go straight to the world?"));
+    }
+
+    [Fact]
+    public void NewCharacterSkipsItsTutorialIntoTheWorldAndIsListedNextTime()
+    {
+        MakeCharacterIntoItsTutorial();
+        Host.Click("SKIP");
+        // The tutorial is saved as done, the character selected on the server and entered on the shard.
+        Assert.True(Reached("-> 0x31000002 sP_FE2CL_REP_PC_ENTER_SUCC", 200));
+        Assert.True(Logged("<-  0x12000010"), "the tutorial was saved as done");
+        Assert.True(Logged("<-  0x12000005"));
+        for (int i = 0; i < 300 && !GameFrame.IsReadyForPlay(); i++) Engine.Frame();
+        Assert.False(cntutorialscript.bTutorial);
+        Assert.Equal(5, GameFrame.Instance().iCurMode);
+        Assert.True(Until("Ann Lee"), "the HUD shows the character");
+        Assert.Contains("ALL", Host.LastFrameTexts);
+
+        // The next login lists it, and entering goes to the world without the ship scene or tutorial.
+        EndClient();
+        StartClient();
+        LogIn("ann", "secret");
+        ChooseServer();
+        Assert.True(Until("HOME TOWN - PLAZA"));
+        Assert.Contains("Ann Lee", Host.LastFrameTexts);
+        Host.Click("ENTER THE GAME");
+        for (int i = 0; i < 300 && Count("-> 0x31000002 sP_FE2CL_REP_PC_ENTER_SUCC") < 2; i++) Engine.Frame();
+        Assert.Equal(2, Count("-> 0x31000002 sP_FE2CL_REP_PC_ENTER_SUCC"));
         for (int i = 0; i < 100 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
         Assert.Equal(5, GameFrame.Instance().iCurMode);
+        Assert.False(cntutorialscript.bTutorial);
+    }
+
+    [Fact]
+    public void ContinuingTheTutorialKeepsItOnThisMachine()
+    {
+        MakeCharacterIntoItsTutorial();
+        Host.Click("CONTINUE");
+        Engine.RunFrames(100);
+        Assert.DoesNotContain("Skip the training and go straight to the world?", Host.LastFrameTexts);
+        Assert.True(cntutorialscript.bTutorial);
+        Assert.False(Logged("<-  0x12000010"), "nothing saved");
+        Assert.False(Logged("<-  0x12000005"), "nothing selected");
     }
 
     [Fact]
@@ -52,7 +105,7 @@ public class LoginRoadTests : ClientRun
         Assert.True(Logged("-> 0x31000002 sP_FE2CL_REP_PC_ENTER_SUCC"));
         // The dongs around the start load, the client says so and the server's answer readies play.
         for (int i = 0; i < 300 && !GameFrame.IsReadyForPlay(); i++) Engine.Frame();
-        Assert.True(Logged("-> 0x310000F9 sP_FE2CL_REP_PC_LOADING_COMPLETE_SUCC"));
+        Assert.True(Reached("-> 0x310000F9 sP_FE2CL_REP_PC_LOADING_COMPLETE_SUCC"));
         Assert.True(GameFrame.IsReadyForPlay());
         // The HUD draws: the chat's tab and the quick slots' keys.
         Assert.True(Until("ALL"));
