@@ -101,6 +101,9 @@ public static class ClientScene
     // Component fields of Prefabs that hold a prefab of its own rather than a child of the component's.
     public static readonly HashSet<string> OwnPrefabs = new HashSet<string> { "UserContainer.pOwnUserPrefab", "UserContainer.pOtherUserPrefab", "NpcContainer.pNpcPrefab", "BulletContainer.pBulletPrefab" };
 
+    // Prefabs saved with a tag: the player's own avatar, which the tutorial and the windows find by it.
+    public static readonly Dictionary<string, string> Tags = new Dictionary<string, string> { { "UserContainer.pOwnUserPrefab", "Player" } };
+
     // Prefabs whose behaviours are saved switched off (the HUD's are switched on with the main game's mode).
     public static readonly HashSet<string> SavedDisabled = new HashSet<string> { "cnMainGame.HUD" };
 
@@ -113,6 +116,7 @@ public static class ClientScene
     public static GameObject Build()
     {
         for (int i = 0; i < Layers.Length; i++) LayerMask.ProjectLayers[8 + i] = Layers[i];
+        Engine.SceneObjects = Dong;
         GameObject templates = new GameObject("Templates");
         templates.SetActive(false);
         UnityEngine.Object.DontDestroyOnLoad(templates);
@@ -181,13 +185,33 @@ public static class ClientScene
         }
     }
 
-    // A template child of the holder carrying the components, each with the assets its prefab holds.
+    // A template child of the holder carrying the components, each with the assets its prefab holds. A character
+    // controller's capsule stands on the root, where the code keeps the feet (the avatar's head is a height above it).
     private static GameObject Template(string name, Type[] types, Transform holder)
     {
         GameObject template = new GameObject(name);
         template.transform.parent = holder;
         foreach (Type t in types) Assets(template.AddComponent(t), holder);
+        CharacterController controller = (CharacterController)template.GetComponent(typeof(CharacterController));
+        if (controller != null) controller.center = new Vector3(0f, controller.height / 2f, 0f);
         return template;
+    }
+
+    // What a dong's level (Map_XX_YY) holds: its root and under it its terrain (Terrain_XX_YY, on the Terrain layer,
+    // 512 m a side from the dong's corner). The data folder holds no map art, so the terrain is a blank one, flat at 0.
+    private static void Dong(string level)
+    {
+        System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(level, @"^Map_(\d+)_(\d+)$");
+        if (!m.Success) return;
+        GameObject root = new GameObject(level);
+        root.transform.position = new Vector3(int.Parse(m.Groups[1].Value) * 512f, 0f, int.Parse(m.Groups[2].Value) * 512f);
+        GameObject terrain = new GameObject("Terrain_" + m.Groups[1].Value + "_" + m.Groups[2].Value);
+        terrain.layer = LayerMask.NameToLayer("Terrain");
+        terrain.transform.parent = root.transform;
+        terrain.transform.localPosition = Vector3.zero;
+        TerrainData data = new TerrainData { size = new Vector3(512f, 1f, 512f) };
+        ((Terrain)terrain.AddComponent(typeof(Terrain))).terrainData = data;
+        ((TerrainCollider)terrain.AddComponent(typeof(TerrainCollider))).terrainData = data;
     }
 
     // What a prefab's inspector holds beyond its components: the values its serialized fields load with (see
@@ -210,6 +234,7 @@ public static class ClientScene
             else if (typeof(Component).IsAssignableFrom(f.FieldType) && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out parts))
             {
                 GameObject child = Template(f.Name, Array.ConvertAll(parts, Engine.FindType), OwnPrefabs.Contains(c.GetType().Name + "." + f.Name) ? holder : c.transform);
+                if (Tags.TryGetValue(c.GetType().Name + "." + f.Name, out string tag)) child.tag = tag;
                 f.SetValue(c, child.GetComponent(f.FieldType));
             }
             else if (f.FieldType == typeof(GameObject) && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out parts))

@@ -117,6 +117,10 @@ public static class ConfigurableInput
 
 	public static float GetAxisOnly(Axis axis)
 	{
+		// Without a gamepad the movement axes are the player's keys alone, which GetAxis adds: the
+		// axis by itself (the nanocom's pad shortcuts) is still.
+		if (iJoyType == 0 && (axis == Axis.Horizontal || axis == Axis.Vertical))
+			return 0f;
 		float v = Input.GetAxis(AxisNames[(int)axis]);
 		return ms_AxisFlip[(int)axis] ? -v : v;
 	}

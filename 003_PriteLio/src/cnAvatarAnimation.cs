@@ -2545,7 +2545,7 @@ public class cnAvatarAnimation
 		ArraniLeftState[turnnum].normalizedTime = fCurLeftTurn;
 		ArraniRightState[turnnum].normalizedTime = fCurRightTurn;
 		
-		for(int i = 0; i < (int)eUserAniSta.eAniSta_Max; ++i)
+		for(int i = 0; i < ArraniLeftState.Length; ++i)
 		{
 			if(i != turnnum)
 			{

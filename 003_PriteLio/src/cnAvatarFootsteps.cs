@@ -229,6 +229,7 @@ public class cnAvatarFootsteps : CnBehaviour
         if (EnsureMove() == null)
             return;
 
+        Setup();
         // Accumulate time since last check.
         timeSinceLastCheck += Time.deltaTime;
 

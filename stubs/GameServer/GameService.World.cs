@@ -36,6 +36,26 @@ namespace GameServer
             lock (gate) return npcs.ContainsKey(id) ? npcs[id].Data.iHP : -1;
         }
 
+        /// <summary>
+        /// An account of the settings with its named character, as the login road would have left
+        /// them: the look of a new character, the tutorial done.
+        /// </summary>
+        void AddPlayer(ServerSettings.PlayerSetting p)
+        {
+            var c = new Character { Uid = nextUid++, Id = nextId++, Slot = 1, Taros = settings.StartTaros };
+            c.Style.iPC_UID = c.Uid;
+            c.Style.iNameCheck = 1;
+            c.Style.iGender = 1;
+            c.Style.szFirstName = p.FirstName;
+            c.Style.szLastName = p.LastName;
+            c.Style2.iAppearanceFlag = 1;
+            c.Style2.iTutorialFlag = 1;
+            c.Worn = Equip(c);
+            var account = new Account { Id = p.Id, Password = p.Password };
+            account.Characters.Add(c);
+            accounts[p.Id] = account;
+        }
+
         static sPCAppearanceData Appearance(Character c)
         {
             return new sPCAppearanceData

@@ -146,6 +146,7 @@ namespace GameServer
             listener = new TcpListener(IPAddress.Loopback, port);
             this.settings = settings ?? new ServerSettings();
             foreach (ServerSettings.NpcSetting n in this.settings.Npcs) npcs[n.Id] = new Npc(n);
+            foreach (ServerSettings.PlayerSetting p in this.settings.Players) AddPlayer(p);
         }
 
         public void Start()

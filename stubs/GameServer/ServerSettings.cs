@@ -1,5 +1,5 @@
-// The stand-in game server's setting file (gameserver.json beside the program): the accounts that
-// are staff (none by default), a new character's taros, the NPCs in the shard, what each vendor
+// The stand-in game server's setting file (gameserver.json beside the program): the players it
+// holds from its start, the accounts that are staff (none by default), a new character's taros, the NPCs in the shard, what each vendor
 // sells, the transport routes and the attendance event. The server has no game tables; these stand in for them.
 using System.Collections.Generic;
 using System.IO;
@@ -69,6 +69,19 @@ namespace GameServer
             public List<AttendanceDay> Days { get; set; } = new List<AttendanceDay>();
         }
 
+        /// <summary>
+        /// A player the server holds from its start, as a live server's players are: an account
+        /// (password as given) and its character in the first slot, past its tutorial.
+        /// </summary>
+        public class PlayerSetting
+        {
+            public string Id { get; set; }
+            public string Password { get; set; }
+            public string FirstName { get; set; }
+            public string LastName { get; set; }
+        }
+
+        public List<PlayerSetting> Players { get; set; } = new List<PlayerSetting>();
         public List<string> StaffAccounts { get; set; } = new List<string>();
         public int StartTaros { get; set; }
         public List<NpcSetting> Npcs { get; set; } = new List<NpcSetting>();

@@ -68,6 +68,12 @@ namespace UnityEngine
         public Object Load(string name) { return Load(name, typeof(Object)); }
         public Object Load(string name, Type type)
         {
+            // A prefab asked for by a component type gives that component of it, as the engine's.
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject prefab = Load(name, typeof(GameObject)) as GameObject;
+                return prefab == null ? null : prefab.GetComponent(type);
+            }
             string entry = Entry(name);
             if (entry == null) return AssetFiles.Placeholder(name, type);
             string key = type.FullName + "|" + entry;

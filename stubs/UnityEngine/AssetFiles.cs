@@ -40,10 +40,12 @@ namespace UnityEngine
                 asset = ScriptableAsset(bytes, type) ?? (type.IsAssignableFrom(typeof(TextAsset)) ? new TextAsset(bytes) : null);
             else if (type == typeof(GameObject) && Array.IndexOf(s_Models, Path.GetExtension(name).ToLowerInvariant()) >= 0)
             {
-                // A model: the lines of its file name the scripts that the project's import step puts on its prefab.
+                // A model: the lines of its file name the scripts that the project's import step puts on its prefab, and
+                // the animation clips it holds (a line that names no script).
                 GameObject model = (GameObject)Placeholder(name, type);
                 foreach (string line in System.Text.Encoding.UTF8.GetString(bytes).Split('\n'))
                     if (Engine.FindType(line.Trim()) != null) model.AddComponent(Engine.FindType(line.Trim()));
+                    else if (line.Trim().Length > 0) model.animation[line.Trim()].clip.name = line.Trim();
                 asset = model;
             }
             else if (type.IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset(bytes);

@@ -1,4 +1,6 @@
-// Stand-in for the Unity engine (the host): CharacterController. Moves by exactly what it is told (nothing blocks it).
+// Stand-in for the Unity engine (the host): CharacterController. Moves by exactly what it is told; the one thing
+// that stops it is a terrain's ground (TerrainCollider): its capsule's bottom does not go below it, and then it
+// reports a collision below. Nothing else blocks it.
 namespace UnityEngine
 {
     public class CharacterController : Collider
@@ -13,10 +15,18 @@ namespace UnityEngine
         public CollisionFlags collisionFlags { get; private set; }
         public CollisionFlags Move(Vector3 motion)
         {
-            transform.position = transform.position + motion;
-            velocity = Time.deltaTime > 0 ? motion / Time.deltaTime : Vector3.zero;
+            Vector3 p = transform.position + motion;
             collisionFlags = CollisionFlags.None;
-            isGrounded = false;
+            float bottom = center.y - height / 2f, ground;
+            foreach (TerrainCollider t in Object.FindObjectsOfType(typeof(TerrainCollider)))
+                if (t.Ground(p, out ground) && p.y + bottom < ground)
+                {
+                    p.y = ground - bottom;
+                    collisionFlags = CollisionFlags.Below;
+                }
+            velocity = Time.deltaTime > 0 ? (p - transform.position) / Time.deltaTime : Vector3.zero;
+            transform.position = p;
+            isGrounded = collisionFlags != CollisionFlags.None;
             return collisionFlags;
         }
         public bool SimpleMove(Vector3 speed) { Move(speed * Time.deltaTime); return isGrounded; }

@@ -30,6 +30,10 @@ namespace UnityEngine
         // machine answers within a few frames; 0 runs frames at once.
         public static float RealFrameTime;
 
+        // The start's part in a level load: puts in the objects that the named level's scene file holds (the stand-in
+        // reads no scene files).
+        public static Action<string> SceneObjects;
+
         internal sealed class InvokeEntry
         {
             public MonoBehaviour Target;
@@ -113,6 +117,7 @@ namespace UnityEngine
             s_PendingLevel = null;
             QuitRequested = false;
             RealFrameTime = 0f;
+            SceneObjects = null;
             Time.time = 0f; Time.frameCount = 0; Time.fixedTime = 0f; Time.timeSinceLevelLoad = 0f; Time.realtimeSinceStartup = 0f;
             Time.deltaTime = Step; Time.timeScale = 1f;
             Input.Reset();
@@ -414,6 +419,7 @@ namespace UnityEngine
                     if (!go.m_Destroyed && go.transform.m_Parent == null && !HoldsKept(go)) DestroyNow(go);
             int index = Application.Loaded(level, additive);
             Debug.Log((additive ? "Level added: " : "Level loaded: ") + (level is string ? level + " (" + index + ")" : "" + index));
+            if (SceneObjects != null && level is string) SceneObjects((string)level);
             if (additive) return;
             Time.timeSinceLevelLoad = 0f;
             foreach (MonoBehaviour b in Live.ToArray()) if (!b.m_Destroyed) Call(b, "OnLevelWasLoaded", index);

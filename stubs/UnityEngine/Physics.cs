@@ -1,22 +1,33 @@
-// Stand-in for the Unity engine (the host): Physics. Nothing is simulated, so every cast hits nothing.
+// Stand-in for the Unity engine (the host): Physics. Nothing is simulated: a ray cast straight down meets a terrain's
+// ground (TerrainCollider) on a layer of its mask; every other cast hits nothing.
 namespace UnityEngine
 {
     public static class Physics
     {
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         public const int kDefaultRaycastLayers = -5;
-        public static bool Raycast(Vector3 origin, Vector3 direction) { return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
-        public static bool Raycast(Ray ray) { return false; }
-        public static bool Raycast(Ray ray, float distance) { return false; }
-        public static bool Raycast(Ray ray, float distance, int layerMask) { return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+        public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Raycast(origin, direction, out h, Mathf.Infinity, DefaultRaycastLayers); }
+        public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Raycast(origin, direction, out h, distance, DefaultRaycastLayers); }
+        public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { RaycastHit h; return Raycast(origin, direction, out h, distance, layerMask); }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(origin, direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(origin, direction, out hitInfo, distance, DefaultRaycastLayers); }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
+        {
+            hitInfo = new RaycastHit();
+            if (direction.y >= 0f || direction.x != 0f || direction.z != 0f) return false;
+            float ground;
+            foreach (TerrainCollider t in Object.FindObjectsOfType(typeof(TerrainCollider)))
+                if ((layerMask & (1 << t.gameObject.layer)) != 0 && t.Ground(origin, out ground) && ground <= origin.y
+                    && origin.y - ground <= distance && (hitInfo.collider == null || ground > hitInfo.point.y))
+                    hitInfo = new RaycastHit { point = new Vector3(origin.x, ground, origin.z), normal = Vector3.up, distance = origin.y - ground, collider = t };
+            return hitInfo.collider != null;
+        }
+        public static bool Raycast(Ray ray) { return Raycast(ray.origin, ray.direction); }
+        public static bool Raycast(Ray ray, float distance) { return Raycast(ray.origin, ray.direction, distance); }
+        public static bool Raycast(Ray ray, float distance, int layerMask) { return Raycast(ray.origin, ray.direction, distance, layerMask); }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo); }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray.origin, ray.direction, out hitInfo, distance); }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask); }
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance) { return new RaycastHit[0]; }
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask) { return new RaycastHit[0]; }
         public static RaycastHit[] RaycastAll(Ray ray, float distance) { return new RaycastHit[0]; }

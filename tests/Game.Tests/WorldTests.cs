@@ -29,12 +29,13 @@ public class WorldTests : ClientRun
         EnterWorld();
         Transform me = UserContainer.GetPlayer();
         Assert.NotNull(me);
-        // Ahead on the ground (the stand-in's map has no ground, so the avatar also falls).
+        // Ahead on the map's ground (flat at 0 where the data folder holds no map art).
         Vector3 start = me.position;
-        Assert.Equal((6400f, 1280f), (start.x, start.z)); // the enter reply's place (server 640000, 128000)
+        Assert.Equal((6400f, 0f, 1280f), (start.x, start.y, start.z)); // the enter reply's place (server 640000, 128000, 0)
         string move = "<-  " + string.Format("0x{0:X8}", (uint)E_eTYPE.CL2FE_REQ_PC_MOVE);
         for (int i = 0; i < 300 && (i < 30 || !Logged(move)); i++) { Host.Key("up"); Engine.Frame(); }
         Assert.NotEqual(new Vector2(start.x, start.z), new Vector2(me.position.x, me.position.z));
+        Assert.Equal(0f, me.position.y);
         Assert.True(Logged(move));
     }
 
@@ -59,15 +60,9 @@ public class WorldTests : ClientRun
         Assert.NotNull(npc);
         var status = (Status)npc.GetComponent(typeof(Status));
         Assert.Equal(500, status.iCurHP);
-        // The stand-in's map has no ground, so the avatar falls; each frame puts it back at the NPC's level.
-        Transform me = UserContainer.GetPlayer();
+        // The button held down, as a player holds it.
         string attack = "<-  " + string.Format("0x{0:X8}", (uint)PACKETDEF.PacketType.CL2FE_REQ_PC_ATTACK_NPCs);
-        for (int i = 0; i < 300 && !Logged(attack); i++)
-        {
-            me.position = new Vector3(me.position.x, npc.position.y, me.position.z);
-            Host.Key("mouse 0");
-            Engine.Frame();
-        }
+        for (int i = 0; i < 300 && !Logged(attack); i++) { Host.Key("mouse 0"); Engine.Frame(); }
         Assert.True(Logged(attack));
         // Hits sent before the first reply arrived are answered too: wait until the client holds the server's HP.
         for (int i = 0; i < 300 && (status.iCurHP == 500 || status.iCurHP != Server.NpcHP(1)); i++) Engine.Frame();
