@@ -96,10 +96,13 @@ public static class ClientScene
         { "UserContainer.pOtherUserPrefab", new[] { "CharacterController", "Status", "cnAvatarStatus", "UserMoveController", "cnAvatarAnimation", "DamageMotion", "NanoContainer", "PrintName" } },
         { "BulletContainer.pBulletPrefab", new[] { "BulletMoveScript", "OniMoveScript" } },
         { "NpcContainer.pNpcPrefab", new[] { "CharacterController", "Status", "NpcMoveController", "NpcAnimation", "DamageMotion", "DeadMotion", "VisibleNpc", "PrintName" } },
+        // The buses and the shinies the server sends.
+        { "cnBusContainer.pBusPrefab", new[] { "cnBusMoveController" } },
+        { "cnShinyContainer.pShinyPrefab", new[] { "cnShinyController" } },
     };
 
     // Component fields of Prefabs that hold a prefab of its own rather than a child of the component's.
-    public static readonly HashSet<string> OwnPrefabs = new HashSet<string> { "UserContainer.pOwnUserPrefab", "UserContainer.pOtherUserPrefab", "NpcContainer.pNpcPrefab", "BulletContainer.pBulletPrefab" };
+    public static readonly HashSet<string> OwnPrefabs = new HashSet<string> { "UserContainer.pOwnUserPrefab", "UserContainer.pOtherUserPrefab", "NpcContainer.pNpcPrefab", "BulletContainer.pBulletPrefab", "cnBusContainer.pBusPrefab", "cnShinyContainer.pShinyPrefab" };
 
     // Prefabs saved with a tag: the player's own avatar, which the tutorial and the windows find by it.
     public static readonly Dictionary<string, string> Tags = new Dictionary<string, string> { { "UserContainer.pOwnUserPrefab", "Player" } };

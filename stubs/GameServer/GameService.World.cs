@@ -16,6 +16,8 @@ namespace GameServer
         const uint FE2CL_NPC_ENTER = 0x3100000B;        // GameFrame.4: NpcContainer.AddNpc
         const uint FE2CL_AROUND_DEL_PC = 0x31000010;    // GameFrame.4: UserContainer.DelayDeletePlayer
         const uint FE2CL_REP_PC_EXIT_SUCC = 0x31000005; // GameFrame.4: exit code 1 ends the game
+        const uint FE2CL_TRANSPORTATION_ENTER = 0x3100009B; // GameFrame.4: cnBusContainer.AddBus (type 3)
+        const uint FE2CL_SHINY_ENTER = 0x310000AD;      // GameFrame.4: cnShinyContainer.AddShiny
         /// <summary>
         /// Damage of one hit: the base the client's own virtual server deals (cnVirtualServer); the
         /// stand-in has no style tables to scale it by.
@@ -74,8 +76,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The world's NPCs and the players already in the shard come to the newcomer, and the
-        /// newcomer to those players.
+        /// The world's NPCs, buses and shinies and the players already in the shard come to the
+        /// newcomer, and the newcomer to those players.
         /// </summary>
         void LoadingComplete(Session s)
         {
@@ -86,6 +88,10 @@ namespace GameServer
             if (settings.Attendance.Days.Count > 0) SendAttendance(s);
             foreach (Npc n in npcs.Values)
                 Send(s, FE2CL_NPC_ENTER, new sP_FE2CL_NPC_ENTER { NPCAppearanceData = n.Data });
+            foreach (ServerSettings.ThingSetting b in settings.Buses)
+                Send(s, FE2CL_TRANSPORTATION_ENTER, new sP_FE2CL_TRANSPORTATION_ENTER { AppearanceData = new sTransportationAppearanceData { eTT = 3, iT_ID = b.Id, iT_Type = b.Type, iX = b.X, iY = b.Y, iZ = b.Z } });
+            foreach (ServerSettings.ThingSetting t in settings.Shinies)
+                Send(s, FE2CL_SHINY_ENTER, new sP_FE2CL_SHINY_ENTER { ShinyAppearanceData = new sShinyAppearanceData { iShiny_ID = t.Id, iShinyType = t.Type, iX = t.X, iY = t.Y, iZ = t.Z } });
             foreach (Session other in world)
             {
                 Send(s, FE2CL_PC_NEW, new sP_FE2CL_PC_NEW { PCAppearanceData = Appearance(other.Selected) });

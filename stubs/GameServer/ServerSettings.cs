@@ -1,5 +1,5 @@
 // The stand-in game server's setting file (gameserver.json beside the program): the players it
-// holds from its start, the accounts that are staff (none by default), a new character's taros, the NPCs in the shard, what each vendor
+// holds from its start, the buses and shinies in the shard, the accounts that are staff (none by default), a new character's taros, the NPCs in the shard, what each vendor
 // sells, the transport routes and the attendance event. The server has no game tables; these stand in for them.
 using System.Collections.Generic;
 using System.IO;
@@ -82,6 +82,21 @@ namespace GameServer
         }
 
         public List<PlayerSetting> Players { get; set; } = new List<PlayerSetting>();
+        /// <summary>
+        /// A bus (a transport of type 3, its row in the client's transportation table) or a shiny
+        /// (its row in the shiny table) standing in the shard, in server units.
+        /// </summary>
+        public class ThingSetting
+        {
+            public int Id { get; set; }
+            public int Type { get; set; }
+            public int X { get; set; }
+            public int Y { get; set; }
+            public int Z { get; set; }
+        }
+
+        public List<ThingSetting> Buses { get; set; } = new List<ThingSetting>();
+        public List<ThingSetting> Shinies { get; set; } = new List<ThingSetting>();
         public List<string> StaffAccounts { get; set; } = new List<string>();
         public int StartTaros { get; set; }
         public List<NpcSetting> Npcs { get; set; } = new List<NpcSetting>();

@@ -8,10 +8,13 @@ using Xunit;
 
 public class WorldTests : ClientRun
 {
-    // A monster three steps ahead of the players' start (server 640000, 128000, 0; facing -y).
+    // A monster three steps ahead of the players' start (server 640000, 128000, 0; facing -y), a bus ten steps to the
+    // side and a shiny behind.
     public WorldTests() : base(new GameServer.ServerSettings
     {
         Npcs = { new GameServer.ServerSettings.NpcSetting { Id = 1, Type = 2, HP = 500, X = 640000, Y = 127700 } },
+        Buses = { new GameServer.ServerSettings.ThingSetting { Id = 7, Type = 1, X = 641000, Y = 128000 } },
+        Shinies = { new GameServer.ServerSettings.ThingSetting { Id = 5, Type = 1, X = 640000, Y = 128500 } },
     }) { }
 
     // A character past its tutorial entered through the client's start, until play is ready and the server's NPC is
@@ -68,5 +71,29 @@ public class WorldTests : ClientRun
         for (int i = 0; i < 300 && (status.iCurHP == 500 || status.iCurHP != Server.NpcHP(1)); i++) Engine.Frame();
         Assert.True(status.iCurHP <= 500 - GameServer.GameService.HitDamage);
         Assert.Equal(Server.NpcHP(1), status.iCurHP);
+    }
+
+    [Fact]
+    public void ABusAndAShinyTheServerSendsAppearInTheirContainers()
+    {
+        EnterWorld();
+        for (int i = 0; i < 300 && cnBusContainer.SearchBus(7) == null; i++) Engine.Frame();
+        cnBusMoveController bus = cnBusContainer.SearchBus(7);
+        Assert.NotNull(bus);
+        Assert.Equal(new Vector3(6410f, 0f, 1280f), bus.transform.position);
+        var shinies = ((cnShinyContainer)UnityEngine.Object.FindObjectOfType(typeof(cnShinyContainer))).GetMember();
+        Assert.Equal(new Vector3(6400f, 0f, 1285f), ((Transform)shinies[5]).position);
+    }
+
+    [Fact]
+    public void WalkingBackOntoTheShinyPicksItUp()
+    {
+        EnterWorld();
+        var shinies = ((cnShinyContainer)UnityEngine.Object.FindObjectOfType(typeof(cnShinyContainer))).GetMember();
+        for (int i = 0; i < 300 && !shinies.ContainsKey(5); i++) Engine.Frame();
+        Assert.True(shinies.ContainsKey(5));
+        for (int i = 0; i < 300 && shinies.ContainsKey(5); i++) { Host.Key("down"); Engine.Frame(); }
+        Assert.False(shinies.ContainsKey(5));
+        Assert.True(Reached(Request((uint)PACKETDEF.PacketType.CL2FE_REQ_SHINY_PICKUP)));
     }
 }
