@@ -97,10 +97,16 @@ public static class ClientScene
         { "UserContainer.pOtherUserPrefab", new[] { "CharacterController", "Status", "cnAvatarStatus", "UserMoveController", "cnAvatarAnimation", "DamageMotion", "NanoContainer", "PrintName" } },
         { "BulletContainer.pBulletPrefab", new[] { "BulletMoveScript", "OniMoveScript" } },
         { "NpcContainer.pNpcPrefab", new[] { "CharacterController", "Status", "NpcMoveController", "NpcAnimation", "DamageMotion", "DeadMotion", "VisibleNpc", "PrintName" } },
+        // The buses and the shinies the server sends.
+        { "cnBusContainer.pBusPrefab", new[] { "cnBusMoveController" } },
+        { "cnShinyContainer.pShinyPrefab", new[] { "cnShinyController" } },
     };
 
     // Component fields of Prefabs that hold a prefab of its own rather than a child of the component's.
-    public static readonly HashSet<string> OwnPrefabs = new HashSet<string> { "UserContainer.pOwnUserPrefab", "UserContainer.pOtherUserPrefab", "NpcContainer.pNpcPrefab", "BulletContainer.pBulletPrefab" };
+    public static readonly HashSet<string> OwnPrefabs = new HashSet<string> { "UserContainer.pOwnUserPrefab", "UserContainer.pOtherUserPrefab", "NpcContainer.pNpcPrefab", "BulletContainer.pBulletPrefab", "cnBusContainer.pBusPrefab", "cnShinyContainer.pShinyPrefab" };
+
+    // Prefabs saved with a tag: the player's own avatar, which the tutorial and the windows find by it.
+    public static readonly Dictionary<string, string> Tags = new Dictionary<string, string> { { "UserContainer.pOwnUserPrefab", "Player" } };
 
     // The bundles of the asset loader's caching manifest groups that the code waits for by name: the tutorial's data,
     // its NPC textures and the nine maps of its zone (grid 0-2 by 0-2), which the data folder holds.
@@ -109,9 +115,6 @@ public static class ClientScene
         { "m_Tutorial", new[] { "Tutorial.resourceFile", "NpcTexture.resourceFile", "Map_00_00.unity3d", "Map_01_00.unity3d", "Map_02_00.unity3d",
             "Map_00_01.unity3d", "Map_01_01.unity3d", "Map_02_01.unity3d", "Map_00_02.unity3d", "Map_01_02.unity3d", "Map_02_02.unity3d" } },
     };
-
-    // Prefabs saved with a tag: the player's own avatar, which the tutorial and the windows find by it.
-    public static readonly Dictionary<string, string> Tags = new Dictionary<string, string> { { "UserContainer.pOwnUserPrefab", "Player" } };
 
     // Arrays a prefab holds with a number of slots: the nano wheel's three nano animations (SetAvatar clears them
     // before the wheel's Start), the font manager's fonts (the inventory's nano slots take the seventh).
@@ -126,15 +129,10 @@ public static class ClientScene
     // The project's user layers (its tag manager settings), from layer 8 on.
     public static readonly string[] Layers = { "TinyStuff", "SmallStuff", "BigStuff", "Terrain", "EpElement", "OwnUser", "User", "Npc", "Nano", "OwnAvatar" };
 
-    // The project's input settings: its Horizontal and Vertical axes are a pad's stick alone. The keyboard moves the
-    // avatar through the keys the player may remap (ConfigurableInput adds them to these axes), and the nano-com
-    // takes these axes for its menu shortcuts whenever its menu is closed.
-    public static readonly string[] PadAxes = { "Horizontal", "Vertical" };
-
     public static GameObject Build()
     {
         for (int i = 0; i < Layers.Length; i++) LayerMask.ProjectLayers[8 + i] = Layers[i];
-        foreach (string axis in PadAxes) Input.PadAxes.Add(axis);
+        Engine.SceneObjects = Dong;
         GameObject templates = new GameObject("Templates");
         templates.SetActive(false);
         UnityEngine.Object.DontDestroyOnLoad(templates);
@@ -203,13 +201,33 @@ public static class ClientScene
         }
     }
 
-    // A template child of the holder carrying the components, each with the assets its prefab holds.
+    // A template child of the holder carrying the components, each with the assets its prefab holds. A character
+    // controller's capsule stands on the root, where the code keeps the feet (the avatar's head is a height above it).
     private static GameObject Template(string name, Type[] types, Transform holder)
     {
         GameObject template = new GameObject(name);
         template.transform.parent = holder;
         foreach (Type t in types) Assets(template.AddComponent(t), holder);
+        CharacterController controller = (CharacterController)template.GetComponent(typeof(CharacterController));
+        if (controller != null) controller.center = new Vector3(0f, controller.height / 2f, 0f);
         return template;
+    }
+
+    // What a dong's level (Map_XX_YY) holds: its root and under it its terrain (Terrain_XX_YY, on the Terrain layer,
+    // 512 m a side from the dong's corner). The data folder holds no map art, so the terrain is a blank one, flat at 0.
+    private static void Dong(string level)
+    {
+        System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(level, @"^Map_(\d+)_(\d+)$");
+        if (!m.Success) return;
+        GameObject root = new GameObject(level);
+        root.transform.position = new Vector3(int.Parse(m.Groups[1].Value) * 512f, 0f, int.Parse(m.Groups[2].Value) * 512f);
+        GameObject terrain = new GameObject("Terrain_" + m.Groups[1].Value + "_" + m.Groups[2].Value);
+        terrain.layer = LayerMask.NameToLayer("Terrain");
+        terrain.transform.parent = root.transform;
+        terrain.transform.localPosition = Vector3.zero;
+        TerrainData data = new TerrainData { size = new Vector3(512f, 1f, 512f) };
+        ((Terrain)terrain.AddComponent(typeof(Terrain))).terrainData = data;
+        ((TerrainCollider)terrain.AddComponent(typeof(TerrainCollider))).terrainData = data;
     }
 
     // What a prefab's inspector holds beyond its components: the values its serialized fields load with (see
