@@ -94,6 +94,8 @@ public static class ClientScene
         // The character selection's camera on the chosen character, and its portrait camera on each listed one.
         { "PriteLioCharSelection.cam", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "PriteLioCharSelection.camMyAvatars", new[] { "Camera", "cnSimpleCharRenderCamera" } },
+        // The creation screen's camera on the look being made.
+        { "PriteLioCharCreation.cam", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "cnSelnorixShipEventScene.OtherUserCameraPrefab", new[] { "Camera" } },
         // The player's own avatar, made on entering the world.
         { "UserContainer.pOwnUserPrefab", new[] { "CharacterController", "Status", "cnAvatarStatus", "cnOwnAvatarStatus", "cnAvatarThirdPersonMove", "cnAvatarAnimation", "cnAvatarAttack", "NanoContainer", "PrintName" } },

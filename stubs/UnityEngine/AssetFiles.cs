@@ -40,17 +40,34 @@ namespace UnityEngine
                 asset = ScriptableAsset(bytes, type) ?? (type.IsAssignableFrom(typeof(TextAsset)) ? new TextAsset(bytes) : null);
             else if (type == typeof(GameObject) && Array.IndexOf(s_Models, Path.GetExtension(name).ToLowerInvariant()) >= 0)
             {
-                // A model: the lines of its file name the scripts that the project's import step puts on its prefab, and
-                // the animation clips it holds (a line that names no script).
+                // A model: the lines of its file name the scripts that the project's import step puts on its prefab, the
+                // bones of its skeleton (a path of names, "Bip01/Bip01 Pelvis"), and the animation clips it holds (a line
+                // that names no script).
                 GameObject model = (GameObject)Placeholder(name, type);
                 foreach (string line in System.Text.Encoding.UTF8.GetString(bytes).Split('\n'))
                     if (Engine.FindType(line.Trim()) != null) model.AddComponent(Engine.FindType(line.Trim()));
+                    else if (line.Contains("/")) Bone(model.transform, line.Trim().Split('/'));
                     else if (line.Trim().Length > 0) model.animation[line.Trim()].clip.name = line.Trim();
                 asset = model;
             }
             else if (type.IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset(bytes);
             if (asset != null) asset.name = bare;
             return asset;
+        }
+
+        // A bone and the bones above it, each made once.
+        private static void Bone(Transform parent, string[] path)
+        {
+            foreach (string bone in path)
+            {
+                Transform child = parent.Find(bone);
+                if (child == null)
+                {
+                    child = new GameObject(bone).transform;
+                    child.parent = parent;
+                }
+                parent = child;
+            }
         }
 
         // The ScriptableObject a .asset file holds: of the script class the file names on its first line, as the
