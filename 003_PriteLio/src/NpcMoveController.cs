@@ -1675,12 +1675,12 @@ public class NpcMoveController : MonoBehaviour
             effTier = 3;
 
         // Tier 3 hides the NPC once and freezes its animation and status components. bRenderHidden
-        // stops SetVisible(false) from being sent every frame. vNpc is set by SetModel, once the
-        // model has loaded.
+        // stops SetVisible(false) from being sent every frame. vNpc must already be set by
+        // SetModel, or this line throws.
         if (effTier >= 3)
         {
             // Hide once on entry and freeze.
-            if (!bRenderHidden && vNpc != null)
+            if (!bRenderHidden)
             {
                 vNpc.SetVisible(false);
                 bRenderHidden = true;
@@ -1704,7 +1704,7 @@ public class NpcMoveController : MonoBehaviour
             UpdateOcclusion(inView, distSqr);
             inView = inView && !bOccluded;
         }
-        if (vNpc != null) vNpc.SetVisible(inView);
+        vNpc.SetVisible(inView);
 
         // Tiers 1 and above freeze the sibling components. Tier 2 also stops legacy animation and
         // returns before movement, so a tier 2 NPC does not track kTargetPosition.

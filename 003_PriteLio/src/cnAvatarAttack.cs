@@ -332,9 +332,6 @@ public class cnAvatarAttack : MonoBehaviour
 		for (int i = 0; i < SearchShinyList.iCount; i++)
 		{
 			Transform shiny = SearchShinyList.SearchedList[i];
-			// The scan runs at an interval, so a shiny picked up since then is gone.
-			if (!shiny)
-				continue;
 
 			// The pickup reach is twice the shiny radius. The local copy is deleted right after
 			// the request is sent, without waiting for a reply.
