@@ -138,10 +138,7 @@ public class cnAvatarStatus : MonoBehaviour
 			SetModel(skin.transform);
 			return;
 		}
-		GameObject prefab;
-		if (!AvatarAnimationChanger.AvatarModels.TryGetValue(iGender, out prefab) || prefab == null)
-			return;
-		GameObject model = (GameObject)Instantiate(prefab, transform.position, transform.rotation);
+		GameObject model = (GameObject)Instantiate(AvatarAnimationChanger.AvatarModels[iGender], transform.position, transform.rotation);
 		model.transform.parent = transform;
 		SetModel(model.transform);
 	}
