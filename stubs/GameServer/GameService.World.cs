@@ -48,6 +48,9 @@ namespace GameServer
             c.Style.iPC_UID = c.Uid;
             c.Style.iNameCheck = 1;
             c.Style.iGender = 1;
+            // A character has a face and hair (creation's first styles), as every look made at creation has.
+            c.Style.iFaceStyle = 1;
+            c.Style.iHairStyle = 1;
             c.Style.szFirstName = p.FirstName;
             c.Style.szLastName = p.LastName;
             c.Style2.iAppearanceFlag = 1;

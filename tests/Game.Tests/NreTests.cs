@@ -46,6 +46,23 @@ public class NreTests : IClassFixture<NreTests.World>
         Assert.Equal(2, avatar.actorSkin.renderer.sharedMaterials.Length);
     }
 
+    // My Stuff's NANOS tab switches the list to the nanos, its first use announced with its hint (row 40).
+    [Fact]
+    public void MyStuffsNanosTabShowsTheNanos()
+    {
+        Host.Key("i");
+        Engine.RunFrames(10);
+        // The panel's tabs take clicks once it has slid in (a second).
+        Host.Click("NANOS");
+        Engine.RunFrames(60);
+        int tab = -1;
+        foreach (Panel_PCStuffScript panel in Object.FindObjectsOfType(typeof(Panel_PCStuffScript)))
+            if (panel.GetComponent("CnEquip") != null) tab = panel.ActiveInventoryTab;
+        Host.Key("escape");
+        for (int i = 0; i < 20 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+        Assert.Equal(1, tab);
+    }
+
     // My Stuff draws the character's health and fusion matter after its nano slots' cameras (the inventory prefab's
     // three), which the panel draws first.
     [Fact]
