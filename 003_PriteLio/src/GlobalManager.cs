@@ -221,6 +221,7 @@ public partial class GlobalManager : MonoBehaviour
 					ElementHandler.SafeDictAdd(Cached.GUIStyles, "FFSLOT_1", slotHoverStyle);
 					ElementHandler.SafeDictAdd(Cached.GUIStyles, "FFSLOT_2", slotHoverStyle);
 					ElementHandler.SafeDictAdd(Cached.GUIStyles, "FFSLOT_3", slotHoverStyle);
+					ElementHandler.SafeDictAdd(Cached.GUIStyles, "FFSlotEmpty", _manager.FFGuiSkin.GetStyle("slotboxempty"));
 					CachedElements.Buttons.Load();
 					CachedElements.Fonts.Load();
 					CachedElements.Shaders.Load();

@@ -16,6 +16,7 @@ namespace GameServer
                 Send(s, (uint)FEPacketType.P_FE2CL_REP_SEND_FREECHAT_MESSAGE_FAIL, new sP_FE2CL_REP_SEND_FREECHAT_MESSAGE_FAIL { iErrorCode = 1, szFreeChat = text });
                 return;
             }
+            if (text.StartsWith("/") && GmCommand(s, text)) return;
             var line = new sP_FE2CL_REP_SEND_FREECHAT_MESSAGE_SUCC { iPC_ID = s.Selected.Id, szFreeChat = text, szPlayerName = s.Selected.Name };
             foreach (Session other in world)
                 Send(other, (uint)FEPacketType.P_FE2CL_REP_SEND_FREECHAT_MESSAGE_SUCC, line);

@@ -12,6 +12,7 @@ public class WorldFixture : ClientRun
     // The stand-in's attendance event of three days (as its setting file has it).
     public WorldFixture() : base(new GameServer.ServerSettings
     {
+        StaffAccounts = { "wen" },
         Attendance = new GameServer.ServerSettings.AttendanceSetting
         {
             Title = "Daily attendance",
@@ -27,6 +28,7 @@ public class WorldFixture : ClientRun
     {
         try
         {
+            MakeCharacter("ola", "Ola", "Vee");
             EnterWorld("wen", "Wen", "Dee");
             // The unpaid account's offer may come first (by its timer); the player goes on playing.
             for (int i = 0; i < 300 && !Host.LastFrameTexts.Contains("ALL"); i++)
@@ -45,9 +47,11 @@ public class WindowTests : IClassFixture<WorldFixture>
     readonly WorldFixture w;
     public WindowTests(WorldFixture w) { this.w = w; }
 
-    // The window's close button (an image) hides it.
+    // The window's close button (an image) hides it. Its handler wires the button when it starts, 0.1 s after the
+    // window is first shown (CnComponentProxy defers Start): a click before then is lost, as in the game.
     static void Close<T>() where T : CnBehaviour
     {
+        Engine.RunFrames(10);
         Host.Click("close_normal");
         for (int i = 0; i < 20 && Helpers.GuiHelper.GetGUI<T>().GameObject.activeSelf; i++) Engine.Frame();
         Assert.False(Helpers.GuiHelper.GetGUI<T>().GameObject.activeSelf);
@@ -95,5 +99,67 @@ public class WindowTests : IClassFixture<WorldFixture>
         Assert.True(w.Reached("<-  0x130000A6"), "the claim reached the stand-in");
         Assert.True(WorldFixture.Until("Current Streak: 1", 100));
         Close<PriteLio.AttendanceEventGui.AttendanceEventGui>();
+    }
+
+    // Ranking's close button (an image) hides it, the first time it is shown as later.
+    [Fact]
+    public void RankingClosesOnItsCloseButton()
+    {
+        for (int i = 0; i < 2; i++)
+        {
+            Host.Click("dexboard_btn_n");
+            Assert.True(WorldFixture.Until("Ola Vee"), "the stand-in's page");
+            Close<PriteLio.RankingGui.RankingGui>();
+            Engine.Frame();
+            Assert.DoesNotContain("FENVALIO LEADERBOARD", Host.LastFrameTexts);
+        }
+    }
+
+    // A staff user's "/inspect ID" typed in chat asks the stand-in about the character of that id (the code reads a
+    // number: the character's id in the world), whose look and level the Player Inspect window shows.
+    [Fact]
+    public void InspectTypedInChatShowsTheCharacter()
+    {
+        while (Time.time < 16f) Engine.Frame();   // the chat refuses lines in the game's first 15 seconds
+        Host.Key("`");
+        Engine.RunFrames(20);
+        Host.Type("/inspect 1");
+        Engine.RunFrames(5);
+        Host.Key("`");
+        Assert.True(w.Reached(ClientRun.Request(318767269)), "the request reached the stand-in");
+        Assert.True(WorldFixture.Until("Ola Vee"), "the other account's character");
+        Assert.Contains("LEVEL: 1", Host.LastFrameTexts);
+        Assert.Contains("NANOS", Host.LastFrameTexts);
+        Close<PriteLio.PlayerInspectGui.PlayerInspectGui>();
+    }
+
+    // F4 opens the GM item browser for a staff user (level 30); its Online tab asks the stand-in (a staff chat
+    // command) for the players in the shard, listed with their level.
+    [Fact]
+    public void GmItemBrowserOpensOnF4ForStaffAndListsWhoIsOnline()
+    {
+        Host.Key("F4");
+        Assert.True(WorldFixture.Until("GM Panel", 20));
+        Assert.Contains("Terrafuser", Host.LastFrameTexts);
+        Host.Click("Online");
+        Assert.True(w.Reached("-> 0x31000156"), "the stand-in's list");
+        Assert.True(WorldFixture.Until("(GM) Wen Dee", 20));
+        Assert.Contains(Host.LastFrameTexts, t => t.StartsWith("1 online"));
+        Host.Click("Close (F4)");
+        Engine.RunFrames(5);
+        Assert.DoesNotContain("GM Panel", Host.LastFrameTexts);
+    }
+}
+
+// F4 does nothing for a normal user (level 99).
+public class NormalUserWindowTests : IClassFixture<HudTests.World>
+{
+    [Fact]
+    public void GmItemBrowserStaysClosedOnF4()
+    {
+        Host.Key("F4");
+        Engine.RunFrames(10);
+        Assert.DoesNotContain("GM Panel", Host.LastFrameTexts);
+        Assert.False(Helpers.GuiHelper.GetGUI<PriteLio.GmItemGui.GmItemGui>().GameObject.activeSelf);
     }
 }
