@@ -87,6 +87,8 @@ public static class ClientScene
         // The inventory's cameras on the player's own avatar and on the NPC it deals with.
         { "InventoryManagerScript.cmOwnAvatar", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "InventoryManagerScript.cmNpc", new[] { "Camera", "cnCharRenderCamera" } },
+        // The inventory's cameras on the player's three nanos (each slot of the list).
+        { "InventoryManagerScript.cmNano", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         // The character selection's camera on the chosen character.
         { "PriteLioCharSelection.cam", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "cnSelnorixShipEventScene.OtherUserCameraPrefab", new[] { "Camera" } },
@@ -199,11 +201,18 @@ public static class ClientScene
         Serialized(c, 0);
         foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
         {
+            string[] parts;
             // Each slot of a texture array (icon sets) holds a blank texture.
             if (IsSerialized(f) && f.GetValue(c) is Texture[] icons)
                 for (int i = 0; i < icons.Length; i++) if (icons[i] == null) icons[i] = new Texture2D(1, 1) { name = f.Name + i };
+            // Each slot of a list of components named in Prefabs holds its own child.
+            if (IsSerialized(f) && f.GetValue(c) is Component[] list && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out parts))
+                for (int i = 0; i < list.Length; i++)
+                    if (list[i] == null) list[i] = Template(f.Name + i, Array.ConvertAll(parts, Engine.FindType), c.transform).GetComponent(f.FieldType.GetElementType());
+            // The font manager's default fonts, as many as the GUI reads (Cached.Fonts[6]).
+            if (c.GetType().Name + "." + f.Name == "SkinFont.m_pFont" && ((Font[])f.GetValue(c)).Length == 0)
+                f.SetValue(c, Array.ConvertAll(new int[7], i => new Font()));
             if (!IsSerialized(f) || f.GetValue(c) != null) continue;
-            string[] parts;
             if (f.FieldType == typeof(GUISkin)) f.SetValue(c, new GUISkin { name = f.Name });
             else if (f.FieldType == typeof(Texture) || f.FieldType == typeof(Texture2D)) f.SetValue(c, new Texture2D(1, 1) { name = f.Name });
             else if (f.FieldType == typeof(Material)) f.SetValue(c, new Material((Shader)null) { name = f.Name });

@@ -64,6 +64,7 @@ namespace GameServer
             if (s.InWorld) return;
             SendOptions(s);
             if (settings.Attendance.Days.Count > 0) SendAttendance(s);
+            SendMonsterCards(s);
             foreach (Npc n in npcs.Values)
                 Send(s, FE2CL_NPC_ENTER, new sP_FE2CL_NPC_ENTER { NPCAppearanceData = n.Data });
             foreach (Session other in world)
@@ -118,6 +119,7 @@ namespace GameServer
                 case (uint)eFECL.REQ_PC_AVATAR_EMOTES_CHAT: Emote(s, Get<sP_CL2FE_REQ_PC_AVATAR_EMOTES_CHAT>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_ITEM_DELETE: ItemDelete(s, Get<sP_CL2FE_REQ_PC_ITEM_DELETE>(p, 0)); return;
                 case CL2FE_REQ_PC_GIVE_ITEM: GiveItem(s, Get<sP_CL2FE_REQ_PC_GIVE_ITEM>(p, 0)); return;
+                case CL2FE_REQ_MONSTERCARD_UNLOCK: MonsterCardUnlock(s, Get<sP_CL2FE_REQ_MONSTERCARD_UNLOCK>(p, 0)); return;
                 case (uint)PACKETID.ID_CL2FE_REQ_PC_SET_DND:
                 case (uint)PACKETID.ID_CL2FE_REQ_PC_SET_INSPECT:
                 case (uint)PACKETID.ID_CL2FE_REQ_PC_SET_BUDDY_WARP: SetOption(s, type, p); return;
@@ -210,6 +212,7 @@ namespace GameServer
                 int damage = Math.Min(HitDamage, n.Data.iHP);
                 n.Data.iHP -= damage;
                 results.Add(new sAttackResult { iID = n.Data.iNPC_ID, iDamage = damage, iHP = n.Data.iHP });
+                if (n.Data.iHP == 0) CountKill(s, n.Data.iNPCType);
             }
             int replyHead = Marshal.SizeOf(typeof(sP_FE2CL_PC_ATTACK_NPCs_SUCC));
             int size = Marshal.SizeOf(typeof(sAttackResult));

@@ -81,6 +81,8 @@ namespace GameServer
         public short[] NanoSlots = new short[3];
         public short ActiveNano = -1;
         public DateTime LastAttendance;
+        /// <summary>Kills and unlock of each monster card, by card id.</summary>
+        public Dictionary<int, sMonsterCardState> Cards = new Dictionary<int, sMonsterCardState>();
         /// <summary>The buy-back list: items sold to vendors and what they fetched.</summary>
         public List<Tuple<sItemBase, int>> Sold = new List<Tuple<sItemBase, int>>();
 

@@ -1,6 +1,6 @@
 // The stand-in game server's setting file (gameserver.json beside the program): the accounts that
 // are staff (none by default), a new character's taros, the NPCs in the shard, what each vendor
-// sells, the transport routes and the attendance event. The server has no game tables; these stand in for them.
+// sells, the transport routes, the attendance event and the monster cards. The server has no game tables; these stand in for them.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -69,12 +69,23 @@ namespace GameServer
             public List<AttendanceDay> Days { get; set; } = new List<AttendanceDay>();
         }
 
+        /// <summary>A monster card: the NPC type whose kills count for it, how many unlock it and its card item.</summary>
+        public class MonsterCardSetting
+        {
+            public int CardId { get; set; }
+            public int NpcType { get; set; }
+            public int KillsRequired { get; set; }
+            public short ItemType { get; set; }
+            public short ItemId { get; set; }
+        }
+
         public List<string> StaffAccounts { get; set; } = new List<string>();
         public int StartTaros { get; set; }
         public List<NpcSetting> Npcs { get; set; } = new List<NpcSetting>();
         public List<VendorSetting> Vendors { get; set; } = new List<VendorSetting>();
         public List<TransportSetting> Transports { get; set; } = new List<TransportSetting>();
         public AttendanceSetting Attendance { get; set; } = new AttendanceSetting();
+        public List<MonsterCardSetting> MonsterCards { get; set; } = new List<MonsterCardSetting>();
 
         public static ServerSettings Load(string path)
         {

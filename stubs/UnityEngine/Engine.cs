@@ -70,6 +70,7 @@ namespace UnityEngine
                 Event.current = e;
                 SendAll("OnGUI");
             }
+            Event.EndFrameClicks();
             ClickObjects();
             Host.EndFrameRecord();
             StepCoroutines(true);

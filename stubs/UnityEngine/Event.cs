@@ -2,6 +2,7 @@
 // that went down or came up that frame, then a Repaint event; an event set lasts for its frame.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -13,7 +14,10 @@ namespace UnityEngine
         public EventType type, rawType;
         public KeyCode keyCode;
         public char character;
-        public Vector2 mousePosition, delta;
+        public Vector2 delta;
+        // The mouse in the coordinates of the group being drawn, as the engine gives it.
+        Vector2 m_Mouse;
+        public Vector2 mousePosition { get { return m_Mouse - GUI.ClipOffset; } set { m_Mouse = value + GUI.ClipOffset; } }
         public int button, clickCount;
         public EventModifiers modifiers;
         public string commandName = "";
@@ -22,7 +26,7 @@ namespace UnityEngine
         public Event(Event other)
         {
             type = other.type; rawType = other.rawType; keyCode = other.keyCode; character = other.character;
-            mousePosition = other.mousePosition; delta = other.delta; button = other.button; clickCount = other.clickCount;
+            m_Mouse = other.m_Mouse; delta = other.delta; button = other.button; clickCount = other.clickCount;
             modifiers = other.modifiers; commandName = other.commandName;
         }
 
@@ -88,8 +92,40 @@ namespace UnityEngine
             List<Event> events = new List<Event>();
             foreach (string k in Input.KeysDown()) events.Add(KeyEvent(EventType.KeyDown, k));
             foreach (string k in Input.KeysUp()) events.Add(KeyEvent(EventType.KeyUp, k));
+            // A click that no control took in a whole frame is a press and release of the mouse at the place where
+            // its text was drawn, for code that reads the mouse itself (a card, a list entry); once, and taken when
+            // that code uses the event.
+            s_Clicks.Clear();
+            foreach (string label in s_Untaken)
+            {
+                Rect place;
+                if (!Host.PendingClicks.Contains(label) || !GUI.LastPlace(label, out place)) continue;
+                foreach (EventType t in new[] { EventType.MouseDown, EventType.MouseUp })
+                {
+                    Event m = new Event { type = t, rawType = t, clickCount = 1, m_Mouse = place.center };
+                    events.Add(m);
+                    s_Clicks.Add(new KeyValuePair<string, Event>(label, m));
+                }
+            }
             events.Add(new Event { type = EventType.Repaint, rawType = EventType.Repaint });
             return events;
+        }
+
+        static readonly List<KeyValuePair<string, Event>> s_Clicks = new List<KeyValuePair<string, Event>>();
+        static readonly List<string> s_Untaken = new List<string>(), s_Pressed = new List<string>();
+
+        // After the frame's events: the clicks the code used are taken; the clicks that came before this frame and
+        // are still waiting have had their press.
+        internal static void EndFrameClicks()
+        {
+            foreach (string label in s_Clicks.ConvertAll(c => c.Key).Distinct())
+            {
+                if (s_Clicks.Exists(c => c.Key == label && c.Value.type == EventType.Used)) Host.PendingClicks.Remove(label);
+                s_Pressed.Add(label);
+            }
+            s_Pressed.RemoveAll(l => !Host.PendingClicks.Contains(l));
+            s_Untaken.Clear();
+            foreach (string l in Host.PendingClicks) if (!s_Pressed.Contains(l)) s_Untaken.Add(l);
         }
 
         static Dictionary<string, KeyCode> s_Codes;

@@ -83,6 +83,12 @@ namespace UnityEngine
             if (!string.IsNullOrEmpty(text) && Event.current.type == EventType.Repaint && !s_Texts.ContainsKey(text))
                 s_Texts[text] = new Rect(position.position + ClipOffset, position.size);
         }
+        // The screen rect where the last whole frame drew the text.
+        internal static bool LastPlace(string text, out Rect place)
+        {
+            return (s_TextFrame == Time.frameCount ? s_LastTexts : s_Texts).TryGetValue(text, out place);
+        }
+
         static bool TakeClickAt(Rect position)
         {
             TurnTexts();

@@ -6,25 +6,10 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// One world for the class: a character of the stand-in's, entered through the client's road once.
+// One world for the class: a character of the stand-in's (a staff account's), entered through the client's road once.
 public class WorldFixture : ClientRun
 {
-    // The stand-in's attendance event of three days (as its setting file has it).
-    public WorldFixture() : base(new GameServer.ServerSettings
-    {
-        StaffAccounts = { "wen" },
-        Attendance = new GameServer.ServerSettings.AttendanceSetting
-        {
-            Title = "Daily attendance",
-            Desc = "Come back every day for a reward.",
-            Days =
-            {
-                new GameServer.ServerSettings.AttendanceDay { Day = 1, Type = 0, Taros = 100, ReqLevel = 1 },
-                new GameServer.ServerSettings.AttendanceDay { Day = 2, Type = 0, Taros = 200, ReqLevel = 1 },
-                new GameServer.ServerSettings.AttendanceDay { Day = 3, Type = 0, Taros = 300, ReqLevel = 1 },
-            },
-        },
-    })
+    public WorldFixture() : base(Settings())
     {
         try
         {
@@ -39,6 +24,31 @@ public class WorldFixture : ClientRun
             Assert.Contains("ALL", Host.LastFrameTexts);
         }
         catch { Dispose(); throw; }
+    }
+
+    // The stand-in's attendance event of three days (as its setting file has it); three slimes three steps ahead of
+    // the players' start (facing -y), each down in one hit, and the slimes' monster card.
+    static GameServer.ServerSettings Settings()
+    {
+        var settings = new GameServer.ServerSettings
+        {
+            StaffAccounts = { "wen" },
+            MonsterCards = { new GameServer.ServerSettings.MonsterCardSetting { CardId = 1, NpcType = 2, KillsRequired = 10, ItemType = 9, ItemId = 1 } },
+            Attendance = new GameServer.ServerSettings.AttendanceSetting
+            {
+                Title = "Daily attendance",
+                Desc = "Come back every day for a reward.",
+                Days =
+                {
+                    new GameServer.ServerSettings.AttendanceDay { Day = 1, Type = 0, Taros = 100, ReqLevel = 1 },
+                    new GameServer.ServerSettings.AttendanceDay { Day = 2, Type = 0, Taros = 200, ReqLevel = 1 },
+                    new GameServer.ServerSettings.AttendanceDay { Day = 3, Type = 0, Taros = 300, ReqLevel = 1 },
+                },
+            },
+        };
+        for (int id = 1; id <= 3; id++)
+            settings.Npcs.Add(new GameServer.ServerSettings.NpcSetting { Id = id, Type = 2, HP = GameServer.GameService.HitDamage, X = 640000, Y = 127700 });
+        return settings;
     }
 }
 
@@ -148,6 +158,38 @@ public class WindowTests : IClassFixture<WorldFixture>
         Host.Click("Close (F4)");
         Engine.RunFrames(5);
         Assert.DoesNotContain("GM Panel", Host.LastFrameTexts);
+    }
+
+    // Slimes the player kills count for their monster card (the stand-in answers each kill); My Stuff's CARDS tab shows
+    // the card, and a click on it the card's popup with the kills, which its close button hides.
+    [Fact]
+    public void MonsterCardsInMyStuffShowTheKillsTheStandInCounted()
+    {
+        string kill = "-> 0x31000145 sP_FE2CL_MONSTERCARD_KILL";
+        for (int i = 0; i < 300 && NpcContainer.SearchNpc(3) == null; i++) Engine.Frame();
+        Transform me = UserContainer.GetPlayer(), slime = NpcContainer.SearchNpc(1);
+        // The stand-in's map has no ground: each frame puts the avatar back at the slimes' level.
+        for (int i = 0; i < 300 && w.Count(kill) < 3; i++)
+        {
+            me.position = new Vector3(me.position.x, slime.position.y, me.position.z);
+            Host.Key("mouse 0");
+            Engine.Frame();
+        }
+        Assert.Equal(3, w.Count(kill));
+        Host.Key("i");
+        Engine.RunFrames(60);   // My Stuff slides in (its buttons take no click meanwhile)
+        Host.Click("CARDS");
+        Assert.True(WorldFixture.Until("SLIME", 20));
+        Host.Click("SLIME");
+        Assert.True(WorldFixture.Until("Slime defeated 3/10", 20));
+        Assert.Contains("CARD INFO", Host.LastFrameTexts);
+        Assert.Contains("Slime Card to unlock 0/1", Host.LastFrameTexts);
+        Host.Click("close");
+        Engine.RunFrames(5);
+        Assert.DoesNotContain("CARD INFO", Host.LastFrameTexts);
+        Host.Key("escape");
+        for (int i = 0; i < 20 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+        Assert.Equal(5, GameFrame.Instance().iCurMode);
     }
 }
 

@@ -1,0 +1,88 @@
+// The windows' requests: the staff's chat commands that the GM item browser (GmItemGui) reads an answer of, and the
+// monster cards of My Stuff (their kills, counted as the character's attacks kill NPCs, and their unlock).
+using System;
+using System.Linq;
+using System.Runtime.InteropServices;
+
+namespace GameServer
+{
+    public partial class GameService
+    {
+        const uint FE2CL_REP_GM_ONLINE_LIST = 0x31000156;   // GameFrame.4's cases
+        const uint FE2CL_REP_MONSTERCARD_INFO = 0x31000143, FE2CL_REP_MONSTERCARD_UNLOCK_SUCC = 0x31000144, FE2CL_MONSTERCARD_KILL = 0x31000145;
+        const uint CL2FE_REQ_MONSTERCARD_UNLOCK = 0x130000B3; // MonsterCardManager.PKT_UNLOCK
+
+        /// <summary>A staff command the server answers; false for others, which go out as chat.</summary>
+        bool GmCommand(Session s, string text)
+        {
+            if (text != "/gmonline") return false;
+            // The players in the shard, each with the user level their account enters with.
+            Session[] online = world.ToArray();
+            int head = Marshal.SizeOf(typeof(sP_FE2CL_REP_GM_ONLINE_LIST)), size = Marshal.SizeOf(typeof(sGmOnlinePlayer));
+            var reply = new csSocketData();
+            reply.InitPacket(head + size * online.Length, FE2CL_REP_GM_ONLINE_LIST);
+            Put(reply, new sP_FE2CL_REP_GM_ONLINE_LIST { iCnt = online.Length }, 0);
+            for (int i = 0; i < online.Length; i++)
+            {
+                Character c = online[i].Selected;
+                Put(reply, new sGmOnlinePlayer
+                {
+                    iID = c.Id, iLevel = c.Level, iX = c.X, iY = c.Y, iZ = c.Z,
+                    iAccountLevel = settings.StaffAccounts.Contains(online[i].Account.Id) ? StaffUserLevel : NormalUserLevel,
+                    szFirstName = c.Style.szFirstName, szLastName = c.Style.szLastName,
+                }, head + size * i);
+            }
+            Send(s, reply);
+            return true;
+        }
+    
+        sMonsterCardState Card(Character c, int id)
+        {
+            sMonsterCardState state;
+            return c.Cards.TryGetValue(id, out state) ? state : new sMonsterCardState { iCardID = id };
+        }
+
+        /// <summary>The state of every card, as the character enters the world.</summary>
+        void SendMonsterCards(Session s)
+        {
+            var cards = settings.MonsterCards;
+            int head = Marshal.SizeOf(typeof(sP_FE2CL_REP_MONSTERCARD_INFO)), size = Marshal.SizeOf(typeof(sMonsterCardState));
+            var reply = new csSocketData();
+            reply.InitPacket(head + size * cards.Count, FE2CL_REP_MONSTERCARD_INFO);
+            Put(reply, new sP_FE2CL_REP_MONSTERCARD_INFO { iCardCnt = cards.Count }, 0);
+            for (int i = 0; i < cards.Count; i++) Put(reply, Card(s.Selected, cards[i].CardId), head + size * i);
+            Send(s, reply);
+        }
+
+        /// <summary>An NPC the character's attack killed counts for the cards of its type.</summary>
+        void CountKill(Session s, int npcType)
+        {
+            foreach (var card in settings.MonsterCards.Where(m => m.NpcType == npcType))
+            {
+                sMonsterCardState state = Card(s.Selected, card.CardId);
+                state.iKills++;
+                s.Selected.Cards[card.CardId] = state;
+                Send(s, FE2CL_MONSTERCARD_KILL, new sP_FE2CL_MONSTERCARD_KILL { iCardID = card.CardId, iKills = state.iKills });
+            }
+        }
+
+        /// <summary>
+        /// A card with its kills done unlocks for its card item, which the inventory gives up; otherwise nothing
+        /// is answered.
+        /// </summary>
+        void MonsterCardUnlock(Session s, sP_CL2FE_REQ_MONSTERCARD_UNLOCK req)
+        {
+            Character c = s.Selected;
+            var card = settings.MonsterCards.Find(m => m.CardId == req.iCardID);
+            if (card == null) return;
+            sMonsterCardState state = Card(c, card.CardId);
+            int slot = Array.FindIndex(c.Inven, i => i.iType == card.ItemType && i.iID == card.ItemId);
+            if (state.iUnlocked != 0 || state.iKills < card.KillsRequired || slot < 0) return;
+            c.Inven[slot] = default(sItemBase);
+            Send(s, (uint)PACKETTYPE.P_FE2CL_REP_PC_ITEM_DELETE_SUCC, new sP_FE2CL_REP_PC_ITEM_DELETE_SUCC { iSlotNum = slot, eIL = 1 });
+            state.iUnlocked = 1;
+            c.Cards[card.CardId] = state;
+            Send(s, FE2CL_REP_MONSTERCARD_UNLOCK_SUCC, new sP_FE2CL_REP_MONSTERCARD_UNLOCK_SUCC { iCardID = card.CardId });
+        }
+    }
+}
