@@ -1,5 +1,6 @@
 // The windows' requests: the staff's chat commands that the GM item browser (GmItemGui) reads an answer of, and the
-// monster cards of My Stuff (their kills, counted as the character's attacks kill NPCs, and their unlock).
+// monster cards of My Stuff (their kills, counted as the character's attacks kill NPCs, and their unlock), the dye
+// of a costume for a dye kit.
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -11,6 +12,8 @@ namespace GameServer
         const uint FE2CL_REP_GM_ONLINE_LIST = 0x31000156;   // GameFrame.4's cases
         const uint FE2CL_REP_MONSTERCARD_INFO = 0x31000143, FE2CL_REP_MONSTERCARD_UNLOCK_SUCC = 0x31000144, FE2CL_MONSTERCARD_KILL = 0x31000145;
         const uint CL2FE_REQ_MONSTERCARD_UNLOCK = 0x130000B3; // MonsterCardManager.PKT_UNLOCK
+        const uint CL2FE_REQ_ITEM_DYE = 0x130000B8, FE2CL_REP_ITEM_DYE_INFO = 0x3100014C;   // DyeManager.SendDyeRequest, GameFrame.4
+        const int DyeBagFrom = 12;                                                            // DyeManager.SeedFromInfo
 
         /// <summary>A staff command the server answers; false for others, which go out as chat.</summary>
         bool GmCommand(Session s, string text)
@@ -83,6 +86,42 @@ namespace GameServer
             state.iUnlocked = 1;
             c.Cards[card.CardId] = state;
             Send(s, FE2CL_REP_MONSTERCARD_UNLOCK_SUCC, new sP_FE2CL_REP_MONSTERCARD_UNLOCK_SUCC { iCardID = card.CardId });
+        }
+    
+        /// <summary>
+        /// A worn (slot type 0) or bag (1) item takes the colour for one general item of the kit's bag slot (the server
+        /// has no tables: the client picks the kit); the answer is every dyed slot, as on entering.
+        /// </summary>
+        void Dye(Session s, sP_CL2FE_REQ_ITEM_DYE req)
+        {
+            Character c = s.Selected;
+            sItemBase[] items = req.eSlotType == 0 ? c.Worn : req.eSlotType == 1 ? c.Inven : null;
+            if (items == null || req.iSlotNum < 0 || req.iSlotNum >= items.Length || items[req.iSlotNum].iID == 0
+                || req.iDyeItemSlot < 0 || req.iDyeItemSlot >= InvenSlots || c.Inven[req.iDyeItemSlot].iType != 7) return;
+            sItemBase kit = c.Inven[req.iDyeItemSlot];
+            if (kit.iOpt > 1)
+            {
+                kit.iOpt--;
+                Give(s, req.iDyeItemSlot, kit);
+            }
+            else
+            {
+                c.Inven[req.iDyeItemSlot] = default(sItemBase);
+                Send(s, (uint)PACKETTYPE.P_FE2CL_REP_PC_ITEM_DELETE_SUCC, new sP_FE2CL_REP_PC_ITEM_DELETE_SUCC { iSlotNum = req.iDyeItemSlot, eIL = 1 });
+            }
+            c.Dye[(req.eSlotType == 0 ? 0 : DyeBagFrom) + req.iSlotNum] = req.iColor;
+            SendDye(s);
+        }
+
+        void SendDye(Session s)
+        {
+            var dyed = s.Selected.Dye.ToList();
+            int head = Marshal.SizeOf(typeof(sP_FE2CL_REP_ITEM_DYE_INFO)), size = Marshal.SizeOf(typeof(sDyeSlot));
+            var reply = new csSocketData();
+            reply.InitPacket(head + size * dyed.Count, FE2CL_REP_ITEM_DYE_INFO);
+            Put(reply, new sP_FE2CL_REP_ITEM_DYE_INFO { iCnt = dyed.Count }, 0);
+            for (int i = 0; i < dyed.Count; i++) Put(reply, new sDyeSlot { iSlotNum = dyed[i].Key, iColor = dyed[i].Value }, head + size * i);
+            Send(s, reply);
         }
     }
 }

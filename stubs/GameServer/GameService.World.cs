@@ -65,6 +65,7 @@ namespace GameServer
             SendOptions(s);
             if (settings.Attendance.Days.Count > 0) SendAttendance(s);
             SendMonsterCards(s);
+            if (s.Selected.Dye.Count > 0) SendDye(s);
             foreach (Npc n in npcs.Values)
                 Send(s, FE2CL_NPC_ENTER, new sP_FE2CL_NPC_ENTER { NPCAppearanceData = n.Data });
             foreach (Session other in world)
@@ -119,6 +120,7 @@ namespace GameServer
                 case (uint)eFECL.REQ_PC_AVATAR_EMOTES_CHAT: Emote(s, Get<sP_CL2FE_REQ_PC_AVATAR_EMOTES_CHAT>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_ITEM_DELETE: ItemDelete(s, Get<sP_CL2FE_REQ_PC_ITEM_DELETE>(p, 0)); return;
                 case CL2FE_REQ_PC_GIVE_ITEM: GiveItem(s, Get<sP_CL2FE_REQ_PC_GIVE_ITEM>(p, 0)); return;
+                case CL2FE_REQ_ITEM_DYE: Dye(s, Get<sP_CL2FE_REQ_ITEM_DYE>(p, 0)); return;
                 case CL2FE_REQ_MONSTERCARD_UNLOCK: MonsterCardUnlock(s, Get<sP_CL2FE_REQ_MONSTERCARD_UNLOCK>(p, 0)); return;
                 case (uint)PACKETID.ID_CL2FE_REQ_PC_SET_DND:
                 case (uint)PACKETID.ID_CL2FE_REQ_PC_SET_INSPECT:

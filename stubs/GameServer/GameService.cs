@@ -83,6 +83,8 @@ namespace GameServer
         public DateTime LastAttendance;
         /// <summary>Kills and unlock of each monster card, by card id.</summary>
         public Dictionary<int, sMonsterCardState> Cards = new Dictionary<int, sMonsterCardState>();
+        /// <summary>The dyed items' colours, by slot: worn 0..11, then the bag from 12.</summary>
+        public Dictionary<int, int> Dye = new Dictionary<int, int>();
         /// <summary>The buy-back list: items sold to vendors and what they fetched.</summary>
         public List<Tuple<sItemBase, int>> Sold = new List<Tuple<sItemBase, int>>();
 

@@ -77,6 +77,13 @@ namespace UnityEngine
             s_Texts.Clear();
             s_TextFrame = Time.frameCount;
         }
+        // A content drawn by a style: its text and its image, where a click reaches.
+        internal static void Place(GUIContent content, Rect position)
+        {
+            Place(content.text, position);
+            if (content.image != null) Place(content.image.name, position);
+        }
+
         static void Place(string text, Rect position)
         {
             TurnTexts();

@@ -111,7 +111,7 @@ namespace UnityEngine
         public void Draw(Rect position, bool isHover, bool isActive, bool on, bool hasKeyboardFocus) { }
         public void Draw(Rect position, string text, bool isHover, bool isActive, bool on, bool hasKeyboardFocus) { GUI.Record(text); }
         public void Draw(Rect position, Texture image, bool isHover, bool isActive, bool on, bool hasKeyboardFocus) { }
-        public void Draw(Rect position, GUIContent content, bool isHover, bool isActive, bool on, bool hasKeyboardFocus) { GUI.Record(content.text); }
+        public void Draw(Rect position, GUIContent content, bool isHover, bool isActive, bool on, bool hasKeyboardFocus) { GUI.Record(content.text); GUI.Place(content, position); }
         public void Draw(Rect position, GUIContent content, int controlID) { GUI.Record(content.text); }
         public void Draw(Rect position, GUIContent content, int controlID, bool on) { GUI.Record(content.text); }
         public void DrawCursor(Rect position, GUIContent content, int controlID, int character) { }

@@ -191,6 +191,52 @@ public class WindowTests : IClassFixture<WorldFixture>
         for (int i = 0; i < 20 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
         Assert.Equal(5, GameFrame.Instance().iCurMode);
     }
+
+    // Runs frames until the last one drew a text that holds the part.
+    static bool Shows(string part, int frames = 20)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            Engine.Frame();
+            if (Host.LastFrameTexts.Exists(t => t.Contains(part))) return true;
+        }
+        return false;
+    }
+
+    // A line typed in chat (the chat refuses lines in the game's first 15 seconds).
+    static void Say(string line)
+    {
+        while (Time.time < 16f) Engine.Frame();
+        Host.Key("`");
+        Engine.RunFrames(20);
+        Host.Type(line);
+        Engine.RunFrames(5);
+        Host.Key("`");
+        Engine.RunFrames(40);
+    }
+
+    // "/dye" opens Dye Costume on the dyeable costumes of the bag and the dye kits (a staff user makes a shirt and two
+    // kits with "/itemN"); the costume picked, CONFIRM sends the dye, and the stand-in's answer (the dyed slots, a kit
+    // spent) shows: the piece has that colour, one kit is left.
+    [Fact]
+    public void DyeCostumeFromChatDyesTheShirtForAKit()
+    {
+        Say("/itemN 1 1 1");
+        Say("/itemN 7 3 2");
+        Say("/dye");
+        Assert.True(WorldFixture.Until("COSTUME DYE", 20));
+        Assert.Contains("Pick a costume, then a colour.", Host.LastFrameTexts);
+        Engine.RunFrames(10);         // the window lists the costumes when it starts, 0.1 s after it is shown
+        Host.Click("nanoicon_101");   // the shirt's icon in the list
+        // The confirmation box: the costume, the colour, the cost.
+        Assert.True(Shows("Plain Tee\n#7D7D7D   x1.00\nCosts 1 Dye Kit (have 2)"));
+        Host.Click("CONFIRM");
+        Assert.True(w.Reached(ClientRun.Request(0x130000B8)), "the dye reached the stand-in");
+        Assert.True(Shows("Plain Tee\n#7D7D7D   x1.00\nAlready this colour."));
+        Assert.True(WorldFixture.Until("1", 30), "the kits left, counted again");
+        Assert.DoesNotContain("2", Host.LastFrameTexts);
+        Close<PriteLio.DyeCostumeGui.DyeCostumeGui>();
+    }
 }
 
 // F4 does nothing for a normal user (level 99).
