@@ -1,5 +1,5 @@
-/// <summary>Character types as the packets give them (eCT): 1 a player, 2 an NPC.</summary>
+/// <summary>The team an NPC is talked to in (Status.iTeam, the NPC table's m_iTeam): 1, the friendly NPCs' (2 is the monsters').</summary>
 public enum eCHARTYPE
 {
-	eCT_NPC = 2,
+	eCT_NPC = 1,
 }

@@ -32,7 +32,7 @@ public class ClientRun : IDisposable
 
     // Ends the client's run, leaving what a new process finds: no connection or packet left to read, no scene, no
     // bundles ready or message box open, no avatar models built, no map ready or dong unloading, no tutorial or upsell
-    // switched on.
+    // switched on, no combat.
     public static void EndClient()
     {
         csSocketManager.Disconnect();
@@ -46,6 +46,7 @@ public class ClientRun : IDisposable
         // A dong unload that the run's end cut off leaves its count up, and the next run's loader would wait on it.
         typeof(DongLoader).GetField("m_IsUnloading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
         cntutorialscript.bTutorial = false;
+        GameCondition.SetGameCondition(eCondition.eC_Combat, false);
         localized.Upsell = eLocalSysInOut.eLocalSysOut;
     }
 

@@ -251,3 +251,53 @@ public class NormalUserWindowTests : IClassFixture<HudTests.World>
         Assert.False(Helpers.GuiHelper.GetGUI<PriteLio.GmItemGui.GmItemGui>().GameObject.activeSelf);
     }
 }
+
+// A smith (an NPC of the enchant type, from the data's table) three steps ahead of the players' start (facing -y).
+public class SmithFixture : ClientRun
+{
+    public SmithFixture() : base(new GameServer.ServerSettings { Npcs = { new GameServer.ServerSettings.NpcSetting { Id = 1, Type = 3, HP = 100, X = 640000, Y = 127700 } } })
+    {
+        try
+        {
+            EnterWorld("cy", "Cy", "Moss");
+            Engine.RunFrames(20);
+            for (int i = 0; i < 300 && NpcContainer.SearchNpc(1) == null; i++) Engine.Frame();
+        }
+        catch { Dispose(); throw; }
+    }
+}
+
+public class EnchantWindowTests : IClassFixture<SmithFixture>
+{
+    // The attack key at the friendly smith talks to it: its menu offers enchanting and breaking; BREAK ITEMS opens the
+    // enchant mode in its disassemble form, whose Disassembler window asks for items; its break button without any
+    // says so (a message box), and Escape leaves.
+    [Fact]
+    public void TheDisassemblerOpensFromTheSmithsMenu()
+    {
+        Transform me = UserContainer.GetPlayer(), smith = NpcContainer.SearchNpc(1);
+        // The stand-in's map has no ground: each frame puts the avatar back at the smith's level.
+        for (int i = 0; i < 300 && GameFrame.Instance().iCurMode != 10; i++)
+        {
+            me.position = new Vector3(me.position.x, smith.position.y, me.position.z);
+            Host.Key("mouse 0");
+            Engine.Frame();
+        }
+        Assert.True(ClientRun.Until(" BREAK ITEMS", 60));
+        Assert.Contains("Smith", Host.LastFrameTexts);
+        Assert.Contains(" ENCHANT ITEMS", Host.LastFrameTexts);
+        Host.Click(" BREAK ITEMS");
+        Assert.True(ClientRun.Until("break items", 60));
+        Assert.Equal(29, GameFrame.Instance().iCurMode);
+        Assert.True(Helpers.GuiHelper.GetGUI<PriteLio.DissasemblerGui.DissasemblerGui>().GameObject.activeSelf);
+        Assert.Contains("Select items from your inventory to break down. You will receive random items once breaking is complete.", Host.LastFrameTexts);
+        Engine.RunFrames(10);   // the window wires its button when it starts
+        Host.Click("break items");
+        Assert.True(ClientRun.Until("Put something in the break slots first.", 30));
+        Host.Click("OKAY");
+        Engine.RunFrames(5);
+        Host.Key("escape");
+        for (int i = 0; i < 60 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+        Assert.Equal(5, GameFrame.Instance().iCurMode);
+    }
+}
