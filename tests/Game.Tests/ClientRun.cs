@@ -31,8 +31,8 @@ public class ClientRun : IDisposable
     }
 
     // Ends the client's run, leaving what a new process finds: no connection or packet left to read, no scene, no
-    // bundles ready or message box open, no avatar models built, no map ready or dong unloading, no tutorial or upsell
-    // switched on, no combat.
+    // bundles ready or message box open, no avatar models built, no map ready or dong loading or unloading, no tutorial
+    // or upsell switched on, no combat.
     public static void EndClient()
     {
         csSocketManager.Disconnect();
@@ -43,7 +43,9 @@ public class ClientRun : IDisposable
         AvatarAnimationChanger.AvatarModels.Clear();
         AvatarAnimationChanger.isSet = false;
         typeof(DongLoader).GetField("m_IsReadyForPlay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -1);
-        // A dong unload that the run's end cut off leaves its count up, and the next run's loader would wait on it.
+        // A dong load or unload that the run's end cut off leaves its flag or count up, and the next run's loader would
+        // wait on it.
+        typeof(DongLoader).GetField("ms_IsLoading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         typeof(DongLoader).GetField("m_IsUnloading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
         cntutorialscript.bTutorial = false;
         GameCondition.SetGameCondition(eCondition.eC_Combat, false);

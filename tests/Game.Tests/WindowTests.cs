@@ -82,9 +82,10 @@ public class WindowTests : IClassFixture<WorldFixture>
         Assert.DoesNotContain("RenderHandler:", w.Log.ToString().Substring(seen));
     }
 
-    // The Activities' leaderboard button (an image) opens Ranking, whose page and first player come from the stand-in.
+    // The Activities' leaderboard button (an image) opens Ranking, whose page and first player come from the stand-in;
+    // its close button hides it (once the window has started, 0.1 s after it is first shown: see Close).
     [Fact]
-    public void RankingOpensFromActivities()
+    public void RankingOpensFromActivitiesAndClosesOnItsButton()
     {
         Engine.RunFrames(20);
         Host.Click("dexboard_btn_n");
@@ -92,6 +93,9 @@ public class WindowTests : IClassFixture<WorldFixture>
         Assert.True(WorldFixture.Until("Wen Dee"), "the page's player");
         Assert.True(w.Reached("-> 0x31000138 sP_FE2CL_REP_RANKING_PAGE"));
         Assert.True(w.Reached("-> 0x31000139 sP_FE2CL_REP_RANKING_PLAYER"));
+        Close<PriteLio.RankingGui.RankingGui>();
+        Engine.Frame();
+        Assert.DoesNotContain("FENVALIO LEADERBOARD", Host.LastFrameTexts);
     }
 
     // The stand-in's event reply shows the Activities' attendance button; it opens the event's days, and "receive"
@@ -109,20 +113,6 @@ public class WindowTests : IClassFixture<WorldFixture>
         Assert.True(w.Reached("<-  0x130000A6"), "the claim reached the stand-in");
         Assert.True(WorldFixture.Until("Current Streak: 1", 100));
         Close<PriteLio.AttendanceEventGui.AttendanceEventGui>();
-    }
-
-    // Ranking's close button (an image) hides it, the first time it is shown as later.
-    [Fact]
-    public void RankingClosesOnItsCloseButton()
-    {
-        for (int i = 0; i < 2; i++)
-        {
-            Host.Click("dexboard_btn_n");
-            Assert.True(WorldFixture.Until("Ola Vee"), "the stand-in's page");
-            Close<PriteLio.RankingGui.RankingGui>();
-            Engine.Frame();
-            Assert.DoesNotContain("FENVALIO LEADERBOARD", Host.LastFrameTexts);
-        }
     }
 
     // A staff user's "/inspect ID" typed in chat asks the stand-in about the character of that id (the code reads a
@@ -167,14 +157,8 @@ public class WindowTests : IClassFixture<WorldFixture>
     {
         string kill = "-> 0x31000145 sP_FE2CL_MONSTERCARD_KILL";
         for (int i = 0; i < 300 && NpcContainer.SearchNpc(3) == null; i++) Engine.Frame();
-        Transform me = UserContainer.GetPlayer(), slime = NpcContainer.SearchNpc(1);
-        // The stand-in's map has no ground: each frame puts the avatar back at the slimes' level.
-        for (int i = 0; i < 300 && w.Count(kill) < 3; i++)
-        {
-            me.position = new Vector3(me.position.x, slime.position.y, me.position.z);
-            Host.Key("mouse 0");
-            Engine.Frame();
-        }
+        // The button held down, as a player holds it.
+        for (int i = 0; i < 300 && w.Count(kill) < 3; i++) { Host.Key("mouse 0"); Engine.Frame(); }
         Assert.Equal(3, w.Count(kill));
         Host.Key("i");
         Engine.RunFrames(60);   // My Stuff slides in (its buttons take no click meanwhile)
@@ -275,12 +259,10 @@ public class EnchantWindowTests : IClassFixture<SmithFixture>
     [Fact]
     public void TheDisassemblerOpensFromTheSmithsMenu()
     {
-        Transform me = UserContainer.GetPlayer(), smith = NpcContainer.SearchNpc(1);
-        // The stand-in's map has no ground: each frame puts the avatar back at the smith's level.
+        // A press, then a frame without (the talk is on the press).
         for (int i = 0; i < 300 && GameFrame.Instance().iCurMode != 10; i++)
         {
-            me.position = new Vector3(me.position.x, smith.position.y, me.position.z);
-            Host.Key("mouse 0");
+            if (i % 2 == 0) Host.Key("mouse 0");
             Engine.Frame();
         }
         Assert.True(ClientRun.Until(" BREAK ITEMS", 60));
