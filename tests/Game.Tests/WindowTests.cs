@@ -120,12 +120,7 @@ public class WindowTests : IClassFixture<WorldFixture>
     [Fact]
     public void InspectTypedInChatShowsTheCharacter()
     {
-        while (Time.time < 16f) Engine.Frame();   // the chat refuses lines in the game's first 15 seconds
-        Host.Key("`");
-        Engine.RunFrames(20);
-        Host.Type("/inspect 1");
-        Engine.RunFrames(5);
-        Host.Key("`");
+        Say("/inspect 1");
         Assert.True(w.Reached(ClientRun.Request(318767269)), "the request reached the stand-in");
         Assert.True(WorldFixture.Until("Ola Vee"), "the other account's character");
         Assert.Contains("LEVEL: 1", Host.LastFrameTexts);
