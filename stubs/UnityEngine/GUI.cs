@@ -77,12 +77,25 @@ namespace UnityEngine
             s_Texts.Clear();
             s_TextFrame = Time.frameCount;
         }
+        // A content drawn by a style: its text and its image, where a click reaches.
+        internal static void Place(GUIContent content, Rect position)
+        {
+            Place(content.text, position);
+            if (content.image != null) Place(content.image.name, position);
+        }
+
         static void Place(string text, Rect position)
         {
             TurnTexts();
             if (!string.IsNullOrEmpty(text) && Event.current.type == EventType.Repaint && !s_Texts.ContainsKey(text))
                 s_Texts[text] = new Rect(position.position + ClipOffset, position.size);
         }
+        // The screen rect where the last whole frame drew the text.
+        internal static bool LastPlace(string text, out Rect place)
+        {
+            return (s_TextFrame == Time.frameCount ? s_LastTexts : s_Texts).TryGetValue(text, out place);
+        }
+
         static bool TakeClickAt(Rect position)
         {
             TurnTexts();
