@@ -76,6 +76,8 @@ public static class ClientScene
         { "UserContainer.userSlot", new[] { "UserSlot" } },
         { "cnMainGame.HUD", new[] { "PriteLioMonster_info", "cnNanoWheel", "PriteLioChat", "PriteLioCharacter_info", "priteLioNanocom", "PriteLioSkillBuffIcon", "cnQuickSlot", "MenuChatScript", "PriteLioNano_info", "PriteLioGroup_info", "PriteLioWpnOverheat" } },
         { "cnTrans.pCameraPrefab", new[] { "Camera" } },
+        // The game guide (help) pages, on the frame's own object.
+        { "GameFrame.helpMode", new[] { "cnHelpMode", "priteLioHelp" } },
         { "PriteLioMonster_info.UserCamera", new[] { "Camera" } },
         { "PriteLioCharacter_info.PlayerCamera", new[] { "Camera" } },
         { "Panel_Trade.userCamera", new[] { "Camera" } },

@@ -166,6 +166,9 @@ public partial class GameFrame : MonoBehaviour
 
     private void OnGUI()
     {
+        // The game guide draws while it is open, as Update runs its keys.
+        if (bHelp)
+            helpMode.OnHelpGUI();
         if (Time.time >= pvpNoticeUntil || string.IsNullOrEmpty(pvpNoticeText))
             return;
         if (pvpNoticeStyle == null)

@@ -31,7 +31,8 @@ public class ClientRun : IDisposable
     }
 
     // Ends the client's run, leaving what a new process finds: no connection or packet left to read, no scene, no
-    // bundles ready or message box open, no avatar models built, no map ready, no tutorial or upsell switched on.
+    // bundles ready or message box open, no avatar models built, no map ready, no tutorial or upsell switched on, no
+    // editor entered.
     public static void EndClient()
     {
         csSocketManager.Disconnect();
@@ -44,6 +45,9 @@ public class ClientRun : IDisposable
         typeof(DongLoader).GetField("m_IsReadyForPlay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -1);
         cntutorialscript.bTutorial = false;
         localized.Upsell = eLocalSysInOut.eLocalSysOut;
+        MapEditorMode.Active = EffectEditorMode.Active = MapOverlay.EditorMode = false;
+        AssetLoader.kDisplayProgress = true;
+        UserMoveController.DebugMoveLog = false;
     }
 
     // Whether the server logged the line: "<-  TYPE" for a request it got, "-> TYPE NAME" for a reply it sent.

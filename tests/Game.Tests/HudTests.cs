@@ -97,6 +97,55 @@ public class HudTests : IClassFixture<HudTests.World>
         }
     }
 
+    // Opens the NanoCom menu and clicks its button.
+    static void Press(string button)
+    {
+        Host.Key("`");
+        Assert.True(Until(button, 20), "the menu lists " + button);
+        Engine.RunFrames(20); // the menu has slid in
+        Host.Click(button);
+    }
+
+    // Presses escape until the world's own mode is back.
+    static void BackToTheWorld()
+    {
+        for (int i = 0; i < 40 && GameFrame.Instance().iCurMode != 5; i++) { if (i % 10 == 0) Host.Key("escape"); Engine.Frame(); }
+        Assert.Equal(5, GameFrame.Instance().iCurMode);
+    }
+
+    [Fact]
+    public void GameGuideButtonAndItsKeyOpenTheGuidePages()
+    {
+        foreach (Action open in new Action[] { () => Press("GAME GUIDE"), () => Host.Key("F12") })
+        {
+            open();
+            Assert.True(Until("Walk with the arrow keys.", 20), "the guide's first page shows");
+            Assert.Contains("GAME GUIDE", Host.LastFrameTexts);
+            Assert.Contains("  How to get around.", Host.LastFrameTexts);
+            Assert.True(GameFrame.bHelp);
+            Host.Key("escape");
+            Engine.RunFrames(5);
+            Assert.False(GameFrame.bHelp);
+            Assert.DoesNotContain("Walk with the arrow keys.", Host.LastFrameTexts);
+            BackToTheWorld();
+        }
+    }
+
+    [Fact]
+    public void ExitButtonAndEscapeOpenTheExitMenu()
+    {
+        foreach (Action open in new Action[] { () => Press("EXIT GAME"), () => Host.Key("escape") })
+        {
+            open();
+            Assert.True(Until("QUIT GAME AND LOG OUT", 20), "the exit menu shows");
+            Assert.Equal(23, GameFrame.Instance().iCurMode);
+            Assert.Contains("CHANGE CHARACTER", Host.LastFrameTexts);
+            Host.Click("CANCEL");
+            for (int i = 0; i < 20 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+            Assert.Equal(5, GameFrame.Instance().iCurMode);
+        }
+    }
+
     [Fact]
     public void AChatLineGoesToTheServerAndItsEchoShowsInTheChat()
     {
@@ -139,5 +188,37 @@ public class HudTests : IClassFixture<HudTests.World>
         Host.Key("`");
         Engine.RunFrames(30); // the menu has slid out
         Assert.DoesNotContain(shown, t => t.Contains("/taros"));
+    }
+}
+
+// F9 and F10 in the world: the map and effect editors, for a staff account (a GM user level) only.
+public class EditorKeyTests : ClientRun
+{
+    public EditorKeyTests() : base(new GameServer.ServerSettings { StaffAccounts = { "gm" } }) { }
+
+    [Theory]
+    [InlineData("F9", "MAP EDITOR   Map_12_03   [streaming...]")]
+    [InlineData("F10", "EFFECT EDITOR")]
+    public void AStaffAccountsKeyOpensItsEditor(string key, string title)
+    {
+        EnterWorld("gm", "Gil", "Marsh");
+        Assert.True(PriteLioChat.IsLocalGM(), "the server gave the staff account a GM user level");
+        Host.Key(key);
+        Assert.True(Until(title, 100), "the editor draws");
+        Assert.True(key == "F9" ? MapEditorMode.Active : EffectEditorMode.Active);
+    }
+
+    [Fact]
+    public void ANormalUsersKeysOpenNoEditor()
+    {
+        EnterWorld("cy", "Cy", "Moss");
+        Assert.False(PriteLioChat.IsLocalGM());
+        Host.Key("F9");
+        Engine.RunFrames(80);
+        Host.Key("F10");
+        Engine.RunFrames(80);
+        Assert.False(MapEditorMode.Active || EffectEditorMode.Active);
+        Assert.DoesNotContain("EFFECT EDITOR", Host.LastFrameTexts);
+        Assert.Equal(5, GameFrame.Instance().iCurMode);
     }
 }
