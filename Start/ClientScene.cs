@@ -89,6 +89,8 @@ public static class ClientScene
         // The inventory's cameras on the player's own avatar and on the NPC it deals with.
         { "InventoryManagerScript.cmOwnAvatar", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "InventoryManagerScript.cmNpc", new[] { "Camera", "cnCharRenderCamera" } },
+        // Its cameras on the player's three nanos (one child each).
+        { "InventoryManagerScript.cmNano", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         // The character selection's camera on the chosen character.
         { "PriteLioCharSelection.cam", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "cnSelnorixShipEventScene.OtherUserCameraPrefab", new[] { "Camera" } },
@@ -204,6 +206,9 @@ public static class ClientScene
             // Each slot of a texture array (icon sets) holds a blank texture.
             if (IsSerialized(f) && f.GetValue(c) is Texture[] icons)
                 for (int i = 0; i < icons.Length; i++) if (icons[i] == null) icons[i] = new Texture2D(1, 1) { name = f.Name + i };
+            // Each slot of a component list named in Prefabs holds a child of its own.
+            if (IsSerialized(f) && f.GetValue(c) is Component[] slots && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out string[] kinds))
+                for (int i = 0; i < slots.Length; i++) if (slots[i] == null) slots[i] = Template(f.Name + i, Array.ConvertAll(kinds, Engine.FindType), c.transform).GetComponent(f.FieldType.GetElementType());
             if (!IsSerialized(f) || f.GetValue(c) != null) continue;
             string[] parts;
             if (f.FieldType == typeof(GUISkin)) f.SetValue(c, new GUISkin { name = f.Name });

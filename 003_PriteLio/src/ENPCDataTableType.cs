@@ -1,5 +1,5 @@
-/// <summary>The name-string sub-table of a table (TableContainer.GetTableData's second argument).</summary>
+/// <summary>The name-string sub-table (TableContainer.GetTableData's second argument) of the table NpcIconMode reads mission names from, the mission table.</summary>
 public enum ENPCDataTableType
 {
-	eString = 1,
+	eString = (int)MissionTableScript.Type.String,
 }

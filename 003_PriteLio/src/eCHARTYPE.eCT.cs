@@ -1,5 +1,5 @@
-/// <summary>Character types as the packets give them (eCT): 1 a player, 2 an NPC.</summary>
+/// <summary>The team (Status.iTeam, the NPC table's m_iTeam) of the NPCs one talks to: 1, the players' side (monsters are 2 and up).</summary>
 public enum eCHARTYPE
 {
-	eCT_NPC = 2,
+	eCT_NPC = 1,
 }

@@ -32,7 +32,7 @@ public class ClientRun : IDisposable
 
     // Ends the client's run, leaving what a new process finds: no connection or packet left to read, no scene, no
     // bundles ready or message box open, no avatar models built, no map ready, no tutorial or upsell switched on, no
-    // editor entered.
+    // editor entered, no game condition (combat, ...) still on.
     public static void EndClient()
     {
         csSocketManager.Disconnect();
@@ -48,6 +48,7 @@ public class ClientRun : IDisposable
         MapEditorMode.Active = EffectEditorMode.Active = MapOverlay.EditorMode = false;
         AssetLoader.kDisplayProgress = true;
         UserMoveController.DebugMoveLog = false;
+        foreach (eCondition condition in Enum.GetValues(typeof(eCondition))) GameCondition.SetGameCondition(condition, false);
     }
 
     // Whether the server logged the line: "<-  TYPE" for a request it got, "-> TYPE NAME" for a reply it sent.

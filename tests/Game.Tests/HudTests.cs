@@ -222,3 +222,57 @@ public class EditorKeyTests : ClientRun
         Assert.Equal(5, GameFrame.Instance().iCurMode);
     }
 }
+
+// A vendor in the world reached through the stand-in, as the player reaches its shop: the talk key (the attack
+// button) on the NPC ahead, its ENTER STORE button, the goods, BUY; the server's reply changes the inventory shown.
+public class VendorTests : ClientRun
+{
+    // The guide NPC three steps ahead of the players' start runs vendor 1, which sells weapon 1 for 100 taros.
+    public VendorTests() : base(new GameServer.ServerSettings
+    {
+        StartTaros = 1000,
+        Npcs = { new GameServer.ServerSettings.NpcSetting { Id = 1, Type = 1, HP = 400, X = 640000, Y = 127700, VendorId = 1 } },
+        Vendors = { new GameServer.ServerSettings.VendorSetting { Id = 1, Items = { new GameServer.ServerSettings.VendorItem { Type = 0, Id = 1, Opt = 1, Price = 100, SellPrice = 50 } } } },
+    }) { }
+
+    // The inventory's taros counter, one label a digit.
+    static string Taros(int taros) => "|" + string.Join("|", taros.ToString("000000000").ToCharArray()) + "|";
+
+    static string Shown() => "|" + string.Join("|", Host.LastFrameTexts) + "|";
+
+    [Fact]
+    public void ABuyFromTheVendorsShopPutsTheItemInTheInventoryShown()
+    {
+        EnterWorld("cy", "Cy", "Moss");
+        for (int i = 0; i < 300 && NpcContainer.SearchNpc(1) == null; i++) Engine.Frame();
+        Transform npc = NpcContainer.SearchNpc(1), me = UserContainer.GetPlayer();
+        // The stand-in's map has no ground: each frame puts the avatar back at the NPC's level.
+        for (int i = 0; i < 100 && GameFrame.Instance().iCurMode != 10; i++)
+        {
+            me.position = new Vector3(me.position.x, npc.position.y, me.position.z);
+            Host.Key("mouse 0");
+            Engine.Frame();
+        }
+        Assert.True(Until("Shows newcomers around.", 50), "the NPC's dialog opens");
+        Host.Click(" ENTER STORE");
+        Assert.True(Until("SHOPKEEPER - Guide", 50), "the shop opens");
+        Assert.True(Until("100 TAROS", 50), "with the server's goods");
+        Assert.Equal(8, GameFrame.Instance().iCurMode);
+        Assert.Contains(Taros(1000), Shown());
+        Engine.RunFrames(60); // the shop has slid in
+        Host.Click("Blaster");
+        Assert.True(Until("For Sale", 20));
+        Host.Click("BUY");
+        Assert.True(Reached("-> 0x310001E0 sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC"));
+        Engine.RunFrames(10);
+        Assert.Contains(Taros(900), Shown());
+        var inventory = (InventoryManagerScript)GlobalManager.GetManager(11).GetComponent(typeof(InventoryManagerScript));
+        Assert.Contains(inventory.PlayerInventoryList, item => item.iSlotType == 1 && item.iID == 1 && item.ItemType == InventoryManagerScript.sItemType.eItemType_Weapon);
+        // My Stuff, as the shop's button opens it, shows the taros left.
+        Host.Click("GO TO MY STUFF");
+        for (int i = 0; i < 30 && GameFrame.Instance().iCurMode != 6; i++) Engine.Frame();
+        Assert.Equal(6, GameFrame.Instance().iCurMode);
+        Engine.RunFrames(5);
+        Assert.Contains(Taros(900), Shown());
+    }
+}
