@@ -276,3 +276,43 @@ public class VendorTests : ClientRun
         Assert.Contains(Taros(900), Shown());
     }
 }
+
+// The cash mall (mode 27) opens on the staff command /cashmall. The client has no purchase request: the mall lists no
+// goods and asks the server nothing. The refusal the code has is billing's: the server's login reply says the account
+// is unpaid (iPaymentFlag 0, always, from the stand-in), and the character list locks the paid slots.
+public class CashMallTests : ClientRun
+{
+    public CashMallTests() : base(new GameServer.ServerSettings { StaffAccounts = { "gm" } }) { }
+
+    [Fact]
+    public void TheUnpaidAccountsPaidSlotsAreLockedAndTheCashMallHasNoPurchase()
+    {
+        MakeCharacter("gm", "Gil", "Marsh");
+        StartClient();
+        LogIn("gm", "secret");
+        ChooseServer();
+        Assert.True(Until("HOME TOWN - PLAZA"));
+        Assert.Equal(0, CnCharSelectionMode.iPaymentFlag);
+        Assert.Equal(2, Host.LastFrameTexts.FindAll(t => t == "UNLIMITED ACCESS ONLY").Count);
+        Host.Click("ENTER THE GAME");
+        for (int i = 0; i < 600 && !(GameFrame.Instance().iCurMode == 5 && GameFrame.IsReadyForPlay()); i++) Engine.Frame();
+        // The chat takes no line in the game's first 15 seconds.
+        while (Time.time < 16f) Engine.Frame();
+        Host.Key("`");
+        Engine.RunFrames(20);
+        Host.Type("/cashmall");
+        Engine.RunFrames(5);
+        Host.Key("`");
+        Assert.True(Until("SHOWPPING MALL", 60), "the mall opens");
+        Assert.Equal(27, GameFrame.Instance().iCurMode);
+        Assert.Contains("GO TO MY STUFF", Host.LastFrameTexts);
+        // From here the server gets nothing but the falling avatar's jumps (the stand-in's map has no ground).
+        var asked = new List<string>();
+        Action<string> log = Server.Log;
+        Server.Log = s => { log(s); if (s.Trim().StartsWith("<-") && s.Trim() != Request((uint)E_eTYPE.CL2FE_REQ_PC_JUMP)) lock (asked) asked.Add(s.Trim()); };
+        Engine.RunFrames(100);
+        var inventory = (InventoryManagerScript)GlobalManager.GetManager(11).GetComponent(typeof(InventoryManagerScript));
+        Assert.DoesNotContain(inventory.PlayerInventoryList, item => item.iSlotType == 9);
+        lock (asked) Assert.Empty(asked);
+    }
+}
