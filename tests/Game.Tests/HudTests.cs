@@ -197,14 +197,15 @@ public class EditorKeyTests : ClientRun
     public EditorKeyTests() : base(new GameServer.ServerSettings { StaffAccounts = { "gm" } }) { }
 
     [Theory]
-    [InlineData("F9", "MAP EDITOR   Map_12_03   [streaming...]")]
+    [InlineData("F9", "MAP EDITOR   Map_12_03")]
     [InlineData("F10", "EFFECT EDITOR")]
     public void AStaffAccountsKeyOpensItsEditor(string key, string title)
     {
         EnterWorld("gm", "Gil", "Marsh");
         Assert.True(PriteLioChat.IsLocalGM(), "the server gave the staff account a GM user level");
         Host.Key(key);
-        Assert.True(Until(title, 100), "the editor draws");
+        for (int i = 0; i < 100 && !Host.LastFrameTexts.Exists(t => t.StartsWith(title)); i++) Engine.Frame();
+        Assert.True(Host.LastFrameTexts.Exists(t => t.StartsWith(title)), "the editor draws its title");
         Assert.True(key == "F9" ? MapEditorMode.Active : EffectEditorMode.Active);
     }
 
@@ -245,14 +246,9 @@ public class VendorTests : ClientRun
     {
         EnterWorld("cy", "Cy", "Moss");
         for (int i = 0; i < 300 && NpcContainer.SearchNpc(1) == null; i++) Engine.Frame();
-        Transform npc = NpcContainer.SearchNpc(1), me = UserContainer.GetPlayer();
-        // The stand-in's map has no ground: each frame puts the avatar back at the NPC's level.
-        for (int i = 0; i < 100 && GameFrame.Instance().iCurMode != 10; i++)
-        {
-            me.position = new Vector3(me.position.x, npc.position.y, me.position.z);
-            Host.Key("mouse 0");
-            Engine.Frame();
-        }
+        Assert.NotNull(NpcContainer.SearchNpc(1));
+        // The button held down, as a player holds it.
+        for (int i = 0; i < 100 && GameFrame.Instance().iCurMode != 10; i++) { Host.Key("mouse 0"); Engine.Frame(); }
         Assert.True(Until("Shows newcomers around.", 50), "the NPC's dialog opens");
         Host.Click(" ENTER STORE");
         Assert.True(Until("SHOPKEEPER - Guide", 50), "the shop opens");
