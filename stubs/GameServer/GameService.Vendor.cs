@@ -17,8 +17,10 @@ namespace GameServer
 
         void VendorStart(Session s, sP_CL2FE_REQ_PC_VENDOR_START req)
         {
-            Npc n;
-            if (!npcs.TryGetValue(req.iNPC_ID, out n) || n.VendorId == 0 || n.VendorId != req.iVendorID || Vendor(req.iVendorID) == null)
+            // The client names the NPC by its table number (its type), as its vendor table lists the shop's NPC.
+            Npc n = null;
+            foreach (Npc each in npcs.Values) if (each.Data.iNPCType == req.iNPC_ID && each.VendorId == req.iVendorID) n = each;
+            if (n == null || n.VendorId == 0 || Vendor(req.iVendorID) == null)
             {
                 Send(s, (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_START_FAIL, new sP_FE2CL_REP_PC_VENDOR_START_FAIL { iErrorCode = 1 });
                 return;

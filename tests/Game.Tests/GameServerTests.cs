@@ -149,7 +149,7 @@ public class GameServerTests : IDisposable
     public void VendorBuyAndSellChangeInventoryAndTaros()
     {
         EnterWorld("ann");
-        Send((uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_START, new sP_CL2FE_REQ_PC_VENDOR_START { iNPC_ID = 7, iVendorID = 3 });
+        Send((uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_START, new sP_CL2FE_REQ_PC_VENDOR_START { iNPC_ID = 1, iVendorID = 3 });
         Receive((uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_START_SUCC);
         var item = new sItemBase { iType = 0, iID = 5, iOpt = 1 };
         Send((uint)sP_PacketId.P_CL2FE_REQ_PC_VENDOR_ITEM_BUY, new sP_CL2FE_REQ_PC_VENDOR_ITEM_BUY { iVendorID = 3, Item = item, iInvenSlotNum = 4 });

@@ -228,11 +228,12 @@ public class EditorKeyTests : ClientRun
 // button) on the NPC ahead, its ENTER STORE button, the goods, BUY; the server's reply changes the inventory shown.
 public class VendorTests : ClientRun
 {
-    // The guide NPC three steps ahead of the players' start runs vendor 1, which sells weapon 1 for 100 taros.
+    // The guide NPC (type 1) three steps ahead of the players' start runs vendor 1, which sells weapon 1 for 100 taros;
+    // the client names the shop by the NPC's type.
     public VendorTests() : base(new GameServer.ServerSettings
     {
         StartTaros = 1000,
-        Npcs = { new GameServer.ServerSettings.NpcSetting { Id = 1, Type = 1, HP = 400, X = 640000, Y = 127700, VendorId = 1 } },
+        Npcs = { new GameServer.ServerSettings.NpcSetting { Id = 3, Type = 1, HP = 400, X = 640000, Y = 127700, VendorId = 1 } },
         Vendors = { new GameServer.ServerSettings.VendorSetting { Id = 1, Items = { new GameServer.ServerSettings.VendorItem { Type = 0, Id = 1, Opt = 1, Price = 100, SellPrice = 50 } } } },
     }) { }
 
@@ -245,10 +246,10 @@ public class VendorTests : ClientRun
     public void ABuyFromTheVendorsShopPutsTheItemInTheInventoryShown()
     {
         EnterWorld("cy", "Cy", "Moss");
-        for (int i = 0; i < 300 && NpcContainer.SearchNpc(1) == null; i++) Engine.Frame();
-        Assert.NotNull(NpcContainer.SearchNpc(1));
-        // The button held down, as a player holds it.
-        for (int i = 0; i < 100 && GameFrame.Instance().iCurMode != 10; i++) { Host.Key("mouse 0"); Engine.Frame(); }
+        for (int i = 0; i < 300 && NpcContainer.SearchNpc(3) == null; i++) Engine.Frame();
+        Assert.NotNull(NpcContainer.SearchNpc(3));
+        // The button pressed (a press talks, as it goes down) until the NPC ahead is the one to talk to.
+        for (int i = 0; i < 30 && GameFrame.Instance().iCurMode != 10; i++) { Host.Key("mouse 0"); Engine.RunFrames(5); }
         Assert.True(Until("Shows newcomers around.", 50), "the NPC's dialog opens");
         Host.Click(" ENTER STORE");
         Assert.True(Until("SHOPKEEPER - Guide", 50), "the shop opens");
@@ -302,10 +303,10 @@ public class CashMallTests : ClientRun
         Assert.True(Until("SHOWPPING MALL", 60), "the mall opens");
         Assert.Equal(27, GameFrame.Instance().iCurMode);
         Assert.Contains("GO TO MY STUFF", Host.LastFrameTexts);
-        // From here the server gets nothing but the falling avatar's jumps (the stand-in's map has no ground).
+        // From here the server gets no request.
         var asked = new List<string>();
         Action<string> log = Server.Log;
-        Server.Log = s => { log(s); if (s.Trim().StartsWith("<-") && s.Trim() != Request((uint)E_eTYPE.CL2FE_REQ_PC_JUMP)) lock (asked) asked.Add(s.Trim()); };
+        Server.Log = s => { log(s); if (s.Trim().StartsWith("<-")) lock (asked) asked.Add(s.Trim()); };
         Engine.RunFrames(100);
         var inventory = (InventoryManagerScript)GlobalManager.GetManager(11).GetComponent(typeof(InventoryManagerScript));
         Assert.DoesNotContain(inventory.PlayerInventoryList, item => item.iSlotType == 9);
