@@ -1,4 +1,4 @@
-/// <summary>The team (Status.iTeam, the NPC table's m_iTeam) of the NPCs one talks to: 1, the players' side (monsters are 2 and up).</summary>
+/// <summary>The team an NPC is talked to in (Status.iTeam, the NPC table's m_iTeam): 1, the friendly NPCs' (2 is the monsters').</summary>
 public enum eCHARTYPE
 {
 	eCT_NPC = 1,

@@ -6,27 +6,14 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// One world for the class: a character of the stand-in's, entered through the client's road once.
+// One world for the class: a character of the stand-in's (a staff account's), entered through the client's road once.
 public class WorldFixture : ClientRun
 {
-    // The stand-in's attendance event of three days (as its setting file has it).
-    public WorldFixture() : base(new GameServer.ServerSettings
-    {
-        Attendance = new GameServer.ServerSettings.AttendanceSetting
-        {
-            Title = "Daily attendance",
-            Desc = "Come back every day for a reward.",
-            Days =
-            {
-                new GameServer.ServerSettings.AttendanceDay { Day = 1, Type = 0, Taros = 100, ReqLevel = 1 },
-                new GameServer.ServerSettings.AttendanceDay { Day = 2, Type = 0, Taros = 200, ReqLevel = 1 },
-                new GameServer.ServerSettings.AttendanceDay { Day = 3, Type = 0, Taros = 300, ReqLevel = 1 },
-            },
-        },
-    })
+    public WorldFixture() : base(Settings())
     {
         try
         {
+            MakeCharacter("ola", "Ola", "Vee");
             EnterWorld("wen", "Wen", "Dee");
             // The unpaid account's offer may come first (by its timer); the player goes on playing.
             for (int i = 0; i < 300 && !Host.LastFrameTexts.Contains("ALL"); i++)
@@ -38,6 +25,31 @@ public class WorldFixture : ClientRun
         }
         catch { Dispose(); throw; }
     }
+
+    // The stand-in's attendance event of three days (as its setting file has it); three slimes three steps ahead of
+    // the players' start (facing -y), each down in one hit, and the slimes' monster card.
+    static GameServer.ServerSettings Settings()
+    {
+        var settings = new GameServer.ServerSettings
+        {
+            StaffAccounts = { "wen" },
+            MonsterCards = { new GameServer.ServerSettings.MonsterCardSetting { CardId = 1, NpcType = 2, KillsRequired = 10, ItemType = 9, ItemId = 1 } },
+            Attendance = new GameServer.ServerSettings.AttendanceSetting
+            {
+                Title = "Daily attendance",
+                Desc = "Come back every day for a reward.",
+                Days =
+                {
+                    new GameServer.ServerSettings.AttendanceDay { Day = 1, Type = 0, Taros = 100, ReqLevel = 1 },
+                    new GameServer.ServerSettings.AttendanceDay { Day = 2, Type = 0, Taros = 200, ReqLevel = 1 },
+                    new GameServer.ServerSettings.AttendanceDay { Day = 3, Type = 0, Taros = 300, ReqLevel = 1 },
+                },
+            },
+        };
+        for (int id = 1; id <= 3; id++)
+            settings.Npcs.Add(new GameServer.ServerSettings.NpcSetting { Id = id, Type = 2, HP = GameServer.GameService.HitDamage, X = 640000, Y = 127700 });
+        return settings;
+    }
 }
 
 public class WindowTests : IClassFixture<WorldFixture>
@@ -45,9 +57,11 @@ public class WindowTests : IClassFixture<WorldFixture>
     readonly WorldFixture w;
     public WindowTests(WorldFixture w) { this.w = w; }
 
-    // The window's close button (an image) hides it.
+    // The window's close button (an image) hides it. Its handler wires the button when it starts, 0.1 s after the
+    // window is first shown (CnComponentProxy defers Start): a click before then is lost, as in the game.
     static void Close<T>() where T : CnBehaviour
     {
+        Engine.RunFrames(10);
         Host.Click("close_normal");
         for (int i = 0; i < 20 && Helpers.GuiHelper.GetGUI<T>().GameObject.activeSelf; i++) Engine.Frame();
         Assert.False(Helpers.GuiHelper.GetGUI<T>().GameObject.activeSelf);
@@ -68,9 +82,10 @@ public class WindowTests : IClassFixture<WorldFixture>
         Assert.DoesNotContain("RenderHandler:", w.Log.ToString().Substring(seen));
     }
 
-    // The Activities' leaderboard button (an image) opens Ranking, whose page and first player come from the stand-in.
+    // The Activities' leaderboard button (an image) opens Ranking, whose page and first player come from the stand-in;
+    // its close button hides it (once the window has started, 0.1 s after it is first shown: see Close).
     [Fact]
-    public void RankingOpensFromActivities()
+    public void RankingOpensFromActivitiesAndClosesOnItsButton()
     {
         Engine.RunFrames(20);
         Host.Click("dexboard_btn_n");
@@ -78,6 +93,9 @@ public class WindowTests : IClassFixture<WorldFixture>
         Assert.True(WorldFixture.Until("Wen Dee"), "the page's player");
         Assert.True(w.Reached("-> 0x31000138 sP_FE2CL_REP_RANKING_PAGE"));
         Assert.True(w.Reached("-> 0x31000139 sP_FE2CL_REP_RANKING_PLAYER"));
+        Close<PriteLio.RankingGui.RankingGui>();
+        Engine.Frame();
+        Assert.DoesNotContain("FENVALIO LEADERBOARD", Host.LastFrameTexts);
     }
 
     // The stand-in's event reply shows the Activities' attendance button; it opens the event's days, and "receive"
@@ -95,5 +113,168 @@ public class WindowTests : IClassFixture<WorldFixture>
         Assert.True(w.Reached("<-  0x130000A6"), "the claim reached the stand-in");
         Assert.True(WorldFixture.Until("Current Streak: 1", 100));
         Close<PriteLio.AttendanceEventGui.AttendanceEventGui>();
+    }
+
+    // A staff user's "/inspect ID" typed in chat asks the stand-in about the character of that id (the code reads a
+    // number: the character's id in the world), whose look and level the Player Inspect window shows.
+    [Fact]
+    public void InspectTypedInChatShowsTheCharacter()
+    {
+        Say("/inspect 1");
+        Assert.True(w.Reached(ClientRun.Request(318767269)), "the request reached the stand-in");
+        Assert.True(WorldFixture.Until("Ola Vee"), "the other account's character");
+        Assert.Contains("LEVEL: 1", Host.LastFrameTexts);
+        Assert.Contains("NANOS", Host.LastFrameTexts);
+        Close<PriteLio.PlayerInspectGui.PlayerInspectGui>();
+    }
+
+    // F4 opens the GM item browser for a staff user (level 30); its Online tab asks the stand-in (a staff chat
+    // command) for the players in the shard, listed with their level.
+    [Fact]
+    public void GmItemBrowserOpensOnF4ForStaffAndListsWhoIsOnline()
+    {
+        Host.Key("F4");
+        Assert.True(WorldFixture.Until("GM Panel", 20));
+        Assert.Contains("Terrafuser", Host.LastFrameTexts);
+        Host.Click("Online");
+        Assert.True(w.Reached("-> 0x31000156"), "the stand-in's list");
+        Assert.True(WorldFixture.Until("(GM) Wen Dee", 20));
+        Assert.Contains(Host.LastFrameTexts, t => t.StartsWith("1 online"));
+        Host.Click("Close (F4)");
+        Engine.RunFrames(5);
+        Assert.DoesNotContain("GM Panel", Host.LastFrameTexts);
+    }
+
+    // Slimes the player kills count for their monster card (the stand-in answers each kill); My Stuff's CARDS tab shows
+    // the card, and a click on it the card's popup with the kills, which its close button hides.
+    [Fact]
+    public void MonsterCardsInMyStuffShowTheKillsTheStandInCounted()
+    {
+        string kill = "-> 0x31000145 sP_FE2CL_MONSTERCARD_KILL";
+        for (int i = 0; i < 300 && NpcContainer.SearchNpc(3) == null; i++) Engine.Frame();
+        // The button held down, as a player holds it.
+        for (int i = 0; i < 300 && w.Count(kill) < 3; i++) { Host.Key("mouse 0"); Engine.Frame(); }
+        Assert.Equal(3, w.Count(kill));
+        Host.Key("i");
+        Engine.RunFrames(60);   // My Stuff slides in (its buttons take no click meanwhile)
+        Host.Click("CARDS");
+        Assert.True(WorldFixture.Until("SLIME", 20));
+        Host.Click("SLIME");
+        Assert.True(WorldFixture.Until("Slime defeated 3/10", 20));
+        Assert.Contains("CARD INFO", Host.LastFrameTexts);
+        Assert.Contains("Slime Card to unlock 0/1", Host.LastFrameTexts);
+        Host.Click("close");
+        Engine.RunFrames(5);
+        Assert.DoesNotContain("CARD INFO", Host.LastFrameTexts);
+        Host.Key("escape");
+        for (int i = 0; i < 20 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+        Assert.Equal(5, GameFrame.Instance().iCurMode);
+    }
+
+    // Runs frames until the last one drew a text that holds the part.
+    static bool Shows(string part, int frames = 20)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            Engine.Frame();
+            if (Host.LastFrameTexts.Exists(t => t.Contains(part))) return true;
+        }
+        return false;
+    }
+
+    // A line typed in chat (the chat refuses lines in the game's first 15 seconds).
+    static void Say(string line)
+    {
+        while (Time.time < 16f) Engine.Frame();
+        Host.Key("`");
+        Engine.RunFrames(20);
+        Host.Type(line);
+        Engine.RunFrames(5);
+        Host.Key("`");
+        Engine.RunFrames(40);
+    }
+
+    // "/dye" opens Dye Costume on the dyeable costumes of the bag and the dye kits (a staff user makes a shirt and two
+    // kits with "/itemN"); the costume picked, CONFIRM sends the dye, and the stand-in's answer (the dyed slots, a kit
+    // spent) shows: the piece has that colour, one kit is left.
+    [Fact]
+    public void DyeCostumeFromChatDyesTheShirtForAKit()
+    {
+        Say("/itemN 1 1 1");
+        Say("/itemN 7 3 2");
+        Say("/dye");
+        Assert.True(WorldFixture.Until("COSTUME DYE", 20));
+        Assert.Contains("Pick a costume, then a colour.", Host.LastFrameTexts);
+        Engine.RunFrames(10);         // the window lists the costumes when it starts, 0.1 s after it is shown
+        Host.Click("nanoicon_101");   // the shirt's icon in the list
+        // The confirmation box: the costume, the colour, the cost.
+        Assert.True(Shows("Plain Tee\n#7D7D7D   x1.00\nCosts 1 Dye Kit (have 2)"));
+        Host.Click("CONFIRM");
+        Assert.True(w.Reached(ClientRun.Request(0x130000B8)), "the dye reached the stand-in");
+        Assert.True(Shows("Plain Tee\n#7D7D7D   x1.00\nAlready this colour."));
+        Assert.True(WorldFixture.Until("1", 30), "the kits left, counted again");
+        Assert.DoesNotContain("2", Host.LastFrameTexts);
+        Close<PriteLio.DyeCostumeGui.DyeCostumeGui>();
+    }
+}
+
+// F4 does nothing for a normal user (level 99).
+public class NormalUserWindowTests : IClassFixture<HudTests.World>
+{
+    [Fact]
+    public void GmItemBrowserStaysClosedOnF4()
+    {
+        Host.Key("F4");
+        Engine.RunFrames(10);
+        Assert.DoesNotContain("GM Panel", Host.LastFrameTexts);
+        Assert.False(Helpers.GuiHelper.GetGUI<PriteLio.GmItemGui.GmItemGui>().GameObject.activeSelf);
+    }
+}
+
+// A smith (an NPC of the enchant type, from the data's table) three steps ahead of the players' start (facing -y).
+public class SmithFixture : ClientRun
+{
+    public SmithFixture() : base(new GameServer.ServerSettings { Npcs = { new GameServer.ServerSettings.NpcSetting { Id = 1, Type = 3, HP = 100, X = 640000, Y = 127700 } } })
+    {
+        try
+        {
+            EnterWorld("cy", "Cy", "Moss");
+            Engine.RunFrames(20);
+            for (int i = 0; i < 300 && NpcContainer.SearchNpc(1) == null; i++) Engine.Frame();
+        }
+        catch { Dispose(); throw; }
+    }
+}
+
+public class EnchantWindowTests : IClassFixture<SmithFixture>
+{
+    // The attack key at the friendly smith talks to it: its menu offers enchanting and breaking; BREAK ITEMS opens the
+    // enchant mode in its disassemble form, whose Disassembler window asks for items; its break button without any
+    // says so (a message box), and Escape leaves.
+    [Fact]
+    public void TheDisassemblerOpensFromTheSmithsMenu()
+    {
+        // A press, then a frame without (the talk is on the press).
+        for (int i = 0; i < 300 && GameFrame.Instance().iCurMode != 10; i++)
+        {
+            if (i % 2 == 0) Host.Key("mouse 0");
+            Engine.Frame();
+        }
+        Assert.True(ClientRun.Until(" BREAK ITEMS", 60));
+        Assert.Contains("Smith", Host.LastFrameTexts);
+        Assert.Contains(" ENCHANT ITEMS", Host.LastFrameTexts);
+        Host.Click(" BREAK ITEMS");
+        Assert.True(ClientRun.Until("break items", 60));
+        Assert.Equal(29, GameFrame.Instance().iCurMode);
+        Assert.True(Helpers.GuiHelper.GetGUI<PriteLio.DissasemblerGui.DissasemblerGui>().GameObject.activeSelf);
+        Assert.Contains("Select items from your inventory to break down. You will receive random items once breaking is complete.", Host.LastFrameTexts);
+        Engine.RunFrames(10);   // the window wires its button when it starts
+        Host.Click("break items");
+        Assert.True(ClientRun.Until("Put something in the break slots first.", 30));
+        Host.Click("OKAY");
+        Engine.RunFrames(5);
+        Host.Key("escape");
+        for (int i = 0; i < 60 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+        Assert.Equal(5, GameFrame.Instance().iCurMode);
     }
 }
