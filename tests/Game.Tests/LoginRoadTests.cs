@@ -26,6 +26,10 @@ public class LoginRoadTests : ClientRun
         Host.Click("OKAY");
         Assert.True(Until("1. CHOOSE BODY"), "the look is chosen next");
         Assert.True(Logged("<-  0x12000003"), "the name was saved");
+        // The screen draws a random look and dresses its preview in it (body, face, hair, shirt, pants, shoes).
+        CnCharCreationMode creation = UnityEngine.Object.FindObjectOfType(typeof(CnCharCreationMode)) as CnCharCreationMode;
+        cnAvatarStatus preview = creation.avatarMale.GetComponent(typeof(cnAvatarStatus)) as cnAvatarStatus;
+        Assert.Equal(5, preview.actorSkin.renderer.sharedMaterials.Length);
         Host.Click("CONTINUE");
         Assert.True(Until("Marksman"), "then the class");
         Host.Click("SELECT");

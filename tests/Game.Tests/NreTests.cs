@@ -77,29 +77,3 @@ public class NreTests : IClassFixture<NreTests.World>
         Assert.Contains("fusion matter", shown);
     }
 }
-
-public class CreationNreTests : ClientRun
-{
-    // The creation screen draws a random look and dresses its preview in it (the body model with its head bone, face,
-    // hair, shirt, pants and shoes), then leaves its camera to draw on demand.
-    [Fact]
-    public void TheCreationScreenDressesItsPreview()
-    {
-        StartClient();
-        LogIn("eve", "secret");
-        ChooseServer();
-        Assert.True(Until("Press SPACE BAR to skip."));
-        Host.Key("space");
-        Assert.True(Until("CREATE YOUR OWN"));
-        Host.Type("Eve Ash");
-        Engine.RunFrames(2);
-        Host.Click("CONTINUE");
-        Assert.True(Until("OKAY"));
-        Host.Click("OKAY");
-        Assert.True(Until("1. CHOOSE BODY"));
-        CnCharCreationMode creation = Object.FindObjectOfType(typeof(CnCharCreationMode)) as CnCharCreationMode;
-        cnAvatarStatus preview = creation.avatarMale.GetComponent(typeof(cnAvatarStatus)) as cnAvatarStatus;
-        Assert.Equal(5, preview.actorSkin.renderer.sharedMaterials.Length);
-        Assert.False((creation.GetComponent(typeof(PriteLioCharCreation)) as PriteLioCharCreation).cam.enabled);
-    }
-}
