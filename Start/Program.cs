@@ -1,7 +1,7 @@
 // The start: does the first scene's part and the player's, then runs the engine stand-in's frame loop.
 // `Start` builds the client's scene; `Start SCRIPT` builds a one-script scene (a main camera with that script);
 // `Start Wizard [FOLDER]` the patch wizard's, in FOLDER or else a new folder with the old version installed.
-// Input lines from standard input: type TEXT, click LABEL, key NAME, hold NAME N, frames N, show.
+// Input lines from standard input: type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, frames N, show.
 using System;
 using System.IO;
 using UnityEngine;
@@ -61,6 +61,7 @@ public static class Program
             {
                 case "type": Host.Type(argument); break;
                 case "click": Host.Click(argument); break;
+                case "rclick": Host.RightClick(argument); break;
                 case "key": Host.Key(argument); break;
                 case "hold":
                     // The key is held down for N frames, as a player holds a key or button.
@@ -78,7 +79,7 @@ public static class Program
                     foreach (string text in Host.LastFrameTexts) output.WriteLine(text);
                     continue;
                 default:
-                    output.WriteLine("Unknown command: " + line + " (type TEXT, click LABEL, key NAME, hold NAME N, frames N, show)");
+                    output.WriteLine("Unknown command: " + line + " (type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, frames N, show)");
                     continue;
             }
             Engine.RunFrames(FramesPerCommand);

@@ -1,6 +1,6 @@
 // The windows' requests: the staff's chat commands that the GM item browser (GmItemGui) reads an answer of, and the
 // monster cards of My Stuff (their kills, counted as the character's attacks kill NPCs, and their unlock), the dye
-// of a costume for a dye kit.
+// of a costume for a dye kit, the smith's break of items (the Disassembler).
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -14,6 +14,8 @@ namespace GameServer
         const uint CL2FE_REQ_MONSTERCARD_UNLOCK = 0x130000B3; // MonsterCardManager.PKT_UNLOCK
         const uint CL2FE_REQ_ITEM_DYE = 0x130000B8, FE2CL_REP_ITEM_DYE_INFO = 0x3100014C;   // DyeManager.SendDyeRequest, GameFrame.4
         const int DyeBagFrom = 12;                                                            // DyeManager.SeedFromInfo
+        const uint CL2FE_REQ_PC_DISMANTLE_ITEMS = 0x130000BA;                                 // DissasemblerGuiHandler.PKT_DISMANTLE
+        const uint FE2CL_REP_PC_DISMANTLE_ITEMS_SUCC = 0x31000151, FE2CL_REP_PC_DISMANTLE_ITEMS_FAIL = 0x31000152;   // GameFrame.4
 
         /// <summary>A staff command the server answers; false for others, which go out as chat.</summary>
         bool GmCommand(Session s, string text)
@@ -111,6 +113,50 @@ namespace GameServer
             }
             c.Dye[(req.eSlotType == 0 ? 0 : DyeBagFrom) + req.iSlotNum] = req.iColor;
             SendDye(s);
+        }
+
+        /// <summary>
+        /// The smith breaks the bag's items of the request (a count of a general item's stack, any other item whole)
+        /// for the setting's fee each, and gives the setting's item for each into a free bag slot; the answer is each
+        /// broken slot as it is left, the items given and the taros left. It fails with code 1 for nothing to break (an
+        /// empty or missing slot), 3 for too few taros.
+        /// </summary>
+        void Dismantle(Session s, sP_CL2FE_REQ_PC_DISMANTLE_ITEMS req)
+        {
+            Character c = s.Selected;
+            var slots = Enumerable.Range(0, 4).Where(i => req.aiItemSlot[i] >= 0).ToList();
+            int fee = settings.Break.Taros * slots.Count, error = 0;
+            if (slots.Count == 0 || slots.Any(i => req.aiItemSlot[i] >= InvenSlots || c.Inven[req.aiItemSlot[i]].iID == 0)) error = 1;
+            else if (c.Taros < fee) error = 3;
+            if (error != 0)
+            {
+                Send(s, FE2CL_REP_PC_DISMANTLE_ITEMS_FAIL, new sP_FE2CL_REP_PC_DISMANTLE_ITEMS_FAIL { iErrorCode = error });
+                return;
+            }
+            var succ = new sP_FE2CL_REP_PC_DISMANTLE_ITEMS_SUCC
+            {
+                aiBrokenSlot = Enumerable.Repeat(-1, 10).ToArray(), aBrokenItem = new sItemBase[4], aRewards = new sDismantleReward[4],
+            };
+            for (int n = 0; n < slots.Count; n++)
+            {
+                int slot = req.aiItemSlot[slots[n]];
+                sItemBase item = c.Inven[slot];
+                if (item.iType == 7 && req.aiItemCount[slots[n]] < item.iOpt) item.iOpt -= req.aiItemCount[slots[n]];
+                else item = default(sItemBase);
+                c.Inven[slot] = item;
+                succ.aiBrokenSlot[n] = slot;
+                succ.aBrokenItem[n] = item;
+            }
+            for (int n = 0; n < slots.Count; n++)
+            {
+                int free = Array.FindIndex(c.Inven, i => i.iID == 0);
+                if (free < 0) break;
+                c.Inven[free] = new sItemBase { iType = settings.Break.Type, iID = settings.Break.Id, iOpt = settings.Break.Opt };
+                succ.aRewards[succ.iRewardCnt++] = new sDismantleReward { iSlotNum = free, iGained = settings.Break.Opt, sItem = c.Inven[free] };
+            }
+            c.Taros -= fee;
+            succ.iCandy = c.Taros;
+            Send(s, FE2CL_REP_PC_DISMANTLE_ITEMS_SUCC, succ);
         }
 
         void SendDye(Session s)

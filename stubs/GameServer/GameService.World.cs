@@ -56,6 +56,8 @@ namespace GameServer
             c.Style2.iAppearanceFlag = 1;
             c.Style2.iTutorialFlag = 1;
             c.Worn = Equip(c);
+            for (int i = 0; i < p.Items.Count; i++) c.Inven[i] = new sItemBase { iType = p.Items[i].Type, iID = p.Items[i].Id, iOpt = p.Items[i].Opt };
+            foreach (var k in p.CardKills) c.Cards[k.Key] = new sMonsterCardState { iCardID = k.Key, iKills = k.Value };
             var account = new Account { Id = p.Id, Password = p.Password };
             account.Characters.Add(c);
             accounts[p.Id] = account;
@@ -150,6 +152,7 @@ namespace GameServer
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_ITEM_DELETE: ItemDelete(s, Get<sP_CL2FE_REQ_PC_ITEM_DELETE>(p, 0)); return;
                 case CL2FE_REQ_PC_GIVE_ITEM: GiveItem(s, Get<sP_CL2FE_REQ_PC_GIVE_ITEM>(p, 0)); return;
                 case CL2FE_REQ_ITEM_DYE: Dye(s, Get<sP_CL2FE_REQ_ITEM_DYE>(p, 0)); return;
+                case CL2FE_REQ_PC_DISMANTLE_ITEMS: Dismantle(s, Get<sP_CL2FE_REQ_PC_DISMANTLE_ITEMS>(p, 0)); return;
                 case CL2FE_REQ_MONSTERCARD_UNLOCK: MonsterCardUnlock(s, Get<sP_CL2FE_REQ_MONSTERCARD_UNLOCK>(p, 0)); return;
                 case (uint)PACKETID.ID_CL2FE_REQ_PC_SET_DND:
                 case (uint)PACKETID.ID_CL2FE_REQ_PC_SET_INSPECT:

@@ -1,6 +1,6 @@
 // The stand-in game server's setting file (gameserver.json beside the program): the players it
 // holds from its start, the buses and shinies in the shard, the accounts that are staff (none by default), a new character's taros, the NPCs in the shard, what each vendor
-// sells, the transport routes, the attendance event and the monster cards. The server has no game tables; these stand in for them.
+// sells, the transport routes, the attendance event, the monster cards and what a break at the smith gives. The server has no game tables; these stand in for them.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -79,6 +79,20 @@ namespace GameServer
             public short ItemId { get; set; }
         }
 
+        /// <summary>An item: its type, its id in that type's table and its option (a general item's count).</summary>
+        public class ItemSetting
+        {
+            public short Type { get; set; }
+            public short Id { get; set; }
+            public int Opt { get; set; }
+        }
+
+        /// <summary>What breaking one item at the smith gives, and its fee in taros.</summary>
+        public class BreakSetting : ItemSetting
+        {
+            public int Taros { get; set; }
+        }
+
         /// <summary>
         /// A player the server holds from its start, as a live server's players are: an account
         /// (password as given) and its character in the first slot, past its tutorial.
@@ -89,6 +103,10 @@ namespace GameServer
             public string Password { get; set; }
             public string FirstName { get; set; }
             public string LastName { get; set; }
+            /// <summary>The bag's items, from its first slot.</summary>
+            public List<ItemSetting> Items { get; set; } = new List<ItemSetting>();
+            /// <summary>The kills counted for the monster cards so far, by card id.</summary>
+            public Dictionary<int, int> CardKills { get; set; } = new Dictionary<int, int>();
         }
 
         public List<PlayerSetting> Players { get; set; } = new List<PlayerSetting>();
@@ -114,6 +132,7 @@ namespace GameServer
         public List<TransportSetting> Transports { get; set; } = new List<TransportSetting>();
         public AttendanceSetting Attendance { get; set; } = new AttendanceSetting();
         public List<MonsterCardSetting> MonsterCards { get; set; } = new List<MonsterCardSetting>();
+        public BreakSetting Break { get; set; } = new BreakSetting();
 
         public static ServerSettings Load(string path)
         {

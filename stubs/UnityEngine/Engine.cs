@@ -122,7 +122,8 @@ namespace UnityEngine
             Time.time = 0f; Time.frameCount = 0; Time.fixedTime = 0f; Time.timeSinceLevelLoad = 0f; Time.realtimeSinceStartup = 0f;
             Time.deltaTime = Step; Time.timeScale = 1f;
             Input.Reset();
-            Host.TypedTexts.Clear(); Host.PendingClicks.Clear(); Host.PressedKeys.Clear(); Host.FrameTexts.Clear(); Host.LastFrameTexts.Clear();
+            GUIUtility.hotControl = 0;
+            Host.TypedTexts.Clear(); Host.PendingClicks.Clear(); Host.RightClicks.Clear(); Host.PressedKeys.Clear(); Host.FrameTexts.Clear(); Host.LastFrameTexts.Clear();
             Application.ResetLevel();
             PlayerPrefs.DeleteAll();
             AssetFiles.Reset();

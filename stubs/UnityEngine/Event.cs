@@ -92,17 +92,20 @@ namespace UnityEngine
             List<Event> events = new List<Event>();
             foreach (string k in Input.KeysDown()) events.Add(KeyEvent(EventType.KeyDown, k));
             foreach (string k in Input.KeysUp()) events.Add(KeyEvent(EventType.KeyUp, k));
-            // A click that no control took in a whole frame is a press and release of the mouse at the place where
-            // its text was drawn, for code that reads the mouse itself (a card, a list entry); once, and taken when
-            // that code uses the event.
+            // A click that no control took in a whole frame is a press and release of the mouse (the right button for
+            // a right-click) at the place where its text was drawn, for code that reads the mouse itself (a card, a list
+            // entry); once, and taken when that code uses the event.
             s_Clicks.Clear();
             foreach (string label in s_Untaken)
             {
                 Rect place;
                 if (!Host.PendingClicks.Contains(label) || !GUI.LastPlace(label, out place)) continue;
+                int button = Host.RightClicks.Contains(label) ? 1 : 0;
+                // The right button comes up in the frame of its click (Input.GetMouseButtonUp(1)).
+                if (button == 1) Input.Release("mouse 1");
                 foreach (EventType t in new[] { EventType.MouseDown, EventType.MouseUp })
                 {
-                    Event m = new Event { type = t, rawType = t, clickCount = 1, m_Mouse = place.center };
+                    Event m = new Event { type = t, rawType = t, clickCount = 1, button = button, m_Mouse = place.center };
                     events.Add(m);
                     s_Clicks.Add(new KeyValuePair<string, Event>(label, m));
                 }
@@ -124,6 +127,7 @@ namespace UnityEngine
                 s_Pressed.Add(label);
             }
             s_Pressed.RemoveAll(l => !Host.PendingClicks.Contains(l));
+            Host.RightClicks.RemoveAll(l => !Host.PendingClicks.Contains(l));
             s_Untaken.Clear();
             foreach (string l in Host.PendingClicks) if (!s_Pressed.Contains(l)) s_Untaken.Add(l);
         }

@@ -112,8 +112,8 @@ namespace UnityEngine
         public void Draw(Rect position, string text, bool isHover, bool isActive, bool on, bool hasKeyboardFocus) { GUI.Record(text); }
         public void Draw(Rect position, Texture image, bool isHover, bool isActive, bool on, bool hasKeyboardFocus) { }
         public void Draw(Rect position, GUIContent content, bool isHover, bool isActive, bool on, bool hasKeyboardFocus) { GUI.Record(content.text); GUI.Place(content, position); }
-        public void Draw(Rect position, GUIContent content, int controlID) { GUI.Record(content.text); }
-        public void Draw(Rect position, GUIContent content, int controlID, bool on) { GUI.Record(content.text); }
+        public void Draw(Rect position, GUIContent content, int controlID) { GUI.Record(content.text); GUI.Place(content, position); }
+        public void Draw(Rect position, GUIContent content, int controlID, bool on) { GUI.Record(content.text); GUI.Place(content, position); }
         public void DrawCursor(Rect position, GUIContent content, int controlID, int character) { }
         public void DrawWithTextSelection(Rect position, GUIContent content, int controlID, int firstSelectedCharacter, int lastSelectedCharacter) { GUI.Record(content.text); }
 

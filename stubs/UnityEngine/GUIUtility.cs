@@ -7,10 +7,17 @@ namespace UnityEngine
         public static int hotControl;
         public static int keyboardControl;
 
-        public static int GetControlID(FocusType focus) { return ++s_NextControlID; }
-        public static int GetControlID(int hint, FocusType focus) { return ++s_NextControlID; }
-        public static int GetControlID(FocusType focus, Rect position) { return ++s_NextControlID; }
-        public static int GetControlID(int hint, FocusType focus, Rect position) { return ++s_NextControlID; }
+        static Event s_Event;
+        // The ids count from the start of each event's pass, so that a control has the same id in each event of a frame.
+        static int NextID()
+        {
+            if (s_Event != Event.current) { s_Event = Event.current; s_NextControlID = 0; }
+            return ++s_NextControlID;
+        }
+        public static int GetControlID(FocusType focus) { return NextID(); }
+        public static int GetControlID(int hint, FocusType focus) { return NextID(); }
+        public static int GetControlID(FocusType focus, Rect position) { return NextID(); }
+        public static int GetControlID(int hint, FocusType focus, Rect position) { return NextID(); }
 
         // GUI points are inside the groups open and under GUI.matrix; screen points are neither.
         public static Vector2 GUIToScreenPoint(Vector2 guiPoint) { return GUI.matrix.MultiplyPoint3x4(guiPoint + GUI.ClipOffset); }

@@ -11,6 +11,8 @@ namespace UnityEngine
         public static readonly Queue<string> TypedTexts = new Queue<string>();
         // Labels the user clicks: a control drawn with that text (or image name, or tooltip) answers true once.
         public static readonly List<string> PendingClicks = new List<string>();
+        // Those of the pending clicks that are with the right mouse button (button 1).
+        public static readonly List<string> RightClicks = new List<string>();
         // Keys pressed by the user: down for one frame, up the frame after.
         public static readonly List<string> PressedKeys = new List<string>();
         // Texts drawn by the frame being drawn, and by the last whole frame.
@@ -19,6 +21,7 @@ namespace UnityEngine
 
         public static void Type(string text) { TypedTexts.Enqueue(text); }
         public static void Click(string label) { PendingClicks.Add(label); }
+        public static void RightClick(string label) { PendingClicks.Add(label); RightClicks.Add(label); }
         public static void Key(string name) { PressedKeys.Add(name); }
 
         // Called by the GUI stand-in for every text it draws.

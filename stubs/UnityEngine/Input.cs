@@ -20,6 +20,8 @@ namespace UnityEngine
             foreach (string k in Host.PressedKeys) s_Down.Add(KeyName(k));
             Host.PressedKeys.Clear();
         }
+        // A key that comes up now: up for the rest of the frame.
+        internal static void Release(string name) { s_Down.Remove(name); s_Previous.Add(name); }
         internal static void Reset() { s_Down.Clear(); s_Previous.Clear(); mousePosition = Vector3.zero; }
         // The keys that went down this frame, and those that came up (for the GUI's key events).
         internal static List<string> KeysDown() { return new List<string>(s_Down); }

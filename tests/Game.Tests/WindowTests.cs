@@ -26,7 +26,7 @@ public class WorldFixture : ClientRun
         catch { Dispose(); throw; }
     }
 
-    // The stand-in's attendance event of three days (as its setting file has it); three slimes three steps ahead of
+    // The stand-in's attendance event of three days (as its setting file has it); ten slimes three steps ahead of
     // the players' start (facing -y), each down in one hit, and the slimes' monster card.
     static GameServer.ServerSettings Settings()
     {
@@ -46,7 +46,7 @@ public class WorldFixture : ClientRun
                 },
             },
         };
-        for (int id = 1; id <= 3; id++)
+        for (int id = 1; id <= 10; id++)
             settings.Npcs.Add(new GameServer.ServerSettings.NpcSetting { Id = id, Type = 2, HP = GameServer.GameService.HitDamage, X = 640000, Y = 127700 });
         return settings;
     }
@@ -146,23 +146,31 @@ public class WindowTests : IClassFixture<WorldFixture>
     }
 
     // Slimes the player kills count for their monster card (the stand-in answers each kill); My Stuff's CARDS tab shows
-    // the card, and a click on it the card's popup with the kills, which its close button hides.
+    // the card, and a click on it the card's popup with the kills. With the ten kills the card needs and its card item
+    // (a staff user makes it with "/itemN"), UNLOCK sends the unlock: the stand-in takes the item and answers, and the
+    // card is unlocked.
     [Fact]
-    public void MonsterCardsInMyStuffShowTheKillsTheStandInCounted()
+    public void MonsterCardsInMyStuffCountTheKillsAndUnlockForTheCardItem()
     {
         string kill = "-> 0x31000145 sP_FE2CL_MONSTERCARD_KILL";
-        for (int i = 0; i < 300 && NpcContainer.SearchNpc(3) == null; i++) Engine.Frame();
+        for (int i = 0; i < 300 && NpcContainer.SearchNpc(10) == null; i++) Engine.Frame();
         // The button held down, as a player holds it.
-        for (int i = 0; i < 300 && w.Count(kill) < 3; i++) { Host.Key("mouse 0"); Engine.Frame(); }
-        Assert.Equal(3, w.Count(kill));
+        for (int i = 0; i < 900 && w.Count(kill) < 10; i++) { Host.Key("mouse 0"); Engine.Frame(); }
+        Assert.Equal(10, w.Count(kill));
+        Say("/itemN 9 1 1");
         Host.Key("i");
         Engine.RunFrames(60);   // My Stuff slides in (its buttons take no click meanwhile)
         Host.Click("CARDS");
         Assert.True(WorldFixture.Until("SLIME", 20));
         Host.Click("SLIME");
-        Assert.True(WorldFixture.Until("Slime defeated 3/10", 20));
+        Assert.True(WorldFixture.Until("Slime defeated 10/10", 20));
         Assert.Contains("CARD INFO", Host.LastFrameTexts);
-        Assert.Contains("Slime Card to unlock 0/1", Host.LastFrameTexts);
+        Assert.Contains("Slime Card to unlock 1/1", Host.LastFrameTexts);
+        Host.Click("unlock");
+        Assert.True(w.Reached(ClientRun.Request(0x130000B3)), "the unlock reached the stand-in");
+        Assert.True(WorldFixture.Until("You unlocked the Slime card!", 30));
+        Assert.True(MonsterCardManager.IsUnlocked(1));
+        Assert.DoesNotContain(Cached.InventoryManagerScript.PlayerInventoryList, it => (int)it.ItemType == 9);
         Host.Click("close");
         Engine.RunFrames(5);
         Assert.DoesNotContain("CARD INFO", Host.LastFrameTexts);
@@ -183,7 +191,7 @@ public class WindowTests : IClassFixture<WorldFixture>
     }
 
     // A line typed in chat (the chat refuses lines in the game's first 15 seconds).
-    static void Say(string line)
+    internal static void Say(string line)
     {
         while (Time.time < 16f) Engine.Frame();
         Host.Key("`");
@@ -231,10 +239,17 @@ public class NormalUserWindowTests : IClassFixture<HudTests.World>
     }
 }
 
-// A smith (an NPC of the enchant type, from the data's table) three steps ahead of the players' start (facing -y).
+// A smith (an NPC of the enchant type, from the data's table) three steps ahead of the players' start (facing -y),
+// whose break gives a Health Pack for 30 taros; the player a staff user (who makes items with "/itemN") with 1000 taros.
 public class SmithFixture : ClientRun
 {
-    public SmithFixture() : base(new GameServer.ServerSettings { Npcs = { new GameServer.ServerSettings.NpcSetting { Id = 1, Type = 3, HP = 100, X = 640000, Y = 127700 } } })
+    public SmithFixture() : base(new GameServer.ServerSettings
+    {
+        StaffAccounts = { "cy" },
+        StartTaros = 1000,
+        Npcs = { new GameServer.ServerSettings.NpcSetting { Id = 1, Type = 3, HP = 100, X = 640000, Y = 127700 } },
+        Break = new GameServer.ServerSettings.BreakSetting { Type = 7, Id = 1, Opt = 1, Taros = 30 },
+    })
     {
         try
         {
@@ -248,11 +263,12 @@ public class SmithFixture : ClientRun
 
 public class EnchantWindowTests : IClassFixture<SmithFixture>
 {
+    readonly SmithFixture w;
+    public EnchantWindowTests(SmithFixture w) { this.w = w; }
+
     // The attack key at the friendly smith talks to it: its menu offers enchanting and breaking; BREAK ITEMS opens the
-    // enchant mode in its disassemble form, whose Disassembler window asks for items; its break button without any
-    // says so (a message box), and Escape leaves.
-    [Fact]
-    public void TheDisassemblerOpensFromTheSmithsMenu()
+    // enchant mode in its disassemble form, whose Disassembler window asks for items.
+    static void OpenDisassembler()
     {
         // A press, then a frame without (the talk is on the press).
         for (int i = 0; i < 300 && GameFrame.Instance().iCurMode != 10; i++)
@@ -269,12 +285,46 @@ public class EnchantWindowTests : IClassFixture<SmithFixture>
         Assert.True(Helpers.GuiHelper.GetGUI<PriteLio.DissasemblerGui.DissasemblerGui>().GameObject.activeSelf);
         Assert.Contains("Select items from your inventory to break down. You will receive random items once breaking is complete.", Host.LastFrameTexts);
         Engine.RunFrames(10);   // the window wires its button when it starts
+    }
+
+    static void Leave()
+    {
+        Host.Key("escape");
+        for (int i = 0; i < 60 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+        Assert.Equal(5, GameFrame.Instance().iCurMode);
+    }
+
+    // Its break button without any item says so (a message box), and Escape leaves.
+    [Fact]
+    public void TheDisassemblerOpensFromTheSmithsMenu()
+    {
+        OpenDisassembler();
         Host.Click("break items");
         Assert.True(ClientRun.Until("Put something in the break slots first.", 30));
         Host.Click("OKAY");
         Engine.RunFrames(5);
-        Host.Key("escape");
-        for (int i = 0; i < 60 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
-        Assert.Equal(5, GameFrame.Instance().iCurMode);
+        Leave();
+    }
+
+    // A right-click on the bag's shirt puts it in a break slot, with the fee; the break button and YES send the break,
+    // and the stand-in's answer (the shirt gone, a Health Pack for it, the fee taken) shows: the machine names the
+    // reward, which then lies in the bag in place of the shirt.
+    [Fact]
+    public void TheDisassemblerBreaksTheShirtRightClickedInTheBag()
+    {
+        WindowTests.Say("/itemN 1 1 1");
+        OpenDisassembler();
+        Host.RightClick("nanoicon_101");
+        Assert.True(ClientRun.Until("Plain Tee", 20));
+        Assert.Contains("YOU NEED 30 TAROS TO BREAK THIS", Host.LastFrameTexts);
+        Host.Click("break items");
+        Assert.True(ClientRun.Until("Break 1 item(s)? This can't be undone.", 30));
+        Host.Click("YES");
+        Assert.True(w.Reached("-> 0x31000151 sP_FE2CL_REP_PC_DISMANTLE_ITEMS_SUCC"), "the stand-in's answer");
+        Assert.True(ClientRun.Until("Health Pack x1", 100));
+        var bag = Cached.InventoryManagerScript.PlayerInventoryList.FindAll(it => it.iSlotType == 1 && it.iID > 0);
+        Assert.Equal(InventoryManagerScript.sItemType.eItemType_General, Assert.Single(bag).ItemType);
+        Assert.Equal(970, Cached.InventoryManagerScript.ownstatus.iTaros);
+        Leave();
     }
 }
