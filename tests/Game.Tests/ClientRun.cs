@@ -32,7 +32,7 @@ public class ClientRun : IDisposable
 
     // Ends the client's run, leaving what a new process finds: no connection or packet left to read, no scene, no
     // bundles ready or message box open, no avatar models built, no map ready or dong loading or unloading, no tutorial
-    // or upsell switched on, no combat.
+    // or upsell switched on, no editor entered, no game condition (combat, ...) still on.
     public static void EndClient()
     {
         csSocketManager.Disconnect();
@@ -48,8 +48,11 @@ public class ClientRun : IDisposable
         typeof(DongLoader).GetField("ms_IsLoading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         typeof(DongLoader).GetField("m_IsUnloading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
         cntutorialscript.bTutorial = false;
-        GameCondition.SetGameCondition(eCondition.eC_Combat, false);
         localized.Upsell = eLocalSysInOut.eLocalSysOut;
+        MapEditorMode.Active = EffectEditorMode.Active = MapOverlay.EditorMode = false;
+        AssetLoader.kDisplayProgress = true;
+        UserMoveController.DebugMoveLog = false;
+        foreach (eCondition condition in Enum.GetValues(typeof(eCondition))) GameCondition.SetGameCondition(condition, false);
     }
 
     // Whether the server logged the line: "<-  TYPE" for a request it got, "-> TYPE NAME" for a reply it sent.
