@@ -271,6 +271,10 @@ public class VendorTests : ClientRun
         Assert.Equal(6, GameFrame.Instance().iCurMode);
         Engine.RunFrames(5);
         Assert.Contains(Taros(900), Shown());
+        // Its bag holds the bought weapon: the weapon's icon is drawn there, so a click on it is taken.
+        Host.Click("wpnicon_01");
+        Engine.RunFrames(3);
+        Assert.DoesNotContain("wpnicon_01", Host.PendingClicks);
     }
 }
 
