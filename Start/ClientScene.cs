@@ -128,6 +128,10 @@ public static class ClientScene
     // before the wheel's Start), the font manager's fonts (the inventory's nano slots take the seventh).
     public static readonly Dictionary<string, int> Slots = new Dictionary<string, int> { { "cnNanoWheel.nanoAnimations", 3 }, { "SkinFont.m_pFont", 7 } };
 
+    // Values a prefab's inspector holds: where a new character's tutorial puts its avatar (beside the two guides of the
+    // opening scene, at x 541, z 653-657, who run to it for a second).
+    public static readonly Dictionary<string, object> Values = new Dictionary<string, object> { { "cntutorialscript.StartPos", new Vector3(547f, -105f, 655f) } };
+
     // Prefabs whose behaviours are saved switched off (the HUD's are switched on with the main game's mode).
     public static readonly HashSet<string> SavedDisabled = new HashSet<string> { "cnMainGame.HUD" };
 
@@ -249,6 +253,7 @@ public static class ClientScene
         {
             string[] parts;
             int slots;
+            if (IsSerialized(f) && Values.TryGetValue(c.GetType().Name + "." + f.Name, out object value)) f.SetValue(c, value);
             if (IsSerialized(f) && f.FieldType.IsArray && Slots.TryGetValue(c.GetType().Name + "." + f.Name, out slots))
                 f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), slots));
             // Each slot of a texture array (icon sets) holds a blank texture, of a font list a font, of a component

@@ -81,14 +81,14 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The world's NPCs, buses and shinies and the players already in the shard come to the
-        /// newcomer, and the newcomer to those players.
+        /// The answer readies play, also for a new character's tutorial, which the client plays on its own
+        /// before any character is selected. The world's NPCs, buses and shinies and the players already in
+        /// the shard come to the newcomer, and the newcomer to those players.
         /// </summary>
         void LoadingComplete(Session s)
         {
-            if (s.Selected == null) return;
-            Send(s, (uint)P_FE2CL.REP_PC_LOADING_COMPLETE_SUCC, new sP_FE2CL_REP_PC_LOADING_COMPLETE_SUCC { iPC_ID = s.Selected.Id });
-            if (s.InWorld) return;
+            Send(s, (uint)P_FE2CL.REP_PC_LOADING_COMPLETE_SUCC, new sP_FE2CL_REP_PC_LOADING_COMPLETE_SUCC { iPC_ID = s.Selected == null ? 0 : s.Selected.Id });
+            if (s.Selected == null || s.InWorld) return;
             SendOptions(s);
             if (settings.Attendance.Days.Count > 0) SendAttendance(s);
             SendMonsterCards(s);

@@ -55,12 +55,16 @@ public class LoginRoadTests : ClientRun
     public void NewCharacterSkipsItsTutorialIntoTheWorldAndIsListedNextTime()
     {
         MakeCharacterIntoItsTutorial();
+        // The tutorial's chief and the opening scene's two guides stand in it with their models.
+        foreach (int id in new[] { 2, 100, 101 })
+            Assert.NotNull((NpcContainer.SearchNpc(id).GetComponent(typeof(NpcMoveController)) as NpcMoveController).pModel);
         Host.Click("SKIP");
         // The tutorial is saved as done, the character selected on the server and entered on the shard.
         Assert.True(Reached("-> 0x31000002 sP_FE2CL_REP_PC_ENTER_SUCC", 200));
         Assert.True(Logged("<-  0x12000010"), "the tutorial was saved as done");
         Assert.True(Logged("<-  0x12000005"));
-        for (int i = 0; i < 300 && !GameFrame.IsReadyForPlay(); i++) Engine.Frame();
+        // The loading of the tutorial and then of the world are answered.
+        for (int i = 0; i < 300 && Count("-> 0x310000F9 sP_FE2CL_REP_PC_LOADING_COMPLETE_SUCC") < 2; i++) Engine.Frame();
         Assert.False(cntutorialscript.bTutorial);
         Assert.Equal(5, GameFrame.Instance().iCurMode);
         Assert.True(Until("Ann Lee"), "the HUD shows the character");
