@@ -128,6 +128,10 @@ public static class ClientScene
     // before the wheel's Start), the font manager's fonts (the inventory's nano slots take the seventh).
     public static readonly Dictionary<string, int> Slots = new Dictionary<string, int> { { "cnNanoWheel.nanoAnimations", 3 }, { "SkinFont.m_pFont", 7 } };
 
+    // Fields a prefab's inspector points at another component of its own object: an NPC's visibility switch, which
+    // copes with no model until the NPC's model has loaded.
+    public static readonly HashSet<string> OwnComponents = new HashSet<string> { "NpcMoveController.vNpc" };
+
     // Values a prefab's inspector holds: where a new character's tutorial puts its avatar (beside the two guides of the
     // opening scene, at x 541, z 653-657, who run to it for a second).
     public static readonly Dictionary<string, object> Values = new Dictionary<string, object> { { "cntutorialscript.StartPos", new Vector3(547f, -105f, 655f) } };
@@ -220,6 +224,9 @@ public static class ClientScene
         GameObject template = new GameObject(name);
         template.transform.parent = holder;
         foreach (Type t in types) Assets(template.AddComponent(t), holder);
+        foreach (Component c in template.GetComponents(typeof(Component)))
+            foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+                if (OwnComponents.Contains(c.GetType().Name + "." + f.Name)) f.SetValue(c, template.GetComponent(f.FieldType));
         CharacterController controller = (CharacterController)template.GetComponent(typeof(CharacterController));
         if (controller != null) controller.center = new Vector3(0f, controller.height / 2f, 0f);
         return template;

@@ -52,6 +52,8 @@ public class WorldTests : ClientRun
             Assert.NotNull(NpcContainer.SearchNpc(1));
             for (int i = 0; i < 300 && UserContainer.SearchPlayer(bobId) == null; i++) Engine.Frame();
             Assert.NotNull(UserContainer.SearchPlayer(bobId));
+            // The NPC's frames before its model loaded ran without throwing (its visibility switch copes with no model).
+            Assert.DoesNotContain("at NpcMoveController.", Log.ToString());
         }
     }
 
