@@ -32,9 +32,7 @@ public class HudTests : IClassFixture<HudTests.World>
         Engine.RunFrames(10);
         Assert.Equal(mode, GameFrame.Instance().iCurMode);
         List<string> shown = new List<string>(Host.LastFrameTexts);
-        Host.Key("escape");
-        for (int i = 0; i < 20 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
-        Assert.Equal(5, GameFrame.Instance().iCurMode);
+        BackToTheWorld(); // a first-use hint's bubble, when one is up, takes the first escape
         return shown;
     }
 
@@ -91,10 +89,23 @@ public class HudTests : IClassFixture<HudTests.World>
             Host.Click(button);
             for (int i = 0; i < 20 && GameFrame.Instance().iCurMode != mode; i++) Engine.Frame();
             Assert.Equal(mode, GameFrame.Instance().iCurMode);
-            Host.Key("escape");
-            for (int i = 0; i < 20 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
-            Assert.Equal(5, GameFrame.Instance().iCurMode);
+            BackToTheWorld();
         }
+        // ITEM COLLECTION gives its first-use hint (its flag is set once the hint is shown).
+        Press("ITEM COLLECTION");
+        Assert.True(Until("Collected 0 / 1 (0%)", 30), "the item collection shows");
+        Assert.True(cnFirstUseSysManager.GetCheckCondition(78), "the hint shown");
+        Host.Click("Close");
+        Engine.RunFrames(20);
+        // SKIN PICKER builds its preview model.
+        Press("SKIN PICKER");
+        Assert.True(Until("NPC SKIN COLLECTION", 30), "the skin picker shows");
+        Engine.RunFrames(30);
+        Assert.DoesNotContain("COMPUTRESS PREVIEW UNAVAILABLE", Host.LastFrameTexts);
+        Host.Key("escape");
+        Engine.RunFrames(5);
+        Assert.DoesNotContain("NPC SKIN COLLECTION", Host.LastFrameTexts);
+        Assert.Equal(5, GameFrame.Instance().iCurMode);
     }
 
     // Opens the NanoCom menu and clicks its button.
