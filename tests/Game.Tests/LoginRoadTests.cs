@@ -8,6 +8,27 @@ using Xunit;
 
 public class LoginRoadTests : ClientRun
 {
+    // The ship scene skipped, then the character's name given.
+    static void NameCharacter(string name)
+    {
+        Assert.True(Until("Press SPACE BAR to skip."));
+        Host.Key("space");
+        Assert.True(Until("CREATE YOUR OWN"));
+        Host.Type(name);
+        Engine.RunFrames(2);
+        Host.Click("CONTINUE");
+    }
+
+    // The look kept as drawn, then the class: the server makes the character, whose tutorial starts with the ship scene.
+    void ChooseClass()
+    {
+        Host.Click("CONTINUE");
+        Assert.True(Until("Marksman"), "then the class");
+        Host.Click("SELECT");
+        Assert.True(Until("Press SPACE BAR to skip."));
+        Assert.True(Logged("-> 0x21000008 sP_LS2CL_REP_CHAR_CREATE_SUCC"));
+    }
+
     // A new account's road: a character with a name and a look, the ship scene, then its tutorial, played on this
     // machine in the tutorial zone with nothing sent to the shard.
     void MakeCharacterIntoItsTutorial()
@@ -16,12 +37,7 @@ public class LoginRoadTests : ClientRun
         LogIn("ann", "secret");
         ChooseServer();
         // No character yet: the ship scene, which the player may skip, then the name.
-        Assert.True(Until("Press SPACE BAR to skip."));
-        Host.Key("space");
-        Assert.True(Until("CREATE YOUR OWN"));
-        Host.Type("Ann Lee");
-        Engine.RunFrames(2);
-        Host.Click("CONTINUE");
+        NameCharacter("Ann Lee");
         Assert.True(Until("Your name has been sent for review. Until it is approved you are known as Player 1."));
         Host.Click("OKAY");
         Assert.True(Until("1. CHOOSE BODY"), "the look is chosen next");
@@ -30,12 +46,7 @@ public class LoginRoadTests : ClientRun
         CnCharCreationMode creation = UnityEngine.Object.FindObjectOfType(typeof(CnCharCreationMode)) as CnCharCreationMode;
         cnAvatarStatus preview = creation.avatarMale.GetComponent(typeof(cnAvatarStatus)) as cnAvatarStatus;
         Assert.Equal(5, preview.actorSkin.renderer.sharedMaterials.Length);
-        Host.Click("CONTINUE");
-        Assert.True(Until("Marksman"), "then the class");
-        Host.Click("SELECT");
-        // The server makes the character; a new character's tutorial starts with the ship scene.
-        Assert.True(Until("Press SPACE BAR to skip."));
-        Assert.True(Logged("-> 0x21000008 sP_LS2CL_REP_CHAR_CREATE_SUCC"));
+        ChooseClass();
         Host.Key("space");
         // Escape cuts the tutorial's opening scene short; the first lesson speaks.
         for (int i = 0; i < 300 && !cntutorialscript.IsEvent(); i++) Engine.Frame();
@@ -129,20 +140,11 @@ public class LoginRoadTests : ClientRun
         ChooseServer();
         Assert.True(Until("Cy Moss"));
         Host.Click("CREATE CHARACTER");
-        Assert.True(Until("Press SPACE BAR to skip."));
-        Host.Key("space");
-        Assert.True(Until("CREATE YOUR OWN"));
-        Host.Type("Bo Kay");
-        Engine.RunFrames(2);
-        Host.Click("CONTINUE");
+        NameCharacter("Bo Kay");
         Assert.True(Until("OKAY"));
         Host.Click("OKAY");
         Assert.True(Until("1. CHOOSE BODY"));
-        Host.Click("CONTINUE");
-        Assert.True(Until("Marksman"));
-        Host.Click("SELECT");
-        Assert.True(Until("Press SPACE BAR to skip."));
-        Assert.True(Logged("-> 0x21000008 sP_LS2CL_REP_CHAR_CREATE_SUCC"));
+        ChooseClass();
 
         // The next visit to the list shows both.
         EndClient();
