@@ -1,20 +1,14 @@
 using System;
-using log4net;
 
 /// <summary>
-/// The light-cycle game scripts' logger: log4net's logger named after the calling class.
+/// The light-cycle game scripts' logger: the network scripts' logger (log4net's logger named after the calling
+/// class), with warnings.
 /// </summary>
-public class JCsLogger
+public class JCsLogger : RenraVelLogging.RenraVelLogger
 {
-	private readonly ILog log;
-
-	public JCsLogger(Type type)
+	public JCsLogger(Type type) : base(type)
 	{
-		log = LogManager.GetLogger(type);
 	}
 
-	public void Debug(object message) { log.Debug(message); }
-	public void DebugFormat(string format, params object[] args) { log.DebugFormat(format, args); }
-	public void Info(object message) { log.Info(message); }
 	public void WarnFormat(string format, params object[] args) { log.WarnFormat(format, args); }
 }

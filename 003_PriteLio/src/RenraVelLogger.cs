@@ -8,7 +8,7 @@ namespace RenraVelLogging
 	/// </summary>
 	public class RenraVelLogger
 	{
-		private readonly ILog log;
+		protected readonly ILog log;
 
 		public RenraVelLogger(Type type)
 		{
