@@ -8,6 +8,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using Xunit;
+using static ClientRun;
 
 public class GameServerTests : IDisposable
 {
@@ -23,14 +24,6 @@ public class GameServerTests : IDisposable
 
     public GameServerTests() { server.Start(); }
     public void Dispose() { server.Dispose(); csSocketManager.Disconnect(); }
-
-    static void Send(uint type, object body)
-    {
-        var p = new csSocketData();
-        p.InitPacket(Marshal.SizeOf(body.GetType()), type);
-        p.SetStruct(body, 0);
-        csSocketManager.Send(p);
-    }
 
     // As cnNetworkManager.Update reads packets; packets of other types (the world the server sends
     // after loading) are passed over.
