@@ -1,7 +1,9 @@
 // The start: does the first scene's part and the player's, then runs the engine stand-in's frame loop.
 // `Start` builds the client's scene; `Start SCRIPT` builds a one-script scene (a main camera with that script);
 // `Start Wizard [FOLDER]` the patch wizard's, in FOLDER or else a new folder with the old version installed.
-// Input lines from standard input: type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, frames N, show.
+// Input lines from standard input: type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, frames N, show,
+// drag FROM -> TO (the mouse's button 0 down on one label, moved to another and released there) and
+// modclick MOD LABEL (a click with shift, ctrl, alt or cmd held), each pressed once its labels have come to rest.
 using System;
 using System.IO;
 using UnityEngine;
@@ -70,6 +72,16 @@ public static class Program
                         for (int i = 0; i < held && !Engine.QuitRequested; i++) { Host.Key(argument.Substring(0, at)); Engine.Frame(); }
                     else { output.WriteLine("hold takes a key and a number: " + line); continue; }
                     break;
+                case "drag":
+                case "modclick":
+                    // Frames run until the labels have come to rest and the press is done.
+                    int arrow = argument.IndexOf(" -> "), mod = argument.IndexOf(' ');
+                    if (command == "drag" && arrow > 0) Host.Drag(argument.Substring(0, arrow), argument.Substring(arrow + 4));
+                    else if (command == "modclick" && mod > 0) Host.ModifierClick(argument.Substring(0, mod), argument.Substring(mod + 1));
+                    else { output.WriteLine("drag takes FROM -> TO, modclick a modifier and a label: " + line); continue; }
+                    for (int i = 0; i < 600 && Host.Pointing && !Engine.QuitRequested; i++) Engine.Frame();
+                    if (Host.Pointing) { output.WriteLine("Not drawn at rest: " + line); Host.PointerFrom = null; }
+                    break;
                 case "frames":
                     int count;
                     if (int.TryParse(argument, out count)) Engine.RunFrames(count);
@@ -79,7 +91,7 @@ public static class Program
                     foreach (string text in Host.LastFrameTexts) output.WriteLine(text);
                     continue;
                 default:
-                    output.WriteLine("Unknown command: " + line + " (type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, frames N, show)");
+                    output.WriteLine("Unknown command: " + line + " (type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, frames N, show, drag FROM -> TO, modclick MOD LABEL)");
                     continue;
             }
             Engine.RunFrames(FramesPerCommand);

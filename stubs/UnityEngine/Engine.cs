@@ -124,6 +124,7 @@ namespace UnityEngine
             Input.Reset();
             GUIUtility.hotControl = 0;
             Host.TypedTexts.Clear(); Host.PendingClicks.Clear(); Host.RightClicks.Clear(); Host.PressedKeys.Clear(); Host.FrameTexts.Clear(); Host.LastFrameTexts.Clear();
+            Host.PointerFrom = Host.PointerTo = Host.PointerModifier = null;
             Application.ResetLevel();
             PlayerPrefs.DeleteAll();
             AssetFiles.Reset();

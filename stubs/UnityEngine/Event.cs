@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (the host): Event. Each frame OnGUI sees a KeyDown or KeyUp event for each key
-// that went down or came up that frame, then a Repaint event; an event set lasts for its frame.
+// that went down or came up that frame, the mouse's events of a click or the start's drag, then a Repaint event; an
+// event set lasts for its frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -110,8 +111,67 @@ namespace UnityEngine
                     s_Clicks.Add(new KeyValuePair<string, Event>(label, m));
                 }
             }
+            events.AddRange(PointerEvents());
             events.Add(new Event { type = EventType.Repaint, rawType = EventType.Repaint });
             return events;
+        }
+
+        // The start's drag (Host.Drag): once both labels have come to rest, the mouse's button 0 goes down on the first
+        // (MouseDown), the next frame moves to the second (MouseDrag), the frame after comes up there (MouseUp,
+        // Input.GetMouseButtonUp(0)); held in between. Its click with a modifier (Host.ModifierClick): the modifier's
+        // key held, the button goes down and up on the label at rest in one frame. Input.mousePosition follows.
+        static int s_PointerStep;
+        static Vector2 s_PointerFrom, s_PointerAt;
+        static List<Event> PointerEvents()
+        {
+            List<Event> events = new List<Event>();
+            if (!Host.Pointing) { s_PointerStep = 0; return events; }
+            Vector2 from, to = Vector2.zero;
+            if (s_PointerStep == 0)
+            {
+                if (!GUI.RestingPoint(Host.PointerFrom, out from) || Host.PointerTo != null && !GUI.RestingPoint(Host.PointerTo, out to)) return events;
+                EventModifiers held = EventModifiers.None;
+                if (Host.PointerModifier != null)
+                {
+                    held = (EventModifiers)Enum.Parse(typeof(EventModifiers), Host.PointerModifier == "ctrl" ? "Control" : Host.PointerModifier == "cmd" ? "Command" : Host.PointerModifier, true);
+                    Input.Press("left " + Host.PointerModifier);
+                }
+                Input.Press("mouse 0");
+                events.Add(Mouse(EventType.MouseDown, from, held));
+                if (Host.PointerTo == null)
+                {
+                    Input.Release("mouse 0");
+                    events.Add(Mouse(EventType.MouseUp, from, held));
+                    Host.PointerFrom = Host.PointerModifier = null;
+                    return events;
+                }
+                s_PointerFrom = from;
+                s_PointerAt = to;
+                Host.PressedKeys.Add("mouse 0");
+                s_PointerStep = 1;
+            }
+            else if (s_PointerStep == 1)
+            {
+                Event drag = Mouse(EventType.MouseDrag, s_PointerAt, EventModifiers.None);
+                drag.delta = s_PointerAt - s_PointerFrom;
+                events.Add(drag);
+                Host.PressedKeys.Add("mouse 0");
+                s_PointerStep = 2;
+            }
+            else
+            {
+                Input.Release("mouse 0");
+                events.Add(Mouse(EventType.MouseUp, s_PointerAt, EventModifiers.None));
+                Host.PointerFrom = Host.PointerTo = null;
+                s_PointerStep = 0;
+            }
+            return events;
+        }
+
+        static Event Mouse(EventType type, Vector2 at, EventModifiers held)
+        {
+            Input.mousePosition = new Vector3(at.x, Screen.height - at.y, 0f);
+            return new Event { type = type, rawType = type, button = 0, clickCount = 1, modifiers = held, m_Mouse = at };
         }
 
         static readonly List<KeyValuePair<string, Event>> s_Clicks = new List<KeyValuePair<string, Event>>();

@@ -96,6 +96,17 @@ namespace UnityEngine
             return (s_TextFrame == Time.frameCount ? s_LastTexts : s_Texts).TryGetValue(text, out place);
         }
 
+        // Where the mouse presses a label that the last two frames drew at the same place (come to rest): on its first
+        // letter, a few pixels into its rect from the top-left corner (its middle when the rect is smaller).
+        internal static bool RestingPoint(string label, out Vector2 point)
+        {
+            Rect now, before;
+            point = Vector2.zero;
+            if (s_TextFrame != Time.frameCount - 1 || !s_Texts.TryGetValue(label, out now) || !s_LastTexts.TryGetValue(label, out before) || now != before) return false;
+            point = now.position + new Vector2(Mathf.Min(6f, now.width / 2f), Mathf.Min(6f, now.height / 2f));
+            return true;
+        }
+
         static bool TakeClickAt(Rect position)
         {
             TurnTexts();

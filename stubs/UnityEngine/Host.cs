@@ -24,6 +24,14 @@ namespace UnityEngine
         public static void RightClick(string label) { PendingClicks.Add(label); RightClicks.Add(label); }
         public static void Key(string name) { PressedKeys.Add(name); }
 
+        // A press of the mouse's button 0 on one label, moved to another and released there (Drag), or a click with a
+        // modifier key held ("shift", "ctrl", "alt", "cmd"; ModifierClick): one at a time, taken by the GUI's events
+        // once its labels have come to rest (Event); Pointing until it is done.
+        public static string PointerFrom, PointerTo, PointerModifier;
+        public static bool Pointing { get { return PointerFrom != null; } }
+        public static void Drag(string from, string to) { PointerFrom = from; PointerTo = to; PointerModifier = null; }
+        public static void ModifierClick(string modifier, string label) { PointerFrom = label; PointerTo = null; PointerModifier = modifier; }
+
         // Called by the GUI stand-in for every text it draws.
         public static void Drew(string text)
         {

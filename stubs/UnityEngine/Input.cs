@@ -20,6 +20,8 @@ namespace UnityEngine
             foreach (string k in Host.PressedKeys) s_Down.Add(KeyName(k));
             Host.PressedKeys.Clear();
         }
+        // A key or button that goes down now (the start's drag and modifier click), down for the rest of the frame.
+        internal static void Press(string name) { s_Down.Add(name); }
         // A key that comes up now: up for the rest of the frame.
         internal static void Release(string name) { s_Down.Remove(name); s_Previous.Add(name); }
         internal static void Reset() { s_Down.Clear(); s_Previous.Clear(); mousePosition = Vector3.zero; }
