@@ -922,7 +922,7 @@ public partial class InventoryManagerScript : MonoBehaviour
 				}
 				QuickItem[j] = ownstatus.quickSlot[j].iID;
 				CnEvent recievedEvent2 = new CnEvent(5, 16, 7);
-				CnEvent.SendEvent(recievedEvent2, 1, 0, ownstatus.quickSlot[j].iID, type);
+				CnEvent.SendEvent(recievedEvent2, 1, 0, (int)ownstatus.quickSlot[j].iID, type);
 				// -1 means no bag slot holds this item any more. The quick slot stays assigned but
 				// shows as empty.
 				if ((int)recievedEvent2[0] == -1)
@@ -1418,7 +1418,7 @@ public partial class InventoryManagerScript : MonoBehaviour
 		if (num >= 0 && num < ownstatus.quickSlot.Length && ownstatus.quickSlot[num].iID > 0)
 		{
 			CnEvent cnEvent = new CnEvent(5, 16, 7);
-			CnEvent.SendEvent(cnEvent, 1, 0, ownstatus.quickSlot[num].iID, ownstatus.quickSlot[num].iType);
+			CnEvent.SendEvent(cnEvent, 1, 0, (int)ownstatus.quickSlot[num].iID, (int)ownstatus.quickSlot[num].iType);
 			int num2 = (int)cnEvent[0];
 			if (num2 > -1)
 			{

@@ -90,6 +90,7 @@ namespace GameServer
             Send(s, (uint)P_FE2CL.REP_PC_LOADING_COMPLETE_SUCC, new sP_FE2CL_REP_PC_LOADING_COMPLETE_SUCC { iPC_ID = s.Selected == null ? 0 : s.Selected.Id });
             if (s.Selected == null || s.InWorld) return;
             SendOptions(s);
+            SendHud(s);
             if (settings.Attendance.Days.Count > 0) SendAttendance(s);
             SendMonsterCards(s);
             if (s.Selected.Dye.Count > 0) SendDye(s);
@@ -170,6 +171,11 @@ namespace GameServer
                 case CL2FE_REQ_PC_TASK_STOP: TaskStop(s, Get<sP_CL2FE_REQ_PC_TASK_STOP>(p, 0)); return;
                 case (uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION: Transport(s, Get<sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_DELETE_EMAIL: MailDelete(s, Get<sP_CL2FE_REQ_PC_DELETE_EMAIL>(p, 0)); return;
+                // HUD: quick slots
+                case CL2FE_REQ_PC_REGIST_QUICK_SLOT: RegistQuickSlot(s, Get<sP_CL2FE_REQ_PC_REGIST_QUICK_SLOT>(p, 0)); return;
+                // Items used from My Stuff: chests, the recustomize ticket
+                case CL2FE_REQ_ITEM_CHEST_OPEN: ChestOpen(s, Get<sP_CL2FE_REQ_ITEM_CHEST_OPEN>(p, 0)); return;
+                case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECUSTOMIZE: Recustomize(s, Get<sP_CL2FE_REQ_PC_RECUSTOMIZE>(p, 0)); return;
             }
         }
 

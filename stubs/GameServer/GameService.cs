@@ -87,6 +87,8 @@ namespace GameServer
         public Dictionary<int, int> Dye = new Dictionary<int, int>();
         /// <summary>The buy-back list: items sold to vendors and what they fetched.</summary>
         public List<Tuple<sItemBase, int>> Sold = new List<Tuple<sItemBase, int>>();
+        /// <summary>The quick bar's eight slots.</summary>
+        public sQuickSlot[] QuickSlots = new sQuickSlot[8];
 
         public string Name { get { return Style.szFirstName + " " + Style.szLastName; } }
     }

@@ -87,6 +87,12 @@ namespace GameServer
             public int Opt { get; set; }
         }
 
+        /// <summary>What a chest (item type 9) of the chest table's id ChestId holds: the item it turns into when opened.</summary>
+        public class ChestSetting : ItemSetting
+        {
+            public short ChestId { get; set; }
+        }
+
         /// <summary>What breaking one item at the smith gives, and its fee in taros.</summary>
         public class BreakSetting : ItemSetting
         {
@@ -133,6 +139,9 @@ namespace GameServer
         public AttendanceSetting Attendance { get; set; } = new AttendanceSetting();
         public List<MonsterCardSetting> MonsterCards { get; set; } = new List<MonsterCardSetting>();
         public BreakSetting Break { get; set; } = new BreakSetting();
+        public List<ChestSetting> Chests { get; set; } = new List<ChestSetting>();
+        /// <summary>The general items that are recustomize tickets (item type 17 in the client's table), by id.</summary>
+        public List<short> RecustomizeTickets { get; set; } = new List<short>();
 
         public static ServerSettings Load(string path)
         {
