@@ -3,7 +3,8 @@
 // `Start Wizard [FOLDER]` the patch wizard's, in FOLDER or else a new folder with the old version installed.
 // Input lines from standard input: type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, frames N, show,
 // drag FROM -> TO (the mouse's button 0 down on one label, moved to another and released there) and
-// modclick MOD LABEL (a click with shift, ctrl, alt or cmd held), each pressed once its labels have come to rest.
+// modclick MOD LABEL (a click with shift, ctrl, alt or cmd held) and press LABEL (a click, a label inside a longer
+// text on its first letter), each pressed once its labels have come to rest.
 using System;
 using System.IO;
 using UnityEngine;
@@ -74,11 +75,13 @@ public static class Program
                     break;
                 case "drag":
                 case "modclick":
+                case "press":
                     // Frames run until the labels have come to rest and the press is done.
                     int arrow = argument.IndexOf(" -> "), mod = argument.IndexOf(' ');
                     if (command == "drag" && arrow > 0) Host.Drag(argument.Substring(0, arrow), argument.Substring(arrow + 4));
                     else if (command == "modclick" && mod > 0) Host.ModifierClick(argument.Substring(0, mod), argument.Substring(mod + 1));
-                    else { output.WriteLine("drag takes FROM -> TO, modclick a modifier and a label: " + line); continue; }
+                    else if (command == "press" && argument.Length > 0) Host.ModifierClick(null, argument);
+                    else { output.WriteLine("drag takes FROM -> TO, modclick a modifier and a label, press a label: " + line); continue; }
                     for (int i = 0; i < 600 && Host.Pointing && !Engine.QuitRequested; i++) Engine.Frame();
                     if (Host.Pointing) { output.WriteLine("Not drawn at rest: " + line); Host.PointerFrom = null; }
                     break;
@@ -91,7 +94,7 @@ public static class Program
                     foreach (string text in Host.LastFrameTexts) output.WriteLine(text);
                     continue;
                 default:
-                    output.WriteLine("Unknown command: " + line + " (type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, frames N, show, drag FROM -> TO, modclick MOD LABEL)");
+                    output.WriteLine("Unknown command: " + line + " (type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, frames N, show, drag FROM -> TO, modclick MOD LABEL, press LABEL)");
                     continue;
             }
             Engine.RunFrames(FramesPerCommand);

@@ -84,11 +84,16 @@ namespace UnityEngine
             if (content.image != null) Place(content.image.name, position);
         }
 
-        static void Place(string text, Rect position)
+        // The style a label drew its text with, for the place of a part of it (RestingPoint).
+        static readonly Dictionary<string, GUIStyle> s_TextStyles = new Dictionary<string, GUIStyle>();
+        static void Place(string text, Rect position, GUIStyle style = null)
         {
             TurnTexts();
             if (!string.IsNullOrEmpty(text) && Event.current.type == EventType.Repaint && !s_Texts.ContainsKey(text))
+            {
                 s_Texts[text] = new Rect(position.position + ClipOffset, position.size);
+                s_TextStyles[text] = style;
+            }
         }
         // The screen rect where the last whole frame drew the text.
         internal static bool LastPlace(string text, out Rect place)
@@ -98,11 +103,21 @@ namespace UnityEngine
 
         // Where the mouse presses a label that the last two frames drew at the same place (come to rest): on its first
         // letter, a few pixels into its rect from the top-left corner (its middle when the rect is smaller).
+        // A label drawn only as a part of a longer text (a link in a chat line) is pressed on its first letter where
+        // the text's style lays it out.
         internal static bool RestingPoint(string label, out Vector2 point)
         {
             Rect now, before;
             point = Vector2.zero;
-            if (s_TextFrame != Time.frameCount - 1 || !s_Texts.TryGetValue(label, out now) || !s_LastTexts.TryGetValue(label, out before) || now != before) return false;
+            if (s_TextFrame != Time.frameCount - 1) return false;
+            string text = s_Texts.ContainsKey(label) ? label : null;
+            if (text == null) foreach (string t in s_Texts.Keys) if (t.Contains(label)) { text = t; break; }
+            if (text == null || !s_Texts.TryGetValue(text, out now) || !s_LastTexts.TryGetValue(text, out before) || now != before) return false;
+            if (text != label)
+            {
+                GUIStyle style = s_TextStyles[text] ?? new GUIStyle();
+                now.position = style.GetCursorPixelPosition(now, new GUIContent(text), text.IndexOf(label));
+            }
             point = now.position + new Vector2(Mathf.Min(6f, now.width / 2f), Mathf.Min(6f, now.height / 2f));
             return true;
         }
@@ -129,7 +144,7 @@ namespace UnityEngine
         public static void Label(Rect position, GUIContent content) { Label(position, content, skin.label); }
         public static void Label(Rect position, string text, GUIStyle style) { Label(position, C(text), style); }
         public static void Label(Rect position, Texture image, GUIStyle style) { Label(position, C(image), style); }
-        public static void Label(Rect position, GUIContent content, GUIStyle style) { Record(content.text); Place(content.text, position); }
+        public static void Label(Rect position, GUIContent content, GUIStyle style) { Record(content.text); Place(content.text, position, style); }
 
         public static void Box(Rect position, string text) { Box(position, C(text), skin.box); }
         public static void Box(Rect position, Texture image) { Box(position, C(image), skin.box); }

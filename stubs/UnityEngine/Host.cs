@@ -25,8 +25,8 @@ namespace UnityEngine
         public static void Key(string name) { PressedKeys.Add(name); }
 
         // A press of the mouse's button 0 on one label, moved to another and released there (Drag), or a click with a
-        // modifier key held ("shift", "ctrl", "alt", "cmd"; ModifierClick): one at a time, taken by the GUI's events
-        // once its labels have come to rest (Event); Pointing until it is done.
+        // modifier key held ("shift", "ctrl", "alt", "cmd"; none for the start's press; ModifierClick): one at a
+        // time, taken by the GUI's events once its labels have come to rest (Event); Pointing until it is done.
         public static string PointerFrom, PointerTo, PointerModifier;
         public static bool Pointing { get { return PointerFrom != null; } }
         public static void Drag(string from, string to) { PointerFrom = from; PointerTo = to; PointerModifier = null; }
