@@ -5,5 +5,6 @@ namespace UnityEngine
     {
         public Vector3 center;
         public Vector3 size = Vector3.one;
+        public override Bounds bounds { get { return WorldBox(center, size); } }
     }
 }

@@ -1,6 +1,10 @@
 // Stand-in for the Unity engine (the host): CharacterController. Moves by exactly what it is told; the one thing
 // that stops it is a terrain's ground (TerrainCollider): its capsule's bottom does not go below it, and then it
-// reports a collision below. Nothing else blocks it.
+// reports a collision below. Nothing else blocks it. It meets triggers: each physics step, a controller whose bounds
+// come to meet a trigger collider's bounds sends OnTriggerEnter, and when they part OnTriggerExit, to the scripts of
+// both objects (each given the other's collider).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class CharacterController : Collider
@@ -31,5 +35,38 @@ namespace UnityEngine
         }
         public bool SimpleMove(Vector3 speed) { Move(speed * Time.deltaTime); return isGrounded; }
         public bool detectCollisions = true;
+        public override Bounds bounds { get { return WorldBox(center, new Vector3(2f * radius, Mathf.Max(height, 2f * radius), 2f * radius)); } }
+
+        // The trigger colliders each controller is inside, from the last physics step.
+        private static Dictionary<CharacterController, List<Collider>> s_Inside = new Dictionary<CharacterController, List<Collider>>(ReferenceEqualityComparer.Instance);
+
+        // The physics step's trigger rule, after FixedUpdate. A trigger switched off or destroyed while met sends nothing.
+        internal static void Triggers()
+        {
+            Dictionary<CharacterController, List<Collider>> now = new Dictionary<CharacterController, List<Collider>>(ReferenceEqualityComparer.Instance);
+            Object[] controllers = Object.FindObjectsOfType(typeof(CharacterController));
+            Collider[] all = controllers.Length > 0 ? (Collider[])Object.FindObjectsOfType(typeof(Collider)) : new Collider[0];
+            foreach (CharacterController c in controllers)
+            {
+                if (!c.enabled) continue;
+                List<Collider> was, inside = new List<Collider>();
+                if (!s_Inside.TryGetValue(c, out was)) was = new List<Collider>();
+                now[c] = inside;
+                Bounds b = c.bounds;
+                foreach (Collider t in all)
+                    if (t.isTrigger && t.enabled && t.gameObject != c.gameObject && t.bounds.Intersects(b)) inside.Add(t);
+                foreach (Collider t in inside)
+                    if (!was.Contains(t)) Meet(c, t, "OnTriggerEnter");
+                foreach (Collider t in was)
+                    if (t && t.isTrigger && t.enabled && t.gameObject.activeInHierarchy && !inside.Contains(t)) Meet(c, t, "OnTriggerExit");
+            }
+            s_Inside = now;
+        }
+
+        private static void Meet(CharacterController c, Collider trigger, string message)
+        {
+            trigger.gameObject.SendMessage(message, c, SendMessageOptions.DontRequireReceiver);
+            c.gameObject.SendMessage(message, trigger, SendMessageOptions.DontRequireReceiver);
+        }
     }
 }

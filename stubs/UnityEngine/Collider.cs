@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections;
-// Stand-in for the Unity engine (the host): Collider, keeping the values that are set and simulating nothing.
+// Stand-in for the Unity engine (the host): Collider, keeping the values that are set; its bounds are the world box
+// around its shape (each collider type gives its shape), which the trigger rule (CharacterController) meets.
 namespace UnityEngine
 {
     public class Collider : Component
@@ -12,7 +13,16 @@ namespace UnityEngine
         {
             get { for (Transform t = transform; t != null; t = t.parent) { Rigidbody r = (Rigidbody)t.GetComponent(typeof(Rigidbody)); if (r) return r; } return null; }
         }
-        public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+        public virtual Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+
+        // The world box around a local box of the collider's object (its corners through position, rotation, scale).
+        internal Bounds WorldBox(Vector3 center, Vector3 size)
+        {
+            Bounds b = new Bounds(transform.TransformPoint(center), Vector3.zero);
+            for (int i = 0; i < 8; i++)
+                b.Encapsulate(transform.TransformPoint(center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
+            return b;
+        }
         public Vector3 ClosestPointOnBounds(Vector3 position)
         {
             Bounds b = bounds;
