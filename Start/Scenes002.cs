@@ -17,9 +17,15 @@ public static class Scenes002
         "MENU_interaction_chooselevel", "MENU_interaction_highscore", "MENU_interaction_nextlevel", "clickAndGo",
     };
 
+    // The game whose menu the start began with: the levels its menu loads are its own.
+    static string s_Game;
+
     public static void Prepare(GameObject camera, Component script)
     {
         string name = script.GetType().Name;
+        s_Game = name;
+        Engine.SceneObjects = Level;
+        if (name == "StartupGUIJs") RaceMenu(camera, (StartupGUIJs)script);
         if (Array.IndexOf(Scripts, name) < 0) return;
         FillFields(script);
         switch (name)
@@ -136,5 +142,182 @@ public static class Scenes002
     static void Set(Component target, string field, object value)
     {
         target.GetType().GetField(field).SetValue(target, value);
+    }
+
+    // ---- the levels the menus load (the start's hook for a level load) ----
+
+    static void Level(string level)
+    {
+        switch (s_Game + " " + level)
+        {
+            case "MenuScript 1": PuzzleLevel1(); break;
+            case "MenuScript 0": Program.ScriptScene("MenuScript"); break;
+            case "GameController game": BlockGame(); break;
+            case "GameController win": case "GameController lose": BlockGameEnd(level); break;
+            case "StartupGUIJs Arena_01": Arena(); break;
+        }
+    }
+
+    // An object of that name with the components; under the parent, when given.
+    static GameObject Make(string name, Transform parent, params Type[] components)
+    {
+        GameObject go = new GameObject(name);
+        if (parent != null) go.transform.parent = parent;
+        foreach (Type t in components) go.AddComponent(t);
+        return go;
+    }
+
+    // An inactive object (a template, or one whose fields are set before it wakes).
+    public static GameObject Held(string name, Transform parent, params Type[] components)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        if (parent != null) go.transform.parent = parent;
+        foreach (Type t in components) go.AddComponent(t);
+        return go;
+    }
+
+    // The physics puzzle's level 1: the player's figure, the box to hit five times and the two fields to stand on,
+    // each opening a door.
+    static void PuzzleLevel1()
+    {
+        Make("Main Camera", null, typeof(Camera)).tag = "MainCamera";
+        Make("PSHEMprefab 2", null, typeof(Rigidbody), typeof(SphereCollider));
+        GameObject box = Held("BoxActivation1", null, typeof(BoxCollider), typeof(AudioSource), typeof(BoxActivated));
+        Component hits = box.GetComponent(typeof(BoxActivated));
+        FillFields(hits);
+        foreach (string tex in new[] { "Tex", "Tex1", "Tex2", "Tex3", "Tex4", "Tex5" })
+        {
+            Transform t = (Transform)hits.GetType().GetField(tex).GetValue(hits);
+            t.parent = box.transform;
+            t.gameObject.AddComponent(typeof(MeshRenderer));
+        }
+        box.SetActive(true);
+        foreach (string field in new[] { "FieldActivation1A", "FieldActivation1B" })
+        {
+            GameObject go = Make(field, null, typeof(MeshRenderer), typeof(AudioSource));
+            ((BoxCollider)go.AddComponent(typeof(BoxCollider))).isTrigger = true;
+            FillFields(go.AddComponent(typeof(FieldActivated)));
+        }
+        GameObject level = Held("Level1", null, typeof(Level1));
+        FillFields(level.GetComponent(typeof(Level1)));
+        foreach (string door in new[] { "DoorPrefab1", "DoorPrefab2" })
+            ((GameObject)typeof(Level1).GetField(door).GetValue(level.GetComponent(typeof(Level1)))).AddComponent(typeof(MeshRenderer));
+        level.SetActive(true);
+    }
+
+    // The block game's board: the timer with its text, four yellow and three green blocks in the middle, to be
+    // sorted to their sides.
+    static void BlockGame()
+    {
+        GameObject board = Held("Timer", null, typeof(Timer));
+        Component timer = board.GetComponent(typeof(Timer));
+        FillFields(timer);
+        foreach (FieldInfo f in typeof(Timer).GetFields())
+            if (f.FieldType == typeof(Transform))
+            {
+                GameObject block = ((Transform)f.GetValue(timer)).gameObject;
+                block.AddComponent(typeof(BoxCollider));
+                block.AddComponent(typeof(Rigidbody));
+                block.AddComponent(typeof(MeshRenderer));
+            }
+        board.SetActive(true);
+    }
+
+    // The block game's end scenes: the outcome and the menu's buttons.
+    static void BlockGameEnd(string outcome)
+    {
+        ((GUIText)Make(outcome, null, typeof(GUIText)).GetComponent(typeof(GUIText))).text = outcome;
+        foreach (string action in new[] { "LoadEasy", "LoadNormal", "QuitGame" })
+        {
+            GameObject go = new GameObject(action);
+            ((GUIText)go.AddComponent(typeof(GUIText))).text = action;
+            Set(go.AddComponent(Engine.FindType("Button")), "action", action);
+        }
+    }
+
+    // The race menu's scene besides the menu: its game type (practice) and the start level's own objects
+    // (NetworkManager, SoundManager, SimpleChat), kept across levels.
+    static void RaceMenu(GameObject camera, StartupGUIJs menu)
+    {
+        menu.selectedGameType = StartupGUIJs.GameType.Practice;
+        Make("NetworkManager", null, typeof(NetworkManager));
+        GameObject sound = Held("SoundManager", null, typeof(SoundManager));
+        SoundManager sm = sound.GetComponent<SoundManager>();
+        sm.lobbyLoop = Make("Lobby", sound.transform, typeof(AudioSource)).GetComponent<AudioSource>();
+        sm.lobbyLoopWhilePlaying = Make("LobbyPlaying", sound.transform, typeof(AudioSource)).GetComponent<AudioSource>();
+        sm.userLoggedIn = Make("In", sound.transform, typeof(AudioSource)).GetComponent<AudioSource>();
+        sm.userLoggedOut = Make("Out", sound.transform, typeof(AudioSource)).GetComponent<AudioSource>();
+        sm.audioSources = new AudioSource[0];
+        sound.SetActive(true);
+        GameObject chat = Held("SimpleChat", null, typeof(SimpleChat));
+        chat.GetComponent<SimpleChat>().mainConfiguration = camera.transform;
+        chat.SetActive(true);
+    }
+
+    // Arena_01 as its scene holds it for the race scripts: the level with its cameras and spawn points, team and
+    // cycle templates (under an inactive parent, so Instantiate clones them).
+    public static LevelStatus Arena()
+    {
+        GameObject templates = Held("Templates", null);
+        GameObject wall = Make("Wall", templates.transform, typeof(Renderer), typeof(BoxCollider), typeof(WallTimer));
+        GameObject joint = Make("WallJoint", templates.transform, typeof(Renderer), typeof(BoxCollider), typeof(WallTimer));
+        ((BoxCollider)wall.GetComponent(typeof(BoxCollider))).isTrigger = true;
+        ((BoxCollider)joint.GetComponent(typeof(BoxCollider))).isTrigger = true;
+        GameObject cycle = Make("Cycle", templates.transform, typeof(AudioSource), typeof(MoveCycleDigitally), typeof(CycleAI), typeof(CycleCollisions));
+        // The cycle's collider is its nose, ahead of the wall it draws up to its reference point: it meets the walls
+        // it rides into (CycleCollisions).
+        CharacterController nose = (CharacterController)cycle.AddComponent(typeof(CharacterController));
+        nose.center = new Vector3(0f, 0f, 1.5f);
+        nose.radius = 0.25f;
+        GameObject reference = Make("Reference", cycle.transform, typeof(AudioSource));
+        reference.transform.localPosition = new Vector3(0f, 0f, 1f);
+        GameObject cameraReference = Make("CameraReference", cycle.transform);
+        MoveCycleDigitally move = cycle.GetComponent<MoveCycleDigitally>();
+        move.referenceObject = reference.transform;
+        move.wallObject = wall.transform;
+        move.wallJointObject = joint.transform;
+        move.enabled = false;
+        cycle.GetComponent<CycleParameters>().cameraReference = cameraReference.transform;
+        CycleAI ai = cycle.GetComponent<CycleAI>();
+        foreach (FieldInfo f in typeof(CycleAI).GetFields())
+            if (f.FieldType == typeof(Transform)) f.SetValue(ai, reference.transform);
+        cycle.GetComponent<CycleCollisions>().explosion = Make("Explosion", templates.transform, typeof(AudioSource), typeof(TimedDelete)).transform;
+        Func<string, int, Transform> team = (name, cycles) =>
+        {
+            GameObject t = Held(name, templates.transform, typeof(TRaceONTeam));
+            TRaceONTeam tr = t.GetComponent<TRaceONTeam>();
+            tr.cyclePrefab = cycle.transform;
+            tr.teamSpawnCameras = new[] { Make("SpawnCamera", t.transform, typeof(Camera), typeof(AudioListener), typeof(ExplosionCamera)).GetComponent<Camera>() };
+            tr.teamSpawnPoints = new Transform[cycles];
+            for (int i = 0; i < cycles; i++)
+            {
+                tr.teamSpawnPoints[i] = Make("Spawn" + i, t.transform).transform;
+                tr.teamSpawnPoints[i].localPosition = new Vector3(4f * i, 0f, 0f);
+            }
+            t.SetActive(true);
+            return t.transform;
+        };
+
+        GameObject arena = Held("Arena", null);
+        GameObject level = Make("Level", arena.transform, typeof(AudioSource), typeof(LevelStatus));
+        LevelStatus ls = level.GetComponent<LevelStatus>();
+        ls.cameraMain = Make("MainCamera", arena.transform, typeof(Camera), typeof(AudioListener), typeof(SmoothFollowSide), typeof(ExplosionCamera)).GetComponent<Camera>();
+        ls.cameraMap = Make("MapCamera", arena.transform, typeof(Camera), typeof(SmoothFollowMap)).GetComponent<Camera>();
+        ls.cameraOverview = Make("OverviewCamera", arena.transform, typeof(Camera)).GetComponent<Camera>();
+        ls.cameraBlack = Make("BlackCamera", arena.transform, typeof(Camera)).GetComponent<Camera>();
+        ls.spawnBackgroundSound = Make("SpawnSound", arena.transform, typeof(AudioSource)).transform;
+        ls.teamSpawnPoints = new[] { Make("TeamSpawn0", arena.transform).transform, Make("TeamSpawn1", arena.transform).transform };
+        ls.teamSpawnPoints[0].position = new Vector3(0f, 0f, -50f);
+        ls.teamSpawnPoints[1].position = new Vector3(0f, 0f, 50f);
+        ls.teamSpawnPoints[1].rotation = Quaternion.Euler(0f, 180f, 0f);
+        ls.teamPrefab = team("Team", 3);
+        ls.teamSinglePrefab = team("SingleTeam", 1);
+        ls.wallColors = new[] { Color.cyan, Color.yellow, Color.magenta, Color.green };
+        ls.mySkin = new GUISkin();
+        ls.mySkin.customStyles = new[] { new GUIStyle { name = "alive" }, new GUIStyle { name = "dead" }, new GUIStyle { name = "systemmessagefont" } };
+        foreach (MotionBlur blur in UnityEngine.Object.FindObjectsOfTypeAll(typeof(MotionBlur))) blur.shader = Shader.Find("Hidden/MotionBlur");
+        arena.SetActive(true);
+        return ls;
     }
 }

@@ -30,8 +30,8 @@ namespace UnityEngine
         // machine answers within a few frames; 0 runs frames at once.
         public static float RealFrameTime;
 
-        // The start's part in a level load: puts in the objects that the named level's scene file holds (the stand-in
-        // reads no scene files).
+        // The start's part in a level load: puts in the objects that the level's scene file holds (the stand-in reads
+        // no scene files). A level loaded by number is named by its number.
         public static Action<string> SceneObjects;
 
         internal sealed class InvokeEntry
@@ -422,7 +422,7 @@ namespace UnityEngine
                     if (!go.m_Destroyed && go.transform.m_Parent == null && !HoldsKept(go)) DestroyNow(go);
             int index = Application.Loaded(level, additive);
             Debug.Log((additive ? "Level added: " : "Level loaded: ") + (level is string ? level + " (" + index + ")" : "" + index));
-            if (SceneObjects != null && level is string) SceneObjects((string)level);
+            if (SceneObjects != null) SceneObjects(level as string ?? "" + index);
             if (additive) return;
             Time.timeSinceLevelLoad = 0f;
             foreach (MonoBehaviour b in Live.ToArray()) if (!b.m_Destroyed) Call(b, "OnLevelWasLoaded", index);

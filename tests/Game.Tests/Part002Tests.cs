@@ -227,18 +227,16 @@ public class Part002Tests
     }
 
     [Fact]
-    public void TheBlockGamesMenuButtonsSetTheTimerAndLoadTheGame()
+    public void ThePuzzlesPlayDiscOpensLevelOneWhosePauseMenuRestartsItAndGoesBackToTheMenu()
     {
-        Assert.Contains("LoadNormal", Play("GameController", "show\nclick LoadNormal\nframes 2\n"));
-        Assert.Equal(80, GameController.secondsLeft);
-        Assert.Equal("game", Application.loadedLevelName);
-    }
-
-    [Fact]
-    public void ThePuzzleMenusForceDiscShowsTheSliderAndThePlayDiscLoadsLevelOne()
-    {
-        Assert.Contains("Force Radius of FLARE: 5", Play("MenuScript", "click PSHEMsetForce\nshow\nclick PSHEMplay\nframes 2\n"));
-        Assert.Equal(1, Application.loadedLevel);
+        string shown = Play("MenuScript", "click PSHEMsetForce\nshow\nclick PSHEMplay\nframes 2\nshow\nkey escape\nframes 2\nshow\n" +
+            "click restart level\nframes 2\nkey escape\nframes 2\nclick back to menu\nframes 2\nclick PSHEMsetForce\nshow\n");
+        Assert.Contains("Force Radius of FLARE: 5", shown);
+        Assert.Contains("Um sich im Level zu bewegen,\ndiePfeiltasten oder die Tasten W,A,S,D benutzen!", shown);
+        Assert.Contains("\n\ngame paused", shown);
+        Assert.Contains("restart level\nback to menu", shown);
+        Assert.Equal(0, Application.loadedLevel); // restarted level 1, then back to the menu
+        Assert.Contains("Force Radius of FLARE: 5", Host.LastFrameTexts);
     }
 
     [Fact]
@@ -251,38 +249,26 @@ public class Part002Tests
         Assert.Equal("_startgame", Application.loadedLevelName);
     }
 
-    // The block game's board: yellow blocks at the given x, green blocks at the given x, all at z 0.
-    static Timer Board(float yellowX, float greenX, float lastGreenX)
-    {
-        Timer timer = (Timer)new GameObject("board").AddComponent(typeof(Timer));
-        timer.timershow = (GUIText)new GameObject("time").AddComponent(typeof(GUIText));
-        Transform Block(string name, float x)
-        {
-            Transform t = new GameObject(name).transform;
-            t.position = new Vector3(x, 0, 0);
-            return t;
-        }
-        timer.yellow1 = Block("y1", yellowX); timer.yellow2 = Block("y2", yellowX);
-        timer.yellow3 = Block("y3", yellowX); timer.yellow4 = Block("y4", yellowX);
-        timer.green1 = Block("g1", greenX); timer.green2 = Block("g2", greenX); timer.green3 = Block("g3", lastGreenX);
-        return timer;
-    }
-
     [Fact]
-    public void SortingEveryBlockToItsSideWinsAndTimeRunningOutLoses()
+    public void TheBlockGamesTimerRunsOutToLoseAndSortingEveryBlockToItsSideWins()
     {
-        GameController.secondsLeft = 80;
-        Board(-7, 7, 7);
-        Engine.RunFrames(2);
-        Assert.Equal("win", Application.loadedLevelName);
+        string shown = Play("GameController", "show\nclick LoadNormal\nframes 2\nshow\nframes 4010\n");
+        Assert.Contains("LoadNormal", shown);
+        Assert.Contains("time left=79", shown);
+        Assert.Equal("lose", Application.loadedLevelName);
+        Assert.Contains("lose", Host.LastFrameTexts);
 
         Engine.Reset();
-        GameController.secondsLeft = 0.05f;
-        Board(-7, 7, 0);
+        Program.ScriptScene("GameController");
         Engine.RunFrames(1);
-        Assert.Contains("time left=0", Host.LastFrameTexts);
+        Host.Click("LoadEasy");
         Engine.RunFrames(3);
-        Assert.Equal("lose", Application.loadedLevelName);
+        Assert.Contains("time left=119", Host.LastFrameTexts);
+        foreach (string block in new[] { "yellow1", "yellow2", "yellow3", "yellow4", "green1", "green2", "green3" })
+            GameObject.Find(block).transform.position = new Vector3(block.StartsWith("yellow") ? -7 : 7, 0, 0); // as the player drags them
+        Engine.RunFrames(2);
+        Assert.Equal("win", Application.loadedLevelName);
+        Assert.Contains("win", Host.LastFrameTexts);
     }
 
     [Fact]

@@ -89,60 +89,20 @@ public class RaceAndWizardTests : IDisposable
 
     // ---- the light-cycle race ----
 
-    private static GameObject Make(string name, Transform parent, params Type[] components)
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        if (parent != null) go.transform.parent = parent;
-        foreach (Type t in components) go.AddComponent(t);
-        return go;
-    }
-
-    // The race menu with its start level's own objects (NetworkManager, SoundManager), as the first scene holds them.
-    private static StartupGUIJs StartMenu(StartupGUIJs.GameType type)
-    {
-        GameObject camera = Program.ScriptScene("StartupGUIJs");
-        StartupGUIJs menu = camera.GetComponent<StartupGUIJs>();
-        menu.selectedGameType = type;
-        Make("NetworkManager", null, typeof(NetworkManager)).SetActive(true);
-        GameObject sound = Make("SoundManager", null, typeof(SoundManager));
-        SoundManager sm = sound.GetComponent<SoundManager>();
-        sm.lobbyLoop = Make("Lobby", sound.transform, typeof(AudioSource)).GetComponent<AudioSource>();
-        sm.lobbyLoopWhilePlaying = Make("LobbyPlaying", sound.transform, typeof(AudioSource)).GetComponent<AudioSource>();
-        sm.userLoggedIn = Make("In", sound.transform, typeof(AudioSource)).GetComponent<AudioSource>();
-        sm.userLoggedOut = Make("Out", sound.transform, typeof(AudioSource)).GetComponent<AudioSource>();
-        sm.audioSources = new AudioSource[0];
-        foreach (Transform t in sound.transform) t.gameObject.SetActive(true);
-        sound.SetActive(true);
-        GameObject chat = Make("SimpleChat", null, typeof(SimpleChat));
-        chat.GetComponent<SimpleChat>().mainConfiguration = camera.transform;
-        chat.SetActive(true);
-        return menu;
-    }
-
     [Fact]
-    public void RaceMenuPlayLoadsArena01WhereTheLightCycleRides()
+    public void AJsLightCycleRidesItsHeadingAndTurnsLeavingAWallPerSegment()
     {
-        Program.ScriptScene("StartupGUIJs");
-        Engine.RunFrames(2);
-        Assert.Contains("OBVATO's Unity (Multiplayer) TRace ON", Host.LastFrameTexts);
-        Assert.Contains("Quit", Host.LastFrameTexts);
-        Host.Click("Play");
-        Engine.RunFrames(2);
-        Assert.Equal("Arena_01", Application.loadedLevelName);
-        Assert.Empty(Host.LastFrameTexts);
-
-        // Arena_01's objects: a light cycle with its wall template, and the camera that follows it.
-        GameObject templates = Make("Templates", null);
-        GameObject wall = Make("Wall", templates.transform);
-        GameObject cycle = Make("Cycle", null, typeof(MoveCycleDigitallyJs));
+        // A light cycle with its wall template, and the camera that follows it.
+        GameObject templates = Scenes002.Held("Templates", null);
+        GameObject wall = Scenes002.Held("Wall", templates.transform);
+        GameObject cycle = Scenes002.Held("Cycle", null, typeof(MoveCycleDigitallyJs));
         cycle.transform.position = new Vector3(5f, 0f, 5f);
-        GameObject reference = Make("Reference", cycle.transform);
+        GameObject reference = Scenes002.Held("Reference", cycle.transform);
         reference.transform.localPosition = new Vector3(0f, 0f, -1f);
         MoveCycleDigitallyJs move = cycle.GetComponent<MoveCycleDigitallyJs>();
         move.referenceObject = reference.transform;
         move.wallObject = wall.transform;
-        GameObject follower = Make("Arena Camera", null, typeof(Camera), typeof(SmoothFollowSideJs));
+        GameObject follower = Scenes002.Held("Arena Camera", null, typeof(Camera), typeof(SmoothFollowSideJs));
         follower.GetComponent<SmoothFollowSideJs>().target = cycle.transform;
         wall.SetActive(true);
         reference.SetActive(true);
@@ -164,75 +124,18 @@ public class RaceAndWizardTests : IDisposable
         Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Count(t => t.name == "Wall(Clone)"));
     }
 
-    // Arena_01 as its scene would hold it for the race scripts: the level with its cameras and spawn points, team
-    // and cycle templates (under an inactive parent, so Instantiate clones them).
-    private static LevelStatus Arena()
-    {
-        GameObject templates = Make("Templates", null);
-        GameObject wall = Make("Wall", templates.transform, typeof(Renderer), typeof(BoxCollider), typeof(WallTimer));
-        GameObject joint = Make("WallJoint", templates.transform, typeof(Renderer), typeof(BoxCollider), typeof(WallTimer));
-        GameObject cycle = Make("Cycle", templates.transform, typeof(AudioSource), typeof(MoveCycleDigitally), typeof(CycleAI), typeof(CycleCollisions));
-        GameObject reference = Make("Reference", cycle.transform, typeof(AudioSource));
-        reference.transform.localPosition = new Vector3(0f, 0f, 1f);
-        GameObject cameraReference = Make("CameraReference", cycle.transform);
-        MoveCycleDigitally move = cycle.GetComponent<MoveCycleDigitally>();
-        move.referenceObject = reference.transform;
-        move.wallObject = wall.transform;
-        move.wallJointObject = joint.transform;
-        move.enabled = false;
-        cycle.GetComponent<CycleParameters>().cameraReference = cameraReference.transform;
-        CycleAI ai = cycle.GetComponent<CycleAI>();
-        foreach (var f in typeof(CycleAI).GetFields().Where(f => f.FieldType == typeof(Transform))) f.SetValue(ai, reference.transform);
-        cycle.GetComponent<CycleCollisions>().explosion = Make("Explosion", templates.transform, typeof(AudioSource)).transform;
-        Func<string, int, Transform> team = (name, cycles) =>
-        {
-            GameObject t = Make(name, templates.transform, typeof(TRaceONTeam));
-            TRaceONTeam tr = t.GetComponent<TRaceONTeam>();
-            tr.cyclePrefab = cycle.transform;
-            tr.teamSpawnCameras = new[] { Make("SpawnCamera", t.transform, typeof(Camera), typeof(AudioListener), typeof(ExplosionCamera)).GetComponent<Camera>() };
-            tr.teamSpawnPoints = Enumerable.Range(0, cycles).Select(i => Make("Spawn" + i, t.transform).transform).ToArray();
-            for (int i = 0; i < cycles; i++) tr.teamSpawnPoints[i].localPosition = new Vector3(4f * i, 0f, 0f);
-            foreach (Transform c in t.transform) c.gameObject.SetActive(true);
-            t.SetActive(true);
-            return t.transform;
-        };
-        foreach (Transform c in cycle.transform) c.gameObject.SetActive(true);
-        foreach (Transform c in templates.transform) c.gameObject.SetActive(true);
-
-        GameObject arena = Make("Arena", null);
-        GameObject level = Make("Level", arena.transform, typeof(AudioSource), typeof(LevelStatus));
-        LevelStatus ls = level.GetComponent<LevelStatus>();
-        ls.cameraMain = Make("MainCamera", arena.transform, typeof(Camera), typeof(AudioListener), typeof(SmoothFollowSide), typeof(ExplosionCamera)).GetComponent<Camera>();
-        ls.cameraMap = Make("MapCamera", arena.transform, typeof(Camera), typeof(SmoothFollowMap)).GetComponent<Camera>();
-        ls.cameraOverview = Make("OverviewCamera", arena.transform, typeof(Camera)).GetComponent<Camera>();
-        ls.cameraBlack = Make("BlackCamera", arena.transform, typeof(Camera)).GetComponent<Camera>();
-        ls.spawnBackgroundSound = Make("SpawnSound", arena.transform, typeof(AudioSource)).transform;
-        ls.teamSpawnPoints = new[] { Make("TeamSpawn0", arena.transform).transform, Make("TeamSpawn1", arena.transform).transform };
-        ls.teamSpawnPoints[0].position = new Vector3(0f, 0f, -50f);
-        ls.teamSpawnPoints[1].position = new Vector3(0f, 0f, 50f);
-        ls.teamSpawnPoints[1].rotation = Quaternion.Euler(0f, 180f, 0f);
-        ls.teamPrefab = team("Team", 3);
-        ls.teamSinglePrefab = team("SingleTeam", 1);
-        ls.wallColors = new[] { Color.cyan, Color.yellow, Color.magenta, Color.green };
-        ls.mySkin = new GUISkin();
-        ls.mySkin.customStyles = new[] { new GUIStyle { name = "alive" }, new GUIStyle { name = "dead" }, new GUIStyle { name = "systemmessagefont" } };
-        foreach (MotionBlur blur in UnityEngine.Object.FindObjectsOfTypeAll(typeof(MotionBlur))) blur.shader = Shader.Find("Hidden/MotionBlur");
-        foreach (Transform c in arena.transform) c.gameObject.SetActive(true);
-        arena.SetActive(true);
-        return ls;
-    }
-
-    // Play in the menu, then Arena_01 until the teams have spawned (a cycle each 0.6 s, 0.8 s after each team).
+    // The start's race menu: Play, then the start's Arena_01 until both teams have spawned (a cycle each 0.6 s,
+    // 0.8 s after each team) and ride.
     private static LevelStatus PracticeRace()
     {
-        StartMenu(StartupGUIJs.GameType.Practice);
+        Program.ScriptScene("StartupGUIJs");
         Engine.RunFrames(2);
+        Assert.Contains("OBVATO's Unity (Multiplayer) TRace ON", Host.LastFrameTexts);
         Host.Click("Play");
         Engine.RunFrames(2);
         Assert.Equal("Arena_01", Application.loadedLevelName);
-        LevelStatus level = Arena();
-        Engine.RunFrames(300);
-        return level;
+        Engine.RunFrames(230);
+        return LevelStatus.Instance;
     }
 
     [Fact]
@@ -283,12 +186,16 @@ public class RaceAndWizardTests : IDisposable
     }
 
     [Fact]
-    public void WhenTheRaceEndsControlComesBackToTheMenu()
+    public void WhenTheUsersCycleRidesIntoAWallTheRaceEndsBackInTheMenu()
     {
         LevelStatus level = PracticeRace();
         Assert.DoesNotContain("Play", Host.LastFrameTexts);
-        level.cameraMain.GetComponent<SmoothFollowSide>().target = null; // nothing left to follow: the race is over
-        Engine.RunFrames(40);
+        Engine.RunFrames(70);
+        Host.Key("right"); // towards the wall of the team mate riding beside
+        Engine.RunFrames(10);
+        Assert.True(level.player == null); // crashed
+        Assert.Contains("You LOSE!!!", Host.LastFrameTexts);
+        Engine.RunFrames(300); // the explosion the camera follows fades, and the race is over
         Assert.Equal("Startup", Application.loadedLevelName);
         Assert.False(StartupGUIJs.Instance.isInGame);
         Assert.Contains("Play", Host.LastFrameTexts);
@@ -314,7 +221,7 @@ public class RaceAndWizardTests : IDisposable
     [Fact]
     public void JoiningATeamOfflineLeavesTheOldTeam()
     {
-        StartupGUIJs menu = StartMenu(StartupGUIJs.GameType.Practice);
+        StartupGUIJs menu = Program.ScriptScene("StartupGUIJs").GetComponent<StartupGUIJs>();
         TeamData red = new TeamData("Red"), blue = new TeamData("Blue");
         PlayerData self = menu.PlayerSelfData;
         menu.JoinTeam(red, self);
