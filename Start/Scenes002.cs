@@ -155,6 +155,8 @@ public static class Scenes002
             case "GameController game": BlockGame(); break;
             case "GameController win": case "GameController lose": BlockGameEnd(level); break;
             case "StartupGUIJs Arena_01": Arena(); break;
+            case "MenuGui 1": ShooterLevel(); break;
+            case "MenuGui 0": Program.ScriptScene("MenuGui"); break;
         }
     }
 
@@ -319,5 +321,137 @@ public static class Scenes002
         foreach (MotionBlur blur in UnityEngine.Object.FindObjectsOfTypeAll(typeof(MotionBlur))) blur.shader = Shader.Find("Hidden/MotionBlur");
         arena.SetActive(true);
         return ls;
+    }
+
+    // The shooter's level: ground, the player with its guns (three fire modes of its own gun, three of the
+    // enemies' gun it picks up, a grenade), the checkpoint cleaner and the spawners its respawn resets, and enemies
+    // on a patrol of two waypoints.
+    static void ShooterLevel()
+    {
+        GameObject ground = Make("Ground", null);
+        TerrainData data = new TerrainData { size = new Vector3(200f, 1f, 200f) };
+        ground.transform.position = new Vector3(-100f, 0f, -100f);
+        ((Terrain)ground.AddComponent(typeof(Terrain))).terrainData = data;
+        ((TerrainCollider)ground.AddComponent(typeof(TerrainCollider))).terrainData = data;
+        GameObject templates = Held("Templates", null);
+        GameObject projectile = Make("Bullet", templates.transform, typeof(Projectile));
+        Projectile shot = (Projectile)projectile.GetComponent(typeof(Projectile));
+        shot.speed = 100f;
+        shot.damage = 10f;
+        shot.lifeTime = 2f;
+
+        GameObject player = Held("Player", null, typeof(CharacterController), typeof(FPSWalker), typeof(MouseLook), typeof(AudioSource), typeof(Destroyable), typeof(Player));
+        player.tag = "Player";
+        player.transform.position = new Vector3(0f, 1f, 0f);
+        Player p = (Player)player.GetComponent(typeof(Player));
+        ((MouseLook)player.GetComponent(typeof(MouseLook))).axes = MouseLook.RotationAxes.MouseX;
+        Destroyable body = (Destroyable)player.GetComponent(typeof(Destroyable));
+        body.player = p;
+        body.maxHealth = 100f;
+        GameObject look = Make("Look", player.transform, typeof(Camera), typeof(MouseLook), typeof(SniperScope));
+        look.tag = "MainCamera";
+        look.transform.localPosition = new Vector3(0f, 0.8f, 0f);
+        ((MouseLook)look.GetComponent(typeof(MouseLook))).axes = MouseLook.RotationAxes.MouseY;
+        GameObject guns = Make("Guns", look.transform, typeof(Animation), typeof(GunAnimation));
+        Func<string, Gun> gun = path =>
+        {
+            Transform at = Child(guns.transform, path, typeof(MeshRenderer));
+            Gun g = MakeGun(at, p, look.transform, projectile, Make("HeatPort", at, typeof(MeshRenderer)), 5f);
+            g.fromPlayer = true;
+            g.heat = 0.1f;
+            g.cool = 1f;
+            return g;
+        };
+        for (int i = 0; i < 3; i++)
+        {
+            p.playerFireModePaths[i] = "Look/Guns/Gun0/Mode" + i;
+            p.enemyFireModePaths[i] = "Look/Guns/Gun1/Mode" + i;
+            gun("Gun0/Mode" + i);
+            gun("Gun1/Mode" + i);
+        }
+        p.grenadePath = "Look/Guns/Grenade";
+        gun("Grenade").grenade = true;
+        p.playerGunGraphicPath = "Look/Guns/Gun0";
+        p.enemyGunGraphicPath = "Look/Guns/Gun1";
+        p.fpsWalker = (FPSWalker)player.GetComponent(typeof(FPSWalker));
+        p.sniperScope = (SniperScope)look.GetComponent(typeof(SniperScope));
+        p.shieldPrefab = Make("Shield", templates.transform);
+        p.painLittle = p.painBig = p.die = p.splash = new AudioClip();
+        Make("Cross", look.transform, typeof(GUITexture));
+        Make("Options", player.transform, typeof(GUITexture));
+        Make("Laser", player.transform, typeof(MeshRenderer));
+
+        RespawnLevelCleaner cleaner = (RespawnLevelCleaner)Make("RespawnLevelCleaner", null, typeof(RespawnLevelCleaner)).GetComponent(typeof(RespawnLevelCleaner));
+        cleaner.noPillarsPrefab = Make("NoPillars", templates.transform);
+        cleaner.withPillarsPrefab = Make("WithPillars", templates.transform);
+        foreach (string spawner in new[] { "Spawn1", "Spawn2", "Spawn3", "Spawn4", "Spawn5", "Spawn6", "SpawnBoss" })
+            ((SpawnEnemies)Make(spawner, null, typeof(SpawnEnemies)).GetComponent(typeof(SpawnEnemies))).spawnPoints = new Transform[0];
+        player.SetActive(true);
+
+        foreach (Vector3 at in new[] { new Vector3(0f, 0f, 30f), new Vector3(0f, 0f, 45f) })
+            Make("Waypoint", null, typeof(Waypoint)).transform.position = at;
+        for (int i = 0; i < 2; i++) Enemy(new Vector3(4f * i, 1f, 30f), p, projectile);
+    }
+
+    // The object at the path under the root, made (with the components) where missing.
+    static Transform Child(Transform root, string path, params Type[] components)
+    {
+        foreach (string part in path.Split('/')) root = root.Find(part) ?? Make(part, root, components).transform;
+        return root;
+    }
+
+    // A gun with its clip of ten shots and fifty more, firing the projectile from the heat port.
+    static Gun MakeGun(Transform at, Player player, Transform aimBy, GameObject projectile, GameObject heatPort, float refireRate)
+    {
+        Gun gun = (Gun)at.gameObject.AddComponent(typeof(Gun));
+        gun.clip = (Clip)at.gameObject.AddComponent(typeof(Clip));
+        gun.clip.clipSize = 10;
+        gun.clip.ammo = 50;
+        gun.player = player;
+        gun.transformToAimBy = aimBy;
+        gun.projectile = projectile;
+        gun.heatPort = heatPort;
+        gun.refireRate = refireRate;
+        gun.unityMadeReloads = new Animation[0];
+        return gun;
+    }
+
+    // An enemy soldier: walker, health, AI with its gun and the bones its animation aims the gun with.
+    static void Enemy(Vector3 at, Player target, GameObject projectile)
+    {
+        GameObject enemy = Held("Enemy", null, typeof(CharacterController), typeof(FPSWalker), typeof(Animation), typeof(AudioSource), typeof(Destroyable), typeof(EnemyAI), typeof(EnemyAnimation));
+        enemy.transform.position = at;
+        enemy.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        ((Destroyable)enemy.GetComponent(typeof(Destroyable))).maxHealth = 100f;
+        foreach (string bone in new[] { "mover/roothandle/spine1/spine2/spine3/shoulder_L/uparm_L/elbow_L/lowarm_L/hand_L",
+            "mover/roothandle/spine1/spine2/spine3/shoulder_R/uparm_R/elbow_R/lowarm_R/hand_R", "mover/gun/aim1/aim2", "mover/gun/hand_L constraint",
+            "mover/gun/lowarm_L constraint", "mover/gun/elbow_L constraint", "mover/gun/hand_R constraint", "mover/gun/lowarm_R constraint",
+            "mover/gun/elbow_R constraint", "head", "hand" })
+            Child(enemy.transform, bone);
+        Transform gunEnd = enemy.transform.Find("mover/gun");
+        Gun gun = MakeGun(gunEnd, target, enemy.transform.Find("head"), projectile, gunEnd.Find("aim1").gameObject, 2f);
+        EnemyAI ai = (EnemyAI)enemy.GetComponent(typeof(EnemyAI));
+        ai.guns = new[] { gun };
+        ai.clip = gun.clip;
+        ai.headTransform = enemy.transform.Find("head");
+        ai.grenadeHand = enemy.transform.Find("hand");
+        ai.grenadeProjectile = projectile;
+        ai.accuracy = 1f;
+        ai.sightAngle = 60f;
+        ai.sightRange = 50f;
+        ai.hearDistance = 30f;
+        ai.maxHearDistance = 60f;
+        EnemyAnimation anim = (EnemyAnimation)enemy.GetComponent(typeof(EnemyAnimation));
+        anim.characterController = (CharacterController)enemy.GetComponent(typeof(CharacterController));
+        anim.enemyAI = ai;
+        anim.mover = enemy.transform.Find("mover");
+        anim.rootHandle = enemy.transform.Find("mover/roothandle");
+        anim.upperBody = enemy.transform.Find("mover/roothandle/spine1");
+        anim.lookTransform = ai.headTransform;
+        anim.gun = gunEnd;
+        anim.moveSharpness = anim.aimSharpness = 5f;
+        anim.walkSpeed = 2f;
+        anim.runSpeed = 6f;
+        enemy.SetActive(true);
     }
 }

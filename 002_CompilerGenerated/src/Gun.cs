@@ -124,7 +124,6 @@ public class Gun : MonoBehaviour
 		{
 			if(lockTrigger)
 				triggerLock = true;
-			loaded = false;
 			StartCoroutine_Auto(Firing());
 		}
 	}

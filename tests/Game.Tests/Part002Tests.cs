@@ -113,14 +113,25 @@ public class Part002Tests
     }
 
     [Fact]
-    public void TheShootersMenuLoadsLevelOneWithTheDifficultyClicked()
+    public void TheShootersLevelHoldsThePlayerWithItsGunAndEnemiesScaledByTheDifficultyClicked()
     {
         int old = Difficulty.level;
         try
         {
-            Assert.Contains("start a new game", Play("MenuGui", "show\nclick epic\nframes 2\n"));
-            Assert.Equal(3, Difficulty.level);
+            Assert.Contains("start a new game", Play("MenuGui", "show\nclick easy\nframes 2\nhold mouse 0 10\n"));
             Assert.Equal(1, Application.loadedLevel);
+            Player player = UnityEngine.Object.FindObjectOfType<Player>();
+            EnemyAI enemy = UnityEngine.Object.FindObjectOfType<EnemyAI>();
+            Assert.Equal(400, player.GetComponent<Destroyable>().maxHealth);
+            Assert.Equal(25, enemy.GetComponent<Destroyable>().maxHealth);
+            Assert.Equal(0.25f, enemy.accuracy);
+            Assert.True(player.playerFireModes[0].clip.shotsInClip < 10); // fired, and the shots fly
+            Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Projectile>());
+
+            Engine.Reset();
+            Play("MenuGui", "click epic\nframes 2\n");
+            Assert.Equal(50, UnityEngine.Object.FindObjectOfType<Player>().GetComponent<Destroyable>().maxHealth);
+            Assert.Equal(200, UnityEngine.Object.FindObjectOfType<EnemyAI>().GetComponent<Destroyable>().maxHealth);
         }
         finally { Difficulty.level = old; }
     }
