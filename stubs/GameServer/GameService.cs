@@ -189,6 +189,7 @@ namespace GameServer
                     byte[] head = new byte[4];
                     while (running && ReadFully(session.Stream, head, 4))
                     {
+                        if (IsHttp(head)) { ServeHttp(session.Stream, head); return; }
                         uint size = BitConverter.ToUInt32(head, 0);
                         if (size < 4 || size > 8192) return;
                         var packet = new csSocketData();

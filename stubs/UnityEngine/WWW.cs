@@ -56,11 +56,12 @@ namespace UnityEngine
         }
         public string data { get { return text; } }
         public Dictionary<string, string> responseHeaders { get { return m_ResponseHeaders; } }
+        // The picture in the data, named after the URL (as the sound and the film are).
         public Texture2D texture
         {
             get
             {
-                if (m_Texture == null) { m_Texture = new Texture2D(2, 2); m_Texture.LoadImage(bytes); }
+                if (m_Texture == null) { m_Texture = new Texture2D(2, 2); m_Texture.LoadImage(bytes); m_Texture.name = System.IO.Path.GetFileNameWithoutExtension(new Uri(m_Url).AbsolutePath); }
                 return m_Texture;
             }
         }
@@ -155,15 +156,16 @@ namespace UnityEngine
         }
 
         // This machine's address for a host name ("127.0.0.1", or "127.0.0.1:port" when the hosts file gives a port
-        // for a server that can't listen on the URL's own port), or null when the host is not this machine.
+        // for a server that can't listen on the URL's own port, as it may for 127.0.0.1 itself), or null when the host
+        // is not this machine.
         internal static string ResolveHost(string host)
         {
             IPAddress ip;
-            if (IPAddress.TryParse(host.Trim('[', ']'), out ip)) return IPAddress.IsLoopback(ip) ? "127.0.0.1" : null;
-            if (host.Equals("localhost", StringComparison.OrdinalIgnoreCase)) return "127.0.0.1";
+            bool literal = IPAddress.TryParse(host.Trim('[', ']'), out ip);
+            if (literal && !IPAddress.IsLoopback(ip)) return null;
             string hosts = Path.Combine(Application.dataPath, "hosts");
-            if (!File.Exists(hosts)) return null;
-            foreach (string raw in File.ReadAllLines(hosts))
+            if (!File.Exists(hosts)) hosts = null;
+            foreach (string raw in hosts != null ? File.ReadAllLines(hosts) : new string[0])
             {
                 string line = raw.Split('#')[0];
                 string[] parts = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
@@ -171,7 +173,7 @@ namespace UnityEngine
                 for (int i = 1; i < parts.Length; i++)
                     if (parts[i].Equals(host, StringComparison.OrdinalIgnoreCase)) return parts[0];
             }
-            return null;
+            return literal || host.Equals("localhost", StringComparison.OrdinalIgnoreCase) ? "127.0.0.1" : null;
         }
 
         public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }

@@ -20,6 +20,8 @@ public class ClientRun : IDisposable
         Server = new GameServer.GameService(0, settings);
         Server.Log = s => { lock (received) received.Add(s.Trim()); };
         Server.Start();
+        // The login host's /ff/ web folder is the test's server, as Start/Data/hosts points the start's at its server.
+        typeof(ResourceLocator).GetField("ms_Address", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "127.0.0.1:" + Server.Port);
         Console.SetOut(Log);
     }
 
@@ -54,6 +56,7 @@ public class ClientRun : IDisposable
         AssetLoader.kDisplayProgress = true;
         UserMoveController.DebugMoveLog = false;
         foreach (eCondition condition in Enum.GetValues(typeof(eCondition))) GameCondition.SetGameCondition(condition, false);
+        typeof(ResourceLocator).GetField("ms_Address", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
     }
 
     // Whether the server logged the line: "<-  TYPE" for a request it got, "-> TYPE NAME" for a reply it sent.
