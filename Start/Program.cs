@@ -1,7 +1,7 @@
 // The start: does the first scene's part and the player's, then runs the engine stand-in's frame loop.
 // `Start` builds the client's scene; `Start SCRIPT` builds a one-script scene (a main camera with that script);
 // `Start Wizard [FOLDER]` the patch wizard's, in FOLDER or else a new folder with the old version installed.
-// Input lines from standard input: type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, frames N, show.
+// Input lines from standard input: type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, mouse X Y [N], frames N, show.
 using System;
 using System.IO;
 using UnityEngine;
@@ -70,6 +70,14 @@ public static class Program
                         for (int i = 0; i < held && !Engine.QuitRequested; i++) { Host.Key(argument.Substring(0, at)); Engine.Frame(); }
                     else { output.WriteLine("hold takes a key and a number: " + line); continue; }
                     break;
+                case "mouse":
+                    // The mouse moves by X, Y (the "Mouse X"/"Mouse Y" axes) in each of N frames (one by default).
+                    string[] m = argument.Split(' ');
+                    float mx, my; int moves = 1;
+                    if (m.Length < 2 || !float.TryParse(m[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out mx) || !float.TryParse(m[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out my) || (m.Length > 2 && !int.TryParse(m[2], out moves)))
+                    { output.WriteLine("mouse takes X Y and a number of frames: " + line); continue; }
+                    for (int i = 0; i < moves && !Engine.QuitRequested; i++) { Host.MoveMouse(mx, my); Engine.Frame(); }
+                    break;
                 case "frames":
                     int count;
                     if (int.TryParse(argument, out count)) Engine.RunFrames(count);
@@ -79,7 +87,7 @@ public static class Program
                     foreach (string text in Host.LastFrameTexts) output.WriteLine(text);
                     continue;
                 default:
-                    output.WriteLine("Unknown command: " + line + " (type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, frames N, show)");
+                    output.WriteLine("Unknown command: " + line + " (type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, mouse X Y [N], frames N, show)");
                     continue;
             }
             Engine.RunFrames(FramesPerCommand);

@@ -123,7 +123,7 @@ namespace UnityEngine
             Time.deltaTime = Step; Time.timeScale = 1f;
             Input.Reset();
             GUIUtility.hotControl = 0;
-            Host.TypedTexts.Clear(); Host.PendingClicks.Clear(); Host.RightClicks.Clear(); Host.PressedKeys.Clear(); Host.FrameTexts.Clear(); Host.LastFrameTexts.Clear();
+            Host.TypedTexts.Clear(); Host.PendingClicks.Clear(); Host.RightClicks.Clear(); Host.PressedKeys.Clear(); Host.FrameTexts.Clear(); Host.LastFrameTexts.Clear(); Host.MouseMotion = Vector2.zero;
             Application.ResetLevel();
             PlayerPrefs.DeleteAll();
             AssetFiles.Reset();

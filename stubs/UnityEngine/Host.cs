@@ -15,6 +15,8 @@ namespace UnityEngine
         public static readonly List<string> RightClicks = new List<string>();
         // Keys pressed by the user: down for one frame, up the frame after.
         public static readonly List<string> PressedKeys = new List<string>();
+        // The mouse's motion in the next frame (the "Mouse X"/"Mouse Y" axes' values for that frame).
+        public static Vector2 MouseMotion;
         // Texts drawn by the frame being drawn, and by the last whole frame.
         public static readonly List<string> FrameTexts = new List<string>();
         public static readonly List<string> LastFrameTexts = new List<string>();
@@ -23,6 +25,7 @@ namespace UnityEngine
         public static void Click(string label) { PendingClicks.Add(label); }
         public static void RightClick(string label) { PendingClicks.Add(label); RightClicks.Add(label); }
         public static void Key(string name) { PressedKeys.Add(name); }
+        public static void MoveMouse(float x, float y) { MouseMotion = new Vector2(x, y); }
 
         // Called by the GUI stand-in for every text it draws.
         public static void Drew(string text)

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (the host): Input, answering the keys the user pressed (Host.PressedKeys).
-// A pressed key is down for one frame and up the frame after.
+// A pressed key is down for one frame and up the frame after; the mouse's motion (Host.MouseMotion) is the
+// "Mouse X"/"Mouse Y" axes for one frame.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -11,6 +12,7 @@ namespace UnityEngine
         private static HashSet<string> s_Down = new HashSet<string>();
         private static HashSet<string> s_Previous = new HashSet<string>();
         public static Vector3 mousePosition = Vector3.zero;
+        private static Vector2 s_MouseMotion;
 
         // Called by the frame loop at the start of each frame.
         internal static void NewFrame()
@@ -19,10 +21,12 @@ namespace UnityEngine
             s_Down = new HashSet<string>();
             foreach (string k in Host.PressedKeys) s_Down.Add(KeyName(k));
             Host.PressedKeys.Clear();
+            s_MouseMotion = Host.MouseMotion;
+            Host.MouseMotion = Vector2.zero;
         }
         // A key that comes up now: up for the rest of the frame.
         internal static void Release(string name) { s_Down.Remove(name); s_Previous.Add(name); }
-        internal static void Reset() { s_Down.Clear(); s_Previous.Clear(); mousePosition = Vector3.zero; }
+        internal static void Reset() { s_Down.Clear(); s_Previous.Clear(); mousePosition = Vector3.zero; s_MouseMotion = Vector2.zero; }
         // The keys that went down this frame, and those that came up (for the GUI's key events).
         internal static List<string> KeysDown() { return new List<string>(s_Down); }
         internal static List<string> KeysUp() { List<string> up = new List<string>(s_Previous); up.RemoveAll(s_Down.Contains); return up; }
@@ -140,6 +144,8 @@ namespace UnityEngine
             {
                 case "Horizontal": return Axis("right", "d") - Axis("left", "a");
                 case "Vertical": return Axis("up", "w") - Axis("down", "s");
+                case "Mouse X": return s_MouseMotion.x;
+                case "Mouse Y": return s_MouseMotion.y;
             }
             return 0f;
         }
