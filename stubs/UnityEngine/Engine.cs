@@ -124,7 +124,7 @@ namespace UnityEngine
             Time.deltaTime = Step; Time.timeScale = 1f;
             Input.Reset();
             GUIUtility.hotControl = 0;
-            Host.TypedTexts.Clear(); Host.PendingClicks.Clear(); Host.RightClicks.Clear(); Host.PressedKeys.Clear(); Host.FrameTexts.Clear(); Host.LastFrameTexts.Clear();
+            Host.TypedTexts.Clear(); Host.PendingClicks.Clear(); Host.RightClicks.Clear(); Host.PressedKeys.Clear(); Host.FrameTexts.Clear(); Host.LastFrameTexts.Clear(); Host.MouseMotion = Vector2.zero;
             Host.PointerFrom = Host.PointerTo = Host.PointerModifier = null;
             Application.ResetLevel();
             PlayerPrefs.DeleteAll();
