@@ -139,8 +139,6 @@ public class QuickSlotAndItemTests : IClassFixture<QuickSlotAndItemFixture>
         Host.ModifierClick(null, "[Plain Tee]");
         Point();
         Assert.True(ClientRun.Until("TRY ON", 20), "the linked shirt's view");
-        Host.Key("escape");
-        Engine.RunFrames(20);
         Host.Key("`");
         Engine.RunFrames(20);
         Assert.False(PriteLioChat.IsInputEnabled(), "the chat line closed");
