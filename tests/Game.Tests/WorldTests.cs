@@ -97,5 +97,7 @@ public class WorldTests : ClientRun
         for (int i = 0; i < 300 && shinies.ContainsKey(5); i++) { Host.Key("down"); Engine.Frame(); }
         Assert.False(shinies.ContainsKey(5));
         Assert.True(Reached(Request((uint)PACKETDEF.PacketType.CL2FE_REQ_SHINY_PICKUP)));
+        // The server answers it, and the pickup's notice shows.
+        Assert.True(Until("Picked up"));
     }
 }
