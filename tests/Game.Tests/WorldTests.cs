@@ -45,7 +45,7 @@ public class WorldTests : ClientRun
     [Fact]
     public void TheServersNpcAndAnotherPlayerAppearInTheirContainers()
     {
-        using (var bob = new GameServerTests.SecondClient())
+        using (var bob = new SecondClient())
         {
             int bobId = bob.Enter(Server.Port, "bob").iID;
             EnterWorld();
