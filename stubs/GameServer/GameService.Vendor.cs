@@ -108,21 +108,23 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Buys back row iListID of the buy-back list, for what it was sold for, into the free slot
+        /// Buys back row iListID of the buy-back list, for the price the tab shows, into the free slot
         /// the client picked.
         /// </summary>
         void VendorBuyBack(Session s, sP_CL2FE_REQ_PC_VENDOR_ITEM_RESTORE_BUY req)
         {
             Character c = s.Selected;
             Tuple<sItemBase, int> row = req.iListID >= 0 && req.iListID < c.Sold.Count ? c.Sold[req.iListID] : null;
-            if (row == null || row.Item1.iType != req.Item.iType || row.Item1.iID != req.Item.iID || row.Item2 > c.Taros
+            // The shop's buy-back tab shows what an item fetched times 1.25 (Panel_Vendor), and charges that.
+            int price = row == null ? 0 : (int)(row.Item2 * 1.25f);
+            if (row == null || row.Item1.iType != req.Item.iType || row.Item1.iID != req.Item.iID || price > c.Taros
                 || req.iInvenSlotNum < 0 || req.iInvenSlotNum >= InvenSlots || c.Inven[req.iInvenSlotNum].iID != 0)
             {
                 Send(s, (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_FAIL, new sP_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_FAIL { iErrorCode = 1 });
                 return;
             }
             c.Sold.RemoveAt(req.iListID);
-            c.Taros -= row.Item2;
+            c.Taros -= price;
             c.Inven[req.iInvenSlotNum] = row.Item1;
             Send(s, (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_SUCC, new sP_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_SUCC { iCandy = c.Taros, iInvenSlotNum = req.iInvenSlotNum, Item = row.Item1 });
         }

@@ -40,3 +40,80 @@ public class WorldFollowUpTests : ClientRun
         }
     }
 }
+
+// The vendor of VendorTests, selling a weapon, a shirt and Health Packs at the prices of the client's item tables.
+public class VendorFollowUpTests : ClientRun
+{
+    public VendorFollowUpTests() : base(new GameServer.ServerSettings
+    {
+        StartTaros = 1000,
+        Npcs = { new GameServer.ServerSettings.NpcSetting { Id = 3, Type = 1, HP = 400, X = 640000, Y = 127700, VendorId = 1 } },
+        Vendors = { new GameServer.ServerSettings.VendorSetting { Id = 1, Items = {
+            new GameServer.ServerSettings.VendorItem { Type = 0, Id = 1, Opt = 1, Price = 100, SellPrice = 25 },
+            new GameServer.ServerSettings.VendorItem { Type = 1, Id = 1, Opt = 1, Price = 100, SellPrice = 25 },
+            new GameServer.ServerSettings.VendorItem { Type = 7, Id = 1, Opt = 1, Price = 50, SellPrice = 10 } } } },
+    }) { }
+
+    // The inventory's taros counter, one label a digit.
+    static string Taros(int taros) => "|" + string.Join("|", taros.ToString("000000000").ToCharArray()) + "|";
+
+    static string Shown() => "|" + string.Join("|", Host.LastFrameTexts) + "|";
+
+    static void Choose(string item)
+    {
+        Host.Click(item);
+        Engine.RunFrames(20);
+    }
+
+    // The shop shows the prices it charges; a right-click on the bag's shirt sells it (on the BUY BACK tab, where the
+    // goods' own shirt icon is not drawn); two Health Packs are bought through the count prompt's keys; a weapon the
+    // taros left do not pay for is refused, with the message box saying so.
+    [Fact]
+    public void TheShopSellsBuysByCountAndRefusesWhatTheTarosDoNotPay()
+    {
+        EnterWorld("cy", "Cy", "Moss");
+        for (int i = 0; i < 300 && NpcContainer.SearchNpc(3) == null; i++) Engine.Frame();
+        for (int i = 0; i < 30 && GameFrame.Instance().iCurMode != 10; i++) { Host.Key("mouse 0"); Engine.RunFrames(5); }
+        Assert.True(Until("Shows newcomers around.", 50), "the NPC's dialog opens");
+        Host.Click(" ENTER STORE");
+        Assert.True(Until("50 TAROS", 50), "the shop opens with its goods");
+        Assert.Contains("|Plain Tee|LEVEL 1|100 TAROS|Health Pack|50 TAROS|", Shown());
+        Engine.RunFrames(60); // the shop has slid in
+        Choose("Plain Tee");
+        Host.Click("BUY");
+        Assert.True(Reached("-> 0x310001E0 sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC"));
+        Engine.RunFrames(10);
+        Assert.Contains(Taros(900), Shown());
+        Host.Click("BUY BACK");
+        Engine.RunFrames(10);
+        Host.RightClick("nanoicon_101");
+        Assert.True(Reached("-> 0x310001E4 sP_FE2CL_REP_PC_VENDOR_ITEM_SELL_SUCC"));
+        Engine.RunFrames(10);
+        Assert.Contains(Taros(925), Shown());
+        Host.Click("BUY");
+        Engine.RunFrames(10);
+        Choose("Health Pack");
+        Host.Click("2");
+        Engine.RunFrames(5);
+        Host.Click("BUY");
+        Assert.True(Reached("-> 0x310001E0 sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC"));
+        Engine.RunFrames(10);
+        Assert.Contains(Taros(825), Shown());
+        // The count asked for is held to what the taros pay for: 16 more.
+        Choose("Health Pack");
+        Host.Click("3");
+        Engine.RunFrames(5);
+        Host.Click("0");
+        Engine.RunFrames(5);
+        Host.Click("BUY");
+        Engine.RunFrames(30);
+        Assert.Contains(Taros(25), Shown());
+        Choose("Blaster");
+        Host.Click("BUY");
+        Assert.True(Reached("-> 0x310001DF sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_FAIL"));
+        Assert.True(Until("The purchase did not go through.", 30));
+        Assert.Contains(Taros(25), Shown());
+        var bag = Cached.InventoryManagerScript.PlayerInventoryList.FindAll(it => it.iSlotType == 1 && it.iID > 0);
+        Assert.Equal(new[] { 2, 16 }, bag.ConvertAll(it => it.iOpt).ToArray());
+    }
+}
