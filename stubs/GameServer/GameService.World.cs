@@ -176,6 +176,8 @@ namespace GameServer
                 // Items used from My Stuff: chests, the recustomize ticket
                 case CL2FE_REQ_ITEM_CHEST_OPEN: ChestOpen(s, Get<sP_CL2FE_REQ_ITEM_CHEST_OPEN>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECUSTOMIZE: Recustomize(s, Get<sP_CL2FE_REQ_PC_RECUSTOMIZE>(p, 0)); return;
+                // world follow-ups (issue 13): shiny pickup
+                case (uint)PACKETDEF.PacketType.CL2FE_REQ_SHINY_PICKUP: ShinyPickup(s, Get<sP_CL2FE_REQ_SHINY_PICKUP>(p, 0)); return;
             }
         }
 
