@@ -139,8 +139,9 @@ public static class ClientScene
     // Prefabs whose behaviours are saved switched off (the HUD's are switched on with the main game's mode).
     public static readonly HashSet<string> SavedDisabled = new HashSet<string> { "cnMainGame.HUD" };
 
-    // The player's launcher (2 is the developers' one with test-account keys; 3 and 4 open the map and effect editors).
-    public const int LaunchType = 1;
+    // The player's launcher (2 is the developers' one with test-account keys; 3 and 4 open the map and effect editors),
+    // as the launcher gives it on the command line (`-launchType N`).
+    public static int LaunchType = 1;
 
     // The project's user layers (its tag manager settings), from layer 8 on.
     public static readonly string[] Layers = { "TinyStuff", "SmallStuff", "BigStuff", "Terrain", "EpElement", "OwnUser", "User", "Npc", "Nano", "OwnAvatar" };
@@ -233,7 +234,7 @@ public static class ClientScene
     }
 
     // What a dong's level (Map_XX_YY) holds: its root and under it its terrain (Terrain_XX_YY, on the Terrain layer,
-    // 512 m a side from the dong's corner). The data folder holds no map art, so the terrain is a blank one, flat at 0.
+    // 512 m a side from the dong's corner) and a prop. The data folder holds no map art, so the terrain is a blank one, flat at 0.
     private static void Dong(string level)
     {
         System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(level, @"^Map_(\d+)_(\d+)$");
@@ -247,6 +248,11 @@ public static class ClientScene
         TerrainData data = new TerrainData { size = new Vector3(512f, 1f, 512f) };
         ((Terrain)terrain.AddComponent(typeof(Terrain))).terrainData = data;
         ((TerrainCollider)terrain.AddComponent(typeof(TerrainCollider))).terrainData = data;
+        // A prop of its scenery: a blank crate in the dong's middle, standing on the ground.
+        GameObject crate = GameObject.CreatePrimitive(PrimitiveType.Cube);
+        crate.name = "crate";
+        crate.transform.parent = root.transform;
+        crate.transform.localPosition = new Vector3(256f, 0.5f, 256f);
     }
 
     // What a prefab's inspector holds beyond its components: the values its serialized fields load with (see

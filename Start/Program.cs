@@ -1,6 +1,6 @@
 // The start: does the first scene's part and the player's, then runs the engine stand-in's frame loop.
 // `Start` builds the client's scene; `Start SCRIPT` builds a one-script scene (a main camera with that script);
-// `Start Wizard [FOLDER]` the patch wizard's, in FOLDER or else a new folder with the old version installed.
+// `Start -launchType N` the client's scene as a launcher of type N starts it; `Start Wizard [FOLDER]` the patch wizard's, in FOLDER or else a new folder with the old version installed.
 // Input lines from standard input: type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, frames N, show.
 using System;
 using System.IO;
@@ -13,6 +13,8 @@ public static class Program
 
     public static int Main(string[] args)
     {
+        // A launcher starts the client with its type (`-launchType N`).
+        if (args.Length == 2 && args[0] == "-launchType") { ClientScene.LaunchType = int.Parse(args[1]); args = new string[0]; }
         if (args.Length > 0)
         {
             GameObject camera = ScriptScene(args[0]);
@@ -62,7 +64,8 @@ public static class Program
                 case "type": Host.Type(argument); break;
                 case "click": Host.Click(argument); break;
                 case "rclick": Host.RightClick(argument); break;
-                case "key": Host.Key(argument); break;
+                // Keys pressed together: `key left ctrl + z`.
+                case "key": foreach (string k in argument.Split(" + ")) Host.Key(k); break;
                 case "hold":
                     // The key is held down for N frames, as a player holds a key or button.
                     int held, at = argument.LastIndexOf(' ');

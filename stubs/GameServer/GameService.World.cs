@@ -170,6 +170,12 @@ namespace GameServer
                 case CL2FE_REQ_PC_TASK_STOP: TaskStop(s, Get<sP_CL2FE_REQ_PC_TASK_STOP>(p, 0)); return;
                 case (uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION: Transport(s, Get<sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_DELETE_EMAIL: MailDelete(s, Get<sP_CL2FE_REQ_PC_DELETE_EMAIL>(p, 0)); return;
+                // Staff commands
+                case CL2FE_REQ_PC_GOTO: Warp(s, Get<sP_CL2FE_REQ_PC_GOTO>(p, 0)); return;
+                case CL2FE_REQ_NPC_SUMMON: Summon(s, Get<sP_CL2FE_REQ_NPC_SUMMON>(p, 0)); return;
+                case CL2FE_GM_REQ_PC_ANNOUNCE: Announce(s, Get<sP_CL2FE_GM_REQ_PC_ANNOUNCE>(p, 0)); return;
+                case CL2FE_GM_REQ_PC_MOTD_REGISTER: Motd(s, Get<sP_CL2FE_GM_REQ_PC_MOTD_REGISTER>(p, 0)); return;
+                case CL2FE_GM_REQ_KICK_PLAYER: Kick(s, Get<sP_CL2FE_GM_REQ_KICK_PLAYER>(p, 0)); return;
             }
         }
 

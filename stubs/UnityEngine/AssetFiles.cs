@@ -44,8 +44,10 @@ namespace UnityEngine
                 // bones of its skeleton (a path of names, "Bip01/Bip01 Pelvis"), and the animation clips it holds (a line
                 // that names no script).
                 GameObject model = (GameObject)Placeholder(name, type);
+                // A mesh filter holds the model's mesh (a blank one), as the importer gives it.
                 foreach (string line in System.Text.Encoding.UTF8.GetString(bytes).Split('\n'))
-                    if (Engine.FindType(line.Trim()) != null) model.AddComponent(Engine.FindType(line.Trim()));
+                    if (Engine.FindType(line.Trim()) == typeof(MeshFilter)) ((MeshFilter)model.AddComponent(typeof(MeshFilter))).sharedMesh = new Mesh { name = bare };
+                    else if (Engine.FindType(line.Trim()) != null) model.AddComponent(Engine.FindType(line.Trim()));
                     else if (line.Contains("/")) Bone(model.transform, line.Trim().Split('/'));
                     else if (line.Trim().Length > 0) model.animation[line.Trim()].clip.name = line.Trim();
                 asset = model;

@@ -186,9 +186,15 @@ namespace UnityEngine
 
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
+            // As the engine's: a mesh filter with the shape's mesh, a mesh renderer and the shape's collider.
             GameObject go = new GameObject(type.ToString());
-            go.AddComponent<Renderer>();
-            go.AddComponent<Collider>();
+            Mesh mesh = new Mesh { name = type.ToString() };
+            go.AddComponent<MeshFilter>().sharedMesh = mesh;
+            go.AddComponent<MeshRenderer>();
+            if (type == PrimitiveType.Cube) go.AddComponent<BoxCollider>();
+            else if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>();
+            else if (type == PrimitiveType.Capsule || type == PrimitiveType.Cylinder) go.AddComponent<CapsuleCollider>();
+            else go.AddComponent<MeshCollider>().sharedMesh = mesh;
             return go;
         }
     }

@@ -99,7 +99,8 @@ namespace UnityEngine
 
         private void ReadFile()
         {
-            string path = Uri.UnescapeDataString(m_Url.Substring(7));
+            // A file's URL names the file by its path; a query after it is no part of the path.
+            string path = Uri.UnescapeDataString(m_Url.Substring(7).Split('?')[0]);
             if (path.Length >= 3 && path[0] == '/' && path[2] == ':') path = path.Substring(1);
             if (Directory.Exists(path)) { m_Folder = path; return; }
             if (!File.Exists(path)) { m_Error = "Couldn't open file " + path; return; }
