@@ -9,7 +9,7 @@ namespace GameServer
         const uint CL2FE_GM_REQ_PC_ANNOUNCE = 0x1300006F;       // PriteLioChat.6 /announce
         const uint CL2FE_GM_REQ_PC_MOTD_REGISTER = 0x13000072;  // PriteLioChat.6 /motd
         const uint FE2CL_REP_PC_GOTO_SUCC = 0x31000031;         // GameFrame.4: loads the world around the new place
-        const uint FE2CL_GM_REP_PC_ANNOUNCE = 0x310000C8;       // GameFrame.4: a banner for its time
+        const uint FE2CL_ANNOUNCE_MSG = 0x310000C2;             // GameFrame.4: a banner for its time
         /// <summary>
         /// The HP of a summoned NPC: the server has no NPC table, so the HP of the settings' NPC of the
         /// type, else this.
@@ -50,8 +50,8 @@ namespace GameServer
         void Announce(Session s, sP_CL2FE_GM_REQ_PC_ANNOUNCE req)
         {
             if (!settings.StaffAccounts.Contains(s.Account.Id)) return;
-            var banner = new sP_FE2CL_GM_REP_PC_ANNOUNCE { iAnnounceType = req.iAnnounceType, iDuringTime = req.iDuringTime, szAnnounceMsg = req.szAnnounceMsg };
-            foreach (Session other in world) Send(other, FE2CL_GM_REP_PC_ANNOUNCE, banner);
+            var banner = new sP_FE2CL_ANNOUNCE_MSG { iAnnounceType = req.iAnnounceType, iDuringTime = req.iDuringTime, szAnnounceMsg = req.szAnnounceMsg };
+            foreach (Session other in world) Send(other, FE2CL_ANNOUNCE_MSG, banner);
         }
 
         /// <summary>The message of the day shows in every player's chat.</summary>
