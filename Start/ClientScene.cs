@@ -122,6 +122,8 @@ public static class ClientScene
     {
         { "m_Tutorial", new[] { "Tutorial.resourceFile", "NpcTexture.resourceFile", "Map_00_00.unity3d", "Map_01_00.unity3d", "Map_02_00.unity3d",
             "Map_00_01.unity3d", "Map_01_01.unity3d", "Map_02_01.unity3d", "Map_00_02.unity3d", "Map_01_02.unity3d", "Map_02_02.unity3d" } },
+        // The free zone's particle effects (their prefabs blank).
+        { "m_FreeZone", new[] { "Effects.resourceFile" } },
     };
 
     // Arrays a prefab holds with a number of slots: the nano wheel's three nano animations (SetAvatar clears them

@@ -9,7 +9,7 @@ public class StaffCommandTests : ClientRun
     public StaffCommandTests() : base(new GameServer.ServerSettings { StaffAccounts = { "gm" } }) { }
 
     // /motd and /announce show for the player, /summon's NPC enters, /warp moves the player to the cell's middle, and
-    // /kick_n ends the named player's game (here the staff's own).
+    // /eff 7 plays its (blank) effect, and /kick_n ends the named player's game (here the staff's own).
     [Fact]
     public void TheStandInAnswersEachStaffCommandAsTheClientReadsIt()
     {
@@ -23,6 +23,8 @@ public class StaffCommandTests : ClientRun
         WindowTests.Say("/warp 12 3");
         Engine.RunFrames(20);
         Assert.Equal(1792f, UserContainer.GetPlayer().position.z, 0);
+        WindowTests.Say("/eff 7");
+        Assert.NotNull(GameObject.Find("ES[7](Clone)"));
         WindowTests.Say("/kick_n Gil Marsh");
         Assert.True(Logged("-> 0x31000005 sP_FE2CL_REP_PC_EXIT_SUCC"));
         Assert.Contains("ExternalCall: PageOut(", Log.ToString());
