@@ -30,3 +30,66 @@ public class StaffCommandTests : ClientRun
         Assert.Contains("ExternalCall: PageOut(", Log.ToString());
     }
 }
+
+public class MapEditorTests : ClientRun
+{
+    public MapEditorTests() : base(new GameServer.ServerSettings { StaffAccounts = { "gm" } }) { }
+
+    static void Keys(params string[] keys)
+    {
+        foreach (string k in keys) Host.Key(k);
+        Engine.RunFrames(5);
+    }
+
+    // F9 in the world: the crate of the map picked in the editor's prop list, moved with an arrow key held, the move
+    // undone, a clone placed, the catalog's prop listed, and Save hands the overlay with the placed prop to the page.
+    [Fact]
+    public void TheMapEditorPlacesMovesUndoesAndSavesAProp()
+    {
+        EnterWorld("gm", "Gil", "Marsh");
+        Host.Key("F9");
+        Assert.True(Until("MAP EDITOR   Map_12_03   [LOADED]", 200));
+        Engine.RunFrames(20); // the editor's own start follows its first frames
+        Host.Click("Refresh");
+        Assert.True(Until("crate  [1]", 10));
+        Host.Click("crate  [1]");
+        Engine.RunFrames(5);
+        Transform crate = GameObject.Find("Map_12_03").transform.Find("crate");
+        Vector3 start = crate.position;
+        for (int i = 0; i < 10; i++) { Host.Key("up"); Engine.Frame(); } // held: one move, one undo step
+        Engine.RunFrames(2);
+        Assert.True(crate.position.x > start.x + 1f, "the arrow key moves the picked prop");
+        Keys("left ctrl", "z");
+        Assert.Equal(start, crate.position);
+        Keys("left ctrl", "d");
+        Assert.NotNull(GameObject.Find("Map_12_03").transform.Find("add:0"));
+        Host.Click("Palette");
+        Engine.RunFrames(2);
+        Host.Click("All props");
+        Assert.True(Until("ALL PROPS  (1)", 20));
+        Keys("left ctrl", "s");
+        Assert.Contains("ExternalCall: recv_save_overlay(Map_12_03, ", Log.ToString());
+    }
+}
+
+public class LaunchTypeTests
+{
+    // A launcher of type 3 or 4 starts the map or the effect editor before any login; the effect editor's stage (a
+    // primitive's renderer) stands.
+    [Theory]
+    [InlineData(3, "MAP EDITOR   Map_12_03")]
+    [InlineData(4, "EFFECT EDITOR")]
+    public void ALaunchersTypeStartsItsEditor(int type, string title)
+    {
+        ClientRun.EndClient();
+        ClientScene.LaunchType = type;
+        try
+        {
+            ClientScene.Build();
+            Assert.True(ClientRun.Until(title, 300) || Host.LastFrameTexts.Exists(t => t.StartsWith(title)), "the editor draws its title");
+            Engine.RunFrames(20);
+            Assert.True(type == 3 ? MapEditorMode.Active : GameObject.Find("FxEditorGround").GetComponent(typeof(MeshRenderer)) != null);
+        }
+        finally { ClientScene.LaunchType = 1; ClientRun.EndClient(); }
+    }
+}
