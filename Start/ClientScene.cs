@@ -152,6 +152,7 @@ public static class ClientScene
     {
         for (int i = 0; i < Layers.Length; i++) LayerMask.ProjectLayers[8 + i] = Layers[i];
         Engine.SceneObjects = Dong;
+        Application.Page = OverlayPage.Call;
         GameObject templates = new GameObject("Templates");
         templates.SetActive(false);
         UnityEngine.Object.DontDestroyOnLoad(templates);

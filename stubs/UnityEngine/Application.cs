@@ -102,9 +102,12 @@ namespace UnityEngine
         public static void Quit() { Engine.Quit(); }
 
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+        // The page the player runs in (the start's part): it gets each ExternalCall.
+        public static Action<string, object[]> Page;
         public static void ExternalCall(string functionName, params object[] args)
         {
             Debug.Log("ExternalCall: " + functionName + "(" + string.Join(", ", Array.ConvertAll(args ?? new object[0], a => "" + a)) + ")");
+            if (Page != null) Page(functionName, args);
         }
         public static void ExternalEval(string script) { Debug.Log("ExternalEval: " + script); }
 

@@ -1,6 +1,7 @@
 // The staff tools reached from the start: the staff commands of the chat answered by the stand-in game server, the
 // map editor (F9) placing, moving, undoing and saving a prop, and the editors a launcher's type opens.
 using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -42,10 +43,14 @@ public class MapEditorTests : ClientRun
     }
 
     // F9 in the world: the crate of the map picked in the editor's prop list, moved with an arrow key held, the move
-    // undone, a clone placed, the catalog's prop listed, and Save hands the overlay with the placed prop to the page.
+    // undone, a clone placed, the catalog's prop listed; Save's overlay, which the start as the page writes to the
+    // stand-in's /ff/ folder, shows the placed prop in a new start's editor.
     [Fact]
     public void TheMapEditorPlacesMovesUndoesAndSavesAProp()
     {
+        // The stand-in's web folder (/ff/), where the start, as the editor's page, writes what Save sends.
+        string web = Path.Combine(Path.GetTempPath(), "h7web" + Guid.NewGuid().ToString("N"));
+        Server.WebFolder = OverlayPage.Folder = web;
         EnterWorld("gm", "Gil", "Marsh");
         Host.Key("F9");
         Assert.True(Until("MAP EDITOR   Map_12_03   [LOADED]", 200));
@@ -68,7 +73,24 @@ public class MapEditorTests : ClientRun
         Host.Click("All props");
         Assert.True(Until("ALL PROPS  (1)", 20));
         Keys("left ctrl", "s");
-        Assert.Contains("ExternalCall: recv_save_overlay(Map_12_03, ", Log.ToString());
+        Assert.Contains("\"id\":\"add:0\"", File.ReadAllText(Path.Combine(web, "overlays", "Map_12_03.json")));
+
+        // A new start: the player warps away, so that F9's editor loads Map_12_03 anew, with its saved overlay.
+        EndClient();
+        StartClient();
+        LogIn("gm", "secret");
+        ChooseServer();
+        Assert.True(Until("ENTER THE GAME"));
+        Host.Click("ENTER THE GAME");
+        for (int i = 0; i < 600 && !GameFrame.IsReadyForPlay(); i++) Engine.Frame();
+        WindowTests.Say("/warp 14 14");
+        Engine.RunFrames(100);
+        Host.Key("F9");
+        Assert.True(Until("MAP EDITOR   Map_12_03   [LOADED]", 300));
+        Engine.RunFrames(20);
+        Host.Click("Refresh");
+        Assert.True(Until("add:0  [2]", 10), "the new start's editor shows the placed prop");
+        Directory.Delete(web, true);
     }
 }
 
