@@ -1,7 +1,7 @@
 // The start: does the first scene's part and the player's, then runs the engine stand-in's frame loop.
 // `Start` builds the client's scene; `Start SCRIPT` builds a one-script scene (a main camera with that script);
-// `Start Wizard [FOLDER]` the patch wizard's, in FOLDER or else a new folder with the old version installed.
-// Input lines from standard input: type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, mouse X Y [N], frames N, show,
+// `Start -launchType N` the client's scene as a launcher of type N starts it; `Start Wizard [FOLDER]` the patch wizard's, in FOLDER or else a new folder with the old version installed.
+// Input lines from standard input: type TEXT, click LABEL, rclick LABEL, key NAME (key A + B: together), hold NAME N, mouse X Y [N], frames N, show,
 // drag FROM -> TO (the mouse's button 0 down on one label, moved to another and released there) and
 // modclick MOD LABEL (a click with shift, ctrl, alt or cmd held) and press LABEL (a click, a label inside a longer
 // text on its first letter), each pressed once its labels have come to rest.
@@ -16,6 +16,8 @@ public static class Program
 
     public static int Main(string[] args)
     {
+        // A launcher starts the client with its type (`-launchType N`).
+        if (args.Length == 2 && args[0] == "-launchType") { ClientScene.LaunchType = int.Parse(args[1]); args = new string[0]; }
         if (args.Length > 0)
         {
             GameObject camera = ScriptScene(args[0]);
@@ -65,7 +67,8 @@ public static class Program
                 case "type": Host.Type(argument); break;
                 case "click": Host.Click(argument); break;
                 case "rclick": Host.RightClick(argument); break;
-                case "key": Host.Key(argument); break;
+                // Keys pressed together: `key left ctrl + z`.
+                case "key": foreach (string k in argument.Split(" + ")) Host.Key(k); break;
                 case "hold":
                     // The key is held down for N frames, as a player holds a key or button.
                     int held, at = argument.LastIndexOf(' ');

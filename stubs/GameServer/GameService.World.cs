@@ -178,6 +178,12 @@ namespace GameServer
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECUSTOMIZE: Recustomize(s, Get<sP_CL2FE_REQ_PC_RECUSTOMIZE>(p, 0)); return;
                 // world follow-ups (issue 13): shiny pickup
                 case (uint)PACKETDEF.PacketType.CL2FE_REQ_SHINY_PICKUP: ShinyPickup(s, Get<sP_CL2FE_REQ_SHINY_PICKUP>(p, 0)); return;
+                // Staff commands
+                case CL2FE_REQ_PC_GOTO: Warp(s, Get<sP_CL2FE_REQ_PC_GOTO>(p, 0)); return;
+                case CL2FE_REQ_NPC_SUMMON: Summon(s, Get<sP_CL2FE_REQ_NPC_SUMMON>(p, 0)); return;
+                case CL2FE_GM_REQ_PC_ANNOUNCE: Announce(s, Get<sP_CL2FE_GM_REQ_PC_ANNOUNCE>(p, 0)); return;
+                case CL2FE_GM_REQ_PC_MOTD_REGISTER: Motd(s, Get<sP_CL2FE_GM_REQ_PC_MOTD_REGISTER>(p, 0)); return;
+                case CL2FE_GM_REQ_KICK_PLAYER: Kick(s, Get<sP_CL2FE_GM_REQ_KICK_PLAYER>(p, 0)); return;
             }
         }
 
