@@ -2,7 +2,7 @@
 /// The managers NpcIconMode addresses, by GlobalManager slot: windows and the screen fade are
 /// GameFrame (2), tables TableContainer (1), NPCs NpcContainer (4), missions cnMissionManager (12),
 /// groups cnGroupManager (13), buddies cnBuddySystemManager (14). The tutorial, the NPC interaction
-/// flag, the transport warp id and the inventory checks have no manager function in this client: they go to the hub itself (18),
+/// flag and the inventory checks have no manager function in this client: they go to the hub itself (18),
 /// which drops functions it does not have, so the event keeps the values the caller put in.
 /// </summary>
 public enum ManagerType

@@ -43,6 +43,7 @@ public partial class NpcContainer : MonoBehaviour
 		SetShadow,
 		MakeIconType,
 		DelIconType,
+		GetTransportWarpID,
 		Max
 	}
 	public delegate void ManagerFunc( CnEvent myEvent );
@@ -145,6 +146,7 @@ public partial class NpcContainer : MonoBehaviour
 		arrayCallFunc[(int)FuncType.SetShadow] = SetShadow;
 		arrayCallFunc[(int)FuncType.MakeIconType] = ReceiveMarkIconType;
 		arrayCallFunc[(int)FuncType.DelIconType] = ReceiveDelIconType;
+		arrayCallFunc[(int)FuncType.GetTransportWarpID] = ReceiveTransportWarpID;
 	}
 
 	// Use this for initialization
@@ -262,6 +264,21 @@ public partial class NpcContainer : MonoBehaviour
 		}
 		
 		return null;
+	}
+
+	// The warp location the transport NPC in argument 0 stands at (the transportation table's location whose NPC is
+	// its table number), 0 when it stands at none.
+	void ReceiveTransportWarpID( CnEvent myEvent )
+	{
+		var tr = (Transform)myEvent[0];
+		var state = tr.GetComponent(typeof(Status)) as Status;
+		var table = (TransportationTableScript)TableContainer.GetTable((int)TableContainer.TableObject.TransportationTable);
+		myEvent[0] = 0;
+		foreach( TransportLocationElement location in table.m_pTransportationWarpLocation )
+		{
+			if( location.m_iNPCID == state.iTableID )
+				myEvent[0] = location.m_iLocationID;
+		}
 	}
 
 	void ReceiveMarkIconType( CnEvent myEvent )
@@ -388,7 +405,7 @@ public partial class NpcContainer : MonoBehaviour
 			var mc = info.mc;
 			if( mc == null)
 				continue;
-			if( mc.pTable.m_iNpcType > 110 || mc.pTable.m_iNpcType == 25 ) continue;
+			if( mc.pTable.m_iNpcType > (int)eNPCTYPE.eNT_GUIDE_GUIDE || mc.pTable.m_iNpcType == 25 ) continue;
 			Vector3 vTarget = tr.position;
 			// The aim point is clamped to the target's vertical span from its base up to fHeight,
 			// so a tall target within that span is measured level with the eye.

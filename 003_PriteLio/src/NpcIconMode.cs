@@ -565,7 +565,7 @@ public class NpcIconMode : MonoBehaviour
     /// </summary>
     void CheckTransport(int itype)
     {
-        CnEvent cnNpc = new CnEvent((int)ManagerType.Hub, (int)NpcManagerElement.GetNpcTranportWarpID);
+        CnEvent cnNpc = new CnEvent((int)ManagerType.ManagerNpc, (int)NpcManagerElement.GetNpcTranportWarpID);
         cnNpc[0] = this.pTarget;
         CnEvent.SendEvent(cnNpc);
         int iWarpID = (int)cnNpc[0];

@@ -1,10 +1,10 @@
 /// <summary>
-/// NpcContainer function SearchTableID finds the NPC of a table id. The interaction flag and the
-/// transport warp id have no NpcContainer function and go to the hub (ManagerType.Hub).
+/// NpcContainer function SearchTableID finds the NPC of a table id; GetTransportWarpID the warp location a
+/// transport NPC stands at. The interaction flag has no NpcContainer function and goes to the hub (ManagerType.Hub).
 /// </summary>
 public enum NpcManagerElement
 {
 	GetNpcBySubType = 3,
 	NpcInteraction = 3,
-	GetNpcTranportWarpID = 4,
+	GetNpcTranportWarpID = (int)NpcContainer.FuncType.GetTransportWarpID,
 }

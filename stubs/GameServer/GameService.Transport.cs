@@ -1,4 +1,5 @@
-// Transport from a transport NPC along a route of the setting file.
+// Transport from a transport NPC along a route of the setting file, to the warp locations the character has
+// registered at their transport NPCs.
 namespace GameServer
 {
     public partial class GameService
@@ -32,6 +33,19 @@ namespace GameServer
             c.Y = route.Y;
             c.Z = route.Z;
             Send(s, FE2CL_REP_PC_WARP_USE_TRANSPORTATION_SUCC, new sP_FE2CL_REP_PC_WARP_USE_TRANSPORTATION_SUCC { eTT = route.Type, iX = c.X, iY = c.Y, iZ = c.Z, iCandy = c.Taros });
+            // The player arrives as by a teleport, whose reply closes the transport window.
+            SendBare(s, (uint)FECL_TYPE.P_FE2CL_GM_REP_PC_TELEPORT_SUCC);
+        }
+
+        /// <summary>
+        /// Talking to a transport NPC registers the warp location it stands at (location n is bit n - 1 of the
+        /// character's warp flag); the reply carries the flag the client's route list reads.
+        /// </summary>
+        void RegisterWarpLocation(Session s, sP_CL2FE_REQ_REGIST_TRANSPORTATION_LOCATION req)
+        {
+            if (req.iLocationID < 1 || req.iLocationID > 32 || !npcs.ContainsKey(req.iNPC_ID)) return;
+            s.Selected.WarpLocations |= 1 << (req.iLocationID - 1);
+            Send(s, (uint)PacketType.PKTID_S2C.FE2CL_REP_PC_REGIST_TRANSPORTATION_LOCATION_SUCC, new sP_FE2CL_REP_PC_REGIST_TRANSPORTATION_LOCATION_SUCC { eTT = req.eTT, iWarpLocationFlag = s.Selected.WarpLocations, aWyvernLocationFlag = new int[10] });
         }
     }
 }

@@ -170,6 +170,8 @@ namespace GameServer
                 case CL2FE_REQ_PC_TASK_STOP: TaskStop(s, Get<sP_CL2FE_REQ_PC_TASK_STOP>(p, 0)); return;
                 case (uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION: Transport(s, Get<sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_DELETE_EMAIL: MailDelete(s, Get<sP_CL2FE_REQ_PC_DELETE_EMAIL>(p, 0)); return;
+                // the NPC ring's services
+                case (uint)PacketType.PKTID_C2S.CL2FE_REQ_REGIST_TRANSPORTATION_LOCATION: RegisterWarpLocation(s, Get<sP_CL2FE_REQ_REGIST_TRANSPORTATION_LOCATION>(p, 0)); return;
             }
         }
 

@@ -87,6 +87,8 @@ namespace GameServer
         public Dictionary<int, int> Dye = new Dictionary<int, int>();
         /// <summary>The buy-back list: items sold to vendors and what they fetched.</summary>
         public List<Tuple<sItemBase, int>> Sold = new List<Tuple<sItemBase, int>>();
+        /// <summary>The warp locations registered at transport NPCs, location n as bit n - 1.</summary>
+        public int WarpLocations;
 
         public string Name { get { return Style.szFirstName + " " + Style.szLastName; } }
     }
@@ -151,6 +153,7 @@ namespace GameServer
             this.settings = settings ?? new ServerSettings();
             foreach (ServerSettings.NpcSetting n in this.settings.Npcs) npcs[n.Id] = new Npc(n);
             foreach (ServerSettings.PlayerSetting p in this.settings.Players) AddPlayer(p);
+            foreach (ServerSettings.PlayerSetting p in this.settings.Players) accounts[p.Id].Characters[0].WarpLocations = p.WarpLocations;
         }
 
         public void Start()
@@ -606,6 +609,7 @@ namespace GameServer
                 aRunningQuest = new sRunningQuest[RunningTasks],
                 aQuestFlag = new long[32],
                 aWyvernLocationFlag = new long[2],
+                iWarpLocationFlag = c.WarpLocations,
                 iFatigue_Level = 1,
             };
             for (int i = 0; i < c.Tasks.Count; i++) load.aRunningQuest[i].m_aCurrTaskID = c.Tasks[i];

@@ -107,6 +107,8 @@ namespace GameServer
             public List<ItemSetting> Items { get; set; } = new List<ItemSetting>();
             /// <summary>The kills counted for the monster cards so far, by card id.</summary>
             public Dictionary<int, int> CardKills { get; set; } = new Dictionary<int, int>();
+            /// <summary>The warp locations registered at transport NPCs so far, location n as bit n - 1.</summary>
+            public int WarpLocations { get; set; }
         }
 
         public List<PlayerSetting> Players { get; set; } = new List<PlayerSetting>();
