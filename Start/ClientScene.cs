@@ -86,6 +86,7 @@ public static class ClientScene
         { "Panel_Vendor.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         { "cnEnchantMode.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         { "cnEnchantMode.cNPC2", new[] { "Camera", "cnCharRenderCamera" } },
+        { "cnRaceRankMode.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         // The inventory's cameras on the player's own avatar, its three nano slots and the NPC it deals with.
         { "InventoryManagerScript.cmOwnAvatar", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "InventoryManagerScript.cmNano", new[] { "Camera", "cnSimpleCharRenderCamera" } },
@@ -232,7 +233,7 @@ public static class ClientScene
         return template;
     }
 
-    // What a dong's level (Map_XX_YY) holds: its root and under it its terrain (Terrain_XX_YY, on the Terrain layer,
+    // What a dong's level (Map_XX_YY) holds: its root and under it its EP root and its terrain (Terrain_XX_YY, on the Terrain layer,
     // 512 m a side from the dong's corner). The data folder holds no map art, so the terrain is a blank one, flat at 0.
     private static void Dong(string level)
     {
@@ -247,6 +248,11 @@ public static class ClientScene
         TerrainData data = new TerrainData { size = new Vector3(512f, 1f, 512f) };
         ((Terrain)terrain.AddComponent(typeof(Terrain))).terrainData = data;
         ((TerrainCollider)terrain.AddComponent(typeof(TerrainCollider))).terrainData = data;
+        // Its EP elements' root (rings, switches and platforms: none laid in the blank map), which the race lights.
+        GameObject ep = new GameObject("EP_" + m.Groups[1].Value + "_" + m.Groups[2].Value);
+        ep.layer = LayerMask.NameToLayer("EpElement");
+        ep.transform.parent = root.transform;
+        ep.AddComponent(Engine.FindType("EpSynchronizer"));
     }
 
     // What a prefab's inspector holds beyond its components: the values its serialized fields load with (see

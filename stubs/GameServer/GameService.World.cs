@@ -172,6 +172,11 @@ namespace GameServer
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_DELETE_EMAIL: MailDelete(s, Get<sP_CL2FE_REQ_PC_DELETE_EMAIL>(p, 0)); return;
                 // the NPC ring's services
                 case (uint)PacketType.PKTID_C2S.CL2FE_REQ_REGIST_TRANSPORTATION_LOCATION: RegisterWarpLocation(s, Get<sP_CL2FE_REQ_REGIST_TRANSPORTATION_LOCATION>(p, 0)); return;
+                case (uint)PACKET_TYPE.CS_PC_CHANGE_MENTOR: ChangeMentor(s, Get<sP_CL2FE_REQ_PC_CHANGE_MENTOR>(p, 0)); return;
+                case (uint)CL2FFPacket.P_CL2FE_REQ_EP_RACE_START: RaceStart(s, Get<sP_CL2FE_REQ_EP_RACE_START>(p, 0)); return;
+                case (uint)CL2FFPacket.P_CL2FE_REQ_EP_RACE_END: RaceEnd(s, Get<sP_CL2FE_REQ_EP_RACE_END>(p, 0)); return;
+                case (uint)CL2FFPacket.P_CL2FE_REQ_EP_RACE_CANCEL: RaceCancel(s, Get<sP_CL2FE_REQ_EP_RACE_CANCEL>(p, 0)); return;
+                case (uint)PacketType.REQ_EP_RANK_DETAIL: RaceRankDetail(s, Get<sP_CL2FE_REQ_EP_RANK_GET_DETAIL>(p, 0)); return;
             }
         }
 

@@ -89,6 +89,10 @@ namespace GameServer
         public List<Tuple<sItemBase, int>> Sold = new List<Tuple<sItemBase, int>>();
         /// <summary>The warp locations registered at transport NPCs, location n as bit n - 1.</summary>
         public int WarpLocations;
+        /// <summary>The guide (5, the first guide, until changed at the guide changer) and the changes made.</summary>
+        public short Mentor = 5, MentorCount;
+        /// <summary>When the ring race running started, null when none is.</summary>
+        public DateTime? RaceStarted;
 
         public string Name { get { return Style.szFirstName + " " + Style.szLastName; } }
     }
@@ -591,7 +595,8 @@ namespace GameServer
                 PCStyle = c.Style,
                 PCStyle2 = c.Style2,
                 iLevel = c.Level,
-                iMentor = 5,
+                iMentor = c.Mentor,
+                iMentorCount = c.MentorCount,
                 iHP = c.HP,
                 iCandy = c.Taros,
                 iBatteryW = c.BatteryW,

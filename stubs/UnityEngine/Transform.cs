@@ -38,7 +38,8 @@ namespace UnityEngine
         public int childCount { get { return m_Children.Count; } }
         public int GetChildCount() { return m_Children.Count; }
         public Transform GetChild(int index) { return m_Children[index]; }
-        public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
+        // Its enumerator can be disposed, as the EP container does when it has walked the children.
+        public IEnumerator GetEnumerator() { return ((IEnumerable<Transform>)m_Children.ToArray()).GetEnumerator(); }
         public void DetachChildren() { foreach (Transform c in m_Children.ToArray()) c.SetParent(null, true); }
         public bool IsChildOf(Transform parent)
         {
