@@ -113,8 +113,9 @@ public static class ClientScene
     // Component fields of Prefabs that hold a prefab of its own rather than a child of the component's.
     public static readonly HashSet<string> OwnPrefabs = new HashSet<string> { "UserContainer.pOwnUserPrefab", "UserContainer.pOtherUserPrefab", "NpcContainer.pNpcPrefab", "BulletContainer.pBulletPrefab", "cnBusContainer.pBusPrefab", "cnShinyContainer.pShinyPrefab" };
 
-    // Prefabs saved with a tag: the player's own avatar, which the tutorial and the windows find by it.
-    public static readonly Dictionary<string, string> Tags = new Dictionary<string, string> { { "UserContainer.pOwnUserPrefab", "Player" } };
+    // Prefabs saved with a tag: the player's own avatar, which the tutorial and the windows find by it; the bus, whose
+    // model takes its tag (the avatar boards what is tagged Bus).
+    public static readonly Dictionary<string, string> Tags = new Dictionary<string, string> { { "UserContainer.pOwnUserPrefab", "Player" }, { "cnBusContainer.pBusPrefab", "Bus" } };
 
     // The bundles of the asset loader's caching manifest groups that the code waits for by name: the tutorial's data,
     // its NPC textures and the nine maps of its zone (grid 0-2 by 0-2), which the data folder holds.

@@ -170,6 +170,10 @@ namespace GameServer
                 case CL2FE_REQ_PC_TASK_STOP: TaskStop(s, Get<sP_CL2FE_REQ_PC_TASK_STOP>(p, 0)); return;
                 case (uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION: Transport(s, Get<sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_DELETE_EMAIL: MailDelete(s, Get<sP_CL2FE_REQ_PC_DELETE_EMAIL>(p, 0)); return;
+                // Riding (vehicles)
+                case CL2FE_REQ_PC_VEHICLE_ON: VehicleOn(s); return;
+                case CL2FE_REQ_PC_VEHICLE_OFF: VehicleOff(s); return;
+                case (uint)E_eTYPE.CL2FE_REQ_PC_MOVETRANSPORTATION: MoveOnBus(s, Get<sP_CL2FE_REQ_PC_MOVETRANSPORTATION>(p, 0)); return;
             }
         }
 

@@ -133,6 +133,18 @@ namespace GameServer
         public AttendanceSetting Attendance { get; set; } = new AttendanceSetting();
         public List<MonsterCardSetting> MonsterCards { get; set; } = new List<MonsterCardSetting>();
         public BreakSetting Break { get; set; } = new BreakSetting();
+        /// <summary>
+        /// A bus's route: the stops (server X, Y, Z) it drives to in turn from where it stands, at a speed in server
+        /// units a second, and back to its start; it drives while someone rides it.
+        /// </summary>
+        public class BusRouteSetting
+        {
+            public int BusId { get; set; }
+            public int Speed { get; set; }
+            public List<int[]> Stops { get; set; } = new List<int[]>();
+        }
+
+        public List<BusRouteSetting> BusRoutes { get; set; } = new List<BusRouteSetting>();
 
         public static ServerSettings Load(string path)
         {

@@ -1,0 +1,67 @@
+// Riding, through the start and the stand-in game server started in the test: the bus boarded and ridden along its
+// route, a vehicle from My Stuff mounted and dismounted with V.
+using System;
+using UnityEngine;
+using Xunit;
+
+public class RidingTests : ClientRun
+{
+    // The player a staff user (who makes items with "/itemN"); a bus ten steps to the left of the start, whose route
+    // goes 20 steps ahead, then 20 steps on to the left.
+    public RidingTests() : base(new GameServer.ServerSettings
+    {
+        StaffAccounts = { "cy" },
+        Buses = { new GameServer.ServerSettings.ThingSetting { Id = 7, Type = 1, X = 641000, Y = 128000 } },
+        BusRoutes = { new GameServer.ServerSettings.BusRouteSetting { BusId = 7, Speed = 1000, Stops = { new[] { 641000, 126000, 0 }, new[] { 643000, 126000, 0 } } } },
+    }) { }
+
+    // Walked left into the bus and jumped onto its roof: the avatar stands on it, the server drives it from stop to
+    // stop as the rider's moves on it tell where it is, and the rider goes along.
+    [Fact]
+    public void TheAvatarBoardsTheBusAndRidesItsRoute()
+    {
+        EnterWorld("cy", "Cy", "Moss");
+        for (int i = 0; i < 300 && cnBusContainer.SearchBus(7) == null; i++) Engine.Frame();
+        Engine.RunFrames(30);
+        Transform me = UserContainer.GetPlayer(), bus = cnBusContainer.SearchBus(7).transform;
+        for (int i = 0; i < 83; i++) { Host.Key("left"); Engine.Frame(); }
+        Host.Key("space");
+        Assert.True(Reached("-> 0x3100009D sP_FE2CL_TRANSPORTATION_MOVE"), "the bus leaves for its first stop");
+        Assert.True(Logged(Request((uint)E_eTYPE.CL2FE_REQ_PC_MOVETRANSPORTATION)));
+        Vector3 last = new Vector3(6430f, 0f, 1260f);
+        for (int i = 0; i < 400 && (bus.position - last).magnitude > 0.1f; i++) Engine.Frame();
+        Assert.True((bus.position - last).magnitude <= 0.1f, "the bus reached its last stop");
+        Assert.True(Count("-> 0x3100009D sP_FE2CL_TRANSPORTATION_MOVE") >= 2, "by two moves of the server");
+        Assert.True((me.position - (bus.position + new Vector3(0f, 0.5f, 0f))).magnitude < 0.2f, "the rider stands on its roof");
+    }
+
+    // "/itemN 10 1 1" makes a Hoverboard; a right-click on its icon in My Stuff's bag wears it in the vehicle slot; V
+    // gets on (the server answers, the board's model under the avatar) and V again gets off.
+    [Fact]
+    public void AVehicleFromMyStuffIsMountedAndDismountedWithV()
+    {
+        EnterWorld("cy", "Cy", "Moss");
+        WindowTests.Say("/itemN 10 1 1");
+        Host.Key("i");
+        Assert.True(Until("VEHICLE", 60));
+        Engine.RunFrames(30);
+        Host.RightClick("mobicon_801");
+        Assert.True(Reached("-> 0x3100001A sP_FE2CL_PC_ITEM_MOVE_SUCC"));
+        Engine.RunFrames(10);
+        Host.Key("escape");
+        for (int i = 0; i < 60 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+        var status = (cnAvatarStatus)UserContainer.GetPlayer().GetComponent(typeof(cnAvatarStatus));
+        var rider = (cnAvatarAnimation)UserContainer.GetPlayer().GetComponent(typeof(cnAvatarAnimation));
+        Assert.Equal(1, status.iEquipSlot[8]);
+        Host.Key("v");
+        Assert.True(Reached("-> 0x31000122 sP_FE2CL_PC_VEHICLE_ON_SUCC"));
+        for (int i = 0; i < 100 && !(status.VehicleObj && status.VehicleObj.transform.parent); i++) Engine.Frame();
+        Assert.True(rider.iVehicle > 0);
+        Assert.Equal("vehicle", status.VehicleObj.transform.parent.name);
+        Engine.RunFrames(20);
+        Host.Key("v");
+        Assert.True(Reached("-> 0x31000124 sP_FE2CL_PC_VEHICLE_OFF_SUCC"));
+        Engine.RunFrames(5);
+        Assert.Equal(0, rider.iVehicle);
+    }
+}
