@@ -233,8 +233,12 @@ public static class ClientScene
         return template;
     }
 
+    // The ground's height of a dong whose ground is not at 0: the tutorial's (its start stands at -105).
+    public static readonly Dictionary<string, float> GroundHeights = new Dictionary<string, float> { { "Map_01_01", -105f } };
+
     // What a dong's level (Map_XX_YY) holds: its root and under it its terrain (Terrain_XX_YY, on the Terrain layer,
-    // 512 m a side from the dong's corner). The data folder holds no map art, so the terrain is a blank one, flat at 0.
+    // 512 m a side from the dong's corner). The data folder holds no map art, so the terrain is a blank one, flat at 0
+    // or at its height in GroundHeights.
     private static void Dong(string level)
     {
         System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(level, @"^Map_(\d+)_(\d+)$");
@@ -244,7 +248,7 @@ public static class ClientScene
         GameObject terrain = new GameObject("Terrain_" + m.Groups[1].Value + "_" + m.Groups[2].Value);
         terrain.layer = LayerMask.NameToLayer("Terrain");
         terrain.transform.parent = root.transform;
-        terrain.transform.localPosition = Vector3.zero;
+        terrain.transform.localPosition = new Vector3(0f, GroundHeights.TryGetValue(level, out float ground) ? ground : 0f, 0f);
         TerrainData data = new TerrainData { size = new Vector3(512f, 1f, 512f) };
         ((Terrain)terrain.AddComponent(typeof(Terrain))).terrainData = data;
         ((TerrainCollider)terrain.AddComponent(typeof(TerrainCollider))).terrainData = data;

@@ -108,6 +108,31 @@ public class LoginRoadTests : ClientRun
         Assert.False(Logged("<-  0x12000005"), "nothing selected");
     }
 
+    // Input given frame by frame, as a player keeps at it, until the screen shows the next lesson's line.
+    static bool Until(string text, Action input, int frames)
+    {
+        for (int i = 0; i < frames && !Host.LastFrameTexts.Contains(text); i++) { input(); Engine.Frame(); }
+        return Host.LastFrameTexts.Contains(text);
+    }
+
+    // After CONTINUE the lessons of the tutorial's ground (at the start's height) follow the player's mouse and keys: the
+    // view turned to each marker, the walks, up to the ledge's jump.
+    [Fact]
+    public void TheTutorialsFirstLessonsFollowTheMouseAndKeys()
+    {
+        MakeCharacterIntoItsTutorial();
+        Host.Click("CONTINUE");
+        Assert.True(Until("Move your mouse to the left and find the marker.", () => { }, 600), "the marker behind is in view");
+        Assert.True(Until("Push your mouse forward and find the marker.", () => Host.MoveMouse(-0.25f, 0f), 300));
+        Assert.True(Until("Pull your mouse back and find the marker.", () => Host.MoveMouse(0f, 0.25f), 300));
+        Assert.True(Until("Press and hold the \"W\" key to move forward.", () => Host.MoveMouse(0f, -0.25f), 300));
+        Assert.True(Until("Press the \"S\" key to move backwards.", () => Host.Key("up"), 300));
+        Assert.True(Until("Press and hold the \"W\" key to move forward while steering with the mouse.", () => Host.Key("down"), 300));
+        Assert.True(Until("Move to the marker near the ledge.", () => { Host.Key("up"); Host.MoveMouse(0.1f, 0f); }, 300));
+        Assert.True(cntutorialscript.bTutorial);
+        Assert.Equal(-105f, UserContainer.GetPlayer().position.y);
+    }
+
     [Fact]
     public void ACharacterInTheListEntersTheWorld()
     {
