@@ -31,7 +31,7 @@ public static class ClientScene
         { "MissionManager", new[] { "cnMissionManager" } },
         { "FontLocalManager", new[] { "SkinFont" } },
         { "EmailManager", new[] { "cnEmailSystemManager" } },
-        { "MainFrame", new[] { "GameFrame" } },
+        { "MainFrame", new[] { "GameFrame", "GameFrameEpContainer" } },
     };
 
     // GameFrame's mode prefab fields and the components of each mode.

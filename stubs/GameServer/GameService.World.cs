@@ -174,6 +174,10 @@ namespace GameServer
                 case CL2FE_REQ_PC_VEHICLE_ON: VehicleOn(s); return;
                 case CL2FE_REQ_PC_VEHICLE_OFF: VehicleOff(s); return;
                 case (uint)E_eTYPE.CL2FE_REQ_PC_MOVETRANSPORTATION: MoveOnBus(s, Get<sP_CL2FE_REQ_PC_MOVETRANSPORTATION>(p, 0)); return;
+                // Space flight
+                case CL2FE_REQ_PC_GOTO: Goto(s, Get<sP_CL2FE_REQ_PC_GOTO>(p, 0)); return;
+                case CL2FE_PROVIDENCE_CONTROL: JetControl(s, Get<ProvidenceControl>(p, 0)); return;
+                case CL2FE_PROVIDENCE_INPUT: JetInput(s, Get<ProvidenceInput>(p, 0)); return;
             }
         }
 

@@ -613,6 +613,7 @@ namespace GameServer
             Send(s, (uint)P_FE2CL.REP_PC_ENTER_SUCC, new sP_FE2CL_REP_PC_ENTER_SUCC { iID = c.Id, PCLoadData2CL = load, uiSvrTime = time });
             // As GameFrame does on reading the reply.
             s.Key = csSocketManager.Creat_64Bit_Key(time, c.Id + 1, load.iFusionMatter + 1);
+            SendMotd(s);
         }
     }
 }

@@ -145,6 +145,10 @@ namespace GameServer
         }
 
         public List<BusRouteSetting> BusRoutes { get; set; } = new List<BusRouteSetting>();
+        /// <summary>The message of the day a player gets on entering the shard (none when empty).</summary>
+        public string Motd { get; set; } = "";
+        /// <summary>The Providence jets in turn (ship 1, 2), each docked where it stands (server units); Type: the body it belongs to.</summary>
+        public List<ThingSetting> Jets { get; set; } = new List<ThingSetting>();
 
         public static ServerSettings Load(string path)
         {

@@ -6,13 +6,16 @@ using Xunit;
 
 public class RidingTests : ClientRun
 {
-    // The player a staff user (who makes items with "/itemN"); a bus ten steps to the left of the start, whose route
-    // goes 20 steps ahead, then 20 steps on to the left.
+    // The player a staff user (who makes items with "/itemN" and warps with "/goto"); a bus ten steps to the left of the
+    // start, whose route goes 20 steps ahead, then 20 steps on to the left; the login message offering space flight and
+    // the two jets docked in the space zone.
     public RidingTests() : base(new GameServer.ServerSettings
     {
         StaffAccounts = { "cy" },
         Buses = { new GameServer.ServerSettings.ThingSetting { Id = 7, Type = 1, X = 641000, Y = 128000 } },
         BusRoutes = { new GameServer.ServerSettings.BusRouteSetting { BusId = 7, Speed = 1000, Stops = { new[] { 641000, 126000, 0 }, new[] { 643000, 126000, 0 } } } },
+        Motd = "Providence space flight available [FFRSPACE:3]",
+        Jets = { new GameServer.ServerSettings.ThingSetting { Type = 0, X = 845000, Y = 30000 }, new GameServer.ServerSettings.ThingSetting { Type = 1, X = 848000, Y = 33000 } },
     }) { }
 
     // Walked left into the bus and jumped onto its roof: the avatar stands on it, the server drives it from stop to
@@ -64,4 +67,21 @@ public class RidingTests : ClientRun
         Engine.RunFrames(5);
         Assert.Equal(0, rider.iVehicle);
     }
+
+    // The login message offers space flight; a staff warp ("/goto") into the space zone, where the client asks to watch
+    // both jets and the stand-in answers with each one's snapshot, docked where the settings put it.
+    [Fact]
+    public void TheMotdOffersSpaceFlightAndTheJetsAreWatchedInTheSpaceZone()
+    {
+        EnterWorld("cy", "Cy", "Moss");
+        for (int i = 0; i < 100 && !Host.LastFrameTexts.Exists(t => t.EndsWith("System: Providence space flight available [FFRSPACE:3]")); i++) Engine.Frame();
+        Assert.Contains(Host.LastFrameTexts, t => t.EndsWith("System: Providence space flight available [FFRSPACE:3]"));
+        WindowTests.Say("/goto 8445 300 0");
+        Assert.True(Reached("-> 0x31000031 sP_FE2CL_REP_PC_GOTO_SUCC"));
+        Assert.True(Until("KND Moon Base", 300), "the map names the space zone");
+        for (int i = 0; i < 300 && Count("-> 0x3100015E ProvidenceSnapshot") < 2; i++) Engine.Frame();
+        Assert.True(Count(Request(NebulaSpaceDefinition.ControlPacket)) >= 2, "both jets watched");
+        Assert.True(Count("-> 0x3100015E ProvidenceSnapshot") >= 2);
+    }
 }
+
