@@ -123,6 +123,8 @@ public static class ClientScene
     {
         { "m_Tutorial", new[] { "Tutorial.resourceFile", "NpcTexture.resourceFile", "Map_00_00.unity3d", "Map_01_00.unity3d", "Map_02_00.unity3d",
             "Map_00_01.unity3d", "Map_01_01.unity3d", "Map_02_01.unity3d", "Map_00_02.unity3d", "Map_01_02.unity3d", "Map_02_02.unity3d" } },
+        // The free zone's particle effects (their prefabs blank).
+        { "m_FreeZone", new[] { "Effects.resourceFile" } },
     };
 
     // Arrays a prefab holds with a number of slots: the nano wheel's three nano animations (SetAvatar clears them
@@ -140,8 +142,9 @@ public static class ClientScene
     // Prefabs whose behaviours are saved switched off (the HUD's are switched on with the main game's mode).
     public static readonly HashSet<string> SavedDisabled = new HashSet<string> { "cnMainGame.HUD" };
 
-    // The player's launcher (2 is the developers' one with test-account keys; 3 and 4 open the map and effect editors).
-    public const int LaunchType = 1;
+    // The player's launcher (2 is the developers' one with test-account keys; 3 and 4 open the map and effect editors),
+    // as the launcher gives it on the command line (`-launchType N`).
+    public static int LaunchType = 1;
 
     // The project's user layers (its tag manager settings), from layer 8 on.
     public static readonly string[] Layers = { "TinyStuff", "SmallStuff", "BigStuff", "Terrain", "EpElement", "OwnUser", "User", "Npc", "Nano", "OwnAvatar" };
@@ -150,6 +153,7 @@ public static class ClientScene
     {
         for (int i = 0; i < Layers.Length; i++) LayerMask.ProjectLayers[8 + i] = Layers[i];
         Engine.SceneObjects = Dong;
+        Application.Page = OverlayPage.Call;
         GameObject templates = new GameObject("Templates");
         templates.SetActive(false);
         UnityEngine.Object.DontDestroyOnLoad(templates);
@@ -237,7 +241,7 @@ public static class ClientScene
     public static readonly Dictionary<string, float> GroundHeights = new Dictionary<string, float> { { "Map_01_01", -105f } };
 
     // What a dong's level (Map_XX_YY) holds: its root and under it its terrain (Terrain_XX_YY, on the Terrain layer,
-    // 512 m a side from the dong's corner). The data folder holds no map art, so the terrain is a blank one, flat at 0
+    // 512 m a side from the dong's corner) and a prop. The data folder holds no map art, so the terrain is a blank one, flat at 0
     // or at its height in GroundHeights.
     private static void Dong(string level)
     {
@@ -252,6 +256,11 @@ public static class ClientScene
         TerrainData data = new TerrainData { size = new Vector3(512f, 1f, 512f) };
         ((Terrain)terrain.AddComponent(typeof(Terrain))).terrainData = data;
         ((TerrainCollider)terrain.AddComponent(typeof(TerrainCollider))).terrainData = data;
+        // A prop of its scenery: a blank crate in the dong's middle, standing on the ground.
+        GameObject crate = GameObject.CreatePrimitive(PrimitiveType.Cube);
+        crate.name = "crate";
+        crate.transform.parent = root.transform;
+        crate.transform.localPosition = new Vector3(256f, 0.5f, 256f);
     }
 
     // What a prefab's inspector holds beyond its components: the values its serialized fields load with (see

@@ -1,4 +1,4 @@
-// Space flight: the login message that offers it, a staff warp into the space zone, and the Providence jets, boarded,
+// Space flight: the login message that offers it, and the Providence jets (in the space zone, which the staff warp reaches), boarded,
 // flown by their pilot's controls and landed, with snapshots to the players watching them.
 using System;
 using System.Collections.Generic;
@@ -8,9 +8,6 @@ namespace GameServer
 {
     public partial class GameService
     {
-        const uint FE2CL_PC_MOTD_LOGIN = 0x310000D1;        // ProvidenceClient.Receive: the capability
-        const uint CL2FE_REQ_PC_GOTO = 0x13000014;          // PriteLioChat: "/goto X Y [Z]"
-        const uint FE2CL_REP_PC_GOTO_SUCC = 0x31000031;     // GameFrame.4's case
         const uint CL2FE_PROVIDENCE_CONTROL = 0x130000BE, CL2FE_PROVIDENCE_INPUT = 0x130000BF, FE2CL_PROVIDENCE_SNAPSHOT = 0x3100015E;
         /// <summary>The actions of ProvidenceClient's control packet.</summary>
         const int Unwatch = 0, Watch = 1, BoardAsPilot = 2, AutoLand = 3, TakeOff = 6;
@@ -28,20 +25,9 @@ namespace GameServer
         {
             if (string.IsNullOrEmpty(settings.Motd)) return;
             var packet = new csSocketData();
-            packet.InitPacket(Marshal.SizeOf(typeof(sP_FE2CL_PC_MOTD_LOGIN)) + 4, FE2CL_PC_MOTD_LOGIN);
+            packet.InitPacket(Marshal.SizeOf(typeof(sP_FE2CL_PC_MOTD_LOGIN)) + 4, (uint)FEPacketType.P_FE2CL_PC_MOTD_LOGIN);
             Put(packet, new sP_FE2CL_PC_MOTD_LOGIN { szSystemMsg = settings.Motd }, 0);
             Send(s, packet);
-        }
-
-        /// <summary>A staff user goes where the request says; anyone else stays.</summary>
-        void Goto(Session s, sP_CL2FE_REQ_PC_GOTO req)
-        {
-            if (!settings.StaffAccounts.Contains(s.Account.Id)) return;
-            Character c = s.Selected;
-            c.X = req.iToX;
-            c.Y = req.iToY;
-            c.Z = req.iToZ;
-            Send(s, FE2CL_REP_PC_GOTO_SUCC, new sP_FE2CL_REP_PC_GOTO_SUCC { iX = c.X, iY = c.Y, iZ = c.Z });
         }
 
         Jet FindJet(int ship)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (the host): BoxCollider; its one piece of physics is its top (unrotated), which
+// Stand-in for the Unity engine (the host): BoxCollider; its one piece of physics is its top, which
 // CharacterController stands on.
 namespace UnityEngine
 {
@@ -6,17 +6,15 @@ namespace UnityEngine
     {
         public Vector3 center;
         public Vector3 size = Vector3.one;
+        public override Bounds bounds { get { return WorldBox(center, size); } }
 
         // The box's top when the point lies over the box; false when it lies outside, or the box is a trigger or off.
         internal bool Top(Vector3 point, out float y)
         {
-            y = 0f;
-            if (!enabled || isTrigger || !gameObject.activeInHierarchy) return false;
-            Vector3 c = transform.TransformPoint(center), s = transform.lossyScale;
-            Vector3 half = new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), Mathf.Abs(size.z * s.z)) / 2f;
-            if (Mathf.Abs(point.x - c.x) > half.x || Mathf.Abs(point.z - c.z) > half.z) return false;
-            y = c.y + half.y;
-            return true;
+            Bounds box = bounds;
+            y = box.max.y;
+            return enabled && !isTrigger && gameObject.activeInHierarchy
+                && Mathf.Abs(point.x - box.center.x) <= box.extents.x && Mathf.Abs(point.z - box.center.z) <= box.extents.z;
         }
     }
 }

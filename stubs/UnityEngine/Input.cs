@@ -24,6 +24,8 @@ namespace UnityEngine
             s_MouseMotion = Host.MouseMotion;
             Host.MouseMotion = Vector2.zero;
         }
+        // A key or button that goes down now (the start's drag and modifier click), down for the rest of the frame.
+        internal static void Press(string name) { s_Down.Add(name); }
         // A key that comes up now: up for the rest of the frame.
         internal static void Release(string name) { s_Down.Remove(name); s_Previous.Add(name); }
         internal static void Reset() { s_Down.Clear(); s_Previous.Clear(); mousePosition = Vector3.zero; s_MouseMotion = Vector2.zero; }
