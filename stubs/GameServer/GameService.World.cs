@@ -191,6 +191,13 @@ namespace GameServer
                 case (uint)CL2FFPacket.P_CL2FE_REQ_EP_RACE_END: RaceEnd(s, Get<sP_CL2FE_REQ_EP_RACE_END>(p, 0)); return;
                 case (uint)CL2FFPacket.P_CL2FE_REQ_EP_RACE_CANCEL: RaceCancel(s, Get<sP_CL2FE_REQ_EP_RACE_CANCEL>(p, 0)); return;
                 case (uint)PacketType.REQ_EP_RANK_DETAIL: RaceRankDetail(s, Get<sP_CL2FE_REQ_EP_RANK_GET_DETAIL>(p, 0)); return;
+                // Riding (vehicles)
+                case CL2FE_REQ_PC_VEHICLE_ON: VehicleOn(s); return;
+                case CL2FE_REQ_PC_VEHICLE_OFF: VehicleOff(s); return;
+                case (uint)E_eTYPE.CL2FE_REQ_PC_MOVETRANSPORTATION: MoveOnBus(s, Get<sP_CL2FE_REQ_PC_MOVETRANSPORTATION>(p, 0)); return;
+                // Space flight
+                case CL2FE_PROVIDENCE_CONTROL: JetControl(s, Get<ProvidenceControl>(p, 0)); return;
+                case CL2FE_PROVIDENCE_INPUT: JetInput(s, Get<ProvidenceInput>(p, 0)); return;
             }
         }
 

@@ -144,6 +144,22 @@ namespace GameServer
         public List<ChestSetting> Chests { get; set; } = new List<ChestSetting>();
         /// <summary>The general items that are recustomize tickets (item type 17 in the client's table), by id.</summary>
         public List<short> RecustomizeTickets { get; set; } = new List<short>();
+        /// <summary>
+        /// A bus's route: the stops (server X, Y, Z) it drives to in turn from where it stands, at a speed in server
+        /// units a second, and back to its start; it drives while someone rides it.
+        /// </summary>
+        public class BusRouteSetting
+        {
+            public int BusId { get; set; }
+            public int Speed { get; set; }
+            public List<int[]> Stops { get; set; } = new List<int[]>();
+        }
+
+        public List<BusRouteSetting> BusRoutes { get; set; } = new List<BusRouteSetting>();
+        /// <summary>The message of the day a player gets on entering the shard (none when empty).</summary>
+        public string Motd { get; set; } = "";
+        /// <summary>The Providence jets in turn (ship 1, 2), each docked where it stands (server units); Type: the body it belongs to.</summary>
+        public List<ThingSetting> Jets { get; set; } = new List<ThingSetting>();
 
         public static ServerSettings Load(string path)
         {
