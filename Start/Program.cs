@@ -70,10 +70,10 @@ public static class Program
                 // Keys pressed together: `key left ctrl + z`.
                 case "key": foreach (string k in argument.Split(" + ")) Host.Key(k); break;
                 case "hold":
-                    // The key is held down for N frames, as a player holds a key or button.
+                    // The key (or keys together: `hold up + space 30`) is held down for N frames, as a player holds a key or button.
                     int held, at = argument.LastIndexOf(' ');
                     if (at > 0 && int.TryParse(argument.Substring(at + 1), out held))
-                        for (int i = 0; i < held && !Engine.QuitRequested; i++) { Host.Key(argument.Substring(0, at)); Engine.Frame(); }
+                        for (int i = 0; i < held && !Engine.QuitRequested; i++) { foreach (string k in argument.Substring(0, at).Split(" + ")) Host.Key(k); Engine.Frame(); }
                     else { output.WriteLine("hold takes a key and a number: " + line); continue; }
                     break;
                 case "drag":

@@ -1073,6 +1073,7 @@ public class cnAvatarThirdPersonMove : MonoBehaviour
 					bDJumpFlag = false;
 
 					Jump(fHeight);
+					CnEvent.SendEvent(new CnEvent(2, 4, (int)cnMainGame.FuncType.SendToTutorialEvent) { [0] = 5, [1] = (int)cntutorialscript.eCheckEvent.JumpEvent });
 				}
 			}
 			else if (bJumpFlag && false == ani.bWater && ConfigurableInput.GetKeyDown(ConfigurableInput.Key.Jump) &&

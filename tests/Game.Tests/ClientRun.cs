@@ -33,7 +33,7 @@ public class ClientRun : IDisposable
     }
 
     // Ends the client's run, leaving what a new process finds: no connection or packet left to read, no scene, no
-    // bundles ready or message box open, no avatar models built, no map or play ready or dong loading or unloading, no tutorial
+    // bundles ready or message box open, no avatar models built, no map or play ready or dong loading or unloading, no tutorial (nor its scene)
     // or upsell switched on, no editor entered, no game condition (combat, ...) still on.
     public static void EndClient()
     {
@@ -49,7 +49,7 @@ public class ClientRun : IDisposable
         // wait on it.
         typeof(DongLoader).GetField("ms_IsLoading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         typeof(DongLoader).GetField("m_IsUnloading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
-        cntutorialscript.bTutorial = false;
+        cntutorialscript.bTutorial = cntutorialscript.bEventScene = false;
         GameFrame.bDongReadySucc = false;
         localized.Upsell = eLocalSysInOut.eLocalSysOut;
         MapEditorMode.Active = EffectEditorMode.Active = MapOverlay.EditorMode = false;

@@ -116,7 +116,7 @@ public class LoginRoadTests : ClientRun
     }
 
     // After CONTINUE the lessons of the tutorial's ground (at the start's height) follow the player's mouse and keys: the
-    // view turned to each marker, the walks, up to the ledge's jump.
+    // view turned to each marker, the walks, the jump onto the ledge.
     [Fact]
     public void TheTutorialsFirstLessonsFollowTheMouseAndKeys()
     {
@@ -129,8 +129,15 @@ public class LoginRoadTests : ClientRun
         Assert.True(Until("Press the \"S\" key to move backwards.", () => Host.Key("up"), 300));
         Assert.True(Until("Press and hold the \"W\" key to move forward while steering with the mouse.", () => Host.Key("down"), 300));
         Assert.True(Until("Move to the marker near the ledge.", () => { Host.Key("up"); Host.MoveMouse(0.1f, 0f); }, 300));
-        Assert.True(cntutorialscript.bTutorial);
         Assert.Equal(-105f, UserContainer.GetPlayer().position.y);
+        // Turned to the marker and walked there; then a run up and a jump while walking onto the ledge (4 m up).
+        for (int i = 0; i < 8; i++) { Host.MoveMouse(-1f, 0f); Engine.Frame(); }
+        Assert.True(Until("Jump onto the ledge by pressing the Space Bar.", () => Host.Key("up"), 300));
+        for (int i = 0; i < 60; i++) { Host.Key("up"); Engine.Frame(); }
+        Host.Key("space");
+        Assert.True(Until(" Follow me to the square.", () => Host.Key("up"), 300), "on the ledge: the next chapter's scene");
+        Assert.Equal(-101f, UserContainer.GetPlayer().position.y);
+        Assert.True(cntutorialscript.bTutorial);
     }
 
     [Fact]
