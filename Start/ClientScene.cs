@@ -240,8 +240,8 @@ public static class ClientScene
 
     // The ground's height of a dong whose ground is not at 0: the tutorial's (its start stands at -105).
     public static readonly Dictionary<string, float> GroundHeights = new Dictionary<string, float> { { "Map_01_01", -105f } };
-    // A ledge standing on a dong's ground (a blank box, as its scenery would hold it), by level: the tutorial's, 4 m up.
-    public static readonly Dictionary<string, Bounds> Ledges = new Dictionary<string, Bounds> { { "Map_01_01", new Bounds(new Vector3(571f, -103f, 671f), new Vector3(20f, 4f, 20f)) } };
+    // A ledge standing on a dong's ground (a blank box on the Terrain layer, as its scenery would hold it), by level: the tutorial's, 4 m up.
+    public static readonly Dictionary<string, Bounds> Ledges = new Dictionary<string, Bounds> { { "Map_01_01", new Bounds(new Vector3(566f, -103f, 673f), new Vector3(30f, 4f, 24f)) } };
 
     // What a dong's level (Map_XX_YY) holds: its root and under it its EP root and its terrain (Terrain_XX_YY, on the Terrain layer,
     // 512 m a side from the dong's corner) and a prop. The data folder holds no map art, so the terrain is a blank one, flat at 0
@@ -268,6 +268,7 @@ public static class ClientScene
         {
             GameObject box = GameObject.CreatePrimitive(PrimitiveType.Cube);
             box.name = "ledge";
+            box.layer = terrain.layer;
             box.transform.parent = root.transform;
             box.transform.position = ledge.center;
             box.transform.localScale = ledge.size;

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (the host): Physics. Nothing is simulated: a ray cast straight down meets a terrain's
-// ground (TerrainCollider) on a layer of its mask; every other cast hits nothing.
+// ground (TerrainCollider) on a layer of its mask, or the top of a box laid as ground (BoxCollider on the Terrain layer);
+// every other cast hits nothing.
 namespace UnityEngine
 {
     public static class Physics
@@ -20,6 +21,10 @@ namespace UnityEngine
                 if ((layerMask & (1 << t.gameObject.layer)) != 0 && t.Ground(origin, out ground) && ground <= origin.y
                     && origin.y - ground <= distance && (hitInfo.collider == null || ground > hitInfo.point.y))
                     hitInfo = new RaycastHit { point = new Vector3(origin.x, ground, origin.z), normal = Vector3.up, distance = origin.y - ground, collider = t };
+            foreach (BoxCollider b in Object.FindObjectsOfType(typeof(BoxCollider)))
+                if (b.gameObject.layer == LayerMask.NameToLayer("Terrain") && (layerMask & (1 << b.gameObject.layer)) != 0 && b.Top(origin, out ground) && ground <= origin.y
+                    && origin.y - ground <= distance && (hitInfo.collider == null || ground > hitInfo.point.y))
+                    hitInfo = new RaycastHit { point = new Vector3(origin.x, ground, origin.z), normal = Vector3.up, distance = origin.y - ground, collider = b };
             return hitInfo.collider != null;
         }
         public static bool Raycast(Ray ray) { return Raycast(ray.origin, ray.direction); }

@@ -137,6 +137,9 @@ public class LoginRoadTests : ClientRun
         Host.Key("space");
         Assert.True(Until(" Follow me to the square.", () => Host.Key("up"), 300), "on the ledge: the next chapter's scene");
         Assert.Equal(-101f, UserContainer.GetPlayer().position.y);
+        // After the scene (the guide hands over a weapon) the view rests on the monsters on the ledge: one is targeted.
+        Assert.True(Until("Use your mouse to target a monster.", () => { }, 1500));
+        Assert.True(Until("Click the Left Mouse button to attack. Hold the button down for continuous fire.", () => { }, 300));
         Assert.True(cntutorialscript.bTutorial);
     }
 

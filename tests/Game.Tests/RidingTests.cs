@@ -29,7 +29,7 @@ public class RidingTests : ClientRun
         Transform me = UserContainer.GetPlayer(), bus = cnBusContainer.SearchBus(7).transform;
         for (int i = 0; i < 83; i++) { Host.Key("left"); Engine.Frame(); }
         Host.Key("space");
-        Assert.True(Reached("-> 0x3100009D sP_FE2CL_TRANSPORTATION_MOVE"), "the bus leaves for its first stop");
+        Assert.True(Reached("-> 0x3100009D sP_FE2CL_TRANSPORTATION_MOVE", 200), "the bus leaves for its first stop");
         Assert.True(Logged(Request((uint)E_eTYPE.CL2FE_REQ_PC_MOVETRANSPORTATION)));
         Vector3 last = new Vector3(6430f, 0f, 1260f);
         for (int i = 0; i < 400 && (bus.position - last).magnitude > 0.1f; i++) Engine.Frame();
