@@ -44,7 +44,7 @@ public struct sItemReward
     [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I4)]
     public int iSlotNum;    // 인벤토리 슬롯 번호
     [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.I2)]
-    public int iNotify;     // 획득 알림(서버) 0=none, 1=유저, 2=글로벌
+    public short iNotify;    // 획득 알림(서버) 0=none, 1=유저, 2=글로벌
 }
 
 /// <summary>

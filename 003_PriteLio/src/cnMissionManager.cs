@@ -300,11 +300,10 @@ public class cnMissionManager : MonoBehaviour
 		myEvent[0] = IsTaskActive((int)myEvent[0]);
 	}
 
-	/// <summary>[0] mission: the mission node of a mission in play, or null.</summary>
+	/// <summary>[0] mission: the mission's node in the table (in play or offered), or null.</summary>
 	private void ReceiveSearchMission(CnEvent myEvent)
 	{
-		cnMissionNode node = ActiveByMission((int)myEvent[0]);
-		myEvent[0] = node != null ? node.GetParents() : null;
+		myEvent[0] = missionTree[(int)myEvent[0]] as cnMissionNode;
 	}
 
 	private void ReceiveGetSelectMission(CnEvent myEvent)

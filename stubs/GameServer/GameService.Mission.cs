@@ -1,5 +1,8 @@
 // Missions: the tasks a character runs, kept in the server (the enter reply's nine running-quest
-// slots). Ids are the literals cnMissionManager, cnMissionJournal and GameFrame.4 use.
+// slots), the kills that count for them and the reward that ends them. Ids are the literals
+// cnMissionManager, cnMissionJournal and GameFrame.4 use.
+using System.Runtime.InteropServices;
+
 namespace GameServer
 {
     public partial class GameService
@@ -8,6 +11,8 @@ namespace GameServer
         const uint FE2CL_REP_PC_TASK_START_SUCC = 0x3100001C, FE2CL_REP_PC_TASK_START_FAIL = 0x3100001D;
         const uint FE2CL_REP_PC_TASK_END_SUCC = 0x3100001E, FE2CL_REP_PC_TASK_END_FAIL = 0x3100001F;
         const uint FE2CL_REP_PC_TASK_STOP_SUCC = 0x3100002D, FE2CL_REP_PC_TASK_STOP_FAIL = 0x3100002E;
+        const uint FE2CL_REP_PC_KILL_QUEST_NPCs_SUCC = 0x31000034;  // GameFrame.4: the mission manager's kill count
+        const uint FE2CL_REP_REWARD_ITEM = 0x3100007C;              // GameFrame.4: totals and the items given
         /// <summary>sPCLoadData2CL.aRunningQuest holds nine.</summary>
         public const int RunningTasks = 9;
 
@@ -20,17 +25,61 @@ namespace GameServer
                 return;
             }
             tasks.Add(req.iTaskNum);
+            s.Selected.TaskKills[req.iTaskNum] = 0;
             Send(s, FE2CL_REP_PC_TASK_START_SUCC, new sP_FE2CL_REP_PC_TASK_START_SUCC { iTaskNum = req.iTaskNum });
         }
 
+        /// <summary>
+        /// A kill of the NPC type counts for each task in play that hunts it and still needs kills; the client
+        /// counts it down for its tasks of that type (cnMissionManager).
+        /// </summary>
+        void TaskKill(Session s, int npcType)
+        {
+            Character c = s.Selected;
+            bool counted = false;
+            foreach (int task in c.Tasks)
+            {
+                var t = settings.Tasks.Find(x => x.Id == task);
+                if (t == null || t.EnemyType != npcType || c.TaskKills[task] >= t.Kills) continue;
+                c.TaskKills[task]++;
+                counted = true;
+            }
+            if (counted) Send(s, FE2CL_REP_PC_KILL_QUEST_NPCs_SUCC, new sP_FE2CL_REP_PC_KILL_QUEST_NPCs_SUCC { iNPCID = npcType });
+        }
+
+        /// <summary>
+        /// A task in play with its kills done ends; its reward follows: the taros and fusion matter added, the
+        /// items in the bag's first free slots.
+        /// </summary>
         void TaskEnd(Session s, sP_CL2FE_REQ_PC_TASK_END req)
         {
-            if (!s.Selected.Tasks.Remove(req.iTaskNum))
+            Character c = s.Selected;
+            var t = settings.Tasks.Find(x => x.Id == req.iTaskNum);
+            if (!c.Tasks.Contains(req.iTaskNum) || t != null && c.TaskKills[req.iTaskNum] < t.Kills)
             {
                 Send(s, FE2CL_REP_PC_TASK_END_FAIL, new sP_FE2CL_REP_PC_TASK_END_FAIL { iTaskNum = req.iTaskNum });
                 return;
             }
+            c.Tasks.Remove(req.iTaskNum);
+            c.TaskKills.Remove(req.iTaskNum);
             Send(s, FE2CL_REP_PC_TASK_END_SUCC, new sP_FE2CL_REP_PC_TASK_END_SUCC { iTaskNum = req.iTaskNum });
+            if (t == null) return;
+            c.Taros += t.Taros;
+            c.FusionMatter += t.FusionMatter;
+            var given = new System.Collections.Generic.List<sItemReward>();
+            foreach (var item in t.Items)
+            {
+                int slot = System.Array.FindIndex(c.Inven, i => i.iID == 0);
+                if (slot < 0) break;
+                c.Inven[slot] = new sItemBase { iType = item.Type, iID = item.Id, iOpt = item.Opt };
+                given.Add(new sItemReward { sItem = c.Inven[slot], eIL = 1, iSlotNum = slot, iNotify = 1 });
+            }
+            int head = Marshal.SizeOf(typeof(sP_FE2CL_REP_REWARD_ITEM)), size = Marshal.SizeOf(typeof(sItemReward));
+            var reply = new csSocketData();
+            reply.InitPacket(head + size * given.Count, FE2CL_REP_REWARD_ITEM);
+            Put(reply, new sP_FE2CL_REP_REWARD_ITEM { m_iCandy = c.Taros, m_iFusionMatter = c.FusionMatter, m_iBatteryW = c.BatteryW, iItemCnt = (sbyte)given.Count, iFatigue_Level = 1, iTaskID = req.iTaskNum }, 0);
+            for (int i = 0; i < given.Count; i++) Put(reply, given[i], head + size * i);
+            Send(s, reply);
         }
 
         void TaskStop(Session s, sP_CL2FE_REQ_PC_TASK_STOP req)
@@ -40,6 +89,7 @@ namespace GameServer
                 Send(s, FE2CL_REP_PC_TASK_STOP_FAIL, new sP_FE2CL_REP_PC_TASK_STOP_FAIL { iErrorCode = 1 });
                 return;
             }
+            s.Selected.TaskKills.Remove(req.iTaskNum);
             Send(s, FE2CL_REP_PC_TASK_STOP_SUCC, new sP_FE2CL_REP_PC_TASK_STOP_SUCC { iTaskNum = req.iTaskNum });
         }
     }

@@ -59,9 +59,10 @@ namespace GameServer
             Send(s, reply);
         }
 
-        /// <summary>An NPC the character's attack killed counts for the cards of its type.</summary>
+        /// <summary>An NPC the character's attack killed counts for the cards of its type and the tasks hunting it.</summary>
         void CountKill(Session s, int npcType)
         {
+            TaskKill(s, npcType);
             foreach (var card in settings.MonsterCards.Where(m => m.NpcType == npcType))
             {
                 sMonsterCardState state = Card(s.Selected, card.CardId);

@@ -74,6 +74,8 @@ namespace GameServer
         /// <summary>Newest first.</summary>
         public List<Email> Mail = new List<Email>();
         public List<int> Tasks = new List<int>();
+        /// <summary>The kills counted for each task in play, by task id.</summary>
+        public Dictionary<int, int> TaskKills = new Dictionary<int, int>();
         public int DoNotDisturb, BlockInspect, BlockBuddyWarp;
         public int AttendanceClaimed, AttendanceStreak;
         /// <summary>The nano bank by nano id (id 1 at 0), the three nano slots and the active one.</summary>

@@ -1,6 +1,6 @@
 // The stand-in game server's setting file (gameserver.json beside the program): the players it
 // holds from its start, the buses and shinies in the shard, the accounts that are staff (none by default), a new character's taros, the NPCs in the shard, what each vendor
-// sells, the transport routes, the attendance event, the monster cards and what a break at the smith gives. The server has no game tables; these stand in for them.
+// sells, the transport routes, the attendance event, the monster cards, what a break at the smith gives and the missions' tasks. The server has no game tables; these stand in for them.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -109,6 +109,20 @@ namespace GameServer
             public Dictionary<int, int> CardKills { get; set; } = new Dictionary<int, int>();
         }
 
+        /// <summary>
+        /// A mission task: the NPC type it hunts and how many kills end it (none: it ends at once), and its reward
+        /// (taros, fusion matter, items), as the client's mission table names them.
+        /// </summary>
+        public class TaskSetting
+        {
+            public int Id { get; set; }
+            public int EnemyType { get; set; }
+            public int Kills { get; set; }
+            public int Taros { get; set; }
+            public int FusionMatter { get; set; }
+            public List<ItemSetting> Items { get; set; } = new List<ItemSetting>();
+        }
+
         public List<PlayerSetting> Players { get; set; } = new List<PlayerSetting>();
         /// <summary>
         /// A bus (a transport of type 3, its row in the client's transportation table) or a shiny
@@ -133,6 +147,7 @@ namespace GameServer
         public AttendanceSetting Attendance { get; set; } = new AttendanceSetting();
         public List<MonsterCardSetting> MonsterCards { get; set; } = new List<MonsterCardSetting>();
         public BreakSetting Break { get; set; } = new BreakSetting();
+        public List<TaskSetting> Tasks { get; set; } = new List<TaskSetting>();
 
         public static ServerSettings Load(string path)
         {

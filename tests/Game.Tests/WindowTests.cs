@@ -180,7 +180,7 @@ public class WindowTests : IClassFixture<WorldFixture>
     }
 
     // Runs frames until the last one drew a text that holds the part.
-    static bool Shows(string part, int frames = 20)
+    internal static bool Shows(string part, int frames = 20)
     {
         for (int i = 0; i < frames; i++)
         {
