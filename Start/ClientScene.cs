@@ -133,8 +133,9 @@ public static class ClientScene
     public static readonly HashSet<string> OwnComponents = new HashSet<string> { "NpcMoveController.vNpc" };
 
     // Values a prefab's inspector holds: where a new character's tutorial puts its avatar (beside the two guides of the
-    // opening scene, at x 541, z 653-657, who run to it for a second).
-    public static readonly Dictionary<string, object> Values = new Dictionary<string, object> { { "cntutorialscript.StartPos", new Vector3(547f, -105f, 655f) } };
+    // opening scene, at x 541, z 653-657, who run to it for a second), the shader of the camera's grey image effect
+    // (the defeat screen's).
+    public static readonly Dictionary<string, object> Values = new Dictionary<string, object> { { "cntutorialscript.StartPos", new Vector3(547f, -105f, 655f) }, { "GrayscaleEffect.shader", Shader.Find("Hidden/Grayscale Effect") } };
 
     // Prefabs whose behaviours are saved switched off (the HUD's are switched on with the main game's mode).
     public static readonly HashSet<string> SavedDisabled = new HashSet<string> { "cnMainGame.HUD" };
@@ -157,7 +158,7 @@ public static class ClientScene
         camera.SetActive(false);
         camera.tag = "MainCamera";
         camera.AddComponent(typeof(Camera));
-        foreach (string name in new[] { "Skybox", "GlowEffect", "cnPlayerCamera", "AudioListener", "SoundUtil" })
+        foreach (string name in new[] { "Skybox", "GlowEffect", "cnPlayerCamera", "AudioListener", "SoundUtil", "GrayscaleEffect" })
         {
             Type t = Engine.FindType(name);
             if (t != null) Assets(camera.AddComponent(t), templates.transform);

@@ -170,6 +170,9 @@ namespace GameServer
                 case CL2FE_REQ_PC_TASK_STOP: TaskStop(s, Get<sP_CL2FE_REQ_PC_TASK_STOP>(p, 0)); return;
                 case (uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION: Transport(s, Get<sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_DELETE_EMAIL: MailDelete(s, Get<sP_CL2FE_REQ_PC_DELETE_EMAIL>(p, 0)); return;
+                // The character's values, revival, nanos' tune and powers, rules
+                case CL2FE_GM_REQ_PC_SET_VALUE: SetValue(s, Get<sP_CL2FE_GM_REQ_PC_SET_VALUE>(p, 0)); return;
+                case (uint)sPacketType.CL2FE_REQ_PC_REGEN: Regen(s, Get<sP_CL2FE_REQ_PC_REGEN>(p, 0)); return;
             }
         }
 

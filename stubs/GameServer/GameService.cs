@@ -66,7 +66,7 @@ namespace GameServer
         public int X = 640000, Y = 128000, Z, Angle;
         public int HP = GameService.StartHP;
         public int Taros;
-        public int BatteryW;
+        public int BatteryW, BatteryN;
         public int FusionMatter;
         public sItemBase[] Inven = new sItemBase[GameService.InvenSlots];
         public sItemBase[] Worn = new sItemBase[12];
@@ -129,9 +129,9 @@ namespace GameServer
         /// </summary>
         public const int InvenSlots = 50;
         /// <summary>
-        /// HP of a character entering the world; the server has no level tables.
+        /// HP of a new character: the level-1 maximum of the client's avatar table (m_iMaxHP).
         /// </summary>
-        public const int StartHP = 1000;
+        public const int StartHP = 450;
 
         readonly TcpListener listener;
         readonly object gate = new object();
@@ -594,6 +594,7 @@ namespace GameServer
                 iHP = c.HP,
                 iCandy = c.Taros,
                 iBatteryW = c.BatteryW,
+                iBatteryN = c.BatteryN,
                 iFusionMatter = c.FusionMatter,
                 iX = c.X,
                 iY = c.Y,

@@ -118,7 +118,7 @@ public class HudTests : IClassFixture<HudTests.World>
     }
 
     // Presses escape until the world's own mode is back.
-    static void BackToTheWorld()
+    internal static void BackToTheWorld()
     {
         for (int i = 0; i < 40 && GameFrame.Instance().iCurMode != 5; i++) { if (i % 10 == 0) Host.Key("escape"); Engine.Frame(); }
         Assert.Equal(5, GameFrame.Instance().iCurMode);
