@@ -58,7 +58,7 @@ public static class ClientScene
         { "Transportation", new[] { "cnTrans" } },
         { "Guide", new[] { "cnGuideMode" } },
         { "SelnorixScene", new[] { "cnSelnorixShipEventScene" } },
-        { "NanoFreeTuning", new[] { "NanoFreeTuningMode" } },
+        { "NanoFreeTuning", new[] { "NanoFreeTuningMode", "PriteLioNanoFreeTuning" } },
         { "QuitMenu", new[] { "cnQuit" } },
         { "Upsell", new[] { "cnUpsell" } },
         { "Combi", new[] { "cnCombiMode", "Panel_Equip", "Panel_PCStuffScript", "priteLioCombi" } },
@@ -105,13 +105,15 @@ public static class ClientScene
         { "UserContainer.pOtherUserPrefab", new[] { "CharacterController", "Status", "cnAvatarStatus", "UserMoveController", "cnAvatarAnimation", "DamageMotion", "NanoContainer", "PrintName" } },
         { "BulletContainer.pBulletPrefab", new[] { "BulletMoveScript", "OniMoveScript" } },
         { "NpcContainer.pNpcPrefab", new[] { "CharacterController", "Status", "NpcMoveController", "NpcAnimation", "DamageMotion", "DeadMotion", "VisibleNpc", "PrintName" } },
+        // The nano the player's (or another player's) nano container summons.
+        { "NanoContainer.m_pNanoPrefab", new[] { "Status", "NanoMoveController", "NanoAnimation" } },
         // The buses and the shinies the server sends.
         { "cnBusContainer.pBusPrefab", new[] { "cnBusMoveController" } },
         { "cnShinyContainer.pShinyPrefab", new[] { "cnShinyController" } },
     };
 
     // Component fields of Prefabs that hold a prefab of its own rather than a child of the component's.
-    public static readonly HashSet<string> OwnPrefabs = new HashSet<string> { "UserContainer.pOwnUserPrefab", "UserContainer.pOtherUserPrefab", "NpcContainer.pNpcPrefab", "BulletContainer.pBulletPrefab", "cnBusContainer.pBusPrefab", "cnShinyContainer.pShinyPrefab" };
+    public static readonly HashSet<string> OwnPrefabs = new HashSet<string> { "UserContainer.pOwnUserPrefab", "UserContainer.pOtherUserPrefab", "NpcContainer.pNpcPrefab", "BulletContainer.pBulletPrefab", "cnBusContainer.pBusPrefab", "cnShinyContainer.pShinyPrefab", "NanoContainer.m_pNanoPrefab" };
 
     // Prefabs saved with a tag: the player's own avatar, which the tutorial and the windows find by it.
     public static readonly Dictionary<string, string> Tags = new Dictionary<string, string> { { "UserContainer.pOwnUserPrefab", "Player" } };

@@ -116,12 +116,12 @@ public class NanoFreeTuningMode : MonoBehaviour
             }
             dir.y = dir.y + 3;
             bool result;
-            BulletGenData data = default(BulletGenData);
+            BulletGenData data = new BulletGenData();
             data.iBulletType = 76;
             data.m_iPriority = 0;
             result = pBC.AddBullet(data.iBulletType, myuser, null, dir, 0, 0, -1, false, 0, 0, true, 0);
 
-            data = default(BulletGenData);
+            data = new BulletGenData();
             data.iBulletType = 77;
             data.m_iPriority = 0;
             result = pBC.AddBullet(data.iBulletType, myuser, null, dir, 0, 0, -1, false, 0, 0, true, 0);

@@ -60,16 +60,16 @@ public class cnMissionManager : MonoBehaviour
 		arrayCallFunc[(int)MissionManagerElement.ElementType.SearchMission] = ReceiveSearchMission;
 		arrayCallFunc[(int)MissionManagerElement.ElementType.GetSelectMission] = ReceiveGetSelectMission;
 		arrayCallFunc[(int)MissionManagerElement.ElementType.SelectMission] = ReceiveSelectMission;
-		arrayCallFunc[(int)MissionManagerElement.ElementType.NanoGet] = ReceiveNotice;
-		arrayCallFunc[(int)MissionManagerElement.ElementType.NpcGroupKick] = ReceiveNotice;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.NanoGet] = ReceiveNanoGet;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.NpcGroupKick] = ReceiveNpcGroupKick;
 		arrayCallFunc[(int)MissionManagerElement.ElementType.TaskStartSucc] = ReceiveTaskStartSucc;
 		arrayCallFunc[(int)MissionManagerElement.ElementType.TaskStartFail] = ReceiveTaskFail;
 		arrayCallFunc[(int)MissionManagerElement.ElementType.TaskEndSucc] = ReceiveTaskEndSucc;
 		arrayCallFunc[(int)MissionManagerElement.ElementType.TaskEndFail] = ReceiveTaskFail;
 		arrayCallFunc[(int)MissionManagerElement.ElementType.TaskStopSucc] = ReceiveTaskStopSucc;
 		arrayCallFunc[(int)MissionManagerElement.ElementType.TaskStopFail] = ReceiveTaskFail;
-		arrayCallFunc[(int)MissionManagerElement.ElementType.NanoUpDone] = ReceiveNotice;
-		arrayCallFunc[(int)MissionManagerElement.ElementType.LeaveInstance] = ReceiveNotice;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.NanoUpDone] = ReceiveNanoUpDone;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.LeaveInstance] = ReceiveLeaveInstance;
 		arrayCallFunc[(int)MissionManagerElement.ElementType.GetTrackedMission] = ReceiveGetSelectMission;
 	}
 
@@ -316,9 +316,65 @@ public class cnMissionManager : MonoBehaviour
 		SelectMissionTask = ActiveByMission((int)myEvent[0]);
 	}
 
-	private void ReceiveNotice(CnEvent myEvent)
+	/// <summary>A nano was made for the player (NANO_CREATE_SUCC): the nano missions in play (type 2), which lead to one, are cleared.</summary>
+	private void ReceiveNanoGet(CnEvent myEvent)
 	{
-		Logger.Log("cnMissionManager notice " + myEvent.FuncNumber);
+		foreach (cnMissionNode node in m_ActivateMissionList.ToArray())
+		{
+			if (node.GetMe().m_iHMissionType == 2)
+			{
+				Drop(node);
+				m_CompleteMissionList.Add(node);
+			}
+		}
+	}
+
+	/// <summary>[0] the NPC type the group lost (cnGroupManager): the tasks in play escorting it fail and leave play.</summary>
+	private void ReceiveNpcGroupKick(CnEvent myEvent)
+	{
+		int iNPCType = (int)myEvent[0];
+		foreach (cnMissionNode node in m_ActivateMissionList.ToArray())
+		{
+			if (node.GetMe().m_iCSUDEFNPCID == iNPCType)
+				Drop(node);
+		}
+	}
+
+	/// <summary>
+	/// The nano made on its own (not by a staff level-up run): free tuning (mode 22) shows the nano the player's level
+	/// brings (the avatar table's nano of the level) and lets a power be picked for it.
+	/// </summary>
+	private void ReceiveNanoUpDone(CnEvent myEvent)
+	{
+		Status status = UserContainer.GetPlayer().GetComponent(typeof(Status)) as Status;
+		AvatarGrowElement grow = (AvatarGrowElement)TableContainer.GetTableData((int)TableContainer.TableObject.AvatarTable, (int)AvatarTableScript.Type.AvatarGrow, status.iLevel);
+		CnEvent.SendEvent(new CnEvent(2, 0)
+		{
+			[0] = 22
+		});
+		CnEvent.SendEvent(new CnEvent(2, 4, 0)
+		{
+			[0] = 22,
+			[1] = grow.m_iNanoID
+		});
+	}
+
+	/// <summary>The player left an instance map: the tasks in play that need an instance leave play.</summary>
+	private void ReceiveLeaveInstance(CnEvent myEvent)
+	{
+		foreach (cnMissionNode node in m_ActivateMissionList.ToArray())
+		{
+			if (node.GetMe().m_iRequireInstanceID > 0)
+				Drop(node);
+		}
+	}
+
+	/// <summary>The task leaves play; the tracked one moves to the first left.</summary>
+	private void Drop(cnMissionNode node)
+	{
+		m_ActivateMissionList.Remove(node);
+		if (SelectMissionTask == node)
+			SelectMissionTask = m_ActivateMissionList.Count > 0 ? (cnMissionNode)m_ActivateMissionList[0] : null;
 	}
 
 	private void ReceiveTaskFail(CnEvent myEvent)
@@ -357,9 +413,8 @@ public class cnMissionManager : MonoBehaviour
 		m_ActivateMissionList.Remove(node);
 		if (node.IsFinalTask())
 		{
+			Drop(node);
 			m_CompleteMissionList.Add(node);
-			if (SelectMissionTask == node)
-				SelectMissionTask = m_ActivateMissionList.Count > 0 ? (cnMissionNode)m_ActivateMissionList[0] : null;
 			return;
 		}
 		cnMissionNode parent = node.GetParents();
@@ -380,8 +435,6 @@ public class cnMissionManager : MonoBehaviour
 		cnMissionNode node = ActiveByTask(rep.iTaskNum);
 		if (node == null)
 			return;
-		m_ActivateMissionList.Remove(node);
-		if (SelectMissionTask == node)
-			SelectMissionTask = m_ActivateMissionList.Count > 0 ? (cnMissionNode)m_ActivateMissionList[0] : null;
+		Drop(node);
 	}
 }

@@ -1,4 +1,4 @@
-// Nanos: the staff command that gives one, and equipping and summoning them, kept per character
+// Nanos: the staff command that gives one, tuning, equipping and summoning them, kept per character
 // as the enter reply carries them (a bank by nano id, three slots, the active slot). The replies
 // are the ones the client's virtual server (cnVirtualServer) builds.
 namespace GameServer
@@ -45,6 +45,20 @@ namespace GameServer
             if (req.iNanoSlotNum < 0 || req.iNanoSlotNum >= c.NanoSlots.Length) return;
             c.NanoSlots[req.iNanoSlotNum] = 0;
             Send(s, (uint)PACKET_ID.P_FE2CL_REP_NANO_UNEQUIP_SUCC, new sP_FE2CL_REP_NANO_UNEQUIP_SUCC { iNanoSlotNum = req.iNanoSlotNum, bNanoDeactive = Deactivate(c, req.iNanoSlotNum) });
+        }
+
+        /// <summary>
+        /// A nano of the bank takes the tune's power (the client's tune and skill tables number them alike, as its
+        /// virtual server answers); a nano the character lacks is not tuned and gets no answer.
+        /// </summary>
+        void NanoTune(Session s, sP_CL2FE_REQ_NANO_TUNE req)
+        {
+            Character c = s.Selected;
+            if (req.iNanoID < 1 || req.iNanoID > c.Nanos.Length || c.Nanos[req.iNanoID - 1].iID == 0 || req.iTuneID < 1) return;
+            c.Nanos[req.iNanoID - 1].iSkillID = req.iTuneID;
+            var reply = new sP_FE2CL_REP_NANO_TUNE_SUCC { iNanoID = req.iNanoID, iSkillID = req.iTuneID, iPC_FusionMatter = c.FusionMatter, aiItemSlotNum = new int[10], aItem = new sItemBase[10] };
+            for (int i = 0; i < 10; i++) reply.aiItemSlotNum[i] = -1;
+            Send(s, (uint)PACKET_ID.P_FE2CL_REP_NANO_TUNE_SUCC, reply);
         }
 
         /// <summary>Summons the nano of a filled slot.</summary>

@@ -173,6 +173,7 @@ namespace GameServer
                 // The character's values, revival, nanos' tune and powers, rules
                 case CL2FE_GM_REQ_PC_SET_VALUE: SetValue(s, Get<sP_CL2FE_GM_REQ_PC_SET_VALUE>(p, 0)); return;
                 case (uint)sPacketType.CL2FE_REQ_PC_REGEN: Regen(s, Get<sP_CL2FE_REQ_PC_REGEN>(p, 0)); return;
+                case (uint)PACKET_ID.P_CL2FE_REQ_NANO_TUNE: NanoTune(s, Get<sP_CL2FE_REQ_NANO_TUNE>(p, 0)); return;
             }
         }
 
