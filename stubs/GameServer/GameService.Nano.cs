@@ -1,12 +1,16 @@
-// Nanos: the staff command that gives one, tuning, equipping and summoning them, kept per character
+// Nanos: the staff command that gives one, tuning, equipping, summoning them and their powers, kept per character
 // as the enter reply carries them (a bank by nano id, three slots, the active slot). The replies
 // are the ones the client's virtual server (cnVirtualServer) builds.
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
 namespace GameServer
 {
     public partial class GameService
     {
         const uint CL2FE_REQ_PC_GIVE_NANO = 0x13000044;         // GameFrame.5 sends it as a literal
         const uint FE2CL_REP_PC_NANO_CREATE_SUCC = 0x31000053;  // GameFrame.4's case
+        const uint FE2CL_NANO_SKILL_USE = 0x3100002C;           // GameFrame.4: another player's nano power
         /// <summary>A new nano's stamina, as the tutorial creates one.</summary>
         const short NewNanoStamina = 100;
 
@@ -61,11 +65,71 @@ namespace GameServer
             Send(s, (uint)PACKET_ID.P_FE2CL_REP_NANO_TUNE_SUCC, reply);
         }
 
-        /// <summary>Summons the nano of a filled slot.</summary>
+        /// <summary>
+        /// The summoned nano's power on the request's targets (their ids follow its header as 4-byte ints,
+        /// cnAvatarAttack): a damage power lowers each NPC's HP (a kill counts as the attack's do), a heal raises the
+        /// user's own HP up to its level's most; one result a target, laid out as the client reads the power's kind
+        /// (GameFrame.SkillResultDistributor). The use takes the power's stamina from the nano, which goes away when
+        /// it has none left; with no nano out, a power the settings lack or no stamina (as the client checks it) the
+        /// use is refused with no answer; the cooldown the client keeps on its own game time. The players around see
+        /// it (0x3100002C).
+        /// </summary>
+        void NanoSkillUse(Session s, csSocketData p)
+        {
+            Character c = s.Selected;
+            var req = Get<sP_CL2FE_REQ_NANO_SKILL_USE>(p, 0);
+            if (c.ActiveNano < 0 || c.NanoSlots[c.ActiveNano] == 0) return;
+            int id = c.NanoSlots[c.ActiveNano];
+            var power = settings.NanoPowers.Find(n => n.Skill == c.Nanos[id - 1].iSkillID);
+            if (power == null || c.Nanos[id - 1].iStamina <= 0) return;
+            c.Nanos[id - 1].iStamina = (short)System.Math.Max(0, c.Nanos[id - 1].iStamina - power.Stamina);
+            var results = new List<object>();
+            int head = Marshal.SizeOf(typeof(sP_CL2FE_REQ_NANO_SKILL_USE));
+            for (int i = 0; i < req.iTargetCnt; i++)
+            {
+                int target = Get<int>(p, head + 4 * i);
+                Npc n;
+                if (power.Type == 2 && target == c.Id)
+                {
+                    int healed = System.Math.Min(power.Value, MaxHP(c.Level) - c.HP);
+                    c.HP += healed;
+                    results.Add(new sSkillResult_Heal_HP { eCT = 1, iID = c.Id, iHealHP = healed, iHP = c.HP });
+                }
+                else if (power.Type != 2 && npcs.TryGetValue(target, out n) && n.Data.iHP > 0)
+                {
+                    int damage = System.Math.Min(power.Value, n.Data.iHP);
+                    n.Data.iHP -= damage;
+                    if (power.Type == 1) results.Add(new sSkillResult_Damage { eCT = 2, iID = target, iDamage = damage, iHP = n.Data.iHP });
+                    else results.Add(new sSkillResult_Damage_N_Debuff { eCT = 2, iID = target, iDamage = damage, iHP = n.Data.iHP });
+                    if (n.Data.iHP == 0) CountKill(s, n.Data.iNPCType);
+                }
+            }
+            int gone = c.Nanos[id - 1].iStamina == 0 ? 1 : 0;
+            if (gone == 1) c.ActiveNano = -1;
+            var succ = new sP_FE2CL_NANO_SKILL_USE_SUCC
+            {
+                iPC_ID = c.Id, iBulletID = req.iBulletID, iSkillID = c.Nanos[id - 1].iSkillID, iArg1 = req.iArg1, iArg2 = req.iArg2, iArg3 = req.iArg3,
+                bNanoDeactive = gone, iNanoID = (short)id, iNanoStamina = c.Nanos[id - 1].iStamina, eST = power.Type, iTargetCnt = results.Count,
+            };
+            int size = Marshal.SizeOf(typeof(sP_FE2CL_NANO_SKILL_USE_SUCC));
+            foreach (object r in results) size += Marshal.SizeOf(r.GetType());
+            foreach (uint type in new[] { (uint)PACKET_ID.P_FE2CL_NANO_SKILL_USE_SUCC, FE2CL_NANO_SKILL_USE })
+            {
+                var reply = new csSocketData();
+                reply.InitPacket(size, type);
+                Put(reply, succ, 0);
+                int at = Marshal.SizeOf(typeof(sP_FE2CL_NANO_SKILL_USE_SUCC));
+                foreach (object r in results) { Put(reply, r, at); at += Marshal.SizeOf(r.GetType()); }
+                if (type == FE2CL_NANO_SKILL_USE) foreach (Session other in world) { if (other != s) Send(other, reply); }
+                else Send(s, reply);
+            }
+        }
+
+        /// <summary>Summons the nano of a filled slot, one with stamina left.</summary>
         void NanoActive(Session s, sP_CL2FE_REQ_NANO_ACTIVE req)
         {
             Character c = s.Selected;
-            if (req.iNanoSlotNum < 0 || req.iNanoSlotNum >= c.NanoSlots.Length || c.NanoSlots[req.iNanoSlotNum] == 0) return;
+            if (req.iNanoSlotNum < 0 || req.iNanoSlotNum >= c.NanoSlots.Length || c.NanoSlots[req.iNanoSlotNum] == 0 || c.Nanos[c.NanoSlots[req.iNanoSlotNum] - 1].iStamina <= 0) return;
             c.ActiveNano = req.iNanoSlotNum;
             Send(s, (uint)PACKET_ID.P_FE2CL_REP_NANO_ACTIVE_SUCC, new sP_FE2CL_REP_NANO_ACTIVE_SUCC { iActiveNanoSlotNum = c.ActiveNano, eCSTB___Add = (int)eCSTB.eCSTB___ });
         }

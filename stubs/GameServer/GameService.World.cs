@@ -174,6 +174,7 @@ namespace GameServer
                 case CL2FE_GM_REQ_PC_SET_VALUE: SetValue(s, Get<sP_CL2FE_GM_REQ_PC_SET_VALUE>(p, 0)); return;
                 case (uint)sPacketType.CL2FE_REQ_PC_REGEN: Regen(s, Get<sP_CL2FE_REQ_PC_REGEN>(p, 0)); return;
                 case (uint)PACKET_ID.P_CL2FE_REQ_NANO_TUNE: NanoTune(s, Get<sP_CL2FE_REQ_NANO_TUNE>(p, 0)); return;
+                case (uint)PACKET_ID.P_CL2FE_REQ_NANO_SKILL_USE: NanoSkillUse(s, p); return;
             }
         }
 

@@ -1,6 +1,6 @@
 // The stand-in game server's setting file (gameserver.json beside the program): the players it
 // holds from its start, the buses and shinies in the shard, the accounts that are staff (none by default), a new character's taros, the NPCs in the shard, what each vendor
-// sells, the transport routes, the attendance event, the monster cards, what a break at the smith gives and the missions' tasks. The server has no game tables; these stand in for them.
+// sells, the transport routes, the attendance event, the monster cards, what a break at the smith gives, the missions' tasks and the nano powers. The server has no game tables; these stand in for them.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -123,6 +123,18 @@ namespace GameServer
             public List<ItemSetting> Items { get; set; } = new List<ItemSetting>();
         }
 
+        /// <summary>
+        /// A nano power, by its skill (the client's skill table): its kind as the client reads the result (1 damage,
+        /// 3 to 5 and 8 damage and debuff, 2 heal), how much it deals or heals and the nano stamina a use takes.
+        /// </summary>
+        public class NanoPowerSetting
+        {
+            public int Skill { get; set; }
+            public int Type { get; set; }
+            public int Value { get; set; }
+            public int Stamina { get; set; }
+        }
+
         public List<PlayerSetting> Players { get; set; } = new List<PlayerSetting>();
         /// <summary>
         /// A bus (a transport of type 3, its row in the client's transportation table) or a shiny
@@ -148,6 +160,7 @@ namespace GameServer
         public List<MonsterCardSetting> MonsterCards { get; set; } = new List<MonsterCardSetting>();
         public BreakSetting Break { get; set; } = new BreakSetting();
         public List<TaskSetting> Tasks { get; set; } = new List<TaskSetting>();
+        public List<NanoPowerSetting> NanoPowers { get; set; } = new List<NanoPowerSetting>();
 
         public static ServerSettings Load(string path)
         {
