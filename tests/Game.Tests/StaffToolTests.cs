@@ -9,26 +9,31 @@ public class StaffCommandTests : ClientRun
 {
     public StaffCommandTests() : base(new GameServer.ServerSettings { StaffAccounts = { "gm" } }) { }
 
-    // /motd and /announce show for the player, /summon's NPC enters, /warp moves the player to the cell's middle, and
-    // /eff 7 plays its (blank) effect, and /kick_n ends the named player's game (here the staff's own).
+    // /motd and /announce show for the player and come to a second player in the shard, /summon's NPC enters, /warp
+    // moves the player to the cell's middle, /eff 7 plays its (blank) effect, and /kick_n ends the named player's game.
     [Fact]
     public void TheStandInAnswersEachStaffCommandAsTheClientReadsIt()
     {
         EnterWorld("gm", "Gil", "Marsh");
-        WindowTests.Say("/motd 0 -welcome all-");
-        Assert.Contains(Host.LastFrameTexts, t => t.EndsWith("System: welcome all"));
-        WindowTests.Say("/announce 0 0 10 -server going down-");
-        Assert.Contains("server going down", Host.LastFrameTexts);
-        WindowTests.Say("/summon 3");
-        Assert.NotNull(NpcContainer.SearchNpc(1));
-        WindowTests.Say("/warp 12 3");
-        Engine.RunFrames(20);
-        Assert.Equal(1792f, UserContainer.GetPlayer().position.z, 0);
-        WindowTests.Say("/eff 7");
-        Assert.NotNull(GameObject.Find("ES[7](Clone)"));
-        WindowTests.Say("/kick_n Gil Marsh");
-        Assert.True(Logged("-> 0x31000005 sP_FE2CL_REP_PC_EXIT_SUCC"));
-        Assert.Contains("ExternalCall: PageOut(", Log.ToString());
+        using (var kim = new SecondClient())
+        {
+            kim.Enter(Server.Port, "kim");
+            WindowTests.Say("/motd 0 -welcome all-");
+            Assert.Contains(Host.LastFrameTexts, t => t.EndsWith("System: welcome all"));
+            Assert.Equal("welcome all", kim.Receive(0x310000D1).GetStructT<sP_FE2CL_PC_MOTD_LOGIN>(0).szSystemMsg);
+            WindowTests.Say("/announce 0 0 10 -server going down-");
+            Assert.Contains("server going down", Host.LastFrameTexts);
+            Assert.Equal("server going down", kim.Receive(0x310000C2).GetStructT<sP_FE2CL_ANNOUNCE_MSG>(0).szAnnounceMsg);
+            WindowTests.Say("/summon 3");
+            Assert.NotNull(NpcContainer.SearchNpc(1));
+            WindowTests.Say("/warp 12 3");
+            Engine.RunFrames(20);
+            Assert.Equal(1792f, UserContainer.GetPlayer().position.z, 0);
+            WindowTests.Say("/eff 7");
+            Assert.NotNull(GameObject.Find("ES[7](Clone)"));
+            WindowTests.Say("/kick_n kim Lee");
+            Assert.Equal(1, kim.Receive(0x31000005).GetStructT<sP_FE2CL_REP_PC_EXIT_SUCC>(0).iExitCode);
+        }
     }
 }
 
