@@ -184,6 +184,13 @@ namespace GameServer
                 case CL2FE_GM_REQ_PC_ANNOUNCE: Announce(s, Get<sP_CL2FE_GM_REQ_PC_ANNOUNCE>(p, 0)); return;
                 case CL2FE_GM_REQ_PC_MOTD_REGISTER: Motd(s, Get<sP_CL2FE_GM_REQ_PC_MOTD_REGISTER>(p, 0)); return;
                 case CL2FE_GM_REQ_KICK_PLAYER: Kick(s, Get<sP_CL2FE_GM_REQ_KICK_PLAYER>(p, 0)); return;
+                // the NPC ring's services
+                case (uint)PacketType.PKTID_C2S.CL2FE_REQ_REGIST_TRANSPORTATION_LOCATION: RegisterWarpLocation(s, Get<sP_CL2FE_REQ_REGIST_TRANSPORTATION_LOCATION>(p, 0)); return;
+                case (uint)PACKET_TYPE.CS_PC_CHANGE_MENTOR: ChangeMentor(s, Get<sP_CL2FE_REQ_PC_CHANGE_MENTOR>(p, 0)); return;
+                case (uint)CL2FFPacket.P_CL2FE_REQ_EP_RACE_START: RaceStart(s, Get<sP_CL2FE_REQ_EP_RACE_START>(p, 0)); return;
+                case (uint)CL2FFPacket.P_CL2FE_REQ_EP_RACE_END: RaceEnd(s, Get<sP_CL2FE_REQ_EP_RACE_END>(p, 0)); return;
+                case (uint)CL2FFPacket.P_CL2FE_REQ_EP_RACE_CANCEL: RaceCancel(s, Get<sP_CL2FE_REQ_EP_RACE_CANCEL>(p, 0)); return;
+                case (uint)PacketType.REQ_EP_RANK_DETAIL: RaceRankDetail(s, Get<sP_CL2FE_REQ_EP_RANK_GET_DETAIL>(p, 0)); return;
             }
         }
 
