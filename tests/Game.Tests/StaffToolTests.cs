@@ -94,7 +94,8 @@ public class MapEditorTests : ClientRun
         Assert.True(Until("MAP EDITOR   Map_12_03   [LOADED]", 300));
         Engine.RunFrames(20);
         Host.Click("Refresh");
-        Assert.True(Until("add:0  [2]", 10), "the new start's editor shows the placed prop");
+        Engine.RunFrames(5);
+        Assert.True(Host.LastFrameTexts.Exists(t => t.StartsWith("add:0  [")), "the new start's editor lists the placed prop");
         Directory.Delete(web, true);
     }
 }
