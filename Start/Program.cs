@@ -1,7 +1,10 @@
 // The start: does the first scene's part and the player's, then runs the engine stand-in's frame loop.
 // `Start` builds the client's scene; `Start SCRIPT` builds a one-script scene (a main camera with that script);
-// `Start Wizard [FOLDER]` the patch wizard's, in FOLDER or else a new folder with the old version installed.
-// Input lines from standard input: type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, frames N, show.
+// `Start -launchType N` the client's scene as a launcher of type N starts it; `Start Wizard [FOLDER]` the patch wizard's, in FOLDER or else a new folder with the old version installed.
+// Input lines from standard input: type TEXT, click LABEL, rclick LABEL, key NAME (key A + B: together), hold NAME N, mouse X Y [N], frames N, show,
+// drag FROM -> TO (the mouse's button 0 down on one label, moved to another and released there) and
+// modclick MOD LABEL (a click with shift, ctrl, alt or cmd held) and press LABEL (a click, a label inside a longer
+// text on its first letter), each pressed once its labels have come to rest.
 using System;
 using System.IO;
 using UnityEngine;
@@ -13,6 +16,8 @@ public static class Program
 
     public static int Main(string[] args)
     {
+        // A launcher starts the client with its type (`-launchType N`).
+        if (args.Length == 2 && args[0] == "-launchType") { ClientScene.LaunchType = int.Parse(args[1]); args = new string[0]; }
         if (args.Length > 0)
         {
             GameObject camera = ScriptScene(args[0]);
@@ -62,13 +67,34 @@ public static class Program
                 case "type": Host.Type(argument); break;
                 case "click": Host.Click(argument); break;
                 case "rclick": Host.RightClick(argument); break;
-                case "key": Host.Key(argument); break;
+                // Keys pressed together: `key left ctrl + z`.
+                case "key": foreach (string k in argument.Split(" + ")) Host.Key(k); break;
                 case "hold":
                     // The key is held down for N frames, as a player holds a key or button.
                     int held, at = argument.LastIndexOf(' ');
                     if (at > 0 && int.TryParse(argument.Substring(at + 1), out held))
                         for (int i = 0; i < held && !Engine.QuitRequested; i++) { Host.Key(argument.Substring(0, at)); Engine.Frame(); }
                     else { output.WriteLine("hold takes a key and a number: " + line); continue; }
+                    break;
+                case "drag":
+                case "modclick":
+                case "press":
+                    // Frames run until the labels have come to rest and the press is done.
+                    int arrow = argument.IndexOf(" -> "), mod = argument.IndexOf(' ');
+                    if (command == "drag" && arrow > 0) Host.Drag(argument.Substring(0, arrow), argument.Substring(arrow + 4));
+                    else if (command == "modclick" && mod > 0) Host.ModifierClick(argument.Substring(0, mod), argument.Substring(mod + 1));
+                    else if (command == "press" && argument.Length > 0) Host.ModifierClick(null, argument);
+                    else { output.WriteLine("drag takes FROM -> TO, modclick a modifier and a label, press a label: " + line); continue; }
+                    for (int i = 0; i < 600 && Host.Pointing && !Engine.QuitRequested; i++) Engine.Frame();
+                    if (Host.Pointing) { output.WriteLine("Not drawn at rest: " + line); Host.PointerFrom = null; }
+                    break;
+                case "mouse":
+                    // The mouse moves by X, Y (the "Mouse X"/"Mouse Y" axes) in each of N frames (one by default).
+                    string[] m = argument.Split(' ');
+                    float mx, my; int moves = 1;
+                    if (m.Length < 2 || !float.TryParse(m[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out mx) || !float.TryParse(m[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out my) || (m.Length > 2 && !int.TryParse(m[2], out moves)))
+                    { output.WriteLine("mouse takes X Y and a number of frames: " + line); continue; }
+                    for (int i = 0; i < moves && !Engine.QuitRequested; i++) { Host.MoveMouse(mx, my); Engine.Frame(); }
                     break;
                 case "frames":
                     int count;
@@ -79,7 +105,7 @@ public static class Program
                     foreach (string text in Host.LastFrameTexts) output.WriteLine(text);
                     continue;
                 default:
-                    output.WriteLine("Unknown command: " + line + " (type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, frames N, show)");
+                    output.WriteLine("Unknown command: " + line + " (type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, mouse X Y [N], frames N, show, drag FROM -> TO, modclick MOD LABEL, press LABEL)");
                     continue;
             }
             Engine.RunFrames(FramesPerCommand);

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (the host): the frame loop and the object model's bookkeeping.
 // Awake/OnEnable when a component comes alive, a UnityScript class's Main() after Awake, Start before the first
-// Update, then each frame FixedUpdate, Update, coroutines, Invoke, LateUpdate, OnGUI, end-of-frame coroutines,
-// destruction and level loads. Time advances by a fixed step, so runs repeat.
+// Update, then each frame FixedUpdate, the physics step's triggers (CharacterController), Update, coroutines, Invoke,
+// LateUpdate, OnGUI, end-of-frame coroutines, destruction and level loads. Time advances by a fixed step, so runs repeat.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -30,8 +30,8 @@ namespace UnityEngine
         // machine answers within a few frames; 0 runs frames at once.
         public static float RealFrameTime;
 
-        // The start's part in a level load: puts in the objects that the named level's scene file holds (the stand-in
-        // reads no scene files).
+        // The start's part in a level load: puts in the objects that the level's scene file holds (the stand-in reads
+        // no scene files). A level loaded by number is named by its number.
         public static Action<string> SceneObjects;
 
         internal sealed class InvokeEntry
@@ -64,6 +64,7 @@ namespace UnityEngine
             Input.NewFrame();
             foreach (MonoBehaviour b in Live.ToArray()) if (Runs(b)) EnsureStarted(b);
             SendAll("FixedUpdate");
+            CharacterController.Triggers();
             SendAll("Update");
             StepCoroutines(false);
             RunInvokes();
@@ -123,7 +124,8 @@ namespace UnityEngine
             Time.deltaTime = Step; Time.timeScale = 1f;
             Input.Reset();
             GUIUtility.hotControl = 0;
-            Host.TypedTexts.Clear(); Host.PendingClicks.Clear(); Host.RightClicks.Clear(); Host.PressedKeys.Clear(); Host.FrameTexts.Clear(); Host.LastFrameTexts.Clear();
+            Host.TypedTexts.Clear(); Host.PendingClicks.Clear(); Host.RightClicks.Clear(); Host.PressedKeys.Clear(); Host.FrameTexts.Clear(); Host.LastFrameTexts.Clear(); Host.MouseMotion = Vector2.zero;
+            Host.PointerFrom = Host.PointerTo = Host.PointerModifier = null;
             Application.ResetLevel();
             PlayerPrefs.DeleteAll();
             AssetFiles.Reset();
@@ -421,7 +423,7 @@ namespace UnityEngine
                     if (!go.m_Destroyed && go.transform.m_Parent == null && !HoldsKept(go)) DestroyNow(go);
             int index = Application.Loaded(level, additive);
             Debug.Log((additive ? "Level added: " : "Level loaded: ") + (level is string ? level + " (" + index + ")" : "" + index));
-            if (SceneObjects != null && level is string) SceneObjects((string)level);
+            if (SceneObjects != null) SceneObjects(level as string ?? "" + index);
             if (additive) return;
             Time.timeSinceLevelLoad = 0f;
             foreach (MonoBehaviour b in Live.ToArray()) if (!b.m_Destroyed) Call(b, "OnLevelWasLoaded", index);

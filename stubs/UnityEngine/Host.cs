@@ -15,6 +15,8 @@ namespace UnityEngine
         public static readonly List<string> RightClicks = new List<string>();
         // Keys pressed by the user: down for one frame, up the frame after.
         public static readonly List<string> PressedKeys = new List<string>();
+        // The mouse's motion in the next frame (the "Mouse X"/"Mouse Y" axes' values for that frame).
+        public static Vector2 MouseMotion;
         // Texts drawn by the frame being drawn, and by the last whole frame.
         public static readonly List<string> FrameTexts = new List<string>();
         public static readonly List<string> LastFrameTexts = new List<string>();
@@ -23,6 +25,15 @@ namespace UnityEngine
         public static void Click(string label) { PendingClicks.Add(label); }
         public static void RightClick(string label) { PendingClicks.Add(label); RightClicks.Add(label); }
         public static void Key(string name) { PressedKeys.Add(name); }
+        public static void MoveMouse(float x, float y) { MouseMotion = new Vector2(x, y); }
+
+        // A press of the mouse's button 0 on one label, moved to another and released there (Drag), or a click with a
+        // modifier key held ("shift", "ctrl", "alt", "cmd"; none for the start's press; ModifierClick): one at a
+        // time, taken by the GUI's events once its labels have come to rest (Event); Pointing until it is done.
+        public static string PointerFrom, PointerTo, PointerModifier;
+        public static bool Pointing { get { return PointerFrom != null; } }
+        public static void Drag(string from, string to) { PointerFrom = from; PointerTo = to; PointerModifier = null; }
+        public static void ModifierClick(string modifier, string label) { PointerFrom = label; PointerTo = null; PointerModifier = modifier; }
 
         // Called by the GUI stand-in for every text it draws.
         public static void Drew(string text)

@@ -1,0 +1,119 @@
+// Follow-ups of the world's jobs, each through the client's start against the stand-in game server started in the test:
+// the login host's web folder (news slides, bundle manifest), ...
+using System;
+using UnityEngine;
+using Xunit;
+
+public class WorldFollowUpTests : ClientRun
+{
+    // The login screen fetches the bundle manifest and the news slider's slides from the login host's /ff/ folder.
+    [Fact]
+    public void LoginScreenLoadsTheNewsSlidesAndTheBundleVersions()
+    {
+        StartClient();
+        Assert.True(Reached("<-  GET /ff/news/news2.png", 300), "the second slide was fetched");
+        Assert.True(Logged("<-  GET /ff/news/news1.png"));
+        Assert.True(Logged("<-  GET /ff/bundleManifest.json"));
+        Assert.Equal(1, AssetLoader.bundleVersions["FFRGui.resourceFile"]);
+        Assert.DoesNotContain("News slider", Log.ToString());
+    }
+
+    // Another player's move, which the server hands on, is replayed by the client's copy of that player (the frame's EP
+    // container syncs the map's EP elements to the move's server time).
+    [Fact]
+    public void AnotherPlayersMoveIsReplayed()
+    {
+        using (var bob = new SecondClient())
+        {
+            int bobId = bob.Enter(Server.Port, "bob").iID;
+            EnterWorld("cy", "Cy", "Moss");
+            for (int i = 0; i < 300 && UserContainer.SearchPlayer(bobId) == null; i++) Engine.Frame();
+            Transform other = UserContainer.SearchPlayer(bobId);
+            float x = other.position.x;
+            // The entry synced the EP elements; a sync comes again once its 10 s cool-down is over.
+            for (int i = 0; i < 600 && GameCondition.IsCoolTime(11); i++) Engine.Frame();
+            bob.Send((uint)E_eTYPE.CL2FE_REQ_PC_MOVE, new sP_CL2FE_REQ_PC_MOVE { iX = 640300, iY = 128000, iAngle = 90, iSpeed = 600, fVX = 1f });
+            Assert.True(Reached("-> 0x31000008 sP_FE2CL_PC_MOVE"), "the server hands the move on");
+            for (int i = 0; i < 300 && other.position.x < x + 1f; i++) Engine.Frame();
+            Assert.True(other.position.x >= x + 1f, "the other player walks");
+            Assert.DoesNotContain("GameFrameEpContainer", Log.ToString());
+        }
+    }
+}
+
+// The vendor of VendorTests, selling a weapon, a shirt and Health Packs at the prices of the client's item tables.
+public class VendorFollowUpTests : ClientRun
+{
+    public VendorFollowUpTests() : base(new GameServer.ServerSettings
+    {
+        StartTaros = 1000,
+        Npcs = { new GameServer.ServerSettings.NpcSetting { Id = 3, Type = 1, HP = 400, X = 640000, Y = 127700, VendorId = 1 } },
+        Vendors = { new GameServer.ServerSettings.VendorSetting { Id = 1, Items = {
+            new GameServer.ServerSettings.VendorItem { Type = 0, Id = 1, Opt = 1, Price = 100, SellPrice = 25 },
+            new GameServer.ServerSettings.VendorItem { Type = 1, Id = 1, Opt = 1, Price = 100, SellPrice = 25 },
+            new GameServer.ServerSettings.VendorItem { Type = 7, Id = 1, Opt = 1, Price = 50, SellPrice = 10 } } } },
+    }) { }
+
+    // The inventory's taros counter, one label a digit.
+    static string Taros(int taros) => "|" + string.Join("|", taros.ToString("000000000").ToCharArray()) + "|";
+
+    static string Shown() => "|" + string.Join("|", Host.LastFrameTexts) + "|";
+
+    static void Choose(string item)
+    {
+        Host.Click(item);
+        Engine.RunFrames(20);
+    }
+
+    // The shop shows the prices it charges; a right-click on the bag's shirt sells it (on the BUY BACK tab, where the
+    // goods' own shirt icon is not drawn); two Health Packs are bought through the count prompt's keys; a weapon the
+    // taros left do not pay for is refused, with the message box saying so.
+    [Fact]
+    public void TheShopSellsBuysByCountAndRefusesWhatTheTarosDoNotPay()
+    {
+        EnterWorld("cy", "Cy", "Moss");
+        for (int i = 0; i < 300 && NpcContainer.SearchNpc(3) == null; i++) Engine.Frame();
+        for (int i = 0; i < 30 && GameFrame.Instance().iCurMode != 10; i++) { Host.Key("mouse 0"); Engine.RunFrames(5); }
+        Assert.True(Until("Shows newcomers around.", 50), "the NPC's dialog opens");
+        Host.Click(" ENTER STORE");
+        Assert.True(Until("50 TAROS", 50), "the shop opens with its goods");
+        Assert.Contains("|Plain Tee|LEVEL 1|100 TAROS|Health Pack|50 TAROS|", Shown());
+        Engine.RunFrames(60); // the shop has slid in
+        Choose("Plain Tee");
+        Host.Click("BUY");
+        Assert.True(Reached("-> 0x310001E0 sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC"));
+        Engine.RunFrames(10);
+        Assert.Contains(Taros(900), Shown());
+        Host.Click("BUY BACK");
+        Engine.RunFrames(10);
+        Host.RightClick("nanoicon_101");
+        Assert.True(Reached("-> 0x310001E4 sP_FE2CL_REP_PC_VENDOR_ITEM_SELL_SUCC"));
+        Engine.RunFrames(10);
+        Assert.Contains(Taros(925), Shown());
+        Host.Click("BUY");
+        Engine.RunFrames(10);
+        Choose("Health Pack");
+        Host.Click("2");
+        Engine.RunFrames(5);
+        Host.Click("BUY");
+        Assert.True(Reached("-> 0x310001E0 sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC"));
+        Engine.RunFrames(10);
+        Assert.Contains(Taros(825), Shown());
+        // The count asked for is held to what the taros pay for: 16 more.
+        Choose("Health Pack");
+        Host.Click("3");
+        Engine.RunFrames(5);
+        Host.Click("0");
+        Engine.RunFrames(5);
+        Host.Click("BUY");
+        Engine.RunFrames(30);
+        Assert.Contains(Taros(25), Shown());
+        Choose("Blaster");
+        Host.Click("BUY");
+        Assert.True(Reached("-> 0x310001DF sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_FAIL"));
+        Assert.True(Until("The purchase did not go through.", 30));
+        Assert.Contains(Taros(25), Shown());
+        var bag = Cached.InventoryManagerScript.PlayerInventoryList.FindAll(it => it.iSlotType == 1 && it.iID > 0);
+        Assert.Equal(new[] { 2, 16 }, bag.ConvertAll(it => it.iOpt).ToArray());
+    }
+}
