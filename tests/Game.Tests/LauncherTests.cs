@@ -7,17 +7,12 @@ using Xunit;
 
 public class LauncherTests : ClientRun
 {
-    static void Hold(string key, int frames)
-    {
-        for (int i = 0; i < frames; i++) { Host.Key(key); Engine.Frame(); }
-    }
-
     [Fact]
     public void TheLauncherBehindTheStartAimsAndThrowsThePlayer()
     {
         EnterWorld("cy", "Cy", "Moss");
         GameObject me = GameObject.FindWithTag("Player");
-        Hold("down", 45);
+        MissionTests.Hold("down", 45);
         Engine.RunFrames(10);
         Host.Key("mouse 0");
         Engine.RunFrames(20);
@@ -25,7 +20,7 @@ public class LauncherTests : ClientRun
         Assert.Contains("HOLD SPACE BAR TO SET POWER AND RELEASE TO FIRE", Host.LastFrameTexts);
         Vector3 from = me.transform.position;
         for (int i = 0; i < 10; i++) { Host.MoveMouse(2f, 0f); Engine.Frame(); } // aimed a little to the left
-        Hold("g", 25);
+        MissionTests.Hold("g", 25);
         Assert.True(Reached(Request(0x13000117)), "the launch is sent");
         Assert.Equal(5, GameFrame.Instance().iCurMode);
         Engine.RunFrames(60);

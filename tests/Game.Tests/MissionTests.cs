@@ -35,7 +35,7 @@ public class MissionTests : ClientRun
     static cnOwnAvatarStatus Me() => (cnOwnAvatarStatus)GameObject.FindWithTag("Player").GetComponent(typeof(cnOwnAvatarStatus));
 
     // The key held down for the frames.
-    static void Hold(string key, int frames)
+    internal static void Hold(string key, int frames)
     {
         for (int i = 0; i < frames; i++) { Host.Key(key); Engine.Frame(); }
     }
