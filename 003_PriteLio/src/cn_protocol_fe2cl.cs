@@ -959,8 +959,8 @@ public struct sP_FE2CL_REP_PC_ITEM_USE_SUCC
 	public int iSlotNum;
 	[MarshalAs(UnmanagedType.I4)]
 	public int eIL;
-	[MarshalAs(UnmanagedType.I4)]
-	public int RemainItem;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sItemBase RemainItem;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iTargetCnt;
 	[MarshalAs(UnmanagedType.I4)]

@@ -170,8 +170,9 @@ namespace GameServer
                 case CL2FE_REQ_PC_TASK_STOP: TaskStop(s, Get<sP_CL2FE_REQ_PC_TASK_STOP>(p, 0)); return;
                 case (uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION: Transport(s, Get<sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_DELETE_EMAIL: MailDelete(s, Get<sP_CL2FE_REQ_PC_DELETE_EMAIL>(p, 0)); return;
-                // world follow-ups (issue 13): shiny pickup
+                // world follow-ups (issue 13): shiny pickup, using a bag item
                 case (uint)PACKETDEF.PacketType.CL2FE_REQ_SHINY_PICKUP: ShinyPickup(s, Get<sP_CL2FE_REQ_SHINY_PICKUP>(p, 0)); return;
+                case CL2FE_REQ_ITEM_USE: ItemUse(s, Get<sP_CL2FE_REQ_ITEM_USE>(p, 0)); return;
             }
         }
 

@@ -34,7 +34,7 @@ public class ClientRun : IDisposable
 
     // Ends the client's run, leaving what a new process finds: no connection or packet left to read, no scene, no
     // bundles ready or message box open, no avatar models built, no map or play ready or dong loading or unloading, no tutorial
-    // or upsell switched on, no editor entered, no game condition (combat, ...) still on.
+    // or upsell switched on (and the cash items' rule on), no editor entered, no game condition (combat, ...) still on.
     public static void EndClient()
     {
         csSocketManager.Disconnect();
@@ -52,6 +52,7 @@ public class ClientRun : IDisposable
         cntutorialscript.bTutorial = false;
         GameFrame.bDongReadySucc = false;
         localized.Upsell = eLocalSysInOut.eLocalSysOut;
+        localized.cashitem = eUseCashItem.eUse;
         MapEditorMode.Active = EffectEditorMode.Active = MapOverlay.EditorMode = false;
         AssetLoader.kDisplayProgress = true;
         UserMoveController.DebugMoveLog = false;

@@ -280,7 +280,7 @@ public class VendorTests : ClientRun
         Host.Click("GO TO MY STUFF");
         for (int i = 0; i < 30 && GameFrame.Instance().iCurMode != 6; i++) Engine.Frame();
         Assert.Equal(6, GameFrame.Instance().iCurMode);
-        Engine.RunFrames(5);
+        Engine.RunFrames(60); // the panel has slid in (its controls take no click while it slides)
         Assert.Contains(Taros(900), Shown());
         // Its bag holds the bought weapon: the weapon's icon is drawn there, so a click on it is taken.
         Host.Click("wpnicon_01");

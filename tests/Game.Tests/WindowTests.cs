@@ -314,6 +314,7 @@ public class EnchantWindowTests : IClassFixture<SmithFixture>
     {
         WindowTests.Say("/itemN 1 1 1");
         OpenDisassembler();
+        Engine.RunFrames(50); // the bag's panel has slid in (its controls take no click while it slides)
         Host.RightClick("nanoicon_101");
         Assert.True(ClientRun.Until("Plain Tee", 20));
         Assert.Contains("YOU NEED 30 TAROS TO BREAK THIS", Host.LastFrameTexts);

@@ -117,3 +117,38 @@ public class VendorFollowUpTests : ClientRun
         Assert.Equal(new[] { 2, 16 }, bag.ConvertAll(it => it.iOpt).ToArray());
     }
 }
+
+// My Stuff of a staff user who makes a shirt and two Health Packs with "/itemN".
+public class MyStuffFollowUpTests : ClientRun
+{
+    public MyStuffFollowUpTests() : base(new GameServer.ServerSettings { StaffAccounts = { "cy" } }) { }
+
+    // In My Stuff (come to rest) a right-click wears the bag's shirt and a second one on the worn shirt puts it back in
+    // the bag; a right-click on a Health Pack uses one: the stand-in answers, one is left, and back in the world the chat
+    // says it was used.
+    [Fact]
+    public void MyStuffWearsAndTakesOffTheShirtAndUsesAHealthPack()
+    {
+        EnterWorld("cy", "Cy", "Moss");
+        WindowTests.Say("/itemN 1 1 1");
+        WindowTests.Say("/itemN 7 1 2");
+        Host.Key("i");
+        Engine.RunFrames(60);
+        Predicate<Models.PlayerInventoryItem> shirt = it => it.ItemType == InventoryManagerScript.sItemType.eItemType_UpperBody;
+        Host.RightClick("nanoicon_101");
+        Assert.True(Reached("-> 0x3100001A sP_FE2CL_PC_ITEM_MOVE_SUCC"));
+        Engine.RunFrames(10);
+        Assert.True(Cached.InventoryManagerScript.PlayerInventoryList.Find(shirt).IsEquipped, "worn");
+        Host.RightClick("nanoicon_101");
+        for (int i = 0; i < 100 && Count("-> 0x3100001A sP_FE2CL_PC_ITEM_MOVE_SUCC") < 2; i++) Engine.Frame();
+        Engine.RunFrames(10);
+        Assert.Equal(1, Cached.InventoryManagerScript.PlayerInventoryList.Find(shirt).iSlotType);
+        Host.RightClick("wpnicon_01");
+        Assert.True(Reached("-> 0x310000D3 sP_FE2CL_REP_PC_ITEM_USE_SUCC"));
+        Engine.RunFrames(5);
+        Assert.Equal(1, Cached.InventoryManagerScript.PlayerInventoryList.Find(it => it.iID > 0 && it.ItemType == InventoryManagerScript.sItemType.eItemType_General).iOpt);
+        // Back in the world (a first-use hint's bubble may take the first Escape).
+        for (int i = 0; i < 60 && GameFrame.Instance().iCurMode != 5; i++) { if (i % 10 == 0) Host.Key("escape"); Engine.Frame(); }
+        Assert.True(Until("You used a Health Pack.", 30));
+    }
+}

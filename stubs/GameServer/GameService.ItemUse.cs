@@ -1,0 +1,26 @@
+// Using a general item of the bag (a right-click in My Stuff): one of its stack is spent.
+namespace GameServer
+{
+    public partial class GameService
+    {
+        const uint CL2FE_REQ_ITEM_USE = 0x13000073;            // cnEquip.UseItem
+        const uint FE2CL_REP_PC_ITEM_USE_FAIL = 0x310000D2;    // cnEquip: the request no longer waits
+        const uint FE2CL_REP_PC_ITEM_USE_SUCC = 0x310000D3;    // GameFrame.4: the slot keeps what is left
+
+        /// <summary>
+        /// A bag slot holding a stack of a general item gives one up; the reply names what is left. The stand-in has no
+        /// skill tables, so the use reaches no target.
+        /// </summary>
+        void ItemUse(Session s, sP_CL2FE_REQ_ITEM_USE req)
+        {
+            Character c = s.Selected;
+            if (req.iSlotNum < 0 || req.iSlotNum >= InvenSlots || c.Inven[req.iSlotNum].iType != GeneralItem || c.Inven[req.iSlotNum].iOpt < 1)
+            {
+                SendBare(s, FE2CL_REP_PC_ITEM_USE_FAIL);
+                return;
+            }
+            if (--c.Inven[req.iSlotNum].iOpt == 0) c.Inven[req.iSlotNum] = default(sItemBase);
+            Send(s, FE2CL_REP_PC_ITEM_USE_SUCC, new sP_FE2CL_REP_PC_ITEM_USE_SUCC { iSlotNum = req.iSlotNum, eIL = req.eIL, RemainItem = c.Inven[req.iSlotNum] });
+        }
+    }
+}
