@@ -55,8 +55,8 @@ namespace UnityEngine
         public bool isMouse { get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseMove || type == EventType.MouseDrag; } }
 
         public void Use() { type = EventType.Used; }
-        // A control drawn while the GUI is disabled does not take the mouse or the keys, as the engine filters them.
-        public EventType GetTypeForControl(int controlID) { return !GUI.enabled && (isMouse || isKey) ? EventType.Ignore : type; }
+        // A control drawn while the GUI is disabled takes no mouse press, as the engine filters it.
+        public EventType GetTypeForControl(int controlID) { return !GUI.enabled && type == EventType.MouseDown ? EventType.Ignore : type; }
 
         // A key-down event for a key named as KeyCode names it ("Return", "A", "F1"), or a single character;
         // a leading &, ^, % or # holds Alt, Control, Command or Shift, as the engine's own form.

@@ -20,9 +20,14 @@ public class ClientRun : IDisposable
         Server = new GameServer.GameService(0, settings);
         Server.Log = s => { lock (received) received.Add(s.Trim()); };
         Server.Start();
-        // The login host's /ff/ web folder is the test's server, as Start/Data/hosts points the start's at its server.
-        typeof(ResourceLocator).GetField("ms_Address", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "127.0.0.1:" + Server.Port);
+        ServeWeb();
         Console.SetOut(Log);
+    }
+
+    // The login host's /ff/ web folder is the test's server, as Start/Data/hosts points the start's at its server.
+    void ServeWeb()
+    {
+        typeof(ResourceLocator).GetField("ms_Address", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "127.0.0.1:" + Server.Port);
     }
 
     public virtual void Dispose()
@@ -147,6 +152,7 @@ public class ClientRun : IDisposable
     // at its server), its frames taking real time from then on so that the server's replies come within a few.
     public void StartClient()
     {
+        ServeWeb(); // a new start after EndClient too
         ClientScene.Build();
         Assert.True(Until("login", 400), "the login form shows");
         CnLoginMode.nLoginServerPort = Server.Port;

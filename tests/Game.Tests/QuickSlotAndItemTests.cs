@@ -46,6 +46,7 @@ public class QuickSlotAndItemTests : IClassFixture<QuickSlotAndItemFixture>
         Host.Key("i");
         for (int i = 0; i < 30 && GameFrame.Instance().iCurMode != 6; i++) Engine.Frame();
         Assert.Equal(6, GameFrame.Instance().iCurMode);
+        Engine.RunFrames(60); // the panel has slid in (its controls take no click while it slides)
     }
 
     static void BackToTheWorld()
@@ -142,6 +143,7 @@ public class QuickSlotAndItemTests : IClassFixture<QuickSlotAndItemFixture>
         Host.Key("`");
         Engine.RunFrames(20);
         Assert.False(PriteLioChat.IsInputEnabled(), "the chat line closed");
+        PopupControll.HideAll(); // the view closed (as its close button does), so that My Stuff takes clicks again
     }
 
     // Walking a few steps ahead of the start crosses into the second area of the world's names, whose names show.

@@ -47,7 +47,7 @@ public class RidingTests : ClientRun
         WindowTests.Say("/itemN 10 1 1");
         Host.Key("i");
         Assert.True(Until("VEHICLE", 60));
-        Engine.RunFrames(30);
+        Engine.RunFrames(60); // the panel has slid in (its controls take no click while it slides)
         Host.RightClick("mobicon_801");
         Assert.True(Reached("-> 0x3100001A sP_FE2CL_PC_ITEM_MOVE_SUCC"));
         Engine.RunFrames(10);
