@@ -182,8 +182,9 @@ namespace GameServer
                 // Items used from My Stuff: chests, the recustomize ticket
                 case CL2FE_REQ_ITEM_CHEST_OPEN: ChestOpen(s, Get<sP_CL2FE_REQ_ITEM_CHEST_OPEN>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECUSTOMIZE: Recustomize(s, Get<sP_CL2FE_REQ_PC_RECUSTOMIZE>(p, 0)); return;
-                // world follow-ups (issue 13): shiny pickup
+                // world follow-ups (issue 13): shiny pickup, using a bag item
                 case (uint)PACKETDEF.PacketType.CL2FE_REQ_SHINY_PICKUP: ShinyPickup(s, Get<sP_CL2FE_REQ_SHINY_PICKUP>(p, 0)); return;
+                case CL2FE_REQ_ITEM_USE: ItemUse(s, Get<sP_CL2FE_REQ_ITEM_USE>(p, 0)); return;
                 // Staff commands
                 case CL2FE_REQ_PC_GOTO: Warp(s, Get<sP_CL2FE_REQ_PC_GOTO>(p, 0)); return;
                 case CL2FE_REQ_NPC_SUMMON: Summon(s, Get<sP_CL2FE_REQ_NPC_SUMMON>(p, 0)); return;
