@@ -157,7 +157,7 @@ namespace GameServer
             this.settings = settings ?? new ServerSettings();
             foreach (ServerSettings.NpcSetting n in this.settings.Npcs) npcs[n.Id] = new Npc(n);
             foreach (ServerSettings.PlayerSetting p in this.settings.Players) AddPlayer(p);
-            foreach (ServerSettings.PlayerSetting p in this.settings.Players) accounts[p.Id].Characters[0].WarpLocations = p.WarpLocations;
+            foreach (ServerSettings.PlayerSetting p in this.settings.Players) Keep(accounts[p.Id].Characters[0], p);
         }
 
         public void Start()

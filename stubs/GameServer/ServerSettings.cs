@@ -105,6 +105,8 @@ namespace GameServer
             public string LastName { get; set; }
             /// <summary>The bag's items, from its first slot.</summary>
             public List<ItemSetting> Items { get; set; } = new List<ItemSetting>();
+            /// <summary>The bank's items, from its first slot.</summary>
+            public List<ItemSetting> Bank { get; set; } = new List<ItemSetting>();
             /// <summary>The kills counted for the monster cards so far, by card id.</summary>
             public Dictionary<int, int> CardKills { get; set; } = new Dictionary<int, int>();
             /// <summary>The warp locations registered at transport NPCs so far, location n as bit n - 1.</summary>

@@ -7,11 +7,17 @@ using Xunit;
 public class NpcServiceRun : ClientRun
 {
     // The NPC of the data's table row three steps ahead of the players' start (facing -y), a second one further on
-    // when given; the server's player cy with 1000 taros and the warp locations 2 and 3 registered.
+    // when given; the server's players with 1000 taros: cy with the warp locations 2 and 3 registered, bo with a Plain
+    // Tee in the bag and three Health Packs in the bank.
     public NpcServiceRun(int npcType, int furtherType = 0) : base(new GameServer.ServerSettings
     {
         StartTaros = 1000,
-        Players = { new GameServer.ServerSettings.PlayerSetting { Id = "cy", Password = "secret", FirstName = "Cy", LastName = "Moss", WarpLocations = 6 } },
+        Players =
+        {
+            new GameServer.ServerSettings.PlayerSetting { Id = "cy", Password = "secret", FirstName = "Cy", LastName = "Moss", WarpLocations = 6 },
+            new GameServer.ServerSettings.PlayerSetting { Id = "bo", Password = "secret", FirstName = "Bo", LastName = "Kay",
+                Items = { new GameServer.ServerSettings.ItemSetting { Type = 1, Id = 1, Opt = 1 } }, Bank = { new GameServer.ServerSettings.ItemSetting { Type = 7, Id = 1, Opt = 3 } } },
+        },
         Npcs =
         {
             new GameServer.ServerSettings.NpcSetting { Id = 21, Type = npcType, HP = 100, X = 640000, Y = 127700 },
@@ -27,10 +33,10 @@ public class NpcServiceRun : ClientRun
     public static string Shown() => "|" + string.Join("|", Host.LastFrameTexts) + "|";
 
     // Into the world, then the talk key pressed at the NPC ahead until its ring shows the button, which is clicked.
-    public void EnterAndTalk(string button)
+    public void EnterAndTalk(string button, string account = "cy")
     {
         StartClient();
-        LogIn("cy", "secret");
+        LogIn(account, "secret");
         ChooseServer();
         Assert.True(Until("HOME TOWN - PLAZA"));
         Host.Click("ENTER THE GAME");
@@ -109,5 +115,32 @@ public class RaceTests : NpcServiceRun
         Assert.True(Until(" TODAY'S TOP 10:", 60));
         Assert.Equal(17, GameFrame.Instance().iCurMode);
         Assert.Contains("|RANK|PLAYER|TOP SCORE|1|Cy Moss|600|", Shown());
+    }
+}
+
+public class BankTests : NpcServiceRun
+{
+    public BankTests() : base(4) { }
+
+    // The banker's BANK opens the vault with the stand-in's bank (three Health Packs); the bag's shirt dragged onto them
+    // swaps the two (the packs' count now drawn in the bag), and the packs dragged back onto the shirt swap them again.
+    [Fact]
+    public void ItemsDraggedIntoTheBankAndBackAreMovedByTheStandIn()
+    {
+        EnterAndTalk(" BANK", "bo");
+        Assert.True(Until("MY VAULT", 60));
+        Assert.Equal(11, GameFrame.Instance().iCurMode);
+        for (int i = 0; i < 100 && !Shown().Contains("|VAULT|MY VAULT|3|3|Quick|"); i++) Engine.Frame();
+        Assert.Contains("|VAULT|MY VAULT|3|3|Quick|", Shown());
+        Host.Drag("nanoicon_101", "wpnicon_01");
+        Assert.True(Reached("-> 0x3100001A sP_FE2CL_PC_ITEM_MOVE_SUCC", 300));
+        Engine.RunFrames(10);
+        Assert.Contains("|VAULT|MY VAULT|Quick|", Shown());
+        Assert.Contains(Cached.InventoryManagerScript.PlayerInventoryList, item => item.iSlotType == 3 && item.ItemType == InventoryManagerScript.sItemType.eItemType_UpperBody);
+        Host.Drag("wpnicon_01", "nanoicon_101");
+        for (int i = 0; i < 300 && Count("-> 0x3100001A sP_FE2CL_PC_ITEM_MOVE_SUCC") < 2; i++) Engine.Frame();
+        Engine.RunFrames(10);
+        Assert.Contains("|VAULT|MY VAULT|3|3|Quick|", Shown());
+        Assert.Contains(Cached.InventoryManagerScript.PlayerInventoryList, item => item.iSlotType == 1 && item.ItemType == InventoryManagerScript.sItemType.eItemType_UpperBody);
     }
 }
