@@ -107,6 +107,18 @@ namespace UnityEngine
             return true;
         }
 
+        static bool TakeClickAround(Rect position)
+        {
+            TurnTexts();
+            Rect screen = new Rect(position.position + ClipOffset, position.size);
+            foreach (string label in Host.PendingClicks)
+            {
+                Rect text;
+                if (s_LastTexts.TryGetValue(label, out text) && text.Contains(screen.min) && text.Contains(screen.max) && Host.TakeClick(label)) return changed = true;
+            }
+            return false;
+        }
+
         static bool TakeClickAt(Rect position)
         {
             TurnTexts();
@@ -136,7 +148,7 @@ namespace UnityEngine
         public static void Box(Rect position, GUIContent content) { Box(position, content, skin.box); }
         public static void Box(Rect position, string text, GUIStyle style) { Box(position, C(text), style); }
         public static void Box(Rect position, Texture image, GUIStyle style) { Box(position, C(image), style); }
-        public static void Box(Rect position, GUIContent content, GUIStyle style) { Record(content.text); }
+        public static void Box(Rect position, GUIContent content, GUIStyle style) { Record(content.text); Place(content, position); }
 
         public static bool Button(Rect position, string text) { return Button(position, C(text), skin.button); }
         public static bool Button(Rect position, Texture image) { return Button(position, C(image), skin.button); }
@@ -200,7 +212,12 @@ namespace UnityEngine
         public static bool Toggle(Rect position, bool value, GUIContent content) { return Toggle(position, value, content, skin.toggle); }
         public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Toggle(position, value, C(text), style); }
         public static bool Toggle(Rect position, bool value, Texture image, GUIStyle style) { return Toggle(position, value, C(image), style); }
-        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { Record(content.text); return Clicked(content, position) ? !value : value; }
+        // A text-less toggle (a card's check box) also answers a click on the text of a box drawn around it.
+        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style)
+        {
+            Record(content.text);
+            return Clicked(content, position) || string.IsNullOrEmpty(content.text) && enabled && TakeClickAround(position) ? !value : value;
+        }
 
         static GUIContent[] Cs(string[] texts) { GUIContent[] r = new GUIContent[texts.Length]; for (int i = 0; i < r.Length; i++) r[i] = C(texts[i]); return r; }
         static GUIContent[] Cs(Texture[] images) { GUIContent[] r = new GUIContent[images.Length]; for (int i = 0; i < r.Length; i++) r[i] = C(images[i]); return r; }

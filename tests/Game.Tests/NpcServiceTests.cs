@@ -144,3 +144,29 @@ public class BankTests : NpcServiceRun
         Assert.Contains(Cached.InventoryManagerScript.PlayerInventoryList, item => item.iSlotType == 1 && item.ItemType == InventoryManagerScript.sItemType.eItemType_UpperBody);
     }
 }
+
+public class GuideChangeTests : NpcServiceRun
+{
+    public GuideChangeTests() : base(9) { }
+
+    // The mentor's GUIDE CHANGER lists the four guides; one ticked (its card's title clicked), CHANGE GUIDE and CONFIRM
+    // send the change, which the stand-in makes: My Stuff names the new guide.
+    [Fact]
+    public void TheGuideChosenAtTheMentorIsTheOneMyStuffShows()
+    {
+        EnterAndTalk(" GUIDE CHANGER");
+        Assert.True(Until("CHOOSE A NEW GUIDE:", 60));
+        Assert.Equal(20, GameFrame.Instance().iCurMode);
+        Host.Click("SELNORIX");
+        Engine.RunFrames(5);
+        Host.Click("CHANGE GUIDE");
+        Assert.True(Until("CONFIRM", 10));
+        Host.Click("CONFIRM");
+        Assert.True(Reached("-> 0x31000093 sP_FE2CL_REP_PC_CHANGE_MENTOR_SUCC"));
+        for (int i = 0; i < 60 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+        Engine.RunFrames(30);
+        Host.Key("i");
+        Assert.True(Until("GUIDE:", 30));
+        Assert.Contains("|GUIDE:|SELNORIX|", Shown());
+    }
+}
