@@ -132,6 +132,8 @@ namespace GameServer
         public List<string> StaffAccounts { get; set; } = new List<string>();
         public int StartTaros { get; set; }
         public List<NpcSetting> Npcs { get; set; } = new List<NpcSetting>();
+        /// <summary>The combiner's fee in taros (the stand-in has no item prices to reckon it from).</summary>
+        public int CombineTaros { get; set; }
         public List<VendorSetting> Vendors { get; set; } = new List<VendorSetting>();
         public List<TransportSetting> Transports { get; set; } = new List<TransportSetting>();
         public AttendanceSetting Attendance { get; set; } = new AttendanceSetting();

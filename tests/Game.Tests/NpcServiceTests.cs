@@ -8,15 +8,16 @@ public class NpcServiceRun : ClientRun
 {
     // The NPC of the data's table row three steps ahead of the players' start (facing -y), a second one further on
     // when given; the server's players with 1000 taros: cy with the warp locations 2 and 3 registered, bo with a Plain
-    // Tee in the bag and three Health Packs in the bank.
+    // Tee and a Striped Shirt in the bag and three Health Packs in the bank; a combination's fee 339 taros.
     public NpcServiceRun(int npcType, int furtherType = 0) : base(new GameServer.ServerSettings
     {
         StartTaros = 1000,
+        CombineTaros = 339,
         Players =
         {
             new GameServer.ServerSettings.PlayerSetting { Id = "cy", Password = "secret", FirstName = "Cy", LastName = "Moss", WarpLocations = 6 },
             new GameServer.ServerSettings.PlayerSetting { Id = "bo", Password = "secret", FirstName = "Bo", LastName = "Kay",
-                Items = { new GameServer.ServerSettings.ItemSetting { Type = 1, Id = 1, Opt = 1 } }, Bank = { new GameServer.ServerSettings.ItemSetting { Type = 7, Id = 1, Opt = 3 } } },
+                Items = { new GameServer.ServerSettings.ItemSetting { Type = 1, Id = 1, Opt = 1 }, new GameServer.ServerSettings.ItemSetting { Type = 1, Id = 2, Opt = 1 } }, Bank = { new GameServer.ServerSettings.ItemSetting { Type = 7, Id = 1, Opt = 3 } } },
         },
         Npcs =
         {
@@ -168,5 +169,37 @@ public class GuideChangeTests : NpcServiceRun
         Host.Key("i");
         Assert.True(Until("GUIDE:", 30));
         Assert.Contains("|GUIDE:|SELNORIX|", Shown());
+    }
+}
+
+public class CombineTests : NpcServiceRun
+{
+    public CombineTests() : base(8) { }
+
+    // The combiner's COMBINE ITEMS: the Plain Tee dragged to the STYLE slot and the Striped Shirt to the STATS slot give
+    // the fee and chance; COMBINE and YES send the combination after the machine's wait, and the stand-in's answer
+    // leaves one shirt with the Tee's look and the Striped Shirt's stats, the fee paid.
+    [Fact]
+    public void TwoShirtsCombinedAtTheCombinerBecomeOne()
+    {
+        EnterAndTalk(" COMBINE ITEMS", "bo");
+        Assert.True(Until("CLEAR ALL", 100));
+        Assert.Equal(25, GameFrame.Instance().iCurMode);
+        Host.Drag("nanoicon_101", "Place an item here to choose what your new combined item will LOOK like.");
+        for (int i = 0; i < 300 && Host.Pointing; i++) Engine.Frame();
+        Host.Drag("nanoicon_102", "Place an item here to choose your new combined item's STATS and LEVEL.");
+        for (int i = 0; i < 300 && Host.Pointing; i++) Engine.Frame();
+        Engine.RunFrames(5);
+        Assert.Contains("|339|TAROS|CHANCE OF SUCCESS:|MEDIUM|", Shown());
+        Host.Click("COMBINE");
+        Assert.True(Until("Combine these two items? The STATS item is used up.", 20));
+        Host.Click("OKAY");
+        Assert.True(Reached("-> 0x31000116 sP_FE2CL_REP_PC_ITEM_COMBINATION_SUCC", 400));
+        Assert.True(Until("The combination was a success! Your new item is ready and piping hot.", 30));
+        var bag = Cached.InventoryManagerScript.PlayerInventoryList.FindAll(it => it.iID > 0 && it.ItemType == InventoryManagerScript.sItemType.eItemType_UpperBody && it.iSlotType != 0);
+        var shirt = Assert.Single(bag);
+        Assert.Equal(2, shirt.iID);
+        Assert.Equal(1, Helpers.ItemHelper.GetCombiID(shirt.iOpt));
+        Assert.Equal(661, Cached.InventoryManagerScript.ownstatus.iTaros);
     }
 }
