@@ -186,6 +186,18 @@ public class cnMissionManager : MonoBehaviour
 		m_iRepeatQuestFlag = (long[])aFlags.Clone();
 	}
 
+	/// <summary>The enter reply's quest flags (mission n is bit n - 1): each cleared mission of the table is held by its final task.</summary>
+	public void SetQuestFlags(long[] aFlags)
+	{
+		foreach (DictionaryEntry mission in missionTree)
+		{
+			int bit = (int)mission.Key - 1;
+			cnMissionNode root = (cnMissionNode)mission.Value;
+			if (bit >= 0 && bit / 64 < aFlags.Length && (aFlags[bit / 64] & (1L << (bit % 64))) != 0)
+				m_CompleteMissionList.Add(root.GetChildByIndex(root.GetChildSize() - 1));
+		}
+	}
+
 	private void ReceivePlayMissionArray(CnEvent myEvent)
 	{
 		myEvent[0] = m_ActivateMissionList;

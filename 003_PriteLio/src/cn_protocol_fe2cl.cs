@@ -933,20 +933,20 @@ public struct sP_FE2CL_REP_PC_ITEM_ENCHANT_SUCC
 	public sItemBase sEnchantItem;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iWeaponMaterialItemSlot;
-	[MarshalAs(UnmanagedType.I4)]
-	public int sWeaponMaterialItem;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sItemBase sWeaponMaterialItem;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iDefenceMaterialItemSlot;
-	[MarshalAs(UnmanagedType.I4)]
-	public int sDefenceMaterialItem;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sItemBase sDefenceMaterialItem;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iCashItemSlot1;
-	[MarshalAs(UnmanagedType.I4)]
-	public int sCashItem1;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sItemBase sCashItem1;
 	[MarshalAs(UnmanagedType.I4)]
 	public int iCashItemSlot2;
-	[MarshalAs(UnmanagedType.I4)]
-	public int sCashItem2;
+	[MarshalAs(UnmanagedType.Struct)]
+	public sItemBase sCashItem2;
 }
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4)]
 public struct sP_FE2CL_REP_PC_ITEM_USE_FAIL

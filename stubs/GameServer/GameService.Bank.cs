@@ -93,11 +93,12 @@ namespace GameServer
             Give(s, req.iSlotNum, req.Item);
         }
 
-        /// <summary>What the settings give a player's character beyond its bag: its bank and its registered warp locations.</summary>
+        /// <summary>What the settings give a player's character beyond its bag: its bank, registered warp locations and cleared missions.</summary>
         static void Keep(Character c, ServerSettings.PlayerSetting p)
         {
             for (int i = 0; i < p.Bank.Count; i++) c.Bank[i] = new sItemBase { iType = p.Bank[i].Type, iID = p.Bank[i].Id, iOpt = p.Bank[i].Opt };
             c.WarpLocations = p.WarpLocations;
+            c.ClearedMissions.AddRange(p.ClearedMissions);
         }
     }
 }

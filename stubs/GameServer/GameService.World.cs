@@ -178,6 +178,7 @@ namespace GameServer
                 case (uint)CL2FFPacket.P_CL2FE_REQ_EP_RACE_CANCEL: RaceCancel(s, Get<sP_CL2FE_REQ_EP_RACE_CANCEL>(p, 0)); return;
                 case (uint)PacketType.REQ_EP_RANK_DETAIL: RaceRankDetail(s, Get<sP_CL2FE_REQ_EP_RANK_GET_DETAIL>(p, 0)); return;
                 case CL2FE_REQ_PC_ITEM_COMBINATION: ItemCombination(s, Get<sP_CL2FE_REQ_PC_ITEM_COMBINATION>(p, 0)); return;
+                case (uint)Packets.PacketType.CL_PC_ENCHANT_INIT: ItemEnchant(s, Get<sP_CL2FE_REQ_PC_ITEM_ENCHANT>(p, 0)); return;
             }
         }
 

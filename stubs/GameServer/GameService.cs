@@ -93,6 +93,8 @@ namespace GameServer
         public short Mentor = 5, MentorCount;
         /// <summary>When the ring race running started, null when none is.</summary>
         public DateTime? RaceStarted;
+        /// <summary>The missions cleared, sent as the enter reply's quest flags.</summary>
+        public List<int> ClearedMissions = new List<int>();
 
         public string Name { get { return Style.szFirstName + " " + Style.szLastName; } }
     }
@@ -613,7 +615,7 @@ namespace GameServer
                 aNanoSlots = c.NanoSlots,
                 iActiveNanoSlotNum = c.ActiveNano,
                 aRunningQuest = new sRunningQuest[RunningTasks],
-                aQuestFlag = new long[32],
+                aQuestFlag = QuestFlags(c),
                 aWyvernLocationFlag = new long[2],
                 iWarpLocationFlag = c.WarpLocations,
                 iFatigue_Level = 1,

@@ -111,6 +111,8 @@ namespace GameServer
             public Dictionary<int, int> CardKills { get; set; } = new Dictionary<int, int>();
             /// <summary>The warp locations registered at transport NPCs so far, location n as bit n - 1.</summary>
             public int WarpLocations { get; set; }
+            /// <summary>The missions cleared so far.</summary>
+            public List<int> ClearedMissions { get; set; } = new List<int>();
         }
 
         public List<PlayerSetting> Players { get; set; } = new List<PlayerSetting>();
@@ -134,6 +136,8 @@ namespace GameServer
         public List<NpcSetting> Npcs { get; set; } = new List<NpcSetting>();
         /// <summary>The combiner's fee in taros (the stand-in has no item prices to reckon it from).</summary>
         public int CombineTaros { get; set; }
+        /// <summary>The smith's fee in taros for an enchantment.</summary>
+        public int EnchantTaros { get; set; }
         public List<VendorSetting> Vendors { get; set; } = new List<VendorSetting>();
         public List<TransportSetting> Transports { get; set; } = new List<TransportSetting>();
         public AttendanceSetting Attendance { get; set; } = new AttendanceSetting();

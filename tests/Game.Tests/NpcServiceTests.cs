@@ -8,16 +8,20 @@ public class NpcServiceRun : ClientRun
 {
     // The NPC of the data's table row three steps ahead of the players' start (facing -y), a second one further on
     // when given; the server's players with 1000 taros: cy with the warp locations 2 and 3 registered, bo with a Plain
-    // Tee and a Striped Shirt in the bag and three Health Packs in the bank; a combination's fee 339 taros.
+    // Tee and a Striped Shirt in the bag and three Health Packs in the bank, di with a Plain Tee and two Health Packs
+    // and 'First Enchantment I' (mission 589) cleared; a combination's fee 339 taros, an enchantment's 100.
     public NpcServiceRun(int npcType, int furtherType = 0) : base(new GameServer.ServerSettings
     {
         StartTaros = 1000,
         CombineTaros = 339,
+        EnchantTaros = 100,
         Players =
         {
             new GameServer.ServerSettings.PlayerSetting { Id = "cy", Password = "secret", FirstName = "Cy", LastName = "Moss", WarpLocations = 6 },
             new GameServer.ServerSettings.PlayerSetting { Id = "bo", Password = "secret", FirstName = "Bo", LastName = "Kay",
                 Items = { new GameServer.ServerSettings.ItemSetting { Type = 1, Id = 1, Opt = 1 }, new GameServer.ServerSettings.ItemSetting { Type = 1, Id = 2, Opt = 1 } }, Bank = { new GameServer.ServerSettings.ItemSetting { Type = 7, Id = 1, Opt = 3 } } },
+            new GameServer.ServerSettings.PlayerSetting { Id = "di", Password = "secret", FirstName = "Di", LastName = "Vale", ClearedMissions = { 589 },
+                Items = { new GameServer.ServerSettings.ItemSetting { Type = 1, Id = 1, Opt = 1 }, new GameServer.ServerSettings.ItemSetting { Type = 7, Id = 1, Opt = 2 } } },
         },
         Npcs =
         {
@@ -201,5 +205,35 @@ public class CombineTests : NpcServiceRun
         Assert.Equal(2, shirt.iID);
         Assert.Equal(1, Helpers.ItemHelper.GetCombiID(shirt.iOpt));
         Assert.Equal(661, Cached.InventoryManagerScript.ownstatus.iTaros);
+    }
+}
+
+public class EnchantTests : NpcServiceRun
+{
+    public EnchantTests() : base(3) { }
+
+    // The smith's ENCHANT ITEMS for a player whose enter reply's quest flags hold 'First Enchantment I' cleared: no
+    // lock; the bag's Plain Tee and Health Pack right-clicked into the item and material slots, ENCHANT sends the
+    // enchantment and the stand-in's answer raises the Tee to +1, a pack and the fee paid.
+    [Fact]
+    public void TheClearedMissionUnlocksEnchantingAndTheTeeIsRaised()
+    {
+        EnterAndTalk(" ENCHANT ITEMS", "di");
+        Assert.True(Until("ITEM ENCHANT", 60));
+        Assert.Equal(29, GameFrame.Instance().iCurMode);
+        Assert.True(cnMissionManager.Instance().IsMissionCleared(589));
+        Engine.RunFrames(10);
+        Host.RightClick("nanoicon_101");
+        Engine.RunFrames(10);
+        Host.RightClick("wpnicon_01");
+        Engine.RunFrames(10);
+        Assert.Contains("|Plain Tee|Plain Tee for everyday wear.|0.9%|100|Health Pack|", Shown());
+        Host.Click("ENCHANT");
+        Assert.True(Until("Enchant this item? The materials are used up.", 20));
+        Host.Click("OKAY");
+        Assert.True(Reached("-> 0x310001CB sP_FE2CL_REP_PC_ITEM_ENCHANT_SUCC", 400));
+        Assert.True(Until("Enchant was a success! Your new item is ready and piping hot.", 30));
+        Assert.Contains("Plain Tee +1", Host.LastFrameTexts);
+        Assert.Equal(900, Cached.InventoryManagerScript.ownstatus.iTaros);
     }
 }
