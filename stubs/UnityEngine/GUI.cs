@@ -107,26 +107,18 @@ namespace UnityEngine
             return true;
         }
 
-        static bool TakeClickAround(Rect position)
-        {
-            TurnTexts();
-            Rect screen = new Rect(position.position + ClipOffset, position.size);
-            foreach (string label in Host.PendingClicks)
-            {
-                Rect text;
-                if (s_LastTexts.TryGetValue(label, out text) && text.Contains(screen.min) && text.Contains(screen.max) && Host.TakeClick(label)) return changed = true;
-            }
-            return false;
-        }
+        static bool TakeClickAt(Rect position) { return TakeClickOn(position, (screen, text) => screen.Contains(text.center)); }
+        static bool TakeClickAround(Rect position) { return TakeClickOn(position, (screen, text) => text.Contains(screen.min) && text.Contains(screen.max)); }
 
-        static bool TakeClickAt(Rect position)
+        // A pending click on a text drawn last frame where it meets the control's screen rect as the rule says.
+        static bool TakeClickOn(Rect position, System.Func<Rect, Rect, bool> meets)
         {
             TurnTexts();
             Rect screen = new Rect(position.position + ClipOffset, position.size);
             foreach (string label in Host.PendingClicks)
             {
                 Rect text;
-                if (s_LastTexts.TryGetValue(label, out text) && screen.Contains(text.center)) return Host.TakeClick(label);
+                if (s_LastTexts.TryGetValue(label, out text) && meets(screen, text)) return Host.TakeClick(label);
             }
             return false;
         }
@@ -216,7 +208,8 @@ namespace UnityEngine
         public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style)
         {
             Record(content.text);
-            return Clicked(content, position) || string.IsNullOrEmpty(content.text) && enabled && TakeClickAround(position) ? !value : value;
+            if (Clicked(content, position) || string.IsNullOrEmpty(content.text) && enabled && TakeClickAround(position) && (changed = true)) return !value;
+            return value;
         }
 
         static GUIContent[] Cs(string[] texts) { GUIContent[] r = new GUIContent[texts.Length]; for (int i = 0; i < r.Length; i++) r[i] = C(texts[i]); return r; }

@@ -40,12 +40,7 @@ public class NpcServiceRun : ClientRun
     // Into the world, then the talk key pressed at the NPC ahead until its ring shows the button, which is clicked.
     public void EnterAndTalk(string button, string account = "cy")
     {
-        StartClient();
-        LogIn(account, "secret");
-        ChooseServer();
-        Assert.True(Until("HOME TOWN - PLAZA"));
-        Host.Click("ENTER THE GAME");
-        for (int i = 0; i < 600 && !(GameFrame.Instance().iCurMode == 5 && GameFrame.IsReadyForPlay()); i++) Engine.Frame();
+        EnterWorld(account);
         for (int i = 0; i < 300 && NpcContainer.SearchNpc(21) == null; i++) Engine.Frame();
         Talk(button);
     }
