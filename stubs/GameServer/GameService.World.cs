@@ -90,6 +90,7 @@ namespace GameServer
             Send(s, (uint)P_FE2CL.REP_PC_LOADING_COMPLETE_SUCC, new sP_FE2CL_REP_PC_LOADING_COMPLETE_SUCC { iPC_ID = s.Selected == null ? 0 : s.Selected.Id });
             if (s.Selected == null || s.InWorld) return;
             SendOptions(s);
+            SendHud(s);
             if (settings.Attendance.Days.Count > 0) SendAttendance(s);
             SendMonsterCards(s);
             if (s.Selected.Dye.Count > 0) SendDye(s);
@@ -170,6 +171,19 @@ namespace GameServer
                 case CL2FE_REQ_PC_TASK_STOP: TaskStop(s, Get<sP_CL2FE_REQ_PC_TASK_STOP>(p, 0)); return;
                 case (uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION: Transport(s, Get<sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_DELETE_EMAIL: MailDelete(s, Get<sP_CL2FE_REQ_PC_DELETE_EMAIL>(p, 0)); return;
+                // HUD: quick slots
+                case CL2FE_REQ_PC_REGIST_QUICK_SLOT: RegistQuickSlot(s, Get<sP_CL2FE_REQ_PC_REGIST_QUICK_SLOT>(p, 0)); return;
+                // Items used from My Stuff: chests, the recustomize ticket
+                case CL2FE_REQ_ITEM_CHEST_OPEN: ChestOpen(s, Get<sP_CL2FE_REQ_ITEM_CHEST_OPEN>(p, 0)); return;
+                case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECUSTOMIZE: Recustomize(s, Get<sP_CL2FE_REQ_PC_RECUSTOMIZE>(p, 0)); return;
+                // world follow-ups (issue 13): shiny pickup
+                case (uint)PACKETDEF.PacketType.CL2FE_REQ_SHINY_PICKUP: ShinyPickup(s, Get<sP_CL2FE_REQ_SHINY_PICKUP>(p, 0)); return;
+                // Staff commands
+                case CL2FE_REQ_PC_GOTO: Warp(s, Get<sP_CL2FE_REQ_PC_GOTO>(p, 0)); return;
+                case CL2FE_REQ_NPC_SUMMON: Summon(s, Get<sP_CL2FE_REQ_NPC_SUMMON>(p, 0)); return;
+                case CL2FE_GM_REQ_PC_ANNOUNCE: Announce(s, Get<sP_CL2FE_GM_REQ_PC_ANNOUNCE>(p, 0)); return;
+                case CL2FE_GM_REQ_PC_MOTD_REGISTER: Motd(s, Get<sP_CL2FE_GM_REQ_PC_MOTD_REGISTER>(p, 0)); return;
+                case CL2FE_GM_REQ_KICK_PLAYER: Kick(s, Get<sP_CL2FE_GM_REQ_KICK_PLAYER>(p, 0)); return;
                 // the NPC ring's services
                 case (uint)PacketType.PKTID_C2S.CL2FE_REQ_REGIST_TRANSPORTATION_LOCATION: RegisterWarpLocation(s, Get<sP_CL2FE_REQ_REGIST_TRANSPORTATION_LOCATION>(p, 0)); return;
                 case (uint)PACKET_TYPE.CS_PC_CHANGE_MENTOR: ChangeMentor(s, Get<sP_CL2FE_REQ_PC_CHANGE_MENTOR>(p, 0)); return;
@@ -179,6 +193,13 @@ namespace GameServer
                 case (uint)PacketType.REQ_EP_RANK_DETAIL: RaceRankDetail(s, Get<sP_CL2FE_REQ_EP_RANK_GET_DETAIL>(p, 0)); return;
                 case CL2FE_REQ_PC_ITEM_COMBINATION: ItemCombination(s, Get<sP_CL2FE_REQ_PC_ITEM_COMBINATION>(p, 0)); return;
                 case (uint)Packets.PacketType.CL_PC_ENCHANT_INIT: ItemEnchant(s, Get<sP_CL2FE_REQ_PC_ITEM_ENCHANT>(p, 0)); return;
+                // Riding (vehicles)
+                case CL2FE_REQ_PC_VEHICLE_ON: VehicleOn(s); return;
+                case CL2FE_REQ_PC_VEHICLE_OFF: VehicleOff(s); return;
+                case (uint)E_eTYPE.CL2FE_REQ_PC_MOVETRANSPORTATION: MoveOnBus(s, Get<sP_CL2FE_REQ_PC_MOVETRANSPORTATION>(p, 0)); return;
+                // Space flight
+                case CL2FE_PROVIDENCE_CONTROL: JetControl(s, Get<ProvidenceControl>(p, 0)); return;
+                case CL2FE_PROVIDENCE_INPUT: JetInput(s, Get<ProvidenceInput>(p, 0)); return;
             }
         }
 

@@ -87,6 +87,8 @@ namespace GameServer
         public Dictionary<int, int> Dye = new Dictionary<int, int>();
         /// <summary>The buy-back list: items sold to vendors and what they fetched.</summary>
         public List<Tuple<sItemBase, int>> Sold = new List<Tuple<sItemBase, int>>();
+        /// <summary>The quick bar's eight slots.</summary>
+        public sQuickSlot[] QuickSlots = new sQuickSlot[8];
         /// <summary>The warp locations registered at transport NPCs, location n as bit n - 1.</summary>
         public int WarpLocations;
         /// <summary>The guide (5, the first guide, until changed at the guide changer) and the changes made.</summary>
@@ -625,6 +627,7 @@ namespace GameServer
             Send(s, (uint)P_FE2CL.REP_PC_ENTER_SUCC, new sP_FE2CL_REP_PC_ENTER_SUCC { iID = c.Id, PCLoadData2CL = load, uiSvrTime = time });
             // As GameFrame does on reading the reply.
             s.Key = csSocketManager.Creat_64Bit_Key(time, c.Id + 1, load.iFusionMatter + 1);
+            SendMotd(s);
         }
     }
 }

@@ -68,14 +68,26 @@ namespace UnityEngine
 
         // The screen rects of the texts that labels drew this frame and the last.
         static readonly Dictionary<string, Rect> s_Texts = new Dictionary<string, Rect>(), s_LastTexts = new Dictionary<string, Rect>();
+        // And the screen rects of the boxes that drew a text, this frame and the last.
+        static readonly Dictionary<string, Rect> s_Boxes = new Dictionary<string, Rect>(), s_LastBoxes = new Dictionary<string, Rect>();
         static int s_TextFrame = -1;
         static void TurnTexts()
         {
             if (s_TextFrame == Time.frameCount) return;
-            s_LastTexts.Clear();
-            foreach (KeyValuePair<string, Rect> t in s_Texts) s_LastTexts[t.Key] = t.Value;
-            s_Texts.Clear();
+            Turn(s_Texts, s_LastTexts);
+            Turn(s_Boxes, s_LastBoxes);
             s_TextFrame = Time.frameCount;
+        }
+        static void Turn(Dictionary<string, Rect> now, Dictionary<string, Rect> last)
+        {
+            last.Clear();
+            foreach (KeyValuePair<string, Rect> t in now) last[t.Key] = t.Value;
+            now.Clear();
+        }
+        static void PlaceBox(string text, Rect position)
+        {
+            TurnTexts();
+            if (!string.IsNullOrEmpty(text) && Event.current.type == EventType.Repaint && !s_Boxes.ContainsKey(text)) s_Boxes[text] = new Rect(position.position + ClipOffset, position.size);
         }
         // A content drawn by a style: its text and its image, where a click reaches.
         internal static void Place(GUIContent content, Rect position)
@@ -84,11 +96,16 @@ namespace UnityEngine
             if (content.image != null) Place(content.image.name, position);
         }
 
-        static void Place(string text, Rect position)
+        // The style a label drew its text with, for the place of a part of it (RestingPoint).
+        static readonly Dictionary<string, GUIStyle> s_TextStyles = new Dictionary<string, GUIStyle>();
+        static void Place(string text, Rect position, GUIStyle style = null)
         {
             TurnTexts();
             if (!string.IsNullOrEmpty(text) && Event.current.type == EventType.Repaint && !s_Texts.ContainsKey(text))
+            {
                 s_Texts[text] = new Rect(position.position + ClipOffset, position.size);
+                s_TextStyles[text] = style;
+            }
         }
         // The screen rect where the last whole frame drew the text.
         internal static bool LastPlace(string text, out Rect place)
@@ -98,27 +115,37 @@ namespace UnityEngine
 
         // Where the mouse presses a label that the last two frames drew at the same place (come to rest): on its first
         // letter, a few pixels into its rect from the top-left corner (its middle when the rect is smaller).
+        // A label drawn only as a part of a longer text (a link in a chat line) is pressed on its first letter where
+        // the text's style lays it out.
         internal static bool RestingPoint(string label, out Vector2 point)
         {
             Rect now, before;
             point = Vector2.zero;
-            if (s_TextFrame != Time.frameCount - 1 || !s_Texts.TryGetValue(label, out now) || !s_LastTexts.TryGetValue(label, out before) || now != before) return false;
+            if (s_TextFrame != Time.frameCount - 1) return false;
+            string text = s_Texts.ContainsKey(label) ? label : null;
+            if (text == null) foreach (string t in s_Texts.Keys) if (t.Contains(label)) { text = t; break; }
+            if (text == null || !s_Texts.TryGetValue(text, out now) || !s_LastTexts.TryGetValue(text, out before) || now != before) return false;
+            if (text != label)
+            {
+                GUIStyle style = s_TextStyles[text] ?? new GUIStyle();
+                now.position = style.GetCursorPixelPosition(now, new GUIContent(text), text.IndexOf(label));
+            }
             point = now.position + new Vector2(Mathf.Min(6f, now.width / 2f), Mathf.Min(6f, now.height / 2f));
             return true;
         }
 
-        static bool TakeClickAt(Rect position) { return TakeClickOn(position, (screen, text) => screen.Contains(text.center)); }
-        static bool TakeClickAround(Rect position) { return TakeClickOn(position, (screen, text) => text.Contains(screen.min) && text.Contains(screen.max)); }
+        static bool TakeClickAt(Rect position) { return TakeClickOn(position, s_LastTexts, (screen, text) => screen.Contains(text.center)); }
+        static bool TakeClickAround(Rect position) { return TakeClickOn(position, s_LastBoxes, (screen, box) => box.Contains(screen.min) && box.Contains(screen.max)); }
 
         // A pending click on a text drawn last frame where it meets the control's screen rect as the rule says.
-        static bool TakeClickOn(Rect position, System.Func<Rect, Rect, bool> meets)
+        static bool TakeClickOn(Rect position, Dictionary<string, Rect> drawn, System.Func<Rect, Rect, bool> meets)
         {
             TurnTexts();
             Rect screen = new Rect(position.position + ClipOffset, position.size);
             foreach (string label in Host.PendingClicks)
             {
                 Rect text;
-                if (s_LastTexts.TryGetValue(label, out text) && meets(screen, text)) return Host.TakeClick(label);
+                if (drawn.TryGetValue(label, out text) && meets(screen, text)) return Host.TakeClick(label);
             }
             return false;
         }
@@ -133,14 +160,14 @@ namespace UnityEngine
         public static void Label(Rect position, GUIContent content) { Label(position, content, skin.label); }
         public static void Label(Rect position, string text, GUIStyle style) { Label(position, C(text), style); }
         public static void Label(Rect position, Texture image, GUIStyle style) { Label(position, C(image), style); }
-        public static void Label(Rect position, GUIContent content, GUIStyle style) { Record(content.text); Place(content.text, position); }
+        public static void Label(Rect position, GUIContent content, GUIStyle style) { Record(content.text); Place(content.text, position, style); }
 
         public static void Box(Rect position, string text) { Box(position, C(text), skin.box); }
         public static void Box(Rect position, Texture image) { Box(position, C(image), skin.box); }
         public static void Box(Rect position, GUIContent content) { Box(position, content, skin.box); }
         public static void Box(Rect position, string text, GUIStyle style) { Box(position, C(text), style); }
         public static void Box(Rect position, Texture image, GUIStyle style) { Box(position, C(image), style); }
-        public static void Box(Rect position, GUIContent content, GUIStyle style) { Record(content.text); Place(content, position); }
+        public static void Box(Rect position, GUIContent content, GUIStyle style) { Record(content.text); PlaceBox(content.text, position); }
 
         public static bool Button(Rect position, string text) { return Button(position, C(text), skin.button); }
         public static bool Button(Rect position, Texture image) { return Button(position, C(image), skin.button); }
