@@ -97,6 +97,8 @@ namespace GameServer
         public short Mentor = 5, MentorCount;
         /// <summary>When the ring race running started, null when none is.</summary>
         public DateTime? RaceStarted;
+        /// <summary>The missions cleared, sent as the enter reply's quest flags.</summary>
+        public List<int> ClearedMissions = new List<int>();
 
         public string Name { get { return Style.szFirstName + " " + Style.szLastName; } }
     }
@@ -161,7 +163,7 @@ namespace GameServer
             this.settings = settings ?? new ServerSettings();
             foreach (ServerSettings.NpcSetting n in this.settings.Npcs) npcs[n.Id] = new Npc(n);
             foreach (ServerSettings.PlayerSetting p in this.settings.Players) AddPlayer(p);
-            foreach (ServerSettings.PlayerSetting p in this.settings.Players) accounts[p.Id].Characters[0].WarpLocations = p.WarpLocations;
+            foreach (ServerSettings.PlayerSetting p in this.settings.Players) Keep(accounts[p.Id].Characters[0], p);
         }
 
         public void Start()
@@ -618,7 +620,7 @@ namespace GameServer
                 aNanoSlots = c.NanoSlots,
                 iActiveNanoSlotNum = c.ActiveNano,
                 aRunningQuest = new sRunningQuest[RunningTasks],
-                aQuestFlag = new long[32],
+                aQuestFlag = QuestFlags(c),
                 aWyvernLocationFlag = new long[2],
                 iWarpLocationFlag = c.WarpLocations,
                 iFatigue_Level = 1,

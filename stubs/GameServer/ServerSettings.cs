@@ -111,10 +111,14 @@ namespace GameServer
             public string LastName { get; set; }
             /// <summary>The bag's items, from its first slot.</summary>
             public List<ItemSetting> Items { get; set; } = new List<ItemSetting>();
+            /// <summary>The bank's items, from its first slot.</summary>
+            public List<ItemSetting> Bank { get; set; } = new List<ItemSetting>();
             /// <summary>The kills counted for the monster cards so far, by card id.</summary>
             public Dictionary<int, int> CardKills { get; set; } = new Dictionary<int, int>();
             /// <summary>The warp locations registered at transport NPCs so far, location n as bit n - 1.</summary>
             public int WarpLocations { get; set; }
+            /// <summary>The missions cleared so far.</summary>
+            public List<int> ClearedMissions { get; set; } = new List<int>();
         }
 
         /// <summary>
@@ -162,6 +166,10 @@ namespace GameServer
         public List<string> StaffAccounts { get; set; } = new List<string>();
         public int StartTaros { get; set; }
         public List<NpcSetting> Npcs { get; set; } = new List<NpcSetting>();
+        /// <summary>The combiner's fee in taros (the stand-in has no item prices to reckon it from).</summary>
+        public int CombineTaros { get; set; }
+        /// <summary>The smith's fee in taros for an enchantment.</summary>
+        public int EnchantTaros { get; set; }
         public List<VendorSetting> Vendors { get; set; } = new List<VendorSetting>();
         public List<TransportSetting> Transports { get; set; } = new List<TransportSetting>();
         public AttendanceSetting Attendance { get; set; } = new AttendanceSetting();

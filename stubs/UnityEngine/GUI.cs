@@ -68,14 +68,26 @@ namespace UnityEngine
 
         // The screen rects of the texts that labels drew this frame and the last.
         static readonly Dictionary<string, Rect> s_Texts = new Dictionary<string, Rect>(), s_LastTexts = new Dictionary<string, Rect>();
+        // And the screen rects of the boxes that drew a text, this frame and the last.
+        static readonly Dictionary<string, Rect> s_Boxes = new Dictionary<string, Rect>(), s_LastBoxes = new Dictionary<string, Rect>();
         static int s_TextFrame = -1;
         static void TurnTexts()
         {
             if (s_TextFrame == Time.frameCount) return;
-            s_LastTexts.Clear();
-            foreach (KeyValuePair<string, Rect> t in s_Texts) s_LastTexts[t.Key] = t.Value;
-            s_Texts.Clear();
+            Turn(s_Texts, s_LastTexts);
+            Turn(s_Boxes, s_LastBoxes);
             s_TextFrame = Time.frameCount;
+        }
+        static void Turn(Dictionary<string, Rect> now, Dictionary<string, Rect> last)
+        {
+            last.Clear();
+            foreach (KeyValuePair<string, Rect> t in now) last[t.Key] = t.Value;
+            now.Clear();
+        }
+        static void PlaceBox(string text, Rect position)
+        {
+            TurnTexts();
+            if (!string.IsNullOrEmpty(text) && Event.current.type == EventType.Repaint && !s_Boxes.ContainsKey(text)) s_Boxes[text] = new Rect(position.position + ClipOffset, position.size);
         }
         // A content drawn by a style: its text and its image, where a click reaches.
         internal static void Place(GUIContent content, Rect position)
@@ -122,14 +134,18 @@ namespace UnityEngine
             return true;
         }
 
-        static bool TakeClickAt(Rect position)
+        static bool TakeClickAt(Rect position) { return TakeClickOn(position, s_LastTexts, (screen, text) => screen.Contains(text.center)); }
+        static bool TakeClickAround(Rect position) { return TakeClickOn(position, s_LastBoxes, (screen, box) => box.Contains(screen.min) && box.Contains(screen.max)); }
+
+        // A pending click on a text drawn last frame where it meets the control's screen rect as the rule says.
+        static bool TakeClickOn(Rect position, Dictionary<string, Rect> drawn, System.Func<Rect, Rect, bool> meets)
         {
             TurnTexts();
             Rect screen = new Rect(position.position + ClipOffset, position.size);
             foreach (string label in Host.PendingClicks)
             {
                 Rect text;
-                if (s_LastTexts.TryGetValue(label, out text) && screen.Contains(text.center)) return Host.TakeClick(label);
+                if (drawn.TryGetValue(label, out text) && meets(screen, text)) return Host.TakeClick(label);
             }
             return false;
         }
@@ -151,7 +167,7 @@ namespace UnityEngine
         public static void Box(Rect position, GUIContent content) { Box(position, content, skin.box); }
         public static void Box(Rect position, string text, GUIStyle style) { Box(position, C(text), style); }
         public static void Box(Rect position, Texture image, GUIStyle style) { Box(position, C(image), style); }
-        public static void Box(Rect position, GUIContent content, GUIStyle style) { Record(content.text); }
+        public static void Box(Rect position, GUIContent content, GUIStyle style) { Record(content.text); PlaceBox(content.text, position); }
 
         public static bool Button(Rect position, string text) { return Button(position, C(text), skin.button); }
         public static bool Button(Rect position, Texture image) { return Button(position, C(image), skin.button); }
@@ -215,7 +231,13 @@ namespace UnityEngine
         public static bool Toggle(Rect position, bool value, GUIContent content) { return Toggle(position, value, content, skin.toggle); }
         public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Toggle(position, value, C(text), style); }
         public static bool Toggle(Rect position, bool value, Texture image, GUIStyle style) { return Toggle(position, value, C(image), style); }
-        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { Record(content.text); return Clicked(content, position) ? !value : value; }
+        // A text-less toggle (a card's check box) also answers a click on the text of a box drawn around it.
+        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style)
+        {
+            Record(content.text);
+            if (Clicked(content, position) || string.IsNullOrEmpty(content.text) && enabled && TakeClickAround(position) && (changed = true)) return !value;
+            return value;
+        }
 
         static GUIContent[] Cs(string[] texts) { GUIContent[] r = new GUIContent[texts.Length]; for (int i = 0; i < r.Length; i++) r[i] = C(texts[i]); return r; }
         static GUIContent[] Cs(Texture[] images) { GUIContent[] r = new GUIContent[images.Length]; for (int i = 0; i < r.Length; i++) r[i] = C(images[i]); return r; }
