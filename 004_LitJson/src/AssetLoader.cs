@@ -1840,6 +1840,11 @@ public class AssetLoader : MonoBehaviour
         }
         else
         {
+            // The custom tiles from 16,0 on join the free zone at the versions the bundle manifest gives.
+            int mapVersion, dongVersion;
+            bundleVersions.TryGetValue("Map_16_00.unity3d", out mapVersion);
+            bundleVersions.TryGetValue("DongResources_16_00.resourceFile", out dongVersion);
+            ExpandedGridSupport.RegisterTile160(mapVersion, dongVersion);
             yield return StartCoroutine(DownloadDongs(m_AssetBundleManifest.m_FreeZoneCoordinates, m_AssetBundleManifest.m_FreeZoneComplete, Mode.FreeZoneComplete));
         }
 

@@ -216,8 +216,8 @@ public class DongLoader : MonoBehaviour
 	private IEnumerator PreloadDong(int x, int y) 
 	{
 		ms_IsLoading = true;
-		// The index assumes the grid is 16 wide, which matches m_DongCountX.
-		Dong dong=m_Dongs[16*y+x];
+		// The grid is m_DongCountX wide (32: the free zone and the custom tiles from 16 on, ExpandedGridSupport).
+		Dong dong=m_Dongs[m_DongCountX*y+x];
 
 		string dongLevelName = GetPrefix( x,y);
 		Logger.Log("Begin Loading" + x.ToString() + " x " + y.ToString());
@@ -260,11 +260,11 @@ public class DongLoader : MonoBehaviour
 		
 		DongProfiler.Begin( "terrain-stitch" );
 		//Setup neighbors
-		for(int j=Mathf.Max(y-1,0);j<Mathf.Min(y+2,16);j++)
+		for(int j=Mathf.Max(y-1,0);j<Mathf.Min(y+2,m_DongCountY);j++)
 		{
-			for(int i=Mathf.Max(x-1,0);i<Mathf.Min(x+2,16);i++)
+			for(int i=Mathf.Max(x-1,0);i<Mathf.Min(x+2,m_DongCountX);i++)
 			{				
-				Dong d = m_Dongs[j*16+i];
+				Dong d = m_Dongs[j*m_DongCountX+i];
 				if( d.m_Terrain )
 				{
 					Terrain left= GetLoadedTerrain(i-1,j);
@@ -300,7 +300,7 @@ public class DongLoader : MonoBehaviour
 		// bundle exists for the map, the code falls back to the plain "Map_" names with "_".
 		string str=string.Copy(localized.attachFolderNameStr[(int)localized.local]);
 		ms_IsLoading = true;
-		Dong dong=m_Dongs[16*y+x];
+		Dong dong=m_Dongs[m_DongCountX*y+x];
 		string dongLevelName = GetPrefix("Map"+str, x,y);
 		
 		if( AssetLoader.UseWWW()){
@@ -343,11 +343,11 @@ public class DongLoader : MonoBehaviour
 		}
 		
 		//Setup neighbors
-		for(int j=Mathf.Max(y-1,0);j<Mathf.Min(y+2,16);j++)
+		for(int j=Mathf.Max(y-1,0);j<Mathf.Min(y+2,m_DongCountY);j++)
 		{
-			for(int i=Mathf.Max(x-1,0);i<Mathf.Min(x+2,16);i++)
+			for(int i=Mathf.Max(x-1,0);i<Mathf.Min(x+2,m_DongCountX);i++)
 			{				
-				Dong d = m_Dongs[j*16+i];
+				Dong d = m_Dongs[j*m_DongCountX+i];
 				if( d.m_Terrain )
 				{
 					Terrain left= GetLoadedTerrain(i-1,j);
@@ -448,7 +448,7 @@ public class DongLoader : MonoBehaviour
 			Debug.Log("TryPreloadDong ms_IsLoading " + ms_IsLoading );
 			return false;
 		}
-		Dong dong=m_Dongs[16*y+x];
+		Dong dong=m_Dongs[m_DongCountX*y+x];
 		if( dong.m_IsLoadable==false)
 		{
 			Debug.Log("TryPreloadDong m_IsLoadable " + dong.m_IsLoadable );
@@ -467,15 +467,15 @@ public class DongLoader : MonoBehaviour
 				return false;
 
 			//Check if dongs around have been loaded
-			for(int j=Mathf.Max(y-1,0);j<Mathf.Min(y+2,16);j++)
+			for(int j=Mathf.Max(y-1,0);j<Mathf.Min(y+2,m_DongCountY);j++)
 			{
-				for(int i=Mathf.Max(x-1,0);i<Mathf.Min(x+2,16);i++)
+				for(int i=Mathf.Max(x-1,0);i<Mathf.Min(x+2,m_DongCountX);i++)
 				{
-					if( m_Dongs[j*16+i].m_IsLoadable && AssetLoader.IsWWWLoaded(GetPrefix(i,j)+".unity3d") == false ){
+					if( m_Dongs[j*m_DongCountX+i].m_IsLoadable && AssetLoader.IsWWWLoaded(GetPrefix(i,j)+".unity3d") == false ){
 						return false;
 					}
 					// Editor mode also needs each loadable dong's resource bundle
-					if (MapOverlay.EditorMode && m_Dongs[j*16+i].m_IsLoadable) {
+					if (MapOverlay.EditorMode && m_Dongs[j*m_DongCountX+i].m_IsLoadable) {
 						// A resource bundle only blocks loading if the version table lists it.
 						// Dongs without one load freely.
 						string resBundle = GetPrefix(i, j).Replace("Map", "DongResources")
@@ -514,7 +514,7 @@ public class DongLoader : MonoBehaviour
 		// This is a counter rather than a flag, because several unloads may overlap. Loads, GC and
 		// readiness all wait for it to reach zero.
 		m_IsUnloading++;
-		Dong dong=m_Dongs[16*y+x];
+		Dong dong=m_Dongs[m_DongCountX*y+x];
 		//Reset Dong
 		dong.m_Loaded=false;
 		dong.m_Terrain=null;
@@ -692,7 +692,7 @@ public class DongLoader : MonoBehaviour
 	{
 		for(int y=0;y<m_DongCountY;y++)
 			for(int x=0;x<m_DongCountX;x++)
-				m_Dongs[16*y+x].m_IsLoadable=
+				m_Dongs[m_DongCountX*y+x].m_IsLoadable=
 					CachingManifest.singleton.HasDongInZoneType(x,y,ms_ZoneType)
 					&& IsDongAllowed(x,y);
 	}
@@ -1006,6 +1006,8 @@ public class DongLoader : MonoBehaviour
 				y = Mathf.FloorToInt(pos.z/m_GridSize);
 				ResourceLocator.SetPosition(pos);
 				UpdatePosition(pos);
+				// The custom zone's props root (FFCustomZone_16_00) comes in once its authored map is loaded.
+				Zone160DongRootSupport.Tick(pos);
 
 				//When we move from one Dong to another we need to free resources first
 				//to create space for new ones.
@@ -1056,15 +1058,15 @@ public class DongLoader : MonoBehaviour
 			// Preloading counts as done only when no loadable, unloaded cell in the 3×3 block lies
 			// within the preload radius.
 			float DD=PreloadRadiusSqr();
-			int jmax=Mathf.Min(y+2,16);
+			int jmax=Mathf.Min(y+2,m_DongCountY);
 			int jmin=Mathf.Max(y-1,0);
-			int imax=Mathf.Min(x+2,16);
+			int imax=Mathf.Min(x+2,m_DongCountX);
 			int imin=Mathf.Max(x-1,0);
 			for(int j=jmin; j<jmax && cont; j++)
 			{
 				for(int i=imin; i<imax; i++)
 				{
-					Dong d = m_Dongs[j*16+i];
+					Dong d = m_Dongs[j*m_DongCountX+i];
                     if (!d.m_Loaded && d.m_IsLoadable)
                     {
                         if (GetSqrDistance(pos, i, j) < DD)
@@ -1184,15 +1186,15 @@ public class DongLoader : MonoBehaviour
 		float D = PreloadRadiusSqr();
 		int DX=-1;
 		int DY=-1;
-		int jmax=Mathf.Min(py+2,16);
+		int jmax=Mathf.Min(py+2,m_DongCountY);
 		int jmin=Mathf.Max(py-1,0);
-		int imax=Mathf.Min(px+2,16);
+		int imax=Mathf.Min(px+2,m_DongCountX);
 		int imin=Mathf.Max(px-1,0);
 		for(int j=jmin; j<jmax; j++)
 		{
 			for(int i=imin; i<imax; i++)
 			{
-				Dong d = m_Dongs[j*16+i];
+				Dong d = m_Dongs[j*m_DongCountX+i];
 				if( !d.m_Loaded && d.m_IsLoadable)	
 				{
 					float tsqD = GetSqrDistance(position,i,j);
@@ -1238,7 +1240,7 @@ public class DongLoader : MonoBehaviour
 	private const float  m_LoadDistance   = 280f; //Should be even to m_UnloadDistance to prevent thrashing
 	private const float  m_UnloadDistance = 340f; //DO NOT MAKE THIS SMALLER THAN LOADDISTANCE OR JUST KEEP 20 units!!
 	private const float  m_GridSize    = 512;
-	private const int m_DongCountX = 16;
+	private const int m_DongCountX = 32;
 	private const int m_DongCountY = 16;
 
 	private static int m_DongsUnloadedSinceLastAssetUnload =0;

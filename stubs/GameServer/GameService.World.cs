@@ -104,6 +104,7 @@ namespace GameServer
                 Send(s, FE2CL_PC_NEW, new sP_FE2CL_PC_NEW { PCAppearanceData = Appearance(other.Selected) });
                 Send(other, FE2CL_PC_NEW, new sP_FE2CL_PC_NEW { PCAppearanceData = Appearance(s.Selected) });
             }
+            SendSpaceFlightMotd(s);
             world.Add(s);
             s.InWorld = true;
         }
@@ -112,6 +113,7 @@ namespace GameServer
         {
             if (!world.Remove(s)) return;
             s.InWorld = false;
+            JetLeave(s);
             var packet = new csSocketData();
             packet.InitPacket(Marshal.SizeOf(typeof(sP_FE2CL_AROUND_DEL_PC)) + 4, FE2CL_AROUND_DEL_PC);
             Put(packet, new sP_FE2CL_AROUND_DEL_PC { iPCCnt = 1 }, 0);
@@ -170,6 +172,9 @@ namespace GameServer
                 case CL2FE_REQ_PC_TASK_STOP: TaskStop(s, Get<sP_CL2FE_REQ_PC_TASK_STOP>(p, 0)); return;
                 case (uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION: Transport(s, Get<sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_DELETE_EMAIL: MailDelete(s, Get<sP_CL2FE_REQ_PC_DELETE_EMAIL>(p, 0)); return;
+                // The Providence jets
+                case CL2FE_PROVIDENCE_CONTROL: JetControl(s, Get<ProvidenceControl>(p, 0)); return;
+                case CL2FE_PROVIDENCE_INPUT: JetInput(s, Get<ProvidenceInput>(p, 0)); return;
             }
         }
 
