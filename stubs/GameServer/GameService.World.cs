@@ -105,7 +105,6 @@ namespace GameServer
                 Send(s, FE2CL_PC_NEW, new sP_FE2CL_PC_NEW { PCAppearanceData = Appearance(other.Selected) });
                 Send(other, FE2CL_PC_NEW, new sP_FE2CL_PC_NEW { PCAppearanceData = Appearance(s.Selected) });
             }
-            SendSpaceFlightMotd(s);
             world.Add(s);
             s.InWorld = true;
         }
@@ -114,7 +113,6 @@ namespace GameServer
         {
             if (!world.Remove(s)) return;
             s.InWorld = false;
-            JetLeave(s);
             var packet = new csSocketData();
             packet.InitPacket(Marshal.SizeOf(typeof(sP_FE2CL_AROUND_DEL_PC)) + 4, FE2CL_AROUND_DEL_PC);
             Put(packet, new sP_FE2CL_AROUND_DEL_PC { iPCCnt = 1 }, 0);
@@ -186,7 +184,18 @@ namespace GameServer
                 case CL2FE_GM_REQ_PC_ANNOUNCE: Announce(s, Get<sP_CL2FE_GM_REQ_PC_ANNOUNCE>(p, 0)); return;
                 case CL2FE_GM_REQ_PC_MOTD_REGISTER: Motd(s, Get<sP_CL2FE_GM_REQ_PC_MOTD_REGISTER>(p, 0)); return;
                 case CL2FE_GM_REQ_KICK_PLAYER: Kick(s, Get<sP_CL2FE_GM_REQ_KICK_PLAYER>(p, 0)); return;
-                // The Providence jets
+                // the NPC ring's services
+                case (uint)PacketType.PKTID_C2S.CL2FE_REQ_REGIST_TRANSPORTATION_LOCATION: RegisterWarpLocation(s, Get<sP_CL2FE_REQ_REGIST_TRANSPORTATION_LOCATION>(p, 0)); return;
+                case (uint)PACKET_TYPE.CS_PC_CHANGE_MENTOR: ChangeMentor(s, Get<sP_CL2FE_REQ_PC_CHANGE_MENTOR>(p, 0)); return;
+                case (uint)CL2FFPacket.P_CL2FE_REQ_EP_RACE_START: RaceStart(s, Get<sP_CL2FE_REQ_EP_RACE_START>(p, 0)); return;
+                case (uint)CL2FFPacket.P_CL2FE_REQ_EP_RACE_END: RaceEnd(s, Get<sP_CL2FE_REQ_EP_RACE_END>(p, 0)); return;
+                case (uint)CL2FFPacket.P_CL2FE_REQ_EP_RACE_CANCEL: RaceCancel(s, Get<sP_CL2FE_REQ_EP_RACE_CANCEL>(p, 0)); return;
+                case (uint)PacketType.REQ_EP_RANK_DETAIL: RaceRankDetail(s, Get<sP_CL2FE_REQ_EP_RANK_GET_DETAIL>(p, 0)); return;
+                // Riding (vehicles)
+                case CL2FE_REQ_PC_VEHICLE_ON: VehicleOn(s); return;
+                case CL2FE_REQ_PC_VEHICLE_OFF: VehicleOff(s); return;
+                case (uint)E_eTYPE.CL2FE_REQ_PC_MOVETRANSPORTATION: MoveOnBus(s, Get<sP_CL2FE_REQ_PC_MOVETRANSPORTATION>(p, 0)); return;
+                // Space flight
                 case CL2FE_PROVIDENCE_CONTROL: JetControl(s, Get<ProvidenceControl>(p, 0)); return;
                 case CL2FE_PROVIDENCE_INPUT: JetInput(s, Get<ProvidenceInput>(p, 0)); return;
             }

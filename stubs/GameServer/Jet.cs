@@ -1,126 +1,66 @@
-// One Providence jet of the space zone: its seats, its mode and its flight, stepped from the pilot's
-// controls in the client's own units (NebulaSpaceDefinition: bodies, speeds, sizes).
-using System.Collections.Generic;
-using UnityEngine;
+// A Providence jet as the server keeps it: where it is docked and flies (client metres, as its snapshots carry them),
+// who sits in it, and one flight step from its pilot's controls.
+using System.Numerics;
 
 namespace GameServer
 {
     public class Jet
     {
-        public const int Docked = 0, TakingOff = 1, Flying = 2, Landing = 3;
-        /// <summary>How near (client units) a player must stand to board.</summary>
-        public const float BoardDistance = 8f;
-        /// <summary>Takeoff climbs at this speed to this height over the ground before free flight.</summary>
-        public const float ClimbSpeed = 10f, ClimbHeight = 4f;
-        /// <summary>Lift and strafe push at this share of the top speed.</summary>
-        public const float SideThrust = 0.25f;
+        // The client's flight constants (NebulaSpaceDefinition): top speed, acceleration, turn rate; a tick is 0.05 s.
+        public const float MaxSpeed = 90f, Acceleration = 24f, RotationSpeed = 60f, Tick = 0.05f;
 
-        public readonly int Ship;
-        public int Body;
-        public uint Generation = 1;
-        public uint Sequence;
-        public int Mode;
-        public readonly int[] Seats = new int[6];         // pilot, then five passengers; 0 is empty
-        public Vector3 Position, Velocity;
-        public Quaternion Rotation = Quaternion.identity;
-        public float Throttle;
-        public ProvidenceInput Demand;
-        public readonly HashSet<Session> Watchers = new HashSet<Session>();
-        float climbed;
+        public int Ship, Body, Pilot, Mode, Result;
+        public uint Generation = 1, Sequence, Ticks = 1;
+        public Vector3 Position, Dock, Velocity;
+        public Quaternion Rotation = Quaternion.Identity;
+        public float Speed, Throttle;
 
-        /// <summary>Docked at its body's home dock, level with the ground there.</summary>
-        public Jet(int ship)
+        public Jet(int ship, ServerSettings.ThingSetting dock)
         {
             Ship = ship;
-            Body = ship - 1;
-            Vector3 up = NebulaSpaceDefinition.DockNormal(ship - 1);
-            Position = NebulaSpaceDefinition.Center(Body) + up * (NebulaSpaceDefinition.Radius(Body) + NebulaSpaceDefinition.GroundClearance);
-            Rotation = Quaternion.LookRotation(Tangent(Vector3.forward, up), up);
-        }
-
-        /// <summary>Where a rider gets out: beside the jet, clear of its wing.</summary>
-        public Vector3 Exit { get { return Position + Rotation * Vector3.right * (NebulaSpaceDefinition.HalfWidth + 1.5f); } }
-
-        public Vector3 Up { get { return (Position - NebulaSpaceDefinition.Center(Body)).normalized; } }
-
-        static Vector3 Tangent(Vector3 v, Vector3 up)
-        {
-            Vector3 t = v - up * Vector3.Dot(v, up);
-            return t.sqrMagnitude > 0.0001f ? t.normalized : Vector3.Cross(up, Vector3.right).normalized;
-        }
-
-        public int Seat(int id)
-        {
-            return id == 0 ? -1 : System.Array.IndexOf(Seats, id);
-        }
-
-        /// <summary>Takeoff starts a new flight: inputs of the last one no longer count.</summary>
-        public void TakeOff()
-        {
-            Generation++;
-            Sequence = 0;
-            Demand = default(ProvidenceInput);
-            Mode = TakingOff;
-            climbed = 0f;
+            Body = dock.Type;
+            Dock = Position = new Vector3(dock.X / 100f, dock.Z / 100f, dock.Y / 100f);
         }
 
         /// <summary>
-        /// Advances the flight by dt seconds: the climb of a takeoff, free flight by the pilot's last
-        /// demand (throttle toward top speed along the nose, turning at the rotation speed, lift and
-        /// strafe), or the landing straight down onto the body below; never into a body's ground.
+        /// One tick of free flight: the demands (-1000..1000, throttle 0..1000) turn the jet at up to the turn rate about
+        /// its own axes, its speed goes toward the throttle's share of the top speed, lift and strafe move it up and
+        /// sideways at up to a tenth of the top speed.
         /// </summary>
-        public void Step(float dt)
+        public void Fly(ProvidenceInput input)
         {
-            if (Mode == Docked) return;
-            Body = NebulaPlanetKinematics.SelectBody(Position, Body);
-            Vector3 up = Up;
-            if (Mode == TakingOff)
-            {
-                Velocity = up * ClimbSpeed;
-                climbed += ClimbSpeed * dt;
-                if (climbed >= ClimbHeight) Mode = Flying;
-            }
-            else if (Mode == Flying)
-            {
-                Throttle = Mathf.Clamp01(Demand.throttle / 1000f);
-                float turn = NebulaSpaceDefinition.RotationSpeed * dt / 1000f;
-                Rotation = Rotation * Quaternion.Euler(Demand.pitch * turn, Demand.yaw * turn, -Demand.roll * turn);
-                Vector3 desired = Rotation * new Vector3(Demand.strafe / 1000f * SideThrust, Demand.lift / 1000f * SideThrust, Throttle) * NebulaSpaceDefinition.MaxSpeed;
-                Velocity = Vector3.MoveTowards(Velocity, desired, NebulaSpaceDefinition.Acceleration * dt);
-            }
-            else
-            {
-                Throttle = 0f;
-                Velocity = -up * ClimbSpeed;
-                Rotation = Quaternion.LookRotation(Tangent(Rotation * Vector3.forward, up), up);
-            }
-            Position += Velocity * dt;
-            float ground = NebulaSpaceDefinition.Radius(Body) + NebulaSpaceDefinition.GroundClearance;
-            if ((Position - NebulaSpaceDefinition.Center(Body)).magnitude <= ground)
-            {
-                Position = NebulaSpaceDefinition.Center(Body) + up * ground;
-                Velocity -= up * Mathf.Min(0f, Vector3.Dot(Velocity, up));
-                if (Mode == Landing)
-                {
-                    Mode = Docked;
-                    Velocity = Vector3.zero;
-                }
-            }
+            float turn = RotationSpeed * Tick * (float)System.Math.PI / 180f / 1000f;
+            Rotation = Quaternion.Normalize(Rotation * Quaternion.CreateFromYawPitchRoll(input.yaw * turn, input.pitch * turn, input.roll * turn));
+            Throttle = System.Math.Clamp(input.throttle, 0, 1000) / 1000f;
+            float target = Throttle * MaxSpeed, step = Acceleration * Tick;
+            Speed += System.Math.Clamp(target - Speed, -step, step);
+            Velocity = Vector3.Transform(Vector3.UnitZ, Rotation) * Speed
+                + Vector3.Transform(Vector3.UnitY, Rotation) * (input.lift / 1000f * MaxSpeed / 10f)
+                + Vector3.Transform(Vector3.UnitX, Rotation) * (input.strafe / 1000f * MaxSpeed / 10f);
+            Position += Velocity * Tick;
+            Sequence = input.sequence;
+            Ticks++;
         }
 
-        /// <summary>The snapshot the client reads (ProvidenceClient.Receive), at the server's tick.</summary>
-        public ProvidenceSnapshot Snapshot(uint tick, int result)
+        /// <summary>Set down where it flies, at its dock's height, level and still, its seats empty.</summary>
+        public void Land()
         {
+            Position = new Vector3(Position.X, Dock.Y, Position.Z);
+            Rotation = Quaternion.Identity;
+            Velocity = Vector3.Zero;
+            Speed = Throttle = 0f;
+            Mode = Pilot = 0;
+            Ticks++;
+        }
+
+        public ProvidenceSnapshot Snapshot()
+        {
+            Vector3 exit = Position + Vector3.Transform(Vector3.UnitX, Rotation) * 4f;
             return new ProvidenceSnapshot
             {
-                version = NebulaSpaceDefinition.Version, ship = Ship, pilot = Seats[0], generation = Generation,
-                sequence = Sequence, tick = tick, mode = Mode, body = Body, result = result,
-                x = Position.x, y = Position.y, z = Position.z,
-                qx = Rotation.x, qy = Rotation.y, qz = Rotation.z, qw = Rotation.w,
-                vx = Velocity.x, vy = Velocity.y, vz = Velocity.z,
-                exitX = Exit.x, exitY = Exit.y, exitZ = Exit.z,
-                passenger1 = Seats[1], passenger2 = Seats[2], passenger3 = Seats[3], passenger4 = Seats[4], passenger5 = Seats[5],
-                throttle = Throttle,
+                version = 3, ship = Ship, pilot = Pilot, generation = Generation, sequence = Sequence, tick = Ticks, mode = Mode, body = Body,
+                result = Result, x = Position.X, y = Position.Y, z = Position.Z, qx = Rotation.X, qy = Rotation.Y, qz = Rotation.Z, qw = Rotation.W,
+                vx = Velocity.X, vy = Velocity.Y, vz = Velocity.Z, exitX = exit.X, exitY = exit.Y, exitZ = exit.Z, throttle = Throttle,
             };
         }
     }
