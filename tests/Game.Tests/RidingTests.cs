@@ -1,5 +1,5 @@
 // Riding, through the start and the stand-in game server started in the test: the bus boarded and ridden along its
-// route, a vehicle from My Stuff mounted and dismounted with V.
+// route, a vehicle from My Stuff mounted and dismounted with V, the Providence jet of the space zone boarded and flown.
 using System;
 using UnityEngine;
 using Xunit;
@@ -83,5 +83,34 @@ public class RidingTests : ClientRun
         Assert.True(Count(Request(NebulaSpaceDefinition.ControlPacket)) >= 2, "both jets watched");
         Assert.True(Count("-> 0x3100015E ProvidenceSnapshot") >= 2);
     }
-}
 
+    // Boarded at its dock, the jet takes off on space and flies along its nose at the throttle the right arrow sets;
+    // the avatar rides in it and the server flew it from the pilot's inputs.
+    [Fact]
+    public void TheJetIsBoardedAndFliesByThePilotsControls()
+    {
+        EnterWorld("cy", "Cy", "Moss");
+        WindowTests.Say("/goto 8445 300 0");
+        Assert.True(Until("BOARD THE PROVIDENCE JET", 400), "the jet's dialog opens at its dock");
+        Transform jet = GameObject.Find("NS_Providence").transform;
+        Assert.Equal("Jets", jet.parent.name);
+        Vector3 dock = jet.position;
+        Host.Click("BOARD THE PROVIDENCE JET");
+        Assert.True(Until("PILOT  /  DOCKED", 100));
+        Engine.RunFrames(100);
+        Host.Key("space");
+        Engine.Frame();
+        for (int i = 0; i < 60; i++) { Host.Key("right"); Engine.Frame(); }
+        Assert.True(Until("PILOT  /  FREE FLIGHT", 2000), "the jet takes off");
+        Vector3 start = jet.position;
+        Engine.RunFrames(300);
+        // The panel's speed and throttle: "54 m/s   /   THROTTLE 60%" (the arrow held 60 frames of 0.02 s, at 0.5 a second).
+        string[] panel = Host.LastFrameTexts.Find(t => t.Contains(" m/s   /   THROTTLE ")).Split(' ');
+        Assert.True(int.Parse(panel[0]) >= 10, "the jet speeds up");
+        Assert.Equal("60%", panel[panel.Length - 1]);
+        Assert.True(Vector3.Dot(jet.position - start, jet.forward) > 1f, "the jet flies along its nose");
+        Assert.True((jet.position - dock).magnitude > 4f);
+        Assert.Equal(jet.position, UserContainer.GetPlayer().position);
+        Assert.True(Logged(Request(0x130000BF)), "the server got the pilot's inputs");
+    }
+}
