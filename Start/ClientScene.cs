@@ -58,7 +58,7 @@ public static class ClientScene
         { "Transportation", new[] { "cnTrans" } },
         { "Guide", new[] { "cnGuideMode" } },
         { "SelnorixScene", new[] { "cnSelnorixShipEventScene" } },
-        { "NanoFreeTuning", new[] { "NanoFreeTuningMode" } },
+        { "NanoFreeTuning", new[] { "NanoFreeTuningMode", "PriteLioNanoFreeTuning" } },
         { "QuitMenu", new[] { "cnQuit" } },
         { "Upsell", new[] { "cnUpsell" } },
         { "Combi", new[] { "cnCombiMode", "Panel_Equip", "Panel_PCStuffScript", "priteLioCombi" } },
@@ -106,13 +106,15 @@ public static class ClientScene
         { "UserContainer.pOtherUserPrefab", new[] { "CharacterController", "Status", "cnAvatarStatus", "UserMoveController", "cnAvatarAnimation", "DamageMotion", "NanoContainer", "PrintName" } },
         { "BulletContainer.pBulletPrefab", new[] { "BulletMoveScript", "OniMoveScript" } },
         { "NpcContainer.pNpcPrefab", new[] { "CharacterController", "Status", "NpcMoveController", "NpcAnimation", "DamageMotion", "DeadMotion", "VisibleNpc", "PrintName" } },
+        // The nano the player's (or another player's) nano container summons.
+        { "NanoContainer.m_pNanoPrefab", new[] { "Status", "NanoMoveController", "NanoAnimation" } },
         // The buses and the shinies the server sends.
         { "cnBusContainer.pBusPrefab", new[] { "cnBusMoveController" } },
         { "cnShinyContainer.pShinyPrefab", new[] { "cnShinyController" } },
     };
 
     // Component fields of Prefabs that hold a prefab of its own rather than a child of the component's.
-    public static readonly HashSet<string> OwnPrefabs = new HashSet<string> { "UserContainer.pOwnUserPrefab", "UserContainer.pOtherUserPrefab", "NpcContainer.pNpcPrefab", "BulletContainer.pBulletPrefab", "cnBusContainer.pBusPrefab", "cnShinyContainer.pShinyPrefab" };
+    public static readonly HashSet<string> OwnPrefabs = new HashSet<string> { "UserContainer.pOwnUserPrefab", "UserContainer.pOtherUserPrefab", "NpcContainer.pNpcPrefab", "BulletContainer.pBulletPrefab", "cnBusContainer.pBusPrefab", "cnShinyContainer.pShinyPrefab", "NanoContainer.m_pNanoPrefab" };
 
     // Prefabs saved with a tag: the player's own avatar, which the tutorial and the windows find by it; the bus, whose
     // model takes its tag (the avatar boards what is tagged Bus).
@@ -137,8 +139,9 @@ public static class ClientScene
     public static readonly HashSet<string> OwnComponents = new HashSet<string> { "NpcMoveController.vNpc" };
 
     // Values a prefab's inspector holds: where a new character's tutorial puts its avatar (beside the two guides of the
-    // opening scene, at x 541, z 653-657, who run to it for a second).
-    public static readonly Dictionary<string, object> Values = new Dictionary<string, object> { { "cntutorialscript.StartPos", new Vector3(547f, -105f, 655f) } };
+    // opening scene, at x 541, z 653-657, who run to it for a second), the shader of the camera's grey image effect
+    // (the defeat screen's).
+    public static readonly Dictionary<string, object> Values = new Dictionary<string, object> { { "cntutorialscript.StartPos", new Vector3(547f, -105f, 655f) }, { "GrayscaleEffect.shader", Shader.Find("Hidden/Grayscale Effect") } };
 
     // Prefabs whose behaviours are saved switched off (the HUD's are switched on with the main game's mode).
     public static readonly HashSet<string> SavedDisabled = new HashSet<string> { "cnMainGame.HUD" };
@@ -163,7 +166,7 @@ public static class ClientScene
         camera.SetActive(false);
         camera.tag = "MainCamera";
         camera.AddComponent(typeof(Camera));
-        foreach (string name in new[] { "Skybox", "GlowEffect", "cnPlayerCamera", "AudioListener", "SoundUtil" })
+        foreach (string name in new[] { "Skybox", "GlowEffect", "cnPlayerCamera", "AudioListener", "SoundUtil", "GrayscaleEffect" })
         {
             Type t = Engine.FindType(name);
             if (t != null) Assets(camera.AddComponent(t), templates.transform);
@@ -267,7 +270,26 @@ public static class ClientScene
         ep.layer = LayerMask.NameToLayer("EpElement");
         ep.transform.parent = root.transform;
         ep.AddComponent(Engine.FindType("EpSynchronizer"));
+        // The start's dong holds a launcher three steps behind the start (its trigger box, 2 m wide, entered walking back),
+        // aimed ahead of the start: as its scene lays it, with its power range and aim limits.
+        if (level != StartDong) return;
+        GameObject launcher = new GameObject("launcher");
+        launcher.layer = LayerMask.NameToLayer("EpElement");
+        launcher.transform.parent = ep.transform;
+        launcher.transform.position = root.transform.position + new Vector3(256f, 1f, 259f);
+        BoxCollider box = (BoxCollider)launcher.AddComponent(typeof(BoxCollider));
+        box.isTrigger = true;
+        box.size = new Vector3(2f, 2f, 1f);
+        Type launcherType = Engine.FindType("EpLauncherTrigger");
+        Component trigger = launcher.AddComponent(launcherType);
+        launcherType.GetField("triggerType").SetValue(trigger, Enum.Parse(launcherType.GetField("triggerType").FieldType, "Launcher"));
+        launcherType.GetField("minPower").SetValue(trigger, 10f);
+        launcherType.GetField("maxPower").SetValue(trigger, 30f);
+        launcherType.GetField("maxRotate").SetValue(trigger, new Vector3(30f, 45f, 0f));
     }
+
+    // The dong of the players' start (server position 640000, 128000).
+    public const string StartDong = "Map_12_02";
 
     // What a prefab's inspector holds beyond its components: the values its serialized fields load with (see
     // Serialized), each skin a skin (its styles blank, made as they are looked up), each texture and material a blank
