@@ -171,13 +171,20 @@ namespace GameServer
                 case CL2FE_REQ_PC_TASK_STOP: TaskStop(s, Get<sP_CL2FE_REQ_PC_TASK_STOP>(p, 0)); return;
                 case (uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION: Transport(s, Get<sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_DELETE_EMAIL: MailDelete(s, Get<sP_CL2FE_REQ_PC_DELETE_EMAIL>(p, 0)); return;
+                // The character's values, revival, nanos' tune and powers, the launcher
+                case CL2FE_GM_REQ_PC_SET_VALUE: SetValue(s, Get<sP_CL2FE_GM_REQ_PC_SET_VALUE>(p, 0)); return;
+                case (uint)sPacketType.CL2FE_REQ_PC_REGEN: Regen(s, Get<sP_CL2FE_REQ_PC_REGEN>(p, 0)); return;
+                case (uint)PACKET_ID.P_CL2FE_REQ_NANO_TUNE: NanoTune(s, Get<sP_CL2FE_REQ_NANO_TUNE>(p, 0)); return;
+                case (uint)PACKET_ID.P_CL2FE_REQ_NANO_SKILL_USE: NanoSkillUse(s, p); return;
+                case (uint)E_eTYPE.CL2FE_REQ_PC_LAUNCHER: Launch(s, Get<sP_CL2FE_REQ_PC_LAUNCHER>(p, 0)); return;
                 // HUD: quick slots
                 case CL2FE_REQ_PC_REGIST_QUICK_SLOT: RegistQuickSlot(s, Get<sP_CL2FE_REQ_PC_REGIST_QUICK_SLOT>(p, 0)); return;
                 // Items used from My Stuff: chests, the recustomize ticket
                 case CL2FE_REQ_ITEM_CHEST_OPEN: ChestOpen(s, Get<sP_CL2FE_REQ_ITEM_CHEST_OPEN>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECUSTOMIZE: Recustomize(s, Get<sP_CL2FE_REQ_PC_RECUSTOMIZE>(p, 0)); return;
-                // world follow-ups (issue 13): shiny pickup
+                // world follow-ups (issue 13): shiny pickup, using a bag item
                 case (uint)PACKETDEF.PacketType.CL2FE_REQ_SHINY_PICKUP: ShinyPickup(s, Get<sP_CL2FE_REQ_SHINY_PICKUP>(p, 0)); return;
+                case CL2FE_REQ_ITEM_USE: ItemUse(s, Get<sP_CL2FE_REQ_ITEM_USE>(p, 0)); return;
                 // Staff commands
                 case CL2FE_REQ_PC_GOTO: Warp(s, Get<sP_CL2FE_REQ_PC_GOTO>(p, 0)); return;
                 case CL2FE_REQ_NPC_SUMMON: Summon(s, Get<sP_CL2FE_REQ_NPC_SUMMON>(p, 0)); return;
@@ -191,6 +198,8 @@ namespace GameServer
                 case (uint)CL2FFPacket.P_CL2FE_REQ_EP_RACE_END: RaceEnd(s, Get<sP_CL2FE_REQ_EP_RACE_END>(p, 0)); return;
                 case (uint)CL2FFPacket.P_CL2FE_REQ_EP_RACE_CANCEL: RaceCancel(s, Get<sP_CL2FE_REQ_EP_RACE_CANCEL>(p, 0)); return;
                 case (uint)PacketType.REQ_EP_RANK_DETAIL: RaceRankDetail(s, Get<sP_CL2FE_REQ_EP_RANK_GET_DETAIL>(p, 0)); return;
+                case CL2FE_REQ_PC_ITEM_COMBINATION: ItemCombination(s, Get<sP_CL2FE_REQ_PC_ITEM_COMBINATION>(p, 0)); return;
+                case (uint)Packets.PacketType.CL_PC_ENCHANT_INIT: ItemEnchant(s, Get<sP_CL2FE_REQ_PC_ITEM_ENCHANT>(p, 0)); return;
                 // Riding (vehicles)
                 case CL2FE_REQ_PC_VEHICLE_ON: VehicleOn(s); return;
                 case CL2FE_REQ_PC_VEHICLE_OFF: VehicleOff(s); return;

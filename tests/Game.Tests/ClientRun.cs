@@ -20,9 +20,14 @@ public class ClientRun : IDisposable
         Server = new GameServer.GameService(0, settings);
         Server.Log = s => { lock (received) received.Add(s.Trim()); };
         Server.Start();
-        // The login host's /ff/ web folder is the test's server, as Start/Data/hosts points the start's at its server.
-        typeof(ResourceLocator).GetField("ms_Address", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "127.0.0.1:" + Server.Port);
+        ServeWeb();
         Console.SetOut(Log);
+    }
+
+    // The login host's /ff/ web folder is the test's server, as Start/Data/hosts points the start's at its server.
+    void ServeWeb()
+    {
+        typeof(ResourceLocator).GetField("ms_Address", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "127.0.0.1:" + Server.Port);
     }
 
     public virtual void Dispose()
@@ -34,7 +39,7 @@ public class ClientRun : IDisposable
 
     // Ends the client's run, leaving what a new process finds: no connection or packet left to read, no scene, no
     // bundles ready or message box open, no avatar models built, no map or play ready or dong loading or unloading, no tutorial (nor its scene)
-    // or upsell switched on, no editor entered, no game condition (combat, ...) still on.
+    // or upsell switched on (and the cash items' rule on), no editor entered, no game condition (combat, ...) still on.
     public static void EndClient()
     {
         csSocketManager.Disconnect();
@@ -52,6 +57,7 @@ public class ClientRun : IDisposable
         cntutorialscript.bTutorial = cntutorialscript.bEventScene = false;
         GameFrame.bDongReadySucc = false;
         localized.Upsell = eLocalSysInOut.eLocalSysOut;
+        localized.cashitem = eUseCashItem.eUse;
         MapEditorMode.Active = EffectEditorMode.Active = MapOverlay.EditorMode = false;
         AssetLoader.kDisplayProgress = true;
         UserMoveController.DebugMoveLog = false;
@@ -146,6 +152,7 @@ public class ClientRun : IDisposable
     // at its server), its frames taking real time from then on so that the server's replies come within a few.
     public void StartClient()
     {
+        ServeWeb(); // a new start after EndClient too
         ClientScene.Build();
         Assert.True(Until("login", 400), "the login form shows");
         CnLoginMode.nLoginServerPort = Server.Port;
@@ -178,6 +185,12 @@ public class ClientRun : IDisposable
     public void EnterWorld(string id, string first, string last)
     {
         MakeCharacter(id, first, last);
+        EnterWorld(id);
+    }
+
+    // The client's road from its login form to the account's first character in the world, ready for play.
+    public void EnterWorld(string id)
+    {
         StartClient();
         LogIn(id, "secret");
         ChooseServer();

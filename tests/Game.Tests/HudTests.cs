@@ -118,7 +118,7 @@ public class HudTests : IClassFixture<HudTests.World>
     }
 
     // Presses escape until the world's own mode is back.
-    static void BackToTheWorld()
+    internal static void BackToTheWorld()
     {
         for (int i = 0; i < 40 && GameFrame.Instance().iCurMode != 5; i++) { if (i % 10 == 0) Host.Key("escape"); Engine.Frame(); }
         Assert.Equal(5, GameFrame.Instance().iCurMode);
@@ -280,7 +280,7 @@ public class VendorTests : ClientRun
         Host.Click("GO TO MY STUFF");
         for (int i = 0; i < 30 && GameFrame.Instance().iCurMode != 6; i++) Engine.Frame();
         Assert.Equal(6, GameFrame.Instance().iCurMode);
-        Engine.RunFrames(5);
+        Engine.RunFrames(60); // the panel has slid in (its controls take no click while it slides)
         Assert.Contains(Taros(900), Shown());
         // Its bag holds the bought weapon: the weapon's icon is drawn there, so a click on it is taken.
         Host.Click("wpnicon_01");

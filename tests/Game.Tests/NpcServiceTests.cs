@@ -7,11 +7,22 @@ using Xunit;
 public class NpcServiceRun : ClientRun
 {
     // The NPC of the data's table row three steps ahead of the players' start (facing -y), a second one further on
-    // when given; the server's player cy with 1000 taros and the warp locations 2 and 3 registered.
+    // when given; the server's players with 1000 taros: cy with the warp locations 2 and 3 registered, bo with a Plain
+    // Tee and a Striped Shirt in the bag and three Health Packs in the bank, di with a Plain Tee and two Health Packs
+    // and 'First Enchantment I' (mission 589) cleared; a combination's fee 339 taros, an enchantment's 100.
     public NpcServiceRun(int npcType, int furtherType = 0) : base(new GameServer.ServerSettings
     {
         StartTaros = 1000,
-        Players = { new GameServer.ServerSettings.PlayerSetting { Id = "cy", Password = "secret", FirstName = "Cy", LastName = "Moss", WarpLocations = 6 } },
+        CombineTaros = 339,
+        EnchantTaros = 100,
+        Players =
+        {
+            new GameServer.ServerSettings.PlayerSetting { Id = "cy", Password = "secret", FirstName = "Cy", LastName = "Moss", WarpLocations = 6 },
+            new GameServer.ServerSettings.PlayerSetting { Id = "bo", Password = "secret", FirstName = "Bo", LastName = "Kay",
+                Items = { new GameServer.ServerSettings.ItemSetting { Type = 1, Id = 1, Opt = 1 }, new GameServer.ServerSettings.ItemSetting { Type = 1, Id = 2, Opt = 1 } }, Bank = { new GameServer.ServerSettings.ItemSetting { Type = 7, Id = 1, Opt = 3 } } },
+            new GameServer.ServerSettings.PlayerSetting { Id = "di", Password = "secret", FirstName = "Di", LastName = "Vale", ClearedMissions = { 589 },
+                Items = { new GameServer.ServerSettings.ItemSetting { Type = 1, Id = 1, Opt = 1 }, new GameServer.ServerSettings.ItemSetting { Type = 7, Id = 1, Opt = 2 } } },
+        },
         Npcs =
         {
             new GameServer.ServerSettings.NpcSetting { Id = 21, Type = npcType, HP = 100, X = 640000, Y = 127700 },
@@ -27,14 +38,9 @@ public class NpcServiceRun : ClientRun
     public static string Shown() => "|" + string.Join("|", Host.LastFrameTexts) + "|";
 
     // Into the world, then the talk key pressed at the NPC ahead until its ring shows the button, which is clicked.
-    public void EnterAndTalk(string button)
+    public void EnterAndTalk(string button, string account = "cy")
     {
-        StartClient();
-        LogIn("cy", "secret");
-        ChooseServer();
-        Assert.True(Until("HOME TOWN - PLAZA"));
-        Host.Click("ENTER THE GAME");
-        for (int i = 0; i < 600 && !(GameFrame.Instance().iCurMode == 5 && GameFrame.IsReadyForPlay()); i++) Engine.Frame();
+        EnterWorld(account);
         for (int i = 0; i < 300 && NpcContainer.SearchNpc(21) == null; i++) Engine.Frame();
         Talk(button);
     }
@@ -109,5 +115,122 @@ public class RaceTests : NpcServiceRun
         Assert.True(Until(" TODAY'S TOP 10:", 60));
         Assert.Equal(17, GameFrame.Instance().iCurMode);
         Assert.Contains("|RANK|PLAYER|TOP SCORE|1|Cy Moss|600|", Shown());
+    }
+}
+
+public class BankTests : NpcServiceRun
+{
+    public BankTests() : base(4) { }
+
+    // The banker's BANK opens the vault with the stand-in's bank (three Health Packs); the bag's shirt dragged onto them
+    // swaps the two (the packs' count now drawn in the bag), and the packs dragged back onto the shirt swap them again.
+    [Fact]
+    public void ItemsDraggedIntoTheBankAndBackAreMovedByTheStandIn()
+    {
+        EnterAndTalk(" BANK", "bo");
+        Assert.True(Until("MY VAULT", 60));
+        Assert.Equal(11, GameFrame.Instance().iCurMode);
+        for (int i = 0; i < 100 && !Shown().Contains("|VAULT|MY VAULT|3|3|Quick|"); i++) Engine.Frame();
+        Assert.Contains("|VAULT|MY VAULT|3|3|Quick|", Shown());
+        Engine.RunFrames(60); // the bag's panel comes to rest: a press on it while sliding in is not taken
+        Host.Drag("nanoicon_101", "wpnicon_01");
+        Assert.True(Reached("-> 0x3100001A sP_FE2CL_PC_ITEM_MOVE_SUCC", 300));
+        Engine.RunFrames(10);
+        Assert.Contains("|VAULT|MY VAULT|Quick|", Shown());
+        Assert.Contains(Cached.InventoryManagerScript.PlayerInventoryList, item => item.iSlotType == 3 && item.ItemType == InventoryManagerScript.sItemType.eItemType_UpperBody);
+        Host.Drag("wpnicon_01", "nanoicon_101");
+        for (int i = 0; i < 300 && Count("-> 0x3100001A sP_FE2CL_PC_ITEM_MOVE_SUCC") < 2; i++) Engine.Frame();
+        Engine.RunFrames(10);
+        Assert.Contains("|VAULT|MY VAULT|3|3|Quick|", Shown());
+        Assert.Contains(Cached.InventoryManagerScript.PlayerInventoryList, item => item.iSlotType == 1 && item.ItemType == InventoryManagerScript.sItemType.eItemType_UpperBody);
+    }
+}
+
+public class GuideChangeTests : NpcServiceRun
+{
+    public GuideChangeTests() : base(9) { }
+
+    // The mentor's GUIDE CHANGER lists the four guides; one ticked (its card's title clicked), CHANGE GUIDE and CONFIRM
+    // send the change, which the stand-in makes: My Stuff names the new guide.
+    [Fact]
+    public void TheGuideChosenAtTheMentorIsTheOneMyStuffShows()
+    {
+        EnterAndTalk(" GUIDE CHANGER");
+        Assert.True(Until("CHOOSE A NEW GUIDE:", 60));
+        Assert.Equal(20, GameFrame.Instance().iCurMode);
+        Host.Click("SELNORIX");
+        Engine.RunFrames(5);
+        Host.Click("CHANGE GUIDE");
+        Assert.True(Until("CONFIRM", 10));
+        Host.Click("CONFIRM");
+        Assert.True(Reached("-> 0x31000093 sP_FE2CL_REP_PC_CHANGE_MENTOR_SUCC"));
+        for (int i = 0; i < 60 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+        Engine.RunFrames(30);
+        Host.Key("i");
+        Assert.True(Until("GUIDE:", 30));
+        Assert.Contains("|GUIDE:|SELNORIX|", Shown());
+    }
+}
+
+public class CombineTests : NpcServiceRun
+{
+    public CombineTests() : base(8) { }
+
+    // The combiner's COMBINE ITEMS: the Plain Tee dragged to the STYLE slot and the Striped Shirt to the STATS slot give
+    // the fee and chance; COMBINE and YES send the combination after the machine's wait, and the stand-in's answer
+    // leaves one shirt with the Tee's look and the Striped Shirt's stats, the fee paid.
+    [Fact]
+    public void TwoShirtsCombinedAtTheCombinerBecomeOne()
+    {
+        EnterAndTalk(" COMBINE ITEMS", "bo");
+        Assert.True(Until("CLEAR ALL", 100));
+        Assert.Equal(25, GameFrame.Instance().iCurMode);
+        Engine.RunFrames(60); // the bag's panel comes to rest: a press on it while sliding in is not taken
+        Host.Drag("nanoicon_101", "Place an item here to choose what your new combined item will LOOK like.");
+        for (int i = 0; i < 300 && Host.Pointing; i++) Engine.Frame();
+        Host.Drag("nanoicon_102", "Place an item here to choose your new combined item's STATS and LEVEL.");
+        for (int i = 0; i < 300 && Host.Pointing; i++) Engine.Frame();
+        Engine.RunFrames(5);
+        Assert.Contains("|339|TAROS|CHANCE OF SUCCESS:|MEDIUM|", Shown());
+        Host.Click("COMBINE");
+        Assert.True(Until("Combine these two items? The STATS item is used up.", 20));
+        Host.Click("OKAY");
+        Assert.True(Reached("-> 0x31000116 sP_FE2CL_REP_PC_ITEM_COMBINATION_SUCC", 400));
+        Assert.True(Until("The combination was a success! Your new item is ready and piping hot.", 30));
+        var bag = Cached.InventoryManagerScript.PlayerInventoryList.FindAll(it => it.iID > 0 && it.ItemType == InventoryManagerScript.sItemType.eItemType_UpperBody && it.iSlotType != 0);
+        var shirt = Assert.Single(bag);
+        Assert.Equal(2, shirt.iID);
+        Assert.Equal(1, Helpers.ItemHelper.GetCombiID(shirt.iOpt));
+        Assert.Equal(661, Cached.InventoryManagerScript.ownstatus.iTaros);
+    }
+}
+
+public class EnchantTests : NpcServiceRun
+{
+    public EnchantTests() : base(3) { }
+
+    // The smith's ENCHANT ITEMS for a player whose enter reply's quest flags hold 'First Enchantment I' cleared: no
+    // lock; the bag's Plain Tee and Health Pack right-clicked into the item and material slots, ENCHANT sends the
+    // enchantment and the stand-in's answer raises the Tee to +1, a pack and the fee paid.
+    [Fact]
+    public void TheClearedMissionUnlocksEnchantingAndTheTeeIsRaised()
+    {
+        EnterAndTalk(" ENCHANT ITEMS", "di");
+        Assert.True(Until("ITEM ENCHANT", 60));
+        Assert.Equal(29, GameFrame.Instance().iCurMode);
+        Assert.True(cnMissionManager.Instance().IsMissionCleared(589));
+        Engine.RunFrames(60); // the bag's panel comes to rest: a press on it while sliding in is not taken
+        Host.RightClick("nanoicon_101");
+        Engine.RunFrames(10);
+        Host.RightClick("wpnicon_01");
+        Engine.RunFrames(10);
+        Assert.Contains("|Plain Tee|Plain Tee for everyday wear.|0.9%|100|Health Pack|", Shown());
+        Host.Click("ENCHANT");
+        Assert.True(Until("Enchant this item? The materials are used up.", 20));
+        Host.Click("OKAY");
+        Assert.True(Reached("-> 0x310001CB sP_FE2CL_REP_PC_ITEM_ENCHANT_SUCC", 400));
+        Assert.True(Until("Enchant was a success! Your new item is ready and piping hot.", 30));
+        Assert.Contains("Plain Tee +1", Host.LastFrameTexts);
+        Assert.Equal(900, Cached.InventoryManagerScript.ownstatus.iTaros);
     }
 }
