@@ -269,12 +269,12 @@ public static class ClientScene
         crate.transform.localPosition = new Vector3(256f, 0.5f, 256f);
         if (Ledges.TryGetValue(level, out Bounds ledge))
         {
-            GameObject box = GameObject.CreatePrimitive(PrimitiveType.Cube);
-            box.name = "ledge";
-            box.layer = terrain.layer;
-            box.transform.parent = root.transform;
-            box.transform.position = ledge.center;
-            box.transform.localScale = ledge.size;
+            GameObject step = GameObject.CreatePrimitive(PrimitiveType.Cube);
+            step.name = "ledge";
+            step.layer = terrain.layer;
+            step.transform.parent = root.transform;
+            step.transform.position = ledge.center;
+            step.transform.localScale = ledge.size;
         }
         // Its EP elements' root (rings, switches and platforms: none laid in the blank map), which the race lights.
         GameObject ep = new GameObject("EP_" + m.Groups[1].Value + "_" + m.Groups[2].Value);
