@@ -15,7 +15,7 @@ public static class ClientScene
         { "AssetLoaderManager", new[] { "AssetLoader" } },
         { "DongLoaderManager", new[] { "DongLoader" } },
         { "TableManager", new[] { "TableContainer" } },
-        { "NetworkManager", new[] { "cnNetworkManager" } },
+        { "NetworkManager", new[] { "cnVirtualServer", "cnNetworkManager" } },
         { "WorldDataManager", new[] { "WorldDataContainer" } },
         { "MusicManager", new[] { "MusicController" } },
         { "SwordTrailManager", new[] { "SwordTrailManager" } },

@@ -454,6 +454,7 @@ public partial class cntutorialscript : MonoBehaviour
 		myEvent[(int)eLockScreenArg.BOOL] = false;
 		CnEvent.SendEvent(myEvent);
 
+		CnEvent.SendEvent(new CnEvent(GameSystem.CONNECT_EVENT, (int)cnNetworkManager.FuncType.VServerFlag) { [0] = false });
 		sP_CL2LS_REQ_SAVE_CHAR_TUTOR ToLoginServerSave = new sP_CL2LS_REQ_SAVE_CHAR_TUTOR();
 		ToLoginServerSave.iPC_UID			= iUniqueID;
 		ToLoginServerSave.iTutorialFlag		= 1;
@@ -605,6 +606,7 @@ public partial class cntutorialscript : MonoBehaviour
 			cnAvatarStatus status = (cnAvatarStatus)kObject.GetComponent(typeof(cnAvatarStatus));
 
 			bTutorial = true;
+			CnEvent.SendEvent(new CnEvent(GameSystem.CONNECT_EVENT, (int)cnNetworkManager.FuncType.VServerFlag) { [0] = true });
 			
 			CnEvent initEvent = new CnEvent((int)eCnEventKind.LockScreen, (int)eLockScreen.THIRDPLAYERDELINFO);
 			initEvent[(int)eLockScreenArg.BOOL] = true;
@@ -830,6 +832,7 @@ public partial class cntutorialscript : MonoBehaviour
 			break;
 
 		case (int)eEventFlag.Player_Sit:
+		case (int)eCheckEvent.DeadNpc:
 			pEventFlag[iFlag]++;
 			break;
 

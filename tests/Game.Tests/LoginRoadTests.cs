@@ -140,6 +140,11 @@ public class LoginRoadTests : ClientRun
         // After the scene (the guide hands over a weapon) the view rests on the monsters on the ledge: one is targeted.
         Assert.True(Until("Use your mouse to target a monster.", () => { }, 1500));
         Assert.True(Until("Click the Left Mouse button to attack. Hold the button down for continuous fire.", () => { }, 300));
+        // Fire held: the tutorial's own server on this machine answers the hits, the three monsters fall, the next scene
+        // plays and a bigger monster comes.
+        Assert.True(Until(" Got it!", () => Host.Key("mouse 0"), 600), "the three monsters fell");
+        Assert.True(Until("Defeat the monster.", () => { }, 2000));
+        Assert.False(Logged("<-  0x1300010A"), "no attack reached the shard");
         Assert.True(cntutorialscript.bTutorial);
     }
 
