@@ -78,7 +78,7 @@ public static class ClientScene
         { "cnTrans.pCameraPrefab", new[] { "Camera" } },
         // The game guide (help) pages, on the frame's own object.
         { "GameFrame.helpMode", new[] { "cnHelpMode", "priteLioHelp" } },
-        { "PriteLioMonster_info.UserCamera", new[] { "Camera" } },
+        { "PriteLioMonster_info.UserCamera", new[] { "Camera", "cnCharRenderCamera" } },
         { "PriteLioCharacter_info.PlayerCamera", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "Panel_Trade.userCamera", new[] { "Camera" } },
         { "Panel_Trade.ownCamera", new[] { "Camera" } },

@@ -5,7 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// The GameFrame members the other pieces call: the character-login values (event slots 6 to 12),
-/// the skill result distributor, the PVP countdown and notice.
+/// the skill result distributor, the PVP countdown and notice, the answers of the trade offer's and the duel
+/// invite's message boxes.
 /// </summary>
 public partial class GameFrame : MonoBehaviour
 {
@@ -156,6 +157,44 @@ public partial class GameFrame : MonoBehaviour
         pvpOpponentID = iOpponentID;
         SetOwnAttackPC(true);
         ShowPvpNotice("FIGHT!", 2f);
+    }
+
+    /// <summary>
+    /// The trade offer's Accept: the offer goes back to the server with this player as the one requesting, as
+    /// CL2FE_REQ_PC_TRADE_OFFER_ACCEPT (between the offer's cancel and refusal, as its reply TRADE_OFFER_SUCC is
+    /// between theirs); the server then opens the trade for both.
+    /// </summary>
+    private void TradeOffer_OK(object obj)
+    {
+        sP_FE2CL_REP_PC_TRADE_OFFER offer = (sP_FE2CL_REP_PC_TRADE_OFFER)obj;
+        sP_CL2FE_REQ_PC_TRADE_OFFER accept = default(sP_CL2FE_REQ_PC_TRADE_OFFER);
+        accept.iID_From = offer.iID_From;
+        accept.iID_To = offer.iID_To;
+        accept.iID_Request = this.mystatus.iID;
+        CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_TRADE_OFFER)), 318767140, accept);
+    }
+
+    /// <summary>The trade offer's Decline (or its time running out): the refusal, as the offer's own refusing branch sends it.</summary>
+    private void TradeOffer_Refusal(object obj)
+    {
+        sP_FE2CL_REP_PC_TRADE_OFFER offer = (sP_FE2CL_REP_PC_TRADE_OFFER)obj;
+        sP_CL2FE_REQ_PC_TRADE_OFFER_REFUSAL refusal = default(sP_CL2FE_REQ_PC_TRADE_OFFER_REFUSAL);
+        refusal.iID_From = offer.iID_From;
+        refusal.iID_To = offer.iID_To;
+        refusal.iID_Request = this.mystatus.iID;
+        CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_TRADE_OFFER_REFUSAL)), 318767141, refusal);
+    }
+
+    /// <summary>The duel invite's Accept and Decline (or its time running out): the answer to the inviter.</summary>
+    private void PVPInvite_OK(object obj) { AnswerPVPInvite((sP_FE2CL_REP_PVP_INVITE)obj, 1); }
+    private void PVPInvite_Cancel(object obj) { AnswerPVPInvite((sP_FE2CL_REP_PVP_INVITE)obj, 0); }
+
+    private void AnswerPVPInvite(sP_FE2CL_REP_PVP_INVITE invite, int bAccept)
+    {
+        sP_CL2FE_REQ_PVP_INVITE_ANSWER answer = default(sP_CL2FE_REQ_PVP_INVITE_ANSWER);
+        answer.iID_From = invite.iID_From;
+        answer.bAccept = bAccept;
+        CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_PVP_INVITE_ANSWER)), 318767282, answer);
     }
 
     private void ShowPvpNotice(string text, float fSeconds)

@@ -170,6 +170,10 @@ namespace GameServer
                 case CL2FE_REQ_PC_TASK_STOP: TaskStop(s, Get<sP_CL2FE_REQ_PC_TASK_STOP>(p, 0)); return;
                 case (uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION: Transport(s, Get<sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_DELETE_EMAIL: MailDelete(s, Get<sP_CL2FE_REQ_PC_DELETE_EMAIL>(p, 0)); return;
+                // the PvP duel
+                case (uint)PacketType.PKTID_C2S.CL2FE_REQ_PVP_INVITE: PvpInvite(s, Get<sP_CL2FE_REQ_PVP_INVITE>(p, 0)); return;
+                case CL2FE_REQ_PVP_INVITE_ANSWER: PvpAnswer(s, Get<sP_CL2FE_REQ_PVP_INVITE_ANSWER>(p, 0)); return;
+                case (uint)PACKETDEF.PacketType.CL2FE_REQ_PC_ATTACK_CHARs: AttackChars(s, p); return;
             }
         }
 

@@ -1,0 +1,43 @@
+// Jobs between two players in the shard: the real client is one player, a second player is a client of the test's own
+// on the stand-in server (GameServerTests.SecondClient), speaking with the client's packet structs.
+using System;
+using UnityEngine;
+using Xunit;
+
+public class BetweenPlayersTests : ClientRun
+{
+    // The second player, "bo Lee", entered first and standing a metre ahead of where the client's player enters (server
+    // 640000, 128000, facing -y), then the client's "cy" in the world with the second player in its user container.
+    int EnterBoth(GameServerTests.SecondClient bo)
+    {
+        int boId = bo.Enter(Server.Port, "bo").iID;
+        bo.Send((uint)E_eTYPE.CL2FE_REQ_PC_STOP, new sP_CL2FE_REQ_PC_STOP { iX = 640000, iY = 127900 });
+        EnterWorld("cy", "Cy", "Moss");
+        for (int i = 0; i < 300 && UserContainer.SearchPlayer(boId) == null; i++) Engine.Frame();
+        Assert.NotNull(UserContainer.SearchPlayer(boId));
+        return boId;
+    }
+
+    [Fact]
+    public void ADuelAcceptedAtThePromptCountsDownAndTheClientsHitsWinIt()
+    {
+        using (var bo = new GameServerTests.SecondClient())
+        {
+            EnterBoth(bo);
+            bo.Send((uint)PacketType.PKTID_C2S.CL2FE_REQ_PVP_INVITE, new sP_CL2FE_REQ_PVP_INVITE { iID_To = ((Status)UserContainer.GetPlayer().GetComponent(typeof(Status))).iID });
+            Assert.True(Until("PVP Duel Request"), "the prompt shows: " + string.Join("|", Host.LastFrameTexts));
+            Assert.Contains(Host.LastFrameTexts, t => t.StartsWith("bo Lee challenges you to a PVP duel! Accept?"));
+            // The menu key opens the prompt's dialog with its buttons.
+            Host.Key("`");
+            Assert.True(Until("Accept", 30));
+            Host.Click("Accept");
+            Engine.RunFrames(5);
+            Host.Key("`"); // the menu closes
+            Assert.True(Until("FIGHT!", 400), "the countdown ends in the fight");
+            bool won = false;
+            for (int i = 0; i < 1500 && !won; i++) { Host.Key("mouse 0"); Engine.Frame(); won = Host.LastFrameTexts.Contains("PVP Victory!"); }
+            Assert.True(won, "the client's hits end the duel in its victory");
+            Assert.True(Logged(Request((uint)PACKETDEF.PacketType.CL2FE_REQ_PC_ATTACK_CHARs)));
+        }
+    }
+}
