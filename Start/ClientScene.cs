@@ -80,8 +80,8 @@ public static class ClientScene
         { "GameFrame.helpMode", new[] { "cnHelpMode", "priteLioHelp" } },
         { "PriteLioMonster_info.UserCamera", new[] { "Camera", "cnCharRenderCamera" } },
         { "PriteLioCharacter_info.PlayerCamera", new[] { "Camera", "cnSimpleCharRenderCamera" } },
-        { "Panel_Trade.userCamera", new[] { "Camera" } },
-        { "Panel_Trade.ownCamera", new[] { "Camera" } },
+        { "Panel_Trade.userCamera", new[] { "Camera", "cnCharRenderCamera" } },
+        { "Panel_Trade.ownCamera", new[] { "Camera", "cnCharRenderCamera" } },
         // Cameras inside a mode's prefab, looking at the NPC the mode deals with.
         { "Panel_Vendor.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         { "cnEnchantMode.cNPC", new[] { "Camera", "cnCharRenderCamera" } },

@@ -138,9 +138,8 @@ public class CacuPopup : BagicPopup
 	
 		this.rectClose = new Rect(167, 0,32,32);
 		this.rectCacuEnter = new Rect(18, 201, 160, 25);
-		// The keypad is set up only for type 5; DrawStack reads butstyle and the rects, so other
-		// types would need them set up first.
-		if(iPopupType == 5)
+		// The keypad is set up for the trade's popup (its only caller); DrawStack reads butstyle and the rects.
+		if(iPopupType == (int)ePopupType.eTrade)
 			InitStack(arrO);
 
 		StartBump(this.rectWindow);
@@ -226,7 +225,7 @@ public class CacuPopup : BagicPopup
 	
 		switch(this.popupType)
 		{
-		case 5:
+		case (int)ePopupType.eTrade:
 			GUI.color = Color.black;
 			GUI.Label(new Rect(rectCacuEnter.x+1, rectCacuEnter.y+1, rectCacuEnter.width, rectCacuEnter.height), TextManager.GetStr("ADD TO TRADE"));
 			GUI.color = new Color(0.78f, 1f, 1f);

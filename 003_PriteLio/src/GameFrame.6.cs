@@ -162,7 +162,8 @@ public partial class GameFrame : MonoBehaviour
     /// <summary>
     /// The trade offer's Accept: the offer goes back to the server with this player as the one requesting, as
     /// CL2FE_REQ_PC_TRADE_OFFER_ACCEPT (between the offer's cancel and refusal, as its reply TRADE_OFFER_SUCC is
-    /// between theirs); the server then opens the trade for both.
+    /// between theirs), and the trade mode opens on the offer (cnTrade.Init takes the offer's packet type as the side
+    /// that received it); the server's TRADE_OFFER_SUCC then reaches that mode.
     /// </summary>
     private void TradeOffer_OK(object obj)
     {
@@ -172,6 +173,8 @@ public partial class GameFrame : MonoBehaviour
         accept.iID_To = offer.iID_To;
         accept.iID_Request = this.mystatus.iID;
         CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_TRADE_OFFER)), 318767140, accept);
+        CnEvent.SendEvent(new CnEvent(2, 0) { [0] = 9 });
+        CnEvent.SendEvent(new CnEvent(2, 3, 1), new object[] { 822083650, offer });
     }
 
     /// <summary>The trade offer's Decline (or its time running out): the refusal, as the offer's own refusing branch sends it.</summary>

@@ -174,6 +174,13 @@ namespace GameServer
                 case (uint)PacketType.PKTID_C2S.CL2FE_REQ_PVP_INVITE: PvpInvite(s, Get<sP_CL2FE_REQ_PVP_INVITE>(p, 0)); return;
                 case CL2FE_REQ_PVP_INVITE_ANSWER: PvpAnswer(s, Get<sP_CL2FE_REQ_PVP_INVITE_ANSWER>(p, 0)); return;
                 case (uint)PACKETDEF.PacketType.CL2FE_REQ_PC_ATTACK_CHARs: AttackChars(s, p); return;
+                // trade
+                case CL2FE_REQ_PC_TRADE_OFFER_ACCEPT: TradeAccept(s, Get<sP_CL2FE_REQ_PC_TRADE_OFFER>(p, 0)); return;
+                case CL2FE_REQ_PC_TRADE_OFFER_CANCEL: TradeOfferCancel(s, Get<sP_CL2FE_REQ_PC_TRADE_OFFER_CANCEL>(p, 0)); return;
+                case CL2FE_REQ_PC_TRADE_CASH_REGISTER: TradeCash(s, Get<sP_CL2FE_REQ_PC_TRADE_CASH_REGISTER>(p, 0)); return;
+                case CL2FE_REQ_PC_TRADE_ITEM_REGISTER: TradeItem(s, Get<sP_CL2FE_REQ_PC_TRADE_ITEM_REGISTER>(p, 0)); return;
+                case CL2FE_REQ_PC_TRADE_CONFIRM: TradeConfirm(s, Get<sP_CL2FE_REQ_PC_TRADE_CONFIRM>(p, 0)); return;
+                case CL2FE_REQ_PC_TRADE_CONFIRM_CANCEL: TradeConfirmCancel(s, Get<sP_CL2FE_REQ_PC_TRADE_CONFIRM_CANCEL>(p, 0)); return;
             }
         }
 

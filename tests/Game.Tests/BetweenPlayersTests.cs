@@ -6,6 +6,8 @@ using Xunit;
 
 public class BetweenPlayersTests : ClientRun
 {
+    public BetweenPlayersTests() : base(new GameServer.ServerSettings { StartTaros = 500 }) { }
+
     // The second player, "bo Lee", entered first and standing a metre ahead of where the client's player enters (server
     // 640000, 128000, facing -y), then the client's "cy" in the world with the second player in its user container.
     int EnterBoth(GameServerTests.SecondClient bo)
@@ -18,6 +20,17 @@ public class BetweenPlayersTests : ClientRun
         return boId;
     }
 
+    // Runs frames until a message box's text starting with the line shows (the box adds its time left below).
+    static bool Prompt(string line)
+    {
+        for (int i = 0; i < 300; i++)
+        {
+            Engine.Frame();
+            if (Host.LastFrameTexts.Exists(t => t.StartsWith(line))) return true;
+        }
+        return false;
+    }
+
     [Fact]
     public void ADuelAcceptedAtThePromptCountsDownAndTheClientsHitsWinIt()
     {
@@ -25,8 +38,7 @@ public class BetweenPlayersTests : ClientRun
         {
             EnterBoth(bo);
             bo.Send((uint)PacketType.PKTID_C2S.CL2FE_REQ_PVP_INVITE, new sP_CL2FE_REQ_PVP_INVITE { iID_To = ((Status)UserContainer.GetPlayer().GetComponent(typeof(Status))).iID });
-            Assert.True(Until("PVP Duel Request"), "the prompt shows: " + string.Join("|", Host.LastFrameTexts));
-            Assert.Contains(Host.LastFrameTexts, t => t.StartsWith("bo Lee challenges you to a PVP duel! Accept?"));
+            Assert.True(Prompt("bo Lee challenges you to a PVP duel! Accept?"), "the prompt shows");
             // The menu key opens the prompt's dialog with its buttons.
             Host.Key("`");
             Assert.True(Until("Accept", 30));
@@ -38,6 +50,31 @@ public class BetweenPlayersTests : ClientRun
             for (int i = 0; i < 1500 && !won; i++) { Host.Key("mouse 0"); Engine.Frame(); won = Host.LastFrameTexts.Contains("PVP Victory!"); }
             Assert.True(won, "the client's hits end the duel in its victory");
             Assert.True(Logged(Request((uint)PACKETDEF.PacketType.CL2FE_REQ_PC_ATTACK_CHARs)));
+        }
+    }
+
+    [Fact]
+    public void ATradeAcceptedAtThePromptOpensTheTradeAndTheExchangeBringsTheOtherSidesTaros()
+    {
+        using (var bo = new GameServerTests.SecondClient())
+        {
+            int boId = EnterBoth(bo);
+            int cyId = ((Status)UserContainer.GetPlayer().GetComponent(typeof(Status))).iID;
+            bo.Send((uint)PacketType.PKTID_C2S.CL2FE_REQ_PC_TRADE_OFFER, new sP_CL2FE_REQ_PC_TRADE_OFFER { iID_From = boId, iID_To = cyId, iID_Request = boId });
+            Assert.True(Prompt("bo Lee offers you a trade."), "the offer shows");
+            Host.Key("`");
+            Assert.True(Until("Accept", 30));
+            Host.Click("Accept");
+            Assert.True(Until("MY OFFER", 100), "the trade opens");
+            Assert.True(Logged("-> 0x31000044 sP_FE2CL_REP_PC_TRADE_OFFER_SUCC"));
+            // bo puts up 120 taros and confirms; the client's SUBMIT makes the exchange.
+            bo.Send(0x1300002C, new sP_CL2FE_REQ_PC_TRADE_CASH_REGISTER { iID_From = boId, iID_To = cyId, iID_Request = boId, iCandy = 120 });
+            bo.Send(0x13000027, new sP_CL2FE_REQ_PC_TRADE_CONFIRM { iID_From = boId, iID_To = cyId, iID_Request = boId });
+            Assert.True(Until("ACCEPT", 100), "bo's confirm shows");
+            Host.Click("ACCEPT");
+            var cy = (cnOwnAvatarStatus)UserContainer.GetPlayer().GetComponent(typeof(cnOwnAvatarStatus));
+            for (int i = 0; i < 200 && cy.iTaros != 620; i++) Engine.Frame();
+            Assert.Equal(620, cy.iTaros);
         }
     }
 }
