@@ -78,7 +78,8 @@ namespace GameServer
             bool itemsHeld = Array.TrueForAll(attached, a => a.ItemInven.iID == 0 ||
                 a.iSlotNum >= 0 && a.iSlotNum < InvenSlots && c.Inven[a.iSlotNum].iID == a.ItemInven.iID && c.Inven[a.iSlotNum].iType == a.ItemInven.iType
                 && (a.ItemInven.iType != GeneralItem || a.ItemInven.iOpt > 0 && a.ItemInven.iOpt <= c.Inven[a.iSlotNum].iOpt));
-            int error = to == null || to == c ? 1 : to.Mail.Count >= MailPage * MailPages ? 2 : req.iCash < 0 || req.iCash > c.Taros || !itemsHeld ? 3 : 0;
+            // The client's codes (EmailMode): 1 too few taros, 2 no such player, 3 any other failure.
+            int error = to == null || to == c ? 2 : req.iCash < 0 || req.iCash > c.Taros ? 1 : to.Mail.Count >= MailPage * MailPages || !itemsHeld ? 3 : 0;
             if (error != 0)
             {
                 Send(s, (uint)PACKETTYPE.P_FE2CL_REP_PC_SEND_EMAIL_FAIL, new sP_FE2CL_REP_PC_SEND_EMAIL_FAIL { iErrorCode = error });

@@ -181,6 +181,9 @@ namespace GameServer
                 case CL2FE_REQ_PC_TRADE_ITEM_REGISTER: TradeItem(s, Get<sP_CL2FE_REQ_PC_TRADE_ITEM_REGISTER>(p, 0)); return;
                 case CL2FE_REQ_PC_TRADE_CONFIRM: TradeConfirm(s, Get<sP_CL2FE_REQ_PC_TRADE_CONFIRM>(p, 0)); return;
                 case CL2FE_REQ_PC_TRADE_CONFIRM_CANCEL: TradeConfirmCancel(s, Get<sP_CL2FE_REQ_PC_TRADE_CONFIRM_CANCEL>(p, 0)); return;
+                // buddies
+                case (uint)PacketType.PKTID_C2S.CL2FE_REQ_REQUEST_MAKE_BUDDY: RequestBuddy(s, Get<sP_CL2FE_REQ_REQUEST_MAKE_BUDDY>(p, 0)); return;
+                case (uint)PACKET_ID.ACCEPT_MAKE_BUDDY: AcceptBuddy(s, Get<sP_CL2FE_REQ_ACCEPT_MAKE_BUDDY>(p, 0)); return;
             }
         }
 

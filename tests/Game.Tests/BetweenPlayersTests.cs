@@ -77,4 +77,24 @@ public class BetweenPlayersTests : ClientRun
             Assert.Equal(620, cy.iTaros);
         }
     }
+
+    [Fact]
+    public void ABuddyRequestAcceptedAtThePromptPutsTheOtherPlayerOnTheBuddyList()
+    {
+        using (var bo = new GameServerTests.SecondClient())
+        {
+            int boId = EnterBoth(bo);
+            var me = (Status)UserContainer.GetPlayer().GetComponent(typeof(Status));
+            bo.Send((uint)PacketType.PKTID_C2S.CL2FE_REQ_REQUEST_MAKE_BUDDY, new sP_CL2FE_REQ_REQUEST_MAKE_BUDDY { iBuddyID = me.iID, iBuddyPCUID = me.iUniqueID });
+            Assert.True(Prompt("bo Lee asks to be your buddy."), "the request shows");
+            Host.Key("`");
+            Assert.True(Until("Accept", 30));
+            Host.Click("Accept");
+            Assert.True(Prompt("bo Lee is now your buddy."), "the new buddy is announced");
+            var buddies = (cnBuddySystemManager)UnityEngine.Object.FindObjectOfType(typeof(cnBuddySystemManager));
+            Assert.Equal(1, buddies.m_iBuddyListNum);
+            Assert.Equal(boId, buddies.m_sBuddyList[0].iID);
+            Assert.Equal(1, bo.Receive(0x31000063).GetStructT<sP_FE2CL_REP_PC_BUDDYLIST_INFO_SUCC>(0).iBuddyCnt);
+        }
+    }
 }
