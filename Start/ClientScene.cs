@@ -31,7 +31,7 @@ public static class ClientScene
         { "MissionManager", new[] { "cnMissionManager" } },
         { "FontLocalManager", new[] { "SkinFont" } },
         { "EmailManager", new[] { "cnEmailSystemManager" } },
-        { "MainFrame", new[] { "GameFrame" } },
+        { "MainFrame", new[] { "GameFrame", "GameFrameEpContainer" } },
     };
 
     // GameFrame's mode prefab fields and the components of each mode.
@@ -86,6 +86,7 @@ public static class ClientScene
         { "Panel_Vendor.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         { "cnEnchantMode.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         { "cnEnchantMode.cNPC2", new[] { "Camera", "cnCharRenderCamera" } },
+        { "cnRaceRankMode.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         // The inventory's cameras on the player's own avatar, its three nano slots and the NPC it deals with.
         { "InventoryManagerScript.cmOwnAvatar", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "InventoryManagerScript.cmNano", new[] { "Camera", "cnSimpleCharRenderCamera" } },
@@ -113,8 +114,9 @@ public static class ClientScene
     // Component fields of Prefabs that hold a prefab of its own rather than a child of the component's.
     public static readonly HashSet<string> OwnPrefabs = new HashSet<string> { "UserContainer.pOwnUserPrefab", "UserContainer.pOtherUserPrefab", "NpcContainer.pNpcPrefab", "BulletContainer.pBulletPrefab", "cnBusContainer.pBusPrefab", "cnShinyContainer.pShinyPrefab" };
 
-    // Prefabs saved with a tag: the player's own avatar, which the tutorial and the windows find by it.
-    public static readonly Dictionary<string, string> Tags = new Dictionary<string, string> { { "UserContainer.pOwnUserPrefab", "Player" } };
+    // Prefabs saved with a tag: the player's own avatar, which the tutorial and the windows find by it; the bus, whose
+    // model takes its tag (the avatar boards what is tagged Bus).
+    public static readonly Dictionary<string, string> Tags = new Dictionary<string, string> { { "UserContainer.pOwnUserPrefab", "Player" }, { "cnBusContainer.pBusPrefab", "Bus" } };
 
     // The bundles of the asset loader's caching manifest groups that the code waits for by name: the tutorial's data,
     // its NPC textures and the nine maps of its zone (grid 0-2 by 0-2), which the data folder holds.
@@ -122,6 +124,8 @@ public static class ClientScene
     {
         { "m_Tutorial", new[] { "Tutorial.resourceFile", "NpcTexture.resourceFile", "Map_00_00.unity3d", "Map_01_00.unity3d", "Map_02_00.unity3d",
             "Map_00_01.unity3d", "Map_01_01.unity3d", "Map_02_01.unity3d", "Map_00_02.unity3d", "Map_01_02.unity3d", "Map_02_02.unity3d" } },
+        // The free zone's particle effects (their prefabs blank).
+        { "m_FreeZone", new[] { "Effects.resourceFile" } },
     };
 
     // Arrays a prefab holds with a number of slots: the nano wheel's three nano animations (SetAvatar clears them
@@ -139,8 +143,9 @@ public static class ClientScene
     // Prefabs whose behaviours are saved switched off (the HUD's are switched on with the main game's mode).
     public static readonly HashSet<string> SavedDisabled = new HashSet<string> { "cnMainGame.HUD" };
 
-    // The player's launcher (2 is the developers' one with test-account keys; 3 and 4 open the map and effect editors).
-    public const int LaunchType = 1;
+    // The player's launcher (2 is the developers' one with test-account keys; 3 and 4 open the map and effect editors),
+    // as the launcher gives it on the command line (`-launchType N`).
+    public static int LaunchType = 1;
 
     // The project's user layers (its tag manager settings), from layer 8 on.
     public static readonly string[] Layers = { "TinyStuff", "SmallStuff", "BigStuff", "Terrain", "EpElement", "OwnUser", "User", "Npc", "Nano", "OwnAvatar" };
@@ -149,6 +154,7 @@ public static class ClientScene
     {
         for (int i = 0; i < Layers.Length; i++) LayerMask.ProjectLayers[8 + i] = Layers[i];
         Engine.SceneObjects = Dong;
+        Application.Page = OverlayPage.Call;
         GameObject templates = new GameObject("Templates");
         templates.SetActive(false);
         UnityEngine.Object.DontDestroyOnLoad(templates);
@@ -232,8 +238,12 @@ public static class ClientScene
         return template;
     }
 
-    // What a dong's level (Map_XX_YY) holds: its root and under it its terrain (Terrain_XX_YY, on the Terrain layer,
-    // 512 m a side from the dong's corner). The data folder holds no map art, so the terrain is a blank one, flat at 0.
+    // The ground's height of a dong whose ground is not at 0: the tutorial's (its start stands at -105).
+    public static readonly Dictionary<string, float> GroundHeights = new Dictionary<string, float> { { "Map_01_01", -105f } };
+
+    // What a dong's level (Map_XX_YY) holds: its root and under it its EP root and its terrain (Terrain_XX_YY, on the Terrain layer,
+    // 512 m a side from the dong's corner) and a prop. The data folder holds no map art, so the terrain is a blank one, flat at 0
+    // or at its height in GroundHeights.
     private static void Dong(string level)
     {
         System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(level, @"^Map_(\d+)_(\d+)$");
@@ -243,10 +253,20 @@ public static class ClientScene
         GameObject terrain = new GameObject("Terrain_" + m.Groups[1].Value + "_" + m.Groups[2].Value);
         terrain.layer = LayerMask.NameToLayer("Terrain");
         terrain.transform.parent = root.transform;
-        terrain.transform.localPosition = Vector3.zero;
+        terrain.transform.localPosition = new Vector3(0f, GroundHeights.TryGetValue(level, out float ground) ? ground : 0f, 0f);
         TerrainData data = new TerrainData { size = new Vector3(512f, 1f, 512f) };
         ((Terrain)terrain.AddComponent(typeof(Terrain))).terrainData = data;
         ((TerrainCollider)terrain.AddComponent(typeof(TerrainCollider))).terrainData = data;
+        // A prop of its scenery: a blank crate in the dong's middle, standing on the ground.
+        GameObject crate = GameObject.CreatePrimitive(PrimitiveType.Cube);
+        crate.name = "crate";
+        crate.transform.parent = root.transform;
+        crate.transform.localPosition = new Vector3(256f, 0.5f, 256f);
+        // Its EP elements' root (rings, switches and platforms: none laid in the blank map), which the race lights.
+        GameObject ep = new GameObject("EP_" + m.Groups[1].Value + "_" + m.Groups[2].Value);
+        ep.layer = LayerMask.NameToLayer("EpElement");
+        ep.transform.parent = root.transform;
+        ep.AddComponent(Engine.FindType("EpSynchronizer"));
     }
 
     // What a prefab's inspector holds beyond its components: the values its serialized fields load with (see

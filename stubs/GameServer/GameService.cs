@@ -87,6 +87,14 @@ namespace GameServer
         public Dictionary<int, int> Dye = new Dictionary<int, int>();
         /// <summary>The buy-back list: items sold to vendors and what they fetched.</summary>
         public List<Tuple<sItemBase, int>> Sold = new List<Tuple<sItemBase, int>>();
+        /// <summary>The quick bar's eight slots.</summary>
+        public sQuickSlot[] QuickSlots = new sQuickSlot[8];
+        /// <summary>The warp locations registered at transport NPCs, location n as bit n - 1.</summary>
+        public int WarpLocations;
+        /// <summary>The guide (5, the first guide, until changed at the guide changer) and the changes made.</summary>
+        public short Mentor = 5, MentorCount;
+        /// <summary>When the ring race running started, null when none is.</summary>
+        public DateTime? RaceStarted;
 
         public string Name { get { return Style.szFirstName + " " + Style.szLastName; } }
     }
@@ -151,6 +159,7 @@ namespace GameServer
             this.settings = settings ?? new ServerSettings();
             foreach (ServerSettings.NpcSetting n in this.settings.Npcs) npcs[n.Id] = new Npc(n);
             foreach (ServerSettings.PlayerSetting p in this.settings.Players) AddPlayer(p);
+            foreach (ServerSettings.PlayerSetting p in this.settings.Players) accounts[p.Id].Characters[0].WarpLocations = p.WarpLocations;
         }
 
         public void Start()
@@ -189,6 +198,7 @@ namespace GameServer
                     byte[] head = new byte[4];
                     while (running && ReadFully(session.Stream, head, 4))
                     {
+                        if (IsHttp(head)) { ServeHttp(session.Stream, head); return; }
                         uint size = BitConverter.ToUInt32(head, 0);
                         if (size < 4 || size > 8192) return;
                         var packet = new csSocketData();
@@ -588,7 +598,8 @@ namespace GameServer
                 PCStyle = c.Style,
                 PCStyle2 = c.Style2,
                 iLevel = c.Level,
-                iMentor = 5,
+                iMentor = c.Mentor,
+                iMentorCount = c.MentorCount,
                 iHP = c.HP,
                 iCandy = c.Taros,
                 iBatteryW = c.BatteryW,
@@ -606,6 +617,7 @@ namespace GameServer
                 aRunningQuest = new sRunningQuest[RunningTasks],
                 aQuestFlag = new long[32],
                 aWyvernLocationFlag = new long[2],
+                iWarpLocationFlag = c.WarpLocations,
                 iFatigue_Level = 1,
             };
             for (int i = 0; i < c.Tasks.Count; i++) load.aRunningQuest[i].m_aCurrTaskID = c.Tasks[i];
@@ -613,6 +625,7 @@ namespace GameServer
             Send(s, (uint)P_FE2CL.REP_PC_ENTER_SUCC, new sP_FE2CL_REP_PC_ENTER_SUCC { iID = c.Id, PCLoadData2CL = load, uiSvrTime = time });
             // As GameFrame does on reading the reply.
             s.Key = csSocketManager.Creat_64Bit_Key(time, c.Id + 1, load.iFusionMatter + 1);
+            SendMotd(s);
         }
     }
 }

@@ -87,6 +87,12 @@ namespace GameServer
             public int Opt { get; set; }
         }
 
+        /// <summary>What a chest (item type 9) of the chest table's id ChestId holds: the item it turns into when opened.</summary>
+        public class ChestSetting : ItemSetting
+        {
+            public short ChestId { get; set; }
+        }
+
         /// <summary>What breaking one item at the smith gives, and its fee in taros.</summary>
         public class BreakSetting : ItemSetting
         {
@@ -107,6 +113,8 @@ namespace GameServer
             public List<ItemSetting> Items { get; set; } = new List<ItemSetting>();
             /// <summary>The kills counted for the monster cards so far, by card id.</summary>
             public Dictionary<int, int> CardKills { get; set; } = new Dictionary<int, int>();
+            /// <summary>The warp locations registered at transport NPCs so far, location n as bit n - 1.</summary>
+            public int WarpLocations { get; set; }
         }
 
         public List<PlayerSetting> Players { get; set; } = new List<PlayerSetting>();
@@ -133,6 +141,25 @@ namespace GameServer
         public AttendanceSetting Attendance { get; set; } = new AttendanceSetting();
         public List<MonsterCardSetting> MonsterCards { get; set; } = new List<MonsterCardSetting>();
         public BreakSetting Break { get; set; } = new BreakSetting();
+        public List<ChestSetting> Chests { get; set; } = new List<ChestSetting>();
+        /// <summary>The general items that are recustomize tickets (item type 17 in the client's table), by id.</summary>
+        public List<short> RecustomizeTickets { get; set; } = new List<short>();
+        /// <summary>
+        /// A bus's route: the stops (server X, Y, Z) it drives to in turn from where it stands, at a speed in server
+        /// units a second, and back to its start; it drives while someone rides it.
+        /// </summary>
+        public class BusRouteSetting
+        {
+            public int BusId { get; set; }
+            public int Speed { get; set; }
+            public List<int[]> Stops { get; set; } = new List<int[]>();
+        }
+
+        public List<BusRouteSetting> BusRoutes { get; set; } = new List<BusRouteSetting>();
+        /// <summary>The message of the day a player gets on entering the shard (none when empty).</summary>
+        public string Motd { get; set; } = "";
+        /// <summary>The Providence jets in turn (ship 1, 2), each docked where it stands (server units); Type: the body it belongs to.</summary>
+        public List<ThingSetting> Jets { get; set; } = new List<ThingSetting>();
 
         public static ServerSettings Load(string path)
         {

@@ -1,5 +1,5 @@
 // Jobs between two players in the shard: the real client is one player, a second player is a client of the test's own
-// on the stand-in server (GameServerTests.SecondClient), speaking with the client's packet structs.
+// on the stand-in server (SecondClient), speaking with the client's packet structs.
 using System;
 using UnityEngine;
 using Xunit;
@@ -10,7 +10,7 @@ public class BetweenPlayersTests : ClientRun
 
     // The second player, "bo Lee", entered first and standing a metre ahead of where the client's player enters (server
     // 640000, 128000, facing -y), then the client's "cy" in the world with the second player in its user container.
-    int EnterBoth(GameServerTests.SecondClient bo)
+    int EnterBoth(SecondClient bo)
     {
         int boId = bo.Enter(Server.Port, "bo").iID;
         bo.Send((uint)E_eTYPE.CL2FE_REQ_PC_STOP, new sP_CL2FE_REQ_PC_STOP { iX = 640000, iY = 127900 });
@@ -34,7 +34,7 @@ public class BetweenPlayersTests : ClientRun
     [Fact]
     public void ADuelAcceptedAtThePromptCountsDownAndTheClientsHitsWinIt()
     {
-        using (var bo = new GameServerTests.SecondClient())
+        using (var bo = new SecondClient())
         {
             EnterBoth(bo);
             bo.Send((uint)PacketType.PKTID_C2S.CL2FE_REQ_PVP_INVITE, new sP_CL2FE_REQ_PVP_INVITE { iID_To = ((Status)UserContainer.GetPlayer().GetComponent(typeof(Status))).iID });
@@ -56,7 +56,7 @@ public class BetweenPlayersTests : ClientRun
     [Fact]
     public void ATradeAcceptedAtThePromptOpensTheTradeAndTheExchangeBringsTheOtherSidesTaros()
     {
-        using (var bo = new GameServerTests.SecondClient())
+        using (var bo = new SecondClient())
         {
             int boId = EnterBoth(bo);
             int cyId = ((Status)UserContainer.GetPlayer().GetComponent(typeof(Status))).iID;
@@ -81,7 +81,7 @@ public class BetweenPlayersTests : ClientRun
     [Fact]
     public void ABuddyRequestAcceptedAtThePromptPutsTheOtherPlayerOnTheBuddyList()
     {
-        using (var bo = new GameServerTests.SecondClient())
+        using (var bo = new SecondClient())
         {
             int boId = EnterBoth(bo);
             var me = (Status)UserContainer.GetPlayer().GetComponent(typeof(Status));

@@ -1,0 +1,123 @@
+// The staff tools reached from the start: the staff commands of the chat answered by the stand-in game server, the
+// map editor (F9) placing, moving, undoing and saving a prop, and the editors a launcher's type opens.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class StaffCommandTests : ClientRun
+{
+    public StaffCommandTests() : base(new GameServer.ServerSettings { StaffAccounts = { "gm" } }) { }
+
+    // /motd and /announce show for the player and come to a second player in the shard, /summon's NPC enters, /warp
+    // moves the player to the cell's middle, /eff 7 plays its (blank) effect, and /kick_n ends the named player's game.
+    [Fact]
+    public void TheStandInAnswersEachStaffCommandAsTheClientReadsIt()
+    {
+        EnterWorld("gm", "Gil", "Marsh");
+        using (var kim = new SecondClient())
+        {
+            kim.Enter(Server.Port, "kim");
+            WindowTests.Say("/motd 0 -welcome all-");
+            Assert.Contains(Host.LastFrameTexts, t => t.EndsWith("System: welcome all"));
+            Assert.Equal("welcome all", kim.Receive(0x310000D1).GetStructT<sP_FE2CL_PC_MOTD_LOGIN>(0).szSystemMsg);
+            WindowTests.Say("/announce 0 0 10 -server going down-");
+            Assert.Contains("server going down", Host.LastFrameTexts);
+            Assert.Equal("server going down", kim.Receive(0x310000C2).GetStructT<sP_FE2CL_ANNOUNCE_MSG>(0).szAnnounceMsg);
+            WindowTests.Say("/summon 3");
+            Assert.NotNull(NpcContainer.SearchNpc(1));
+            WindowTests.Say("/warp 12 3");
+            Engine.RunFrames(20);
+            Assert.Equal(1792f, UserContainer.GetPlayer().position.z, 0);
+            WindowTests.Say("/eff 7");
+            Assert.NotNull(GameObject.Find("ES[7](Clone)"));
+            WindowTests.Say("/kick_n kim Lee");
+            Assert.Equal(1, kim.Receive(0x31000005).GetStructT<sP_FE2CL_REP_PC_EXIT_SUCC>(0).iExitCode);
+        }
+    }
+}
+
+public class MapEditorTests : ClientRun
+{
+    public MapEditorTests() : base(new GameServer.ServerSettings { StaffAccounts = { "gm" } }) { }
+
+    static void Keys(params string[] keys)
+    {
+        foreach (string k in keys) Host.Key(k);
+        Engine.RunFrames(5);
+    }
+
+    // F9 in the world: the crate of the map picked in the editor's prop list, moved with an arrow key held, the move
+    // undone, a clone placed, the catalog's prop listed; Save's overlay, which the start as the page writes to the
+    // stand-in's /ff/ folder, shows the placed prop in a new start's editor.
+    [Fact]
+    public void TheMapEditorPlacesMovesUndoesAndSavesAProp()
+    {
+        // The stand-in's web folder (/ff/), where the start, as the editor's page, writes what Save sends.
+        string web = Path.Combine(Path.GetTempPath(), "h7web" + Guid.NewGuid().ToString("N"));
+        Server.WebFolder = OverlayPage.Folder = web;
+        EnterWorld("gm", "Gil", "Marsh");
+        Host.Key("F9");
+        Assert.True(Until("MAP EDITOR   Map_12_03   [LOADED]", 200));
+        Engine.RunFrames(20); // the editor's own start follows its first frames
+        Host.Click("Refresh");
+        Assert.True(Until("crate  [1]", 10));
+        Host.Click("crate  [1]");
+        Engine.RunFrames(5);
+        Transform crate = GameObject.Find("Map_12_03").transform.Find("crate");
+        Vector3 start = crate.position;
+        for (int i = 0; i < 10; i++) { Host.Key("up"); Engine.Frame(); } // held: one move, one undo step
+        Engine.RunFrames(2);
+        Assert.True(crate.position.x > start.x + 1f, "the arrow key moves the picked prop");
+        Keys("left ctrl", "z");
+        Assert.Equal(start, crate.position);
+        Keys("left ctrl", "d");
+        Assert.NotNull(GameObject.Find("Map_12_03").transform.Find("add:0"));
+        Host.Click("Palette");
+        Engine.RunFrames(2);
+        Host.Click("All props");
+        Assert.True(Until("ALL PROPS  (1)", 20));
+        Keys("left ctrl", "s");
+        Assert.Contains("\"id\":\"add:0\"", File.ReadAllText(Path.Combine(web, "overlays", "Map_12_03.json")));
+
+        // A new start: the player warps away, so that F9's editor loads Map_12_03 anew, with its saved overlay.
+        EndClient();
+        StartClient();
+        LogIn("gm", "secret");
+        ChooseServer();
+        Assert.True(Until("ENTER THE GAME"));
+        Host.Click("ENTER THE GAME");
+        for (int i = 0; i < 600 && !GameFrame.IsReadyForPlay(); i++) Engine.Frame();
+        WindowTests.Say("/warp 14 14");
+        Engine.RunFrames(100);
+        Host.Key("F9");
+        Assert.True(Until("MAP EDITOR   Map_12_03   [LOADED]", 300));
+        Engine.RunFrames(20);
+        Host.Click("Refresh");
+        Engine.RunFrames(5);
+        Assert.True(Host.LastFrameTexts.Exists(t => t.StartsWith("add:0  [")), "the new start's editor lists the placed prop");
+        Directory.Delete(web, true);
+    }
+}
+
+public class LaunchTypeTests
+{
+    // A launcher of type 3 or 4 starts the map or the effect editor before any login; the effect editor's stage (a
+    // primitive's renderer) stands.
+    [Theory]
+    [InlineData(3, "MAP EDITOR   Map_12_03")]
+    [InlineData(4, "EFFECT EDITOR")]
+    public void ALaunchersTypeStartsItsEditor(int type, string title)
+    {
+        ClientRun.EndClient();
+        ClientScene.LaunchType = type;
+        try
+        {
+            ClientScene.Build();
+            Assert.True(ClientRun.Until(title, 300) || Host.LastFrameTexts.Exists(t => t.StartsWith(title)), "the editor draws its title");
+            Engine.RunFrames(20);
+            Assert.True(type == 3 ? MapEditorMode.Active : GameObject.Find("FxEditorGround").GetComponent(typeof(MeshRenderer)) != null);
+        }
+        finally { ClientScene.LaunchType = 1; ClientRun.EndClient(); }
+    }
+}
