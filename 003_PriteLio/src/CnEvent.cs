@@ -281,9 +281,9 @@ public class CnEvent {
     /// The e-mail mode's (EmailMode, mode 18) names for the numeric events: fromForm names the
     /// manager by GlobalManager slot, toForm its function. GameFrame (2): the inventory-key check
     /// (24), leaving to the linked mode (1) and the help (21); UserContainer (5): an inventory slot
-    /// (16); InventoryManagerScript (11): the popup check (13) and redrawing the slots (6);
-    /// cnEmailSystemManager (15): refreshing the mission mail (7). The chat background has no
-    /// manager here: it goes to the hub (18), which drops it.
+    /// (16); InventoryManagerScript (11): the bag's window mode (0: e-mail on entering, 10 on leaving,
+    /// as the trade sets it), the popup check (13) and redrawing the slots (6);
+    /// cnEmailSystemManager (15): refreshing the mission mail (7).
     /// </summary>
     public enum fromForm
     {
@@ -291,13 +291,12 @@ public class CnEvent {
         fromBackPack = 5,
         All = 11,
         fromEmailMode = 15,
-        MainUI = 18,
     }
 
     public enum toForm
     {
         toExit = 1,
-        toMainUI_SetChatBg = 3,
+        toMainUI_SetChatBg = 0,
         toBackPack_UpdateCase = 6,
         toEmailMode_ComEmail = 7,
         toEmailMode_NewEmailCancel = 13,

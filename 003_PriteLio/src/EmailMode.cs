@@ -432,9 +432,9 @@ class EmailMode : MonoBehaviour
 		EmailList.ShowWindow();
 		panelPC.ShowWindow();
 
-		// The second argument differs from the 10 sent in Exit. Init and Exit appear to switch the
-		// chat background between two states.
-		CnEvent.SendEvent(new CnEvent( (int)CnEvent.fromForm.MainUI, (int)CnEvent.toForm.toMainUI_SetChatBg), 4);
+		// The bag's window goes into its e-mail mode (GUIMode.eGui_Email), so that its items attach; Exit
+		// sets it back with 10.
+		CnEvent.SendEvent(new CnEvent( (int)CnEvent.fromForm.All, (int)CnEvent.toForm.toMainUI_SetChatBg), 4);
 		
 		if (backFillImage == null)
 		{
@@ -456,7 +456,7 @@ class EmailMode : MonoBehaviour
 //quit EmailMode		
 	void Exit()
 	{
-        CnEvent.SendEvent(new CnEvent((int)CnEvent.fromForm.MainUI, (int)CnEvent.toForm.toMainUI_SetChatBg), 10);
+        CnEvent.SendEvent(new CnEvent((int)CnEvent.fromForm.All, (int)CnEvent.toForm.toMainUI_SetChatBg), 10);
 		Screen.lockCursor = bOldLockCursor;
       	CnEvent myEvent = new CnEvent((int)CnEvent.fromForm.fromMode, (int)CnEvent.toForm.toExit);
 

@@ -20,7 +20,7 @@ public enum ePopupType
 	eReVendor,
 	eMail,
 	eDelete,
-	eStoug = eBank,
+	eStoug = eTrade,
 	eExchange = eVendor,
 	eFarmRetreive = eEmail,
 	eStroe = eStore

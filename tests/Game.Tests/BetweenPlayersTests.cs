@@ -6,7 +6,12 @@ using Xunit;
 
 public class BetweenPlayersTests : ClientRun
 {
-    public BetweenPlayersTests() : base(new GameServer.ServerSettings { StartTaros = 500 }) { }
+    // The server's player cy with 500 taros and five health packs (general item 1) in the bag.
+    public BetweenPlayersTests() : base(new GameServer.ServerSettings
+    {
+        StartTaros = 500,
+        Players = { new GameServer.ServerSettings.PlayerSetting { Id = "cy", Password = "secret", FirstName = "Cy", LastName = "Moss", Items = { new GameServer.ServerSettings.ItemSetting { Type = 7, Id = 1, Opt = 5 } } } },
+    }) { }
 
     // The second player, "bo Lee", entered first and standing a metre ahead of where the client's player enters (server
     // 640000, 128000, facing -y), then the client's "cy" in the world with the second player in its user container.
@@ -14,7 +19,7 @@ public class BetweenPlayersTests : ClientRun
     {
         int boId = bo.Enter(Server.Port, "bo").iID;
         bo.Send((uint)E_eTYPE.CL2FE_REQ_PC_STOP, new sP_CL2FE_REQ_PC_STOP { iX = 640000, iY = 127900 });
-        EnterWorld("cy", "Cy", "Moss");
+        EnterWorld("cy");
         for (int i = 0; i < 300 && UserContainer.SearchPlayer(boId) == null; i++) Engine.Frame();
         Assert.NotNull(UserContainer.SearchPlayer(boId));
         return boId;
@@ -78,23 +83,72 @@ public class BetweenPlayersTests : ClientRun
         }
     }
 
+    // bo asks the client's player to be buddies, accepted at the prompt, until the client announces the new buddy.
+    static void BecomeBuddies(SecondClient bo)
+    {
+        var me = (Status)UserContainer.GetPlayer().GetComponent(typeof(Status));
+        bo.Send((uint)PacketType.PKTID_C2S.CL2FE_REQ_REQUEST_MAKE_BUDDY, new sP_CL2FE_REQ_REQUEST_MAKE_BUDDY { iBuddyID = me.iID, iBuddyPCUID = me.iUniqueID });
+        Assert.True(Prompt("bo Lee asks to be your buddy."), "the request shows");
+        Host.Key("`");
+        Assert.True(Until("Accept", 30));
+        Host.Click("Accept");
+        Assert.True(Prompt("bo Lee is now your buddy."), "the new buddy is announced");
+        Host.Key("`"); // the menu closes and slides away
+        Engine.RunFrames(40);
+    }
+
     [Fact]
     public void ABuddyRequestAcceptedAtThePromptPutsTheOtherPlayerOnTheBuddyList()
     {
         using (var bo = new SecondClient())
         {
             int boId = EnterBoth(bo);
-            var me = (Status)UserContainer.GetPlayer().GetComponent(typeof(Status));
-            bo.Send((uint)PacketType.PKTID_C2S.CL2FE_REQ_REQUEST_MAKE_BUDDY, new sP_CL2FE_REQ_REQUEST_MAKE_BUDDY { iBuddyID = me.iID, iBuddyPCUID = me.iUniqueID });
-            Assert.True(Prompt("bo Lee asks to be your buddy."), "the request shows");
-            Host.Key("`");
-            Assert.True(Until("Accept", 30));
-            Host.Click("Accept");
-            Assert.True(Prompt("bo Lee is now your buddy."), "the new buddy is announced");
+            BecomeBuddies(bo);
             var buddies = (cnBuddySystemManager)UnityEngine.Object.FindObjectOfType(typeof(cnBuddySystemManager));
             Assert.Equal(1, buddies.m_iBuddyListNum);
             Assert.Equal(boId, buddies.m_sBuddyList[0].iID);
             Assert.Equal(1, bo.Receive(0x31000063).GetStructT<sP_FE2CL_REP_PC_BUDDYLIST_INFO_SUCC>(0).iBuddyCnt);
+        }
+    }
+
+    [Fact]
+    public void AMailToTheBuddyTakesTarosAndAnItemAfterTheEmptyAddresseeIsRefused()
+    {
+        using (var bo = new SecondClient())
+        {
+            EnterBoth(bo);
+            BecomeBuddies(bo);
+            Host.Key("l");
+            Assert.True(Until("SEND MAIL", 60));
+            Host.Click("SEND MAIL");
+            Assert.True(Until("BUDDY LIST", 60));
+            Host.Click("SEND");
+            Assert.True(Until("Invalid Player to send email to.", 60), "the empty addressee is refused as no such player");
+            Host.Click("OKAY");
+            Engine.RunFrames(10);
+            Host.Click("BUDDY LIST");
+            Assert.True(Until("bo Lee", 30));
+            Host.Click("bo Lee");
+            // Two of the bag's health packs attached, 100 taros added.
+            Host.ModifierClick(null, "wpnicon_01");
+            Assert.True(Until("ATTACH", 100), "the item's popup offers to attach it");
+            Host.Click("2");
+            Engine.RunFrames(3);
+            Host.Click("ATTACH");
+            Engine.RunFrames(10);
+            Host.Click("ADD TAROS");
+            Assert.True(Until("Amount to Add", 30));
+            foreach (string digit in new[] { "1", "0", "0" }) { Host.Click(digit); Engine.RunFrames(3); }
+            Host.Click("ADD");
+            Engine.RunFrames(10);
+            Host.Click("SEND");
+            Assert.True(Reached("-> 0x310001D9 sP_FE2CL_REP_PC_SEND_EMAIL_SUCC", 200), "the mail is sent");
+            // bo's mailbox holds it, with the taros and the two health packs.
+            bo.Send((uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_PAGE_LIST, new sP_CL2FE_REQ_PC_RECV_EMAIL_PAGE_LIST { iPageNum = 1 });
+            long index = bo.Receive(0x310001D7).GetStructT<sP_FE2CL_REP_PC_RECV_EMAIL_PAGE_LIST_SUCC>(0).aEmailInfo[0].iEmailIndex;
+            bo.Send((uint)PACKETTYPE.P_CL2FE_REQ_PC_READ_EMAIL, new sP_CL2FE_REQ_PC_READ_EMAIL { iEmailIndex = index });
+            var mail = bo.Receive(0x310001CF).GetStructT<sP_FE2CL_REP_PC_READ_EMAIL_SUCC>(0);
+            Assert.Equal((100, 7, 1, 2), (mail.iCash, (int)mail.aItem[0].iType, (int)mail.aItem[0].iID, mail.aItem[0].iOpt));
         }
     }
 }

@@ -184,6 +184,13 @@ public class ClientRun : IDisposable
     public void EnterWorld(string id, string first, string last)
     {
         MakeCharacter(id, first, last);
+        EnterWorld(id);
+    }
+
+    // The client's road from its login form to the account's character (made before, or one of the server's
+    // settings) in the world, ready for play.
+    public void EnterWorld(string id)
+    {
         StartClient();
         LogIn(id, "secret");
         ChooseServer();
