@@ -212,6 +212,11 @@ namespace GameServer
                 // buddies
                 case (uint)PacketType.PKTID_C2S.CL2FE_REQ_REQUEST_MAKE_BUDDY: RequestBuddy(s, Get<sP_CL2FE_REQ_REQUEST_MAKE_BUDDY>(p, 0)); return;
                 case (uint)PACKET_ID.ACCEPT_MAKE_BUDDY: AcceptBuddy(s, Get<sP_CL2FE_REQ_ACCEPT_MAKE_BUDDY>(p, 0)); return;
+                // groups
+                case (uint)PacketType.PKTID_C2S.CL2FE_REQ_PC_GROUP_INVITE: GroupInvite(s, Get<sP_CL2FE_REQ_PC_GROUP_INVITE>(p, 0)); return;
+                case CL2FE_REQ_PC_GROUP_INVITE_REFUSE: GroupRefuse(s, Get<sP_CL2FE_REQ_PC_GROUP_INVITE_REFUSE>(p, 0)); return;
+                case CL2FE_REQ_PC_GROUP_JOIN: GroupJoin(s, Get<sP_CL2FE_REQ_PC_GROUP_JOIN>(p, 0)); return;
+                case CL2FE_REQ_PC_GROUP_LEAVE: GroupLeave(s); return;
             }
         }
 

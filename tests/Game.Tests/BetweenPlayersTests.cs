@@ -151,4 +151,25 @@ public class BetweenPlayersTests : ClientRun
             Assert.Equal((100, 7, 1, 2), (mail.iCash, (int)mail.aItem[0].iType, (int)mail.aItem[0].iID, mail.aItem[0].iOpt));
         }
     }
+
+    [Fact]
+    public void AGroupInviteAcceptedAtThePromptJoinsTheGroupAndTheOthersLeaveIsAnnounced()
+    {
+        using (var bo = new SecondClient())
+        {
+            int boId = EnterBoth(bo);
+            bo.Send((uint)PacketType.PKTID_C2S.CL2FE_REQ_PC_GROUP_INVITE, new sP_CL2FE_REQ_PC_GROUP_INVITE { iID_To = ((Status)UserContainer.GetPlayer().GetComponent(typeof(Status))).iID });
+            Assert.True(Prompt("bo Lee invites you to a group."), "the invite shows");
+            Host.Key("`");
+            Assert.True(Until("Accept", 30));
+            Host.Click("Accept");
+            var group = (cnGroupManager)UnityEngine.Object.FindObjectOfType(typeof(cnGroupManager));
+            for (int i = 0; i < 100 && group.m_iGroupSize != 2; i++) Engine.Frame();
+            Assert.Equal(2, group.m_iGroupSize);
+            Assert.Equal(2, bo.Receive(0x31000089).GetStructT<sP_FE2CL_PC_GROUP_JOIN>(0).iMemberPCCnt);
+            bo.Send(0x1300004F, new sP_CL2FE_REQ_PC_GROUP_LEAVE());
+            Assert.True(Prompt("bo Lee left the group."), "the leave is announced");
+            Assert.Equal(1, group.m_iGroupSize);
+        }
+    }
 }
