@@ -66,7 +66,7 @@ namespace GameServer
         public int X = 640000, Y = 128000, Z, Angle;
         public int HP = GameService.StartHP;
         public int Taros;
-        public int BatteryW;
+        public int BatteryW, BatteryN;
         public int FusionMatter;
         public sItemBase[] Inven = new sItemBase[GameService.InvenSlots];
         public sItemBase[] Worn = new sItemBase[12];
@@ -74,6 +74,8 @@ namespace GameServer
         /// <summary>Newest first.</summary>
         public List<Email> Mail = new List<Email>();
         public List<int> Tasks = new List<int>();
+        /// <summary>The kills counted for each task in play, by task id.</summary>
+        public Dictionary<int, int> TaskKills = new Dictionary<int, int>();
         public int DoNotDisturb, BlockInspect, BlockBuddyWarp;
         public int AttendanceClaimed, AttendanceStreak;
         /// <summary>The nano bank by nano id (id 1 at 0), the three nano slots and the active one.</summary>
@@ -95,6 +97,8 @@ namespace GameServer
         public short Mentor = 5, MentorCount;
         /// <summary>When the ring race running started, null when none is.</summary>
         public DateTime? RaceStarted;
+        /// <summary>The missions cleared, sent as the enter reply's quest flags.</summary>
+        public List<int> ClearedMissions = new List<int>();
 
         public string Name { get { return Style.szFirstName + " " + Style.szLastName; } }
     }
@@ -135,9 +139,9 @@ namespace GameServer
         /// </summary>
         public const int InvenSlots = 50;
         /// <summary>
-        /// HP of a character entering the world; the server has no level tables.
+        /// HP of a new character: the level-1 maximum of the client's avatar table (m_iMaxHP).
         /// </summary>
-        public const int StartHP = 1000;
+        public const int StartHP = 450;
 
         readonly TcpListener listener;
         readonly object gate = new object();
@@ -159,7 +163,7 @@ namespace GameServer
             this.settings = settings ?? new ServerSettings();
             foreach (ServerSettings.NpcSetting n in this.settings.Npcs) npcs[n.Id] = new Npc(n);
             foreach (ServerSettings.PlayerSetting p in this.settings.Players) AddPlayer(p);
-            foreach (ServerSettings.PlayerSetting p in this.settings.Players) accounts[p.Id].Characters[0].WarpLocations = p.WarpLocations;
+            foreach (ServerSettings.PlayerSetting p in this.settings.Players) Keep(accounts[p.Id].Characters[0], p);
         }
 
         public void Start()
@@ -603,6 +607,7 @@ namespace GameServer
                 iHP = c.HP,
                 iCandy = c.Taros,
                 iBatteryW = c.BatteryW,
+                iBatteryN = c.BatteryN,
                 iFusionMatter = c.FusionMatter,
                 iX = c.X,
                 iY = c.Y,
@@ -615,7 +620,7 @@ namespace GameServer
                 aNanoSlots = c.NanoSlots,
                 iActiveNanoSlotNum = c.ActiveNano,
                 aRunningQuest = new sRunningQuest[RunningTasks],
-                aQuestFlag = new long[32],
+                aQuestFlag = QuestFlags(c),
                 aWyvernLocationFlag = new long[2],
                 iWarpLocationFlag = c.WarpLocations,
                 iFatigue_Level = 1,

@@ -1,6 +1,6 @@
 // The stand-in game server's setting file (gameserver.json beside the program): the players it
 // holds from its start, the buses and shinies in the shard, the accounts that are staff (none by default), a new character's taros, the NPCs in the shard, what each vendor
-// sells, the transport routes, the attendance event, the monster cards and what a break at the smith gives. The server has no game tables; these stand in for them.
+// sells, the transport routes, the attendance event, the monster cards, what a break at the smith gives, the missions' tasks and the nano powers. The server has no game tables; these stand in for them.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -111,10 +111,40 @@ namespace GameServer
             public string LastName { get; set; }
             /// <summary>The bag's items, from its first slot.</summary>
             public List<ItemSetting> Items { get; set; } = new List<ItemSetting>();
+            /// <summary>The bank's items, from its first slot.</summary>
+            public List<ItemSetting> Bank { get; set; } = new List<ItemSetting>();
             /// <summary>The kills counted for the monster cards so far, by card id.</summary>
             public Dictionary<int, int> CardKills { get; set; } = new Dictionary<int, int>();
             /// <summary>The warp locations registered at transport NPCs so far, location n as bit n - 1.</summary>
             public int WarpLocations { get; set; }
+            /// <summary>The missions cleared so far.</summary>
+            public List<int> ClearedMissions { get; set; } = new List<int>();
+        }
+
+        /// <summary>
+        /// A mission task: the NPC type it hunts and how many kills end it (none: it ends at once), and its reward
+        /// (taros, fusion matter, items), as the client's mission table names them.
+        /// </summary>
+        public class TaskSetting
+        {
+            public int Id { get; set; }
+            public int EnemyType { get; set; }
+            public int Kills { get; set; }
+            public int Taros { get; set; }
+            public int FusionMatter { get; set; }
+            public List<ItemSetting> Items { get; set; } = new List<ItemSetting>();
+        }
+
+        /// <summary>
+        /// A nano power, by its skill (the client's skill table): its kind as the client reads the result (1 damage,
+        /// 3 to 5 and 8 damage and debuff, 2 heal), how much it deals or heals and the nano stamina a use takes.
+        /// </summary>
+        public class NanoPowerSetting
+        {
+            public int Skill { get; set; }
+            public int Type { get; set; }
+            public int Value { get; set; }
+            public int Stamina { get; set; }
         }
 
         public List<PlayerSetting> Players { get; set; } = new List<PlayerSetting>();
@@ -136,11 +166,17 @@ namespace GameServer
         public List<string> StaffAccounts { get; set; } = new List<string>();
         public int StartTaros { get; set; }
         public List<NpcSetting> Npcs { get; set; } = new List<NpcSetting>();
+        /// <summary>The combiner's fee in taros (the stand-in has no item prices to reckon it from).</summary>
+        public int CombineTaros { get; set; }
+        /// <summary>The smith's fee in taros for an enchantment.</summary>
+        public int EnchantTaros { get; set; }
         public List<VendorSetting> Vendors { get; set; } = new List<VendorSetting>();
         public List<TransportSetting> Transports { get; set; } = new List<TransportSetting>();
         public AttendanceSetting Attendance { get; set; } = new AttendanceSetting();
         public List<MonsterCardSetting> MonsterCards { get; set; } = new List<MonsterCardSetting>();
         public BreakSetting Break { get; set; } = new BreakSetting();
+        public List<TaskSetting> Tasks { get; set; } = new List<TaskSetting>();
+        public List<NanoPowerSetting> NanoPowers { get; set; } = new List<NanoPowerSetting>();
         public List<ChestSetting> Chests { get; set; } = new List<ChestSetting>();
         /// <summary>The general items that are recustomize tickets (item type 17 in the client's table), by id.</summary>
         public List<short> RecustomizeTickets { get; set; } = new List<short>();

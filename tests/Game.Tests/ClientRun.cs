@@ -39,7 +39,7 @@ public class ClientRun : IDisposable
 
     // Ends the client's run, leaving what a new process finds: no connection or packet left to read, no scene, no
     // bundles ready or message box open, no avatar models built, no map or play ready or dong loading or unloading, no tutorial
-    // or upsell switched on, no editor entered, no game condition (combat, ...) still on.
+    // or upsell switched on (and the cash items' rule on), no editor entered, no game condition (combat, ...) still on.
     public static void EndClient()
     {
         csSocketManager.Disconnect();
@@ -57,6 +57,7 @@ public class ClientRun : IDisposable
         cntutorialscript.bTutorial = false;
         GameFrame.bDongReadySucc = false;
         localized.Upsell = eLocalSysInOut.eLocalSysOut;
+        localized.cashitem = eUseCashItem.eUse;
         MapEditorMode.Active = EffectEditorMode.Active = MapOverlay.EditorMode = false;
         AssetLoader.kDisplayProgress = true;
         UserMoveController.DebugMoveLog = false;
@@ -187,8 +188,7 @@ public class ClientRun : IDisposable
         EnterWorld(id);
     }
 
-    // The client's road from its login form to the account's character (made before, or one of the server's
-    // settings) in the world, ready for play.
+    // The client's road from its login form to the account's first character in the world, ready for play.
     public void EnterWorld(string id)
     {
         StartClient();
