@@ -66,8 +66,14 @@ public partial class GameFrame : MonoBehaviour
                 caster = NpcContainer.SearchNpc(p.iNPC_ID);
                 break;
             }
-            // The item-use replies (822083795 own, 822083796 others) carry no skill type in this
-            // client's packets, so their target records cannot be read and are left alone.
+            case 822083795U:
+            {
+                sP_FE2CL_REP_PC_ITEM_USE_SUCC p = data.GetStructT<sP_FE2CL_REP_PC_ITEM_USE_SUCC>(0);
+                iOffset = Marshal.SizeOf(typeof(sP_FE2CL_REP_PC_ITEM_USE_SUCC));
+                iTargetCnt = p.iTargetCnt; iSkillType = p.eST; iCasterID = mystatus != null ? mystatus.iID : 0;
+                caster = UserContainer.GetPlayer();
+                break;
+            }
             default:
                 return;
         }

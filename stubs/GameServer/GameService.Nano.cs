@@ -91,9 +91,7 @@ namespace GameServer
                 Npc n;
                 if (power.Type == 2 && target == c.Id)
                 {
-                    int healed = System.Math.Min(power.Value, MaxHP(c.Level) - c.HP);
-                    c.HP += healed;
-                    results.Add(new sSkillResult_Heal_HP { eCT = 1, iID = c.Id, iHealHP = healed, iHP = c.HP });
+                    results.Add(Heal(c, power.Value));
                 }
                 else if (power.Type != 2 && npcs.TryGetValue(target, out n) && n.Data.iHP > 0)
                 {
@@ -111,18 +109,32 @@ namespace GameServer
                 iPC_ID = c.Id, iBulletID = req.iBulletID, iSkillID = c.Nanos[id - 1].iSkillID, iArg1 = req.iArg1, iArg2 = req.iArg2, iArg3 = req.iArg3,
                 bNanoDeactive = gone, iNanoID = (short)id, iNanoStamina = c.Nanos[id - 1].iStamina, eST = power.Type, iTargetCnt = results.Count,
             };
-            int size = Marshal.SizeOf(typeof(sP_FE2CL_NANO_SKILL_USE_SUCC));
-            foreach (object r in results) size += Marshal.SizeOf(r.GetType());
             foreach (uint type in new[] { (uint)PACKET_ID.P_FE2CL_NANO_SKILL_USE_SUCC, FE2CL_NANO_SKILL_USE })
             {
-                var reply = new csSocketData();
-                reply.InitPacket(size, type);
-                Put(reply, succ, 0);
-                int at = Marshal.SizeOf(typeof(sP_FE2CL_NANO_SKILL_USE_SUCC));
-                foreach (object r in results) { Put(reply, r, at); at += Marshal.SizeOf(r.GetType()); }
+                csSocketData reply = WithResults(type, succ, results);
                 if (type == FE2CL_NANO_SKILL_USE) foreach (Session other in world) { if (other != s) Send(other, reply); }
                 else Send(s, reply);
             }
+        }
+
+        /// <summary>The character healed by the amount, up to its level's most: the result as the client reads a heal.</summary>
+        static sSkillResult_Heal_HP Heal(Character c, int amount)
+        {
+            int healed = System.Math.Min(amount, MaxHP(c.Level) - c.HP);
+            c.HP += healed;
+            return new sSkillResult_Heal_HP { eCT = 1, iID = c.Id, iHealHP = healed, iHP = c.HP };
+        }
+
+        /// <summary>A reply of the type: its head, then the skill results one after another.</summary>
+        static csSocketData WithResults(uint type, object head, List<object> results)
+        {
+            int at = Marshal.SizeOf(head.GetType()), size = at;
+            foreach (object r in results) size += Marshal.SizeOf(r.GetType());
+            var reply = new csSocketData();
+            reply.InitPacket(size, type);
+            Put(reply, head, 0);
+            foreach (object r in results) { Put(reply, r, at); at += Marshal.SizeOf(r.GetType()); }
+            return reply;
         }
 
         /// <summary>Summons the nano of a filled slot, one with stamina left.</summary>

@@ -178,6 +178,15 @@ namespace GameServer
         public List<TaskSetting> Tasks { get; set; } = new List<TaskSetting>();
         public List<NanoPowerSetting> NanoPowers { get; set; } = new List<NanoPowerSetting>();
         public List<ChestSetting> Chests { get; set; } = new List<ChestSetting>();
+        /// <summary>What using a general item does, by its id: its kind as the client reads the result (2 heals the user) and how much.</summary>
+        public class ItemPowerSetting
+        {
+            public short Id { get; set; }
+            public int Type { get; set; }
+            public int Value { get; set; }
+        }
+
+        public List<ItemPowerSetting> ItemPowers { get; set; } = new List<ItemPowerSetting>();
         /// <summary>The general items that are recustomize tickets (item type 17 in the client's table), by id.</summary>
         public List<short> RecustomizeTickets { get; set; } = new List<short>();
         /// <summary>

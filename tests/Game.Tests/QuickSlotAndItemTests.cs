@@ -1,6 +1,7 @@
 // Items of the bag used from the HUD and My Stuff, and the HUD's zone names and clock, reached through the start's
 // input (drags, a shift-click, presses) and the stand-in game server: a staff user makes the items with "/itemN".
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -11,6 +12,7 @@ public class QuickSlotAndItemFixture : ClientRun
         StaffAccounts = { "gus" },
         Chests = { new GameServer.ServerSettings.ChestSetting { ChestId = 1, Type = 7, Id = 1, Opt = 3 } },
         RecustomizeTickets = { 4 },
+        ItemPowers = { new GameServer.ServerSettings.ItemPowerSetting { Id = 1, Type = 2, Value = 100 } },
     })
     {
         try
@@ -77,6 +79,32 @@ public class QuickSlotAndItemTests : IClassFixture<QuickSlotAndItemFixture>
         Assert.True(ClientRun.Until("Item received", 30));
         Assert.True(InBag(InventoryManagerScript.sItemType.eItemType_General, 1, 3), "three Health Packs in the bag");
         Assert.False(InBag(InventoryManagerScript.sItemType.eItemType_Chest, 1, 1));
+    }
+
+    // Two Health Packs dragged onto slot 5: the quick bar takes them as a gumball of the first nano's style, so with
+    // that nano tuned and equipped key 5 uses one; the server's heal comes with its reply and My Stuff shows it.
+    [Fact]
+    public void HealthPacksOnSlot5AreUsedByKey5AndHeal()
+    {
+        WindowTests.Say("/nano 1");
+        Assert.True(ClientRun.Until("SELECT A POWER", 300), "free tuning shows the new nano");
+        Host.Click("SELECT");
+        Assert.True(w.Reached("-> 0x31000026 sP_FE2CL_REP_NANO_EQUIP_SUCC", 200));
+        for (int i = 0; i < 100 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+        WindowTests.Say("/itemN 7 1 2");
+        OpenMyStuff();
+        Host.Drag("wpnicon_01", "5");
+        Point();
+        Func<int> packs = () => Inventory.PlayerInventoryList.FindAll(it => it.iSlotType == 1 && it.ItemType == InventoryManagerScript.sItemType.eItemType_General && it.iID == 1).Sum(it => it.iOpt);
+        int before = packs();
+        BackToTheWorld();
+        WindowTests.Say("/health 200");
+        Host.Key("5");
+        Assert.True(w.Reached("-> 0x310000D3"), "the use answered");
+        OpenMyStuff();
+        Assert.Equal(before - 1, packs());
+        Assert.Contains("300/450", Host.LastFrameTexts);
+        BackToTheWorld();
     }
 
     // A right-click on the crate in My Stuff opens it: the Health Packs show in the bag where it was.

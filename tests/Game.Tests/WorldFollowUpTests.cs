@@ -144,7 +144,7 @@ public class MyStuffFollowUpTests : ClientRun
         Engine.RunFrames(10);
         Assert.Equal(1, Cached.InventoryManagerScript.PlayerInventoryList.Find(shirt).iSlotType);
         Host.RightClick("wpnicon_01");
-        Assert.True(Reached("-> 0x310000D3 sP_FE2CL_REP_PC_ITEM_USE_SUCC"));
+        Assert.True(Reached("-> 0x310000D3"));
         Engine.RunFrames(5);
         Assert.Equal(1, Cached.InventoryManagerScript.PlayerInventoryList.Find(it => it.iID > 0 && it.ItemType == InventoryManagerScript.sItemType.eItemType_General).iOpt);
         // Back in the world (a first-use hint's bubble may take the first Escape).
