@@ -102,22 +102,25 @@ public class MapEditorTests : ClientRun
 
 public class LaunchTypeTests
 {
-    // A launcher of type 3 or 4 starts the map or the effect editor before any login; the effect editor's stage (a
-    // primitive's renderer) stands.
+    // A launcher of type 3 or 4 starts the map or the effect editor before any login; the map editor's dong loads (its
+    // bundles named in the login host's manifest, the stand-in's /ff/), the effect editor's stage (a primitive's
+    // renderer) stands.
     [Theory]
     [InlineData(3, "MAP EDITOR   Map_12_03")]
     [InlineData(4, "EFFECT EDITOR")]
     public void ALaunchersTypeStartsItsEditor(int type, string title)
     {
-        ClientRun.EndClient();
-        ClientScene.LaunchType = type;
-        try
+        using (new ClientRun())
         {
-            ClientScene.Build();
-            Assert.True(ClientRun.Until(title, 300) || Host.LastFrameTexts.Exists(t => t.StartsWith(title)), "the editor draws its title");
-            Engine.RunFrames(20);
-            Assert.True(type == 3 ? MapEditorMode.Active : GameObject.Find("FxEditorGround").GetComponent(typeof(MeshRenderer)) != null);
+            ClientScene.LaunchType = type;
+            try
+            {
+                ClientScene.Build();
+                Assert.True(ClientRun.Until(title, 300) || Host.LastFrameTexts.Exists(t => t.StartsWith(title)), "the editor draws its title");
+                Engine.RunFrames(20);
+                Assert.True(type == 3 ? ClientRun.Until(title + "   [LOADED]", 300) : GameObject.Find("FxEditorGround").GetComponent(typeof(MeshRenderer)) != null);
+            }
+            finally { ClientScene.LaunchType = 1; }
         }
-        finally { ClientScene.LaunchType = 1; ClientRun.EndClient(); }
     }
 }
