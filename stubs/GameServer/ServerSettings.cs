@@ -133,6 +133,8 @@ namespace GameServer
             public int Taros { get; set; }
             public int FusionMatter { get; set; }
             public List<ItemSetting> Items { get; set; } = new List<ItemSetting>();
+            /// <summary>The mission whose last task this is: its end clears the mission (0: another task follows).</summary>
+            public int Mission { get; set; }
         }
 
         /// <summary>
