@@ -8,8 +8,11 @@ namespace GameServer
     {
         const uint FE2CL_TRANSPORTATION_MOVE = 0x3100009D;      // GameFrame.4: cnBusMoveController.Goto (type 3)
         const uint FE2CL_PC_MOVETRANSPORTATION = 0x310000B4;    // GameFrame.4: UserMoveController.MoveTransportation
-        /// <summary>How near (server units) the bus under a rider must be to its stop to count as there.</summary>
-        const int BusAtStop = 100;
+        /// <summary>
+        /// How near (server units) the bus under a rider must be to its stop to count as there: the rounding of the
+        /// rider's two reported places (the bus stops on its stop itself).
+        /// </summary>
+        const int BusAtStop = 5;
 
         /// <summary>The stop each bus of a route drives to now, by bus id (0 is back at its start).</summary>
         readonly Dictionary<int, int> busLegs = new Dictionary<int, int>();
