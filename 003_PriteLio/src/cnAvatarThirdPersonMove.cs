@@ -1162,7 +1162,6 @@ public class cnAvatarThirdPersonMove : MonoBehaviour
             fVelocityZ = -fGravity * fGravity_Scalar;
 		kMovement.y = fVelocityZ;
 		
-		cnBusContainer.ForceAllUpdate();
 		enCol.CalculatePlatformVectors(transform);
 		bool isSliding = enCol.HandleSurfaceSliding(controller, controller.slopeLimit, slideSpeedModifier, ref kMovement);
 		if (isSliding) ani.AvatarStand();
