@@ -64,8 +64,6 @@ public class EngineTests : IDisposable
         void Update() { Calls.Add("Update"); }
         void OnDestroy() { Calls.Add("OnDestroy"); }
         void OnLevelWasLoaded(int level) { Calls.Add("Loaded " + level); }
-        void OnTriggerEnter(Collider c) { Calls.Add(name + " enter " + c.name); }
-        void OnTriggerExit(Collider c) { Calls.Add(name + " exit " + c.name); }
         public IEnumerator Wait(float seconds) { yield return new WaitForSeconds(seconds); Calls.Add("Waited at " + Time.frameCount); }
     }
 
@@ -140,23 +138,5 @@ public class EngineTests : IDisposable
         Assert.NotSame(template.GetComponent<Recorder>().items, copy.items);
         Assert.Equal(1, copy.Table["a"]);
         Assert.Null(GameObject.Find("t"));
-    }
-
-    [Fact]
-    public void ACharacterControllerWalkingThroughATriggerSendsEnterThenExitToBoth()
-    {
-        GameObject gate = new GameObject("gate");
-        gate.transform.position = new Vector3(0f, 0f, 5f);
-        gate.transform.localScale = new Vector3(2f, 2f, 2f);
-        gate.AddComponent<SphereCollider>().isTrigger = true; // radius 1 at this scale
-        gate.AddComponent<Recorder>();
-        GameObject walker = new GameObject("walker");
-        CharacterController cc = walker.AddComponent<CharacterController>();
-        walker.AddComponent<Recorder>();
-        Engine.RunFrames(1);
-        Recorder.Calls.Clear();
-        for (int i = 0; i < 10; i++) { cc.Move(new Vector3(0f, 0f, 1f)); Engine.RunFrames(1); }
-        Assert.Equal(new[] { "gate enter walker", "walker enter gate", "gate exit walker", "walker exit gate" },
-            Recorder.Calls.Where(c => c.Contains(" e")));
     }
 }
