@@ -249,9 +249,9 @@ public class VendorTests : ClientRun
     }) { }
 
     // The inventory's taros counter, one label a digit.
-    static string Taros(int taros) => "|" + string.Join("|", taros.ToString("000000000").ToCharArray()) + "|";
+    internal static string Taros(int taros) => "|" + string.Join("|", taros.ToString("000000000").ToCharArray()) + "|";
 
-    static string Shown() => "|" + string.Join("|", Host.LastFrameTexts) + "|";
+    internal static string Shown() => "|" + string.Join("|", Host.LastFrameTexts) + "|";
 
     [Fact]
     public void ABuyFromTheVendorsShopPutsTheItemInTheInventoryShown()

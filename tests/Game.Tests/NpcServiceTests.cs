@@ -24,8 +24,6 @@ public class NpcServiceRun : ClientRun
         },
     }) { }
 
-    public static string Shown() => "|" + string.Join("|", Host.LastFrameTexts) + "|";
-
     // Into the world, then the talk key pressed at the NPC ahead until its ring shows the button, which is clicked.
     public void EnterAndTalk(string button)
     {
@@ -78,7 +76,7 @@ public class TransportTests : NpcServiceRun
         Engine.RunFrames(30);
         Host.Key("i");
         Engine.RunFrames(30);
-        Assert.Contains("|0|0|0|0|0|0|9|5|0|", Shown());
+        Assert.Contains("|0|0|0|0|0|0|9|5|0|", VendorTests.Shown());
     }
 }
 
@@ -100,7 +98,7 @@ public class RaceTests : NpcServiceRun
         Assert.Equal(16, GameFrame.Instance().iCurMode);
         Assert.True(Until("ACCEPT", 30));
         // A point for each second left of the ten minutes, a tenth of it in fusion matter.
-        Assert.Contains("|SCORE|0:00:00|0|600.00|REWARD:|60.00", Shown());
+        Assert.Contains("|SCORE|0:00:00|0|600.00|REWARD:|60.00", VendorTests.Shown());
         Assert.False(Cached.InventoryManagerScript.ownstatus.bRingRace);
         Host.Click("ACCEPT");
         Engine.RunFrames(30);
@@ -108,6 +106,6 @@ public class RaceTests : NpcServiceRun
         Assert.True(Reached("-> 0x310001B9 sP_FE2CL_REP_EP_RANK_DETAIL"));
         Assert.True(Until(" TODAY'S TOP 10:", 60));
         Assert.Equal(17, GameFrame.Instance().iCurMode);
-        Assert.Contains("|RANK|PLAYER|TOP SCORE|1|Cy Moss|600|", Shown());
+        Assert.Contains("|RANK|PLAYER|TOP SCORE|1|Cy Moss|600|", VendorTests.Shown());
     }
 }

@@ -8,15 +8,13 @@ public class StatusTests : ClientRun
 {
     public StatusTests() : base(new GameServer.ServerSettings { StaffAccounts = { "cy" } }) { }
 
-    static string Shown() => "|" + string.Join("|", Host.LastFrameTexts) + "|";
-
     // My Stuff, as the key opens it, shows the character's health and taros.
     static string MyStuff()
     {
         Host.Key("i");
         Engine.RunFrames(30);
         Assert.Equal(6, GameFrame.Instance().iCurMode);
-        string shown = Shown();
+        string shown = VendorTests.Shown();
         HudTests.BackToTheWorld();
         return shown;
     }

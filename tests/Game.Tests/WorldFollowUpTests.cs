@@ -54,11 +54,6 @@ public class VendorFollowUpTests : ClientRun
             new GameServer.ServerSettings.VendorItem { Type = 7, Id = 1, Opt = 1, Price = 50, SellPrice = 10 } } } },
     }) { }
 
-    // The inventory's taros counter, one label a digit.
-    static string Taros(int taros) => "|" + string.Join("|", taros.ToString("000000000").ToCharArray()) + "|";
-
-    static string Shown() => "|" + string.Join("|", Host.LastFrameTexts) + "|";
-
     static void Choose(string item)
     {
         Host.Click(item);
@@ -77,19 +72,19 @@ public class VendorFollowUpTests : ClientRun
         Assert.True(Until("Shows newcomers around.", 50), "the NPC's dialog opens");
         Host.Click(" ENTER STORE");
         Assert.True(Until("50 TAROS", 50), "the shop opens with its goods");
-        Assert.Contains("|Plain Tee|LEVEL 1|100 TAROS|Health Pack|50 TAROS|", Shown());
+        Assert.Contains("|Plain Tee|LEVEL 1|100 TAROS|Health Pack|50 TAROS|", VendorTests.Shown());
         Engine.RunFrames(60); // the shop has slid in
         Choose("Plain Tee");
         Host.Click("BUY");
         Assert.True(Reached("-> 0x310001E0 sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC"));
         Engine.RunFrames(10);
-        Assert.Contains(Taros(900), Shown());
+        Assert.Contains(VendorTests.Taros(900), VendorTests.Shown());
         Host.Click("BUY BACK");
         Engine.RunFrames(10);
         Host.RightClick("nanoicon_101");
         Assert.True(Reached("-> 0x310001E4 sP_FE2CL_REP_PC_VENDOR_ITEM_SELL_SUCC"));
         Engine.RunFrames(10);
-        Assert.Contains(Taros(925), Shown());
+        Assert.Contains(VendorTests.Taros(925), VendorTests.Shown());
         Host.Click("BUY");
         Engine.RunFrames(10);
         Choose("Health Pack");
@@ -98,7 +93,7 @@ public class VendorFollowUpTests : ClientRun
         Host.Click("BUY");
         Assert.True(Reached("-> 0x310001E0 sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC"));
         Engine.RunFrames(10);
-        Assert.Contains(Taros(825), Shown());
+        Assert.Contains(VendorTests.Taros(825), VendorTests.Shown());
         // The count asked for is held to what the taros pay for: 16 more.
         Choose("Health Pack");
         Host.Click("3");
@@ -107,12 +102,12 @@ public class VendorFollowUpTests : ClientRun
         Engine.RunFrames(5);
         Host.Click("BUY");
         Engine.RunFrames(30);
-        Assert.Contains(Taros(25), Shown());
+        Assert.Contains(VendorTests.Taros(25), VendorTests.Shown());
         Choose("Blaster");
         Host.Click("BUY");
         Assert.True(Reached("-> 0x310001DF sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_FAIL"));
         Assert.True(Until("The purchase did not go through.", 30));
-        Assert.Contains(Taros(25), Shown());
+        Assert.Contains(VendorTests.Taros(25), VendorTests.Shown());
         var bag = Cached.InventoryManagerScript.PlayerInventoryList.FindAll(it => it.iSlotType == 1 && it.iID > 0);
         Assert.Equal(new[] { 2, 16 }, bag.ConvertAll(it => it.iOpt).ToArray());
     }
