@@ -20,14 +20,14 @@ public class ClientRun : IDisposable
         Server = new GameServer.GameService(0, settings);
         Server.Log = s => { lock (received) received.Add(s.Trim()); };
         Server.Start();
-        ServeWeb();
+        ServeWeb("127.0.0.1:" + Server.Port);
         Console.SetOut(Log);
     }
 
-    // The login host's /ff/ web folder is the test's server, as Start/Data/hosts points the start's at its server.
-    void ServeWeb()
+    // The login host's /ff/ web folder is the test's server (null: none set), as Start/Data/hosts points the start's at its server.
+    static void ServeWeb(string host)
     {
-        typeof(ResourceLocator).GetField("ms_Address", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, "127.0.0.1:" + Server.Port);
+        typeof(ResourceLocator).GetField("ms_Address", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, host);
     }
 
     public virtual void Dispose()
@@ -61,7 +61,7 @@ public class ClientRun : IDisposable
         AssetLoader.kDisplayProgress = true;
         UserMoveController.DebugMoveLog = false;
         foreach (eCondition condition in Enum.GetValues(typeof(eCondition))) GameCondition.SetGameCondition(condition, false);
-        typeof(ResourceLocator).GetField("ms_Address", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+        ServeWeb(null);
     }
 
     // Whether the server logged the line: "<-  TYPE" for a request it got, "-> TYPE NAME" for a reply it sent.
@@ -151,7 +151,7 @@ public class ClientRun : IDisposable
     // at its server), its frames taking real time from then on so that the server's replies come within a few.
     public void StartClient()
     {
-        ServeWeb(); // a new start after EndClient too
+        ServeWeb("127.0.0.1:" + Server.Port); // a new start after EndClient too
         ClientScene.Build();
         Assert.True(Until("login", 400), "the login form shows");
         CnLoginMode.nLoginServerPort = Server.Port;
