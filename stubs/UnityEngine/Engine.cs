@@ -122,6 +122,7 @@ namespace UnityEngine
             SceneObjects = null;
             Time.time = 0f; Time.frameCount = 0; Time.fixedTime = 0f; Time.timeSinceLevelLoad = 0f; Time.realtimeSinceStartup = 0f;
             Time.deltaTime = Step; Time.timeScale = 1f;
+            Random.seed = 0; // a run draws the same numbers whatever ran before it
             Input.Reset();
             GUIUtility.hotControl = 0;
             Host.TypedTexts.Clear(); Host.PendingClicks.Clear(); Host.RightClicks.Clear(); Host.PressedKeys.Clear(); Host.FrameTexts.Clear(); Host.LastFrameTexts.Clear(); Host.MouseMotion = Vector2.zero;
