@@ -128,18 +128,18 @@ public class BankTests : NpcServiceRun
         EnterAndTalk(" BANK", "bo");
         Assert.True(Until("MY VAULT", 60));
         Assert.Equal(11, GameFrame.Instance().iCurMode);
-        for (int i = 0; i < 100 && !Shown().Contains("|VAULT|MY VAULT|3|3|Quick|"); i++) Engine.Frame();
-        Assert.Contains("|VAULT|MY VAULT|3|3|Quick|", Shown());
+        for (int i = 0; i < 100 && !VendorTests.Shown().Contains("|VAULT|MY VAULT|3|3|Quick|"); i++) Engine.Frame();
+        Assert.Contains("|VAULT|MY VAULT|3|3|Quick|", VendorTests.Shown());
         Engine.RunFrames(60); // the bag's panel comes to rest: a press on it while sliding in is not taken
         Host.Drag("nanoicon_101", "wpnicon_01");
         Assert.True(Reached("-> 0x3100001A sP_FE2CL_PC_ITEM_MOVE_SUCC", 300));
         Engine.RunFrames(10);
-        Assert.Contains("|VAULT|MY VAULT|Quick|", Shown());
+        Assert.Contains("|VAULT|MY VAULT|Quick|", VendorTests.Shown());
         Assert.Contains(Cached.InventoryManagerScript.PlayerInventoryList, item => item.iSlotType == 3 && item.ItemType == InventoryManagerScript.sItemType.eItemType_UpperBody);
         Host.Drag("wpnicon_01", "nanoicon_101");
         for (int i = 0; i < 300 && Count("-> 0x3100001A sP_FE2CL_PC_ITEM_MOVE_SUCC") < 2; i++) Engine.Frame();
         Engine.RunFrames(10);
-        Assert.Contains("|VAULT|MY VAULT|3|3|Quick|", Shown());
+        Assert.Contains("|VAULT|MY VAULT|3|3|Quick|", VendorTests.Shown());
         Assert.Contains(Cached.InventoryManagerScript.PlayerInventoryList, item => item.iSlotType == 1 && item.ItemType == InventoryManagerScript.sItemType.eItemType_UpperBody);
     }
 }
@@ -166,7 +166,7 @@ public class GuideChangeTests : NpcServiceRun
         Engine.RunFrames(30);
         Host.Key("i");
         Assert.True(Until("GUIDE:", 30));
-        Assert.Contains("|GUIDE:|SELNORIX|", Shown());
+        Assert.Contains("|GUIDE:|SELNORIX|", VendorTests.Shown());
     }
 }
 
@@ -189,7 +189,7 @@ public class CombineTests : NpcServiceRun
         Host.Drag("nanoicon_102", "Place an item here to choose your new combined item's STATS and LEVEL.");
         for (int i = 0; i < 300 && Host.Pointing; i++) Engine.Frame();
         Engine.RunFrames(5);
-        Assert.Contains("|339|TAROS|CHANCE OF SUCCESS:|MEDIUM|", Shown());
+        Assert.Contains("|339|TAROS|CHANCE OF SUCCESS:|MEDIUM|", VendorTests.Shown());
         Host.Click("COMBINE");
         Assert.True(Until("Combine these two items? The STATS item is used up.", 20));
         Host.Click("OKAY");
@@ -222,7 +222,7 @@ public class EnchantTests : NpcServiceRun
         Engine.RunFrames(10);
         Host.RightClick("wpnicon_01");
         Engine.RunFrames(10);
-        Assert.Contains("|Plain Tee|Plain Tee for everyday wear.|0.9%|100|Health Pack|", Shown());
+        Assert.Contains("|Plain Tee|Plain Tee for everyday wear.|0.9%|100|Health Pack|", VendorTests.Shown());
         Host.Click("ENCHANT");
         Assert.True(Until("Enchant this item? The materials are used up.", 20));
         Host.Click("OKAY");
