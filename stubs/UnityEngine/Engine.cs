@@ -111,7 +111,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Live.ToArray()) if (!b.m_Destroyed) Call(b, "OnApplicationQuit", null);
         }
 
-        // Forgets the whole scene and the time (for tests and new runs).
+        // Forgets the whole scene, the time and the random sequence (for tests and new runs).
         public static void Reset()
         {
             foreach (GameObject go in Objects.ToArray()) if (go.transform.m_Parent == null) DestroyNow(go);
@@ -122,6 +122,7 @@ namespace UnityEngine
             SceneObjects = null;
             Time.time = 0f; Time.frameCount = 0; Time.fixedTime = 0f; Time.timeSinceLevelLoad = 0f; Time.realtimeSinceStartup = 0f;
             Time.deltaTime = Step; Time.timeScale = 1f;
+            Random.seed = 0;
             Input.Reset();
             GUIUtility.hotControl = 0;
             Host.TypedTexts.Clear(); Host.PendingClicks.Clear(); Host.RightClicks.Clear(); Host.PressedKeys.Clear(); Host.FrameTexts.Clear(); Host.LastFrameTexts.Clear(); Host.MouseMotion = Vector2.zero;
