@@ -35,8 +35,6 @@ public class NpcServiceRun : ClientRun
         },
     }) { }
 
-    public static string Shown() => "|" + string.Join("|", Host.LastFrameTexts) + "|";
-
     // Into the world, then the talk key pressed at the NPC ahead until its ring shows the button, which is clicked.
     public void EnterAndTalk(string button, string account = "cy")
     {
@@ -84,7 +82,7 @@ public class TransportTests : NpcServiceRun
         Engine.RunFrames(30);
         Host.Key("i");
         Engine.RunFrames(30);
-        Assert.Contains("|0|0|0|0|0|0|9|5|0|", Shown());
+        Assert.Contains("|0|0|0|0|0|0|9|5|0|", VendorTests.Shown());
     }
 }
 
@@ -106,7 +104,7 @@ public class RaceTests : NpcServiceRun
         Assert.Equal(16, GameFrame.Instance().iCurMode);
         Assert.True(Until("ACCEPT", 30));
         // A point for each second left of the ten minutes, a tenth of it in fusion matter.
-        Assert.Contains("|SCORE|0:00:00|0|600.00|REWARD:|60.00", Shown());
+        Assert.Contains("|SCORE|0:00:00|0|600.00|REWARD:|60.00", VendorTests.Shown());
         Assert.False(Cached.InventoryManagerScript.ownstatus.bRingRace);
         Host.Click("ACCEPT");
         Engine.RunFrames(30);
@@ -114,7 +112,7 @@ public class RaceTests : NpcServiceRun
         Assert.True(Reached("-> 0x310001B9 sP_FE2CL_REP_EP_RANK_DETAIL"));
         Assert.True(Until(" TODAY'S TOP 10:", 60));
         Assert.Equal(17, GameFrame.Instance().iCurMode);
-        Assert.Contains("|RANK|PLAYER|TOP SCORE|1|Cy Moss|600|", Shown());
+        Assert.Contains("|RANK|PLAYER|TOP SCORE|1|Cy Moss|600|", VendorTests.Shown());
     }
 }
 
@@ -130,18 +128,18 @@ public class BankTests : NpcServiceRun
         EnterAndTalk(" BANK", "bo");
         Assert.True(Until("MY VAULT", 60));
         Assert.Equal(11, GameFrame.Instance().iCurMode);
-        for (int i = 0; i < 100 && !Shown().Contains("|VAULT|MY VAULT|3|3|Quick|"); i++) Engine.Frame();
-        Assert.Contains("|VAULT|MY VAULT|3|3|Quick|", Shown());
+        for (int i = 0; i < 100 && !VendorTests.Shown().Contains("|VAULT|MY VAULT|3|3|Quick|"); i++) Engine.Frame();
+        Assert.Contains("|VAULT|MY VAULT|3|3|Quick|", VendorTests.Shown());
         Engine.RunFrames(60); // the bag's panel comes to rest: a press on it while sliding in is not taken
         Host.Drag("nanoicon_101", "wpnicon_01");
         Assert.True(Reached("-> 0x3100001A sP_FE2CL_PC_ITEM_MOVE_SUCC", 300));
         Engine.RunFrames(10);
-        Assert.Contains("|VAULT|MY VAULT|Quick|", Shown());
+        Assert.Contains("|VAULT|MY VAULT|Quick|", VendorTests.Shown());
         Assert.Contains(Cached.InventoryManagerScript.PlayerInventoryList, item => item.iSlotType == 3 && item.ItemType == InventoryManagerScript.sItemType.eItemType_UpperBody);
         Host.Drag("wpnicon_01", "nanoicon_101");
         for (int i = 0; i < 300 && Count("-> 0x3100001A sP_FE2CL_PC_ITEM_MOVE_SUCC") < 2; i++) Engine.Frame();
         Engine.RunFrames(10);
-        Assert.Contains("|VAULT|MY VAULT|3|3|Quick|", Shown());
+        Assert.Contains("|VAULT|MY VAULT|3|3|Quick|", VendorTests.Shown());
         Assert.Contains(Cached.InventoryManagerScript.PlayerInventoryList, item => item.iSlotType == 1 && item.ItemType == InventoryManagerScript.sItemType.eItemType_UpperBody);
     }
 }
@@ -168,7 +166,7 @@ public class GuideChangeTests : NpcServiceRun
         Engine.RunFrames(30);
         Host.Key("i");
         Assert.True(Until("GUIDE:", 30));
-        Assert.Contains("|GUIDE:|SELNORIX|", Shown());
+        Assert.Contains("|GUIDE:|SELNORIX|", VendorTests.Shown());
     }
 }
 
@@ -191,7 +189,7 @@ public class CombineTests : NpcServiceRun
         Host.Drag("nanoicon_102", "Place an item here to choose your new combined item's STATS and LEVEL.");
         for (int i = 0; i < 300 && Host.Pointing; i++) Engine.Frame();
         Engine.RunFrames(5);
-        Assert.Contains("|339|TAROS|CHANCE OF SUCCESS:|MEDIUM|", Shown());
+        Assert.Contains("|339|TAROS|CHANCE OF SUCCESS:|MEDIUM|", VendorTests.Shown());
         Host.Click("COMBINE");
         Assert.True(Until("Combine these two items? The STATS item is used up.", 20));
         Host.Click("OKAY");
@@ -224,7 +222,7 @@ public class EnchantTests : NpcServiceRun
         Engine.RunFrames(10);
         Host.RightClick("wpnicon_01");
         Engine.RunFrames(10);
-        Assert.Contains("|Plain Tee|Plain Tee for everyday wear.|0.9%|100|Health Pack|", Shown());
+        Assert.Contains("|Plain Tee|Plain Tee for everyday wear.|0.9%|100|Health Pack|", VendorTests.Shown());
         Host.Click("ENCHANT");
         Assert.True(Until("Enchant this item? The materials are used up.", 20));
         Host.Click("OKAY");
