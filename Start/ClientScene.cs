@@ -104,7 +104,7 @@ public static class ClientScene
         { "UserContainer.pOwnUserPrefab", new[] { "CharacterController", "Status", "cnAvatarStatus", "cnOwnAvatarStatus", "cnAvatarThirdPersonMove", "cnAvatarAnimation", "cnAvatarAttack", "NanoContainer", "PrintName" } },
         // The other players and the NPCs the server sends.
         { "UserContainer.pOtherUserPrefab", new[] { "CharacterController", "Status", "cnAvatarStatus", "UserMoveController", "cnAvatarAnimation", "DamageMotion", "NanoContainer", "PrintName" } },
-        { "BulletContainer.pBulletPrefab", new[] { "BulletMoveScript", "OniMoveScript" } },
+        { "BulletContainer.pBulletPrefab", new[] { "BulletMoveScript", "OniMoveScript", "BulletDamageData" } },
         { "NpcContainer.pNpcPrefab", new[] { "CharacterController", "Status", "NpcMoveController", "NpcAnimation", "DamageMotion", "DeadMotion", "VisibleNpc", "PrintName" } },
         // The nano the player's (or another player's) nano container summons.
         { "NanoContainer.m_pNanoPrefab", new[] { "Status", "NanoMoveController", "NanoAnimation" } },

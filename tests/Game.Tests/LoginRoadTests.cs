@@ -144,6 +144,13 @@ public class LoginRoadTests : ClientRun
         // plays and a bigger monster comes.
         Assert.True(Until(" Got it!", () => Host.Key("mouse 0"), 600), "the three monsters fell");
         Assert.True(Until("Defeat the monster.", () => { }, 2000));
+        // It hits the player first; walked down off the ledge to it and fired at, it falls: the next scene, then the map's lesson.
+        Status me = (Status)UserContainer.GetPlayer().GetComponent(typeof(Status));
+        for (int i = 0; i < 300 && me.iCurHP == me.iMaxHP; i++) Engine.Frame();
+        Assert.True(me.iCurHP < me.iMaxHP, "the monster hit the player");
+        for (int i = 0; i < 50; i++) { Host.Key("up"); Engine.Frame(); }
+        Assert.True(Until(" We did it!", () => Host.Key("mouse 0"), 600), "the monster fell");
+        Assert.True(Until("Go to Numbuh Two.", () => { }, 4000));
         Assert.False(Logged("<-  0x1300010A"), "no attack reached the shard");
         Assert.True(cntutorialscript.bTutorial);
     }
