@@ -116,7 +116,7 @@ public class LoginRoadTests : ClientRun
     }
 
     // After CONTINUE the lessons of the tutorial's ground (at the start's height) follow the player's mouse and keys: the
-    // view turned to each marker, the walks, the jump onto the ledge.
+    // view turned to each marker, the walks, the jump onto the ledge, the fights there, the walk to the next chapter's NPC.
     [Fact]
     public void TheTutorialsFirstLessonsFollowTheMouseAndKeys()
     {
@@ -151,6 +151,12 @@ public class LoginRoadTests : ClientRun
         for (int i = 0; i < 50; i++) { Host.Key("up"); Engine.Frame(); }
         Assert.True(Until(" We did it!", () => Host.Key("mouse 0"), 600), "the monster fell");
         Assert.True(Until("Go to Numbuh Two.", () => { }, 4000));
+        // Chapter 04: turned to the marked NPC far off and walked up to it; a click talks to it and its window offers missions.
+        for (int i = 0; i < 11; i++) { Host.MoveMouse(-1f, 0f); Engine.Frame(); }
+        for (int i = 0; i < 910; i++) { Host.Key("up"); Engine.Frame(); }
+        Assert.True(Until("Target Numbuh Two and click the Left Mouse button to talk.", () => { }, 300));
+        Host.Key("mouse 0");
+        Assert.True(Until("Select \"Transmitter Critters\" from mission menu.", () => { }, 600));
         Assert.False(Logged("<-  0x1300010A"), "no attack reached the shard");
         Assert.True(cntutorialscript.bTutorial);
     }
