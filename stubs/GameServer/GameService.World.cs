@@ -226,6 +226,15 @@ namespace GameServer
                 case CL2FE_REQ_PC_GROUP_INVITE_REFUSE: GroupRefuse(s, Get<sP_CL2FE_REQ_PC_GROUP_INVITE_REFUSE>(p, 0)); return;
                 case CL2FE_REQ_PC_GROUP_JOIN: GroupJoin(s, Get<sP_CL2FE_REQ_PC_GROUP_JOIN>(p, 0)); return;
                 case CL2FE_REQ_PC_GROUP_LEAVE: GroupLeave(s); return;
+                // player stalls
+                case CL2FE_STREETSTALL_REQ_READY: StallReady(s, Get<sP_CL2FE_PC_STREETSTALL_REQ_READY>(p, 0)); return;
+                case CL2FE_STREETSTALL_REQ_CANCEL: StallCancel(s); return;
+                case CL2FE_STREETSTALL_REQ_REGIST_ITEM: StallRegist(s, Get<sP_CL2FE_PC_STREETSTALL_REQ_REGIST_ITEM>(p, 0)); return;
+                case CL2FE_STREETSTALL_REQ_UNREGIST_ITEM: StallUnregist(s, Get<sP_CL2FE_PC_STREETSTALL_REQ_UNREGIST_ITEM>(p, 0)); return;
+                case CL2FE_REQ_STREETSTALL_SET_TITLE: StallTitle(s, Get<sP_CL2FE_REQ_STREETSTALL_SET_TITLE>(p, 0)); return;
+                case CL2FE_STREETSTALL_REQ_SALE_START: StallSaleStart(s, Get<sP_CL2FE_PC_STREETSTALL_REQ_SALE_START>(p, 0)); return;
+                case CL2FE_STREETSTALL_REQ_ITEM_LIST: StallItemList(s, Get<sP_CL2FE_PC_STREETSTALL_REQ_ITEM_LIST>(p, 0)); return;
+                case CL2FE_STREETSTALL_REQ_ITEM_BUY: StallBuy(s, Get<sP_CL2FE_PC_STREETSTALL_REQ_ITEM_BUY>(p, 0)); return;
             }
         }
 

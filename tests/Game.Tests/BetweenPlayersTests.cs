@@ -6,10 +6,12 @@ using Xunit;
 
 public class BetweenPlayersTests : ClientRun
 {
-    // The server's player cy with 500 taros and five health packs (general item 1) in the bag.
+    // The server's player cy with 500 taros and five health packs (general item 1) in the bag; bo is staff, to give
+    // itself items.
     public BetweenPlayersTests() : base(new GameServer.ServerSettings
     {
         StartTaros = 500,
+        StaffAccounts = { "bo" },
         Players = { new GameServer.ServerSettings.PlayerSetting { Id = "cy", Password = "secret", FirstName = "Cy", LastName = "Moss", Items = { new GameServer.ServerSettings.ItemSetting { Type = 7, Id = 1, Opt = 5 } } } },
     }) { }
 
@@ -170,6 +172,39 @@ public class BetweenPlayersTests : ClientRun
             bo.Send(0x1300004F, new sP_CL2FE_REQ_PC_GROUP_LEAVE());
             Assert.True(Prompt("bo Lee left the group."), "the leave is announced");
             Assert.Equal(1, group.m_iGroupSize);
+        }
+    }
+
+    [Fact]
+    public void AStallOpenedByTheOtherPlayerIsBrowsedFromItsRingAndItsItemBought()
+    {
+        using (var bo = new SecondClient())
+        {
+            EnterBoth(bo);
+            // bo gives itself a store kit (general item 161) and three health packs, sets up its stall, lists two packs
+            // at 120 taros and opens it.
+            bo.Send(0x1300001A, new sP_CL2FE_REQ_PC_GIVE_ITEM { eIL = 1, iSlotNum = 0, Item = new sItemBase { iType = 7, iID = 161, iOpt = 1 } });
+            bo.Send(0x1300001A, new sP_CL2FE_REQ_PC_GIVE_ITEM { eIL = 1, iSlotNum = 1, Item = new sItemBase { iType = 7, iID = 1, iOpt = 3 } });
+            bo.Send(0x13000091, new sP_CL2FE_PC_STREETSTALL_REQ_READY { iStreetStallItemInvenSlotNum = 0 });
+            bo.Send(0x13000093, new sP_CL2FE_PC_STREETSTALL_REQ_REGIST_ITEM { iItemListNum = 0, iItemInvenSlotNum = 1, Item = new sItemBase { iType = 7, iID = 1, iOpt = 2 }, iPrice = 120 });
+            bo.Send(0x13000095, new sP_CL2FE_PC_STREETSTALL_REQ_SALE_START { iStreetStallItemInvenSlotNum = 0 });
+            Assert.Equal(0, bo.Receive(0x31000158).GetStructT<sP_FE2CL_STREETSTALL_INFO>(0).iState);
+            Host.Key("mouse 0");
+            Engine.RunFrames(10);
+            Host.Key("mouse 0");
+            Assert.True(Until(" BROWSE STORE", 60), "the open stall's owner offers its store on the ring");
+            Host.Click(" BROWSE STORE");
+            Assert.True(Until("120 TAROS", 100), "the stall's listing shows at its price");
+            Engine.RunFrames(30); // the window slides in
+            Host.Click("120 TAROS");
+            Assert.True(Until("BUY ITEM", 30), "the listing's popup offers the buy");
+            Host.Click("BUY ITEM");
+            var cy = (cnOwnAvatarStatus)UserContainer.GetPlayer().GetComponent(typeof(cnOwnAvatarStatus));
+            for (int i = 0; i < 100 && cy.iTaros != 380; i++) Engine.Frame();
+            Assert.Equal(380, cy.iTaros);
+            Assert.False(Host.LastFrameTexts.Contains("120 TAROS"), "the bought listing leaves the stall");
+            var sold = bo.Receive(0x31000114).GetStructT<sP_FE2CL_PC_STREETSTALL_REP_ITEM_BUY_SUCC_SELLER>(0);
+            Assert.Equal((620, 1), (sold.iStreetStallPC_Candy, sold.StreetStallPC_Item.iOpt));
         }
     }
 }
