@@ -260,6 +260,9 @@ public static class ClientScene
         TerrainData data = new TerrainData { size = new Vector3(512f, 1f, 512f) };
         ((Terrain)terrain.AddComponent(typeof(Terrain))).terrainData = data;
         ((TerrainCollider)terrain.AddComponent(typeof(TerrainCollider))).terrainData = data;
+        // Its map attribute table, which gives the ground's height under a spot (a store is set up on the ground); no
+        // area attributes (heal, poison) in the blank map.
+        ((MapAttributeTable)terrain.AddComponent(typeof(MapAttributeTable))).attributes = new byte[1];
         // A prop of its scenery: a blank crate in the dong's middle, standing on the ground.
         GameObject crate = GameObject.CreatePrimitive(PrimitiveType.Cube);
         crate.name = "crate";

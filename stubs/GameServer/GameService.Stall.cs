@@ -99,15 +99,26 @@ namespace GameServer
             StallInfo(s, stall, 0);
         }
 
-        /// <summary>The stall's state (0 selling, 1 closed) to every player in the shard.</summary>
-        void StallInfo(Session owner, Stall stall, int state)
+        static sP_FE2CL_STREETSTALL_INFO Info(Session owner, Stall stall, int state)
         {
-            var info = new sP_FE2CL_STREETSTALL_INFO
+            return new sP_FE2CL_STREETSTALL_INFO
             {
                 iStallPC_ID = owner.Selected.Id, iOwnerPC_ID = owner.Selected.Id, iState = state, iSecondsLeft = 3600,
                 iItemCount = stall.Listings.Count, iOwnerOnline = 1, szTitle = stall.Title,
             };
-            foreach (Session w in world) Send(w, FE2CL_STREETSTALL_INFO, info);
+        }
+
+        /// <summary>The stall's state (0 selling, 1 closed) to every player in the shard.</summary>
+        void StallInfo(Session owner, Stall stall, int state)
+        {
+            foreach (Session w in world) Send(w, FE2CL_STREETSTALL_INFO, Info(owner, stall, state));
+        }
+
+        /// <summary>A player entering the shard learns of the stalls selling there.</summary>
+        void SendOpenStalls(Session s)
+        {
+            foreach (var open in stalls)
+                if (open.Value.Open && world.Contains(open.Key)) Send(s, FE2CL_STREETSTALL_INFO, Info(open.Key, open.Value, 0));
         }
 
         /// <summary>What a selling stall offers: the header, then one entry per listing.</summary>

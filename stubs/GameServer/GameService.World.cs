@@ -105,6 +105,7 @@ namespace GameServer
                 Send(s, FE2CL_PC_NEW, new sP_FE2CL_PC_NEW { PCAppearanceData = Appearance(other.Selected) });
                 Send(other, FE2CL_PC_NEW, new sP_FE2CL_PC_NEW { PCAppearanceData = Appearance(s.Selected) });
             }
+            SendOpenStalls(s);
             world.Add(s);
             s.InWorld = true;
         }
