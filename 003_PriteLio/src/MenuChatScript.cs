@@ -5,7 +5,8 @@ using UnityEngine;
 /// of phrase groups from the chat table, each opening its phrases, and a list of emotes. A picked
 /// phrase goes to the host's MenuChat handler as (text, emote code 0); a picked emote to its
 /// EmoteChat handler, or, once SetTransEmote has switched it to the trade, to MenuChat as
-/// (text, emote code). The panels slide in for a short time after they are opened.
+/// (text, emote code). The panels slide in for a short time after they are opened. In a group,
+/// the open chat offers leaving it (the host's LeaveGroup).
 /// </summary>
 public class MenuChatScript : MonoBehaviour
 {
@@ -162,6 +163,9 @@ public class MenuChatScript : MonoBehaviour
 		}
 		if (fSlideMenu > 0f || AnimatingGUI)
 			return;
+		// In a group (bGroup, from the host) the open chat offers leaving it; the host confirms and sends the leave.
+		if (bShow && bGroup && GUI.Button(new Rect(EmoteMenuPos.x, EmoteMenuPos.yMax - 25f, EmoteMenuPos.width, 25f), TextManager.GetStr("LEAVE GROUP")))
+			SendMessage("LeaveGroup");
 		if (bTransEmote || bMacroChat)
 		{
 			if (ShowMenuChat) DoMenuChat();

@@ -155,7 +155,7 @@ public class BetweenPlayersTests : ClientRun
     }
 
     [Fact]
-    public void AGroupInviteAcceptedAtThePromptJoinsTheGroupAndTheOthersLeaveIsAnnounced()
+    public void AGroupInviteAcceptedAtThePromptJoinsTheGroupAndLeavingItFromTheChatIsAnsweredAndAnnounced()
     {
         using (var bo = new SecondClient())
         {
@@ -169,9 +169,14 @@ public class BetweenPlayersTests : ClientRun
             for (int i = 0; i < 100 && group.m_iGroupSize != 2; i++) Engine.Frame();
             Assert.Equal(2, group.m_iGroupSize);
             Assert.Equal(2, bo.Receive(0x31000089).GetStructT<sP_FE2CL_PC_GROUP_JOIN>(0).iMemberPCCnt);
-            bo.Send(0x1300004F, new sP_CL2FE_REQ_PC_GROUP_LEAVE());
-            Assert.True(Prompt("bo Lee left the group."), "the leave is announced");
-            Assert.Equal(1, group.m_iGroupSize);
+            Assert.True(Until("LEAVE GROUP", 60), "the open chat offers leaving the group");
+            Host.Click("LEAVE GROUP");
+            Assert.True(Until("Leave the group?", 30), "the leave is confirmed first");
+            Host.Click("LEAVE");
+            Assert.True(Prompt("You left the group."), "the leave is answered");
+            Assert.Equal(0, group.m_iGroupSize);
+            var left = bo.Receive(0x3100008C).GetStructT<sP_FE2CL_PC_GROUP_LEAVE>(0);
+            Assert.Equal((((Status)UserContainer.GetPlayer().GetComponent(typeof(Status))).iID, 1), (left.iID_LeaveMember, left.iMemberPCCnt));
         }
     }
 
