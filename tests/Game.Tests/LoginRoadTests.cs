@@ -157,6 +157,13 @@ public class LoginRoadTests : ClientRun
         Assert.True(Until("Target Numbuh Two and click the Left Mouse button to talk.", () => { }, 300));
         Host.Key("mouse 0");
         Assert.True(Until("Select \"Transmitter Critters\" from mission menu.", () => { }, 600));
+        // Its menu offers the mission; picked, the offer shows and is accepted (the tutorial's own server answers the start).
+        Assert.True(Until(" Transmitter Critters", 30), "the pilot offers the mission");
+        Host.Click(" Transmitter Critters");
+        Assert.True(Until(" This is the mission's text.", 900));
+        Host.Click("ACCEPT MISSION");
+        Assert.True(Until(" Your missions are in the journal.", 300));
+        Assert.True(cnMissionManager.Instance().IsTaskActive(2249), "the mission's task is under way");
         Assert.False(Logged("<-  0x1300010A"), "no attack reached the shard");
         Assert.True(cntutorialscript.bTutorial);
     }
