@@ -2,7 +2,8 @@
 // `Start` builds the client's scene; `Start SCRIPT` builds a one-script scene (a main camera with that script);
 // `Start -launchType N` the client's scene as a launcher of type N starts it; `Start Wizard [FOLDER]` the patch wizard's, in FOLDER or else a new folder with the old version installed.
 // Input lines from standard input: type TEXT, click LABEL, rclick LABEL, key NAME (key A + B: together), hold NAME N, mouse X Y [N], frames N, show,
-// drag FROM -> TO (the mouse's button 0 down on one label, moved to another and released there) and
+// drag FROM -> TO (the mouse's button 0 down on one label, moved to another and released there; else a scene
+// object's name, at its screen point, or a screen point "X Y") and
 // modclick MOD LABEL (a click with shift, ctrl, alt or cmd held) and press LABEL (a click, a label inside a longer
 // text on its first letter), each pressed once its labels have come to rest.
 using System;

@@ -208,17 +208,25 @@ public static class Scenes002
         level.SetActive(true);
     }
 
-    // The block game's board: the timer with its text, four yellow and three green blocks in the middle, to be
-    // sorted to their sides.
+    // The block game's board: the timer with its text, four yellow and three green blocks in a row across the middle,
+    // to be sorted to their sides; the camera (the menu's, kept with the controller on it) looks down on it and drags a
+    // block the mouse presses (DragRigidbody).
     static void BlockGame()
     {
+        GameObject view = Camera.main.gameObject;
+        if (!view.GetComponent(typeof(DragRigidbody))) view.AddComponent(typeof(DragRigidbody));
+        view.transform.position = new Vector3(0, 20, 0);
+        view.transform.rotation = Quaternion.Euler(90, 0, 0);
         GameObject board = Held("Timer", null, typeof(Timer));
         Component timer = board.GetComponent(typeof(Timer));
         FillFields(timer);
+        float x = -4.5f;
         foreach (FieldInfo f in typeof(Timer).GetFields())
             if (f.FieldType == typeof(Transform))
             {
                 GameObject block = ((Transform)f.GetValue(timer)).gameObject;
+                block.transform.position = new Vector3(x, 0, 0);
+                x += 1.5f;
                 block.AddComponent(typeof(BoxCollider));
                 block.AddComponent(typeof(Rigidbody));
                 block.AddComponent(typeof(MeshRenderer));

@@ -28,6 +28,8 @@ namespace UnityEngine
             Bounds b = bounds;
             return new Vector3(Mathf.Clamp(position.x, b.min.x, b.max.x), Mathf.Clamp(position.y, b.min.y, b.max.y), Mathf.Clamp(position.z, b.min.z, b.max.z));
         }
+        // Where a ray meets the collider's shape (the shapes that Physics.Raycast meets along any ray give it).
+        internal virtual bool Cast(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal) { distance = 0f; normal = Vector3.zero; return false; }
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = default(RaycastHit); return false; }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (the host): the frame loop and the object model's bookkeeping.
 // Awake/OnEnable when a component comes alive, a UnityScript class's Main() after Awake, Start before the first
-// Update, then each frame FixedUpdate, the physics step's triggers (CharacterController), Update, coroutines, Invoke,
-// LateUpdate, OnGUI, end-of-frame coroutines, destruction and level loads. Time advances by a fixed step, so runs repeat.
+// Update, then each frame FixedUpdate, the physics step's triggers (CharacterController) and joints (SpringJoint),
+// Update, coroutines, Invoke, LateUpdate, OnGUI, end-of-frame coroutines, destruction and level loads. Time advances by a fixed step, so runs repeat.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -65,6 +65,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Live.ToArray()) if (Runs(b)) EnsureStarted(b);
             SendAll("FixedUpdate");
             CharacterController.Triggers();
+            SpringJoint.Pull();
             SendAll("Update");
             StepCoroutines(false);
             RunInvokes();

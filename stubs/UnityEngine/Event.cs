@@ -117,10 +117,11 @@ namespace UnityEngine
             return events;
         }
 
-        // The start's drag (Host.Drag): once both labels have come to rest, the mouse's button 0 goes down on the first
-        // (MouseDown), the next frame moves to the second (MouseDrag), the frame after comes up there (MouseUp,
-        // Input.GetMouseButtonUp(0)); held in between. Its click with a modifier (Host.ModifierClick): the modifier's
-        // key held, the button goes down and up on the label at rest in one frame. Input.mousePosition follows.
+        // The start's drag (Host.Drag): once both labels (or scene objects, screen points: Point) have come to rest, the
+        // mouse's button 0 goes down on the first (MouseDown), the next frame moves to the second (MouseDrag), the
+        // frame after comes up there (MouseUp, Input.GetMouseButtonUp(0)); held in between. Its click with a modifier
+        // (Host.ModifierClick): the modifier's key held, the button goes down and up on the label at rest in one frame.
+        // Input.mousePosition follows.
         static int s_PointerStep;
         static Vector2 s_PointerFrom, s_PointerAt;
         static List<Event> PointerEvents()
@@ -130,7 +131,7 @@ namespace UnityEngine
             Vector2 from, to = Vector2.zero;
             if (s_PointerStep == 0)
             {
-                if (!GUI.RestingPoint(Host.PointerFrom, out from) || Host.PointerTo != null && !GUI.RestingPoint(Host.PointerTo, out to)) return events;
+                if (!Point(Host.PointerFrom, out from) || Host.PointerTo != null && !Point(Host.PointerTo, out to)) return events;
                 EventModifiers held = EventModifiers.None;
                 if (Host.PointerModifier != null)
                 {
@@ -167,6 +168,25 @@ namespace UnityEngine
                 s_PointerStep = 0;
             }
             return events;
+        }
+
+        // Where the mouse presses: a label at rest (GUI.RestingPoint); else a scene object of that name, at its screen
+        // point through the main camera; else a screen point given as "X Y" (pixels from the top-left corner).
+        static bool Point(string name, out Vector2 point)
+        {
+            if (GUI.RestingPoint(name, out point)) return true;
+            GameObject go = GameObject.Find(name);
+            if (go && Camera.main)
+            {
+                Vector3 screen = Camera.main.WorldToScreenPoint(go.transform.position);
+                point = new Vector2(screen.x, Screen.height - screen.y);
+                return screen.z > 0f;
+            }
+            string[] xy = name.Split(' ');
+            float x, y;
+            if (xy.Length != 2 || !float.TryParse(xy[0], out x) || !float.TryParse(xy[1], out y)) return false;
+            point = new Vector2(x, y);
+            return true;
         }
 
         static Event Mouse(EventType type, Vector2 at, EventModifiers held)

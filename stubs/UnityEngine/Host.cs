@@ -27,7 +27,8 @@ namespace UnityEngine
         public static void Key(string name) { PressedKeys.Add(name); }
         public static void MoveMouse(float x, float y) { MouseMotion = new Vector2(x, y); }
 
-        // A press of the mouse's button 0 on one label, moved to another and released there (Drag), or a click with a
+        // A press of the mouse's button 0 on one label, moved to another and released there (Drag; a scene object's
+        // name or a screen point "X Y" where no such label is drawn), or a click with a
         // modifier key held ("shift", "ctrl", "alt", "cmd"; none for the start's press; ModifierClick): one at a
         // time, taken by the GUI's events once its labels have come to rest (Event); Pointing until it is done.
         public static string PointerFrom, PointerTo, PointerModifier;

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (the host): Physics. Nothing is simulated: a ray cast straight down meets a terrain's
 // ground (TerrainCollider) on a layer of its mask, or the top of a box laid as ground (BoxCollider on the Terrain layer);
-// every other cast hits nothing.
+// a ray cast along any line meets box and sphere colliders (the nearest); other casts hit nothing.
 namespace UnityEngine
 {
     public static class Physics
@@ -15,8 +15,9 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
         {
             hitInfo = new RaycastHit();
-            if (direction.y >= 0f || direction.x != 0f || direction.z != 0f) return false;
             float ground;
+            if (direction.y < 0f && direction.x == 0f && direction.z == 0f)
+            {
             foreach (TerrainCollider t in Object.FindObjectsOfType(typeof(TerrainCollider)))
                 if ((layerMask & (1 << t.gameObject.layer)) != 0 && t.Ground(origin, out ground) && ground <= origin.y
                     && origin.y - ground <= distance && (hitInfo.collider == null || ground > hitInfo.point.y))
@@ -25,6 +26,16 @@ namespace UnityEngine
                 if (b.gameObject.layer == LayerMask.NameToLayer("Terrain") && (layerMask & (1 << b.gameObject.layer)) != 0 && b.Top(origin, out ground) && ground <= origin.y
                     && origin.y - ground <= distance && (hitInfo.collider == null || ground > hitInfo.point.y))
                     hitInfo = new RaycastHit { point = new Vector3(origin.x, ground, origin.z), normal = Vector3.up, distance = origin.y - ground, collider = b };
+            }
+            // Box and sphere colliders along any ray (triggers and switched-off ones not): the nearest.
+            foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)))
+            {
+                float along;
+                Vector3 normal;
+                if (c.enabled && !c.isTrigger && (layerMask & (1 << c.gameObject.layer)) != 0 && c.Cast(origin, direction, out along, out normal)
+                    && along <= distance && (hitInfo.collider == null || along < hitInfo.distance))
+                    hitInfo = new RaycastHit { point = origin + direction.normalized * along, normal = normal, distance = along, collider = c };
+            }
             return hitInfo.collider != null;
         }
         public static bool Raycast(Ray ray) { return Raycast(ray.origin, ray.direction); }

@@ -270,14 +270,9 @@ public class Part002Tests
         Assert.Contains("lose", Host.LastFrameTexts);
 
         Engine.Reset();
-        Program.ScriptScene("GameController");
-        Engine.RunFrames(1);
-        Host.Click("LoadEasy");
-        Engine.RunFrames(3);
-        Assert.Contains("time left=119", Host.LastFrameTexts);
-        foreach (string block in new[] { "yellow1", "yellow2", "yellow3", "yellow4", "green1", "green2", "green3" })
-            GameObject.Find(block).transform.position = new Vector3(block.StartsWith("yellow") ? -7 : 7, 0, 0); // as the player drags them
-        Engine.RunFrames(2);
+        shown = Play("GameController", "click LoadEasy\nframes 3\nshow\ndrag yellow1 -> 213 484\ndrag yellow2 -> 213 434\ndrag yellow3 -> 213 384\n"
+            + "drag yellow4 -> 213 334\ndrag green1 -> 811 459\ndrag green2 -> 811 409\ndrag green3 -> 811 359\nframes 2\n");
+        Assert.Contains("time left=119", shown);
         Assert.Equal("win", Application.loadedLevelName);
         Assert.Contains("win", Host.LastFrameTexts);
     }
