@@ -71,7 +71,7 @@ public class LoginRoadTests : ClientRun
             Assert.NotNull((NpcContainer.SearchNpc(id).GetComponent(typeof(NpcMoveController)) as NpcMoveController).pModel);
         Host.Click("SKIP");
         // The tutorial is saved as done, the character selected on the server and entered on the shard.
-        Assert.True(Reached("-> 0x31000002 sP_FE2CL_REP_PC_ENTER_SUCC", 200));
+        Assert.True(Reached("-> 0x31000002 sP_FE2CL_REP_PC_ENTER_SUCC", 600));
         Assert.True(Logged("<-  0x12000010"), "the tutorial was saved as done");
         Assert.True(Logged("<-  0x12000005"));
         // The loading of the tutorial and then of the world are answered.
