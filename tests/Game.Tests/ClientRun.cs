@@ -54,7 +54,14 @@ public class ClientRun : IDisposable
         // wait on it.
         typeof(DongLoader).GetField("ms_IsLoading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         typeof(DongLoader).GetField("m_IsUnloading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
-        cntutorialscript.bTutorial = cntutorialscript.bEventScene = false;
+        // The tutorial's flags, step and input locks as a new process finds them.
+        cntutorialscript.bTutorial = cntutorialscript.bEventScene = cntutorialscript.bDontKill = cntutorialscript.bMyPointEvent = cntutorialscript.bWayPointEvent = false;
+        cntutorialscript.tutStep = 0;
+        foreach (string name in new[] { "bBackground", "bInputLock", "bInputLockTemp" })
+        {
+            System.Reflection.FieldInfo f = typeof(cntutorialscript).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            f.SetValue(null, f.FieldType == typeof(bool) ? (object)false : new bool[((bool[])f.GetValue(null)).Length]);
+        }
         GameFrame.bDongReadySucc = false;
         localized.Upsell = eLocalSysInOut.eLocalSysOut;
         localized.cashitem = eUseCashItem.eUse;
