@@ -24,11 +24,7 @@ namespace GameServer
         /// </summary>
         void MoveOnBus(Session s, sP_CL2FE_REQ_PC_MOVETRANSPORTATION req)
         {
-            Character c = s.Selected;
-            c.X = req.iX;
-            c.Y = req.iY;
-            c.Z = req.iZ;
-            c.Angle = req.iAngle;
+            Character c = s.Selected.At(req.iX, req.iY, req.iZ, req.iAngle);
             ToOthers(s, FE2CL_PC_MOVETRANSPORTATION, new sP_FE2CL_PC_MOVETRANSPORTATION
             {
                 iPC_ID = c.Id, iT_ID = req.iT_ID, iX = req.iX, iY = req.iY, iZ = req.iZ, iLcX = req.iLcX, iLcY = req.iLcY, iLcZ = req.iLcZ,

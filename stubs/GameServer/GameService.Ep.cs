@@ -9,11 +9,7 @@ namespace GameServer
 
         void Launch(Session s, sP_CL2FE_REQ_PC_LAUNCHER req)
         {
-            Character c = s.Selected;
-            c.X = req.iX;
-            c.Y = req.iY;
-            c.Z = req.iZ;
-            c.Angle = req.iAngle;
+            Character c = s.Selected.At(req.iX, req.iY, req.iZ, req.iAngle);
             ToOthers(s, FE2CL_PC_LAUNCHER, new sP_FE2CL_PC_LAUNCHER
             {
                 iX = c.X, iY = c.Y, iZ = c.Z, iVX = req.iVX, iVY = req.iVY, iVZ = req.iVZ, iCliTime = req.iCliTime,

@@ -245,11 +245,7 @@ namespace GameServer
         /// </summary>
         void Move(Session s, sP_CL2FE_REQ_PC_MOVE req)
         {
-            Character c = s.Selected;
-            c.X = req.iX;
-            c.Y = req.iY;
-            c.Z = req.iZ;
-            c.Angle = req.iAngle;
+            Character c = s.Selected.At(req.iX, req.iY, req.iZ, req.iAngle);
             var move = new sP_FE2CL_PC_MOVE
             {
                 iID = c.Id,
@@ -284,11 +280,7 @@ namespace GameServer
 
         void Jump(Session s, sP_CL2FE_REQ_PC_JUMP req)
         {
-            Character c = s.Selected;
-            c.X = req.iX;
-            c.Y = req.iY;
-            c.Z = req.iZ;
-            c.Angle = req.iAngle;
+            Character c = s.Selected.At(req.iX, req.iY, req.iZ, req.iAngle);
             ToOthers(s, FE2CL_PC_JUMP, new sP_FE2CL_PC_JUMP
             {
                 iX = c.X, iY = c.Y, iZ = c.Z, iSpeed = req.iSpeed, iVX = req.iVX, iVY = req.iVY, iVZ = req.iVZ,

@@ -101,6 +101,13 @@ namespace GameServer
         public List<int> ClearedMissions = new List<int>();
 
         public string Name { get { return Style.szFirstName + " " + Style.szLastName; } }
+
+        /// <summary>The place and facing a move, jump or ride reports, kept for the other players and the next login.</summary>
+        public Character At(int x, int y, int z, int angle)
+        {
+            X = x; Y = y; Z = z; Angle = angle;
+            return this;
+        }
     }
 
     public class Account
