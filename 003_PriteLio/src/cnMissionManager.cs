@@ -250,8 +250,13 @@ public class cnMissionManager : MonoBehaviour
 	/// <summary>[0] task, [1] the giving NPC's table id: asks the server to start the task.</summary>
 	private void ReceiveStartTask(CnEvent myEvent)
 	{
+		RequestStart((int)myEvent[0]);
+	}
+
+	private static void RequestStart(int iTaskNum)
+	{
 		sP_CL2FE_REQ_PC_TASK_START pData = default(sP_CL2FE_REQ_PC_TASK_START);
-		pData.iTaskNum = (int)myEvent[0];
+		pData.iTaskNum = iTaskNum;
 		CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_TASK_START)), 318767115, pData);
 	}
 
@@ -415,7 +420,7 @@ public class cnMissionManager : MonoBehaviour
 		SelectMissionTask = node;
 	}
 
-	/// <summary>The task is done: the next task of its mission starts, or the mission is cleared.</summary>
+	/// <summary>The task is done: the server is asked to start the next task of its mission, or the mission is cleared.</summary>
 	private void ReceiveTaskEndSucc(CnEvent myEvent)
 	{
 		sP_FE2CL_REP_PC_TASK_END_SUCC rep = (sP_FE2CL_REP_PC_TASK_END_SUCC)myEvent[0];
@@ -434,7 +439,7 @@ public class cnMissionManager : MonoBehaviour
 		{
 			if (parent.GetChildByIndex(i) == node)
 			{
-				StartTask(parent.GetChildByIndex(i + 1));
+				RequestStart(parent.GetChildByIndex(i + 1).GetMe().m_iHTaskID);
 				break;
 			}
 		}

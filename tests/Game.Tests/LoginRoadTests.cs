@@ -164,6 +164,23 @@ public class LoginRoadTests : ClientRun
         Host.Click("ACCEPT MISSION");
         Assert.True(Until(" Your missions are in the journal.", 300));
         Assert.True(cnMissionManager.Instance().IsTaskActive(2249), "the mission's task is under way");
+        // The pilot's window closed, the task's objective leads to the transmitter; its critter is felled, and the
+        // transmitter's window ends the task: the tutorial's own server starts the mission's next task, the pilot thanks.
+        Host.Key("escape"); Engine.RunFrames(60);
+        Host.Key("escape"); Engine.RunFrames(60);
+        Assert.Contains("Find the transmitter north-east of the pilot and talk to it.", Host.LastFrameTexts);
+        for (int i = 0; i < 500; i++) { Host.Key("up"); Engine.Frame(); }
+        for (int i = 0; i < 9; i++) { Host.MoveMouse(-0.25f, 0f); Engine.Frame(); }
+        for (int i = 0; i < 120; i++) { Host.Key("up"); Engine.Frame(); }
+        for (int i = 0; i < 200; i++) { Host.Key("mouse 0"); Engine.Frame(); }
+        Assert.False(((Status)NpcContainer.SearchNpc(1100).GetComponent(typeof(Status))).IsLive(), "the critter fell");
+        Engine.RunFrames(100);
+        Host.Key("mouse 0");
+        Assert.True(Until(" Transmitter Critters", 100), "the transmitter's window lists the mission");
+        Host.Click(" Transmitter Critters");
+        Assert.True(Until(" Thanks! Be careful.", 100));
+        Assert.True(cnMissionManager.Instance().IsTaskActive(2252) && !cnMissionManager.Instance().IsTaskActive(2249), "the next task is under way");
+        Assert.True(Until("Press \"Enter\" key to access the main menu. Then select \"Journal\".", 300));
         Assert.False(Logged("<-  0x1300010A"), "no attack reached the shard");
         Assert.True(cntutorialscript.bTutorial);
     }
