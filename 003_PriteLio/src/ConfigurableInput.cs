@@ -52,7 +52,7 @@ public static class ConfigurableInput
 		KeyCode.PageUp, KeyCode.PageDown, KeyCode.Home, KeyCode.End, KeyCode.Equals, KeyCode.Minus,
 		KeyCode.Mouse0, KeyCode.X, KeyCode.F, KeyCode.B, KeyCode.Alpha1, KeyCode.Alpha2, KeyCode.Alpha3, KeyCode.V,
 		KeyCode.Escape, KeyCode.Escape, KeyCode.Mouse1, KeyCode.G, KeyCode.Alpha4, KeyCode.Alpha5, KeyCode.Alpha6, KeyCode.Tab, KeyCode.F12, KeyCode.Z,
-		KeyCode.BackQuote, KeyCode.K, KeyCode.U, KeyCode.P, KeyCode.O };
+		KeyCode.Return, KeyCode.K, KeyCode.U, KeyCode.P, KeyCode.O };
 	static readonly KeyCode[] DefaultAltKeys = { KeyCode.UpArrow, KeyCode.DownArrow, KeyCode.RightArrow, KeyCode.LeftArrow };
 	static readonly KeyCode[] DefaultPadKeys = {
 		KeyCode.None, KeyCode.None, KeyCode.None, KeyCode.None, KeyCode.None, KeyCode.None, KeyCode.JoystickButton0, KeyCode.JoystickButton8,

@@ -47,11 +47,11 @@ public class BetweenPlayersTests : ClientRun
             bo.Send((uint)PacketType.PKTID_C2S.CL2FE_REQ_PVP_INVITE, new sP_CL2FE_REQ_PVP_INVITE { iID_To = ((Status)UserContainer.GetPlayer().GetComponent(typeof(Status))).iID });
             Assert.True(Prompt("bo Lee challenges you to a PVP duel! Accept?"), "the prompt shows");
             // The menu key opens the prompt's dialog with its buttons.
-            Host.Key("`");
+            Host.Key("return");
             Assert.True(Until("Accept", 30));
             Host.Click("Accept");
             Engine.RunFrames(5);
-            Host.Key("`"); // the menu closes
+            Host.Key("return"); // the menu closes
             Assert.True(Until("FIGHT!", 400), "the countdown ends in the fight");
             bool won = false;
             for (int i = 0; i < 1500 && !won; i++) { Host.Key("mouse 0"); Engine.Frame(); won = Host.LastFrameTexts.Contains("PVP Victory!"); }
@@ -69,7 +69,7 @@ public class BetweenPlayersTests : ClientRun
             int cyId = ((Status)UserContainer.GetPlayer().GetComponent(typeof(Status))).iID;
             bo.Send((uint)PacketType.PKTID_C2S.CL2FE_REQ_PC_TRADE_OFFER, new sP_CL2FE_REQ_PC_TRADE_OFFER { iID_From = boId, iID_To = cyId, iID_Request = boId });
             Assert.True(Prompt("bo Lee offers you a trade."), "the offer shows");
-            Host.Key("`");
+            Host.Key("return");
             Assert.True(Until("Accept", 30));
             Host.Click("Accept");
             Assert.True(Until("MY OFFER", 100), "the trade opens");
@@ -91,11 +91,11 @@ public class BetweenPlayersTests : ClientRun
         var me = (Status)UserContainer.GetPlayer().GetComponent(typeof(Status));
         bo.Send((uint)PacketType.PKTID_C2S.CL2FE_REQ_REQUEST_MAKE_BUDDY, new sP_CL2FE_REQ_REQUEST_MAKE_BUDDY { iBuddyID = me.iID, iBuddyPCUID = me.iUniqueID });
         Assert.True(Prompt("bo Lee asks to be your buddy."), "the request shows");
-        Host.Key("`");
+        Host.Key("return");
         Assert.True(Until("Accept", 30));
         Host.Click("Accept");
         Assert.True(Prompt("bo Lee is now your buddy."), "the new buddy is announced");
-        Host.Key("`"); // the menu closes and slides away
+        Host.Key("return"); // the menu closes and slides away
         Engine.RunFrames(40);
     }
 
@@ -162,7 +162,7 @@ public class BetweenPlayersTests : ClientRun
             int boId = EnterBoth(bo);
             bo.Send((uint)PacketType.PKTID_C2S.CL2FE_REQ_PC_GROUP_INVITE, new sP_CL2FE_REQ_PC_GROUP_INVITE { iID_To = ((Status)UserContainer.GetPlayer().GetComponent(typeof(Status))).iID });
             Assert.True(Prompt("bo Lee invites you to a group."), "the invite shows");
-            Host.Key("`");
+            Host.Key("return");
             Assert.True(Until("Accept", 30));
             Host.Click("Accept");
             var group = (cnGroupManager)UnityEngine.Object.FindObjectOfType(typeof(cnGroupManager));

@@ -82,7 +82,7 @@ public class HudTests : IClassFixture<HudTests.World>
     {
         foreach (var (button, mode) in new[] { ("MY STUFF", 6), ("JOURNAL", 7), ("E-MAIL", 18), ("MAP", 15), ("SETTINGS", 12) })
         {
-            Host.Key("`");
+            Host.Key("return");
             Assert.True(Until(button, 20), "the menu lists " + button);
             Assert.Contains("EXIT GAME", Host.LastFrameTexts);
             Engine.RunFrames(20); // the menu has slid in
@@ -111,7 +111,7 @@ public class HudTests : IClassFixture<HudTests.World>
     // Opens the NanoCom menu and clicks its button.
     static void Press(string button)
     {
-        Host.Key("`");
+        Host.Key("return");
         Assert.True(Until(button, 20), "the menu lists " + button);
         Engine.RunFrames(20); // the menu has slid in
         Host.Click(button);
@@ -162,19 +162,19 @@ public class HudTests : IClassFixture<HudTests.World>
     {
         // The chat refuses lines in the game's first 15 seconds (its spam window starts at 0).
         while (Time.time < 16f) Engine.Frame();
-        Host.Key("`");
+        Host.Key("return");
         Engine.RunFrames(20);
         Host.Type("hello there");
         Engine.RunFrames(5);
-        Host.Key("`");
+        Host.Key("return");
         for (int i = 0; i < 100 && !world.Logged("-> 0x310001ED sP_FE2CL_REP_SEND_FREECHAT_MESSAGE_SUCC"); i++) Engine.Frame();
         Assert.True(world.Logged("<-  0x13000007"), "the server got the line");
         Assert.True(world.Logged("-> 0x310001ED sP_FE2CL_REP_SEND_FREECHAT_MESSAGE_SUCC"), "and echoed it");
         // The open chat window lists the echoed line (the client lists a line only when the server's echo comes).
-        Host.Key("`");
+        Host.Key("return");
         Engine.RunFrames(20);
         List<string> shown = new List<string>(Host.LastFrameTexts);
-        Host.Key("`");
+        Host.Key("return");
         Engine.RunFrames(30); // the menu has slid out
         Assert.Contains("hello there", shown);
     }
@@ -185,18 +185,18 @@ public class HudTests : IClassFixture<HudTests.World>
         while (Time.time < 16f) Engine.Frame();
         Assert.True(((cnOwnAvatarStatus)UserContainer.GetPlayer().GetComponent(typeof(cnOwnAvatarStatus))).iUserLevel > 50, "a normal user");
         int before = world.Count("<-  0x13000007");
-        Host.Key("`");
+        Host.Key("return");
         Engine.RunFrames(20);
         Host.Type("/taros 99999");
         Engine.RunFrames(5);
-        Host.Key("`");
+        Host.Key("return");
         Engine.RunFrames(40);
         // Neither sent as chat nor listed in the chat window.
         Assert.Equal(before, world.Count("<-  0x13000007"));
-        Host.Key("`");
+        Host.Key("return");
         Engine.RunFrames(20);
         List<string> shown = new List<string>(Host.LastFrameTexts);
-        Host.Key("`");
+        Host.Key("return");
         Engine.RunFrames(30); // the menu has slid out
         Assert.DoesNotContain(shown, t => t.Contains("/taros"));
     }
@@ -310,11 +310,11 @@ public class CashMallTests : ClientRun
         for (int i = 0; i < 600 && !(GameFrame.Instance().iCurMode == 5 && GameFrame.IsReadyForPlay()); i++) Engine.Frame();
         // The chat takes no line in the game's first 15 seconds.
         while (Time.time < 16f) Engine.Frame();
-        Host.Key("`");
+        Host.Key("return");
         Engine.RunFrames(20);
         Host.Type("/cashmall");
         Engine.RunFrames(5);
-        Host.Key("`");
+        Host.Key("return");
         Assert.True(Until("SHOWPPING MALL", 60), "the mall opens");
         Assert.Equal(27, GameFrame.Instance().iCurMode);
         Assert.Contains("GO TO MY STUFF", Host.LastFrameTexts);

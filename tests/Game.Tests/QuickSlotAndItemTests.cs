@@ -157,18 +157,18 @@ public class QuickSlotAndItemTests : IClassFixture<QuickSlotAndItemFixture>
         Host.ModifierClick("shift", "nanoicon_101");
         Point();
         BackToTheWorld();
-        Host.Key("`");
+        Host.Key("return");
         Engine.RunFrames(20);
         Assert.Contains("[Plain Tee]", Host.LastFrameTexts);
-        Host.Key("`");
+        Host.Key("return");
         for (int i = 0; i < 60 && !Host.LastFrameTexts.Exists(t => t.EndsWith("Gus Lee: [Plain Tee]")); i++) Engine.Frame();
         Assert.True(Host.LastFrameTexts.Exists(t => t.EndsWith("Gus Lee: [Plain Tee]")), "the line came back from the server");
-        Host.Key("`");
+        Host.Key("return");
         Engine.RunFrames(20);
         Host.ModifierClick(null, "[Plain Tee]");
         Point();
         Assert.True(ClientRun.Until("TRY ON", 20), "the linked shirt's view");
-        Host.Key("`");
+        Host.Key("return");
         Engine.RunFrames(20);
         Assert.False(PriteLioChat.IsInputEnabled(), "the chat line closed");
         PopupControll.HideAll(); // the view closed (as its close button does), so that My Stuff takes clicks again

@@ -194,11 +194,11 @@ public class WindowTests : IClassFixture<WorldFixture>
     internal static void Say(string line)
     {
         while (Time.time < 16f) Engine.Frame();
-        Host.Key("`");
+        Host.Key("return");
         Engine.RunFrames(20);
         Host.Type(line);
         Engine.RunFrames(5);
-        Host.Key("`");
+        Host.Key("return");
         Engine.RunFrames(40);
     }
 
