@@ -37,6 +37,7 @@ public class DeadMotion : MonoBehaviour {
                 {
                     pFrom = from;
                     bGenFlag = true;					
+                    CnEvent.SendEvent(new CnEvent((int)ManagerType.Mission, (int)MissionManagerElement.ElementType.QuestNpcDead) { [0] = transform });
                 }
             }
 

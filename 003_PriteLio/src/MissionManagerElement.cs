@@ -11,6 +11,7 @@ public class MissionManagerElement
 		GetPlayMissionArray = 0,
 		GetMissionArray = 0,
 		GetClearMissionArray = 1,
+		QuestNpcDead = 2,
 		QuestItem = 3,
 		KillQuestNpc = 4,
 		StartTask = 5,

@@ -48,6 +48,7 @@ public class cnMissionManager : MonoBehaviour
 		transform.name = OwnName;
 		arrayCallFunc[(int)MissionManagerElement.ElementType.GetPlayMissionArray] = ReceivePlayMissionArray;
 		arrayCallFunc[(int)MissionManagerElement.ElementType.GetClearMissionArray] = ReceiveClearMissionArray;
+		arrayCallFunc[(int)MissionManagerElement.ElementType.QuestNpcDead] = ReceiveQuestNpcDead;
 		arrayCallFunc[(int)MissionManagerElement.ElementType.QuestItem] = ReceiveQuestItem;
 		arrayCallFunc[(int)MissionManagerElement.ElementType.KillQuestNpc] = ReceiveKillQuestNpc;
 		arrayCallFunc[(int)MissionManagerElement.ElementType.StartTask] = ReceiveStartTask;
@@ -208,6 +209,31 @@ public class cnMissionManager : MonoBehaviour
 		myEvent[0] = m_CompleteMissionList;
 	}
 
+	/// <summary>
+	/// [0] an NPC the player felled: when a task in play hunts its type, the server is asked to count the kill
+	/// (the request's fixed part followed by the NPC's id); its reply counts it down.
+	/// </summary>
+	private void ReceiveQuestNpcDead(CnEvent myEvent)
+	{
+		Status status = ((Transform)myEvent[0]).GetComponent(typeof(Status)) as Status;
+		foreach (cnMissionNode node in m_ActivateMissionList)
+		{
+			for (int i = 0; i < 3; i++)
+			{
+				if (node.GetMe().m_iCSUEnemyID[i] == status.iTableID && node.m_aiCurrentRemainEnemyNum[i] > 0)
+				{
+					int size = Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_KILL_QUEST_NPCs));
+					csSocketData packet = new csSocketData();
+					packet.InitPacket(size + 4, (int)PACKET_ID.P_CL2FE_REQ_PC_KILL_QUEST_NPCs);
+					packet.SetStruct(default(sP_CL2FE_REQ_PC_KILL_QUEST_NPCs), 0);
+					packet.SetStruct(status.iID, size);
+					CnEvent.SendEvent(new CnEvent(GameSystem.CONNECT_EVENT, GameSystem.CONNECT_EVENT_SEND_SOCKET) { [0] = packet });
+					return;
+				}
+			}
+		}
+	}
+
 	/// <summary>A quest item came in: each task in play that asks for it needs one less.</summary>
 	private void ReceiveQuestItem(CnEvent myEvent)
 	{
@@ -220,6 +246,7 @@ public class cnMissionManager : MonoBehaviour
 					node.m_aiCurrentRemainItemNum[i]--;
 			}
 		}
+		EndMetTasks();
 	}
 
 	/// <summary>A quest NPC was killed: each task in play that hunts its type needs one less.</summary>
@@ -233,6 +260,26 @@ public class cnMissionManager : MonoBehaviour
 				if (node.GetMe().m_iCSUEnemyID[i] == iNPCType && node.m_aiCurrentRemainEnemyNum[i] > 0)
 					node.m_aiCurrentRemainEnemyNum[i]--;
 			}
+		}
+		EndMetTasks();
+	}
+
+	/// <summary>
+	/// A task in play with no NPC to hand it in to (no NPC's menu lists it) asks the server to end it as soon
+	/// as nothing is left to kill or collect.
+	/// </summary>
+	private void EndMetTasks()
+	{
+		foreach (cnMissionNode node in m_ActivateMissionList.ToArray())
+		{
+			bool met = node.GetMe().m_iHTerminatorNPCID == 0;
+			for (int i = 0; i < 3; i++)
+			{
+				if (node.m_aiCurrentRemainEnemyNum[i] > 0 || node.m_aiCurrentRemainItemNum[i] > 0)
+					met = false;
+			}
+			if (met)
+				ReceiveCompleteTask(new CnEvent(12, (int)MissionManagerElement.ElementType.CompleteTask) { [0] = node.GetMe().m_iHTaskID, [1] = 0 });
 		}
 	}
 

@@ -8,6 +8,7 @@ namespace GameServer
     public partial class GameService
     {
         const uint CL2FE_REQ_PC_TASK_START = 0x1300000B, CL2FE_REQ_PC_TASK_END = 0x1300000C, CL2FE_REQ_PC_TASK_STOP = 0x13000012;
+        const uint CL2FE_REQ_PC_KILL_QUEST_NPCs = 0x13000116;       // cnMissionManager: an NPC felled that a task hunts
         const uint FE2CL_REP_PC_TASK_START_SUCC = 0x3100001C, FE2CL_REP_PC_TASK_START_FAIL = 0x3100001D;
         const uint FE2CL_REP_PC_TASK_END_SUCC = 0x3100001E, FE2CL_REP_PC_TASK_END_FAIL = 0x3100001F;
         const uint FE2CL_REP_PC_TASK_STOP_SUCC = 0x3100002D, FE2CL_REP_PC_TASK_STOP_FAIL = 0x3100002E;
@@ -27,6 +28,13 @@ namespace GameServer
             tasks.Add(req.iTaskNum);
             s.Selected.TaskKills[req.iTaskNum] = 0;
             Send(s, FE2CL_REP_PC_TASK_START_SUCC, new sP_FE2CL_REP_PC_TASK_START_SUCC { iTaskNum = req.iTaskNum });
+        }
+
+        /// <summary>The client's word that it felled the NPC (its id after the request's fixed part): the kill counts for its type.</summary>
+        void KillQuestNpc(Session s, csSocketData p)
+        {
+            Npc n;
+            if (npcs.TryGetValue(Get<int>(p, Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_KILL_QUEST_NPCs))), out n) && n.Data.iHP == 0) TaskKill(s, n.Data.iNPCType);
         }
 
         /// <summary>

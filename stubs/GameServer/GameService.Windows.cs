@@ -59,10 +59,9 @@ namespace GameServer
             Send(s, reply);
         }
 
-        /// <summary>An NPC the character's attack killed counts for the cards of its type and the tasks hunting it.</summary>
+        /// <summary>An NPC the character's attack killed counts for the cards of its type (the tasks hunting it count on the client's word).</summary>
         void CountKill(Session s, int npcType)
         {
-            TaskKill(s, npcType);
             foreach (var card in settings.MonsterCards.Where(m => m.NpcType == npcType))
             {
                 sMonsterCardState state = Card(s.Selected, card.CardId);

@@ -169,6 +169,7 @@ namespace GameServer
                     return;
                 case CL2FE_REQ_PC_TASK_START: TaskStart(s, Get<sP_CL2FE_REQ_PC_TASK_START>(p, 0)); return;
                 case CL2FE_REQ_PC_TASK_END: TaskEnd(s, Get<sP_CL2FE_REQ_PC_TASK_END>(p, 0)); return;
+                case CL2FE_REQ_PC_KILL_QUEST_NPCs: KillQuestNpc(s, p); return;
                 case CL2FE_REQ_PC_TASK_STOP: TaskStop(s, Get<sP_CL2FE_REQ_PC_TASK_STOP>(p, 0)); return;
                 case (uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION: Transport(s, Get<sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_DELETE_EMAIL: MailDelete(s, Get<sP_CL2FE_REQ_PC_DELETE_EMAIL>(p, 0)); return;

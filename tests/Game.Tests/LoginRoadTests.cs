@@ -164,23 +164,43 @@ public class LoginRoadTests : ClientRun
         Host.Click("ACCEPT MISSION");
         Assert.True(Until(" Your missions are in the journal.", 300));
         Assert.True(cnMissionManager.Instance().IsTaskActive(2249), "the mission's task is under way");
-        // The pilot's window closed, the task's objective leads to the transmitter; its critter is felled, and the
-        // transmitter's window ends the task: the tutorial's own server starts the mission's next task, the pilot thanks.
+        // The pilot's window closed, the task's objective leads to the transmitter; the critter that attacks there is
+        // felled: the client reports the kill, the task (no NPC to hand it in to) ends, the tutorial's own server starts
+        // the mission's next task, and the pilot thanks the player.
         Host.Key("escape"); Engine.RunFrames(60);
         Host.Key("escape"); Engine.RunFrames(60);
-        Assert.Contains("Find the transmitter north-east of the pilot and talk to it.", Host.LastFrameTexts);
+        Assert.Contains("Find the transmitter north-east of the pilot and defeat the critter chewing on it.\nCritter : 0/1\n", Host.LastFrameTexts);
         for (int i = 0; i < 500; i++) { Host.Key("up"); Engine.Frame(); }
         for (int i = 0; i < 9; i++) { Host.MoveMouse(-0.25f, 0f); Engine.Frame(); }
         for (int i = 0; i < 120; i++) { Host.Key("up"); Engine.Frame(); }
-        for (int i = 0; i < 200; i++) { Host.Key("mouse 0"); Engine.Frame(); }
+        Assert.True(Until(" Thanks! Be careful.", () => Host.Key("mouse 0"), 300));
         Assert.False(((Status)NpcContainer.SearchNpc(1100).GetComponent(typeof(Status))).IsLive(), "the critter fell");
-        Engine.RunFrames(100);
-        Host.Key("mouse 0");
-        Assert.True(Until(" Transmitter Critters", 100), "the transmitter's window lists the mission");
-        Host.Click(" Transmitter Critters");
-        Assert.True(Until(" Thanks! Be careful.", 100));
         Assert.True(cnMissionManager.Instance().IsTaskActive(2252) && !cnMissionManager.Instance().IsTaskActive(2249), "the next task is under way");
         Assert.True(Until("Press \"Enter\" key to access the main menu. Then select \"Journal\".", 300));
+        // The journal's lesson: Enter opens the main menu, its JOURNAL the journal, whose lines run by; closed, the
+        // player walks back to the pilot, whose menu hands the mission in for its reward.
+        Host.Key("return"); Engine.RunFrames(60);
+        Host.Click("JOURNAL");
+        Assert.True(Until(" This is your journal.", 100));
+        Assert.True(Until(" Close the journal.", 900));
+        Host.Key("escape");
+        Assert.True(Until(" Now go back to the pilot.", 100));
+        for (int i = 0; i < 16; i++) { Host.MoveMouse(1f, 0f); Engine.Frame(); }
+        Host.MoveMouse(0.75f, 0f);
+        for (int i = 0; i < 550; i++) { Host.Key("up"); Engine.Frame(); }
+        Engine.RunFrames(60);
+        Host.Key("mouse 0");
+        Assert.True(Until(" Transmitter Critters", 400), "the pilot's menu lists the mission to hand in");
+        Host.Click(" Transmitter Critters");
+        Assert.True(Until(" Look at the reward.", 300));
+        Host.Click("COMPLETE MISSION");
+        // The mission is cleared and the next chapter starts its task (Buttercup's); the journal and the pilot's
+        // window closed, the task's objective shows.
+        Assert.True(Until(" Good to see you.", 300));
+        Host.Key("escape"); Engine.RunFrames(60);
+        Host.Key("escape");
+        Assert.True(Until("Talk to Buttercup.", 100));
+        Assert.True(cnMissionManager.Instance().IsMissionCleared(3) && cnMissionManager.Instance().IsTaskActive(2250));
         Assert.False(Logged("<-  0x1300010A"), "no attack reached the shard");
         Assert.True(cntutorialscript.bTutorial);
     }
