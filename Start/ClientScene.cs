@@ -245,10 +245,20 @@ public static class ClientScene
     public static readonly Dictionary<string, float> GroundHeights = new Dictionary<string, float> { { "Map_01_01", -105f } };
     // A ledge standing on a dong's ground (a blank box on the Terrain layer, as its scenery would hold it), by level: the tutorial's, 4 m up.
     public static readonly Dictionary<string, Bounds> Ledges = new Dictionary<string, Bounds> { { "Map_01_01", new Bounds(new Vector3(566f, -103f, 673f), new Vector3(30f, 4f, 24f)) } };
+    // Ground that rises or sinks within a dong (an area of world x and z, and its height), by level: the tutorial's, where its later
+    // chapters place their NPCs: the pilot's, Buttercup's and the attendant's rise (-82), the Fusion Portal's hollow (-91) and the
+    // lair (-133). A warp NPC stands where it is placed (NpcMoveController leaves types from 100 up), and the player talks to an NPC
+    // from 6 m in the tutorial, so the ground there is at their height. The terrain's heights are 8 m apart: the ground slopes from
+    // one height to the next within 8 m.
+    public static readonly Dictionary<string, (Rect area, float height)[]> Rises = new Dictionary<string, (Rect, float)[]>
+    {
+        { "Map_01_01", new[] { (Rect.MinMaxRect(616f, 728f, 712f, 808f), -82f), (Rect.MinMaxRect(584f, 760f, 616f, 808f), -82f),
+            (Rect.MinMaxRect(544f, 704f, 608f, 760f), -91f), (Rect.MinMaxRect(544f, 936f, 600f, 1000f), -133f) } }
+    };
 
     // What a dong's level (Map_XX_YY) holds: its root and under it its EP root and its terrain (Terrain_XX_YY, on the Terrain layer,
     // 512 m a side from the dong's corner) and a prop. The data folder holds no map art, so the terrain is a blank one, flat at 0
-    // or at its height in GroundHeights.
+    // or at its height in GroundHeights, with the rises and hollows in Rises.
     private static void Dong(string level)
     {
         System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(level, @"^Map_(\d+)_(\d+)$");
@@ -260,11 +270,28 @@ public static class ClientScene
         terrain.transform.parent = root.transform;
         terrain.transform.localPosition = new Vector3(0f, GroundHeights.TryGetValue(level, out float ground) ? ground : 0f, 0f);
         TerrainData data = new TerrainData { size = new Vector3(512f, 1f, 512f) };
+        if (Rises.TryGetValue(level, out (Rect area, float height)[] rises))
+        {
+            float low = ground, high = ground;
+            foreach ((Rect area, float height) r in rises) { low = Mathf.Min(low, r.height); high = Mathf.Max(high, r.height); }
+            terrain.transform.localPosition = new Vector3(0f, low, 0f);
+            data.size = new Vector3(512f, high - low, 512f);
+            float[,] heights = new float[65, 65];
+            for (int z = 0; z < 65; z++)
+                for (int x = 0; x < 65; x++)
+                {
+                    float h = ground;
+                    foreach ((Rect area, float height) r in rises)
+                        if (r.area.Contains(new Vector2(root.transform.position.x + x * 8f, root.transform.position.z + z * 8f))) h = r.height;
+                    heights[z, x] = (h - low) / (high - low);
+                }
+            data.SetHeights(0, 0, heights);
+        }
         ((Terrain)terrain.AddComponent(typeof(Terrain))).terrainData = data;
         ((TerrainCollider)terrain.AddComponent(typeof(TerrainCollider))).terrainData = data;
         // Its map attribute table, which gives the ground's height under a spot (a store is set up on the ground); no
         // area attributes (heal, poison) in the blank map.
-        ((MapAttributeTable)terrain.AddComponent(typeof(MapAttributeTable))).attributes = new byte[1];
+        ((MapAttributeTable)terrain.AddComponent(typeof(MapAttributeTable))).attributes = new byte[data.heightmapWidth * data.heightmapHeight];
         // A prop of its scenery: a blank crate in the dong's middle, standing on the ground.
         GameObject crate = GameObject.CreatePrimitive(PrimitiveType.Cube);
         crate.name = "crate";
