@@ -250,10 +250,14 @@ public partial class cntutorialscript : MonoBehaviour
 		EquipItem(type, id, type);
 	}
 
-	/// <summary>The last chapter: the tutorial is over, so the character goes back to the login road.</summary>
+	/// <summary>
+	/// The last chapter: the tutorial is over, so the character goes back to the login road, once the game is back in its
+	/// main mode as the back key's skip asks (the lair's exit window closes after its warp; the login server's replies go
+	/// to the mode the game is in).
+	/// </summary>
 	private void Chapter_07()
 	{
-		if (pFlag[1] == 0)
+		if (pFlag[1] == 0 && GameFrame.myGameFrame.IsGameMode(eGameMode.MainGame))
 		{
 			pFlag[1] = 1;
 			ExitTutorial();
