@@ -118,7 +118,7 @@ public class LoginRoadTests : ClientRun
     // After CONTINUE the lessons of the tutorial's ground (at the start's height) follow the player's mouse and keys: the
     // view turned to each marker, the walks, the jump onto the ledge, the fights there, the walk to the next chapter's NPC.
     [Fact]
-    public void TheTutorialsFirstLessonsFollowTheMouseAndKeys()
+    public void TheNewCharactersTutorialIsPlayedByItsOwnInstructionsIntoTheWorld()
     {
         MakeCharacterIntoItsTutorial();
         Host.Click("CONTINUE");
@@ -201,8 +201,53 @@ public class LoginRoadTests : ClientRun
         Host.Key("escape");
         Assert.True(Until("Talk to Buttercup.", 100));
         Assert.True(cnMissionManager.Instance().IsMissionCleared(3) && cnMissionManager.Instance().IsTaskActive(2250));
+        // Chapter 06: Buttercup takes task 2250 in and 2251 starts; the attendant's warp, the Fusion Portal's warp into
+        // the lair, Selnorix takes 2251 in and the fight (2254) starts; Fusion Buttercup felled, the lair's exit warps out
+        // and chapter 07 saves the tutorial and enters the world.
+        for (int i = 0; i < 8; i++) { Host.MoveMouse(1f, 0f); Engine.Frame(); }
+        for (int i = 0; i < 300; i++) { Host.Key("up"); Engine.Frame(); }
+        Engine.RunFrames(100);
+        Host.Key("mouse 0");
+        Assert.True(Until("Select \"A Fusion Matter\" from mission menu.", 300));
+        Host.Click(" A Fusion Matter");
+        Assert.True(Until("Click the \"Close\" button.", 600));
+        Host.Click(" CLOSE");
+        Assert.True(Until(" Talk to the attendant.", 1500));
+        for (int i = 0; i < 2; i++) { Host.MoveMouse(-1f, 0f); Engine.Frame(); }
+        for (int i = 0; i < 250; i++) { Host.Key("up"); Engine.Frame(); }
+        Engine.RunFrames(100);
+        Host.Key("mouse 0");
+        Assert.True(Until(" WARP", 200), "the attendant's window offers its warp");
+        Host.Click(" WARP");
+        Assert.True(Until("Go to the Fusion Portal.", 600));
+        for (int i = 0; i < 5; i++) { Host.MoveMouse(-1f, 0f); Engine.Frame(); }
+        for (int i = 0; i < 336; i++) { Host.Key("up"); Engine.Frame(); }
+        Engine.RunFrames(50);
+        Host.Key("mouse 0");
+        Assert.True(Until(" WARP", 200), "the portal's window offers its warp");
+        Host.Click(" WARP");
+        Assert.True(Until("Talk to Selnorix.", 600));
+        for (int i = 0; i < 9; i++) { Host.MoveMouse(1f, 0f); Engine.Frame(); }
+        for (int i = 0; i < 20; i++) { Host.Key("up"); Engine.Frame(); }
+        Engine.RunFrames(200);
+        Host.Key("mouse 0");
+        Assert.True(Until(" A Fusion Matter", 200), "Selnorix takes the task in");
+        Host.Click(" A Fusion Matter");
+        Assert.True(Until("Defeat Fusion Buttercup.", 3500));
+        for (int i = 0; i < 8; i++) { Host.MoveMouse(-1f, 0f); Engine.Frame(); }
+        for (int i = 0; i < 180; i++) { Host.Key("up"); Engine.Frame(); }
+        Engine.RunFrames(100);
+        Assert.True(Until("Use the warp gate to exit.", () => Host.Key("mouse 0"), 3000), "Fusion Buttercup fell");
+        for (int i = 0; i < 4; i++) { Host.MoveMouse(-1f, 0f); Engine.Frame(); }
+        for (int i = 0; i < 130; i++) { Host.Key("up"); Engine.Frame(); }
+        Engine.RunFrames(50);
+        Host.Key("mouse 0");
+        Assert.True(Until(" WARP", 200), "the lair's exit offers its warp");
+        Host.Click(" WARP");
+        Assert.True(Reached("-> 0x31000002 sP_FE2CL_REP_PC_ENTER_SUCC", 1500), "the tutorial saved, the character entered the world");
+        Assert.True(Logged(Request(0x12000010)), "the tutorial's save");
+        Assert.False(cntutorialscript.bTutorial);
         Assert.False(Logged("<-  0x1300010A"), "no attack reached the shard");
-        Assert.True(cntutorialscript.bTutorial);
     }
 
     [Fact]
