@@ -246,7 +246,9 @@ public class LoginRoadTests : ClientRun
         Host.Click(" WARP");
         Assert.True(Reached("-> 0x31000002 sP_FE2CL_REP_PC_ENTER_SUCC", 1500), "the tutorial saved, the character entered the world");
         Assert.True(Logged(Request(0x12000010)), "the tutorial's save");
+        for (int i = 0; i < 300 && Count("-> 0x310000F9 sP_FE2CL_REP_PC_LOADING_COMPLETE_SUCC") < 2; i++) Engine.Frame();
         Assert.False(cntutorialscript.bTutorial);
+        Assert.True(Until("Ann Lee"), "the HUD shows the character");
         Assert.False(Logged("<-  0x1300010A"), "no attack reached the shard");
     }
 
