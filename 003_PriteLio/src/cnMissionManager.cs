@@ -272,15 +272,20 @@ public class cnMissionManager : MonoBehaviour
 	{
 		foreach (cnMissionNode node in m_ActivateMissionList.ToArray())
 		{
-			bool met = node.GetMe().m_iHTerminatorNPCID == 0;
-			for (int i = 0; i < 3; i++)
-			{
-				if (node.m_aiCurrentRemainEnemyNum[i] > 0 || node.m_aiCurrentRemainItemNum[i] > 0)
-					met = false;
-			}
-			if (met)
-				ReceiveCompleteTask(new CnEvent(12, (int)MissionManagerElement.ElementType.CompleteTask) { [0] = node.GetMe().m_iHTaskID, [1] = 0 });
+			if (node.GetMe().m_iHTerminatorNPCID == 0 && ConditionsMet(node))
+				RequestEnd(node.GetMe().m_iHTaskID, 0);
 		}
+	}
+
+	/// <summary>Nothing is left to kill or collect for the task.</summary>
+	private static bool ConditionsMet(cnMissionNode node)
+	{
+		for (int i = 0; i < 3; i++)
+		{
+			if (node.m_aiCurrentRemainEnemyNum[i] > 0 || node.m_aiCurrentRemainItemNum[i] > 0)
+				return false;
+		}
+		return true;
 	}
 
 	/// <summary>The in-world id of the NPC with this table id, or 0 when it is not near.</summary>
@@ -310,9 +315,14 @@ public class cnMissionManager : MonoBehaviour
 	/// <summary>[0] task, [1] the terminating NPC's table id: asks the server to end the task.</summary>
 	private void ReceiveCompleteTask(CnEvent myEvent)
 	{
+		RequestEnd((int)myEvent[0], (int)myEvent[1]);
+	}
+
+	private static void RequestEnd(int iTaskNum, int iNPCTableID)
+	{
 		sP_CL2FE_REQ_PC_TASK_END pData = default(sP_CL2FE_REQ_PC_TASK_END);
-		pData.iTaskNum = (int)myEvent[0];
-		pData.iNPC_ID = NpcID((int)myEvent[1]);
+		pData.iTaskNum = iTaskNum;
+		pData.iNPC_ID = NpcID(iNPCTableID);
 		CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_TASK_END)), 318767116, pData);
 	}
 
@@ -348,14 +358,7 @@ public class cnMissionManager : MonoBehaviour
 		cnMissionNode node = ActiveByTask((int)myEvent[0]);
 		eMissionProgress progress = eMissionProgress.eMissionProgress_None;
 		if (node != null)
-		{
-			progress = eMissionProgress.eMissionProgress_ConditionCompleted;
-			for (int i = 0; i < 3; i++)
-			{
-				if (node.m_aiCurrentRemainEnemyNum[i] > 0 || node.m_aiCurrentRemainItemNum[i] > 0)
-					progress = eMissionProgress.eMissionProgress_Progress;
-			}
-		}
+			progress = ConditionsMet(node) ? eMissionProgress.eMissionProgress_ConditionCompleted : eMissionProgress.eMissionProgress_Progress;
 		myEvent[0] = (int)progress;
 	}
 
