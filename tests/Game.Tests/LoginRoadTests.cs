@@ -109,6 +109,12 @@ public class LoginRoadTests : ClientRun
     }
 
     // Input given frame by frame, as a player keeps at it, until the screen shows the next lesson's line.
+    // The mouse moved by X, Y in each of the frames, as the start's mouse line moves it.
+    static void Mouse(float x, float y, int frames)
+    {
+        for (int i = 0; i < frames; i++) { Host.MoveMouse(x, y); Engine.Frame(); }
+    }
+
     static bool Until(string text, Action input, int frames)
     {
         for (int i = 0; i < frames && !Host.LastFrameTexts.Contains(text); i++) { input(); Engine.Frame(); }
@@ -131,9 +137,9 @@ public class LoginRoadTests : ClientRun
         Assert.True(Until("Move to the marker near the ledge.", () => { Host.Key("up"); Host.MoveMouse(0.1f, 0f); }, 300));
         Assert.Equal(-105f, UserContainer.GetPlayer().position.y);
         // Turned to the marker and walked there; then a run up and a jump while walking onto the ledge (4 m up).
-        for (int i = 0; i < 8; i++) { Host.MoveMouse(-1f, 0f); Engine.Frame(); }
+        Mouse(-1f, 0f, 8);
         Assert.True(Until("Jump onto the ledge by pressing the Space Bar.", () => Host.Key("up"), 300));
-        for (int i = 0; i < 60; i++) { Host.Key("up"); Engine.Frame(); }
+        MissionTests.Hold("up", 60);
         Host.Key("space");
         Assert.True(Until(" Follow me to the square.", () => Host.Key("up"), 300), "on the ledge: the next chapter's scene");
         Assert.Equal(-101f, UserContainer.GetPlayer().position.y);
@@ -148,12 +154,12 @@ public class LoginRoadTests : ClientRun
         Status me = (Status)UserContainer.GetPlayer().GetComponent(typeof(Status));
         for (int i = 0; i < 300 && me.iCurHP == me.iMaxHP; i++) Engine.Frame();
         Assert.True(me.iCurHP < me.iMaxHP, "the monster hit the player");
-        for (int i = 0; i < 50; i++) { Host.Key("up"); Engine.Frame(); }
+        MissionTests.Hold("up", 50);
         Assert.True(Until(" We did it!", () => Host.Key("mouse 0"), 600), "the monster fell");
         Assert.True(Until("Go to Numbuh Two.", () => { }, 4000));
         // Chapter 04: turned to the marked NPC far off and walked up to it; a click talks to it and its window offers missions.
-        for (int i = 0; i < 11; i++) { Host.MoveMouse(-1f, 0f); Engine.Frame(); }
-        for (int i = 0; i < 910; i++) { Host.Key("up"); Engine.Frame(); }
+        Mouse(-1f, 0f, 11);
+        MissionTests.Hold("up", 910);
         Assert.True(Until("Target Numbuh Two and click the Left Mouse button to talk.", () => { }, 300));
         Host.Key("mouse 0");
         Assert.True(Until("Select \"Transmitter Critters\" from mission menu.", () => { }, 600));
@@ -170,9 +176,9 @@ public class LoginRoadTests : ClientRun
         Host.Key("escape"); Engine.RunFrames(60);
         Host.Key("escape"); Engine.RunFrames(60);
         Assert.Contains("Find the transmitter north-east of the pilot and defeat the critter chewing on it.\nCritter : 0/1\n", Host.LastFrameTexts);
-        for (int i = 0; i < 500; i++) { Host.Key("up"); Engine.Frame(); }
-        for (int i = 0; i < 9; i++) { Host.MoveMouse(-0.25f, 0f); Engine.Frame(); }
-        for (int i = 0; i < 120; i++) { Host.Key("up"); Engine.Frame(); }
+        MissionTests.Hold("up", 500);
+        Mouse(-0.25f, 0f, 9);
+        MissionTests.Hold("up", 120);
         Assert.True(Until(" Thanks! Be careful.", () => Host.Key("mouse 0"), 300));
         Assert.False(((Status)NpcContainer.SearchNpc(1100).GetComponent(typeof(Status))).IsLive(), "the critter fell");
         Assert.True(cnMissionManager.Instance().IsTaskActive(2252) && !cnMissionManager.Instance().IsTaskActive(2249), "the next task is under way");
@@ -185,9 +191,9 @@ public class LoginRoadTests : ClientRun
         Assert.True(Until(" Close the journal.", 900));
         Host.Key("escape");
         Assert.True(Until(" Now go back to the pilot.", 100));
-        for (int i = 0; i < 16; i++) { Host.MoveMouse(1f, 0f); Engine.Frame(); }
+        Mouse(1f, 0f, 16);
         Host.MoveMouse(0.75f, 0f);
-        for (int i = 0; i < 550; i++) { Host.Key("up"); Engine.Frame(); }
+        MissionTests.Hold("up", 550);
         Engine.RunFrames(60);
         Host.Key("mouse 0");
         Assert.True(Until(" Transmitter Critters", 400), "the pilot's menu lists the mission to hand in");
@@ -204,8 +210,8 @@ public class LoginRoadTests : ClientRun
         // Chapter 06: Buttercup takes task 2250 in and 2251 starts; the attendant's warp, the Fusion Portal's warp into
         // the lair, Selnorix takes 2251 in and the fight (2254) starts; Fusion Buttercup felled, the lair's exit warps out
         // and chapter 07 saves the tutorial and enters the world.
-        for (int i = 0; i < 8; i++) { Host.MoveMouse(1f, 0f); Engine.Frame(); }
-        for (int i = 0; i < 300; i++) { Host.Key("up"); Engine.Frame(); }
+        Mouse(1f, 0f, 8);
+        MissionTests.Hold("up", 300);
         Engine.RunFrames(100);
         Host.Key("mouse 0");
         Assert.True(Until("Select \"A Fusion Matter\" from mission menu.", 300));
@@ -213,33 +219,33 @@ public class LoginRoadTests : ClientRun
         Assert.True(Until("Click the \"Close\" button.", 600));
         Host.Click(" CLOSE");
         Assert.True(Until(" Talk to the attendant.", 1500));
-        for (int i = 0; i < 2; i++) { Host.MoveMouse(-1f, 0f); Engine.Frame(); }
-        for (int i = 0; i < 250; i++) { Host.Key("up"); Engine.Frame(); }
+        Mouse(-1f, 0f, 2);
+        MissionTests.Hold("up", 250);
         Engine.RunFrames(100);
         Host.Key("mouse 0");
         Assert.True(Until(" WARP", 200), "the attendant's window offers its warp");
         Host.Click(" WARP");
         Assert.True(Until("Go to the Fusion Portal.", 600));
-        for (int i = 0; i < 5; i++) { Host.MoveMouse(-1f, 0f); Engine.Frame(); }
-        for (int i = 0; i < 336; i++) { Host.Key("up"); Engine.Frame(); }
+        Mouse(-1f, 0f, 5);
+        MissionTests.Hold("up", 336);
         Engine.RunFrames(50);
         Host.Key("mouse 0");
         Assert.True(Until(" WARP", 200), "the portal's window offers its warp");
         Host.Click(" WARP");
         Assert.True(Until("Talk to Selnorix.", 600));
-        for (int i = 0; i < 9; i++) { Host.MoveMouse(1f, 0f); Engine.Frame(); }
-        for (int i = 0; i < 20; i++) { Host.Key("up"); Engine.Frame(); }
+        Mouse(1f, 0f, 9);
+        MissionTests.Hold("up", 20);
         Engine.RunFrames(200);
         Host.Key("mouse 0");
         Assert.True(Until(" A Fusion Matter", 200), "Selnorix takes the task in");
         Host.Click(" A Fusion Matter");
         Assert.True(Until("Defeat Fusion Buttercup.", 3500));
-        for (int i = 0; i < 8; i++) { Host.MoveMouse(-1f, 0f); Engine.Frame(); }
-        for (int i = 0; i < 180; i++) { Host.Key("up"); Engine.Frame(); }
+        Mouse(-1f, 0f, 8);
+        MissionTests.Hold("up", 180);
         Engine.RunFrames(100);
         Assert.True(Until("Use the warp gate to exit.", () => Host.Key("mouse 0"), 3000), "Fusion Buttercup fell");
-        for (int i = 0; i < 4; i++) { Host.MoveMouse(-1f, 0f); Engine.Frame(); }
-        for (int i = 0; i < 130; i++) { Host.Key("up"); Engine.Frame(); }
+        Mouse(-1f, 0f, 4);
+        MissionTests.Hold("up", 130);
         Engine.RunFrames(50);
         Host.Key("mouse 0");
         Assert.True(Until(" WARP", 200), "the lair's exit offers its warp");
