@@ -44,6 +44,7 @@ public partial class GameFrame : MonoBehaviour
 			sP_FE2CL_REP_PC_ENTER_SUCC structT2 = csSocketData.GetStructT<sP_FE2CL_REP_PC_ENTER_SUCC>(0);
 			this.SetCachedValuesUponEnter(structT2);
 			cnMissionManager.Instance().SetQuestFlags(structT2.PCLoadData2CL.aQuestFlag);
+			cnMissionManager.Instance().SetRunningQuests(structT2.PCLoadData2CL.aRunningQuest);
 			// The session key is derived from the server time on entry, the character ID plus one
 			// and the fusion matter plus one, so the same character entering at a different server
 			// time gets a different key. The plus-one offsets keep a zero ID or zero fusion matter

@@ -199,6 +199,26 @@ public class cnMissionManager : MonoBehaviour
 		}
 	}
 
+	/// <summary>The enter reply's running quests: each task in play is back in play, less the kills the server counted for it.</summary>
+	public void SetRunningQuests(sRunningQuest[] aQuests)
+	{
+		foreach (sRunningQuest quest in aQuests)
+		{
+			cnMissionNode node = TaskNode(quest.m_aCurrTaskID);
+			if (node == null)
+				continue;
+			StartTask(node);
+			for (int i = 0; i < 3; i++)
+			{
+				for (int j = 0; j < 3; j++)
+				{
+					if (quest.m_aKillNPCID[j] > 0 && node.GetMe().m_iCSUEnemyID[i] == quest.m_aKillNPCID[j])
+						node.m_aiCurrentRemainEnemyNum[i] = Mathf.Max(0, node.m_aiCurrentRemainEnemyNum[i] - quest.m_aKillNPCCount[j]);
+				}
+			}
+		}
+	}
+
 	private void ReceivePlayMissionArray(CnEvent myEvent)
 	{
 		myEvent[0] = m_ActivateMissionList;

@@ -17,6 +17,19 @@ namespace GameServer
         /// <summary>sPCLoadData2CL.aRunningQuest holds nine.</summary>
         public const int RunningTasks = 9;
 
+        /// <summary>The enter reply's running quests: each task in play, the NPC type it hunts and the kills counted for it.</summary>
+        sRunningQuest[] RunningQuests(Character c)
+        {
+            var quests = new sRunningQuest[RunningTasks];
+            for (int i = 0; i < c.Tasks.Count; i++)
+            {
+                var t = settings.Tasks.Find(x => x.Id == c.Tasks[i]);
+                quests[i] = new sRunningQuest { m_aCurrTaskID = c.Tasks[i], m_aKillNPCID = new int[3], m_aKillNPCCount = new int[3] };
+                if (t != null) { quests[i].m_aKillNPCID[0] = t.EnemyType; quests[i].m_aKillNPCCount[0] = c.TaskKills[c.Tasks[i]]; }
+            }
+            return quests;
+        }
+
         void TaskStart(Session s, sP_CL2FE_REQ_PC_TASK_START req)
         {
             var tasks = s.Selected.Tasks;

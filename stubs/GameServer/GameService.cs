@@ -626,13 +626,12 @@ namespace GameServer
                 aNanoBank = c.Nanos,
                 aNanoSlots = c.NanoSlots,
                 iActiveNanoSlotNum = c.ActiveNano,
-                aRunningQuest = new sRunningQuest[RunningTasks],
+                aRunningQuest = RunningQuests(c),
                 aQuestFlag = QuestFlags(c),
                 aWyvernLocationFlag = new long[2],
                 iWarpLocationFlag = c.WarpLocations,
                 iFatigue_Level = 1,
             };
-            for (int i = 0; i < c.Tasks.Count; i++) load.aRunningQuest[i].m_aCurrTaskID = c.Tasks[i];
             ulong time = ServerTime();
             Send(s, (uint)P_FE2CL.REP_PC_ENTER_SUCC, new sP_FE2CL_REP_PC_ENTER_SUCC { iID = c.Id, PCLoadData2CL = load, uiSvrTime = time });
             // As GameFrame does on reading the reply.

@@ -1,6 +1,6 @@
 // Missions through the start: the guide behind the players' start offers its missions (a step back brings it into
-// view; talked to with the attack button), the journal lists the one accepted, the slime ahead killed counts for it
-// (the stand-in's kill-quest reply), the guide's reward ends it; another mission taken is abandoned from the journal.
+// view; talked to with the attack button), the journal lists the one accepted, a new start shows it on the HUD, the
+// slime ahead killed counts for it (the stand-in's kill-quest reply), the guide's reward ends it; another mission taken is abandoned from the journal.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -48,7 +48,7 @@ public class MissionTests : ClientRun
     }
 
     [Fact]
-    public void TheGuidesMissionIsAcceptedTheSlimeKilledAndTheRewardGivenAnotherAbandoned()
+    public void TheGuidesMissionIsAcceptedKeptInANewStartTheSlimeKilledAndTheRewardGivenAnotherAbandoned()
     {
         EnterWorld("cy", "Cy", "Moss");
         for (int i = 0; i < 300 && NpcContainer.SearchNpc(5) == null; i++) Engine.Frame();
@@ -63,8 +63,12 @@ public class MissionTests : ClientRun
         Assert.True(Until(" CLOSE", 30));
         Host.Click(" CLOSE");
         Engine.RunFrames(20);
+        // The start ended and a new one begun: the task in play is on the HUD again (the enter reply's running quests).
+        EndClient();
+        EnterWorld("cy");
+        Assert.True(WindowTests.Shows("Slime : 0/1", 30), "the new start's HUD shows the task in play");
         // A step forward leaves the guide out of view; the slime ahead is shot down.
-        Hold("up", 20);
+        Hold("up", 10);
         Engine.RunFrames(30);
         Hold("mouse 0", 60);
         Assert.True(Reached("-> 0x31000034 sP_FE2CL_REP_PC_KILL_QUEST_NPCs_SUCC"));
