@@ -33,6 +33,9 @@ public class StaffCommandTests : ClientRun
             Assert.NotNull(GameObject.Find("ES[7](Clone)"));
             WindowTests.Say("/kick_n kim Lee");
             Assert.Equal(1, kim.Receive(0x31000005).GetStructT<sP_FE2CL_REP_PC_EXIT_SUCC>(0).iExitCode);
+            // The start's own player kicked: its game ends and the page takes it out, ending the run.
+            WindowTests.Say("/kick_n Gil Marsh");
+            Assert.True(Engine.QuitRequested);
         }
     }
 }
