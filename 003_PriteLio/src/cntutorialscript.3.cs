@@ -592,7 +592,7 @@ public partial class cntutorialscript : MonoBehaviour
         yield return new WaitForSeconds(1.0f);
 
         myuser.transform.position = new Vector3(566.0f, -100.0f, 665.0f);
-        myuser.SendMessage("TutorialSceneAngle", 50);
+        myuser.SendMessage("TutorialSceneAngle", 50f);
 
         yield return new WaitForSeconds(1.0f);
         AnimationNpc("point", 101);
@@ -660,7 +660,7 @@ public partial class cntutorialscript : MonoBehaviour
         yield return new WaitForSeconds(0.7f);
 
         AngleNpc(230, 100);
-        myuser.SendMessage("TutorialSceneAngle", 40);
+        myuser.SendMessage("TutorialSceneAngle", 40f);
 
         AngleNpc(250, 101);
         Vector3 vec = new Vector3(565.6f, -101.0f, 679.8f);

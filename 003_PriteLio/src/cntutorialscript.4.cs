@@ -51,7 +51,7 @@ System.Collections.IEnumerator BasicCombatEvent_B()
 	// The player is teleported while the screen is faded in, so the jump is hidden behind the
 	// cinematic overlay.
 	myuser.transform.position = new Vector3( 566, -101, 665 );
-	myuser.SendMessage( "TutorialSceneAngle", 50 );
+	myuser.SendMessage( "TutorialSceneAngle", 50f );
 	yield return new WaitForSeconds(1.5f);
 	
 	AnimationNpc( "stand2", 101 );
@@ -160,7 +160,7 @@ System.Collections.IEnumerator BasicCombatEvent_B()
 	AngleNpc( -10, 100 );
 	AngleNpc( -10, 101 );
 	
-	myuser.SendMessage( "TutorialSceneAngle", 170 );
+	myuser.SendMessage( "TutorialSceneAngle", 170f );
 	
 	AnimationNpc( "ready", 100 );
 	AnimationNpc( "ready", 101 );

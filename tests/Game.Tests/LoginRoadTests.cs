@@ -157,6 +157,7 @@ public class LoginRoadTests : ClientRun
         MissionTests.Hold("up", 50);
         Assert.True(Until(" We did it!", () => Host.Key("mouse 0"), 600), "the monster fell");
         Assert.True(Until("Go to Numbuh Two.", () => { }, 4000));
+        Assert.DoesNotContain("has no receiver", Log.ToString()); // the ledge's scenes turn the view by its yaw
         // Chapter 04: turned to the marked NPC far off and walked up to it; a click talks to it and its window offers missions.
         Mouse(-1f, 0f, 11);
         MissionTests.Hold("up", 910);
