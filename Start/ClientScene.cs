@@ -75,7 +75,7 @@ public static class ClientScene
     {
         { "UserContainer.userSlot", new[] { "UserSlot" } },
         { "cnMainGame.HUD", new[] { "PriteLioMonster_info", "cnNanoWheel", "PriteLioChat", "PriteLioCharacter_info", "priteLioNanocom", "PriteLioSkillBuffIcon", "cnQuickSlot", "MenuChatScript", "PriteLioNano_info", "PriteLioGroup_info", "PriteLioWpnOverheat" } },
-        { "cnTrans.pCameraPrefab", new[] { "Camera" } },
+        { "cnTrans.pCameraPrefab", new[] { "Camera", "cnCharRenderCamera" } },
         // The game guide (help) pages, on the frame's own object.
         { "GameFrame.helpMode", new[] { "cnHelpMode", "priteLioHelp" } },
         { "PriteLioMonster_info.UserCamera", new[] { "Camera", "cnCharRenderCamera" } },

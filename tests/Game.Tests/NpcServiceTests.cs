@@ -65,6 +65,7 @@ public class TransportTests : NpcServiceRun
         EnterAndTalk(" WARP");
         Assert.True(Until("WHERE TO?", 60));
         Assert.Equal(19, GameFrame.Instance().iCurMode);
+        Assert.DoesNotContain("has no receiver", Log.ToString()); // the window's camera looks at the pilot
         Host.Click("Far Pad");
         Engine.RunFrames(5);
         Host.Click("GO NOW!");
