@@ -52,7 +52,7 @@ public class LoginRoadTests : ClientRun
         for (int i = 0; i < 300 && !cntutorialscript.IsEvent(); i++) Engine.Frame();
         Assert.True(cntutorialscript.IsEvent(), "the opening scene plays");
         Host.Key("escape");
-        Assert.True(Until(" Use the movement keys to walk."));
+        Assert.True(Until(" Now look around with the mouse."));
         Assert.True(cntutorialscript.bTutorial);
         Assert.Equal(5, GameFrame.Instance().iCurMode);
         Assert.False(Logged("<-  0x12000005"), "no character was selected on the server");
