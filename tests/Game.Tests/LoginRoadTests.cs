@@ -52,7 +52,7 @@ public class LoginRoadTests : ClientRun
         for (int i = 0; i < 300 && !cntutorialscript.IsEvent(); i++) Engine.Frame();
         Assert.True(cntutorialscript.IsEvent(), "the opening scene plays");
         Host.Key("escape");
-        Assert.True(Until(" Use the movement keys to walk."));
+        Assert.True(Until(" Now look around with the mouse."));
         Assert.True(cntutorialscript.bTutorial);
         Assert.Equal(5, GameFrame.Instance().iCurMode);
         Assert.False(Logged("<-  0x12000005"), "no character was selected on the server");
@@ -157,6 +157,7 @@ public class LoginRoadTests : ClientRun
         MissionTests.Hold("up", 50);
         Assert.True(Until(" We did it!", () => Host.Key("mouse 0"), 600), "the monster fell");
         Assert.True(Until("Go to Numbuh Two.", () => { }, 4000));
+        Assert.DoesNotContain("has no receiver", Log.ToString()); // the ledge's scenes turn the view by its yaw
         // Chapter 04: turned to the marked NPC far off and walked up to it; a click talks to it and its window offers missions.
         Mouse(-1f, 0f, 11);
         MissionTests.Hold("up", 910);
