@@ -74,14 +74,21 @@ public class BetweenPlayersTests : ClientRun
             Host.Click("Accept");
             Assert.True(Until("MY OFFER", 100), "the trade opens");
             Assert.True(Logged("-> 0x31000044 sP_FE2CL_REP_PC_TRADE_OFFER_SUCC"));
+            // The client offers 120 taros on the keypad (My Stuff open beside it, its quick bar labelled 5 to 0), once the window has slid in.
+            Engine.RunFrames(60);
+            Host.Click("ADD TAROS");
+            Assert.True(Until("Amount to Add", 30));
+            foreach (string digit in new[] { "1", "2", "0" }) { Host.Click(digit); Engine.RunFrames(5); }
+            Host.Click("ADD TO TRADE");
+            Assert.True(Reached("-> 0x31000050 sP_FE2CL_REP_PC_TRADE_CASH_REGISTER_SUCC"));
             // bo puts up 120 taros and confirms; the client's SUBMIT makes the exchange.
             bo.Send(0x1300002C, new sP_CL2FE_REQ_PC_TRADE_CASH_REGISTER { iID_From = boId, iID_To = cyId, iID_Request = boId, iCandy = 120 });
             bo.Send(0x13000027, new sP_CL2FE_REQ_PC_TRADE_CONFIRM { iID_From = boId, iID_To = cyId, iID_Request = boId });
             Assert.True(Until("ACCEPT", 100), "bo's confirm shows");
             Host.Click("ACCEPT");
             var cy = (cnOwnAvatarStatus)UserContainer.GetPlayer().GetComponent(typeof(cnOwnAvatarStatus));
-            for (int i = 0; i < 200 && cy.iTaros != 620; i++) Engine.Frame();
-            Assert.Equal(620, cy.iTaros);
+            for (int i = 0; i < 200 && cy.iTaros != 500; i++) Engine.Frame();
+            Assert.Equal(500, cy.iTaros); // 120 given, 120 taken
         }
     }
 
