@@ -300,7 +300,7 @@ public partial class PriteLioChat : MonoBehaviour
                 }
             }
         }
-        else if (ConfigurableInput.GetKeyDown(ConfigurableInput.Key.CYCLE_MENU) && !cntutorialscript.IsLock(cntutorialscript.eLock.Menu))
+        else if (ConfigurableInput.GetKeyDown(ConfigurableInput.Key.CYCLE_MENU) && !cntutorialscript.IsLock(cntutorialscript.eLock.Menu) && !ProvidenceClient.IsPiloting)
         {
             if (base.transform.parent != null)
             {

@@ -85,9 +85,9 @@ public class RidingTests : ClientRun
     }
 
     // Boarded at its dock, the jet takes off on space and flies along its nose at the throttle the right arrow sets;
-    // the avatar rides in it and the server flew it from the pilot's inputs.
+    // the avatar rides in it and the server flew it from the pilot's inputs; Enter lands it (not the main menu, its key elsewhere).
     [Fact]
-    public void TheJetIsBoardedAndFliesByThePilotsControls()
+    public void TheJetIsBoardedFliesByThePilotsControlsAndLandsOnEnter()
     {
         EnterWorld("cy", "Cy", "Moss");
         WindowTests.Say("/goto 8445 300 0");
@@ -112,5 +112,9 @@ public class RidingTests : ClientRun
         Assert.True((jet.position - dock).magnitude > 4f);
         Assert.Equal(jet.position, UserContainer.GetPlayer().position);
         Assert.True(Logged(Request(0x130000BF)), "the server got the pilot's inputs");
+        Host.Key("return");
+        for (int i = 0; i < 200 && ProvidenceClient.IsPiloting; i++) Engine.Frame();
+        Assert.False(ProvidenceClient.IsPiloting, "Enter lands the jet");
+        Assert.True(Vector3.Distance(UserContainer.GetPlayer().position, jet.position) < 6f, "the pilot is set down beside it");
     }
 }
