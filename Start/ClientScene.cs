@@ -105,7 +105,8 @@ public static class ClientScene
         // The other players and the NPCs the server sends.
         { "UserContainer.pOtherUserPrefab", new[] { "CharacterController", "Status", "cnAvatarStatus", "UserMoveController", "cnAvatarAnimation", "DamageMotion", "NanoContainer", "PrintName" } },
         { "BulletContainer.pBulletPrefab", new[] { "BulletMoveScript", "OniMoveScript", "BulletDamageData" } },
-        { "NpcContainer.pNpcPrefab", new[] { "CharacterController", "Status", "NpcMoveController", "NpcAnimation", "DamageMotion", "DeadMotion", "VisibleNpc", "PrintName" } },
+        // An NPC has no character controller: the code takes its radius and height from its NpcMoveController.
+        { "NpcContainer.pNpcPrefab", new[] { "Status", "NpcMoveController", "NpcAnimation", "DamageMotion", "DeadMotion", "VisibleNpc", "PrintName" } },
         // The nano the player's (or another player's) nano container summons.
         { "NanoContainer.m_pNanoPrefab", new[] { "Status", "NanoMoveController", "NanoAnimation" } },
         // The buses and the shinies the server sends.

@@ -48,6 +48,23 @@ namespace UnityEngine
         public bool detectCollisions = true;
         public override Bounds bounds { get { return WorldBox(center, new Vector3(2f * radius, Mathf.Max(height, 2f * radius), 2f * radius)); } }
 
+        // Where a ray from outside (not from its surface) first meets the capsule (center, radius and height in its
+        // transform's frame): its side around the axis, else the sphere of the end it comes in at; the distance along the
+        // ray and the normal.
+        internal override bool Cast(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
+        {
+            Vector3 from = transform.InverseTransformPoint(origin), step = transform.InverseTransformPoint(origin + direction.normalized) - from;
+            Vector3 d = step.normalized, axis = Vector3.up * Mathf.Max(0f, height - 2f * radius), low = center - axis * 0.5f, o = from - low;
+            float aa = axis.sqrMagnitude, ad = Vector3.Dot(axis, d), ao = Vector3.Dot(axis, o), k = aa - ad * ad;
+            float b = aa * Vector3.Dot(d, o) - ao * ad, c = aa * o.sqrMagnitude - ao * ao - radius * radius * aa;
+            float t = k > 0f ? (-b - Mathf.Sqrt(b * b - k * c)) / k : float.NegativeInfinity, y = ao + t * ad;
+            Vector3 end = y > 0f && y < aa ? low + axis * (y / aa) : y <= 0f ? low : low + axis;
+            if (!(y > 0f && y < aa)) { o = from - end; b = Vector3.Dot(d, o); t = -b - Mathf.Sqrt(b * b - o.sqrMagnitude + radius * radius); }
+            distance = t / step.magnitude;
+            normal = transform.TransformDirection((from + d * t - end) / radius);
+            return t > 1e-4f;
+        }
+
         // The trigger colliders each controller is inside, from the last physics step.
         private static Dictionary<CharacterController, List<Collider>> s_Inside = new Dictionary<CharacterController, List<Collider>>(ReferenceEqualityComparer.Instance);
 

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (the host): Physics. Nothing is simulated: a ray cast straight down meets a terrain's
 // ground (TerrainCollider) on a layer of its mask, or the top of a box laid as ground (BoxCollider on the Terrain layer);
-// a ray cast along any line meets box and sphere colliders (the nearest); other casts hit nothing.
+// a ray cast along any line meets box and sphere colliders and character controllers' capsules (the nearest); other
+// casts hit nothing.
 namespace UnityEngine
 {
     public static class Physics
@@ -27,7 +28,7 @@ namespace UnityEngine
                     && origin.y - ground <= distance && (hitInfo.collider == null || ground > hitInfo.point.y))
                     hitInfo = new RaycastHit { point = new Vector3(origin.x, ground, origin.z), normal = Vector3.up, distance = origin.y - ground, collider = b };
             }
-            // Box and sphere colliders along any ray (triggers and switched-off ones not): the nearest.
+            // Box and sphere colliders and capsules along any ray (triggers and switched-off ones not): the nearest.
             foreach (Collider c in Object.FindObjectsOfType(typeof(Collider)))
             {
                 float along;
