@@ -164,7 +164,7 @@ public static class Scenes002
     static GameObject Make(string name, Transform parent, params Type[] components)
     {
         GameObject go = new GameObject(name);
-        if (parent != null) go.transform.parent = parent;
+        if (parent != null) go.transform.SetParent(parent, false);
         foreach (Type t in components) go.AddComponent(t);
         return go;
     }
@@ -174,7 +174,7 @@ public static class Scenes002
     {
         GameObject go = new GameObject(name);
         go.SetActive(false);
-        if (parent != null) go.transform.parent = parent;
+        if (parent != null) go.transform.SetParent(parent, false);
         foreach (Type t in components) go.AddComponent(t);
         return go;
     }
@@ -348,7 +348,7 @@ public static class Scenes002
         shot.damage = 10f;
         shot.lifeTime = 2f;
 
-        GameObject player = Held("Player", null, typeof(CharacterController), typeof(FPSWalker), typeof(MouseLook), typeof(AudioSource), typeof(Destroyable), typeof(Player));
+        GameObject player = Held("Player", null, typeof(CharacterController), typeof(FPSWalker), typeof(MouseLook), typeof(AudioSource), typeof(Destroyable), typeof(Player), typeof(DamageCollider), typeof(Rigidbody));
         player.tag = "Player";
         player.transform.position = new Vector3(0f, 1f, 0f);
         Player p = (Player)player.GetComponent(typeof(Player));
@@ -427,7 +427,7 @@ public static class Scenes002
     // An enemy soldier: walker, health, AI with its gun and the bones its animation aims the gun with.
     static void Enemy(Vector3 at, Player target, GameObject projectile)
     {
-        GameObject enemy = Held("Enemy", null, typeof(CharacterController), typeof(FPSWalker), typeof(Animation), typeof(AudioSource), typeof(Destroyable), typeof(EnemyAI), typeof(EnemyAnimation));
+        GameObject enemy = Held("Enemy", null, typeof(CharacterController), typeof(FPSWalker), typeof(Animation), typeof(AudioSource), typeof(Destroyable), typeof(EnemyAI), typeof(EnemyAnimation), typeof(DamageCollider));
         enemy.transform.position = at;
         enemy.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
         ((Destroyable)enemy.GetComponent(typeof(Destroyable))).maxHealth = 100f;
@@ -449,6 +449,10 @@ public static class Scenes002
         ai.sightRange = 50f;
         ai.hearDistance = 30f;
         ai.maxHearDistance = 60f;
+        ai.sightQuality = 0.25f;
+        ai.attackProbability = 1f;
+        ai.maxAttackRange = 20f;
+        ai.turningSpeed = 1f;
         EnemyAnimation anim = (EnemyAnimation)enemy.GetComponent(typeof(EnemyAnimation));
         anim.characterController = (CharacterController)enemy.GetComponent(typeof(CharacterController));
         anim.enemyAI = ai;
@@ -458,6 +462,7 @@ public static class Scenes002
         anim.lookTransform = ai.headTransform;
         anim.gun = gunEnd;
         anim.moveSharpness = anim.aimSharpness = 5f;
+        anim.aimWieght = 1f;
         anim.walkSpeed = 2f;
         anim.runSpeed = 6f;
         enemy.SetActive(true);

@@ -118,20 +118,21 @@ public class Part002Tests
         int old = Difficulty.level;
         try
         {
-            Assert.Contains("start a new game", Play("MenuGui", "show\nclick easy\nframes 2\nhold mouse 0 10\n"));
+            // The enemies see the player, turn to it and fire; the player's shots fell both (25 each on easy).
+            Assert.Contains("start a new game", Play("MenuGui", "show\nclick easy\nframes 5\nhold mouse 0 20\nhold w 30\nframes 300\nhold mouse 0 60\n"));
             Assert.Equal(1, Application.loadedLevel);
             Player player = UnityEngine.Object.FindObjectOfType<Player>();
-            EnemyAI enemy = UnityEngine.Object.FindObjectOfType<EnemyAI>();
             Assert.Equal(400, player.GetComponent<Destroyable>().maxHealth);
-            Assert.Equal(25, enemy.GetComponent<Destroyable>().maxHealth);
-            Assert.Equal(0.25f, enemy.accuracy);
-            Assert.True(player.playerFireModes[0].clip.shotsInClip < 10); // fired, and the shots fly
-            Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Projectile>());
+            Assert.InRange(player.GetComponent<Destroyable>().health, 1, 399);
+            Assert.True(player.playerFireModes[0].clip.shotsInClip < 10);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<EnemyAI>());
 
             Engine.Reset();
             Play("MenuGui", "click epic\nframes 2\n");
+            EnemyAI enemy = UnityEngine.Object.FindObjectOfType<EnemyAI>();
             Assert.Equal(50, UnityEngine.Object.FindObjectOfType<Player>().GetComponent<Destroyable>().maxHealth);
-            Assert.Equal(200, UnityEngine.Object.FindObjectOfType<EnemyAI>().GetComponent<Destroyable>().maxHealth);
+            Assert.Equal(200, enemy.GetComponent<Destroyable>().maxHealth);
+            Assert.Equal(2f, enemy.accuracy);
         }
         finally { Difficulty.level = old; }
     }
