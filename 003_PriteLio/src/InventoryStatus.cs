@@ -1,13 +1,13 @@
 /// <summary>
-/// PlayerInventoryItem.iSlotType by the chest popup's names: bag 1, cash item 2, another player's
-/// stall 9, own stall listing 18, combination look/stat 19/20.
+/// PlayerInventoryItem.iSlotType by the chest popup's names: bag 1, cash item 2, one's own listing
+/// before the stall opens 17 (unregistered), a stall's listing 18 (bought), combination look/stat 19/20.
 /// </summary>
 public enum InventoryStatus
 {
 	Inven = 1,
 	StorePack = 2,
-	Market = 9,
-	Stash = 18,
+	Market = 18,
+	Stash = 17,
 	Unknown1 = 19,
 	Unknown2 = 20
 }

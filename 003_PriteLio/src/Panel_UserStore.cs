@@ -879,12 +879,10 @@ public class Panel_UserStore : MonoBehaviour
 	public void ShowListItem(bool manageOwnStall)
 	{
 		itemSlotNums = 0;
-		// Our own stall's listings are slot type 18; another player's, whose popup offers the buy, 9.
-		int listType = manageOwnStall ? 18 : 9;
 		foreach (sRegistItem reg in list)
 		{
 			mInventoryManagerScript.PlayerInventoryList.Add(new Models.PlayerInventoryItem(
-				listType,
+				18 /* iSlotType = 18 = personal-shop listing */,
 				reg.iListSlot,
 				"",
 				reg.itembase.iTimeLimit,
@@ -903,7 +901,7 @@ public class Panel_UserStore : MonoBehaviour
 			// set just below. If two listings shared a SlotID, the first match would take both
 			// sets of values.
 			Models.PlayerInventoryItem item = mInventoryManagerScript.PlayerInventoryList.Find(
-				(Models.PlayerInventoryItem PII) => PII.iSlotType == listType && PII.SlotID == islot);
+				(Models.PlayerInventoryItem PII) => PII.iSlotType == 18 && PII.SlotID == islot);
 			if (item != null)
 			{
 				item.iTaros = reg.price;
@@ -912,16 +910,16 @@ public class Panel_UserStore : MonoBehaviour
 				Logger.Log("ShowListItem iPrice: " + reg.price + " BankSlotID: " + item.BankSlotID);
 			}
 			// itemSlotNums becomes the highest list slot plus one, not the item count. With slots
-			// 0, 3 and 7 the loop covers 8 slots, and DoSlot then skips the five empty slots of our
-			// own stall (slot type 18).
+			// 0, 3 and 7 the loop covers 8 slots, and DoSlot then skips the five empty slots under
+			// slot type 18.
 			if (reg.iListSlot + 1 > itemSlotNums)
 			{
 				itemSlotNums = reg.iListSlot + 1;
 			}
 		}
 		// The slot type changes only after the loop. CountRows, DoSlot and UnregistItem branch on
-		// the own stall's 18.
-		iSlotType = listType;
+		// the value 18.
+		iSlotType = 18; // personal-shop listing layout
 		storeMode = manageOwnStall ? cnStore.eStoreMode.eReturnStore : cnStore.eStoreMode.eUserStore;
 		vecScrollPos = Vector2.zero;
 	}

@@ -1,7 +1,8 @@
 /// <summary>
 /// PlayerInventoryItem.iSlotType by the names the popups and the vendor panel use: worn 0, bag 1,
-/// bank 3, vendor stock 9 (also another player's stall), buy-back 12, new mail 15, stall buffer 17,
-/// stall listing 18, combination look/stat 19/20, enchant target/crystals/boosters 21..25,
+/// bank 3, vendor stock 9, buy-back 12, new mail 15, one's own stall listings as AttachStoreItem
+/// files them 17, a stall's listings as Panel_UserStore shows them (one's own open stall, another
+/// player's browsed) 18, combination look/stat 19/20, enchant target/crystals/boosters 21..25,
 /// dismantle slots from 26.
 /// </summary>
 public enum eSlotType
@@ -20,9 +21,9 @@ public enum eSlotType
 	SLOTS_VENDOR_BACK = 12,
 	eSlotType_Re_Vendor = 12,
 	eMail_Enter = 15,
-	eStore_DownSlot = 17,
+	eStore_UpSlot = 17,
 	eSlotType_Store = 18,
-	eStore_UpSlot = 18,
+	eStore_DownSlot = 18,
 	eSlotType_Combi = 19,
 	eSlotType_Source = 19,
 	eSlotType_Catalyst = 20,

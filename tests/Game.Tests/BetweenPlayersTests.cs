@@ -1,18 +1,20 @@
 // Jobs between two players in the shard: the real client is one player, a second player is a client of the test's own
 // on the stand-in server (SecondClient), speaking with the client's packet structs.
 using System;
+using System.Runtime.InteropServices;
 using UnityEngine;
 using Xunit;
 
 public class BetweenPlayersTests : ClientRun
 {
-    // The server's player cy with 500 taros and five health packs (general item 1) in the bag; bo is staff, to give
-    // itself items.
+    // The server's player cy with 500 taros and five health packs (general item 1), a store kit (general item 161) and
+    // a Plain Tee in the bag; bo is staff, to give itself items.
     public BetweenPlayersTests() : base(new GameServer.ServerSettings
     {
         StartTaros = 500,
         StaffAccounts = { "bo" },
-        Players = { new GameServer.ServerSettings.PlayerSetting { Id = "cy", Password = "secret", FirstName = "Cy", LastName = "Moss", Items = { new GameServer.ServerSettings.ItemSetting { Type = 7, Id = 1, Opt = 5 } } } },
+        Players = { new GameServer.ServerSettings.PlayerSetting { Id = "cy", Password = "secret", FirstName = "Cy", LastName = "Moss", Items = { new GameServer.ServerSettings.ItemSetting { Type = 7, Id = 1, Opt = 5 },
+            new GameServer.ServerSettings.ItemSetting { Type = 7, Id = 161, Opt = 1 }, new GameServer.ServerSettings.ItemSetting { Type = 1, Id = 1, Opt = 1 } } } },
     }) { }
 
     // The second player, "bo Lee", entered first and standing a metre ahead of where the client's player enters (server
@@ -181,17 +183,19 @@ public class BetweenPlayersTests : ClientRun
     }
 
     [Fact]
-    public void AStallOpenedByTheOtherPlayerIsBrowsedFromItsRingAndItsItemBought()
+    public void AStallOpenedByTheOtherPlayerIsBrowsedFromItsRingAndItsListingsBought()
     {
         using (var bo = new SecondClient())
         {
             EnterBoth(bo);
-            // bo gives itself a store kit (general item 161) and three health packs, sets up its stall, lists two packs
-            // at 120 taros and opens it.
+            // bo gives itself a store kit (general item 161), three health packs and a Plain Tee, sets up its stall, lists
+            // two packs at 120 taros and the Tee at 234 and opens it.
             bo.Send(0x1300001A, new sP_CL2FE_REQ_PC_GIVE_ITEM { eIL = 1, iSlotNum = 0, Item = new sItemBase { iType = 7, iID = 161, iOpt = 1 } });
             bo.Send(0x1300001A, new sP_CL2FE_REQ_PC_GIVE_ITEM { eIL = 1, iSlotNum = 1, Item = new sItemBase { iType = 7, iID = 1, iOpt = 3 } });
+            bo.Send(0x1300001A, new sP_CL2FE_REQ_PC_GIVE_ITEM { eIL = 1, iSlotNum = 2, Item = new sItemBase { iType = 1, iID = 1, iOpt = 1 } });
             bo.Send(0x13000091, new sP_CL2FE_PC_STREETSTALL_REQ_READY { iStreetStallItemInvenSlotNum = 0 });
             bo.Send(0x13000093, new sP_CL2FE_PC_STREETSTALL_REQ_REGIST_ITEM { iItemListNum = 0, iItemInvenSlotNum = 1, Item = new sItemBase { iType = 7, iID = 1, iOpt = 2 }, iPrice = 120 });
+            bo.Send(0x13000093, new sP_CL2FE_PC_STREETSTALL_REQ_REGIST_ITEM { iItemListNum = 1, iItemInvenSlotNum = 2, Item = new sItemBase { iType = 1, iID = 1, iOpt = 1 }, iPrice = 234 });
             bo.Send(0x13000095, new sP_CL2FE_PC_STREETSTALL_REQ_SALE_START { iStreetStallItemInvenSlotNum = 0 });
             Assert.Equal(0, bo.Receive(0x31000158).GetStructT<sP_FE2CL_STREETSTALL_INFO>(0).iState);
             Host.Key("mouse 0");
@@ -199,17 +203,61 @@ public class BetweenPlayersTests : ClientRun
             Host.Key("mouse 0");
             Assert.True(Until(" BROWSE STORE", 60), "the open stall's owner offers its store on the ring");
             Host.Click(" BROWSE STORE");
-            Assert.True(Until("120 TAROS", 100), "the stall's listing shows at its price");
+            Assert.True(Until("234 TAROS", 100), "the stall's listings show at their prices");
+            Assert.Contains("120 TAROS", Host.LastFrameTexts);
             Engine.RunFrames(30); // the window slides in
-            Host.Click("120 TAROS");
-            Assert.True(Until("BUY ITEM", 30), "the listing's popup offers the buy");
-            Host.Click("BUY ITEM");
+            // The Tee's popup (a costume's) and the packs' (a general item's) each offer the buy.
             var cy = (cnOwnAvatarStatus)UserContainer.GetPlayer().GetComponent(typeof(cnOwnAvatarStatus));
-            for (int i = 0; i < 100 && cy.iTaros != 380; i++) Engine.Frame();
-            Assert.Equal(380, cy.iTaros);
-            Assert.False(Host.LastFrameTexts.Contains("120 TAROS"), "the bought listing leaves the stall");
+            foreach (var (price, buy, left) in new[] { ("234 TAROS", "BUY", 266), ("120 TAROS", "BUY ITEM", 146) })
+            {
+                Host.Click(price);
+                Assert.True(Until(buy, 30), "the listing's popup offers the buy");
+                Host.Click(buy);
+                for (int i = 0; i < 100 && cy.iTaros != left; i++) Engine.Frame();
+                Assert.Equal(left, cy.iTaros);
+                Assert.False(Host.LastFrameTexts.Contains(price), "the bought listing leaves the stall");
+            }
+            bo.Receive(0x31000114);
             var sold = bo.Receive(0x31000114).GetStructT<sP_FE2CL_PC_STREETSTALL_REP_ITEM_BUY_SUCC_SELLER>(0);
-            Assert.Equal((620, 1), (sold.iStreetStallPC_Candy, sold.StreetStallPC_Item.iOpt));
+            Assert.Equal((854, 1), (sold.iStreetStallPC_Candy, sold.StreetStallPC_Item.iOpt));
+        }
+    }
+
+    // The store kit used from My Stuff sets up a stall; two listings put in from the bag (the packs' count, then a
+    // price; the Tee's price) go to the stall's first two positions, and the stall opened offers both to the other
+    // player.
+    [Fact]
+    public void AStallSetUpFromMyStuffTakesTwoListingsAndOffersBoth()
+    {
+        using (var bo = new SecondClient())
+        {
+            EnterBoth(bo);
+            Host.Key("i");
+            for (int i = 0; i < 30 && GameFrame.Instance().iCurMode != 6; i++) Engine.Frame();
+            Engine.RunFrames(60); // the panel has slid in
+            Host.RightClick("generalitemicon_04");
+            Assert.True(Until("OPEN STORE", 60), "the kit sets up the stall");
+            Engine.RunFrames(60); // the stall's window has slid in
+            foreach (var (item, keys) in new[] { ("wpnicon_01", new[] { "2", "ADD", "1", "2", "0" }), ("nanoicon_101", new[] { "2", "3", "4" }) })
+            {
+                Host.RightClick(item);
+                Engine.RunFrames(20);
+                foreach (string key in keys) { Host.Click(key); Engine.RunFrames(5); }
+                Host.Click("Add To Store");
+                Engine.RunFrames(30);
+            }
+            Assert.Equal(2, Count("-> 0x3100010B sP_FE2CL_PC_STREETSTALL_REP_REGIST_ITEM_SUCC"));
+            Host.Click("OPEN STORE");
+            Assert.True(Reached("-> 0x3100010F sP_FE2CL_PC_STREETSTALL_REP_SALE_START_SUCC"));
+            int cyId = ((Status)UserContainer.GetPlayer().GetComponent(typeof(Status))).iID;
+            bo.Send(0x13000096, new sP_CL2FE_PC_STREETSTALL_REQ_ITEM_LIST { iStreetStallPC_ID = cyId });
+            csSocketData list = bo.Receive(0x31000111);
+            int head = Marshal.SizeOf(typeof(sP_FE2CL_PC_STREETSTALL_REP_ITEM_LIST)), size = Marshal.SizeOf(typeof(sCNStreetStall_ItemInfo_for_Client));
+            Assert.Equal(2, list.GetStructT<sP_FE2CL_PC_STREETSTALL_REP_ITEM_LIST>(0).iItemListCount);
+            var packs = list.GetStructT<sCNStreetStall_ItemInfo_for_Client>(head);
+            var tee = list.GetStructT<sCNStreetStall_ItemInfo_for_Client>(head + size);
+            Assert.Equal((0, 7, 2, 120), (packs.iListNum, (int)packs.Item.iType, packs.Item.iOpt, packs.iPrice));
+            Assert.Equal((1, 1, 1, 234), (tee.iListNum, (int)tee.Item.iType, tee.Item.iOpt, tee.iPrice));
         }
     }
 }
