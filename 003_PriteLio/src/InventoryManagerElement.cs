@@ -1,12 +1,12 @@
 /// <summary>
-/// Inventory checks the NPC dialog asks for; InventoryManagerScript has no function for them, so
-/// they go to the hub (ManagerType.Hub).
+/// Inventory checks the NPC dialog asks for (ManagerType.Inventory, the UserContainer): whether the
+/// bag or the quest items hold an item (its slot, or -1) and how many bag slots are free.
 /// </summary>
 public class InventoryManagerElement
 {
 	public enum ElementType
 	{
-		CheckItem = 3,
-		CheckInvenSpace = 4,
+		CheckItem = UserContainer.FuncType.SearchItem,
+		CheckInvenSpace = UserContainer.FuncType.GetEmptySlotNums,
 	}
 }

@@ -1335,7 +1335,7 @@ public class NpcIconMode : MonoBehaviour
 
                 if (iWarpCode == 0 && warpElement.m_iLimit_ItemID != 0)
                 {
-                    cn = new CnEvent((int)ManagerType.Hub, (int)InventoryManagerElement.ElementType.CheckItem);
+                    cn = new CnEvent((int)ManagerType.Inventory, (int)InventoryManagerElement.ElementType.CheckItem);
                     if (warpElement.m_iLimit_ItemType == (int)InventoryManagerScript.sItemType.eItemType_Quest)
                         cn[0] = (int)eItemLocation.eIL_TASK;
                     else
@@ -1355,7 +1355,7 @@ public class NpcIconMode : MonoBehaviour
                 }
                 if (iWarpCode == 0 && warpElement.m_iLimit_UseItemID != 0)
                 {
-                    cn = new CnEvent((int)ManagerType.Hub, (int)InventoryManagerElement.ElementType.CheckItem);
+                    cn = new CnEvent((int)ManagerType.Inventory, (int)InventoryManagerElement.ElementType.CheckItem);
                     if (warpElement.m_iLimit_ItemType == (int)InventoryManagerScript.sItemType.eItemType_Quest)
                         cn[0] = (int)eItemLocation.eIL_TASK;
                     else
@@ -2068,10 +2068,10 @@ public class NpcIconMode : MonoBehaviour
         foreach (IconString iconStr in ButtonArray)
         {
             // The full-inventory warning appears only on a race NPC's start or cancel button, and
-            // only when there is no free equipment slot.
+            // only when there is no free bag slot.
             if (iconStr.IconIndex == ( int )ButtonType.Npc_Ep && iNpctype == ( int )eNPCTYPE.eNT_RACE)
             {
-                CnEvent ce = new CnEvent((int)ManagerType.Hub, (int)InventoryManagerElement.ElementType.CheckInvenSpace);
+                CnEvent ce = new CnEvent((int)ManagerType.Inventory, (int)InventoryManagerElement.ElementType.CheckInvenSpace);
                 CnEvent.SendEvent(ce, (int)eItemLocation.eIL_EQUIP, 0);
                 if ((int)ce[0] == 0)
                 {

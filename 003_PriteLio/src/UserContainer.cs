@@ -310,6 +310,8 @@ public partial class UserContainer : MonoBehaviour
 		arrayCallFunc[(int)FuncType.SetShadow]		= new ManagerFunc(SetShadow);
 		arrayCallFunc[(int)FuncType.RemovePlayer]		= new ManagerFunc(ReceiveRemovePlayer);
 		arrayCallFunc[(int)FuncType.SearchStore]		= new ManagerFunc(ReceiveSearchStore);
+		arrayCallFunc[(int)FuncType.SearchItem]		= new ManagerFunc(slotscript.ReceiveSearchItem);
+		arrayCallFunc[(int)FuncType.GetEmptySlotNums]	= new ManagerFunc(slotscript.ReceiveGetEmptySlotNums);
 
 		StartCoroutine(CheckUserLod());
     }
@@ -1839,6 +1841,8 @@ public partial class UserContainer : MonoBehaviour
 		SetShadow,
 		RemovePlayer,
 		SearchStore,
+		SearchItem,
+		GetEmptySlotNums,
 		Max,
 	}
 }

@@ -94,6 +94,16 @@ namespace GameServer
             if (settings.Attendance.Days.Count > 0) SendAttendance(s);
             SendMonsterCards(s);
             if (s.Selected.Dye.Count > 0) SendDye(s);
+            SendAround(s);
+            foreach (Session other in world) Send(other, FE2CL_PC_NEW, new sP_FE2CL_PC_NEW { PCAppearanceData = Appearance(s.Selected) });
+            SendOpenStalls(s);
+            world.Add(s);
+            s.InWorld = true;
+        }
+
+        /// <summary>The world's NPCs, buses and shinies and the other players in the shard come to the player.</summary>
+        void SendAround(Session s)
+        {
             foreach (Npc n in npcs.Values)
                 Send(s, FE2CL_NPC_ENTER, new sP_FE2CL_NPC_ENTER { NPCAppearanceData = n.Data });
             foreach (ServerSettings.ThingSetting b in settings.Buses)
@@ -101,13 +111,7 @@ namespace GameServer
             foreach (ServerSettings.ThingSetting t in settings.Shinies)
                 Send(s, FE2CL_SHINY_ENTER, new sP_FE2CL_SHINY_ENTER { ShinyAppearanceData = new sShinyAppearanceData { iShiny_ID = t.Id, iShinyType = t.Type, iX = t.X, iY = t.Y, iZ = t.Z } });
             foreach (Session other in world)
-            {
-                Send(s, FE2CL_PC_NEW, new sP_FE2CL_PC_NEW { PCAppearanceData = Appearance(other.Selected) });
-                Send(other, FE2CL_PC_NEW, new sP_FE2CL_PC_NEW { PCAppearanceData = Appearance(s.Selected) });
-            }
-            SendOpenStalls(s);
-            world.Add(s);
-            s.InWorld = true;
+                if (other != s) Send(s, FE2CL_PC_NEW, new sP_FE2CL_PC_NEW { PCAppearanceData = Appearance(other.Selected) });
         }
 
         void Leave(Session s)
@@ -172,6 +176,7 @@ namespace GameServer
                 case CL2FE_REQ_PC_KILL_QUEST_NPCs: KillQuestNpc(s, p); return;
                 case CL2FE_REQ_PC_TASK_STOP: TaskStop(s, Get<sP_CL2FE_REQ_PC_TASK_STOP>(p, 0)); return;
                 case (uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION: Transport(s, Get<sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION>(p, 0)); return;
+                case (uint)PACKET_ID.P_CL2FE_REQ_PC_WARP_USE_NPC: NpcWarp(s, Get<sP_CL2FE_REQ_PC_WARP_USE_NPC>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_DELETE_EMAIL: MailDelete(s, Get<sP_CL2FE_REQ_PC_DELETE_EMAIL>(p, 0)); return;
                 // The character's values, revival, nanos' tune and powers, the launcher
                 case CL2FE_GM_REQ_PC_SET_VALUE: SetValue(s, Get<sP_CL2FE_GM_REQ_PC_SET_VALUE>(p, 0)); return;

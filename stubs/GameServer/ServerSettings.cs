@@ -174,6 +174,21 @@ namespace GameServer
         public int EnchantTaros { get; set; }
         public List<VendorSetting> Vendors { get; set; } = new List<VendorSetting>();
         public List<TransportSetting> Transports { get; set; } = new List<TransportSetting>();
+        /// <summary>
+        /// A warp NPC's warp row (by the number of the client's warp table): where it takes the player, and the item
+        /// (type and id) the player must hold in the bag for it (ItemId 0: none).
+        /// </summary>
+        public class NpcWarpSetting
+        {
+            public int Id { get; set; }
+            public int X { get; set; }
+            public int Y { get; set; }
+            public int Z { get; set; }
+            public short ItemType { get; set; }
+            public short ItemId { get; set; }
+        }
+
+        public List<NpcWarpSetting> NpcWarps { get; set; } = new List<NpcWarpSetting>();
         public AttendanceSetting Attendance { get; set; } = new AttendanceSetting();
         public List<MonsterCardSetting> MonsterCards { get; set; } = new List<MonsterCardSetting>();
         public BreakSetting Break { get; set; } = new BreakSetting();

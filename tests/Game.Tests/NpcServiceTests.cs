@@ -1,6 +1,7 @@
 // The NPC ring's services reached as the player reaches them: the talk key (the attack button) on the service's NPC
 // three steps ahead of the start, the ring's button, the mode it opens; the stand-in's answer shows in the mode.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -230,5 +231,60 @@ public class EnchantTests : NpcServiceRun
         Assert.True(Until("Enchant was a success! Your new item is ready and piping hot.", 30));
         Assert.Contains("Plain Tee +1", Host.LastFrameTexts);
         Assert.Equal(900, Cached.InventoryManagerScript.ownstatus.iTaros);
+    }
+}
+
+public class RingCheckTests : ClientRun
+{
+    const string Full = "YOUR INVENTORY IS FULL. YOU WILL BE UNABLE TO ACCEPT ANY ITEM REWARDS.";
+
+    // cy, staff, with 49 Health Packs in the bag (one slot free, no Plain Tee); the race starter three steps ahead of
+    // the start, the gatekeeper (the data's warp row 4, which asks for a Plain Tee) further on, warping to the start.
+    public RingCheckTests() : base(new GameServer.ServerSettings
+    {
+        StaffAccounts = { "cy" },
+        Players = { new GameServer.ServerSettings.PlayerSetting { Id = "cy", Password = "secret", FirstName = "Cy", LastName = "Moss",
+            Items = Enumerable.Repeat(new GameServer.ServerSettings.ItemSetting { Type = 7, Id = 1, Opt = 1 }, 49).ToList() } },
+        Npcs =
+        {
+            new GameServer.ServerSettings.NpcSetting { Id = 21, Type = 6, HP = 100, X = 640000, Y = 127700 },
+            new GameServer.ServerSettings.NpcSetting { Id = 22, Type = 10, HP = 100, X = 640000, Y = 126500 },
+        },
+        NpcWarps = { new GameServer.ServerSettings.NpcWarpSetting { Id = 4, X = 640000, Y = 128000, ItemType = 1, ItemId = 1 } },
+    }) { }
+
+    // The talk key pressed until the race starter's ring shows its button (not clicked).
+    static void RaceStarterRing()
+    {
+        for (int i = 0; i < 30 && GameFrame.Instance().iCurMode != 10; i++) { Host.Key("mouse 0"); Engine.RunFrames(5); }
+        Assert.True(Until(" START RACE", 100), "the race starter's ring shows");
+    }
+
+    // The race starter warns of a full bag only when it is: not with a slot free, but once the last slot is filled; the
+    // gatekeeper's warp, asking for a Plain Tee, refuses the player without one and takes the one holding it (the
+    // stand-in warps it back to the start).
+    [Fact]
+    public void TheRaceStartersWarningAndTheWarpsItemLimitAnswerFromTheBag()
+    {
+        EnterWorld("cy");
+        for (int i = 0; i < 300 && NpcContainer.SearchNpc(21) == null; i++) Engine.Frame();
+        RaceStarterRing();
+        Assert.DoesNotContain(Full, Host.LastFrameTexts);
+        QuickSlotAndItemTests.BackToTheWorld();
+        for (int i = 0; i < 60; i++) { Host.Key("up"); Engine.Frame(); }
+        NpcServiceRun.Talk(" WARP");
+        Assert.True(Until("You need to carry the item this warp asks for.", 100));
+        Assert.False(Logged(Request(0x13000135)), "no warp is asked for");
+        Host.Click("OKAY");
+        QuickSlotAndItemTests.BackToTheWorld();
+        WindowTests.Say("/itemN 1 1 1");
+        Assert.True(Reached("-> 0x31000061 sP_FE2CL_REP_PC_GIVE_ITEM_SUCC"), "the Plain Tee fills the last slot");
+        NpcServiceRun.Talk(" WARP");
+        Assert.True(Reached("-> 0x31000090 sP_FE2CL_REP_PC_WARP_USE_NPC_SUCC", 300));
+        for (int i = 0; i < 100 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+        Engine.RunFrames(60);
+        Assert.Equal(1280f, UserContainer.GetPlayer().position.z, 1);
+        RaceStarterRing();
+        Assert.Contains(Full, Host.LastFrameTexts);
     }
 }

@@ -51,7 +51,7 @@ public class QuickSlotAndItemTests : IClassFixture<QuickSlotAndItemFixture>
         Engine.RunFrames(60); // the panel has slid in (its controls take no click while it slides)
     }
 
-    static void BackToTheWorld()
+    internal static void BackToTheWorld()
     {
         for (int i = 0; i < 60 && GameFrame.Instance().iCurMode != 5; i++) { if (i % 20 == 0) Host.Key("escape"); Engine.Frame(); }
         Assert.Equal(5, GameFrame.Instance().iCurMode);
