@@ -105,8 +105,7 @@ public static class ClientScene
         // The other players and the NPCs the server sends.
         { "UserContainer.pOtherUserPrefab", new[] { "CharacterController", "Status", "cnAvatarStatus", "UserMoveController", "cnAvatarAnimation", "DamageMotion", "NanoContainer", "PrintName" } },
         { "BulletContainer.pBulletPrefab", new[] { "BulletMoveScript", "OniMoveScript", "BulletDamageData" } },
-        // An NPC has no character controller: the code takes its radius and height from its NpcMoveController.
-        { "NpcContainer.pNpcPrefab", new[] { "Status", "NpcMoveController", "NpcAnimation", "DamageMotion", "DeadMotion", "VisibleNpc", "PrintName" } },
+        { "NpcContainer.pNpcPrefab", new[] { "CharacterController", "Status", "NpcMoveController", "NpcAnimation", "DamageMotion", "DeadMotion", "VisibleNpc", "PrintName" } },
         // The nano the player's (or another player's) nano container summons.
         { "NanoContainer.m_pNanoPrefab", new[] { "Status", "NanoMoveController", "NanoAnimation" } },
         // The buses and the shinies the server sends.
@@ -120,6 +119,9 @@ public static class ClientScene
     // Prefabs saved with a tag: the player's own avatar, which the tutorial and the windows find by it; the bus, whose
     // model takes its tag (the avatar boards what is tagged Bus).
     public static readonly Dictionary<string, string> Tags = new Dictionary<string, string> { { "UserContainer.pOwnUserPrefab", "Player" }, { "cnBusContainer.pBusPrefab", "Bus" } };
+
+    // The characters' prefabs, saved on their layers.
+    public static readonly Dictionary<string, string> PrefabLayers = new Dictionary<string, string> { { "UserContainer.pOwnUserPrefab", "OwnUser" }, { "UserContainer.pOtherUserPrefab", "User" }, { "NpcContainer.pNpcPrefab", "Npc" } };
 
     // The bundles of the asset loader's caching manifest groups that the code waits for by name: the tutorial's data,
     // its NPC textures and the nine maps of its zone (grid 0-2 by 0-2), which the data folder holds.
@@ -151,8 +153,9 @@ public static class ClientScene
     // as the launcher gives it on the command line (`-launchType N`).
     public static int LaunchType = 1;
 
-    // The project's user layers (its tag manager settings), from layer 8 on.
-    public static readonly string[] Layers = { "TinyStuff", "SmallStuff", "BigStuff", "Terrain", "EpElement", "OwnUser", "User", "Npc", "Nano", "OwnAvatar" };
+    // The project's user layers (its tag manager settings), from layer 8 on, as the code's own masks number them: the
+    // characters 8-10 (no label, view, ground or rocket ray meets them), the occluders 0 and 11-13 and 15, tiny stuff 14.
+    public static readonly string[] Layers = { "OwnUser", "User", "Npc", "Terrain", "EpElement", "SmallStuff", "TinyStuff", "BigStuff", "Nano", "OwnAvatar" };
 
     public static GameObject Build()
     {
@@ -364,6 +367,7 @@ public static class ClientScene
             {
                 GameObject child = Template(f.Name, Array.ConvertAll(parts, Engine.FindType), OwnPrefabs.Contains(c.GetType().Name + "." + f.Name) ? holder : c.transform);
                 if (Tags.TryGetValue(c.GetType().Name + "." + f.Name, out string tag)) child.tag = tag;
+                if (PrefabLayers.TryGetValue(c.GetType().Name + "." + f.Name, out string layer)) child.layer = LayerMask.NameToLayer(layer);
                 f.SetValue(c, child.GetComponent(f.FieldType));
             }
             else if (f.FieldType == typeof(GameObject) && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out parts))

@@ -50,6 +50,9 @@ public class WorldTests : ClientRun
             int bobId = bob.Enter(Server.Port, "bob").iID;
             EnterWorld();
             Assert.NotNull(NpcContainer.SearchNpc(1));
+            // Its name is drawn: the player's avatar, between it and the camera, hides no label.
+            Engine.RunFrames(5);
+            Assert.Contains("monster", Host.LastFrameTexts);
             for (int i = 0; i < 300 && UserContainer.SearchPlayer(bobId) == null; i++) Engine.Frame();
             Assert.NotNull(UserContainer.SearchPlayer(bobId));
             // The NPC's frames before its model loaded ran without throwing (its visibility switch copes with no model).
