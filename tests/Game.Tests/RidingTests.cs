@@ -115,6 +115,7 @@ public class RidingTests : ClientRun
         Host.Key("return");
         for (int i = 0; i < 200 && ProvidenceClient.IsPiloting; i++) Engine.Frame();
         Assert.False(ProvidenceClient.IsPiloting, "Enter lands the jet");
+        Engine.RunFrames(30); // the jet's model, drawn a little behind its newest pose, comes to the landed one
         Assert.True(Vector3.Distance(UserContainer.GetPlayer().position, jet.position) < 6f, "the pilot is set down beside it");
     }
 }
