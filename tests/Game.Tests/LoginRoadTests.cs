@@ -115,6 +115,17 @@ public class LoginRoadTests : ClientRun
         for (int i = 0; i < frames; i++) { Host.MoveMouse(x, y); Engine.Frame(); }
     }
 
+    // The start's lines to a warp NPC: turned left for some frames, walked up to it, its window opened by a click, WARP taken.
+    static void TakeTheWarp(int turn, int walk, int settle, string who)
+    {
+        Mouse(-1f, 0f, turn);
+        MissionTests.Hold("up", walk);
+        Engine.RunFrames(settle);
+        Host.Key("mouse 0");
+        Assert.True(Until(" WARP", 200), who + " offers its warp");
+        Host.Click(" WARP");
+    }
+
     static bool Until(string text, Action input, int frames)
     {
         for (int i = 0; i < frames && !Host.LastFrameTexts.Contains(text); i++) { input(); Engine.Frame(); }
@@ -220,19 +231,9 @@ public class LoginRoadTests : ClientRun
         Assert.True(Until("Click the \"Close\" button.", 600));
         Host.Click(" CLOSE");
         Assert.True(Until(" Talk to the attendant.", 1500));
-        Mouse(-1f, 0f, 2);
-        MissionTests.Hold("up", 250);
-        Engine.RunFrames(100);
-        Host.Key("mouse 0");
-        Assert.True(Until(" WARP", 200), "the attendant's window offers its warp");
-        Host.Click(" WARP");
+        TakeTheWarp(2, 250, 100, "the attendant's window");
         Assert.True(Until("Go to the Fusion Portal.", 600));
-        Mouse(-1f, 0f, 5);
-        MissionTests.Hold("up", 336);
-        Engine.RunFrames(50);
-        Host.Key("mouse 0");
-        Assert.True(Until(" WARP", 200), "the portal's window offers its warp");
-        Host.Click(" WARP");
+        TakeTheWarp(5, 336, 50, "the portal's window");
         Assert.True(Until("Talk to Selnorix.", 600));
         Mouse(1f, 0f, 9);
         MissionTests.Hold("up", 20);
@@ -245,12 +246,7 @@ public class LoginRoadTests : ClientRun
         MissionTests.Hold("up", 180);
         Engine.RunFrames(100);
         Assert.True(Until("Use the warp gate to exit.", () => Host.Key("mouse 0"), 3000), "Fusion Buttercup fell");
-        Mouse(-1f, 0f, 4);
-        MissionTests.Hold("up", 130);
-        Engine.RunFrames(50);
-        Host.Key("mouse 0");
-        Assert.True(Until(" WARP", 200), "the lair's exit offers its warp");
-        Host.Click(" WARP");
+        TakeTheWarp(4, 130, 50, "the lair's exit");
         Assert.True(Reached("-> 0x31000002 sP_FE2CL_REP_PC_ENTER_SUCC", 1500), "the tutorial saved, the character entered the world");
         Assert.True(Logged(Request(0x12000010)), "the tutorial's save");
         for (int i = 0; i < 300 && Count("-> 0x310000F9 sP_FE2CL_REP_PC_LOADING_COMPLETE_SUCC") < 2; i++) Engine.Frame();
