@@ -118,11 +118,19 @@ namespace GameServer
         {
             if (!world.Remove(s)) return;
             s.InWorld = false;
+            DropStallSetup(s.Selected);
+            csSocketData packet = AroundDel(s.Selected.Id);
+            foreach (Session other in world) Send(other, packet);
+        }
+
+        /// <summary>The player with the id (a character's or a stall's avatar) leaves the others' view.</summary>
+        static csSocketData AroundDel(int id)
+        {
             var packet = new csSocketData();
             packet.InitPacket(Marshal.SizeOf(typeof(sP_FE2CL_AROUND_DEL_PC)) + 4, FE2CL_AROUND_DEL_PC);
             Put(packet, new sP_FE2CL_AROUND_DEL_PC { iPCCnt = 1 }, 0);
-            Put(packet, s.Selected.Id, Marshal.SizeOf(typeof(sP_FE2CL_AROUND_DEL_PC)));
-            foreach (Session other in world) Send(other, packet);
+            Put(packet, id, Marshal.SizeOf(typeof(sP_FE2CL_AROUND_DEL_PC)));
+            return packet;
         }
 
         void HandleWorld(Session s, uint type, csSocketData p)
@@ -235,13 +243,14 @@ namespace GameServer
                 case CL2FE_REQ_PC_GROUP_LEAVE: GroupLeave(s); return;
                 // player stalls
                 case CL2FE_STREETSTALL_REQ_READY: StallReady(s, Get<sP_CL2FE_PC_STREETSTALL_REQ_READY>(p, 0)); return;
-                case CL2FE_STREETSTALL_REQ_CANCEL: StallCancel(s); return;
+                case CL2FE_STREETSTALL_REQ_CANCEL: StallCancel(s, Get<sP_CL2FE_PC_STREETSTALL_REQ_CANCEL>(p, 0)); return;
                 case CL2FE_STREETSTALL_REQ_REGIST_ITEM: StallRegist(s, Get<sP_CL2FE_PC_STREETSTALL_REQ_REGIST_ITEM>(p, 0)); return;
                 case CL2FE_STREETSTALL_REQ_UNREGIST_ITEM: StallUnregist(s, Get<sP_CL2FE_PC_STREETSTALL_REQ_UNREGIST_ITEM>(p, 0)); return;
                 case CL2FE_REQ_STREETSTALL_SET_TITLE: StallTitle(s, Get<sP_CL2FE_REQ_STREETSTALL_SET_TITLE>(p, 0)); return;
                 case CL2FE_STREETSTALL_REQ_SALE_START: StallSaleStart(s, Get<sP_CL2FE_PC_STREETSTALL_REQ_SALE_START>(p, 0)); return;
                 case CL2FE_STREETSTALL_REQ_ITEM_LIST: StallItemList(s, Get<sP_CL2FE_PC_STREETSTALL_REQ_ITEM_LIST>(p, 0)); return;
                 case CL2FE_STREETSTALL_REQ_ITEM_BUY: StallBuy(s, Get<sP_CL2FE_PC_STREETSTALL_REQ_ITEM_BUY>(p, 0)); return;
+                case CL2FE_REQ_STREETSTALL_PRICE_HINT: StallPriceHint(s, Get<sP_CL2FE_REQ_STREETSTALL_PRICE_HINT>(p, 0)); return;
             }
         }
 

@@ -189,6 +189,16 @@ public class BetweenPlayersTests : ClientRun
         }
     }
 
+    // The player ahead picked (the attack button twice) and its ring's button clicked.
+    static void ClickOnTheRing(string button)
+    {
+        Host.Key("mouse 0");
+        Engine.RunFrames(10);
+        Host.Key("mouse 0");
+        Assert.True(Until(button, 60), "the ring offers" + button);
+        Host.Click(button);
+    }
+
     [Fact]
     public void AStallOpenedByTheOtherPlayerIsBrowsedFromItsRingAndItsListingsBought()
     {
@@ -205,11 +215,10 @@ public class BetweenPlayersTests : ClientRun
             bo.Send(0x13000093, new sP_CL2FE_PC_STREETSTALL_REQ_REGIST_ITEM { iItemListNum = 1, iItemInvenSlotNum = 2, Item = new sItemBase { iType = 1, iID = 1, iOpt = 1 }, iPrice = 234 });
             bo.Send(0x13000095, new sP_CL2FE_PC_STREETSTALL_REQ_SALE_START { iStreetStallItemInvenSlotNum = 0 });
             Assert.Equal(0, bo.Receive(0x31000158).GetStructT<sP_FE2CL_STREETSTALL_INFO>(0).iState);
-            Host.Key("mouse 0");
-            Engine.RunFrames(10);
-            Host.Key("mouse 0");
-            Assert.True(Until(" BROWSE STORE", 60), "the open stall's owner offers its store on the ring");
-            Host.Click(" BROWSE STORE");
+            // bo steps behind the client's player, leaving its stall's own avatar ahead.
+            bo.Send((uint)E_eTYPE.CL2FE_REQ_PC_STOP, new sP_CL2FE_REQ_PC_STOP { iX = 640000, iY = 128200 });
+            Engine.RunFrames(60);
+            ClickOnTheRing(" BROWSE STORE");
             Assert.True(Until("234 TAROS", 100), "the stall's listings show at their prices");
             Assert.Contains("120 TAROS", Host.LastFrameTexts);
             Engine.RunFrames(30); // the window slides in
@@ -231,10 +240,11 @@ public class BetweenPlayersTests : ClientRun
     }
 
     // The store kit used from My Stuff sets up a stall; two listings put in from the bag (the packs' count, then a
-    // price; the Tee's price) go to the stall's first two positions, and the stall opened offers both to the other
-    // player.
+    // price; the Tee's price) go to the stall's first two positions, and the stall opened, an avatar of its own, offers
+    // both to the other player. Once the Tee is sold, the owner's MANAGE MY STORE shows the packs left, the Tee sold
+    // and the earnings; its STOP SELLING closes the stall for the other player too.
     [Fact]
-    public void AStallSetUpFromMyStuffTakesTwoListingsAndOffersBoth()
+    public void AStallSetUpFromMyStuffOffersBothListingsAndItsOwnerSeesWhatSoldAndStopsSelling()
     {
         using (var bo = new SecondClient())
         {
@@ -256,8 +266,8 @@ public class BetweenPlayersTests : ClientRun
             Assert.Equal(2, Count("-> 0x3100010B sP_FE2CL_PC_STREETSTALL_REP_REGIST_ITEM_SUCC"));
             Host.Click("OPEN STORE");
             Assert.True(Reached("-> 0x3100010F sP_FE2CL_PC_STREETSTALL_REP_SALE_START_SUCC"));
-            int cyId = ((Status)UserContainer.GetPlayer().GetComponent(typeof(Status))).iID;
-            bo.Send(0x13000096, new sP_CL2FE_PC_STREETSTALL_REQ_ITEM_LIST { iStreetStallPC_ID = cyId });
+            int stallId = bo.Receive(0x31000158).GetStructT<sP_FE2CL_STREETSTALL_INFO>(0).iStallPC_ID;
+            bo.Send(0x13000096, new sP_CL2FE_PC_STREETSTALL_REQ_ITEM_LIST { iStreetStallPC_ID = stallId });
             csSocketData list = bo.Receive(0x31000111);
             int head = Marshal.SizeOf(typeof(sP_FE2CL_PC_STREETSTALL_REP_ITEM_LIST)), size = Marshal.SizeOf(typeof(sCNStreetStall_ItemInfo_for_Client));
             Assert.Equal(2, list.GetStructT<sP_FE2CL_PC_STREETSTALL_REP_ITEM_LIST>(0).iItemListCount);
@@ -265,6 +275,22 @@ public class BetweenPlayersTests : ClientRun
             var tee = list.GetStructT<sCNStreetStall_ItemInfo_for_Client>(head + size);
             Assert.Equal((0, 7, 2, 120), (packs.iListNum, (int)packs.Item.iType, packs.Item.iOpt, packs.iPrice));
             Assert.Equal((1, 1, 1, 234), (tee.iListNum, (int)tee.Item.iType, tee.Item.iOpt, tee.iPrice));
+            bo.Send(0x13000097, new sP_CL2FE_PC_STREETSTALL_REQ_ITEM_BUY { iStreetStallPC_ID = stallId, iItemListNum = 1, iEmptyInvenSlotNum = 0 });
+            bo.Receive(0x31000113);
+            // The owner steps back from its stall and picks it.
+            MissionTests.Hold("down", 10);
+            ClickOnTheRing(" MANAGE MY STORE");
+            Assert.True(Until("Collected 234 TAROS", 100), "the owner's view shows the earnings");
+            Assert.Contains("120 TAROS", Host.LastFrameTexts);
+            Engine.RunFrames(60); // the window slides in
+            Host.Click("Sold Items");
+            Assert.True(Until("Plain Tee", 10), "the Tee sold shows under Sold Items");
+            Assert.Contains("234 TAROS", Host.LastFrameTexts);
+            Host.Click("STOP SELLING");
+            for (int i = 0; i < 30 && GameFrame.Instance().iCurMode == 28; i++) Engine.Frame();
+            Assert.NotEqual(28, GameFrame.Instance().iCurMode);
+            var closed = bo.Receive(0x3100007A).GetStructT<sP_FE2CL_PC_STATE_CHANGE>(0);
+            Assert.Equal((stallId, 0), (closed.iPC_ID, (int)closed.iState));
         }
     }
 }
