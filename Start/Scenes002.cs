@@ -157,6 +157,8 @@ public static class Scenes002
             case "StartupGUIJs Arena_01": Arena(); break;
             case "MenuGui 1": ShooterLevel(); break;
             case "MenuGui 0": Program.ScriptScene("MenuGui"); break;
+            case "MENU_interaction_startgame _chooselevel": Program.ScriptScene("MENU_interaction_chooselevel"); break;
+            case "MENU_interaction_startgame _highscore": Program.ScriptScene("MENU_interaction_highscore"); break;
         }
     }
 

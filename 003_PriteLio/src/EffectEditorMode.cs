@@ -220,8 +220,8 @@ public class EffectEditorMode : CnBehaviour
         // method returns at once.
         if (m_bundlesReady || Time.realtimeSinceStartup < m_nextBundlePump) return;
         m_nextBundlePump = Time.realtimeSinceStartup + 0.5f;
-        // bundleVersions is null until the base URL lookup started in Start completes.
-        if (AssetLoader.bundleVersions == null) return;
+        // bundleVersions is filled once the bundle manifest has loaded.
+        if (!AssetLoader.bundleManifestDone) return;
 
         bool allLoaded = true;
         for (int i = 0; i < kBundles.Length; i++)

@@ -52,6 +52,14 @@ namespace UnityEngine
                     else if (line.Trim().Length > 0) model.animation[line.Trim()].clip.name = line.Trim();
                 asset = model;
             }
+            else if (type == typeof(GameObject) && name.EndsWith(".prefab", StringComparison.OrdinalIgnoreCase))
+            {
+                // A prefab: the lines of its file name the scripts on it, their serialized fields in place.
+                GameObject prefab = (GameObject)Placeholder(name, type);
+                foreach (string line in System.Text.Encoding.UTF8.GetString(bytes).Split('\n'))
+                    if (Engine.FindType(line.Trim()) != null) Serialized(prefab.AddComponent(Engine.FindType(line.Trim())), 0);
+                asset = prefab;
+            }
             else if (type.IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset(bytes);
             if (asset != null) asset.name = bare;
             return asset;

@@ -196,22 +196,27 @@ namespace UnityEngine
         public static string TextArea(Rect position, string text, GUIStyle style) { return DoTextField(text, -1, style, '\0'); }
         public static string TextArea(Rect position, string text, int maxLength, GUIStyle style) { return DoTextField(text, maxLength, style, '\0'); }
 
-        // The named text fields drawn this frame and the last, for the keyboard focus.
+        // The text fields drawn this frame and the last (by name, or "#" and the control id of one unnamed), for the
+        // keyboard focus; the focused field's id while it holds GUIUtility.keyboardControl, and the frame it was drawn.
         static readonly List<string> s_Fields = new List<string>(), s_LastFields = new List<string>();
-        static int s_FieldFrame = -1;
+        static int s_FieldFrame = -1, s_FocusedId, s_FocusedFrame;
 
         // A field takes the next typed text (and the focus); a password field records its mask only. Typing goes to
         // the focused field, or while no field drawn last frame has the focus, to the first field drawn; Tab moves the
-        // focus to the next named field, as in the engine.
+        // focus to the next field, as in the engine. The focused field holds GUIUtility.keyboardControl while it is drawn,
+        // and loses the focus when the code clears it.
         static string DoTextField(string text, int maxLength, GUIStyle style, char maskChar)
         {
-            string name = TakeControlName();
+            int id = GUIUtility.GetControlID(FocusType.Keyboard);
+            string name = TakeControlName() ?? "#" + id;
             if (s_FieldFrame != Time.frameCount) { s_LastFields.Clear(); s_LastFields.AddRange(s_Fields); s_Fields.Clear(); s_FieldFrame = Time.frameCount; }
-            if (name != null && !s_Fields.Contains(name)) s_Fields.Add(name);
+            if (!s_Fields.Contains(name)) s_Fields.Add(name);
+            if (s_FocusedId != 0 && s_FocusedFrame < Time.frameCount - 1 && GUIUtility.keyboardControl == s_FocusedId) GUIUtility.keyboardControl = s_FocusedId = 0;
+            if (name == s_FocusedControl && s_FocusedId != 0 && GUIUtility.keyboardControl != s_FocusedId) FocusControl("");
             Event e = Event.current;
             if (e.type == EventType.KeyDown && e.keyCode == KeyCode.Tab && s_LastFields.Count > 0)
             {
-                s_FocusedControl = s_LastFields[(s_LastFields.IndexOf(s_FocusedControl) + 1) % s_LastFields.Count];
+                FocusControl(s_LastFields[(s_LastFields.IndexOf(s_FocusedControl) + 1) % s_LastFields.Count]);
                 e.Use();
             }
             string result = text ?? "";
@@ -219,9 +224,10 @@ namespace UnityEngine
             {
                 result = Host.TakeText(result);
                 if (maxLength >= 0 && result.Length > maxLength) result = result.Substring(0, maxLength);
-                if (name != null) s_FocusedControl = name;
+                if (name != s_FocusedControl) FocusControl(name);
                 if (result != text) changed = true;
             }
+            if (name == s_FocusedControl) { GUIUtility.keyboardControl = s_FocusedId = id; s_FocusedFrame = Time.frameCount; }
             Record(maskChar != '\0' ? new string(maskChar, result.Length) : result);
             return result;
         }
@@ -331,6 +337,6 @@ namespace UnityEngine
 
         public static void SetNextControlName(string name) { s_NextControlName = name; }
         public static string GetNameOfFocusedControl() { return s_FocusedControl; }
-        public static void FocusControl(string name) { s_FocusedControl = name ?? ""; }
+        public static void FocusControl(string name) { s_FocusedControl = name ?? ""; s_FocusedId = 0; }
     }
 }

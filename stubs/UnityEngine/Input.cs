@@ -11,6 +11,8 @@ namespace UnityEngine
     {
         private static HashSet<string> s_Down = new HashSet<string>();
         private static HashSet<string> s_Previous = new HashSet<string>();
+        // The buttons pressed during the GUI events of this frame and the last (after their frame's Update).
+        private static HashSet<string> s_Pressed = new HashSet<string>(), s_LastPressed = new HashSet<string>();
         public static Vector3 mousePosition = Vector3.zero;
         private static Vector2 s_MouseMotion;
 
@@ -19,16 +21,18 @@ namespace UnityEngine
         {
             s_Previous = s_Down;
             s_Down = new HashSet<string>();
+            s_LastPressed = s_Pressed;
+            s_Pressed = new HashSet<string>();
             foreach (string k in Host.PressedKeys) s_Down.Add(KeyName(k));
             Host.PressedKeys.Clear();
             s_MouseMotion = Host.MouseMotion;
             Host.MouseMotion = Vector2.zero;
         }
         // A key or button that goes down now (the start's drag and modifier click), down for the rest of the frame.
-        internal static void Press(string name) { s_Down.Add(name); }
+        internal static void Press(string name) { s_Down.Add(name); s_Pressed.Add(name); }
         // A key that comes up now: up for the rest of the frame.
         internal static void Release(string name) { s_Down.Remove(name); s_Previous.Add(name); }
-        internal static void Reset() { s_Down.Clear(); s_Previous.Clear(); mousePosition = Vector3.zero; s_MouseMotion = Vector2.zero; }
+        internal static void Reset() { s_Down.Clear(); s_Previous.Clear(); s_Pressed.Clear(); s_LastPressed.Clear(); mousePosition = Vector3.zero; s_MouseMotion = Vector2.zero; }
         // The keys that went down this frame, and those that came up (for the GUI's key events).
         internal static List<string> KeysDown() { return new List<string>(s_Down); }
         internal static List<string> KeysUp() { List<string> up = new List<string>(s_Previous); up.RemoveAll(s_Down.Contains); return up; }
@@ -117,7 +121,9 @@ namespace UnityEngine
         }
 
         public static bool GetMouseButton(int button) { return s_Down.Contains("mouse " + button); }
-        public static bool GetMouseButtonDown(int button) { return s_Down.Contains("mouse " + button); }
+        // Down only in the frame the button went down, as a key; one pressed during the last frame's GUI events (the
+        // start's drag) also in this frame, whose Update is the first to see it.
+        public static bool GetMouseButtonDown(int button) { string k = "mouse " + button; return s_Down.Contains(k) && (!s_Previous.Contains(k) || s_LastPressed.Contains(k)); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp("mouse " + button); }
 
         // The default buttons of the engine's input settings.

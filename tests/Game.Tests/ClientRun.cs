@@ -39,7 +39,7 @@ public class ClientRun : IDisposable
 
     // Ends the client's run, leaving what a new process finds: no connection or packet left to read, no scene, no
     // bundles ready or message box open, no avatar models built, no map or play ready or dong loading or unloading, no tutorial (nor its scene)
-    // or upsell switched on (and the cash items' rule on), no editor entered, no game condition (combat, ...) still on, no space visit under way.
+    // or upsell switched on (and the cash items' rule on), no editor entered (the map editor's dong its first), no game condition (combat, ...) still on, no space visit under way.
     public static void EndClient()
     {
         csSocketManager.Disconnect();
@@ -66,6 +66,7 @@ public class ClientRun : IDisposable
         localized.Upsell = eLocalSysInOut.eLocalSysOut;
         localized.cashitem = eUseCashItem.eUse;
         MapEditorMode.Active = EffectEditorMode.Active = MapOverlay.EditorMode = false;
+        MapEditorMode.TargetX = 12; MapEditorMode.TargetY = 3;
         AssetLoader.kDisplayProgress = true;
         UserMoveController.DebugMoveLog = false;
         foreach (eCondition condition in Enum.GetValues(typeof(eCondition))) GameCondition.SetGameCondition(condition, false);

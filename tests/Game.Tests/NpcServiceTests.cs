@@ -58,7 +58,7 @@ public class TransportTests : NpcServiceRun
     public TransportTests() : base(5) { }
 
     // The pilot registers the warp location it stands at; its routes to the player's registered locations list with
-    // their fares: the far one costs more than the player has (refused, as the window checks it), the near one is paid
+    // their fares (GO NOW! with none chosen asks for one): the far one costs more than the player has (refused, as the window checks it), the near one is paid
     // and the stand-in moves the player there.
     [Fact]
     public void ThePilotsRouteIsPaidAndMovesThePlayerAndTooFewTarosAreRefused()
@@ -67,6 +67,10 @@ public class TransportTests : NpcServiceRun
         Assert.True(Until("WHERE TO?", 60));
         Assert.Equal(19, GameFrame.Instance().iCurMode);
         Assert.DoesNotContain("has no receiver", Log.ToString()); // the window's camera looks at the pilot
+        Host.Click("GO NOW!");
+        Assert.True(Until("Choose a destination first.", 20));
+        Host.Click("OKAY");
+        Engine.RunFrames(5);
         Host.Click("Far Pad");
         Engine.RunFrames(5);
         Host.Click("GO NOW!");

@@ -137,6 +137,15 @@ public class Part002Tests
         finally { Difficulty.level = old; }
     }
 
+    // The pirate game's main menu: PLAY opens the level select, HIGHSCORES the score board (the scenes it loads by name).
+    [Fact]
+    public void ThePirateMenusPlayOpensTheLevelSelectAndHighscoresTheScoreBoard()
+    {
+        Assert.Contains("Press continue to select.", Play("MENU_interaction_startgame", "frames 60\nclick play\nframes 60\nshow\n"));
+        Engine.Reset();
+        Assert.Contains("Coins: 0", Play("MENU_interaction_startgame", "frames 60\nclick highscores\nframes 60\nshow\n"));
+    }
+
     [Fact]
     public void AProtectedLevelTakesItsPasswordOnlyAndThenAsksForTheName()
     {

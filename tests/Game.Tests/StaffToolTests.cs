@@ -127,3 +127,109 @@ public class LaunchTypeTests
         }
     }
 }
+
+public class EditorTests
+{
+    // A launcher's editor on a run whose /ff/ web folder is a new folder holding the stand-in's bundle manifest, where
+    // Save writes.
+    static void Launch(int type, Action<string> job)
+    {
+        using (ClientRun run = new ClientRun())
+        {
+            string web = Path.Combine(Path.GetTempPath(), "h43web" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(web);
+            File.Copy(Path.Combine(run.Server.WebFolder, "bundleManifest.json"), Path.Combine(web, "bundleManifest.json"));
+            run.Server.WebFolder = OverlayPage.Folder = web;
+            ClientScene.LaunchType = type;
+            try { ClientScene.Build(); job(web); }
+            finally { ClientScene.LaunchType = 1; Directory.Delete(web, true); }
+        }
+    }
+
+    static void Tab(int times)
+    {
+        for (int i = 0; i < times; i++) { Host.Key("tab"); Engine.RunFrames(2); }
+    }
+
+    // The picked crate in Scale mode: its X handle dragged to the right scales it along X; then its Y rotation typed in
+    // its field (Tab from field to field: the prop list's filter, Pos, Rot) applies.
+    [Fact]
+    public void TheMapEditorScalesThePickedPropByAHandleAndAppliesATypedRotation()
+    {
+        Launch(3, web =>
+        {
+            Assert.True(ClientRun.Until("MAP EDITOR   Map_12_03   [LOADED]", 600));
+            Engine.RunFrames(20);
+            Host.Click("Refresh");
+            Engine.RunFrames(5);
+            Host.Click("crate  [1]");
+            Engine.RunFrames(5);
+            Transform crate = GameObject.Find("Map_12_03").transform.Find("crate");
+            Host.Click("Mode: Move");
+            Engine.RunFrames(2);
+            Host.Click("Mode: Rotate");
+            Engine.RunFrames(2);
+            Host.Drag("530 516", "600 516");
+            Engine.RunFrames(5);
+            Assert.True(crate.localScale.x > 1.5f && crate.localScale.y == 1f, "the X handle scales the crate along X");
+            Tab(6);
+            Host.Type("45");
+            Engine.RunFrames(2);
+            Host.Click("Apply");
+            Engine.RunFrames(2);
+            Assert.Equal(45f, crate.localEulerAngles.y, 2);
+        });
+    }
+
+    // The NPCs tab on the dong the settings' NPCs stand in (typed in the Maps panel; a press in the view drops the
+    // field's focus): the shipped NPCs.json's NPCs are listed, one picked is moved and Save writes its new place.
+    [Fact]
+    public void TheMapEditorsNpcsTabListsTheNpcsAndSavesOneMoved()
+    {
+        Launch(3, web =>
+        {
+            Assert.True(ClientRun.Until("MAP EDITOR   Map_12_03   [LOADED]", 600));
+            Engine.RunFrames(20);
+            Host.Click("Maps");
+            Engine.RunFrames(5);
+            Tab(2);
+            Host.Type("12_02");
+            Engine.RunFrames(2);
+            Host.Click("Go to typed");
+            Assert.True(ClientRun.Until("MAP EDITOR   Map_12_02   [LOADED]", 300));
+            Host.Drag("900 600", "900 600");
+            Host.Click("NPCs");
+            Engine.RunFrames(100);
+            Host.Click("NPCs");
+            Assert.True(ClientRun.Until("#17  Gatekeeper", 20));
+            Host.Click("#12  Pilot");
+            Engine.RunFrames(5);
+            for (int i = 0; i < 10; i++) { Host.Key("up"); Engine.Frame(); }
+            Engine.RunFrames(5);
+            Host.Key("left ctrl");
+            Host.Key("s");
+            Engine.RunFrames(100);
+            Assert.Contains("\"12\":{\"iNPCType\":5,\"iX\":640200,", File.ReadAllText(Path.Combine(web, "overlays", "NPCs.json")));
+        });
+    }
+
+    // The effect editor's Game tab lists the data's effects (ES[7], ES[742]); ES 7 copied as a new effect is saved.
+    [Fact]
+    public void TheEffectEditorListsTheGamesEffectsAndSavesOneCopiedAsNew()
+    {
+        Launch(4, web =>
+        {
+            Assert.True(ClientRun.Until("Game (2)", 600));
+            Host.Click("Game (2)");
+            Engine.RunFrames(10);
+            Host.Click("ES 7");
+            Engine.RunFrames(30);
+            Host.Click("Copy as NEW effect (original untouched)");
+            Assert.True(ClientRun.Until("My Effects (1)", 30));
+            Host.Key("left ctrl");
+            Host.Key("s");
+            Engine.RunFrames(30);
+            Assert.Contains("\"name\":\"ES7 copy\"", File.ReadAllText(Path.Combine(web, "overlays", "effects.json")));
+        });
+    }
+}
