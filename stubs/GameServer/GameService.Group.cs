@@ -1,4 +1,4 @@
-// Groups of players: the invite passed on, the join on its accept (the group's members to each), leaving.
+// Groups of players: the invite passed on, the join on its accept (the group's members to each), leaving, the group's chat.
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
@@ -11,6 +11,8 @@ namespace GameServer
         const uint FE2CL_PC_GROUP_INVITE = 0x31000086, FE2CL_PC_GROUP_INVITE_REFUSE = 0x31000088;             // GameFrame.4: 0x31000086 and on
         const uint FE2CL_PC_GROUP_JOIN = 0x31000089, FE2CL_PC_GROUP_JOIN_SUCC = 0x3100008B;                   // to cnGroupManager's functions 4..13
         const uint FE2CL_PC_GROUP_LEAVE = 0x3100008C, FE2CL_PC_GROUP_LEAVE_SUCC = 0x3100008E;
+        const uint CL2FE_REQ_SEND_ALL_GROUP_FREECHAT_MESSAGE = 0x13000063;                                     // PriteLioChat's literal
+        const uint FE2CL_REP_SEND_ALL_GROUP_FREECHAT_MESSAGE_SUCC = 0x310000B5;                                // GameFrame.4: to cnBuddySystemManager
 
         /// <summary>The invites waiting (the invitee's to the host's session) and each member's group.</summary>
         readonly Dictionary<Session, Session> groupInvites = new Dictionary<Session, Session>();
@@ -57,6 +59,15 @@ namespace GameServer
             SendBare(s, FE2CL_PC_GROUP_LEAVE_SUCC);
             foreach (Session m in group) Send(m, GroupPacket(FE2CL_PC_GROUP_LEAVE, group, s.Selected.Id));
             if (group.Count == 1) groups.Remove(group[0]);
+        }
+
+        /// <summary>A group chat line goes to each member, the sender too.</summary>
+        void GroupChat(Session s, sP_CL2FE_REQ_SEND_ALL_GROUP_FREECHAT_MESSAGE req)
+        {
+            List<Session> group;
+            if (!groups.TryGetValue(s, out group)) return;
+            var line = new sP_FE2CL_REP_SEND_ALL_GROUP_FREECHAT_MESSAGE_SUCC { iSendPCID = s.Selected.Id, szFreeChat = req.szFreeChat };
+            foreach (Session m in group) Send(m, FE2CL_REP_SEND_ALL_GROUP_FREECHAT_MESSAGE_SUCC, line);
         }
 
         /// <summary>

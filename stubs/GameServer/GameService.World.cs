@@ -83,7 +83,8 @@ namespace GameServer
         /// <summary>
         /// The answer readies play, also for a new character's tutorial, which the client plays on its own
         /// before any character is selected. The world's NPCs, buses and shinies and the players already in
-        /// the shard come to the newcomer, and the newcomer to those players.
+        /// the shard come to the newcomer, and the newcomer to those players; its buddy list to it, and its
+        /// coming to its buddies.
         /// </summary>
         void LoadingComplete(Session s)
         {
@@ -99,6 +100,8 @@ namespace GameServer
             SendOpenStalls(s);
             world.Add(s);
             s.InWorld = true;
+            SendBuddyList(s);
+            BuddyStateChanged(s.Selected);
         }
 
         /// <summary>The world's NPCs, buses and shinies and the other players in the shard come to the player.</summary>
@@ -123,6 +126,7 @@ namespace GameServer
             Put(packet, new sP_FE2CL_AROUND_DEL_PC { iPCCnt = 1 }, 0);
             Put(packet, s.Selected.Id, Marshal.SizeOf(typeof(sP_FE2CL_AROUND_DEL_PC)));
             foreach (Session other in world) Send(other, packet);
+            BuddyStateChanged(s.Selected);
         }
 
         void HandleWorld(Session s, uint type, csSocketData p)
@@ -228,11 +232,20 @@ namespace GameServer
                 // buddies
                 case (uint)PacketType.PKTID_C2S.CL2FE_REQ_REQUEST_MAKE_BUDDY: RequestBuddy(s, Get<sP_CL2FE_REQ_REQUEST_MAKE_BUDDY>(p, 0)); return;
                 case (uint)PACKET_ID.ACCEPT_MAKE_BUDDY: AcceptBuddy(s, Get<sP_CL2FE_REQ_ACCEPT_MAKE_BUDDY>(p, 0)); return;
+                case (uint)eCL2FE.REQ_PC_FIND_NAME_MAKE_BUDDY: FindNameMakeBuddy(s, Get<sP_CL2FE_REQ_PC_FIND_NAME_MAKE_BUDDY>(p, 0)); return;
+                case (uint)PACKET_ID.PC_FIND_NAME_ACCEPT_BUDDY: FindNameAcceptBuddy(s, Get<sP_CL2FE_REQ_PC_FIND_NAME_ACCEPT_BUDDY>(p, 0)); return;
+                case (uint)PACKET_ID.GET_BUDDY_STATE: GetBuddyState(s); return;
+                case CL2FE_REQ_SEND_BUDDY_FREECHAT_MESSAGE: BuddyChat(s, Get<sP_CL2FE_REQ_SEND_BUDDY_FREECHAT_MESSAGE>(p, 0)); return;
+                case (uint)PACKET_ID.P_CL2FE_REQ_SET_BUDDY_BLOCK: SetBuddyBlock(s, Get<sP_CL2FE_REQ_SET_BUDDY_BLOCK>(p, 0)); return;
+                case (uint)PacketType.PKTID_C2S.CL2FE_REQ_SET_PC_BLOCK: SetPcBlock(s, Get<sP_CL2FE_REQ_SET_PC_BLOCK>(p, 0)); return;
+                case (uint)PACKET_ID.REMOVE_BUDDY: RemoveBuddy(s, Get<sP_CL2FE_REQ_REMOVE_BUDDY>(p, 0)); return;
+                case CL2FE_REQ_PC_BUDDY_WARP: BuddyWarp(s, Get<sP_CL2FE_REQ_PC_BUDDY_WARP>(p, 0)); return;
                 // groups
                 case (uint)PacketType.PKTID_C2S.CL2FE_REQ_PC_GROUP_INVITE: GroupInvite(s, Get<sP_CL2FE_REQ_PC_GROUP_INVITE>(p, 0)); return;
                 case CL2FE_REQ_PC_GROUP_INVITE_REFUSE: GroupRefuse(s, Get<sP_CL2FE_REQ_PC_GROUP_INVITE_REFUSE>(p, 0)); return;
                 case CL2FE_REQ_PC_GROUP_JOIN: GroupJoin(s, Get<sP_CL2FE_REQ_PC_GROUP_JOIN>(p, 0)); return;
                 case CL2FE_REQ_PC_GROUP_LEAVE: GroupLeave(s); return;
+                case CL2FE_REQ_SEND_ALL_GROUP_FREECHAT_MESSAGE: GroupChat(s, Get<sP_CL2FE_REQ_SEND_ALL_GROUP_FREECHAT_MESSAGE>(p, 0)); return;
                 // player stalls
                 case CL2FE_STREETSTALL_REQ_READY: StallReady(s, Get<sP_CL2FE_PC_STREETSTALL_REQ_READY>(p, 0)); return;
                 case CL2FE_STREETSTALL_REQ_CANCEL: StallCancel(s); return;

@@ -116,7 +116,8 @@ namespace UnityEngine
         public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar, GUIStyle background, params GUILayoutOption[] options)
         {
             Rect r = R(GUIContent.none, background, options);
-            GUI.BeginScrollView(r, scrollPosition, r);
+            // The content is laid out after this, its size not known yet: the position is only kept from going below 0.
+            GUI.BeginScrollView(r, scrollPosition, new Rect(0f, 0f, float.PositiveInfinity, float.PositiveInfinity));
             GUILayoutUtility.BeginWindow();
             return scrollPosition;
         }

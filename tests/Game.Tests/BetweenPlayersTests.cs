@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using UnityEngine;
 using Xunit;
 
-public class BetweenPlayersTests : ClientRun
+public partial class BetweenPlayersTests : ClientRun
 {
     // The server's player cy with 500 taros and five health packs (general item 1), a store kit (general item 161) and
     // a Plain Tee in the bag; bo is staff, to give itself items.
@@ -118,6 +118,7 @@ public class BetweenPlayersTests : ClientRun
             var buddies = (cnBuddySystemManager)UnityEngine.Object.FindObjectOfType(typeof(cnBuddySystemManager));
             Assert.Equal(1, buddies.m_iBuddyListNum);
             Assert.Equal(boId, buddies.m_sBuddyList[0].iID);
+            bo.Receive(0x31000063); // its list on entering, empty
             Assert.Equal(1, bo.Receive(0x31000063).GetStructT<sP_FE2CL_REP_PC_BUDDYLIST_INFO_SUCC>(0).iBuddyCnt);
         }
     }
