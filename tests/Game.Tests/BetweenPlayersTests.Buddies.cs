@@ -99,13 +99,17 @@ public partial class BetweenPlayersTests
         }
     }
 
-    // The ring's IGNORE PLAYER hides the other player's world chat; UNIGNORE PLAYER shows it again.
-    [Fact]
-    public void AnIgnoredPlayersChatIsHiddenUntilUnignored()
+    // The ring's IGNORE PLAYER hides the other player's world chat (a buddy's slot marked blocked, another player's put
+    // in one); UNIGNORE PLAYER shows it again.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AnIgnoredPlayersChatIsHiddenUntilUnignored(bool buddy)
     {
         using (var bo = new SecondClient())
         {
             EnterBoth(bo);
+            if (buddy) BecomeBuddies(bo);
             foreach (var (button, said) in new[] { (" IGNORE PLAYER", "one"), (" UNIGNORE PLAYER", "two") })
             {
                 Host.Key("mouse 0");
@@ -113,8 +117,10 @@ public partial class BetweenPlayersTests
                 Host.Key("mouse 0");
                 Assert.True(Until(button, 60), "the player's ring offers " + button);
                 Host.Click(button);
+                Assert.True(Reached(button == " IGNORE PLAYER" ? (buddy ? "-> 0x31000071 sP_FE2CL_REP_SET_BUDDY_BLOCK_SUCC" : "-> 0x310000CB sP_FE2CL_REP_SET_PC_BLOCK_SUCC") : "-> 0x31000073 sP_FE2CL_REP_REMOVE_BUDDY_SUCC"));
                 Engine.RunFrames(30);
                 bo.Send((uint)PACKET_ID.P_CL2FE_REQ_SEND_FREECHAT_MESSAGE, new sP_CL2FE_REQ_SEND_FREECHAT_MESSAGE { szFreeChat = said });
+                bo.Receive(0x310001ED); // said to the shard, the client too
             }
             Assert.True(Chat("bo Lee: two"), "the line said after UNIGNORE shows");
             Assert.False(Host.LastFrameTexts.Exists(t => t.EndsWith("bo Lee: one")), "the line said while ignored does not");
