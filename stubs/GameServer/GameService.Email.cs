@@ -100,6 +100,10 @@ namespace GameServer
             }
             c.Taros -= req.iCash;
             to.Mail.Insert(0, e);
+            // The bag slots the mail changed, as the client keeps them: the success reply clears the slots of the items
+            // it names but leaves general items' (EmailMode), whose stack left the give-item reply sets.
+            foreach (sEmailItemInfoFromCL a in attached)
+                if (a.ItemInven.iID != 0) Give(s, a.iSlotNum, c.Inven[a.iSlotNum]);
             Send(s, (uint)PACKETTYPE.P_FE2CL_REP_PC_SEND_EMAIL_SUCC, new sP_FE2CL_REP_PC_SEND_EMAIL_SUCC { aItem = attached, iCandy = c.Taros });
         }
 

@@ -92,7 +92,9 @@ namespace GameServer
 
         /// <summary>
         /// An item of the side's bag put up in a trade slot: it leaves the bag (what is left of a stack stays), both sides
-        /// see it. An item the bag does not hold in that slot is refused.
+        /// see it. An item the bag does not hold in that slot is refused. Only general items and chests (types 7 and 9, whose
+        /// slot cnTrade sets to what is left) come as a count; other items carry none (EquipPopup registers equipment with
+        /// option 0) and go up as the bag holds them.
         /// </summary>
         void TradeItem(Session s, sP_CL2FE_REQ_PC_TRADE_ITEM_REGISTER req)
         {
@@ -101,11 +103,13 @@ namespace GameServer
             Character c = s.Selected;
             sItemTrade item = req.Item;
             int slot = item.iInvenNum;
-            if (slot < 0 || slot >= InvenSlots || c.Inven[slot].iID != item.iID || c.Inven[slot].iType != item.iType || item.iOpt <= 0 || item.iOpt > c.Inven[slot].iOpt)
+            bool stack = item.iType == GeneralItem || item.iType == 9;
+            if (slot < 0 || slot >= InvenSlots || c.Inven[slot].iID != item.iID || c.Inven[slot].iType != item.iType || stack && (item.iOpt <= 0 || item.iOpt > c.Inven[slot].iOpt))
             {
                 Send(s, FE2CL_REP_PC_TRADE_ITEM_REGISTER_FAIL, new sP_FE2CL_REP_PC_TRADE_ITEM_REGISTER_FAIL { iID_Request = c.Id, iID_From = req.iID_From, iID_To = req.iID_To, iErrorCode = 1 });
                 return;
             }
+            if (!stack) item.iOpt = c.Inven[slot].iOpt;
             c.Inven[slot].iOpt -= item.iOpt;
             if (c.Inven[slot].iOpt == 0) c.Inven[slot] = new sItemBase();
             t.Items[s].Add(item);
@@ -165,14 +169,49 @@ namespace GameServer
             trades.Remove(t.From);
             trades.Remove(t.To);
             foreach (Session side in new[] { t.From, t.To })
-                foreach (sItemTrade item in t.Items[side])
-                {
-                    sItemBase[] bag = side.Selected.Inven;
-                    bag[item.iInvenNum] = new sItemBase { iType = item.iType, iID = item.iID, iOpt = bag[item.iInvenNum].iOpt + item.iOpt };
-                }
+                foreach (sItemTrade item in t.Items[side]) BackToBag(side.Selected, item);
             var cancel = new sP_FE2CL_REP_PC_TRADE_CONFIRM_CANCEL { iID_Request = s.Selected.Id, iID_From = req.iID_From, iID_To = req.iID_To };
             Send(t.From, FE2CL_REP_PC_TRADE_CONFIRM_CANCEL, cancel);
             Send(t.To, FE2CL_REP_PC_TRADE_CONFIRM_CANCEL, cancel);
+        }
+
+        /// <summary>An offered item back in the bag slot it came from, onto what is left of its stack; the slot as it is now.</summary>
+        static sItemBase BackToBag(Character c, sItemTrade item)
+        {
+            sItemBase[] bag = c.Inven;
+            bag[item.iInvenNum] = new sItemBase { iType = item.iType, iID = item.iID, iOpt = bag[item.iInvenNum].iOpt + item.iOpt };
+            return bag[item.iInvenNum];
+        }
+
+        const uint CL2FE_REQ_PC_TRADE_ITEM_UNREGISTER = 0x1300002B;   // cnTrade.ReceiveUnregits
+        const uint FE2CL_REP_PC_TRADE_ITEM_UNREGISTER_SUCC = 0x3100004E, FE2CL_REP_PC_TRADE_ITEM_UNREGISTER_FAIL = 0x3100004F;   // cnTrade
+
+        /// <summary>
+        /// An item taken back out of the side's offer, named by its trade slot (the client puts the slot type where the
+        /// item's type goes): it goes back to the bag, both sides see it leave the offer, and a confirm is undone.
+        /// </summary>
+        void TradeUnregister(Session s, sP_CL2FE_REQ_PC_TRADE_ITEM_UNREGISTER req)
+        {
+            Trade t;
+            if (!trades.TryGetValue(s, out t)) return;
+            Character c = s.Selected;
+            int i = t.Items[s].FindIndex(it => it.iSlotNum == req.Item.iSlotNum);
+            if (i < 0)
+            {
+                Send(s, FE2CL_REP_PC_TRADE_ITEM_UNREGISTER_FAIL, new sP_FE2CL_REP_PC_TRADE_ITEM_UNREGISTER_FAIL { iID_Request = c.Id, iID_From = req.iID_From, iID_To = req.iID_To, iErrorCode = 1 });
+                return;
+            }
+            sItemTrade item = t.Items[s][i];
+            t.Items[s].RemoveAt(i);
+            t.Confirmed.Clear();
+            sItemBase now = BackToBag(c, item);
+            var succ = new sP_FE2CL_REP_PC_TRADE_ITEM_UNREGISTER_SUCC
+            {
+                iID_Request = c.Id, iID_From = req.iID_From, iID_To = req.iID_To, TradeItem = item,
+                InvenItem = new sItemTrade { iType = now.iType, iID = now.iID, iOpt = now.iOpt, iInvenNum = item.iInvenNum },
+            };
+            Send(s, FE2CL_REP_PC_TRADE_ITEM_UNREGISTER_SUCC, succ);
+            Send(t.Other(s), FE2CL_REP_PC_TRADE_ITEM_UNREGISTER_SUCC, succ);
         }
     }
 }

@@ -109,12 +109,13 @@ namespace GameServer
 
         /// <summary>
         /// Buys back row iListID of the buy-back list, for the price the tab shows, into the free slot
-        /// the client picked.
+        /// the client picked. The client counts the rows from 1 (the tab's SlotID + 1: Panel_Vendor, EquipPopup).
         /// </summary>
         void VendorBuyBack(Session s, sP_CL2FE_REQ_PC_VENDOR_ITEM_RESTORE_BUY req)
         {
             Character c = s.Selected;
-            Tuple<sItemBase, int> row = req.iListID >= 0 && req.iListID < c.Sold.Count ? c.Sold[req.iListID] : null;
+            int index = req.iListID - 1;
+            Tuple<sItemBase, int> row = index >= 0 && index < c.Sold.Count ? c.Sold[index] : null;
             // The shop's buy-back tab shows what an item fetched times 1.25 (Panel_Vendor), and charges that.
             int price = row == null ? 0 : (int)(row.Item2 * 1.25f);
             if (row == null || row.Item1.iType != req.Item.iType || row.Item1.iID != req.Item.iID || price > c.Taros
@@ -123,7 +124,7 @@ namespace GameServer
                 Send(s, (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_FAIL, new sP_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_FAIL { iErrorCode = 1 });
                 return;
             }
-            c.Sold.RemoveAt(req.iListID);
+            c.Sold.RemoveAt(index);
             c.Taros -= price;
             c.Inven[req.iInvenSlotNum] = row.Item1;
             Send(s, (uint)sP_PacketId.P_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_SUCC, new sP_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_SUCC { iCandy = c.Taros, iInvenSlotNum = req.iInvenSlotNum, Item = row.Item1 });

@@ -94,6 +94,7 @@ namespace GameServer
             if (settings.Attendance.Days.Count > 0) SendAttendance(s);
             SendMonsterCards(s);
             if (s.Selected.Dye.Count > 0) SendDye(s);
+            if (s.Selected.Collection.Count > 0) SendCollection(s);
             SendAround(s);
             foreach (Session other in world) Send(other, FE2CL_PC_NEW, new sP_FE2CL_PC_NEW { PCAppearanceData = Appearance(s.Selected) });
             SendOpenStalls(s);
@@ -188,6 +189,10 @@ namespace GameServer
                 case CL2FE_REQ_PC_REGIST_QUICK_SLOT: RegistQuickSlot(s, Get<sP_CL2FE_REQ_PC_REGIST_QUICK_SLOT>(p, 0)); return;
                 // Items used from My Stuff: chests, the recustomize ticket
                 case CL2FE_REQ_ITEM_CHEST_OPEN: ChestOpen(s, Get<sP_CL2FE_REQ_ITEM_CHEST_OPEN>(p, 0)); return;
+                case CL2FE_REQ_ITEM_CHEST_CONTENT: ChestContent(s, Get<sP_CL2FE_REQ_ITEM_CHEST_CONTENT>(p, 0)); return;
+                // the item collection
+                case CL2FE_REQ_ITEM_COLLECTION_REGISTER: CollectionRegister(s, Get<sP_CL2FE_REQ_ITEM_COLLECTION_REGISTER>(p, 0)); return;
+                case CL2FE_REQ_ITEM_COLLECTION_UNREGISTER: CollectionUnregister(s, Get<sP_CL2FE_REQ_ITEM_COLLECTION_UNREGISTER>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECUSTOMIZE: Recustomize(s, Get<sP_CL2FE_REQ_PC_RECUSTOMIZE>(p, 0)); return;
                 // world follow-ups (issue 13): shiny pickup, using a bag item
                 case (uint)PACKETDEF.PacketType.CL2FE_REQ_SHINY_PICKUP: ShinyPickup(s, Get<sP_CL2FE_REQ_SHINY_PICKUP>(p, 0)); return;
@@ -223,6 +228,7 @@ namespace GameServer
                 case CL2FE_REQ_PC_TRADE_OFFER_CANCEL: TradeOfferCancel(s, Get<sP_CL2FE_REQ_PC_TRADE_OFFER_CANCEL>(p, 0)); return;
                 case CL2FE_REQ_PC_TRADE_CASH_REGISTER: TradeCash(s, Get<sP_CL2FE_REQ_PC_TRADE_CASH_REGISTER>(p, 0)); return;
                 case CL2FE_REQ_PC_TRADE_ITEM_REGISTER: TradeItem(s, Get<sP_CL2FE_REQ_PC_TRADE_ITEM_REGISTER>(p, 0)); return;
+                case CL2FE_REQ_PC_TRADE_ITEM_UNREGISTER: TradeUnregister(s, Get<sP_CL2FE_REQ_PC_TRADE_ITEM_UNREGISTER>(p, 0)); return;
                 case CL2FE_REQ_PC_TRADE_CONFIRM: TradeConfirm(s, Get<sP_CL2FE_REQ_PC_TRADE_CONFIRM>(p, 0)); return;
                 case CL2FE_REQ_PC_TRADE_CONFIRM_CANCEL: TradeConfirmCancel(s, Get<sP_CL2FE_REQ_PC_TRADE_CONFIRM_CANCEL>(p, 0)); return;
                 // buddies

@@ -89,6 +89,8 @@ namespace GameServer
         public Dictionary<int, int> Dye = new Dictionary<int, int>();
         /// <summary>The buy-back list: items sold to vendors and what they fetched.</summary>
         public List<Tuple<sItemBase, int>> Sold = new List<Tuple<sItemBase, int>>();
+        /// <summary>The items registered to the item collection.</summary>
+        public List<sItemBase> Collection = new List<sItemBase>();
         /// <summary>The quick bar's eight slots.</summary>
         public sQuickSlot[] QuickSlots = new sQuickSlot[8];
         /// <summary>The warp locations registered at transport NPCs, location n as bit n - 1.</summary>
