@@ -62,22 +62,53 @@ public class BetweenPlayersTests : ClientRun
         }
     }
 
+    // bo offers the client's player a trade, accepted at the prompt, until its window has slid in; the client's id.
+    int OpenTrade(SecondClient bo, int boId)
+    {
+        int cyId = ((Status)UserContainer.GetPlayer().GetComponent(typeof(Status))).iID;
+        bo.Send((uint)PacketType.PKTID_C2S.CL2FE_REQ_PC_TRADE_OFFER, new sP_CL2FE_REQ_PC_TRADE_OFFER { iID_From = boId, iID_To = cyId, iID_Request = boId });
+        Assert.True(Prompt("bo Lee offers you a trade."), "the offer shows");
+        Host.Key("return");
+        Assert.True(Until("Accept", 30));
+        Host.Click("Accept");
+        Assert.True(Until("MY OFFER", 100), "the trade opens");
+        Assert.True(Reached("-> 0x31000044 sP_FE2CL_REP_PC_TRADE_OFFER_SUCC"));
+        Engine.RunFrames(60);
+        return cyId;
+    }
+
+    // bo confirms and the client's ACCEPT makes the exchange; what bo receives.
+    sP_FE2CL_REP_PC_TRADE_CONFIRM_SUCC Exchange(SecondClient bo, int boId, int cyId)
+    {
+        bo.Send(0x13000027, new sP_CL2FE_REQ_PC_TRADE_CONFIRM { iID_From = boId, iID_To = cyId, iID_Request = boId });
+        Assert.True(Until("ACCEPT", 100), "bo's confirm shows");
+        Host.Click("ACCEPT");
+        Assert.True(Until("The trade is complete.", 100));
+        return bo.Receive(0x3100004A).GetStructT<sP_FE2CL_REP_PC_TRADE_CONFIRM_SUCC>(0);
+    }
+
+    // The count of the health packs the client's bag shows.
+    static int PacksInTheBag() => Cached.InventoryManagerScript.PlayerInventoryList.Find(it => it.iSlotType == 1 && it.iID == 1 && it.ItemType == InventoryManagerScript.sItemType.eItemType_General).iOpt;
+
+    // An item of the bag put up through its popup (a stack's count on the keypad first).
+    void Offer(string icon, params string[] keys)
+    {
+        Host.ModifierClick(null, icon);
+        Assert.True(Until("ADD", 60), "the item's popup offers to add it");
+        foreach (string key in keys) { Host.Click(key); Engine.RunFrames(5); }
+        Host.Click("ADD");
+        Assert.True(Reached("-> 0x3100004C sP_FE2CL_REP_PC_TRADE_ITEM_REGISTER_SUCC"));
+        Engine.RunFrames(30);
+    }
+
     [Fact]
     public void ATradeAcceptedAtThePromptOpensTheTradeAndTheExchangeBringsTheOtherSidesTaros()
     {
         using (var bo = new SecondClient())
         {
             int boId = EnterBoth(bo);
-            int cyId = ((Status)UserContainer.GetPlayer().GetComponent(typeof(Status))).iID;
-            bo.Send((uint)PacketType.PKTID_C2S.CL2FE_REQ_PC_TRADE_OFFER, new sP_CL2FE_REQ_PC_TRADE_OFFER { iID_From = boId, iID_To = cyId, iID_Request = boId });
-            Assert.True(Prompt("bo Lee offers you a trade."), "the offer shows");
-            Host.Key("return");
-            Assert.True(Until("Accept", 30));
-            Host.Click("Accept");
-            Assert.True(Until("MY OFFER", 100), "the trade opens");
-            Assert.True(Logged("-> 0x31000044 sP_FE2CL_REP_PC_TRADE_OFFER_SUCC"));
-            // The client offers 120 taros on the keypad (My Stuff open beside it, its quick bar labelled 5 to 0), once the window has slid in.
-            Engine.RunFrames(60);
+            int cyId = OpenTrade(bo, boId);
+            // The client offers 120 taros on the keypad (My Stuff open beside it, its quick bar labelled 5 to 0).
             Host.Click("ADD TAROS");
             Assert.True(Until("Amount to Add", 30));
             foreach (string digit in new[] { "1", "2", "0" }) { Host.Click(digit); Engine.RunFrames(5); }
@@ -85,12 +116,43 @@ public class BetweenPlayersTests : ClientRun
             Assert.True(Reached("-> 0x31000050 sP_FE2CL_REP_PC_TRADE_CASH_REGISTER_SUCC"));
             // bo puts up 120 taros and confirms; the client's SUBMIT makes the exchange.
             bo.Send(0x1300002C, new sP_CL2FE_REQ_PC_TRADE_CASH_REGISTER { iID_From = boId, iID_To = cyId, iID_Request = boId, iCandy = 120 });
-            bo.Send(0x13000027, new sP_CL2FE_REQ_PC_TRADE_CONFIRM { iID_From = boId, iID_To = cyId, iID_Request = boId });
-            Assert.True(Until("ACCEPT", 100), "bo's confirm shows");
-            Host.Click("ACCEPT");
+            Exchange(bo, boId, cyId);
             var cy = (cnOwnAvatarStatus)UserContainer.GetPlayer().GetComponent(typeof(cnOwnAvatarStatus));
-            for (int i = 0; i < 200 && cy.iTaros != 500; i++) Engine.Frame();
             Assert.Equal(500, cy.iTaros); // 120 given, 120 taken
+        }
+    }
+
+    // The five health packs put up and dragged from the offer back onto the bag are taken back (0x1300002B): back in the
+    // bag, gone from bo's side of the offer, and the trade still ends in its exchange, with the packs kept.
+    [Fact]
+    public void AnItemTakenBackOutOfTheOfferIsInTheBagAgainAndTheTradeGoesOn()
+    {
+        using (var bo = new SecondClient())
+        {
+            int boId = EnterBoth(bo);
+            int cyId = OpenTrade(bo, boId);
+            Offer("wpnicon_01", "5");
+            Host.Drag("wpnicon_01", "nanoicon_101");
+            Assert.True(Reached("-> 0x3100004E sP_FE2CL_REP_PC_TRADE_ITEM_UNREGISTER_SUCC"));
+            var back = bo.Receive(0x3100004E).GetStructT<sP_FE2CL_REP_PC_TRADE_ITEM_UNREGISTER_SUCC>(0);
+            Assert.Equal((7, 1, 5), (back.TradeItem.iType, back.TradeItem.iID, back.TradeItem.iOpt));
+            Engine.RunFrames(10);
+            Assert.Equal(5, PacksInTheBag());
+            Assert.Equal(0, Exchange(bo, boId, cyId).Item[0].iID);
+        }
+    }
+
+    // A Plain Tee, which its popup puts up with no count, is offered as the bag holds it, and bo receives it.
+    [Fact]
+    public void APlainTeePutUpInTheTradeGoesToTheOtherSide()
+    {
+        using (var bo = new SecondClient())
+        {
+            int boId = EnterBoth(bo);
+            int cyId = OpenTrade(bo, boId);
+            Offer("nanoicon_101");
+            sItemTrade tee = Exchange(bo, boId, cyId).Item[0];
+            Assert.Equal((1, 1, 1), (tee.iType, tee.iID, tee.iOpt));
         }
     }
 
@@ -154,6 +216,8 @@ public class BetweenPlayersTests : ClientRun
             Engine.RunFrames(10);
             Host.Click("SEND");
             Assert.True(Reached("-> 0x310001D9 sP_FE2CL_REP_PC_SEND_EMAIL_SUCC", 200), "the mail is sent");
+            Engine.RunFrames(10);
+            Assert.Equal(3, PacksInTheBag()); // the stack left, as the server holds it
             // bo's mailbox holds it, with the taros and the two health packs.
             bo.Send((uint)PACKETTYPE.P_CL2FE_REQ_PC_RECV_EMAIL_PAGE_LIST, new sP_CL2FE_REQ_PC_RECV_EMAIL_PAGE_LIST { iPageNum = 1 });
             long index = bo.Receive(0x310001D7).GetStructT<sP_FE2CL_REP_PC_RECV_EMAIL_PAGE_LIST_SUCC>(0).aEmailInfo[0].iEmailIndex;

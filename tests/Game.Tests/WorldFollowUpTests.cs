@@ -1,6 +1,7 @@
 // Follow-ups of the world's jobs, each through the client's start against the stand-in game server started in the test:
 // the login host's web folder (news slides, bundle manifest), ...
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -60,11 +61,8 @@ public class VendorFollowUpTests : ClientRun
         Engine.RunFrames(20);
     }
 
-    // The shop shows the prices it charges; a right-click on the bag's shirt sells it (on the BUY BACK tab, where the
-    // goods' own shirt icon is not drawn); two Health Packs are bought through the count prompt's keys; a weapon the
-    // taros left do not pay for is refused, with the message box saying so.
-    [Fact]
-    public void TheShopSellsBuysByCountAndRefusesWhatTheTarosDoNotPay()
+    // The new character "cy" (1000 taros) at the shop of the NPC ahead, come to rest.
+    void OpenShop()
     {
         EnterWorld("cy", "Cy", "Moss");
         for (int i = 0; i < 300 && NpcContainer.SearchNpc(3) == null; i++) Engine.Frame();
@@ -74,6 +72,15 @@ public class VendorFollowUpTests : ClientRun
         Assert.True(Until("50 TAROS", 50), "the shop opens with its goods");
         Assert.Contains("|Plain Tee|LEVEL 1|100 TAROS|Health Pack|50 TAROS|", VendorTests.Shown());
         Engine.RunFrames(60); // the shop has slid in
+    }
+
+    // The shop shows the prices it charges; a right-click on the bag's shirt sells it (on the BUY BACK tab, where the
+    // goods' own shirt icon is not drawn); two Health Packs are bought through the count prompt's keys; a weapon the
+    // taros left do not pay for is refused, with the message box saying so.
+    [Fact]
+    public void TheShopSellsBuysByCountAndRefusesWhatTheTarosDoNotPay()
+    {
+        OpenShop();
         Choose("Plain Tee");
         Host.Click("BUY");
         Assert.True(Reached("-> 0x310001E0 sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC"));
@@ -110,6 +117,43 @@ public class VendorFollowUpTests : ClientRun
         Assert.Contains(VendorTests.Taros(25), VendorTests.Shown());
         var bag = Cached.InventoryManagerScript.PlayerInventoryList.FindAll(it => it.iSlotType == 1 && it.iID > 0);
         Assert.Equal(new[] { 2, 16 }, bag.ConvertAll(it => it.iOpt).ToArray());
+    }
+
+    // Sold goods are bought back from the BUY BACK tab's rows (the client counts them from 1), each at the price the tab
+    // shows, what it fetched times 1.25: a Plain Tee (25, back for 31) and three Health Packs sold at once (30, back for 37).
+    [Fact]
+    public void SoldGoodsAreBoughtBackAtThePricesTheTabShows()
+    {
+        OpenShop();
+        Choose("Plain Tee");
+        Host.Click("BUY");
+        Choose("Health Pack");
+        Host.Click("3");
+        Engine.RunFrames(5);
+        Host.Click("BUY");
+        for (int i = 0; i < 100 && Count("-> 0x310001E0 sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC") < 2; i++) Engine.Frame();
+        Host.Click("BUY BACK");
+        Engine.RunFrames(10);
+        Host.RightClick("nanoicon_101");
+        Assert.True(Reached("-> 0x310001E4 sP_FE2CL_REP_PC_VENDOR_ITEM_SELL_SUCC"));
+        Host.ModifierClick("ctrl", "wpnicon_01");
+        Assert.True(Until("SELL", 30), "the packs' count prompt");
+        Host.Click("3");
+        Engine.RunFrames(5);
+        Host.Click("SELL");
+        Assert.True(Until("37 TAROS", 60));
+        Assert.Contains("|Plain Tee|LEVEL 1|31 TAROS|", VendorTests.Shown());
+        Assert.Contains(VendorTests.Taros(805), VendorTests.Shown());
+        foreach (string row in new[] { "Health Pack", "Plain Tee" })
+        {
+            Choose(row);
+            Host.Click("BUY BACK");
+            Engine.RunFrames(30);
+        }
+        Assert.Equal(2, Count("-> 0x310001E2 sP_FE2CL_REP_PC_VENDOR_ITEM_RESTORE_BUY_SUCC"));
+        Assert.Contains(VendorTests.Taros(737), VendorTests.Shown());
+        var bag = Cached.InventoryManagerScript.PlayerInventoryList.FindAll(it => it.iSlotType == 1 && it.iID > 0);
+        Assert.Equal(new[] { (1, 1), (7, 3) }, bag.ConvertAll(it => ((int)it.ItemType, it.iOpt)).OrderBy(x => x).ToArray());
     }
 }
 
