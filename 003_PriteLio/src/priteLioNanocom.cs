@@ -882,7 +882,7 @@ public class priteLioNanocom : MonoBehaviour {
                 {
                     OnOption();
                 }
-                else if (ConfigurableInput.GetKeyDown(ConfigurableInput.Key.Menu))
+                else if (ConfigurableInput.GetKeyDown(ConfigurableInput.Key.Menu) && !ProvidenceClient.IsPiloting)
                 {   // escape,
                     // Escape is left to an open UI window instead of opening the game menu.
                     if (Helpers.GuiHelper.GetGUICount(Enums.GUIType.UI) > 0)

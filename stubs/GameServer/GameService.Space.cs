@@ -1,5 +1,5 @@
 // Space flight: the login message that offers it, and the Providence jets (in the space zone, which the staff warp reaches), boarded,
-// flown by their pilot's controls and landed, with snapshots to the players watching them.
+// flown by their pilot's controls and landed, ridden by passengers and left at the dock, with snapshots to the players watching them.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -10,7 +10,7 @@ namespace GameServer
     {
         const uint CL2FE_PROVIDENCE_CONTROL = 0x130000BE, CL2FE_PROVIDENCE_INPUT = 0x130000BF, FE2CL_PROVIDENCE_SNAPSHOT = 0x3100015E;
         /// <summary>The actions of ProvidenceClient's control packet.</summary>
-        const int Unwatch = 0, Watch = 1, BoardAsPilot = 2, AutoLand = 3, TakeOff = 6;
+        const int Unwatch = 0, Watch = 1, BoardAsPilot = 2, AutoLand = 3, LeaveJet = 4, BoardAsPassenger = 5, TakeOff = 6;
         /// <summary>How near (client metres) a player must stand to board.</summary>
         const float BoardingReach = 8f;
 
@@ -42,8 +42,10 @@ namespace GameServer
 
         /// <summary>
         /// Watching (the client asks every few seconds while in the space zone) answers with the jet's snapshot; boarding
-        /// as pilot takes an empty docked jet within reach (result 2: the seat is taken, 3: too far); the pilot takes off
-        /// into free flight and auto-lands (result 5: landed, the pilot set down beside it).
+        /// as pilot takes an empty docked jet within reach, as passenger a free seat of a docked jet with a pilot (result
+        /// 2: no such seat, 3: too far); the pilot takes off into free flight and auto-lands (result 5: landed, all aboard
+        /// set down beside it); docked, the pilot's auto-land (Enter, Escape) and a passenger's leave take the player out
+        /// of the seat (in flight, result 4: only the pilot's auto-land sets anyone down).
         /// </summary>
         void JetControl(Session s, ProvidenceControl req)
         {
@@ -56,10 +58,14 @@ namespace GameServer
                 case Unwatch: watching.Remove(s); return;
                 case Watch: watching.Add(s); Send(s, FE2CL_PROVIDENCE_SNAPSHOT, jet.Snapshot()); return;
                 case BoardAsPilot:
+                case BoardAsPassenger:
                     float dx = c.X / 100f - jet.Position.X, dz = c.Y / 100f - jet.Position.Z;
-                    if (jet.Pilot != 0 || jet.Mode != 0) jet.Result = 2;
+                    bool pilot = req.action == BoardAsPilot;
+                    int seat = Array.IndexOf(jet.Passengers, 0);
+                    if (jet.Mode != 0 || jet.Seated(c.Id) || (pilot ? jet.Pilot != 0 : jet.Pilot == 0 || seat < 0)) jet.Result = 2;
                     else if (Math.Sqrt(dx * dx + dz * dz) > BoardingReach) jet.Result = 3;
-                    else { jet.Pilot = c.Id; jet.Generation++; jet.Ticks++; }
+                    else if (pilot) { jet.Pilot = c.Id; jet.Generation++; jet.Ticks++; }
+                    else { jet.Passengers[seat] = c.Id; jet.Ticks++; }
                     break;
                 case TakeOff:
                     if (jet.Pilot != c.Id || jet.Mode != 0) return;
@@ -67,9 +73,11 @@ namespace GameServer
                     jet.Ticks++;
                     break;
                 case AutoLand:
-                    if (jet.Pilot != c.Id || jet.Mode != 2) return;
-                    jet.Land();
-                    jet.Result = 5;
+                case LeaveJet:
+                    if (!jet.Seated(c.Id)) return;
+                    if (jet.Mode == 0) jet.Leave(c.Id);
+                    else if (req.action == AutoLand && jet.Pilot == c.Id) { jet.Land(); jet.Result = 5; }
+                    else jet.Result = 4;
                     break;
                 default: return;
             }

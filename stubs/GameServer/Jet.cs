@@ -1,5 +1,5 @@
 // A Providence jet as the server keeps it: where it is docked and flies (client metres, as its snapshots carry them),
-// who sits in it, and one flight step from its pilot's controls.
+// who sits in it (its pilot and five passengers), and one flight step from its pilot's controls.
 using System.Numerics;
 
 namespace GameServer
@@ -10,6 +10,7 @@ namespace GameServer
         public const float MaxSpeed = 90f, Acceleration = 24f, RotationSpeed = 60f, Tick = 0.05f;
 
         public int Ship, Body, Pilot, Mode, Result;
+        public int[] Passengers = new int[5];
         public uint Generation = 1, Sequence, Ticks = 1;
         public Vector3 Position, Dock, Velocity;
         public Quaternion Rotation = Quaternion.Identity;
@@ -42,6 +43,17 @@ namespace GameServer
             Ticks++;
         }
 
+        /// <summary>Whether the player sits in the jet, as its pilot or a passenger.</summary>
+        public bool Seated(int id) { return Pilot == id || System.Array.IndexOf(Passengers, id) >= 0; }
+
+        /// <summary>The player, seated, gets out of the docked jet.</summary>
+        public void Leave(int id)
+        {
+            if (Pilot == id) Pilot = 0;
+            else Passengers[System.Array.IndexOf(Passengers, id)] = 0;
+            Ticks++;
+        }
+
         /// <summary>Set down where it flies, at its dock's height, level and still, its seats empty.</summary>
         public void Land()
         {
@@ -50,6 +62,7 @@ namespace GameServer
             Velocity = Vector3.Zero;
             Speed = Throttle = 0f;
             Mode = Pilot = 0;
+            Passengers = new int[5];
             Ticks++;
         }
 
@@ -61,6 +74,7 @@ namespace GameServer
                 version = 3, ship = Ship, pilot = Pilot, generation = Generation, sequence = Sequence, tick = Ticks, mode = Mode, body = Body,
                 result = Result, x = Position.X, y = Position.Y, z = Position.Z, qx = Rotation.X, qy = Rotation.Y, qz = Rotation.Z, qw = Rotation.W,
                 vx = Velocity.X, vy = Velocity.Y, vz = Velocity.Z, exitX = exit.X, exitY = exit.Y, exitZ = exit.Z, throttle = Throttle,
+                passenger1 = Passengers[0], passenger2 = Passengers[1], passenger3 = Passengers[2], passenger4 = Passengers[3], passenger5 = Passengers[4],
             };
         }
     }

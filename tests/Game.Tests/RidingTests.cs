@@ -85,9 +85,9 @@ public class RidingTests : ClientRun
     }
 
     // Boarded at its dock, the jet takes off on space and flies along its nose at the throttle the right arrow sets;
-    // the avatar rides in it and the server flew it from the pilot's inputs; Enter lands it (not the main menu, its key elsewhere).
+    // the avatar rides in it and the server flew it from the pilot's inputs; Escape lands it (not the quit menu, its key elsewhere).
     [Fact]
-    public void TheJetIsBoardedFliesByThePilotsControlsAndLandsOnEnter()
+    public void TheJetIsBoardedFliesByThePilotsControlsAndLandsOnEscape()
     {
         EnterWorld("cy", "Cy", "Moss");
         WindowTests.Say("/goto 8445 300 0");
@@ -112,10 +112,39 @@ public class RidingTests : ClientRun
         Assert.True((jet.position - dock).magnitude > 4f);
         Assert.Equal(jet.position, UserContainer.GetPlayer().position);
         Assert.True(Logged(Request(0x130000BF)), "the server got the pilot's inputs");
-        Host.Key("return");
+        Host.Key("escape");
         for (int i = 0; i < 200 && ProvidenceClient.IsPiloting; i++) Engine.Frame();
-        Assert.False(ProvidenceClient.IsPiloting, "Enter lands the jet");
+        Assert.False(ProvidenceClient.IsPiloting, "Escape lands the jet");
         Engine.RunFrames(30); // the jet's model, drawn a little behind its newest pose, comes to the landed one
         Assert.True(Vector3.Distance(UserContainer.GetPlayer().position, jet.position) < 6f, "the pilot is set down beside it");
+    }
+
+    // At the dock Enter takes the pilot out (not the main menu, its key elsewhere). With a second player at the controls
+    // the jet's dialog, opened anew once the player has been away, offers a passenger's seat, and LEAVE JET gets out.
+    [Fact]
+    public void AtTheDockEnterTakesThePilotOutAndAPassengerRidesAndLeaves()
+    {
+        void BoardAndLeave(string offer, string seated, Action leave)
+        {
+            Assert.True(Until(offer, 400), "the jet's dialog offers " + offer);
+            Host.Click(offer);
+            Assert.True(Until(seated, 100));
+            leave();
+            for (int i = 0; i < 100 && ProvidenceClient.IsPiloting; i++) Engine.Frame();
+            Assert.False(ProvidenceClient.IsPiloting, "out of the docked jet from " + seated);
+        }
+        EnterWorld("cy", "Cy", "Moss");
+        WindowTests.Say("/goto 8445 300 0");
+        BoardAndLeave("BOARD THE PROVIDENCE JET", "PILOT  /  DOCKED", () => Host.Key("return"));
+        using (var bo = new SecondClient())
+        {
+            bo.Enter(Server.Port, "bo");
+            bo.Send((uint)E_eTYPE.CL2FE_REQ_PC_STOP, new sP_CL2FE_REQ_PC_STOP { iX = 845000, iY = 30000 });
+            bo.Send(NebulaSpaceDefinition.ControlPacket, new ProvidenceControl { version = 3, ship = 1, action = 2 });
+            WindowTests.Say("/goto 8445 320 0");
+            Engine.RunFrames(30);
+            WindowTests.Say("/goto 8445 300 0");
+            BoardAndLeave("RIDE AS PASSENGER", "PASSENGER  /  DOCKED", () => Host.Click("LEAVE JET"));
+        }
     }
 }
