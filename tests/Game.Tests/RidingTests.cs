@@ -39,9 +39,10 @@ public class RidingTests : ClientRun
     }
 
     // "/itemN 10 1 1" makes a Hoverboard; a right-click on its icon in My Stuff's bag wears it in the vehicle slot; V
-    // gets on (the server answers, the board's model under the avatar) and V again gets off.
+    // gets on (the server answers, the board's model under the avatar), the board outruns walking (six steps ahead reach
+    // Old Town, which walking reaches in eight) and V again gets off.
     [Fact]
-    public void AVehicleFromMyStuffIsMountedAndDismountedWithV()
+    public void AVehicleFromMyStuffIsMountedOutrunsWalkingAndIsDismountedWithV()
     {
         EnterWorld("cy", "Cy", "Moss");
         WindowTests.Say("/itemN 10 1 1");
@@ -62,6 +63,8 @@ public class RidingTests : ClientRun
         Assert.True(rider.iVehicle > 0);
         Assert.Equal("vehicle", status.VehicleObj.transform.parent.name);
         Engine.RunFrames(20);
+        for (int i = 0; i < 6; i++) { Host.Key("up"); Engine.Frame(); }
+        Assert.True(Until("Old Town", 60), "the board reached Old Town");
         Host.Key("v");
         Assert.True(Reached("-> 0x31000124 sP_FE2CL_PC_VEHICLE_OFF_SUCC"));
         Engine.RunFrames(5);
