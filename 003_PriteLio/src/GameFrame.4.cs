@@ -2783,7 +2783,7 @@ public partial class GameFrame : MonoBehaviour
 		case 822083737U:
 		{
 			sP_FE2CL_PC_REGEN structT117 = csSocketData.GetStructT<sP_FE2CL_PC_REGEN>(0);
-			CnEvent.SendEvent(new CnEvent(5, 8, 5)
+			CnEvent.SendEvent(new CnEvent(5, 8, 18)
 			{
 				[0] = structT117.PCRegenDataForOtherPC.iPC_ID,
 				[1] = structT117

@@ -200,7 +200,7 @@ public class UserMoveController : MonoBehaviour
 	
 	void ReceiveRegen (CnEvent myevent)
 	{
-		sP_FE2CL_PC_REGEN pinfo = (sP_FE2CL_PC_REGEN)myevent[0];
+		sP_FE2CL_PC_REGEN pinfo = (sP_FE2CL_PC_REGEN)myevent[1];
 		Status status = GetComponent(typeof(Status)) as Status;
 		status.iCurHP = pinfo.PCRegenDataForOtherPC.iHP;
 		status.iSkillconditionBitFlag = pinfo.PCRegenDataForOtherPC.iConditionBitFlag;

@@ -42,7 +42,7 @@ namespace GameServer
         /// <summary>
         /// The request's targets follow its header as (id, type) pairs of 4-byte ints (cnAvatarAttack); only the
         /// duel's opponent is hit. The attacker gets the results, the others the attack; the opponent's HP at 0 ends
-        /// the duel with the attacker the winner, both back at full HP.
+        /// the duel with the attacker the winner, the loser defeated until it revives.
         /// </summary>
         void AttackChars(Session s, csSocketData p)
         {
@@ -76,7 +76,6 @@ namespace GameServer
             if (opponent.Selected.HP > 0) return;
             duels.Remove(s);
             duels.Remove(opponent);
-            s.Selected.HP = opponent.Selected.HP = StartHP;
             var end = new sP_FE2CL_PVP_END { iWinnerID = s.Selected.Id };
             Send(s, FE2CL_PVP_END, end);
             Send(opponent, FE2CL_PVP_END, end);

@@ -6,6 +6,7 @@ namespace GameServer
     {
         const uint CL2FE_GM_REQ_PC_SET_VALUE = 0x1300006B;  // PriteLioChat.6: /health, /batteryW, /batteryN, /fusionmatter, /taros, /speed, /jump
         const uint FE2CL_GM_REP_PC_SET_VALUE = 0x310000C5;  // GameFrame.4: cnOwnAvatarStatus.ReceiveSetPCValue
+        const uint FE2CL_PC_REGEN = 0x31000099;             // GameFrame.4: UserMoveController.ReceiveRegen
         /// <summary>The HP gained with each level (the client's avatar table: m_iHpUp).</summary>
         public const int HPPerLevel = 50;
 
@@ -33,8 +34,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A defeated character stands again with full HP where it fell (the server has no revival points);
-        /// a character still standing gets no answer.
+        /// A defeated character stands again with full HP where it fell (the server has no revival points), and the
+        /// other players see it standing; a character still standing gets no answer.
         /// </summary>
         void Regen(Session s, sP_CL2FE_REQ_PC_REGEN req)
         {
@@ -44,6 +45,7 @@ namespace GameServer
             var data = new sPCRegenData { iHP = c.HP, iX = c.X, iY = c.Y, iZ = c.Z, iActiveNanoSlotNum = c.ActiveNano, Nanos = new sNano[3] };
             for (int i = 0; i < 3; i++) if (c.NanoSlots[i] > 0) data.Nanos[i] = c.Nanos[c.NanoSlots[i] - 1];
             Send(s, (uint)sPacketType.FE2CL_REP_PC_REGEN_SUCC, new sP_FE2CL_REP_PC_REGEN_SUCC { PCRegenData = data, iFusionMatter = c.FusionMatter });
+            ToOthers(s, FE2CL_PC_REGEN, new sP_FE2CL_PC_REGEN { PCRegenDataForOtherPC = new sPCRegenDataForOtherPC { iPC_ID = c.Id, iHP = c.HP, iX = c.X, iY = c.Y, iZ = c.Z } });
         }
     }
 }

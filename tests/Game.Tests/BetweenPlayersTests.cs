@@ -40,25 +40,71 @@ public class BetweenPlayersTests : ClientRun
         return false;
     }
 
+    // bo challenges the client's player, accepted at the prompt, until the countdown ends in the fight.
+    static void StartDuel(SecondClient bo)
+    {
+        bo.Send((uint)PacketType.PKTID_C2S.CL2FE_REQ_PVP_INVITE, new sP_CL2FE_REQ_PVP_INVITE { iID_To = ((Status)UserContainer.GetPlayer().GetComponent(typeof(Status))).iID });
+        Assert.True(Prompt("bo Lee challenges you to a PVP duel! Accept?"), "the prompt shows");
+        // The menu key opens the prompt's dialog with its buttons.
+        Host.Key("return");
+        Assert.True(Until("Accept", 30));
+        Host.Click("Accept");
+        Engine.RunFrames(5);
+        Host.Key("return"); // the menu closes
+        Assert.True(Until("FIGHT!", 400), "the countdown ends in the fight");
+    }
+
+    // The client's hits win the duel; once the loser stands again (its revival told to the client) and the fight is over,
+    // the client's ring on it offers the duel again, and the challenge reaches it.
     [Fact]
-    public void ADuelAcceptedAtThePromptCountsDownAndTheClientsHitsWinIt()
+    public void ADuelAcceptedAtThePromptCountsDownTheClientsHitsWinItAndTheRevivedLoserIsChallengedAgain()
     {
         using (var bo = new SecondClient())
         {
-            EnterBoth(bo);
-            bo.Send((uint)PacketType.PKTID_C2S.CL2FE_REQ_PVP_INVITE, new sP_CL2FE_REQ_PVP_INVITE { iID_To = ((Status)UserContainer.GetPlayer().GetComponent(typeof(Status))).iID });
-            Assert.True(Prompt("bo Lee challenges you to a PVP duel! Accept?"), "the prompt shows");
-            // The menu key opens the prompt's dialog with its buttons.
-            Host.Key("return");
-            Assert.True(Until("Accept", 30));
-            Host.Click("Accept");
-            Engine.RunFrames(5);
-            Host.Key("return"); // the menu closes
-            Assert.True(Until("FIGHT!", 400), "the countdown ends in the fight");
+            int boId = EnterBoth(bo);
+            StartDuel(bo);
             bool won = false;
             for (int i = 0; i < 1500 && !won; i++) { Host.Key("mouse 0"); Engine.Frame(); won = Host.LastFrameTexts.Contains("PVP Victory!"); }
             Assert.True(won, "the client's hits end the duel in its victory");
             Assert.True(Logged(Request((uint)PACKETDEF.PacketType.CL2FE_REQ_PC_ATTACK_CHARs)));
+            var loser = (Status)UserContainer.SearchPlayer(boId).GetComponent(typeof(Status));
+            Assert.Equal(0, loser.iCurHP);
+            bo.Send((uint)sPacketType.CL2FE_REQ_PC_REGEN, new sP_CL2FE_REQ_PC_REGEN());
+            for (int i = 0; i < 100 && loser.iCurHP == 0; i++) Engine.Frame();
+            Assert.Equal(450, loser.iCurHP);
+            for (int i = 0; i < 1000 && GameCondition.IsEventCondition(eCondition.eC_Combat); i++) Engine.Frame();
+            Host.Key("mouse 0");
+            Engine.RunFrames(10);
+            Host.Key("mouse 0");
+            Assert.True(Until(" PVP REQUEST", 60), "the ring on the revived loser offers the duel");
+            Host.Click(" PVP REQUEST");
+            Engine.RunFrames(30);
+            Assert.Equal(((Status)UserContainer.GetPlayer().GetComponent(typeof(Status))).iID, bo.Receive(0x31000140).GetStructT<sP_FE2CL_REP_PVP_INVITE>(0).iID_From);
+        }
+    }
+
+    // bo's attack on one player: the request's header and its one target (id, type), as cnAvatarAttack lays them out.
+    [StructLayout(LayoutKind.Sequential, Pack = 4)]
+    struct AttackOnOne { public sP_CL2FE_REQ_PC_ATTACK_CHARs Head; public int Id, Type; }
+
+    // bo's hits defeat the client's player; GO on the defeat screen stands it up again with full health.
+    [Fact]
+    public void TheDuelsLoserStandsUpWithGo()
+    {
+        using (var bo = new SecondClient())
+        {
+            EnterBoth(bo);
+            StartDuel(bo);
+            var me = (Status)UserContainer.GetPlayer().GetComponent(typeof(Status));
+            for (int i = 0; i < 3; i++)
+                bo.Send((uint)PACKETDEF.PacketType.CL2FE_REQ_PC_ATTACK_CHARs, new AttackOnOne { Head = { iTargetCnt = 1 }, Id = me.iID, Type = (int)AtavismDefines.eCharType.CHAR_PC });
+            Assert.True(Until("PVP Defeat!", 100), "bo's hits end the duel in the client's defeat");
+            Assert.True(Until("GO", 60), "the defeat screen offers the revival");
+            Host.Click("GO");
+            Assert.True(Reached("-> 0x31000017 sP_FE2CL_REP_PC_REGEN_SUCC"), "the revival is answered");
+            for (int i = 0; i < 60 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+            Assert.Equal(5, GameFrame.Instance().iCurMode);
+            Assert.Equal(450, me.iCurHP);
         }
     }
 
