@@ -27,7 +27,7 @@ public static class ClientScene
         { "SystemMessageManager", new[] { "cnSystemMessageManager" } },
         { "GroupManager", new[] { "cnGroupManager" } },
         { "BuddyManager", new[] { "cnBuddySystemManager" } },
-        { "InvManager", new[] { "InventoryManagerScript" } },
+        { "InvManager", new[] { "InventoryManagerScript", "NanoMachineScript" } },
         { "MissionManager", new[] { "cnMissionManager" } },
         { "FontLocalManager", new[] { "SkinFont" } },
         { "EmailManager", new[] { "cnEmailSystemManager" } },

@@ -81,7 +81,7 @@ public class CnEvent {
 
     /// <summary>
     /// Showing my stuff by the cash mall's name: the game frame's CreateGameMode (0); as the argument
-    /// of CnEquip's SetEquipMode the same 0 is its item tab (eInvenMode_Item), as NanoCom opens it.
+    /// of CnEquip's SetEquipMode the same 0 is its nano tuner (eInvenMode_NanoTuner), here with no NPC.
     /// </summary>
     public enum ShowEvent
     {

@@ -4,7 +4,7 @@
 /// </summary>
 public enum EMYSTUFF_TAB
 {
-	INVENTORY = 0,
-	NANO = 1,
+	INVENTORY = eInvenMode.eInvenMode_Item,
+	NANO = eInvenMode.eInvenMode_NanoBook,
 	RESET = 8,
 }

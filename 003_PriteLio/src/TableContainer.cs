@@ -58,7 +58,7 @@ public class TableContainer : MonoBehaviour {
 
 	public enum MISSIONTBL
 	{
-		TBL_MISSION_JP = 1,
+		TBL_MISSION_JP = MissionTableScript.Type.String,
 	}
 
 	public enum TableIndex

@@ -10,6 +10,7 @@ public class WindowManagerElement
 	{
 		Close = 0,
 		NpcDialog = 1,
+		NanoTune = 6,
 		Mission = 7,
 		ItemShop = 8,
 		BankStorage = 11,
@@ -17,7 +18,6 @@ public class WindowManagerElement
 		XEnduranceRank = 17,
 		TransportDexpoad = 19,
 		GuideMode = 20,
-		NanoTune = 22,
 		ZuTholpakDialog = 24,
 		CombiMachine = 25,
 		StallManage = 28,

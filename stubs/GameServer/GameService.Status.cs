@@ -42,7 +42,7 @@ namespace GameServer
             if (c.HP > 0) return;
             c.HP = MaxHP(c.Level);
             var data = new sPCRegenData { iHP = c.HP, iX = c.X, iY = c.Y, iZ = c.Z, iActiveNanoSlotNum = c.ActiveNano, Nanos = new sNano[3] };
-            for (int i = 0; i < 3; i++) if (c.NanoSlots[i] > 0) data.Nanos[i] = c.Nanos[c.NanoSlots[i] - 1];
+            for (int i = 0; i < 3; i++) if (c.NanoSlots[i] > 0) data.Nanos[i] = c.Nanos[c.NanoSlots[i]];
             Send(s, (uint)sPacketType.FE2CL_REP_PC_REGEN_SUCC, new sP_FE2CL_REP_PC_REGEN_SUCC { PCRegenData = data, iFusionMatter = c.FusionMatter });
         }
     }

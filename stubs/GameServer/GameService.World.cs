@@ -167,6 +167,7 @@ namespace GameServer
                 case (uint)PACKET_ID.P_CL2FE_REQ_NANO_EQUIP: NanoEquip(s, Get<sP_CL2FE_REQ_NANO_EQUIP>(p, 0)); return;
                 case (uint)PACKET_ID.P_CL2FE_REQ_NANO_UNEQUIP: NanoUnequip(s, Get<sP_CL2FE_REQ_NANO_UNEQUIP>(p, 0)); return;
                 case (uint)PACKET_ID.P_CL2FE_REQ_NANO_ACTIVE: NanoActive(s, Get<sP_CL2FE_REQ_NANO_ACTIVE>(p, 0)); return;
+                case (uint)PACKET_ID.P_CL2FE_REQ_CHARGE_NANO_STAMINA: NanoCharge(s); return;
                 case (uint)FEPacketType.P_CL2FE_REQ_PC_EXIT:
                     Send(s, FE2CL_REP_PC_EXIT_SUCC, new sP_FE2CL_REP_PC_EXIT_SUCC { iExitCode = 1 });
                     Leave(s);

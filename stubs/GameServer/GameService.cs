@@ -78,7 +78,7 @@ namespace GameServer
         public Dictionary<int, int> TaskKills = new Dictionary<int, int>();
         public int DoNotDisturb, BlockInspect, BlockBuddyWarp;
         public int AttendanceClaimed, AttendanceStreak;
-        /// <summary>The nano bank by nano id (id 1 at 0), the three nano slots and the active one.</summary>
+        /// <summary>The nano bank by nano id (its index), the three nano slots and the active one.</summary>
         public sNano[] Nanos = new sNano[42];
         public short[] NanoSlots = new short[3];
         public short ActiveNano = -1;

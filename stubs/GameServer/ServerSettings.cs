@@ -139,7 +139,9 @@ namespace GameServer
 
         /// <summary>
         /// A nano power, by its skill (the client's skill table): its kind as the client reads the result (1 damage,
-        /// 3 to 5 and 8 damage and debuff, 2 heal), how much it deals or heals and the nano stamina a use takes.
+        /// 3 to 5 and 8 damage and debuff, 2 heal), how much it deals or heals, the nano stamina a use takes and the
+        /// time buff it puts on (the client's eCSTB number, 0 none): a debuff's on its target, any other's on the user
+        /// while the nano is out.
         /// </summary>
         public class NanoPowerSetting
         {
@@ -147,6 +149,7 @@ namespace GameServer
             public int Type { get; set; }
             public int Value { get; set; }
             public int Stamina { get; set; }
+            public int Buff { get; set; }
         }
 
         public List<PlayerSetting> Players { get; set; } = new List<PlayerSetting>();

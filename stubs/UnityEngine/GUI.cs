@@ -160,7 +160,7 @@ namespace UnityEngine
         public static void Label(Rect position, GUIContent content) { Label(position, content, skin.label); }
         public static void Label(Rect position, string text, GUIStyle style) { Label(position, C(text), style); }
         public static void Label(Rect position, Texture image, GUIStyle style) { Label(position, C(image), style); }
-        public static void Label(Rect position, GUIContent content, GUIStyle style) { Record(content.text); Place(content.text, position, style); }
+        public static void Label(Rect position, GUIContent content, GUIStyle style) { Record(content.text); Place(content.text, position, style); if (content.image != null) Place(content.image.name, position); }
 
         public static void Box(Rect position, string text) { Box(position, C(text), skin.box); }
         public static void Box(Rect position, Texture image) { Box(position, C(image), skin.box); }
