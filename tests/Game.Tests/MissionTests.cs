@@ -98,6 +98,39 @@ public class MissionTests : ClientRun
         Assert.True(Until("This mission will no longer appear in your mission journal,", 30));
         Host.Click("DELETE MISSION");
         Assert.True(Reached("-> 0x3100002D sP_FE2CL_REP_PC_TASK_STOP_SUCC"));
-        Assert.True(Until("0/1", 30), "no guide mission left in play");
+        Assert.True(Until("0/4", 30), "no world mission left in play");
+    }
+
+    // The guide's mission and the world mission (Slime Patrol) are held together; the journal's MAKE CURRENT MISSION
+    // moves the HUD's tracker to the guide's.
+    [Fact]
+    public void AWorldMissionBesideTheGuidesIsHeldAndTheJournalMakesTheOtherCurrent()
+    {
+        EnterWorld("cy", "Cy", "Moss");
+        for (int i = 0; i < 300 && NpcContainer.SearchNpc(5) == null; i++) Engine.Frame();
+        Hold("down", 20);
+        foreach (string mission in new[] { " First Steps", " Slime Patrol" })
+        {
+            TalkToTheGuide();
+            Assert.True(Until(mission, 30));
+            Host.Click(mission);
+            Assert.True(Until("ACCEPT MISSION", 30));
+            Host.Click("ACCEPT MISSION");
+            Assert.True(Until(" CLOSE", 30));
+            Host.Click(" CLOSE");
+            Engine.RunFrames(60);
+        }
+        Assert.Equal(2, Count("-> 0x3100001C sP_FE2CL_REP_PC_TASK_START_SUCC"));
+        Assert.True(WindowTests.Shows("Slime : 0/5"), "the HUD tracks the mission taken last");
+        Host.Key("j");
+        Assert.True(Until("First Steps", 30));
+        Host.Click("First Steps");
+        Assert.True(Until("MAKE CURRENT MISSION", 30));
+        Host.Click("MAKE CURRENT MISSION");
+        Engine.RunFrames(10);
+        Host.Key("escape");
+        Engine.RunFrames(60);
+        Assert.True(WindowTests.Shows("Slime : 0/1"), "the HUD tracks the guide's mission");
+        Assert.DoesNotContain(Host.LastFrameTexts, t => t.Contains("0/5"));
     }
 }

@@ -36,7 +36,7 @@ public class QuickSlotAndItemTests : IClassFixture<QuickSlotAndItemFixture>
 
     static InventoryManagerScript Inventory => Cached.InventoryManagerScript;
 
-    static void Point()
+    internal static void Point()
     {
         for (int i = 0; i < 300 && Host.Pointing; i++) Engine.Frame();
         Assert.False(Host.Pointing, "the labels came to rest and were pressed");
