@@ -17,7 +17,7 @@ public enum eSlotType
 	eStoug_ItemSlot = 3,
 	SLOTS_VENDOR_INVEN = 9,
 	eNpc_Slot = 9,
-	eSlotType_UserStore = 9,
+	eSlotType_UserStore = 17,
 	SLOTS_VENDOR_BACK = 12,
 	eSlotType_Re_Vendor = 12,
 	eMail_Enter = 15,

@@ -232,7 +232,8 @@ public class BetweenPlayersTests : ClientRun
 
     // The store kit used from My Stuff sets up a stall; two listings put in from the bag (the packs' count, then a
     // price; the Tee's price) go to the stall's first two positions, and the stall opened offers both to the other
-    // player.
+    // player. A listing taken back before the stall opens (the packs' UNREGIST) leaves the list; listed again, it
+    // takes the first position again.
     [Fact]
     public void AStallSetUpFromMyStuffTakesTwoListingsAndOffersBoth()
     {
@@ -245,7 +246,7 @@ public class BetweenPlayersTests : ClientRun
             Host.RightClick("generalitemicon_04");
             Assert.True(Until("OPEN STORE", 60), "the kit sets up the stall");
             Engine.RunFrames(60); // the stall's window has slid in
-            foreach (var (item, keys) in new[] { ("wpnicon_01", new[] { "2", "ADD", "1", "2", "0" }), ("nanoicon_101", new[] { "2", "3", "4" }) })
+            void List(string item, params string[] keys)
             {
                 Host.RightClick(item);
                 Engine.RunFrames(20);
@@ -253,7 +254,17 @@ public class BetweenPlayersTests : ClientRun
                 Host.Click("Add To Store");
                 Engine.RunFrames(30);
             }
+            List("wpnicon_01", "2", "ADD", "1", "2", "0");
+            List("nanoicon_101", "2", "3", "4");
             Assert.Equal(2, Count("-> 0x3100010B sP_FE2CL_PC_STREETSTALL_REP_REGIST_ITEM_SUCC"));
+            Host.Click("120 TAROS");
+            Assert.True(Until("UNREGIST", 20), "one's own listing's popup offers it back");
+            Host.Click("UNREGIST");
+            Assert.True(Reached("-> 0x3100010D sP_FE2CL_PC_STREETSTALL_REP_UNREGIST_ITEM_SUCC"));
+            Engine.RunFrames(10);
+            Assert.DoesNotContain("120 TAROS", Host.LastFrameTexts);
+            List("wpnicon_01", "2", "ADD", "1", "2", "0");
+            Assert.Equal(3, Count("-> 0x3100010B sP_FE2CL_PC_STREETSTALL_REP_REGIST_ITEM_SUCC"));
             Host.Click("OPEN STORE");
             Assert.True(Reached("-> 0x3100010F sP_FE2CL_PC_STREETSTALL_REP_SALE_START_SUCC"));
             int cyId = ((Status)UserContainer.GetPlayer().GetComponent(typeof(Status))).iID;
