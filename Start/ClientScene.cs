@@ -87,10 +87,11 @@ public static class ClientScene
         { "cnEnchantMode.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
         { "cnEnchantMode.cNPC2", new[] { "Camera", "cnCharRenderCamera" } },
         { "cnRaceRankMode.cNPC", new[] { "Camera", "cnCharRenderCamera" } },
-        // The inventory's cameras on the player's own avatar, its three nano slots and the NPC it deals with.
+        // The inventory's cameras on the player's own avatar, its three nano slots, the NPC it deals with and the avatar trying on an item.
         { "InventoryManagerScript.cmOwnAvatar", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "InventoryManagerScript.cmNano", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "InventoryManagerScript.cmNpc", new[] { "Camera", "cnCharRenderCamera" } },
+        { "InventoryManagerScript.cmTryOn", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         // My Stuff's cameras on the nano machine (the NPC met, none when it opens away from one) and on the nano tuned.
         { "Panel_UserClothes.cmNanoMachine", new[] { "Camera", "cnSimpleCharRenderCamera" } },
         { "Panel_UserClothes.cmNanoTuningAnimation", new[] { "Camera", "cnSimpleCharRenderCamera" } },

@@ -3639,7 +3639,7 @@ public partial class InventoryManagerScript : MonoBehaviour
 	/// starts carrying the item, and release on a slot routes the drop by the target's slot type.
 	/// It always returns false except on the click paths that return early.
 	/// </summary>
-	public bool DragButton(Rect position, GUIContent content, GUIStyle style, PlayerInventoryItem mPlayerInvItem, bool mIsDraggable = false, bool mIsDropTarget = false, sItemType mDropTargetType = sItemType.eItemType_Hand, bool isOtherItem = false, bool isOverlapping = false)
+	public bool DragButton(Rect position, GUIContent content, GUIStyle style, PlayerInventoryItem mPlayerInvItem, bool mIsDraggable = true, bool mIsDropTarget = true, sItemType mDropTargetType = sItemType.eItemType_Hand, bool isOtherItem = false, bool isOverlapping = false)
 	{
 		// Middle-click by a GM gives that item, and the event is used up before normal handling.
 		if (Event.current.type == EventType.MouseDown && Event.current.button == 2 && position.Contains(Event.current.mousePosition) && mPlayerInvItem != null && mPlayerInvItem.iID > 0 && PriteLioChat.IsLocalGM())

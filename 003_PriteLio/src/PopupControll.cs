@@ -479,8 +479,8 @@ public partial class PopupControll
                 break;
             case (int)GUIMode.eGui_Bank:
                 popType = ePopupType.eBank;
-                // Bank output-slot items count as incoming, although they are not in the
-                // inventory.
+                // Bank output-slot items (the bag's, where the vault's items come out) count as
+                // incoming; the vault's own stay outgoing.
                 if (item.iSlotType == (int)eSlotType.eSlotType_Output)
                     inout = eInout.eIn;
                 break;

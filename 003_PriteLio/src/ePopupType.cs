@@ -1,12 +1,14 @@
 /// <summary>
-/// What an item popup does, numbered by the window it was opened from (GUIMode + 1: equip 1, bank
-/// 2, trade 3, vendor 4, mail 5, stall 7, combination 8, enchant 9, preview 10, dismantle 12), as
-/// TuringPopup tests them; the rest follow. Some popups use two names for one kind.
+/// What an item popup does, numbered by the window it was opened from: My Stuff 2, stall 7,
+/// combination 8, enchant 9, as TuringPopup and UnequipPopup test them; the bank 1 (TuringPopup
+/// tells it by its window mode); trade 3, vendor 4, mail 5, preview 10, dismantle 12 (GUIMode + 1);
+/// the rest follow. Some popups use two names for one kind: the comparison window opened from My
+/// Stuff is My Stuff's in both directions, and the dismantle popup's keypad breaks (eDelete).
 /// </summary>
 public enum ePopupType
 {
-	eEquip = 1,
-	eBank = 2,
+	eBank = 1,
+	eEquip = 2,
 	eTrade = 3,
 	eVendor = 4,
 	eEmail = 5,
@@ -15,11 +17,11 @@ public enum ePopupType
 	eEnchant = 9,
 	eEnchantPreview = 10,
 	eDismantle = 12,
-	eEquipInInven = 13,
-	eBankDepo,
+	eBankDepo = 14,
 	eReVendor,
 	eMail,
-	eDelete,
+	eEquipInInven = eEquip,
+	eDelete = eDismantle,
 	eStoug = eTrade,
 	eExchange = eVendor,
 	eFarmRetreive = eEmail,

@@ -43,7 +43,7 @@ public class QuickSlotAndItemTests : IClassFixture<QuickSlotAndItemFixture>
         Engine.RunFrames(10);
     }
 
-    static void OpenMyStuff()
+    internal static void OpenMyStuff()
     {
         Host.Key("i");
         for (int i = 0; i < 30 && GameFrame.Instance().iCurMode != 6; i++) Engine.Frame();
