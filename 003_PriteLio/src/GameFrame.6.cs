@@ -217,6 +217,9 @@ public partial class GameFrame : MonoBehaviour
         // The game guide draws while it is open, as Update runs its keys.
         if (bHelp)
             helpMode.OnHelpGUI();
+        // The first-use hints draw where Update runs them: past the pre-game modes, the dong ready.
+        if (guiFirstUse != null && iCurMode != 1 && iCurMode != 2 && iCurMode != 3 && iCurMode != 4 && iCurMode != 21 && DongLoader.IsReadyForPlay())
+            guiFirstUse.OnFirstUseGUI();
         if (Time.time >= pvpNoticeUntil || string.IsNullOrEmpty(pvpNoticeText))
             return;
         if (pvpNoticeStyle == null)

@@ -200,6 +200,7 @@ namespace GameServer
                 // world follow-ups (issue 13): shiny pickup, using a bag item
                 case (uint)PACKETDEF.PacketType.CL2FE_REQ_SHINY_PICKUP: ShinyPickup(s, Get<sP_CL2FE_REQ_SHINY_PICKUP>(p, 0)); return;
                 case CL2FE_REQ_ITEM_USE: ItemUse(s, Get<sP_CL2FE_REQ_ITEM_USE>(p, 0)); return;
+                case (uint)CPacketType.P_CL2FE_REQ_PC_FIRST_USE_FLAG_SET: FirstUseFlagSet(s, Get<sP_CL2FE_REQ_PC_FIRST_USE_FLAG_SET>(p, 0)); return;
                 // Staff commands
                 case CL2FE_REQ_PC_GOTO: Warp(s, Get<sP_CL2FE_REQ_PC_GOTO>(p, 0)); return;
                 case CL2FE_REQ_NPC_SUMMON: Summon(s, Get<sP_CL2FE_REQ_NPC_SUMMON>(p, 0)); return;

@@ -331,14 +331,7 @@ namespace GameServer
             switch ((P_CL2LS)type)
             {
                 case P_CL2LS.REQ_LOGIN: Login(s, Get<sP_CL2LS_REQ_LOGIN>(p, 0)); return;
-                case P_CL2LS.REQ_SHARD_LIST_INFO:
-                    {
-                        var list = new sP_LS2CL_REP_SHARD_LIST_INFO_SUCC { aShardConnectFlag = new byte[26] };
-                        // One server whose 25 channels are all open and empty.
-                        for (int i = 1; i < 26; i++) list.aShardConnectFlag[i] = 1;
-                        Send(s, (uint)P_LS2CL.REP_SHARD_LIST_INFO_SUCC, list);
-                        return;
-                    }
+                case P_CL2LS.REQ_SHARD_LIST_INFO: Send(s, (uint)P_LS2CL.REP_SHARD_LIST_INFO_SUCC, ChannelList()); return;
                 case P_CL2LS.REQ_SERVER_SELECT:
                     if (s.Account == null) return;
                     foreach (Character c in s.Account.Characters) Send(s, (uint)P_LS2CL.REP_CHAR_INFO, CharInfo(c));
@@ -380,7 +373,7 @@ namespace GameServer
                         Send(s, (uint)P_LS2CL.REP_CHAR_DELETE_SUCC, new sP_LS2CL_REP_CHAR_DELETE_SUCC { iSlotNum = c.Slot });
                         return;
                     }
-                case P_CL2LS.REQ_SHARD_SELECT: ShardSelect(s); return;
+                case P_CL2LS.REQ_SHARD_SELECT: ChannelSelect(s, Get<sP_CL2LS_REQ_SHARD_SELECT>(p, 0)); return;
             }
             switch ((P_CL2FE)type)
             {
@@ -616,6 +609,7 @@ namespace GameServer
                 iBatteryW = c.BatteryW,
                 iBatteryN = c.BatteryN,
                 iFusionMatter = c.FusionMatter,
+                iFirstUseFlag1 = FirstUseFlags(c)[0], iFirstUseFlag2 = FirstUseFlags(c)[1],
                 iX = c.X,
                 iY = c.Y,
                 iZ = c.Z,

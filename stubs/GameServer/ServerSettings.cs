@@ -1,6 +1,6 @@
 // The stand-in game server's setting file (gameserver.json beside the program): the players it
 // holds from its start, the buses and shinies in the shard, the accounts that are staff (none by default), a new character's taros, the NPCs in the shard, what each vendor
-// sells, the transport routes, the attendance event, the monster cards, what a break at the smith gives, the missions' tasks and the nano powers. The server has no game tables; these stand in for them.
+// sells, the transport routes, the attendance event, the monster cards, what a break at the smith gives, the missions' tasks, the nano powers and the channels' sizes. The server has no game tables; these stand in for them.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -222,6 +222,8 @@ namespace GameServer
         public string Motd { get; set; } = "";
         /// <summary>The Providence jets in turn (ship 1, 2), each docked where it stands (server units); Type: the body it belongs to.</summary>
         public List<ThingSetting> Jets { get; set; } = new List<ThingSetting>();
+        /// <summary>How many players fill a channel (BUSY), by channel number; 0 closes it. A channel not named is never full.</summary>
+        public Dictionary<int, int> ChannelSizes { get; set; } = new Dictionary<int, int>();
 
         public static ServerSettings Load(string path)
         {

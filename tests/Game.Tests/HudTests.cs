@@ -109,7 +109,7 @@ public class HudTests : IClassFixture<HudTests.World>
     }
 
     // Opens the NanoCom menu and clicks its button.
-    static void Press(string button)
+    internal static void Press(string button)
     {
         Host.Key("return");
         Assert.True(Until(button, 20), "the menu lists " + button);

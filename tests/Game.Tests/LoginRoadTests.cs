@@ -8,6 +8,9 @@ using Xunit;
 
 public class LoginRoadTests : ClientRun
 {
+    // Channel 1 is full with two players, channel 3 closed.
+    public LoginRoadTests() : base(new GameServer.ServerSettings { ChannelSizes = { { 1, 2 }, { 3, 0 } } }) { }
+
     // The ship scene skipped, then the character's name given.
     static void NameCharacter(string name)
     {
@@ -300,6 +303,29 @@ public class LoginRoadTests : ClientRun
         ChooseServer();
         Assert.True(Until("Bo Kay"));
         Assert.Contains("Cy Moss", Host.LastFrameTexts);
+    }
+
+    // The server list labels each channel by the players in it: channel 1 BUSY with two of its size 2, channel 2 NORMAL
+    // with one, channel 3 CLOSED (sized 0), channel 4 EMPTY.
+    [Fact]
+    public void TheChannelListShowsEachChannelsLoadFromThePlayersInIt()
+    {
+        using (var bo = new SecondClient())
+        using (var di = new SecondClient())
+        using (var ed = new SecondClient())
+        {
+            bo.Enter(Server.Port, "bo");
+            di.Enter(Server.Port, "di");
+            ed.Enter(Server.Port, "ed", 2);
+            StartClient();
+            LogIn("cy", "secret");
+            Assert.True(Until("+ Server 1 ----------------"), "the server list shows");
+            Host.Click("+ Server 1 ----------------");
+            Assert.True(Until("- Channel 4  -------"));
+            List<string> shown = Host.LastFrameTexts;
+            foreach (var (channel, load) in new[] { (1, "BUSY"), (2, "NORMAL"), (3, "CLOSED"), (4, "EMPTY") })
+                Assert.Equal(load, shown[shown.IndexOf("- Channel " + channel + "  -------") + 1]);
+        }
     }
 
     [Fact]

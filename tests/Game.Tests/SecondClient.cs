@@ -38,7 +38,7 @@ public sealed class SecondClient : IDisposable
         }
     }
 
-    public sP_FE2CL_REP_PC_ENTER_SUCC Enter(int port, string id)
+    public sP_FE2CL_REP_PC_ENTER_SUCC Enter(int port, string id, sbyte channel = 1)
     {
         Connect(port);
         Send((uint)P_CL2LS.REQ_LOGIN, new sP_CL2LS_REQ_LOGIN { szID = id, szPassword = "pw", iLoginType = 1, iClientVerC = 44 });
@@ -49,7 +49,7 @@ public sealed class SecondClient : IDisposable
         long uid = Receive((uint)P_LS2CL.REP_SAVE_CHAR_NAME_SUCC).GetStructT<sP_LS2CL_REP_SAVE_CHAR_NAME_SUCC>(0).iPC_UID;
         Send((uint)P_CL2LS.REQ_CHAR_SELECT, new sP_CL2LS_REQ_CHAR_SELECT { iPC_UID = uid });
         Receive((uint)P_LS2CL.REP_CHAR_SELECT_SUCC);
-        Send((uint)P_CL2LS.REQ_SHARD_SELECT, new sP_CL2LS_REQ_SHARD_SELECT { ShardNum = 1 });
+        Send((uint)P_CL2LS.REQ_SHARD_SELECT, new sP_CL2LS_REQ_SHARD_SELECT { ShardNum = channel });
         var shard = Receive((uint)P_LS2CL.REP_SHARD_SELECT_SUCC).GetStructT<sP_LS2CL_REP_SHARD_SELECT_SUCC>(0);
         Connect(shard.g_FE_ServerPort);
         Send((uint)P_CL2FE.REQ_PC_ENTER, new sP_CL2FE_REQ_PC_ENTER { szID = id, iEnterSerialKey = shard.iEnterSerialKey });

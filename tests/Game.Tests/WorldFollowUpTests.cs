@@ -39,6 +39,28 @@ public class WorldFollowUpTests : ClientRun
             Assert.DoesNotContain("GameFrameEpContainer", Log.ToString());
         }
     }
+
+    // ITEM COLLECTION's first use draws its hint for the table's 5 s and tells the server, which keeps the flag and sends
+    // it on entering: a new start's first use of it shows none.
+    [Fact]
+    public void ItemCollectionsFirstUseHintShowsForItsTimeAndNotAgainInANewStart()
+    {
+        const string hint = "Fill a set to earn its bonus.";
+        EnterWorld("cy", "Cy", "Moss");
+        HudTests.Press("ITEM COLLECTION");
+        Assert.True(Until(hint, 30), "the hint shows");
+        Assert.True(Reached("<-  0x13000110"), "the server is told");
+        Engine.RunFrames(200);
+        Assert.Contains(hint, Host.LastFrameTexts);
+        Engine.RunFrames(60);
+        Assert.DoesNotContain(hint, Host.LastFrameTexts);
+        EndClient();
+        EnterWorld("cy");
+        HudTests.Press("ITEM COLLECTION");
+        Assert.True(Until("Collected 0 / 1 (0%)", 30), "the item collection shows");
+        Assert.False(Until(hint, 30), "no hint again");
+        Assert.Equal(1, Count("<-  0x13000110"));
+    }
 }
 
 // The vendor of VendorTests, selling a weapon, a shirt and Health Packs at the prices of the client's item tables.
