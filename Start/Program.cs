@@ -5,7 +5,8 @@
 // drag FROM -> TO (the mouse's button 0 down on one label, moved to another and released there; else a scene
 // object's name, at its screen point, or a screen point "X Y") and
 // modclick MOD LABEL (a click with shift, ctrl, alt or cmd held) and press LABEL (a click, a label inside a longer
-// text on its first letter), each pressed once its labels have come to rest.
+// text on its first letter) and clickat PLACE (a click on the control drawn there: a label's place, as drag's FROM, or
+// a screen point "X Y"), each pressed once its labels have come to rest.
 using System;
 using System.IO;
 using UnityEngine;
@@ -58,7 +59,7 @@ public static class Program
         string line;
         while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
         {
-            line = line.Trim();
+            line = line.TrimStart();
             if (line.Length == 0 || line.StartsWith("#")) continue;
             int space = line.IndexOf(' ');
             string command = space < 0 ? line : line.Substring(0, space);
@@ -80,12 +81,14 @@ public static class Program
                 case "drag":
                 case "modclick":
                 case "press":
+                case "clickat":
                     // Frames run until the labels have come to rest and the press is done.
                     int arrow = argument.IndexOf(" -> "), mod = argument.IndexOf(' ');
                     if (command == "drag" && arrow > 0) Host.Drag(argument.Substring(0, arrow), argument.Substring(arrow + 4));
                     else if (command == "modclick" && mod > 0) Host.ModifierClick(argument.Substring(0, mod), argument.Substring(mod + 1));
                     else if (command == "press" && argument.Length > 0) Host.ModifierClick(null, argument);
-                    else { output.WriteLine("drag takes FROM -> TO, modclick a modifier and a label, press a label: " + line); continue; }
+                    else if (command == "clickat" && argument.Length > 0) Host.ClickAt(argument);
+                    else { output.WriteLine("drag takes FROM -> TO, modclick a modifier and a label, press a label, clickat a place: " + line); continue; }
                     for (int i = 0; i < 600 && Host.Pointing && !Engine.QuitRequested; i++) Engine.Frame();
                     if (Host.Pointing) { output.WriteLine("Not drawn at rest: " + line); Host.PointerFrom = null; }
                     break;
@@ -106,7 +109,7 @@ public static class Program
                     foreach (string text in Host.LastFrameTexts) output.WriteLine(text);
                     continue;
                 default:
-                    output.WriteLine("Unknown command: " + line + " (type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, mouse X Y [N], frames N, show, drag FROM -> TO, modclick MOD LABEL, press LABEL)");
+                    output.WriteLine("Unknown command: " + line + " (type TEXT, click LABEL, rclick LABEL, key NAME, hold NAME N, mouse X Y [N], frames N, show, drag FROM -> TO, modclick MOD LABEL, press LABEL, clickat PLACE)");
                     continue;
             }
             Engine.RunFrames(FramesPerCommand);

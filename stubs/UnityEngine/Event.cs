@@ -139,9 +139,13 @@ namespace UnityEngine
                     Input.Press("left " + Host.PointerModifier);
                 }
                 Input.Press("mouse 0");
-                events.Add(Mouse(EventType.MouseDown, from, held));
+                Event down = Mouse(EventType.MouseDown, from, held);
+                events.Add(down);
                 if (Host.PointerTo == null)
                 {
+                    // The start's click at a place (Host.ClickAt): the control drawn there takes its press (GUI.PressedAt).
+                    s_ControlPress = Host.PointerOnControl ? down : null;
+                    Host.PointerOnControl = false;
                     Input.Release("mouse 0");
                     events.Add(Mouse(EventType.MouseUp, from, held));
                     Host.PointerFrom = Host.PointerModifier = null;
@@ -188,6 +192,9 @@ namespace UnityEngine
             point = new Vector2(x, y);
             return true;
         }
+
+        static Event s_ControlPress;
+        internal bool IsControlPress { get { return this == s_ControlPress && type == EventType.MouseDown; } }
 
         static Event Mouse(EventType type, Vector2 at, EventModifiers held)
         {

@@ -61,7 +61,7 @@ namespace UnityEngine
         internal static bool Clicked(GUIContent content, Rect? position)
         {
             TakeControlName();
-            if (!enabled || !(Host.TakeClick(content.Labels()) || position.HasValue && TakeClickAt(position.Value))) return false;
+            if (!enabled || !(Host.TakeClick(content.Labels()) || position.HasValue && (TakeClickAt(position.Value) || PressedAt(position.Value)))) return false;
             changed = true;
             return true;
         }
@@ -148,6 +148,16 @@ namespace UnityEngine
                 if (drawn.TryGetValue(label, out text) && meets(screen, text)) return Host.TakeClick(label);
             }
             return false;
+        }
+
+        // The start's click at a place (Host.ClickAt) pressed the mouse in the control's rect: the first control drawn
+        // there uses the press.
+        static bool PressedAt(Rect position)
+        {
+            Event e = Event.current;
+            if (!enabled || !e.IsControlPress || !position.Contains(e.mousePosition)) return false;
+            e.Use();
+            return true;
         }
 
         static string TakeControlName() { string n = s_NextControlName; s_NextControlName = null; return n; }
@@ -267,10 +277,19 @@ namespace UnityEngine
         }
 
         static float Clamp(float value, float a, float b) { return a < b ? Mathf.Clamp(value, a, b) : Mathf.Clamp(value, b, a); }
-        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { TakeControlName(); return Clamp(value, leftValue, rightValue); }
-        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb) { TakeControlName(); return Clamp(value, leftValue, rightValue); }
-        public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) { TakeControlName(); return Clamp(value, topValue, bottomValue); }
-        public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue, GUIStyle slider, GUIStyle thumb) { TakeControlName(); return Clamp(value, topValue, bottomValue); }
+        // A slider pressed (Host.ClickAt) takes the value under the mouse, from its left (top) end to its right (bottom).
+        static float Slider(Rect position, float value, float a, float b, bool horizontal)
+        {
+            TakeControlName();
+            Vector2 mouse = Event.current.mousePosition;
+            if (!PressedAt(position)) return Clamp(value, a, b);
+            changed = true;
+            return Mathf.Lerp(a, b, horizontal ? (mouse.x - position.x) / position.width : (mouse.y - position.y) / position.height);
+        }
+        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return Slider(position, value, leftValue, rightValue, true); }
+        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb) { return Slider(position, value, leftValue, rightValue, true); }
+        public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) { return Slider(position, value, topValue, bottomValue, false); }
+        public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue, GUIStyle slider, GUIStyle thumb) { return Slider(position, value, topValue, bottomValue, false); }
         static float Scrollbar(float value, float size, float a, float b) { TakeControlName(); return a < b ? Mathf.Clamp(value, a, Mathf.Max(a, b - size)) : Mathf.Clamp(value, Mathf.Min(a, b + size), a); }
         public static float HorizontalScrollbar(Rect position, float value, float size, float leftValue, float rightValue) { return Scrollbar(value, size, leftValue, rightValue); }
         public static float HorizontalScrollbar(Rect position, float value, float size, float leftValue, float rightValue, GUIStyle style) { return Scrollbar(value, size, leftValue, rightValue); }

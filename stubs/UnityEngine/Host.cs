@@ -34,7 +34,11 @@ namespace UnityEngine
         public static string PointerFrom, PointerTo, PointerModifier;
         public static bool Pointing { get { return PointerFrom != null; } }
         public static void Drag(string from, string to) { PointerFrom = from; PointerTo = to; PointerModifier = null; }
-        public static void ModifierClick(string modifier, string label) { PointerFrom = label; PointerTo = null; PointerModifier = modifier; }
+        public static void ModifierClick(string modifier, string label) { PointerFrom = label; PointerTo = null; PointerModifier = modifier; PointerOnControl = false; }
+        // A click at a place (as drag's FROM names it): the control drawn there (a button, a toggle, a slider) takes the
+        // mouse's press, as the engine's would; code that reads the mouse itself gets it where no control does.
+        public static bool PointerOnControl;
+        public static void ClickAt(string place) { ModifierClick(null, place); PointerOnControl = true; }
 
         // Called by the GUI stand-in for every text it draws.
         public static void Drew(string text)
