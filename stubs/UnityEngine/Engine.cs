@@ -110,6 +110,7 @@ namespace UnityEngine
         {
             QuitRequested = true;
             foreach (MonoBehaviour b in Live.ToArray()) if (!b.m_Destroyed) Call(b, "OnApplicationQuit", null);
+            PlayerPrefs.Save();
         }
 
         // Forgets the whole scene, the time and the random sequence (for tests and new runs).
@@ -129,7 +130,7 @@ namespace UnityEngine
             Host.TypedTexts.Clear(); Host.PendingClicks.Clear(); Host.RightClicks.Clear(); Host.PressedKeys.Clear(); Host.FrameTexts.Clear(); Host.LastFrameTexts.Clear(); Host.MouseMotion = Vector2.zero;
             Host.PointerFrom = Host.PointerTo = Host.PointerModifier = null;
             Application.ResetLevel();
-            PlayerPrefs.DeleteAll();
+            PlayerPrefs.Forget();
             AssetFiles.Reset();
         }
 

@@ -1,11 +1,18 @@
-// Stand-in for the Unity engine (the host): PlayerPrefs, kept in memory for the run.
+// Stand-in for the Unity engine (the host): PlayerPrefs, kept between runs in a file of the player's data folder
+// (Application.persistentDataPath's PlayerPrefs.txt), read at their first use in a run and written by Save and when
+// the player quits (Engine.Quit), as the engine keeps them.
+using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 
 namespace UnityEngine
 {
     public sealed class PlayerPrefs
     {
-        private static readonly Dictionary<string, object> s_Values = new Dictionary<string, object>();
+        private static Dictionary<string, object> s_Loaded;
+        private static Dictionary<string, object> s_Values { get { return s_Loaded ?? (s_Loaded = Load()); } }
+        private static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
 
         public static void SetInt(string key, int value) { s_Values[key] = value; }
         public static void SetFloat(string key, float value) { s_Values[key] = value; }
@@ -19,6 +26,37 @@ namespace UnityEngine
         public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
         public static void DeleteKey(string key) { s_Values.Remove(key); }
         public static void DeleteAll() { s_Values.Clear(); }
-        public static void Save() { }
+
+        // One line a key: its type (i, f or s), the key and the value, tab-separated and escaped as URI data.
+        public static void Save()
+        {
+            if (s_Loaded == null) return;
+            List<string> lines = new List<string>();
+            foreach (KeyValuePair<string, object> kv in s_Loaded)
+            {
+                string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
+                string value = kv.Value is float ? ((float)kv.Value).ToString("R", CultureInfo.InvariantCulture) : kv.Value.ToString();
+                lines.Add(type + "\t" + Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(value));
+            }
+            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+            File.WriteAllLines(FilePath, lines);
+        }
+
+        private static Dictionary<string, object> Load()
+        {
+            Dictionary<string, object> values = new Dictionary<string, object>();
+            if (!File.Exists(FilePath)) return values;
+            foreach (string line in File.ReadAllLines(FilePath))
+            {
+                string[] f = line.Split('\t');
+                if (f.Length != 3) continue;
+                string value = Uri.UnescapeDataString(f[2]);
+                values[Uri.UnescapeDataString(f[1])] = f[0] == "i" ? int.Parse(value) : f[0] == "f" ? float.Parse(value, CultureInfo.InvariantCulture) : (object)value;
+            }
+            return values;
+        }
+
+        // A new run reads them from the file again (Engine.Reset).
+        internal static void Forget() { s_Loaded = null; }
     }
 }

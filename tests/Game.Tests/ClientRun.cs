@@ -14,8 +14,19 @@ public class ClientRun : IDisposable
     public readonly StringWriter Log = new StringWriter();
     readonly TextWriter console = Console.Out;
 
+    // The tests' player data folder (PlayerPrefs' file) is one of their own, not the start's Start/Persistent.
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void OwnDataFolder()
+    {
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+    }
+
+    // No PlayerPrefs saved by an earlier test, none left for a later one.
+    static void ForgetPrefs() { File.Delete(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt")); }
+
     public ClientRun(GameServer.ServerSettings settings = null)
     {
+        ForgetPrefs();
         EndClient();
         Server = new GameServer.GameService(0, settings);
         Server.Log = s => { lock (received) received.Add(s.Trim()); };
@@ -35,6 +46,7 @@ public class ClientRun : IDisposable
         Console.SetOut(console);
         Server.Dispose();
         EndClient();
+        ForgetPrefs();
     }
 
     // Ends the client's run, leaving what a new process finds: no connection or packet left to read, no scene, no
