@@ -363,8 +363,8 @@ public class cnHelpMode : MonoBehaviour
 		myEvent[1] = 1;
 		myEvent[2] = iSelectedSmallTitle;
 		CnEvent.SendEvent(myEvent);
-		// Unlike the int overload, iSelectedSmallTitle here is already absolute, so it is used
-		// without adding the section start.
+		// The page row found is absolute; the page kept is relative to the section, as the int overload reads it.
+		iSelectedSmallTitle -= HelpData.m_iTitleStartString;
 		HelpPageTableElement HelpPageData=(HelpPageTableElement)myEvent[0];	
 		
 		// Content rows are inclusive at both ends, e.g. start 10 and end 14 gives 5 rows.

@@ -18,7 +18,7 @@ public class ClientRun : IDisposable
     [System.Runtime.CompilerServices.ModuleInitializer]
     internal static void OwnDataFolder()
     {
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+        Application.persistentDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId)).FullName;
     }
 
     // No PlayerPrefs saved by an earlier test, none left for a later one.

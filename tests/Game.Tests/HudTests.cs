@@ -140,6 +140,17 @@ public class HudTests : IClassFixture<HudTests.World>
             Assert.DoesNotContain("Walk with the arrow keys.", Host.LastFrameTexts);
             BackToTheWorld();
         }
+        // After a topic chosen by its title, the section's pages turn both ways.
+        Host.Key("F12");
+        Assert.True(Until("  How to get around.", 20));
+        Host.Click("  How to get around.");
+        Engine.RunFrames(5);
+        Host.Click("NEXT SECTION >");
+        Assert.True(Until("Jump with the space bar.", 20), "the next page");
+        Host.Click("< PREVIOUS SECTION");
+        Assert.True(Until("Walk with the arrow keys.", 20), "the page before");
+        Host.Key("escape");
+        BackToTheWorld();
     }
 
     [Fact]
