@@ -1,7 +1,7 @@
 // The page's part for the map editor's Save (Application.ExternalCall "recv_save_overlay"): the overlay document,
 // sent whole or (when large) in chunks, is written to overlays/<dong>.json of the web folder that the stand-in game
-// server serves as the login host's /ff/, where the editor of a new start reads it back. The game's end ("PageOut")
-// takes the player out of the page: the run ends.
+// server serves as the login host's /ff/, where the editor of a new start reads it back. The game's end ("PageOut", or
+// "HomePage", the page's home that QUIT GAME and a closed connection go to) takes the player out of the page: the run ends.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,10 +18,11 @@ public static class OverlayPage
 
     public static void Call(string function, object[] args)
     {
-        if (function == "PageOut") Application.Quit();
+        if (function == "PageOut" || function == "HomePage") Application.Quit();
         if (function != "recv_save_overlay" || args.Length < 2) return;
         string first = "" + args[0], body = "" + args[1];
-        if (first == "__SRVCOL__") return; // the collision sidecar is for a game server's data folder, which has none here
+        // The collision sidecar is for a game server's data folder, which has none here; the voice page's device call is no overlay.
+        if (first == "__SRVCOL__" || first == "__VOICE__") return;
         if (first != "__OVLTXT__") { Write(first, body); return; }
         string[] part = body.Split('|');
         string[] have;
