@@ -22,7 +22,7 @@ public static class ConfigurableInput
 		// Other names the callers use for the same actions.
 		MOVE_FORWARD = Forward, MOVE_BACKWARD = Backward, MOVE_LEFT = SideLeft, MOVE_RIGHT = SideRight,
 		CAM_LEFT = CameraLeft, CAM_RIGHT = CameraRight, ViewLeft = CameraLeft, ViewRight = CameraRight,
-		CAM_INC_DIST = ZoomOut, CAM_DEC_DIST = ZoomIn, Key_Jump = Jump, Spacebar = Jump, AutoRun = Run,
+		CAM_INC_DIST = ZoomIn, CAM_DEC_DIST = ZoomOut, Key_Jump = Jump, Spacebar = Jump, AutoRun = Run,
 		Inverntory = Inventory, I = Inventory, NanoMyStuff = Inventory, NanoJournal = Journal, NanoInbox = Email,
 		NanoMap = Map, Attack2 = TURN, Mouse_Right = TURN, WeaponChange = SwitchWeapon, VehicleToggle = Vehicle,
 		UseNano1 = NanoSummon0, UseNano2 = NanoSummon1, UseNano3 = NanoSummon2, Nano_Charge = NanoBoost,
