@@ -442,7 +442,7 @@ namespace GameServer
         void CheckName(Session s, sP_CL2LS_REQ_CHECK_CHAR_NAME req)
         {
             if (NameTaken(req.szFirstName, req.szLastName, null))
-                Send(s, (uint)P_LS2CL.REP_CHECK_CHAR_NAME_FAIL, new sP_LS2CL_REP_CHECK_CHAR_NAME_FAIL { iErrorCode = 1 });
+                Send(s, (uint)P_LS2CL.REP_CHECK_CHAR_NAME_FAIL, new sP_LS2CL_REP_CHECK_CHAR_NAME_FAIL { iErrorCode = 4 }); // taken (the client's message 228)
             else
                 Send(s, (uint)P_LS2CL.REP_CHECK_CHAR_NAME_SUCC, new sP_LS2CL_REP_CHECK_CHAR_NAME_SUCC { szFirstName = req.szFirstName, szLastName = req.szLastName });
         }
