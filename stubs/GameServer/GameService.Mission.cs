@@ -96,12 +96,29 @@ namespace GameServer
                 c.Inven[slot] = new sItemBase { iType = item.Type, iID = item.Id, iOpt = item.Opt };
                 given.Add(new sItemReward { sItem = c.Inven[slot], eIL = 1, iSlotNum = slot, iNotify = 1 });
             }
+            SendReward(s, given, req.iTaskNum);
+        }
+
+        /// <summary>The character's totals (taros, fusion matter, weapon battery) and the items given, for a task (0: none).</summary>
+        void SendReward(Session s, System.Collections.Generic.List<sItemReward> given, int task)
+        {
+            Character c = s.Selected;
             int head = Marshal.SizeOf(typeof(sP_FE2CL_REP_REWARD_ITEM)), size = Marshal.SizeOf(typeof(sItemReward));
             var reply = new csSocketData();
             reply.InitPacket(head + size * given.Count, FE2CL_REP_REWARD_ITEM);
-            Put(reply, new sP_FE2CL_REP_REWARD_ITEM { m_iCandy = c.Taros, m_iFusionMatter = c.FusionMatter, m_iBatteryW = c.BatteryW, iItemCnt = (sbyte)given.Count, iFatigue_Level = 1, iTaskID = req.iTaskNum }, 0);
+            Put(reply, new sP_FE2CL_REP_REWARD_ITEM { m_iCandy = c.Taros, m_iFusionMatter = c.FusionMatter, m_iBatteryW = c.BatteryW, iItemCnt = (sbyte)given.Count, iFatigue_Level = 1, iTaskID = task }, 0);
             for (int i = 0; i < given.Count; i++) Put(reply, given[i], head + size * i);
             Send(s, reply);
+        }
+
+        /// <summary>A monster felled by the character's attack gives the reward of its type's row (the settings' KillRewards).</summary>
+        void KillReward(Session s, int npcType)
+        {
+            var r = settings.KillRewards.Find(x => x.NpcType == npcType);
+            if (r == null) return;
+            s.Selected.Taros += r.Taros;
+            s.Selected.FusionMatter += r.FusionMatter;
+            SendReward(s, new System.Collections.Generic.List<sItemReward>(), 0);
         }
 
         void TaskStop(Session s, sP_CL2FE_REQ_PC_TASK_STOP req)

@@ -73,7 +73,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Any character the server holds can be inspected, in the world or not. For an unknown one
+        /// Any character the server holds can be inspected, in the world or not, its monster cards with it. For an unknown one
         /// the answer is the error reply whose code cnMainGame shows as "Target PC is null".
         /// </summary>
         void Inspect(Session s, sP_CL2FE_REQ_PC_PLAYER_INSPECT req)
@@ -97,6 +97,7 @@ namespace GameServer
                 aiDyeColors = new int[12],
                 iBatteryW = c.BatteryW,
             });
+            SendMonsterCards(s, c, FE2CL_REP_MONSTERCARD_INSPECT_INFO);
         }
     }
 }

@@ -11,6 +11,7 @@ namespace GameServer
     {
         const uint FE2CL_REP_GM_ONLINE_LIST = 0x31000156;   // GameFrame.4's cases
         const uint FE2CL_REP_MONSTERCARD_INFO = 0x31000143, FE2CL_REP_MONSTERCARD_UNLOCK_SUCC = 0x31000144, FE2CL_MONSTERCARD_KILL = 0x31000145;
+        const uint FE2CL_REP_MONSTERCARD_INSPECT_INFO = 0x31000148;   // GameFrame.4: MonsterCardManager.SeedInspectFromInfo
         const uint CL2FE_REQ_MONSTERCARD_UNLOCK = 0x130000B3; // MonsterCardManager.PKT_UNLOCK
         const uint CL2FE_REQ_ITEM_DYE = 0x130000B8, FE2CL_REP_ITEM_DYE_INFO = 0x3100014C;   // DyeManager.SendDyeRequest, GameFrame.4
         const int DyeBagFrom = 12;                                                            // DyeManager.SeedFromInfo
@@ -48,14 +49,17 @@ namespace GameServer
         }
 
         /// <summary>The state of every card, as the character enters the world.</summary>
-        void SendMonsterCards(Session s)
+        void SendMonsterCards(Session s) { SendMonsterCards(s, s.Selected, FE2CL_REP_MONSTERCARD_INFO); }
+
+        /// <summary>A character's cards to a player: its own (the info), or another's that it inspects (the inspect info).</summary>
+        void SendMonsterCards(Session s, Character of, uint type)
         {
             var cards = settings.MonsterCards;
             int head = Marshal.SizeOf(typeof(sP_FE2CL_REP_MONSTERCARD_INFO)), size = Marshal.SizeOf(typeof(sMonsterCardState));
             var reply = new csSocketData();
-            reply.InitPacket(head + size * cards.Count, FE2CL_REP_MONSTERCARD_INFO);
+            reply.InitPacket(head + size * cards.Count, type);
             Put(reply, new sP_FE2CL_REP_MONSTERCARD_INFO { iCardCnt = cards.Count }, 0);
-            for (int i = 0; i < cards.Count; i++) Put(reply, Card(s.Selected, cards[i].CardId), head + size * i);
+            for (int i = 0; i < cards.Count; i++) Put(reply, Card(of, cards[i].CardId), head + size * i);
             Send(s, reply);
         }
 

@@ -99,6 +99,7 @@ namespace GameServer
             SendOpenStalls(s);
             world.Add(s);
             s.InWorld = true;
+            SendLiveCheck();
         }
 
         /// <summary>The world's NPCs, buses and shinies and the other players in the shard come to the player.</summary>
@@ -123,6 +124,7 @@ namespace GameServer
             Put(packet, new sP_FE2CL_AROUND_DEL_PC { iPCCnt = 1 }, 0);
             Put(packet, s.Selected.Id, Marshal.SizeOf(typeof(sP_FE2CL_AROUND_DEL_PC)));
             foreach (Session other in world) Send(other, packet);
+            SendLiveCheck();
         }
 
         void HandleWorld(Session s, uint type, csSocketData p)
@@ -303,6 +305,7 @@ namespace GameServer
             int head = Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_ATTACK_NPCs));
             var req = Get<sP_CL2FE_REQ_PC_ATTACK_NPCs>(p, 0);
             var results = new List<sAttackResult>();
+            var felled = new List<int>();
             for (int i = 0; i < req.iNPCCnt; i++)
             {
                 Npc n;
@@ -310,7 +313,7 @@ namespace GameServer
                 int damage = Math.Min(HitDamage, n.Data.iHP);
                 n.Data.iHP -= damage;
                 results.Add(new sAttackResult { iID = n.Data.iNPC_ID, iDamage = damage, iHP = n.Data.iHP });
-                if (n.Data.iHP == 0) CountKill(s, n.Data.iNPCType);
+                if (n.Data.iHP == 0) { CountKill(s, n.Data.iNPCType); felled.Add(n.Data.iNPCType); }
             }
             int replyHead = Marshal.SizeOf(typeof(sP_FE2CL_PC_ATTACK_NPCs_SUCC));
             int size = Marshal.SizeOf(typeof(sAttackResult));
@@ -319,6 +322,7 @@ namespace GameServer
             Put(reply, new sP_FE2CL_PC_ATTACK_NPCs_SUCC { iBatteryW = s.Selected.BatteryW, iNPCCnt = results.Count }, 0);
             for (int i = 0; i < results.Count; i++) Put(reply, results[i], replyHead + size * i);
             Send(s, reply);
+            foreach (int type in felled) KillReward(s, type);
         }
     }
 }

@@ -193,6 +193,16 @@ namespace GameServer
         public List<MonsterCardSetting> MonsterCards { get; set; } = new List<MonsterCardSetting>();
         public BreakSetting Break { get; set; } = new BreakSetting();
         public List<TaskSetting> Tasks { get; set; } = new List<TaskSetting>();
+
+        /// <summary>What a monster of an NPC type gives the player whose attack fells it.</summary>
+        public class KillRewardSetting
+        {
+            public int NpcType { get; set; }
+            public int Taros { get; set; }
+            public int FusionMatter { get; set; }
+        }
+
+        public List<KillRewardSetting> KillRewards { get; set; } = new List<KillRewardSetting>();
         public List<NanoPowerSetting> NanoPowers { get; set; } = new List<NanoPowerSetting>();
         public List<ChestSetting> Chests { get; set; } = new List<ChestSetting>();
         /// <summary>What using a general item does, by its id: its kind as the client reads the result (2 heals the user) and how much.</summary>
