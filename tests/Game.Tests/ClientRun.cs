@@ -50,7 +50,7 @@ public class ClientRun : IDisposable
     }
 
     // Ends the client's run, leaving what a new process finds: no connection or packet left to read, no scene, no
-    // bundles ready or message box open, no avatar models built, no map or play ready or dong loading or unloading, no tutorial (nor its scene)
+    // bundles ready or message box open (nor the focus handed out to the page), no avatar models built, no map or play ready or dong loading or unloading, no tutorial (nor its scene)
     // or upsell switched on (and the cash items' rule on), no editor entered, no game condition (combat, ...) still on, no space visit under way.
     public static void EndClient()
     {
@@ -59,6 +59,7 @@ public class ClientRun : IDisposable
         Engine.Reset();
         Cached.BundlesReady = false;
         cnSystemMessageManager.SetSysPopUp(false);
+        cnSystemMessageManager.SetFocusOUt(false);
         AvatarAnimationChanger.AvatarModels.Clear();
         AvatarAnimationChanger.isSet = false;
         typeof(DongLoader).GetField("m_IsReadyForPlay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -1);
@@ -177,6 +178,14 @@ public class ClientRun : IDisposable
         Assert.True(Until("login", 400), "the login form shows");
         CnLoginMode.nLoginServerPort = Server.Port;
         Engine.RealFrameTime = 0.001f;
+    }
+
+    // The start's clickat: the mouse pressed at a screen point, until the press is done.
+    public static void ClickAt(string place)
+    {
+        Host.ClickAt(place);
+        for (int i = 0; i < 100 && Host.Pointing; i++) Engine.Frame();
+        Engine.RunFrames(2);
     }
 
     public static void LogIn(string id, string password)

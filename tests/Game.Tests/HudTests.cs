@@ -153,6 +153,19 @@ public class HudTests : IClassFixture<HudTests.World>
         BackToTheWorld();
     }
 
+    // The zoom keys as the options name them: = (Zoom In) brings the camera closer, - (Zoom Out) takes it away.
+    [Fact]
+    public void ZoomInKeyBringsTheCameraCloserAndZoomOutTakesItAway()
+    {
+        var camera = (cnPlayerCamera)UnityEngine.Object.FindObjectOfType(typeof(cnPlayerCamera));
+        float start = camera.Distance;
+        for (int i = 0; i < 30; i++) { Host.Key("="); Engine.Frame(); }
+        Assert.True(camera.Distance < start, "closer");
+        float near = camera.Distance;
+        for (int i = 0; i < 60; i++) { Host.Key("-"); Engine.Frame(); }
+        Assert.True(camera.Distance > near, "further");
+    }
+
     [Fact]
     public void ExitButtonAndEscapeOpenTheExitMenu()
     {

@@ -302,6 +302,76 @@ public class LoginRoadTests : ClientRun
         Assert.Contains("Cy Moss", Host.LastFrameTexts);
     }
 
+    // The name screen: a taken name is refused as taken (the stand-in's error 4); GENERATE A NAME lists the name
+    // table's columns, and RANDOM picks a name that CONTINUE has the server check and save.
+    [Fact]
+    public void ATakenNameIsRefusedAndAGeneratedNameIsAccepted()
+    {
+        MakeCharacter("cy", "Cy", "Moss");
+        StartClient();
+        LogIn("ann", "secret");
+        ChooseServer();
+        NameCharacter("Cy Moss");
+        Assert.True(Until("That name is already taken."));
+        Host.Click("OKAY");
+        Engine.RunFrames(5);
+        Host.Click("GENERATE A NAME");
+        Assert.True(Until("RANDOM"));
+        Assert.Contains("<BLANK>", Host.LastFrameTexts);
+        Assert.Contains("Ada", Host.LastFrameTexts);
+        Engine.RunFrames(20);
+        Host.Click("RANDOM");
+        Engine.RunFrames(5);
+        Host.Click("CONTINUE");
+        Assert.True(Until("1. CHOOSE BODY"), "the look is chosen next");
+        Assert.True(Logged("-> 0x21000004 sP_LS2CL_REP_CHECK_CHAR_NAME_SUCC"));
+        Assert.True(Logged("-> 0x21000006 sP_LS2CL_REP_SAVE_CHAR_NAME_SUCC"));
+    }
+
+    // The look screen's arrows and swatches clicked where drawn (the screen at (2, 65) of the 1024x768 screen): the
+    // height's up arrow, the hair's and the face's next arrows through the creation table's two styles each, a hair
+    // colour swatch. EXIT asks (message 197) and CANCEL stays. The server keeps the look, which the next login lists.
+    [Fact]
+    public void TheNewCharactersLookIsChosenWhereDrawnAndKept()
+    {
+        StartClient();
+        LogIn("ann", "secret");
+        ChooseServer();
+        NameCharacter("Ann Lee");
+        Assert.True(Until("OKAY"));
+        Host.Click("OKAY");
+        Assert.True(Until("1. CHOOSE BODY"));
+        CnCharCreationMode creation = UnityEngine.Object.FindObjectOfType(typeof(CnCharCreationMode)) as CnCharCreationMode;
+        sPCStyle look = creation.sStyle;
+        ClickAt("665 150");
+        Assert.Equal((look.iHeight + 1) % 5, creation.sStyle.iHeight);
+        foreach (string next in new[] { "682 270", "910 295" })
+        {
+            ClickAt(next);
+            Assert.NotEqual(look.iHairStyle * 10 + look.iFaceStyle, creation.sStyle.iHairStyle * 10 + creation.sStyle.iFaceStyle);
+            ClickAt(next);
+            Assert.Equal(look.iHairStyle * 10 + look.iFaceStyle, creation.sStyle.iHairStyle * 10 + creation.sStyle.iFaceStyle);
+        }
+        ClickAt("640 300");
+        Assert.Equal(0xD73E0A, creation.sStyle.iHairColor);
+        Host.Click("EXIT");
+        Assert.True(Until("Leave character creation? The look you chose is not saved."));
+        Host.Click("CANCEL");
+        Engine.RunFrames(5);
+        Assert.Contains("1. CHOOSE BODY", Host.LastFrameTexts);
+        look = creation.sStyle;
+        ChooseClass();
+
+        EndClient();
+        StartClient();
+        LogIn("ann", "secret");
+        ChooseServer();
+        Assert.True(Until("Ann Lee"));
+        sPCStyle kept = (UnityEngine.Object.FindObjectOfType(typeof(CnCharSelectionMode)) as CnCharSelectionMode).arrCharacterInfo[0].sStyle;
+        Assert.Equal(look.iHeight, kept.iHeight);
+        Assert.Equal(0xD73E0A, kept.iHairColor);
+    }
+
     [Fact]
     public void EmptyPasswordIsRefusedByTheForm()
     {

@@ -13,7 +13,6 @@ public class WorldFixture : ClientRun
     {
         try
         {
-            MakeCharacter("ola", "Ola", "Vee");
             EnterWorld("wen", "Wen", "Dee");
             // The unpaid account's offer may come first (by its timer); the player goes on playing.
             for (int i = 0; i < 300 && !Host.LastFrameTexts.Contains("ALL"); i++)
@@ -26,25 +25,18 @@ public class WorldFixture : ClientRun
         catch { Dispose(); throw; }
     }
 
-    // The stand-in's attendance event of three days (as its setting file has it); ten slimes three steps ahead of
-    // the players' start (facing -y), each down in one hit, and the slimes' monster card.
+    // The attendance event of the stand-in's setting file; ten slimes three steps ahead of the players' start (facing
+    // -y), each down in one hit, each giving 10 taros and 20 fusion matter, and the slimes' monster card, on which the
+    // other account's Ola Vee has nine kills.
     static GameServer.ServerSettings Settings()
     {
         var settings = new GameServer.ServerSettings
         {
             StaffAccounts = { "wen" },
+            Players = { new GameServer.ServerSettings.PlayerSetting { Id = "ola", Password = "secret", FirstName = "Ola", LastName = "Vee", CardKills = { { 1, 9 } } } },
             MonsterCards = { new GameServer.ServerSettings.MonsterCardSetting { CardId = 1, NpcType = 2, KillsRequired = 10, ItemType = 9, ItemId = 1 } },
-            Attendance = new GameServer.ServerSettings.AttendanceSetting
-            {
-                Title = "Daily attendance",
-                Desc = "Come back every day for a reward.",
-                Days =
-                {
-                    new GameServer.ServerSettings.AttendanceDay { Day = 1, Type = 0, Taros = 100, ReqLevel = 1 },
-                    new GameServer.ServerSettings.AttendanceDay { Day = 2, Type = 0, Taros = 200, ReqLevel = 1 },
-                    new GameServer.ServerSettings.AttendanceDay { Day = 3, Type = 0, Taros = 300, ReqLevel = 1 },
-                },
-            },
+            KillRewards = { new GameServer.ServerSettings.KillRewardSetting { NpcType = 2, Taros = 10, FusionMatter = 20 } },
+            Attendance = GameServer.ServerSettings.Load(Path.Combine(Application.dataPath, "..", "..", "stubs", "GameServer", "gameserver.json")).Attendance,
         };
         for (int id = 1; id <= 10; id++)
             settings.Npcs.Add(new GameServer.ServerSettings.NpcSetting { Id = id, Type = 2, HP = GameServer.GameService.HitDamage, X = 640000, Y = 127700 });
@@ -67,13 +59,16 @@ public class WindowTests : IClassFixture<WorldFixture>
         Assert.False(Helpers.GuiHelper.GetGUI<T>().GameObject.activeSelf);
     }
 
-    // GameFrame shows both on PC_ENTER_SUCC: Server Info draws the server's clock, Activities starts once shown and
-    // finds the Attendance window it opens.
+    // GameFrame shows both on PC_ENTER_SUCC: Server Info draws the server's clock and the players in the world (the
+    // stand-in's live check, which the client answers), Activities starts once shown and finds the Attendance window it opens.
     [Fact]
     public void ServerInfoAndActivitiesShowOnEntering()
     {
         Engine.RunFrames(20);
-        Assert.Contains(Host.LastFrameTexts, t => System.Text.RegularExpressions.Regex.IsMatch(t, @"^\d\d:\d\d$"));
+        int clock = Host.LastFrameTexts.FindIndex(t => System.Text.RegularExpressions.Regex.IsMatch(t, @"^\d\d:\d\d$"));
+        Assert.True(clock >= 0, "the clock");
+        Assert.Equal("1", Host.LastFrameTexts[clock + 1]);
+        Assert.True(w.Logged(ClientRun.Request(0x13000075)), "the live check answered");
         var activities = Helpers.GuiHelper.GetGUI<PriteLio.ActivitiesGui.ActivitiesGui>();
         Assert.True(activities.GameObject.activeInHierarchy);
         // Its handler reads the Attendance window each frame, without error once started.
@@ -108,6 +103,8 @@ public class WindowTests : IClassFixture<WorldFixture>
         Assert.True(WorldFixture.Until("Daily attendance", 100), "the event's title from the stand-in");
         Assert.Contains("Come back every day for a reward.", Host.LastFrameTexts);
         Assert.True(WorldFixture.Until("1 Day", 100), "the days from the reply");
+        Assert.Contains("18 Day", Host.LastFrameTexts);
+        Assert.DoesNotContain("0 Day", Host.LastFrameTexts);
         Assert.Contains("receive", Host.LastFrameTexts);
         Host.Click("receive");
         Assert.True(w.Reached("<-  0x130000A6"), "the claim reached the stand-in");
@@ -116,7 +113,8 @@ public class WindowTests : IClassFixture<WorldFixture>
     }
 
     // A staff user's "/inspect ID" typed in chat asks the stand-in about the character of that id (the code reads a
-    // number: the character's id in the world), whose look and level the Player Inspect window shows.
+    // number: the character's id in the world), whose look and level the Player Inspect window shows, and its CARDS tab
+    // the character's monster card kills.
     [Fact]
     public void InspectTypedInChatShowsTheCharacter()
     {
@@ -125,6 +123,11 @@ public class WindowTests : IClassFixture<WorldFixture>
         Assert.True(WorldFixture.Until("Ola Vee"), "the other account's character");
         Assert.Contains("LEVEL: 1", Host.LastFrameTexts);
         Assert.Contains("NANOS", Host.LastFrameTexts);
+        Host.Click("CARDS");
+        Assert.True(WorldFixture.Until("SLIME", 20));
+        Host.Click("SLIME");
+        Assert.True(WorldFixture.Until("Slime defeated 9/10", 20), "Ola's kills");
+        Host.Click("close");
         Close<PriteLio.PlayerInspectGui.PlayerInspectGui>();
     }
 
@@ -145,7 +148,8 @@ public class WindowTests : IClassFixture<WorldFixture>
         Assert.DoesNotContain("GM Panel", Host.LastFrameTexts);
     }
 
-    // Slimes the player kills count for their monster card (the stand-in answers each kill); My Stuff's CARDS tab shows
+    // Slimes the player kills count for their monster card (the stand-in answers each kill) and give their reward (the
+    // player's taros and fusion matter, as the stand-in's totals come); My Stuff's CARDS tab shows
     // the card, and a click on it the card's popup with the kills. With the ten kills the card needs and its card item
     // (a staff user makes it with "/itemN"), UNLOCK sends the unlock: the stand-in takes the item and answers, and the
     // card is unlocked.
@@ -154,9 +158,16 @@ public class WindowTests : IClassFixture<WorldFixture>
     {
         string kill = "-> 0x31000145 sP_FE2CL_MONSTERCARD_KILL";
         for (int i = 0; i < 300 && NpcContainer.SearchNpc(10) == null; i++) Engine.Frame();
+        var me = (cnOwnAvatarStatus)UserContainer.GetPlayer().GetComponent(typeof(cnOwnAvatarStatus));
+        int taros = me.iTaros, fm = me.iFusionMatter, kills = w.Count(kill);
         // The button held down, as a player holds it.
         for (int i = 0; i < 900 && w.Count(kill) < 10; i++) { Host.Key("mouse 0"); Engine.Frame(); }
         Assert.Equal(10, w.Count(kill));
+        kills = w.Count(kill) - kills;
+        Assert.Equal(10, w.Count("-> 0x3100007C"));
+        for (int i = 0; i < 100 && me.iTaros != taros + 10 * kills; i++) Engine.Frame();
+        Assert.Equal(taros + 10 * kills, me.iTaros);
+        Assert.Equal(fm + 20 * kills, me.iFusionMatter);
         Say("/itemN 9 1 1");
         Host.Key("i");
         Engine.RunFrames(60);   // My Stuff slides in (its buttons take no click meanwhile)
@@ -220,8 +231,10 @@ public class WindowTests : IClassFixture<WorldFixture>
         Host.Click("CONFIRM");
         Assert.True(w.Reached(ClientRun.Request(0x130000B8)), "the dye reached the stand-in");
         Assert.True(Shows("Plain Tee\n#7D7D7D   x1.00\nAlready this colour."));
-        Assert.True(WorldFixture.Until("1", 30), "the kits left, counted again");
+        // The kits left, counted again (the server info's player count draws a "1" too).
+        for (int i = 0; i < 30 && Host.LastFrameTexts.Contains("2"); i++) Engine.Frame();
         Assert.DoesNotContain("2", Host.LastFrameTexts);
+        Assert.Contains("1", Host.LastFrameTexts);
         Close<PriteLio.DyeCostumeGui.DyeCostumeGui>();
     }
 }
