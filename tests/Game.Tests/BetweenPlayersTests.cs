@@ -75,7 +75,7 @@ public class BetweenPlayersTests : ClientRun
             Assert.True(Until("Accept", 30));
             Host.Click("Accept");
             Assert.True(Until("MY OFFER", 100), "the trade opens");
-            Assert.True(Logged("-> 0x31000044 sP_FE2CL_REP_PC_TRADE_OFFER_SUCC"));
+            Assert.True(Reached("-> 0x31000044 sP_FE2CL_REP_PC_TRADE_OFFER_SUCC"));   // the server logs a reply after sending it
             // The client offers 120 taros on the keypad (My Stuff open beside it, its quick bar labelled 5 to 0), once the window has slid in.
             Engine.RunFrames(60);
             Host.Click("ADD TAROS");
