@@ -14,11 +14,14 @@ public class ClientRun : IDisposable
     public readonly StringWriter Log = new StringWriter();
     readonly TextWriter console = Console.Out;
 
-    // The tests' player data folder (PlayerPrefs' file) is one of their own, not the start's Start/Persistent.
+    // The tests' player data folder (PlayerPrefs' file) is one of their own, not the start's Start/Persistent, gone
+    // when they end.
     [System.Runtime.CompilerServices.ModuleInitializer]
     internal static void OwnDataFolder()
     {
-        Application.persistentDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId)).FullName;
+        string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId)).FullName;
+        Application.persistentDataPath = folder;
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(folder, true);
     }
 
     // No PlayerPrefs saved by an earlier test, none left for a later one.
