@@ -103,6 +103,7 @@ namespace GameServer
             s.InWorld = true;
             SendBuddyList(s);
             BuddyStateChanged(s.Selected);
+            SendLiveCheck();
         }
 
         /// <summary>The world's NPCs, buses and shinies and the other players in the shard come to the player.</summary>
@@ -126,6 +127,7 @@ namespace GameServer
             csSocketData packet = AroundDel(s.Selected.Id);
             foreach (Session other in world) Send(other, packet);
             BuddyStateChanged(s.Selected);
+            SendLiveCheck();
         }
 
         /// <summary>The player with the id (a character's or a stall's avatar) leaves the others' view.</summary>
@@ -333,6 +335,7 @@ namespace GameServer
             int head = Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_ATTACK_NPCs));
             var req = Get<sP_CL2FE_REQ_PC_ATTACK_NPCs>(p, 0);
             var results = new List<sAttackResult>();
+            var felled = new List<int>();
             for (int i = 0; i < req.iNPCCnt; i++)
             {
                 Npc n;
@@ -340,7 +343,7 @@ namespace GameServer
                 int damage = Math.Min(HitDamage, n.Data.iHP);
                 n.Data.iHP -= damage;
                 results.Add(new sAttackResult { iID = n.Data.iNPC_ID, iDamage = damage, iHP = n.Data.iHP });
-                if (n.Data.iHP == 0) CountKill(s, n.Data.iNPCType);
+                if (n.Data.iHP == 0) { CountKill(s, n.Data.iNPCType); felled.Add(n.Data.iNPCType); }
             }
             int replyHead = Marshal.SizeOf(typeof(sP_FE2CL_PC_ATTACK_NPCs_SUCC));
             int size = Marshal.SizeOf(typeof(sAttackResult));
@@ -349,6 +352,7 @@ namespace GameServer
             Put(reply, new sP_FE2CL_PC_ATTACK_NPCs_SUCC { iBatteryW = s.Selected.BatteryW, iNPCCnt = results.Count }, 0);
             for (int i = 0; i < results.Count; i++) Put(reply, results[i], replyHead + size * i);
             Send(s, reply);
+            foreach (int type in felled) KillReward(s, type);
         }
     }
 }

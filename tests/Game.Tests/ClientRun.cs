@@ -14,8 +14,22 @@ public class ClientRun : IDisposable
     public readonly StringWriter Log = new StringWriter();
     readonly TextWriter console = Console.Out;
 
+    // The tests' player data folder (PlayerPrefs' file) is one of their own, not the start's Start/Persistent, gone
+    // when they end.
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void OwnDataFolder()
+    {
+        string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId)).FullName;
+        Application.persistentDataPath = folder;
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(folder, true);
+    }
+
+    // No PlayerPrefs saved by an earlier test, none left for a later one.
+    static void ForgetPrefs() { File.Delete(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt")); }
+
     public ClientRun(GameServer.ServerSettings settings = null)
     {
+        ForgetPrefs();
         EndClient();
         Server = new GameServer.GameService(0, settings);
         Server.Log = s => { lock (received) received.Add(s.Trim()); };
@@ -35,10 +49,11 @@ public class ClientRun : IDisposable
         Console.SetOut(console);
         Server.Dispose();
         EndClient();
+        ForgetPrefs();
     }
 
     // Ends the client's run, leaving what a new process finds: no connection or packet left to read, no scene, no
-    // bundles ready or message box open, no avatar models built, no map or play ready or dong loading or unloading, no tutorial (nor its scene)
+    // bundles ready or message box open (nor the focus handed out to the page), no avatar models built, no map or play ready or dong loading or unloading, no tutorial (nor its scene)
     // or upsell switched on (and the cash items' rule on), no editor entered (the map editor's dong its first), no game condition (combat, ...) still on, no space visit under way.
     public static void EndClient()
     {
@@ -47,6 +62,7 @@ public class ClientRun : IDisposable
         Engine.Reset();
         Cached.BundlesReady = false;
         cnSystemMessageManager.SetSysPopUp(false);
+        cnSystemMessageManager.SetFocusOUt(false);
         AvatarAnimationChanger.AvatarModels.Clear();
         AvatarAnimationChanger.isSet = false;
         typeof(DongLoader).GetField("m_IsReadyForPlay", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, -1);
@@ -166,6 +182,14 @@ public class ClientRun : IDisposable
         Assert.True(Until("login", 400), "the login form shows");
         CnLoginMode.nLoginServerPort = Server.Port;
         Engine.RealFrameTime = 0.001f;
+    }
+
+    // The start's clickat: the mouse pressed at a screen point, until the press is done.
+    public static void ClickAt(string place)
+    {
+        Host.ClickAt(place);
+        for (int i = 0; i < 100 && Host.Pointing; i++) Engine.Frame();
+        Engine.RunFrames(2);
     }
 
     public static void LogIn(string id, string password)

@@ -140,6 +140,30 @@ public class HudTests : IClassFixture<HudTests.World>
             Assert.DoesNotContain("Walk with the arrow keys.", Host.LastFrameTexts);
             BackToTheWorld();
         }
+        // After a topic chosen by its title, the section's pages turn both ways.
+        Host.Key("F12");
+        Assert.True(Until("  How to get around.", 20));
+        Host.Click("  How to get around.");
+        Engine.RunFrames(5);
+        Host.Click("NEXT SECTION >");
+        Assert.True(Until("Jump with the space bar.", 20), "the next page");
+        Host.Click("< PREVIOUS SECTION");
+        Assert.True(Until("Walk with the arrow keys.", 20), "the page before");
+        Host.Key("escape");
+        BackToTheWorld();
+    }
+
+    // The zoom keys as the options name them: = (Zoom In) brings the camera closer, - (Zoom Out) takes it away.
+    [Fact]
+    public void ZoomInKeyBringsTheCameraCloserAndZoomOutTakesItAway()
+    {
+        var camera = (cnPlayerCamera)UnityEngine.Object.FindObjectOfType(typeof(cnPlayerCamera));
+        float start = camera.Distance;
+        for (int i = 0; i < 30; i++) { Host.Key("="); Engine.Frame(); }
+        Assert.True(camera.Distance < start, "closer");
+        float near = camera.Distance;
+        for (int i = 0; i < 60; i++) { Host.Key("-"); Engine.Frame(); }
+        Assert.True(camera.Distance > near, "further");
     }
 
     [Fact]
