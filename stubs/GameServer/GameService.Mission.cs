@@ -69,7 +69,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A task in play with its kills done ends; its reward follows: the taros and fusion matter added, the
+        /// A task in play with its kills done ends; its reward follows: the taros and fusion matter added (at the quest's rates), the
         /// items in the bag's first free slots. A mission's last task clears the mission (the next enter's quest flags).
         /// </summary>
         void TaskEnd(Session s, sP_CL2FE_REQ_PC_TASK_END req)
@@ -86,8 +86,8 @@ namespace GameServer
             Send(s, FE2CL_REP_PC_TASK_END_SUCC, new sP_FE2CL_REP_PC_TASK_END_SUCC { iTaskNum = req.iTaskNum });
             if (t == null) return;
             if (t.Mission > 0 && !c.ClearedMissions.Contains(t.Mission)) c.ClearedMissions.Add(t.Mission);
-            c.Taros += t.Taros;
-            c.FusionMatter += t.FusionMatter;
+            c.Taros += Rated(t.Taros, TarosRate, QuestReward);
+            c.FusionMatter += Rated(t.FusionMatter, FusionMatterRate, QuestReward);
             var given = new System.Collections.Generic.List<sItemReward>();
             foreach (var item in t.Items)
             {

@@ -41,7 +41,7 @@ namespace GameServer
 
         /// <summary>
         /// The request's targets follow its header as (id, type) pairs of 4-byte ints (cnAvatarAttack); only the
-        /// duel's opponent is hit. The attacker gets the results, the others the attack; the opponent's HP at 0 ends
+        /// duel's opponent is hit (an invulnerable one takes no damage). The attacker gets the results, the others the attack; the opponent's HP at 0 ends
         /// the duel with the attacker the winner, both back at full HP.
         /// </summary>
         void AttackChars(Session s, csSocketData p)
@@ -55,7 +55,7 @@ namespace GameServer
                 {
                     if (Get<int>(p, head + 8 * i) != opponent.Selected.Id || Get<int>(p, head + 8 * i + 4) != (int)AtavismDefines.eCharType.CHAR_PC) continue;
                     Character c = opponent.Selected;
-                    int damage = Math.Min(HitDamage, c.HP);
+                    int damage = (c.SpecialState & Invulnerable) != 0 ? 0 : Math.Min(HitDamage, c.HP);
                     c.HP -= damage;
                     results.Add(new sAttackResult { eCT = (int)AtavismDefines.eCharType.CHAR_PC, iID = c.Id, iDamage = damage, iHP = c.HP });
                 }

@@ -58,7 +58,7 @@ namespace GameServer
 
         /// <summary>
         /// The race ends at a race NPC: its score is a point for each second left of the limit (no rings are laid in
-        /// the stand-in's shard), a tenth of it in fusion matter; its rank is its place among all finished races.
+        /// the stand-in's shard), a tenth of it in fusion matter (at the race's rate); its rank is its place among all finished races.
         /// </summary>
         void RaceEnd(Session s, sP_CL2FE_REQ_EP_RACE_END req)
         {
@@ -72,7 +72,7 @@ namespace GameServer
             c.RaceStarted = null;
             var record = new RaceRecord { Runner = c, Time = time, Score = Math.Max(0, RaceLimitSeconds - time), When = DateTime.UtcNow };
             raceRecords.Add(record);
-            int reward = record.Score / 10;
+            int reward = Rated(record.Score / 10, FusionMatterRate, RaceReward);
             c.FusionMatter += reward;
             RaceRecord best = raceRecords.Where(r => r.Runner == c).OrderByDescending(r => r.Score).First();
             Send(s, (uint)FF2CLPacket.P_FE2CL_REP_EP_RACE_END_SUCC, new sP_FE2CL_REP_EP_RACE_END_SUCC

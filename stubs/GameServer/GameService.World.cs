@@ -69,6 +69,7 @@ namespace GameServer
             {
                 iID = c.Id,
                 PCStyle = c.Style,
+                iSpecialState = c.SpecialState,
                 iLv = c.Level,
                 iHP = c.HP,
                 iX = c.X,
@@ -95,23 +96,33 @@ namespace GameServer
             SendMonsterCards(s);
             if (s.Selected.Dye.Count > 0) SendDye(s);
             SendAround(s);
-            foreach (Session other in world) Send(other, FE2CL_PC_NEW, new sP_FE2CL_PC_NEW { PCAppearanceData = Appearance(s.Selected) });
+            InSight(s);
             SendOpenStalls(s);
             world.Add(s);
             s.InWorld = true;
         }
 
-        /// <summary>The world's NPCs, buses and shinies and the other players in the shard come to the player.</summary>
+        /// <summary>The world's NPCs, buses and shinies and the other players of its channel come to the player.</summary>
         void SendAround(Session s)
         {
             foreach (Npc n in npcs.Values)
                 Send(s, FE2CL_NPC_ENTER, new sP_FE2CL_NPC_ENTER { NPCAppearanceData = n.Data });
             foreach (ServerSettings.ThingSetting b in settings.Buses)
                 Send(s, FE2CL_TRANSPORTATION_ENTER, new sP_FE2CL_TRANSPORTATION_ENTER { AppearanceData = new sTransportationAppearanceData { eTT = 3, iT_ID = b.Id, iT_Type = b.Type, iX = b.X, iY = b.Y, iZ = b.Z } });
-            foreach (ServerSettings.ThingSetting t in settings.Shinies)
-                Send(s, FE2CL_SHINY_ENTER, new sP_FE2CL_SHINY_ENTER { ShinyAppearanceData = new sShinyAppearanceData { iShiny_ID = t.Id, iShinyType = t.Type, iX = t.X, iY = t.Y, iZ = t.Z } });
+            foreach (ServerSettings.ThingSetting t in settings.Shinies) Send(s, FE2CL_SHINY_ENTER, ShinyEnter(t));
+            SendPlayers(s);
+        }
+
+        /// <summary>The other players of the player's channel come to it.</summary>
+        void SendPlayers(Session s)
+        {
             foreach (Session other in world)
-                if (other != s) Send(s, FE2CL_PC_NEW, new sP_FE2CL_PC_NEW { PCAppearanceData = Appearance(other.Selected) });
+                if (other != s && SameChannel(s, other)) Send(s, FE2CL_PC_NEW, new sP_FE2CL_PC_NEW { PCAppearanceData = Appearance(other.Selected) });
+        }
+
+        static sP_FE2CL_SHINY_ENTER ShinyEnter(ServerSettings.ThingSetting t)
+        {
+            return new sP_FE2CL_SHINY_ENTER { ShinyAppearanceData = new sShinyAppearanceData { iShiny_ID = t.Id, iShinyType = t.Type, iX = t.X, iY = t.Y, iZ = t.Z } };
         }
 
         void Leave(Session s)
@@ -206,6 +217,22 @@ namespace GameServer
                 case CL2FE_GM_REQ_PC_ANNOUNCE: Announce(s, Get<sP_CL2FE_GM_REQ_PC_ANNOUNCE>(p, 0)); return;
                 case CL2FE_GM_REQ_PC_MOTD_REGISTER: Motd(s, Get<sP_CL2FE_GM_REQ_PC_MOTD_REGISTER>(p, 0)); return;
                 case CL2FE_GM_REQ_KICK_PLAYER: Kick(s, Get<sP_CL2FE_GM_REQ_KICK_PLAYER>(p, 0)); return;
+                case CL2FE_REQ_PC_WARP_TO_PC: WarpToPc(s, Get<sP_CL2FE_REQ_PC_WARP_TO_PC>(p, 0)); return;
+                case CL2FE_GM_REQ_TARGET_PC_TELEPORT: Teleport(s, Get<sP_CL2FE_GM_REQ_TARGET_PC_TELEPORT>(p, 0)); return;
+                case CL2FE_GM_REQ_PC_LOCATION: Locate(s, Get<sP_CL2FE_GM_REQ_PC_LOCATION>(p, 0)); return;
+                case CL2FE_GM_REQ_PC_SPECIAL_STATE_SWITCH: SpecialStateSwitch(s, Get<sP_CL2FE_GM_REQ_PC_SPECIAL_STATE_SWITCH>(p, 0)); return;
+                case CL2FE_GM_REQ_TARGET_PC_SPECIAL_STATE_ONOFF: SpecialStateOnOff(s, Get<sP_CL2FE_GM_REQ_TARGET_PC_SPECIAL_STATE_ONOFF>(p, 0)); return;
+                case CL2FE_REQ_NPC_GROUP_SUMMON: GroupSummon(s, Get<sP_CL2FE_REQ_NPC_GROUP_SUMMON>(p, 0)); return;
+                case CL2FE_REQ_NPC_UNSUMMON: Unsummon(s, Get<sP_CL2FE_REQ_NPC_UNSUMMON>(p, 0)); return;
+                case CL2FE_REQ_SHINY_SUMMON: ShinySummon(s, Get<sP_CL2FE_REQ_SHINY_SUMMON>(p, 0)); return;
+                case CL2FE_REQ_PC_TASK_COMPLETE: TaskComplete(s, Get<sP_CL2FE_REQ_PC_TASK_COMPLETE>(p, 0)); return;
+                case CL2FE_REQ_PC_MISSION_COMPLETE: MissionComplete(s, Get<sP_CL2FE_REQ_PC_MISSION_COMPLETE>(p, 0)); return;
+                case CL2FE_REQ_PC_GIVE_NANO_SKILL: GiveNanoSkill(s, Get<sP_CL2FE_REQ_PC_GIVE_NANO_SKILL>(p, 0)); return;
+                case CL2FE_GM_REQ_REWARD_RATE: RewardRate(s, Get<sP_CL2FE_GM_REQ_REWARD_RATE>(p, 0)); return;
+                // Channels
+                case CL2FE_REQ_PC_CHANNEL_NUM: ChannelNum(s); return;
+                case CL2FE_REQ_CHANNEL_INFO: ChannelInfo(s); return;
+                case CL2FE_REQ_PC_WARP_CHANNEL: WarpChannel(s, Get<sP_CL2FE_REQ_PC_WARP_CHANNEL>(p, 0)); return;
                 // the NPC ring's services
                 case (uint)PacketType.PKTID_C2S.CL2FE_REQ_REGIST_TRANSPORTATION_LOCATION: RegisterWarpLocation(s, Get<sP_CL2FE_REQ_REGIST_TRANSPORTATION_LOCATION>(p, 0)); return;
                 case (uint)PACKET_TYPE.CS_PC_CHANGE_MENTOR: ChangeMentor(s, Get<sP_CL2FE_REQ_PC_CHANGE_MENTOR>(p, 0)); return;
@@ -278,10 +305,11 @@ namespace GameServer
             ToOthers(s, FE2CL_PC_MOVE, move);
         }
 
+        /// <summary>To the other players of the player's channel, who see it.</summary>
         void ToOthers(Session s, uint type, object body)
         {
             foreach (Session other in world)
-                if (other != s) Send(other, type, body);
+                if (other != s && SameChannel(s, other)) Send(other, type, body);
         }
 
         void Stop(Session s, sP_CL2FE_REQ_PC_STOP req)

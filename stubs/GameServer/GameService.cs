@@ -63,7 +63,8 @@ namespace GameServer
         public sOnItem Items;
         // A new character starts in the middle of dong (12, 2) of the free zone, whose map the data folder holds
         // (server units: client metres × 100; a dong is 512 m).
-        public int X = 640000, Y = 128000, Z, Angle;
+        public const int StartX = 640000, StartY = 128000;
+        public int X = StartX, Y = StartY, Z, Angle;
         public int HP = GameService.StartHP;
         public int Taros;
         public int BatteryW, BatteryN;
@@ -99,6 +100,8 @@ namespace GameServer
         public DateTime? RaceStarted;
         /// <summary>The missions cleared, sent as the enter reply's quest flags.</summary>
         public List<int> ClearedMissions = new List<int>();
+        /// <summary>The special states staff set (1 the staff marker, 2 invisible, 4 invulnerable, 64 muted), as the client's Status reads them.</summary>
+        public sbyte SpecialState;
 
         public string Name { get { return Style.szFirstName + " " + Style.szLastName; } }
 
@@ -380,7 +383,7 @@ namespace GameServer
                         Send(s, (uint)P_LS2CL.REP_CHAR_DELETE_SUCC, new sP_LS2CL_REP_CHAR_DELETE_SUCC { iSlotNum = c.Slot });
                         return;
                     }
-                case P_CL2LS.REQ_SHARD_SELECT: ShardSelect(s); return;
+                case P_CL2LS.REQ_SHARD_SELECT: ShardSelect(s, Get<sP_CL2LS_REQ_SHARD_SELECT>(p, 0).ShardNum); return;
             }
             switch ((P_CL2FE)type)
             {
@@ -572,13 +575,15 @@ namespace GameServer
             return Encoding.ASCII.GetBytes(text);
         }
 
-        void ShardSelect(Session s)
+        /// <summary>The character enters the shard in the channel chosen on the server list.</summary>
+        void ShardSelect(Session s, int channel)
         {
             if (s.Selected == null)
             {
                 Send(s, (uint)P_LS2CL.REP_SHARD_SELECT_FAIL, new sP_LS2CL_REP_SHARD_SELECT_FAIL { iErrorCode = 1 });
                 return;
             }
+            channels[s.Selected] = channel >= 1 && channel <= Channels ? channel : 1;
             long serial;
             do serial = random.Next(1, int.MaxValue) * 4096L + random.Next(4096); while (pendingEnters.ContainsKey(serial));
             pendingEnters[serial] = Tuple.Create(s.Account, s.Selected, s.FEKey);
@@ -616,6 +621,7 @@ namespace GameServer
                 iBatteryW = c.BatteryW,
                 iBatteryN = c.BatteryN,
                 iFusionMatter = c.FusionMatter,
+                iSpecialState = c.SpecialState,
                 iX = c.X,
                 iY = c.Y,
                 iZ = c.Z,

@@ -1,5 +1,5 @@
 // The stand-in game server's setting file (gameserver.json beside the program): the players it
-// holds from its start, the buses and shinies in the shard, the accounts that are staff (none by default), a new character's taros, the NPCs in the shard, what each vendor
+// holds from its start, the buses and shinies in the shard, the accounts that are staff (none by default), a new character's taros, the NPCs in the shard and the NPC groups, what each vendor
 // sells, the transport routes, the attendance event, the monster cards, what a break at the smith gives, the missions' tasks and the nano powers. The server has no game tables; these stand in for them.
 using System.Collections.Generic;
 using System.IO;
@@ -168,6 +168,14 @@ namespace GameServer
         public List<string> StaffAccounts { get; set; } = new List<string>();
         public int StartTaros { get; set; }
         public List<NpcSetting> Npcs { get; set; } = new List<NpcSetting>();
+        /// <summary>An NPC group, as the client's NPC group table has it: the NPC types of its members.</summary>
+        public class NpcGroupSetting
+        {
+            public int Id { get; set; }
+            public List<int> Members { get; set; } = new List<int>();
+        }
+
+        public List<NpcGroupSetting> NpcGroups { get; set; } = new List<NpcGroupSetting>();
         /// <summary>The combiner's fee in taros (the stand-in has no item prices to reckon it from).</summary>
         public int CombineTaros { get; set; }
         /// <summary>The smith's fee in taros for an enchantment.</summary>

@@ -38,6 +38,133 @@ public class StaffCommandTests : ClientRun
             Assert.True(Engine.QuitRequested);
         }
     }
+
+    // The commands on another player, a second in the shard: /chinfo counts each channel's players, /chwarp takes the
+    // player into the second's channel (where it sees that one; /chnum tells it), /warptopc to the second, /locate_n shows
+    // where the second stands; /teleportXYZ_n, /teleport2me_i and /unstick_n move the second's start, /mute_n_on mutes it.
+    // The player muted itself (/mute_i_on) sends no chat until /mute_i_off.
+    [Fact]
+    public void TheCommandsOnAnotherPlayerMoveLocateAndMuteIt()
+    {
+        EnterWorld("gm", "Gil", "Marsh");
+        using (var kim = new SecondClient())
+        {
+            int kimId = kim.Enter(Server.Port, "kim").iID;
+            kim.Send(0x1300008C, new sP_CL2FE_REQ_PC_WARP_CHANNEL { iChannelNum = 2 });
+            kim.Receive(0x310001EA);
+            kim.Send((uint)E_eTYPE.CL2FE_REQ_PC_STOP, new sP_CL2FE_REQ_PC_STOP { iX = 650000, iY = 130000 });
+            WindowTests.Say("/chinfo");
+            Assert.Contains(Host.LastFrameTexts, t => t.Contains("\n2 channel cur user: 1\n"));
+            Assert.Null(UserContainer.SearchPlayer(kimId));
+            WindowTests.Say("/chwarp 2");
+            WindowTests.Say("/chnum");
+            Assert.Contains(Host.LastFrameTexts, t => t.EndsWith("current channel: 2"));
+            Assert.NotNull(UserContainer.SearchPlayer(kimId));
+            WindowTests.Say("/warptopc " + kimId);
+            Engine.RunFrames(20);
+            Assert.Equal(6500f, UserContainer.GetPlayer().position.x, 0);
+            Assert.Equal(1300f, UserContainer.GetPlayer().position.z, 0);
+            WindowTests.Say("/locate_n kim Lee");
+            Assert.Contains(Host.LastFrameTexts, t => t.StartsWith("UID: ") && t.Contains("Name: kim Lee Shard: 2") && t.EndsWith("Pos: 6500,1300,0"));
+            Host.Click("OKAY");
+            WindowTests.Say("/teleportXYZ_n 6600 1400 0 kim Lee");
+            Assert.Equal(660000, kim.Receive(0x31000031).GetStructT<sP_FE2CL_REP_PC_GOTO_SUCC>(0).iX);
+            WindowTests.Say("/teleport2me_i " + kimId);
+            Assert.Equal(130000, kim.Receive(0x31000031).GetStructT<sP_FE2CL_REP_PC_GOTO_SUCC>(0).iY);
+            WindowTests.Say("/unstick_n kim Lee");
+            Assert.Equal(128000, kim.Receive(0x31000031).GetStructT<sP_FE2CL_REP_PC_GOTO_SUCC>(0).iY);
+            WindowTests.Say("/mute_n_on kim Lee");
+            Assert.Equal(64, kim.Receive(0x310000C3).GetStructT<sP_FE2CL_REP_PC_SPECIAL_STATE_SWITCH_SUCC>(0).iSpecialState);
+            int id = ((Status)UserContainer.GetPlayer().GetComponent(typeof(Status))).iID;
+            WindowTests.Say("/mute_i_on " + id);
+            int chats = Count(Request(0x13000007));
+            WindowTests.Say("hello");
+            Assert.Equal(chats, Count(Request(0x13000007)));
+            WindowTests.Say("/mute_i_off " + id);
+            WindowTests.Say("hello");
+            Assert.Equal(chats + 1, Count(Request(0x13000007)));
+        }
+    }
+}
+
+// The staff commands on the world and the staff member's own state, with the monster three steps ahead, the NPC group
+// of two monsters, and mission 1's task (its reward 100 taros).
+public class StaffWorldCommandTests : ClientRun
+{
+    public StaffWorldCommandTests() : base(new GameServer.ServerSettings
+    {
+        StaffAccounts = { "gm" },
+        Npcs = { new GameServer.ServerSettings.NpcSetting { Id = 3, Type = 2, HP = 500, X = 640000, Y = 127700 } },
+        NpcGroups = { new GameServer.ServerSettings.NpcGroupSetting { Id = 1, Members = { 2, 2 } } },
+        Tasks = { new GameServer.ServerSettings.TaskSetting { Id = 1, EnemyType = 2, Kills = 1, Taros = 100, Mission = 1 }, new GameServer.ServerSettings.TaskSetting { Id = 2, Mission = 2 } },
+    }) { }
+
+    // /unsummon takes the monster the target panel shows out of the world; /groupsummon's two monsters and /summonshiny's
+    // shiny enter; /gmmarker, /invisible and /invulnerable set the player's special state and a second player sees it.
+    [Fact]
+    public void TheSummonsAndTheOwnStatesAreAnswered()
+    {
+        EnterWorld("gm", "Gil", "Marsh");
+        using (var kim = new SecondClient())
+        {
+            kim.Enter(Server.Port, "kim");
+            WindowTests.Say("/unsummon");
+            Assert.Equal(-1, Server.NpcHP(3));
+            for (int i = 0; i < 300 && NpcContainer.SearchNpc(3) != null; i++) Engine.Frame();
+            Assert.Null(NpcContainer.SearchNpc(3));
+            WindowTests.Say("/groupsummon 1");
+            Assert.Equal(500, Server.NpcHP(2)); // the first two ids (none left), at the HP of the settings' monster of their type
+            Assert.NotNull(NpcContainer.SearchNpc(1));
+            Assert.NotNull(NpcContainer.SearchNpc(2));
+            WindowTests.Say("/summonshiny 1");
+            Assert.Single(((cnShinyContainer)UnityEngine.Object.FindObjectOfType(typeof(cnShinyContainer))).GetMember());
+            var me = (Status)UserContainer.GetPlayer().GetComponent(typeof(Status));
+            int seen = 0;
+            foreach (string command in new[] { "/gmmarker", "/invisible", "/invulnerable" })
+            {
+                WindowTests.Say(command);
+                seen = kim.Receive(0x310000C4).GetStructT<sP_FE2CL_PC_SPECIAL_STATE_CHANGE>(0).iSpecialState;
+            }
+            Assert.Equal(7, me.iSpecialState);
+            Assert.Equal(7, seen);
+            WindowTests.Say("/gmmarker");
+            Assert.Equal(6, me.iSpecialState);
+        }
+    }
+
+    // /rateT sets the quests' taros rate, which /rateF's answer lists; /task ends the task in play at once, its reward
+    // at that rate, and /mission clears the mission whose task is in play; /nanoskill gives a nano a power, /nano_equip
+    // puts it in a slot and /nano_active summons it.
+    [Fact]
+    public void TheRateTaskMissionAndNanoCommandsAreAnswered()
+    {
+        EnterWorld("gm", "Gil", "Marsh");
+        var me = (cnOwnAvatarStatus)UserContainer.GetPlayer().GetComponent(typeof(cnOwnAvatarStatus));
+        WindowTests.Say("/rateT 2 150");
+        WindowTests.Say("/rateF");
+        Assert.Contains(Host.LastFrameTexts, t => t.EndsWith("RewardRate Quest Taros: 150, FF: 100"));
+        int taros = me.iTaros;
+        CnEvent.SendEvent(new CnEvent(12, 5) { [0] = 1 });
+        Assert.True(Reached("-> 0x3100001C sP_FE2CL_REP_PC_TASK_START_SUCC"));
+        WindowTests.Say("/task 1");
+        Assert.Equal(taros + 150, me.iTaros);
+        var missions = cnMissionManager.Instance();
+        CnEvent.SendEvent(new CnEvent(12, 5) { [0] = 2 });
+        for (int i = 0; i < 100 && missions.m_ActivateMissionList.Count == 0; i++) Engine.Frame();
+        WindowTests.Say("/mission 2");
+        Assert.Equal(2, missions.m_CompleteMissionList.Count);
+        Assert.Empty(missions.m_ActivateMissionList);
+        WindowTests.Say("/nano 1");
+        Assert.True(Until("SELECT A POWER", 300));
+        Host.Click("SELECT");
+        for (int i = 0; i < 100 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+        WindowTests.Say("/nanoskill 1 2");
+        Assert.Equal(2, me.aNanoBank[1].iSkillID);
+        WindowTests.Say("/nano_equip 1 1");
+        Assert.Equal(1, me.iNanoSlot[1]);
+        WindowTests.Say("/nano_active 1");
+        Assert.Equal(1, ((cnAvatarStatus)UserContainer.GetPlayer().GetComponent(typeof(cnAvatarStatus))).iCurActiveNanoSlot);
+    }
 }
 
 public class MapEditorTests : ClientRun
