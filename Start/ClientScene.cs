@@ -312,6 +312,18 @@ public static class ClientScene
             step.transform.position = ledge.center;
             step.transform.localScale = ledge.size;
         }
+        // The space zone's dong (Zone160DongRootSupport's Terrain_16_00) holds the Moon's and Mars's ground, which the
+        // planet support walks on and the jets' home docks stand over: a blank sphere of each body's radius about its
+        // centre (NebulaSpaceDefinition), named as the planet support finds its collider.
+        if (level == SpaceDong)
+            for (int body = 0; body < NebulaSpaceDefinition.BodyCount; body++)
+            {
+                GameObject surface = new GameObject(NebulaSpaceDefinition.Surface(body));
+                surface.layer = terrain.layer;
+                surface.transform.parent = root.transform;
+                surface.transform.position = NebulaSpaceDefinition.Center(body);
+                ((MeshCollider)surface.AddComponent(typeof(MeshCollider))).sharedMesh = Sphere(NebulaSpaceDefinition.Radius(body));
+            }
         // Its EP elements' root (rings, switches and platforms: none laid in the blank map), which the race lights.
         GameObject ep = new GameObject("EP_" + m.Groups[1].Value + "_" + m.Groups[2].Value);
         ep.layer = LayerMask.NameToLayer("EpElement");
@@ -337,6 +349,29 @@ public static class ClientScene
 
     // The dong of the players' start (server position 640000, 128000).
     public const string StartDong = "Map_12_02";
+    // The dong of the space zone, whose bodies' ground it holds.
+    public const string SpaceDong = "Map_16_00";
+
+    // A sphere's mesh about its centre, its triangles facing out: 32 rows from its top to its bottom and 64 columns
+    // around (its faces within a metre of a body's radius).
+    private static Mesh Sphere(float radius)
+    {
+        const int rows = 32, columns = 64;
+        Vector3[] vertices = new Vector3[(rows + 1) * (columns + 1)];
+        int[] triangles = new int[rows * columns * 6];
+        for (int row = 0, t = 0; row <= rows; row++)
+            for (int column = 0; column <= columns; column++)
+            {
+                float polar = Mathf.PI * row / rows, azimuth = 2f * Mathf.PI * column / columns;
+                vertices[row * (columns + 1) + column] = new Vector3(Mathf.Sin(polar) * Mathf.Cos(azimuth), Mathf.Cos(polar), Mathf.Sin(polar) * Mathf.Sin(azimuth)) * radius;
+                int a = row * (columns + 1) + column, b = a + columns + 1;
+                if (row < rows && column < columns)
+                    foreach (int corner in new[] { a, a + 1, b, a + 1, b + 1, b }) triangles[t++] = corner;
+            }
+        Mesh mesh = new Mesh { vertices = vertices, triangles = triangles };
+        mesh.RecalculateBounds();
+        return mesh;
+    }
 
     // What a prefab's inspector holds beyond its components: the values its serialized fields load with (see
     // Serialized), each skin a skin (its styles blank, made as they are looked up), each texture and material a blank

@@ -14,7 +14,7 @@ public class cnAvatarStatus : MonoBehaviour
 	{
 		None,
 		Default = None,
-		Run,
+		Run = None,
 		Dash,
 		Skill,
 		BroomStick,

@@ -12,7 +12,7 @@ namespace GameServer
         public int Ship, Body, Pilot, Mode, Result;
         public int[] Passengers = new int[5];
         public uint Generation = 1, Sequence, Ticks = 1;
-        public Vector3 Position, Dock, Velocity;
+        public Vector3 Position, Velocity;
         public Quaternion Rotation = Quaternion.Identity;
         public float Speed, Throttle;
 
@@ -20,7 +20,7 @@ namespace GameServer
         {
             Ship = ship;
             Body = dock.Type;
-            Dock = Position = new Vector3(dock.X / 100f, dock.Z / 100f, dock.Y / 100f);
+            Position = new Vector3(dock.X / 100f, dock.Z / 100f, dock.Y / 100f);
         }
 
         /// <summary>
@@ -54,10 +54,16 @@ namespace GameServer
             Ticks++;
         }
 
-        /// <summary>Set down where it flies, at its dock's height, level and still, its seats empty.</summary>
+        /// <summary>
+        /// Set down on the ground of the body it flies nearest, under where it flies, as high over the body's radius as
+        /// its home dock (the client's ground clearance; NebulaSpaceDefinition), level and still, its seats empty.
+        /// </summary>
         public void Land()
         {
-            Position = new Vector3(Position.X, Dock.Y, Position.Z);
+            Body = NebulaPlanetKinematics.SelectBody(new UnityEngine.Vector3(Position.X, Position.Y, Position.Z), Body);
+            UnityEngine.Vector3 c = NebulaSpaceDefinition.Center(Body);
+            Vector3 center = new Vector3(c.x, c.y, c.z);
+            Position = center + Vector3.Normalize(Position - center) * (NebulaSpaceDefinition.Radius(Body) + NebulaSpaceDefinition.GroundClearance);
             Rotation = Quaternion.Identity;
             Velocity = Vector3.Zero;
             Speed = Throttle = 0f;

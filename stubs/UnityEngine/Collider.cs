@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 using System.Collections;
 // Stand-in for the Unity engine (the host): Collider, keeping the values that are set; its bounds are the world box
-// around its shape (each collider type gives its shape), which the trigger rule (CharacterController) meets.
+// around its shape (each collider type gives its shape), which the trigger rule (CharacterController) meets, and a ray
+// cast against it meets its shape.
 namespace UnityEngine
 {
     public class Collider : Component
@@ -30,6 +31,14 @@ namespace UnityEngine
         }
         // Where a ray meets the collider's shape (the shapes that Physics.Raycast meets along any ray give it).
         internal virtual bool Cast(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal) { distance = 0f; normal = Vector3.zero; return false; }
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = default(RaycastHit); return false; }
+        // The ray cast against this collider alone: where the ray meets its shape within the distance.
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+        {
+            float along = 0f;
+            Vector3 normal = Vector3.zero;
+            bool hit = enabled && Cast(ray.origin, ray.direction, out along, out normal) && along <= distance;
+            hitInfo = hit ? new RaycastHit { point = ray.origin + ray.direction.normalized * along, normal = normal, distance = along, collider = this } : default(RaycastHit);
+            return hit;
+        }
     }
 }

@@ -8,14 +8,14 @@ public class RidingTests : ClientRun
 {
     // The player a staff user (who makes items with "/itemN" and warps with "/goto"); a bus ten steps to the left of the
     // start, whose route goes 20 steps ahead, then 20 steps on to the left; the login message offering space flight and
-    // the two jets docked in the space zone.
+    // the two jets docked at the Moon's and Mars's home docks in the space zone, as the stand-in's setting file has them.
     public RidingTests() : base(new GameServer.ServerSettings
     {
         StaffAccounts = { "cy" },
         Buses = { new GameServer.ServerSettings.ThingSetting { Id = 7, Type = 1, X = 641000, Y = 128000 } },
         BusRoutes = { new GameServer.ServerSettings.BusRouteSetting { BusId = 7, Speed = 1000, Stops = { new[] { 641000, 126000, 0 }, new[] { 643000, 126000, 0 } } } },
         Motd = "Providence space flight available [FFRSPACE:3]",
-        Jets = { new GameServer.ServerSettings.ThingSetting { Type = 0, X = 845000, Y = 30000 }, new GameServer.ServerSettings.ThingSetting { Type = 1, X = 848000, Y = 33000 } },
+        Jets = { new GameServer.ServerSettings.ThingSetting { Type = 0, X = 846274, Y = 27074, Z = 71277 }, new GameServer.ServerSettings.ThingSetting { Type = 1, X = 903126, Y = 83126, Z = 354014 } },
     }) { }
 
     // Walked left into the bus and jumped onto its roof: the avatar stands on it, the server drives it from stop to
@@ -79,7 +79,7 @@ public class RidingTests : ClientRun
         EnterWorld("cy", "Cy", "Moss");
         for (int i = 0; i < 100 && !Host.LastFrameTexts.Exists(t => t.EndsWith("System: Providence space flight available [FFRSPACE:3]")); i++) Engine.Frame();
         Assert.Contains(Host.LastFrameTexts, t => t.EndsWith("System: Providence space flight available [FFRSPACE:3]"));
-        WindowTests.Say("/goto 8445 300 0");
+        WindowTests.Say("/goto 8463 271 713");
         Assert.True(Reached("-> 0x31000031 sP_FE2CL_REP_PC_GOTO_SUCC"));
         Assert.True(Until("KND Moon Base", 300), "the map names the space zone");
         for (int i = 0; i < 300 && Count("-> 0x3100015E ProvidenceSnapshot") < 2; i++) Engine.Frame();
@@ -87,13 +87,14 @@ public class RidingTests : ClientRun
         Assert.True(Count("-> 0x3100015E ProvidenceSnapshot") >= 2);
     }
 
-    // Boarded at its dock, the jet takes off on space and flies along its nose at the throttle the right arrow sets;
-    // the avatar rides in it and the server flew it from the pilot's inputs; Escape lands it (not the quit menu, its key elsewhere).
+    // Boarded at the Moon's dock, the jet takes off on space and flies along its nose at the throttle the right arrow sets;
+    // the avatar rides in it and the server flew it from the pilot's inputs; Escape lands it (not the quit menu, its key
+    // elsewhere) on the Moon's ground, where the pilot set down beside it stays (the start's blank Moon).
     [Fact]
     public void TheJetIsBoardedFliesByThePilotsControlsAndLandsOnEscape()
     {
         EnterWorld("cy", "Cy", "Moss");
-        WindowTests.Say("/goto 8445 300 0");
+        WindowTests.Say("/goto 8463 271 713");
         Assert.True(Until("BOARD THE PROVIDENCE JET", 400), "the jet's dialog opens at its dock");
         Transform jet = GameObject.Find("NS_Providence").transform;
         Assert.Equal("Jets", jet.parent.name);
@@ -118,8 +119,9 @@ public class RidingTests : ClientRun
         Host.Key("escape");
         for (int i = 0; i < 200 && ProvidenceClient.IsPiloting; i++) Engine.Frame();
         Assert.False(ProvidenceClient.IsPiloting, "Escape lands the jet");
-        Engine.RunFrames(30); // the jet's model, drawn a little behind its newest pose, comes to the landed one
-        Assert.True(Vector3.Distance(UserContainer.GetPlayer().position, jet.position) < 6f, "the pilot is set down beside it");
+        Assert.True(Until("Landed. Welcome to the surface.", 100));
+        Engine.RunFrames(200);
+        Assert.True(Vector3.Distance(UserContainer.GetPlayer().position, jet.position) < 6f, "the pilot is set down beside it and stays on the Moon's ground");
     }
 
     // At the dock Enter takes the pilot out (not the main menu, its key elsewhere). With a second player at the controls
@@ -137,16 +139,16 @@ public class RidingTests : ClientRun
             Assert.False(ProvidenceClient.IsPiloting, "out of the docked jet from " + seated);
         }
         EnterWorld("cy", "Cy", "Moss");
-        WindowTests.Say("/goto 8445 300 0");
+        WindowTests.Say("/goto 8463 271 713");
         BoardAndLeave("BOARD THE PROVIDENCE JET", "PILOT  /  DOCKED", () => Host.Key("return"));
         using (var bo = new SecondClient())
         {
             bo.Enter(Server.Port, "bo");
-            bo.Send((uint)E_eTYPE.CL2FE_REQ_PC_STOP, new sP_CL2FE_REQ_PC_STOP { iX = 845000, iY = 30000 });
+            bo.Send((uint)E_eTYPE.CL2FE_REQ_PC_STOP, new sP_CL2FE_REQ_PC_STOP { iX = 846300, iY = 27100, iZ = 71300 });
             bo.Send(NebulaSpaceDefinition.ControlPacket, new ProvidenceControl { version = 3, ship = 1, action = 2 });
-            WindowTests.Say("/goto 8445 320 0");
+            WindowTests.Say("/goto 8463 291 713");
             Engine.RunFrames(30);
-            WindowTests.Say("/goto 8445 300 0");
+            WindowTests.Say("/goto 8463 271 713");
             BoardAndLeave("RIDE AS PASSENGER", "PASSENGER  /  DOCKED", () => Host.Click("LEAVE JET"));
         }
     }
