@@ -54,12 +54,14 @@ public class ClientRun : IDisposable
 
     // Ends the client's run, leaving what a new process finds: no connection or packet left to read, no scene, no
     // bundles ready or message box open (nor the focus handed out to the page), no avatar models built, no map or play ready or dong loading or unloading, no tutorial (nor its scene)
-    // or upsell switched on (and the cash items' rule on), no editor entered (the map editor's dong its first), no game condition (combat, ...) still on, no space visit under way.
+    // or upsell switched on (and the cash items' rule on), no editor entered (the map editor's dong its first), no game condition (combat, ...) still on, no space visit under way,
+    // the options at their defaults (do not disturb off) until a start loads the saved ones.
     public static void EndClient()
     {
         csSocketManager.Disconnect();
         while (csSocketManager.GetPacket() != null) { }
         Engine.Reset();
+        typeof(cnOption).TypeInitializer.Invoke(null, null);
         Cached.BundlesReady = false;
         cnSystemMessageManager.SetSysPopUp(false);
         cnSystemMessageManager.SetFocusOUt(false);
