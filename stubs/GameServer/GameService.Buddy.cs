@@ -246,11 +246,8 @@ namespace GameServer
                 Send(s, FE2CL_REP_PC_BUDDY_WARP_FAIL, new sP_FE2CL_REP_PC_BUDDY_WARP_FAIL { iErrorCode = to == null ? BuddyWarpOffline : BuddyWarpBlocked, iBuddyPCUID = req.iBuddyPCUID });
                 return;
             }
-            Character c = s.Selected.At(to.Selected.X, to.Selected.Y, to.Selected.Z, s.Selected.Angle);
             SendBare(s, FE2CL_REP_PC_BUDDY_WARP_SAME_SHARD_SUCC);
-            Send(s, FE2CL_REP_PC_GOTO_SUCC, new sP_FE2CL_REP_PC_GOTO_SUCC { iX = c.X, iY = c.Y, iZ = c.Z });
-            // The client clears the world around on arriving; what is there comes to it again.
-            SendAround(s);
+            Place(s, to.Selected.X, to.Selected.Y, to.Selected.Z);
         }
     }
 }

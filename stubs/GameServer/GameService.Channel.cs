@@ -21,6 +21,12 @@ namespace GameServer
             return channels.TryGetValue(c, out channel) ? channel : 1;
         }
 
+        /// <summary>How many players in the world are in the channel.</summary>
+        int PlayersIn(int channel)
+        {
+            return world.FindAll(w => ChannelOf(w.Selected) == channel).Count;
+        }
+
         bool SameChannel(Session a, Session b)
         {
             return ChannelOf(a.Selected) == ChannelOf(b.Selected);
@@ -35,7 +41,7 @@ namespace GameServer
             var list = new sP_LS2CL_REP_SHARD_LIST_INFO_SUCC { aShardConnectFlag = new byte[Channels + 1] };
             for (int i = 1; i <= Channels; i++)
             {
-                int players = world.FindAll(w => ChannelOf(w.Selected) == i).Count, size;
+                int players = PlayersIn(i), size;
                 bool sized = settings.ChannelSizes.TryGetValue(i, out size);
                 list.aShardConnectFlag[i] = (byte)(sized && size == 0 ? 0 : players == 0 ? 1 : sized && players >= size ? 3 : 2);
             }
@@ -56,7 +62,7 @@ namespace GameServer
             reply.InitPacket(head + size * Channels, (uint)FEPacketType.P_FE2CL_REP_CHANNEL_INFO_SUCC);
             Put(reply, new sP_FE2CL_REP_CHANNEL_INFO { iCurrChannelNum = ChannelOf(s.Selected), iChannelCnt = Channels }, 0);
             for (int i = 0; i < Channels; i++)
-                Put(reply, new sChannelInfo { iChannelNum = i + 1, iCurrentUserCnt = world.FindAll(o => ChannelOf(o.Selected) == i + 1).Count }, head + size * i);
+                Put(reply, new sChannelInfo { iChannelNum = i + 1, iCurrentUserCnt = PlayersIn(i + 1) }, head + size * i);
             Send(s, reply);
         }
 

@@ -102,7 +102,7 @@ namespace GameServer
             sItemBase item = stall.Listings[listNum].Item;
             sItemBase[] bag = s.Selected.Inven;
             int slot = stall.Listings[listNum].iItemInvenSlotNum;
-            if (bag[slot].iID != 0 && !(Stacked(item) && bag[slot].iType == item.iType && bag[slot].iID == item.iID)) slot = Array.FindIndex(bag, b => b.iID == 0);
+            if (bag[slot].iID != 0 && !(Stacked(item.iType) && bag[slot].iType == item.iType && bag[slot].iID == item.iID)) slot = Array.FindIndex(bag, b => b.iID == 0);
             if (slot < 0) return false;
             if (bag[slot].iID != 0) item.iOpt += bag[slot].iOpt;
             stall.Listings.Remove(listNum);
@@ -111,9 +111,9 @@ namespace GameServer
         }
 
         /// <summary>A general item or a chest is a stack, its iOpt the count (GumPopup asks such a listing's count first).</summary>
-        static bool Stacked(sItemBase item)
+        static bool Stacked(int type)
         {
-            return item.iType == GeneralItem || item.iType == ChestItem;
+            return type == GeneralItem || type == ChestItem;
         }
 
         /// <summary>
@@ -178,7 +178,7 @@ namespace GameServer
             }
             if (--bag[stall.OpenerSlot].iOpt == 0) bag[stall.OpenerSlot] = new sItemBase();
             foreach (var l in stall.Listings.Values)
-                if (!Stacked(l.Item) || (bag[l.iItemInvenSlotNum].iOpt -= l.Item.iOpt) == 0) bag[l.iItemInvenSlotNum] = new sItemBase();
+                if (!Stacked(l.Item.iType) || (bag[l.iItemInvenSlotNum].iOpt -= l.Item.iOpt) == 0) bag[l.iItemInvenSlotNum] = new sItemBase();
             stall.Open = true;
             stall.OpenedAt = DateTime.UtcNow;
             stall.Avatar = Appearance(c);
@@ -193,7 +193,7 @@ namespace GameServer
         {
             return new sP_FE2CL_STREETSTALL_INFO
             {
-                iStallPC_ID = stall.Avatar.iID, iOwnerPC_ID = stall.Owner.Id, iState = stall.Open ? 0 : 1, iSecondsLeft = Math.Max(0, StallSeconds - (int)(DateTime.UtcNow - stall.OpenedAt).TotalSeconds), iEarnings = stall.Earnings,
+                iStallPC_ID = stall.Avatar.iID, iOwnerPC_ID = stall.Owner.Id, iState = stall.Open ? 0 : 1, iSecondsLeft = Math.Max(0, StallSeconds - (int)(DateTime.UtcNow - stall.OpenedAt).TotalSeconds), iEarnings = stall.Sold.Sum(l => l.iPrice),
                 iItemCount = stall.Listings.Count, iOwnerOnline = InWorld(stall.Owner.Id) != null ? 1 : 0, szTitle = stall.Title,
             };
         }
@@ -263,7 +263,6 @@ namespace GameServer
             stall.Listings.Remove(req.iItemListNum);
             stall.Sold.Add(l);
             stallSales.Add(l);
-            stall.Earnings += l.iPrice;
             s.Selected.Inven[to] = l.Item;
             s.Selected.Taros -= l.iPrice;
             seller.Taros += l.iPrice;
@@ -287,8 +286,8 @@ namespace GameServer
         /// </summary>
         void StallPriceHint(Session s, sP_CL2FE_REQ_STREETSTALL_PRICE_HINT req)
         {
-            var sales = stallSales.FindAll(l => l.Item.iType == req.iItemType && l.Item.iID == req.iItemID && (Stacked(l.Item) ? 0 : l.Item.iOpt & 0xFFFF) == req.iEnchant);
-            long pieces = sales.Sum(l => Stacked(l.Item) ? (long)l.Item.iOpt : 1), total = sales.Sum(l => (long)l.iPrice);
+            var sales = stallSales.FindAll(l => l.Item.iType == req.iItemType && l.Item.iID == req.iItemID && (Stacked(l.Item.iType) ? 0 : l.Item.iOpt & 0xFFFF) == req.iEnchant);
+            long pieces = sales.Sum(l => Stacked(l.Item.iType) ? (long)l.Item.iOpt : 1), total = sales.Sum(l => (long)l.iPrice);
             Send(s, FE2CL_STREETSTALL_PRICE_HINT, new sP_FE2CL_STREETSTALL_PRICE_HINT
             {
                 iItemType = req.iItemType, iItemID = req.iItemID, iEnchant = req.iEnchant,

@@ -103,7 +103,7 @@ namespace GameServer
             Character c = s.Selected;
             sItemTrade item = req.Item;
             int slot = item.iInvenNum;
-            bool stack = item.iType == GeneralItem || item.iType == 9;
+            bool stack = Stacked(item.iType);
             if (slot < 0 || slot >= InvenSlots || c.Inven[slot].iID != item.iID || c.Inven[slot].iType != item.iType || stack && (item.iOpt <= 0 || item.iOpt > c.Inven[slot].iOpt))
             {
                 Send(s, FE2CL_REP_PC_TRADE_ITEM_REGISTER_FAIL, new sP_FE2CL_REP_PC_TRADE_ITEM_REGISTER_FAIL { iID_Request = c.Id, iID_From = req.iID_From, iID_To = req.iID_To, iErrorCode = 1 });

@@ -135,8 +135,7 @@ namespace GameServer
             if (!world.Remove(s)) return;
             s.InWorld = false;
             DropStallSetup(s.Selected);
-            csSocketData packet = AroundDel(s.Selected.Id);
-            foreach (Session other in world) Send(other, packet);
+            OutOfSight(s);
             BuddyStateChanged(s.Selected);
             SendLiveCheck();
         }

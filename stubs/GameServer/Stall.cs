@@ -14,7 +14,6 @@ namespace GameServer
         public DateTime OpenedAt;
         public string Title = "";
         public sPCAppearanceData Avatar;
-        public int Earnings;
         public readonly SortedDictionary<int, sP_FE2CL_PC_STREETSTALL_REP_REGIST_ITEM_SUCC> Listings = new SortedDictionary<int, sP_FE2CL_PC_STREETSTALL_REP_REGIST_ITEM_SUCC>();
         public readonly List<sP_FE2CL_PC_STREETSTALL_REP_REGIST_ITEM_SUCC> Sold = new List<sP_FE2CL_PC_STREETSTALL_REP_REGIST_ITEM_SUCC>();
     }
