@@ -223,6 +223,17 @@ public class ClientRun : IDisposable
         EnterWorld(id);
     }
 
+    // A staff player's "/nano 1": free tuning's SELECT tunes the new nano, the client puts it in the first slot and goes
+    // back to the world.
+    public void TuneTheFirstNano()
+    {
+        WindowTests.Say("/nano 1");
+        Assert.True(Until("SELECT A POWER", 300), "free tuning shows the new nano");
+        Host.Click("SELECT");
+        Assert.True(Reached("-> 0x31000026 sP_FE2CL_REP_NANO_EQUIP_SUCC", 200));
+        for (int i = 0; i < 100 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+    }
+
     // The client's road from its login form to the account's first character in the world, ready for play.
     public void EnterWorld(string id)
     {

@@ -196,11 +196,7 @@ public class NanoStationTests : ClientRun
     public void TheStationActivatesAPowerUnequipsAndEquipsTheNano()
     {
         EnterWorld("cy", "Cy", "Moss");
-        WindowTests.Say("/nano 1");
-        Assert.True(Until("SELECT A POWER", 300));
-        Host.Click("SELECT");
-        Assert.True(Reached("-> 0x31000026 sP_FE2CL_REP_NANO_EQUIP_SUCC", 200));
-        for (int i = 0; i < 100 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+        TuneTheFirstNano();
         WindowTests.Say("/fusionmatter 100");
         WindowTests.Say("/itemN 7 2 1");
         NpcServiceRun.Talk(" NANO STATION");

@@ -86,11 +86,7 @@ public class QuickSlotAndItemTests : IClassFixture<QuickSlotAndItemFixture>
     [Fact]
     public void HealthPacksOnSlot5AreUsedByKey5AndHeal()
     {
-        WindowTests.Say("/nano 1");
-        Assert.True(ClientRun.Until("SELECT A POWER", 300), "free tuning shows the new nano");
-        Host.Click("SELECT");
-        Assert.True(w.Reached("-> 0x31000026 sP_FE2CL_REP_NANO_EQUIP_SUCC", 200));
-        for (int i = 0; i < 100 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+        w.TuneTheFirstNano();
         WindowTests.Say("/itemN 7 1 2");
         OpenMyStuff();
         Host.Drag("wpnicon_01", "5");

@@ -154,10 +154,7 @@ public class StaffWorldCommandTests : ClientRun
         WindowTests.Say("/mission 2");
         Assert.Equal(2, missions.m_CompleteMissionList.Count);
         Assert.Empty(missions.m_ActivateMissionList);
-        WindowTests.Say("/nano 1");
-        Assert.True(Until("SELECT A POWER", 300));
-        Host.Click("SELECT");
-        for (int i = 0; i < 100 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
+        TuneTheFirstNano();
         WindowTests.Say("/nanoskill 1 2");
         Assert.Equal(2, me.aNanoBank[1].iSkillID);
         WindowTests.Say("/nano_equip 1 1");
