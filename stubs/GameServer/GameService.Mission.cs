@@ -111,13 +111,13 @@ namespace GameServer
             Send(s, reply);
         }
 
-        /// <summary>A monster felled by the character's attack gives the reward of its type's row (the settings' KillRewards).</summary>
+        /// <summary>A monster felled by the character's attack gives the reward of its type's row (the settings' KillRewards), at the combat rates.</summary>
         void KillReward(Session s, int npcType)
         {
             var r = settings.KillRewards.Find(x => x.NpcType == npcType);
             if (r == null) return;
-            s.Selected.Taros += r.Taros;
-            s.Selected.FusionMatter += r.FusionMatter;
+            s.Selected.Taros += Rated(r.Taros, TarosRate, CombatReward);
+            s.Selected.FusionMatter += Rated(r.FusionMatter, FusionMatterRate, CombatReward);
             SendReward(s, new System.Collections.Generic.List<sItemReward>(), 0);
         }
 

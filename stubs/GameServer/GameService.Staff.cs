@@ -33,7 +33,7 @@ namespace GameServer
         /// <summary>The special state a duel's hits spare (/invulnerable).</summary>
         const sbyte Invulnerable = 4;
         /// <summary>The reward kinds as cnMainGame names the rates (0 is all of them), and the rates' types (/rateT, /rateF).</summary>
-        const int QuestReward = 2, RaceReward = 4, TarosRate = 0, FusionMatterRate = 1;
+        const int CombatReward = 1, QuestReward = 2, RaceReward = 4, TarosRate = 0, FusionMatterRate = 1;
         /// <summary>
         /// The HP of a summoned NPC: the server has no NPC table, so the HP of the settings' NPC of the
         /// type, else this.
@@ -241,7 +241,7 @@ namespace GameServer
 
         /// <summary>
         /// The reward rates of the type (0 taros, 1 fusion matter): a set changes the kind's (kind 0, all kinds'), in
-        /// percent; the answer lists both types' rates, which the quests' and races' rewards are reckoned by.
+        /// percent; the answer lists both types' rates, which the kills', quests' and races' rewards are reckoned by.
         /// </summary>
         void RewardRate(Session s, sP_CL2FE_GM_REQ_REWARD_RATE req)
         {

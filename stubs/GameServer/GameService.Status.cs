@@ -1,5 +1,5 @@
 // The character's own values: the staff command that sets one (health, batteries, fusion matter, taros,
-// speed, jump), and revival after a defeat. Ids are the literals PriteLioChat.6 and GameFrame.4 use.
+// speed, jump), revival after a defeat, and the inventory pose. Ids are the literals PriteLioChat.6 and GameFrame.4 use.
 namespace GameServer
 {
     public partial class GameService
@@ -46,6 +46,16 @@ namespace GameServer
             for (int i = 0; i < 3; i++) if (c.NanoSlots[i] > 0) data.Nanos[i] = c.Nanos[c.NanoSlots[i]];
             Send(s, (uint)sPacketType.FE2CL_REP_PC_REGEN_SUCC, new sP_FE2CL_REP_PC_REGEN_SUCC { PCRegenData = data, iFusionMatter = c.FusionMatter });
             ToOthers(s, FE2CL_PC_REGEN, new sP_FE2CL_PC_REGEN { PCRegenDataForOtherPC = new sPCRegenDataForOtherPC { iPC_ID = c.Id, iHP = c.HP, iX = c.X, iY = c.Y, iZ = c.Z } });
+        }
+
+        /// <summary>
+        /// The inventory pose (0x10) switches on or off as the client opens or closes a screen that shows it (GameFrame,
+        /// NpcIconMode, ResurrectMode): the other players see the avatar in it or out of it. It ends when the player leaves.
+        /// </summary>
+        void PoseSwitch(Session s, sP_CL2FE_REQ_PC_SPECIAL_STATE_SWITCH req)
+        {
+            if (req.iSpecialStateFlag == (sbyte)eCSTATE.OVER_SPECIAL1)
+                SetSpecialState(s, req.iSpecialStateFlag, (s.Selected.SpecialState & req.iSpecialStateFlag) == 0);
         }
     }
 }

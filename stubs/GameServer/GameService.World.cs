@@ -134,6 +134,7 @@ namespace GameServer
         {
             if (!world.Remove(s)) return;
             s.InWorld = false;
+            s.Selected.SpecialState = (sbyte)(s.Selected.SpecialState & ~(sbyte)eCSTATE.OVER_SPECIAL1);
             DropStallSetup(s.Selected);
             OutOfSight(s);
             BuddyStateChanged(s.Selected);
@@ -204,9 +205,10 @@ namespace GameServer
                 case (uint)FECL_TYPE.P_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION: Transport(s, Get<sP_CL2FE_REQ_PC_WARP_USE_TRANSPORTATION>(p, 0)); return;
                 case (uint)PACKET_ID.P_CL2FE_REQ_PC_WARP_USE_NPC: NpcWarp(s, Get<sP_CL2FE_REQ_PC_WARP_USE_NPC>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_DELETE_EMAIL: MailDelete(s, Get<sP_CL2FE_REQ_PC_DELETE_EMAIL>(p, 0)); return;
-                // The character's values, revival, nanos' tune and powers, the launcher
+                // The character's values, revival, the inventory pose, nanos' tune and powers, the launcher
                 case CL2FE_GM_REQ_PC_SET_VALUE: SetValue(s, Get<sP_CL2FE_GM_REQ_PC_SET_VALUE>(p, 0)); return;
                 case (uint)sPacketType.CL2FE_REQ_PC_REGEN: Regen(s, Get<sP_CL2FE_REQ_PC_REGEN>(p, 0)); return;
+                case (uint)sPacketType.CL2FE_REQ_PC_SPECIAL_STATE_SWITCH: PoseSwitch(s, Get<sP_CL2FE_REQ_PC_SPECIAL_STATE_SWITCH>(p, 0)); return;
                 case (uint)PACKET_ID.P_CL2FE_REQ_NANO_TUNE: NanoTune(s, Get<sP_CL2FE_REQ_NANO_TUNE>(p, 0)); return;
                 case (uint)PACKET_ID.P_CL2FE_REQ_NANO_SKILL_USE: NanoSkillUse(s, p); return;
                 case (uint)E_eTYPE.CL2FE_REQ_PC_LAUNCHER: Launch(s, Get<sP_CL2FE_REQ_PC_LAUNCHER>(p, 0)); return;

@@ -216,6 +216,24 @@ public partial class BetweenPlayersTests : ClientRun
         Engine.RunFrames(40);
     }
 
+    // My Stuff puts the player's avatar in the inventory pose for the others: the client tells the server as it opens
+    // (key i), and shows another player in the pose as the server tells it.
+    [Fact]
+    public void MyStuffsInventoryPoseShowsToTheOtherPlayer()
+    {
+        using (var bo = new SecondClient())
+        {
+            int boId = EnterBoth(bo);
+            Host.Key("i");
+            Engine.RunFrames(10);
+            Assert.Equal(0x10, bo.Receive(0x310000C4).GetStructT<sP_FE2CL_PC_SPECIAL_STATE_CHANGE>(0).iSpecialState & 0x10);
+            var pose = (cnAvatarAnimation)UserContainer.SearchPlayer(boId).GetComponent(typeof(cnAvatarAnimation));
+            bo.Send((uint)sPacketType.CL2FE_REQ_PC_SPECIAL_STATE_SWITCH, new sP_CL2FE_REQ_PC_SPECIAL_STATE_SWITCH { iPC_ID = boId, iSpecialStateFlag = 0x10 });
+            for (int i = 0; i < 100 && !pose.bInvenMode; i++) Engine.Frame();
+            Assert.True(pose.bInvenMode);
+        }
+    }
+
     [Fact]
     public void ABuddyRequestAcceptedAtThePromptPutsTheOtherPlayerOnTheBuddyList()
     {

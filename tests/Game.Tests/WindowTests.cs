@@ -149,7 +149,7 @@ public class WindowTests : IClassFixture<WorldFixture>
     }
 
     // Slimes the player kills count for their monster card (the stand-in answers each kill) and give their reward (the
-    // player's taros and fusion matter, as the stand-in's totals come); My Stuff's CARDS tab shows
+    // player's taros and fusion matter, as the stand-in's totals come; the taros at the combat rate "/rateT 1" sets); My Stuff's CARDS tab shows
     // the card, and a click on it the card's popup with the kills. With the ten kills the card needs and its card item
     // (a staff user makes it with "/itemN"), UNLOCK sends the unlock: the stand-in takes the item and answers, and the
     // card is unlocked.
@@ -159,14 +159,15 @@ public class WindowTests : IClassFixture<WorldFixture>
         string kill = "-> 0x31000145 sP_FE2CL_MONSTERCARD_KILL";
         for (int i = 0; i < 300 && NpcContainer.SearchNpc(10) == null; i++) Engine.Frame();
         var me = (cnOwnAvatarStatus)UserContainer.GetPlayer().GetComponent(typeof(cnOwnAvatarStatus));
+        Say("/rateT 1 200");
         int taros = me.iTaros, fm = me.iFusionMatter, kills = w.Count(kill);
         // The button held down, as a player holds it.
         for (int i = 0; i < 900 && w.Count(kill) < 10; i++) { Host.Key("mouse 0"); Engine.Frame(); }
         Assert.Equal(10, w.Count(kill));
         kills = w.Count(kill) - kills;
         Assert.Equal(10, w.Count("-> 0x3100007C"));
-        for (int i = 0; i < 100 && me.iTaros != taros + 10 * kills; i++) Engine.Frame();
-        Assert.Equal(taros + 10 * kills, me.iTaros);
+        for (int i = 0; i < 100 && me.iTaros != taros + 20 * kills; i++) Engine.Frame();
+        Assert.Equal(taros + 20 * kills, me.iTaros);
         Assert.Equal(fm + 20 * kills, me.iFusionMatter);
         Say("/itemN 9 1 1");
         Host.Key("i");
