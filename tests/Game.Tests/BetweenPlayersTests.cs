@@ -29,13 +29,16 @@ public partial class BetweenPlayersTests : ClientRun
         return boId;
     }
 
-    // Runs frames until a message box's text starting with the line shows (the box adds its time left below).
+    // Runs frames until a message box's text starting with the line shows (the box adds its time left below); past 300
+    // frames, slower ones until 5 s have gone by, for a server thread that is late with the packet that brings it.
     static bool Prompt(string line)
     {
-        for (int i = 0; i < 300; i++)
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        for (int i = 0; i < 300 || clock.ElapsedMilliseconds < 5000; i++)
         {
             Engine.Frame();
             if (Host.LastFrameTexts.Exists(t => t.StartsWith(line))) return true;
+            if (i >= 300) System.Threading.Thread.Sleep(10);
         }
         return false;
     }
