@@ -15,7 +15,7 @@ public class ItemPopupTests : ClientRun
         Chests = { new GameServer.ServerSettings.ChestSetting { ChestId = 1, Type = 7, Id = 1, Opt = 3 } },
         Npcs = { new GameServer.ServerSettings.NpcSetting { Id = 3, Type = 1, HP = 400, X = 640000, Y = 127700, VendorId = 1 } },
         Vendors = { new GameServer.ServerSettings.VendorSetting { Id = 1, Items = { new GameServer.ServerSettings.VendorItem { Type = 0, Id = 1, Opt = 1, Price = 100 },
-            new GameServer.ServerSettings.VendorItem { Type = 9, Id = 1, Opt = 1, Price = 80 } } } },
+            new GameServer.ServerSettings.VendorItem { Type = 9, Id = 1, Opt = 1, Price = 200 } } } },
         Players = { new GameServer.ServerSettings.PlayerSetting { Id = "pia", Password = "secret", FirstName = "Pia", LastName = "Lund", Items = {
             new GameServer.ServerSettings.ItemSetting { Type = 7, Id = 1, Opt = 2 }, new GameServer.ServerSettings.ItemSetting { Type = 9, Id = 1, Opt = 1 },
             new GameServer.ServerSettings.ItemSetting { Type = 1, Id = 1, Opt = 1 }, new GameServer.ServerSettings.ItemSetting { Type = 1, Id = 2, Opt = 1 } } } },
@@ -94,10 +94,14 @@ public class ItemPopupTests : ClientRun
         Host.Click("TRY ON");
         Engine.RunFrames(5);
         Assert.False(Inventory.cmTryOn.enabled, "the try-on view took its camera");
-        PopupControll.HideAll();
+        Host.Key("escape"); // closes the Blaster's popup, which held the list's clicks
+        Engine.RunFrames(20);
         Host.Click("Supply Crate");
-        Assert.True(Until("BUY", 20));
+        Assert.True(Until("Open to receive one of these items:", 20), "the crate's own popup");
         Host.Click("BUY");
         Assert.True(Reached(Request(0x13000130)), "a buy, not a buy-back");
+        Assert.True(Reached("-> 0x310001E0 sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC"));
+        Engine.RunFrames(5);
+        Assert.Equal(300, Inventory.ownstatus.iTaros); // the price the store drew
     }
 }

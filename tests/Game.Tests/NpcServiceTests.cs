@@ -11,7 +11,7 @@ public class NpcServiceRun : ClientRun
     // when given; the server's players with 1000 taros: cy with the warp locations 2 and 3 registered, bo with a Plain
     // Tee and a Striped Shirt in the bag and three Health Packs in the bank, di with a Plain Tee and two Health Packs
     // and 'First Enchantment I' (mission 589) cleared; a combination's fee 339 taros, an enchantment's 100.
-    public NpcServiceRun(int npcType, int furtherType = 0) : base(new GameServer.ServerSettings
+    public NpcServiceRun(int npcType, int furtherType = 0, int nearFare = 50) : base(new GameServer.ServerSettings
     {
         StartTaros = 1000,
         CombineTaros = 339,
@@ -31,7 +31,7 @@ public class NpcServiceRun : ClientRun
         },
         Transports =
         {
-            new GameServer.ServerSettings.TransportSetting { Id = 2, Type = 1, X = 660000, Y = 128000, Cost = 50 },
+            new GameServer.ServerSettings.TransportSetting { Id = 2, Type = 1, X = 660000, Y = 128000, Cost = nearFare },
             new GameServer.ServerSettings.TransportSetting { Id = 3, Type = 1, X = 700000, Y = 150000, Cost = 5000 },
         },
     }) { }
@@ -89,6 +89,25 @@ public class TransportTests : NpcServiceRun
         Host.Key("i");
         Engine.RunFrames(30);
         Assert.Contains("|0|0|0|0|0|0|9|5|0|", VendorTests.Shown());
+    }
+}
+
+public class TransportFareRefusedTests : NpcServiceRun
+{
+    public TransportFareRefusedTests() : base(5, nearFare: 5000) { }
+
+    // The near pad's fare passes the window's check (its table's 50 taros) and the stand-in, asking 5000, refuses it:
+    // the box says why.
+    [Fact]
+    public void AFareTheServerRefusesShowsWhy()
+    {
+        EnterAndTalk(" WARP");
+        Assert.True(Until("WHERE TO?", 60));
+        Host.Click("Hill Pad");
+        Engine.RunFrames(5);
+        Host.Click("GO NOW!");
+        Assert.True(Reached("-> 0x310001EB sP_FE2CL_REP_PC_WARP_USE_TRANSPORTATION_FAIL", 300));
+        Assert.True(Until("You cannot go there: the place is not registered yet, or you do not have enough taros.", 30));
     }
 }
 
@@ -206,6 +225,23 @@ public class CombineTests : NpcServiceRun
         Assert.Equal(2, shirt.iID);
         Assert.Equal(1, Helpers.ItemHelper.GetCombiID(shirt.iOpt));
         Assert.Equal(661, Cached.InventoryManagerScript.ownstatus.iTaros);
+    }
+
+    // The STYLE slot's item pressed where the slot is drawn (the look preview beside it shows the same image): its popup
+    // tags it STYLE, and MOVE TO MY STUFF empties the slot.
+    [Fact]
+    public void TheStyleSlotsItemGoesBackToMyStuff()
+    {
+        EnterAndTalk(" COMBINE ITEMS", "bo");
+        Assert.True(Until("CLEAR ALL", 100));
+        Engine.RunFrames(60);
+        Host.Drag("nanoicon_101", "Place an item here to choose what your new combined item will LOOK like.");
+        for (int i = 0; i < 300 && Host.Pointing; i++) Engine.Frame();
+        Engine.RunFrames(10);
+        ClickAt("71 265");
+        Assert.True(Until("MOVE TO STATS SLOT", 20), "the STYLE slot's popup");
+        Host.Click("MOVE TO MY STUFF");
+        Assert.True(Until("Place an item here to choose what your new combined item will LOOK like.", 20), "the STYLE slot empty");
     }
 }
 

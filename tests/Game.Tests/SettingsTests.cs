@@ -45,16 +45,17 @@ public class SettingsTests : ClientRun
     }
 
     // The start's lines: the CONTROLS tab (its label ends in three spaces, which the line keeps), Forward's W clicked
-    // and T pressed bind T, TOON SHADING switched off where drawn, SAVE AND EXIT, and T walks. The input's end ends
+    // and S pressed refused (Backward's key: the box says why), W clicked again and T pressed bind T, TOON SHADING switched off where drawn, SAVE AND EXIT, and T walks. The input's end ends
     // the run, the bindings and the switch saved (PlayerPrefs, kept in a file), and a new start loads them again.
     [Fact]
     public void AReboundKeyWalksAndTheSettingsComeBackInANewStart()
     {
         EnterWorld("cy", "Cy", "Moss");
         int moves = Count(Request(0x13000118));
-        Program.Run(new System.IO.StringReader("key o\nframes 60\nclick CONTROLS   \nframes 10\nclick W\nkey t\nshow\n"
+        Program.Run(new System.IO.StringReader("key o\nframes 60\nclick CONTROLS   \nframes 10\nclick W\nkey s\nframes 5\nshow\nclick OKAY\nframes 5\nclick W\nkey t\nshow\n"
             + "click    GRAPHICS & SOUND\nclickat 290 410\nclick SAVE AND EXIT\nframes 30\nhold t 30\nframes 10\n"), Log);
         Assert.Contains("KEY MAPPING", Log.ToString());
+        Assert.Contains("That key is already used by another action.", Log.ToString());
         Assert.Equal("T", ConfigurableInput.GetKeyName(ConfigurableInput.Key.Forward));
         Assert.False(cnOption.graphicOption.bToonShading);
         Assert.True(Count(Request(0x13000118)) > moves, "T walks");
