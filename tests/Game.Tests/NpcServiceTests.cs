@@ -199,11 +199,8 @@ public class CombineTests : NpcServiceRun
 {
     public CombineTests() : base(8) { }
 
-    // The combiner's COMBINE ITEMS: the Plain Tee dragged to the STYLE slot and the Striped Shirt to the STATS slot give
-    // the fee and chance; COMBINE and YES send the combination after the machine's wait, and the stand-in's answer
-    // leaves one shirt with the Tee's look and the Striped Shirt's stats, the fee paid.
-    [Fact]
-    public void TwoShirtsCombinedAtTheCombinerBecomeOne()
+    // bo's COMBINE ITEMS at the combiner, its Plain Tee dragged to the STYLE slot.
+    void TheTeeInTheStyleSlot()
     {
         EnterAndTalk(" COMBINE ITEMS", "bo");
         Assert.True(Until("CLEAR ALL", 100));
@@ -211,6 +208,15 @@ public class CombineTests : NpcServiceRun
         Engine.RunFrames(60); // the bag's panel comes to rest: a press on it while sliding in is not taken
         Host.Drag("nanoicon_101", "Place an item here to choose what your new combined item will LOOK like.");
         for (int i = 0; i < 300 && Host.Pointing; i++) Engine.Frame();
+    }
+
+    // The combiner's COMBINE ITEMS: the Plain Tee dragged to the STYLE slot and the Striped Shirt to the STATS slot give
+    // the fee and chance; COMBINE and YES send the combination after the machine's wait, and the stand-in's answer
+    // leaves one shirt with the Tee's look and the Striped Shirt's stats, the fee paid.
+    [Fact]
+    public void TwoShirtsCombinedAtTheCombinerBecomeOne()
+    {
+        TheTeeInTheStyleSlot();
         Host.Drag("nanoicon_102", "Place an item here to choose your new combined item's STATS and LEVEL.");
         for (int i = 0; i < 300 && Host.Pointing; i++) Engine.Frame();
         Engine.RunFrames(5);
@@ -232,11 +238,7 @@ public class CombineTests : NpcServiceRun
     [Fact]
     public void TheStyleSlotsItemGoesBackToMyStuff()
     {
-        EnterAndTalk(" COMBINE ITEMS", "bo");
-        Assert.True(Until("CLEAR ALL", 100));
-        Engine.RunFrames(60);
-        Host.Drag("nanoicon_101", "Place an item here to choose what your new combined item will LOOK like.");
-        for (int i = 0; i < 300 && Host.Pointing; i++) Engine.Frame();
+        TheTeeInTheStyleSlot();
         Engine.RunFrames(10);
         ClickAt("71 265");
         Assert.True(Until("MOVE TO STATS SLOT", 20), "the STYLE slot's popup");

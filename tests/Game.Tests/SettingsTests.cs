@@ -45,8 +45,9 @@ public class SettingsTests : ClientRun
     }
 
     // The start's lines: the CONTROLS tab (its label ends in three spaces, which the line keeps), Forward's W clicked
-    // and S pressed refused (Backward's key: the box says why), W clicked again and T pressed bind T, TOON SHADING switched off where drawn, SAVE AND EXIT, and T walks. The input's end ends
-    // the run, the bindings and the switch saved (PlayerPrefs, kept in a file), and a new start loads them again.
+    // and S pressed refused (Backward's key: the box says why), W clicked again and T pressed bind T, TOON SHADING
+    // switched off where drawn, SAVE AND EXIT, and T walks. The input's end ends the run, the bindings and the switch
+    // saved (PlayerPrefs, kept in a file), and a new start loads them again.
     [Fact]
     public void AReboundKeyWalksAndTheSettingsComeBackInANewStart()
     {
