@@ -249,6 +249,13 @@ public partial class BetweenPlayersTests : ClientRun
             Assert.Equal(boId, buddies.m_sBuddyList[0].iID);
             bo.Receive(0x31000063); // its list on entering, empty
             Assert.Equal(1, bo.Receive(0x31000063).GetStructT<sP_FE2CL_REP_PC_BUDDYLIST_INFO_SUCC>(0).iBuddyCnt);
+            // The ring's MAKE A BUDDY on a buddy asks nothing of the server: the client says so.
+            Host.Key("mouse 0");
+            Engine.RunFrames(10);
+            Host.Key("mouse 0");
+            Assert.True(Until(" MAKE A BUDDY", 60));
+            Host.Click(" MAKE A BUDDY");
+            Assert.True(Prompt("bo Lee is already your buddy."));
         }
     }
 

@@ -184,18 +184,23 @@ public class MyStuffFollowUpTests : ClientRun
 {
     public MyStuffFollowUpTests() : base(new GameServer.ServerSettings { StaffAccounts = { "cy" } }) { }
 
-    // In My Stuff (come to rest) a right-click wears the bag's shirt and a second one on the worn shirt puts it back in
-    // the bag; a right-click on a Health Pack uses one: the stand-in answers, one is left, and back in the world the chat
-    // says it was used.
+    // In My Stuff (come to rest) the Striped Shirt (level 3) dragged onto the chest is refused at level 1; a right-click
+    // wears the bag's shirt and a second one on the worn shirt puts it back in the bag; a right-click on a Health Pack
+    // uses one: the stand-in answers, one is left, and back in the world the chat says it was used.
     [Fact]
     public void MyStuffWearsAndTakesOffTheShirtAndUsesAHealthPack()
     {
         EnterWorld("cy", "Cy", "Moss");
         WindowTests.Say("/itemN 1 1 1");
         WindowTests.Say("/itemN 7 1 2");
+        WindowTests.Say("/itemN 1 2 1");
         Host.Key("i");
         Engine.RunFrames(60);
-        Predicate<Models.PlayerInventoryItem> shirt = it => it.ItemType == InventoryManagerScript.sItemType.eItemType_UpperBody;
+        Host.Drag("nanoicon_102", "CHEST");
+        Assert.True(Until("Your level is too low to use this item.", 20), "the level refusal");
+        Host.Click("OKAY");
+        Engine.RunFrames(10);
+        Predicate<Models.PlayerInventoryItem> shirt = it => it.ItemType == InventoryManagerScript.sItemType.eItemType_UpperBody && it.iID == 1;
         Host.RightClick("nanoicon_101");
         Assert.True(Reached("-> 0x3100001A sP_FE2CL_PC_ITEM_MOVE_SUCC"));
         Engine.RunFrames(10);
