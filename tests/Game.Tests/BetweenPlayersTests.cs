@@ -250,11 +250,7 @@ public partial class BetweenPlayersTests : ClientRun
             bo.Receive(0x31000063); // its list on entering, empty
             Assert.Equal(1, bo.Receive(0x31000063).GetStructT<sP_FE2CL_REP_PC_BUDDYLIST_INFO_SUCC>(0).iBuddyCnt);
             // The ring's MAKE A BUDDY on a buddy asks nothing of the server: the client says so.
-            Host.Key("mouse 0");
-            Engine.RunFrames(10);
-            Host.Key("mouse 0");
-            Assert.True(Until(" MAKE A BUDDY", 60));
-            Host.Click(" MAKE A BUDDY");
+            ClickOnTheRing(" MAKE A BUDDY");
             Assert.True(Prompt("bo Lee is already your buddy."));
         }
     }
