@@ -13,42 +13,33 @@ using System.Threading;
 namespace GameServer
 {
     /// <summary>
-    /// The client's cipher, run with the key of one connection. csSocketManager keeps its keys
-    /// and direction flag in statics; they are put back afterwards, so that a client in the same
-    /// process keeps its own; a lock keeps two users of this class (server threads, a test's
-    /// second client) from swapping them at once.
+    /// The client's cipher, run with the key of one connection: the two steps of csSocketManager's
+    /// Encrypt_Data and Decrypt_Data, in their order, with the key handed in, so that no static
+    /// key or direction flag of a client in the same process is touched.
     /// </summary>
     public class SessionCipher : csSocketManager
     {
-        static readonly object swap = new object();
+        static readonly Func<ulong, byte[], int, int> Xor = Step<Func<ulong, byte[], int, int>>("Encrypt_xor_64bit");
+        static readonly Func<int, byte[], int, int> ByteChange = Step<Func<int, byte[], int, int>>("Encrypt_byte_change_A");
+
+        static T Step<T>(string name) where T : Delegate
+        {
+            return (T)typeof(csSocketManager).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).CreateDelegate(typeof(T));
+        }
+
+        // The block size that Encrypt_Data and Decrypt_Data compute.
+        static int ERSize(int size) { return ((size % (int)(DefaultERSize / 2 + 1)) * 2) + (int)DefaultERSize; }
 
         public static ulong Default { get { return DefaultKey; } }
 
         public static void Encrypt(byte[] data, int size, ulong key)
         {
-            lock (swap)
-            {
-                ulong oldKey = EKey;
-                bool oldGame = bGameSvn;
-                EKey = key;
-                Encrypt_Data(data, size);
-                EKey = oldKey;
-                bGameSvn = oldGame;
-            }
+            ByteChange(ERSize(size), data, Xor(key, data, size));
         }
 
         public static void Decrypt(byte[] data, int size, ulong key)
         {
-            lock (swap)
-            {
-                ulong oldKey = EKey;
-                bool oldGame = bGameSvn;
-                bGameSvn = false;
-                EKey = key;
-                Decrypt_Data(data, size);
-                EKey = oldKey;
-                bGameSvn = oldGame;
-            }
+            Xor(key, data, ByteChange(ERSize(size), data, size));
         }
     }
 

@@ -29,16 +29,13 @@ public partial class BetweenPlayersTests : ClientRun
         return boId;
     }
 
-    // Runs frames until a message box's text starting with the line shows (the box adds its time left below); past 300
-    // frames, slower ones until 5 s have gone by, for a server thread that is late with the packet that brings it.
+    // Runs frames until a message box's text starting with the line shows (the box adds its time left below).
     static bool Prompt(string line)
     {
-        var clock = System.Diagnostics.Stopwatch.StartNew();
-        for (int i = 0; i < 300 || clock.ElapsedMilliseconds < 5000; i++)
+        for (int i = 0; i < 300; i++)
         {
             Engine.Frame();
             if (Host.LastFrameTexts.Exists(t => t.StartsWith(line))) return true;
-            if (i >= 300) System.Threading.Thread.Sleep(10);
         }
         return false;
     }
@@ -249,7 +246,9 @@ public partial class BetweenPlayersTests : ClientRun
             Assert.Equal(boId, buddies.m_sBuddyList[0].iID);
             bo.Receive(0x31000063); // its list on entering, empty
             Assert.Equal(1, bo.Receive(0x31000063).GetStructT<sP_FE2CL_REP_PC_BUDDYLIST_INFO_SUCC>(0).iBuddyCnt);
-            // The ring's MAKE A BUDDY on a buddy asks nothing of the server: the client says so.
+            // The ring's MAKE A BUDDY on a buddy asks nothing of the server: the client says so, once the new buddy's
+            // notice has gone.
+            Engine.RunFrames(700);
             ClickOnTheRing(" MAKE A BUDDY");
             Assert.True(Prompt("bo Lee is already your buddy."));
         }

@@ -61,7 +61,10 @@ public class ClientRun : IDisposable
         csSocketManager.Disconnect();
         while (csSocketManager.GetPacket() != null) { }
         Engine.Reset();
-        typeof(cnOption).TypeInitializer.Invoke(null, null);
+        // The option groups as cnOption's static constructor makes them (a type initializer runs once in a process:
+        // invoking it again leaves the groups as they were).
+        foreach (System.Reflection.FieldInfo group in typeof(cnOption).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+            if (group.FieldType.DeclaringType == typeof(cnOption)) group.SetValue(null, Activator.CreateInstance(group.FieldType));
         Cached.BundlesReady = false;
         cnSystemMessageManager.SetSysPopUp(false);
         cnSystemMessageManager.SetFocusOUt(false);

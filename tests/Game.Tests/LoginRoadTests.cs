@@ -321,7 +321,8 @@ public class LoginRoadTests : ClientRun
             LogIn("cy", "secret");
             Assert.True(Until("+ Server 1 ----------------"), "the server list shows");
             Host.Click("+ Server 1 ----------------");
-            Assert.True(Until("- Channel 4  -------"));
+            // The channel lines show at once; their loads, once the server's list has come.
+            Assert.True(Until("BUSY"));
             List<string> shown = Host.LastFrameTexts;
             foreach (var (channel, load) in new[] { (1, "BUSY"), (2, "NORMAL"), (3, "CLOSED"), (4, "EMPTY") })
                 Assert.Equal(load, shown[shown.IndexOf("- Channel " + channel + "  -------") + 1]);
