@@ -127,6 +127,7 @@ namespace UnityEngine
             Random.seed = 0;
             Input.Reset();
             GUIUtility.hotControl = 0;
+            GUI.ResetFocus();
             Host.TypedTexts.Clear(); Host.PendingClicks.Clear(); Host.RightClicks.Clear(); Host.PressedKeys.Clear(); Host.FrameTexts.Clear(); Host.LastFrameTexts.Clear(); Host.MouseMotion = Vector2.zero;
             Host.PointerFrom = Host.PointerTo = Host.PointerModifier = null;
             Application.ResetLevel();

@@ -211,6 +211,14 @@ namespace UnityEngine
         static readonly List<string> s_Fields = new List<string>(), s_LastFields = new List<string>();
         static int s_FieldFrame = -1, s_FocusedId, s_FocusedFrame;
 
+        // A new run's keyboard focus: no field or window focused, none drawn yet (Engine.Reset).
+        internal static void ResetFocus()
+        {
+            s_FocusedControl = ""; s_FocusedWindow = -1; s_NextControlName = null;
+            s_Fields.Clear(); s_LastFields.Clear(); s_FieldFrame = -1; s_FocusedId = s_FocusedFrame = 0;
+            GUIUtility.keyboardControl = 0;
+        }
+
         // A field takes the next typed text (and the focus); a password field records its mask only. Typing goes to
         // the focused field, or while no field drawn last frame has the focus, to the first field drawn; Tab moves the
         // focus to the next field, as in the engine. The focused field holds GUIUtility.keyboardControl while it is drawn,
