@@ -214,8 +214,8 @@ namespace UnityEngine
         // A new run's keyboard focus: no field or window focused, none drawn yet (Engine.Reset).
         internal static void ResetFocus()
         {
-            s_FocusedControl = ""; s_FocusedWindow = -1; s_NextControlName = null;
-            s_Fields.Clear(); s_LastFields.Clear(); s_FieldFrame = -1; s_FocusedId = s_FocusedFrame = 0;
+            FocusControl(""); UnfocusWindow(); s_NextControlName = null;
+            s_Fields.Clear(); s_LastFields.Clear(); s_FieldFrame = -1; s_FocusedFrame = 0;
             GUIUtility.keyboardControl = 0;
         }
 
