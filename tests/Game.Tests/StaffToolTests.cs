@@ -209,12 +209,7 @@ public class MapEditorTests : ClientRun
 
         // A new start: the player warps away, so that F9's editor loads Map_12_03 anew, with its saved overlay.
         EndClient();
-        StartClient();
-        LogIn("gm", "secret");
-        ChooseServer();
-        Assert.True(Until("ENTER THE GAME"));
-        Host.Click("ENTER THE GAME");
-        for (int i = 0; i < 600 && !GameFrame.IsReadyForPlay(); i++) Engine.Frame();
+        EnterWorld("gm");
         WindowTests.Say("/warp 14 14");
         Engine.RunFrames(100);
         Host.Key("F9");
