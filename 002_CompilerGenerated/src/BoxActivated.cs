@@ -108,7 +108,9 @@ public static bool activated;
 		if ((count==activationCount)){
 			count++;
 			activated=true;
-			Tex.renderer.material.SetColor("_TintColor", new Color(0, 0.45f, 0, 1));
+			foreach (Transform t in new Transform[] {Tex, Tex1, Tex2, Tex3, Tex4, Tex5})
+				if (t.renderer.enabled)
+					t.renderer.material.SetColor("_TintColor", new Color(0, 0.45f, 0, 1));
 			audio.PlayOneShot(boxActivationSound);
 		}
 		// Reached in the same call right after the step above, so activation plays both sounds;
