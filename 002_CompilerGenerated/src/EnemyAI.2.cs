@@ -12,9 +12,9 @@ public partial class EnemyAI {
 
 			//Sense a moving Player nearby
 			if(!fpsWalker.crouchInput && distanceToPlayer < awareWithin && Mathf.Abs(fpsWalker.verticalInput) + Mathf.Abs(fpsWalker.horizontalInput) > 0.1f && playerInSight < 1) {
-				// Precedence makes this closeESP minus the distance ratio, not closeESP times the
-				// remaining proximity; e.g. closeESP 1, distance 5 of 10 adds 0.5.
-				playerInSight += closeESP * 1 - distanceToPlayer / awareWithin;
+				// This adds closeESP times the remaining proximity; e.g. closeESP 1, distance 5
+				// of 10 adds 0.5.
+				playerInSight += closeESP * (1 - distanceToPlayer / awareWithin);
 			}
 
 			nearObstacles.Clear();
