@@ -142,7 +142,7 @@ public class EnemyAnimation : MonoBehaviour
 		animation["idle"].weight = Mathf.Lerp(animation["idle"].weight, idleWeight, Time.deltaTime * 3);
 
 		// Walk/run/backpedal
-		float runWeight = Mathf.Clamp01(moveDirection.z - walkSpeed / (runSpeed - walkSpeed));
+		float runWeight = Mathf.Clamp01((moveDirection.z - walkSpeed) / (runSpeed - walkSpeed));
 		animation["walk"].weight = Mathf.Lerp(animation["walk"].weight, dir.z * (1 - runWeight), Time.deltaTime * moveSharpness);
 		animation["run"].weight = Mathf.Lerp(animation["run"].weight, dir.z * runWeight, Time.deltaTime * moveSharpness);
 		animation["backpedal"].weight = Mathf.Lerp(animation["backpedal"].weight, dir.z * -1, Time.deltaTime * moveSharpness);
