@@ -15,11 +15,22 @@ public class GOALparticle : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Starts a new endless coroutine every physics step, so running copies build up without end.
+	/// Starts the endless coroutine on the first physics step while active, so only one copy runs.
 	/// </summary>
 	public void FixedUpdate ()
 	{
-	StartCoroutine (GoalParticleEmitter ());
+	if (emitterRoutine == null)
+		emitterRoutine = StartCoroutine (GoalParticleEmitter ());
+	}
+
+	private Coroutine emitterRoutine;
+
+	void OnDisable ()
+	{
+		if (emitterRoutine != null) {
+			StopCoroutine (emitterRoutine);
+			emitterRoutine = null;
+		}
 	}
 
 	public	IEnumerator GoalParticleEmitter () {
