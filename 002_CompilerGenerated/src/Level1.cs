@@ -48,11 +48,15 @@ private bool pause;
 				Destroy(door);
 		}
 		public void escape () {
-		// Flips pause but does not stop time; only the menu appears.
+		// Flips pause and stops or restarts time along with the menu.
 		if ((pause==false))
 		pause=true;
 		else
 		pause=false;
+		Time.timeScale = pause ? 0f : 1f;
+		}
+		public void OnDestroy () {
+		Time.timeScale = 1f;
 		}
 
 public void OnGUI () {
@@ -80,6 +84,7 @@ var x = Screen.width / 2 - width / 2;
   		    GUI.Box (new Rect (x, Screen.height / 2 - 80, width, 130),"\n\ngame paused");
 		        if (GUI.Button (new Rect (Screen.width / 2 - 190, Screen.height / 2, 120, 20), "back to game")) {
     			pause=false;
+    			Time.timeScale = 1f;
     			}
 		    if (GUI.Button (new Rect (Screen.width / 2 - 60, Screen.height / 2, 120, 20), "restart level")) {
     			Application.LoadLevel (Application.loadedLevel);
