@@ -15,6 +15,9 @@ public class Level3orig : MonoBehaviour
 	public static bool fieldactive2B;
 	
 	public AudioClip destroySound;
+	
+	private bool door1Started;
+	private bool door2Started;
 		
 	public void Start ()
 	{	
@@ -28,11 +31,11 @@ public class Level3orig : MonoBehaviour
 		fieldactive2A = GameObject.Find("FieldActivation2A").GetComponent<FieldActivated>().activated;
 		fieldactive2B = GameObject.Find("FieldActivation2B").GetComponent<FieldActivated>().activated;
 		
-		// There is no guard here, so a new coroutine starts on every frame while both pads stay
+		// A flag per door makes sure only one coroutine starts while both pads stay
 		// active.
-		if (fieldactive1A && fieldactive1B) StartCoroutine(destroyDoor(DoorPrefab1));
+		if (fieldactive1A && fieldactive1B && !door1Started) { door1Started = true; StartCoroutine(destroyDoor(DoorPrefab1)); }
 		
-		if (fieldactive2A && fieldactive2B) StartCoroutine(destroyDoor(DoorPrefab2));
+		if (fieldactive2A && fieldactive2B && !door2Started) { door2Started = true; StartCoroutine(destroyDoor(DoorPrefab2)); }
 	}
 	
 	public IEnumerator destroyDoor (GameObject door)
