@@ -45,8 +45,8 @@ public class Level6 : MonoBehaviour {
 	
 	public void Update () {
 		
-        // GetKey is true on every frame the key is held, so a held escape flips pause repeatedly.
-        if(Input.GetKey("escape")) escape();
+        // GetKeyDown is true only on the frame the key goes down, so a held escape flips pause once.
+        if(Input.GetKeyDown("escape")) escape();
 		
 		// Null once the player figure is gone; OnGUI uses that to show the game-over box.
 		PSHEM = GameObject.Find("PSHEMprefab 2");
@@ -109,6 +109,11 @@ public class Level6 : MonoBehaviour {
 		} else {
 			pause = false;
 		}
+		Time.timeScale = pause ? 0f : 1f;
+	}
+
+	public void OnDestroy() {
+		Time.timeScale = 1f;
 	}
 
 	public void OnGUI() {
@@ -131,7 +136,7 @@ public class Level6 : MonoBehaviour {
 		if(pause) {
  
 			GUI.Box( new Rect(largeCenterX, (Screen.height/2) - 80, largeBtnWidth, 130), "\n\ngame paused");
-			if(GUI.Button( new Rect((Screen.width / 2) - 190, Screen.height / 2, 120, 20), "back to game")) pause = false;
+			if(GUI.Button( new Rect((Screen.width / 2) - 190, Screen.height / 2, 120, 20), "back to game")) escape();
 			if(GUI.Button( new Rect((Screen.width / 2) - 60, Screen.height / 2, 120, 20), "restart level")) Application.LoadLevel(Application.loadedLevel);
 			if(GUI.Button( new Rect((Screen.width / 2) + 70, Screen.height / 2, 120, 20), "back to menu")) Application.LoadLevel(0);
 		}
