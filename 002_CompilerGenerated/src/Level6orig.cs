@@ -42,8 +42,8 @@ public class Level6orig : MonoBehaviour {
 	
 	public void Update () {
 		
-        // Held escape toggles pause on every frame it stays down.
-        if(Input.GetKey("escape")) escape();
+        // Escape toggles pause once per press.
+        if(Input.GetKeyDown("escape")) escape();
 		
 		// Null once the player figure is gone, which triggers the game-over box.
 		PSHEM = GameObject.Find("PSHEMprefab 2");
@@ -107,6 +107,11 @@ public class Level6orig : MonoBehaviour {
 		} else {
 			pause = false;
 		}
+		Time.timeScale = pause ? 0f : 1f;
+	}
+
+	public void OnDestroy() {
+		Time.timeScale = 1f;
 	}
 
 	public void OnGUI() {
@@ -129,7 +134,7 @@ public class Level6orig : MonoBehaviour {
 		if(pause) {
  
 			GUI.Box( new Rect(largeCenterX, (Screen.height/2) - 80, largeBtnWidth, 130), "\n\ngame paused");
-			if(GUI.Button( new Rect((Screen.width / 2) - 190, Screen.height / 2, 120, 20), "back to game")) pause = false;
+			if(GUI.Button( new Rect((Screen.width / 2) - 190, Screen.height / 2, 120, 20), "back to game")) escape();
 			if(GUI.Button( new Rect((Screen.width / 2) - 60, Screen.height / 2, 120, 20), "restart level")) Application.LoadLevel(Application.loadedLevel);
 			if(GUI.Button( new Rect((Screen.width / 2) + 70, Screen.height / 2, 120, 20), "back to menu")) Application.LoadLevel(0);
 		}
