@@ -139,6 +139,8 @@ public class ShieldSoftBody : MonoBehaviour
                 vector += (vector2 - lhs) * this.force / this.mass * Time.deltaTime;
                 vector -= vector * this.drag / this.mass * Time.deltaTime;
                 lhs += vector * Time.deltaTime;
+                vertices[i] = lhs;
+                this.eVel[i] = vector;
                 i++;
             }
             int j = 0;
@@ -152,6 +154,8 @@ public class ShieldSoftBody : MonoBehaviour
                 vector3 += (vector4 - lhs2) * this.force / this.mass * Time.deltaTime;
                 vector3 -= vector3 * this.drag / this.mass * Time.deltaTime;
                 lhs2 += vector3 * Time.deltaTime;
+                array[j] = lhs2;
+                this.rVel[j] = vector3;
                 j++;
             }
             int k = 0;
@@ -165,6 +169,8 @@ public class ShieldSoftBody : MonoBehaviour
                 vector5 += (vector6 - lhs3) * this.force / this.mass * Time.deltaTime;
                 vector5 -= vector5 * this.drag / this.mass * Time.deltaTime;
                 lhs3 += vector5 * Time.deltaTime;
+                vertices2[k] = lhs3;
+                this.sVel[k] = vector5;
                 k++;
             }
             this.hitPos = Vector3.zero;
@@ -181,6 +187,8 @@ public class ShieldSoftBody : MonoBehaviour
                 vector7 += (vector8 - lhs4) * this.force / this.mass * Time.deltaTime;
                 vector7 -= vector7 * this.drag / this.mass * Time.deltaTime;
                 lhs4 += vector7 * Time.deltaTime;
+                vertices[l] = lhs4;
+                this.eVel[l] = vector7;
                 l++;
             }
             int m = 0;
@@ -192,6 +200,8 @@ public class ShieldSoftBody : MonoBehaviour
                 vector9 += (vector10 - lhs5) * this.force / this.mass * Time.deltaTime;
                 vector9 -= vector9 * this.drag / this.mass * Time.deltaTime;
                 lhs5 += vector9 * Time.deltaTime;
+                array[m] = lhs5;
+                this.rVel[m] = vector9;
                 m++;
             }
             int n = 0;
@@ -204,6 +214,8 @@ public class ShieldSoftBody : MonoBehaviour
                 vector11 += (vector12 - lhs6) * this.force / this.mass * Time.deltaTime;
                 vector11 -= vector11 * this.drag / this.mass * Time.deltaTime;
                 lhs6 += vector11 * Time.deltaTime;
+                vertices2[n] = lhs6;
+                this.sVel[n] = vector11;
                 n++;
             }
         }
