@@ -30,7 +30,7 @@ public class Tutorial : MonoBehaviour
 
     public virtual void Update()
     {
-        if (Input.GetKey("escape")) this.escape();
+        if (Input.GetKeyDown("escape")) this.escape();
 
         // PSHEM is looked up again every frame, and a null result is what makes OnGUI show the
         // game-over box.
@@ -65,7 +65,10 @@ public class Tutorial : MonoBehaviour
     public virtual void escape()
     {
         if (RuntimeServices.EqualityOperator(this.pause, false)) this.pause = true; else this.pause = false;
+        Time.timeScale = this.pause ? 0f : 1f;
     }
+
+    public virtual void OnDestroy() => Time.timeScale = 1f;
 
     public virtual void OnGUI()
     {
@@ -93,7 +96,7 @@ public class Tutorial : MonoBehaviour
             GUI.Box(new Rect(num, (Screen.height / 2) - 80, (float) pausedBox, 130), "\n\ngame paused");
 
             if (GUI.Button(new Rect((Screen.width / 2) - 190, Screen.height / 2, 120, 20), "back to game"))
-                this.pause = false;
+                this.escape();
 
 
             if (GUI.Button(new Rect((Screen.width / 2) - 60, Screen.height / 2, 120, 20), "restart level"))
