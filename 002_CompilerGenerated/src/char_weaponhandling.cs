@@ -114,10 +114,10 @@ public class char_weaponhandling : MonoBehaviour {
 	/// the swing.
 	/// </summary>
 	public System.Collections.IEnumerator makeSwordDeadly(){
-		prefabSword.collider.enabled = false;		//active only 0.2 secs
+		if(swordPrefabActive) swordPrefabActive.collider.enabled = false;		//active only 0.2 secs
 		yield return new WaitForSeconds(0.2f);
-		prefabSword.collider.enabled = true;		yield return new WaitForSeconds(0.2f);
-		prefabSword.collider.enabled = false;
+		if(swordPrefabActive) swordPrefabActive.collider.enabled = true;		yield return new WaitForSeconds(0.2f);
+		if(swordPrefabActive) swordPrefabActive.collider.enabled = false;
 	}
 	public  void drawWeaponIcons(){
 		if(hasWeapon[0]==1) GUI_element_1.texture = GUI_weapon1_off; else GUI_element_1.texture = GUI_weapon1_inactive;
