@@ -13,9 +13,10 @@ public class enemy_destroy : MonoBehaviour
 	
 	public void igothurt()
 	{
-		// While the flag is set, further hits are ignored. Nothing shown ever sets it to true, so
-		// the coroutine started below only clears it.
+		// While the flag is set, further hits are ignored. It is set on each accepted hit and
+		// the coroutine started below clears it again.
 		if(forceDelayedCall) return;
+		forceDelayedCall = true;
 		StartCoroutine(forceDelayedCallFunc());
 		energy -= 1;
 		
@@ -33,9 +34,9 @@ public class enemy_destroy : MonoBehaviour
 			}
 		}
 					
-		// Energy is checked with <= 0, so a hit after reaching zero still reports the removal to
-		// the spawner again.
-		if(hasSpawnScript() && (energy <= 0))
+		// Energy is checked with == 0, so only the hit that reaches zero reports the removal to
+		// the spawner.
+		if(hasSpawnScript() && (energy == 0))
 			callSpawnScript("oneEnemyLess", gameObject, true);
 	}
 	
