@@ -232,8 +232,8 @@ public class enemy_insect_movement : MonoBehaviour
 	{
 		if(isAttacking==false)	yield break;
 		
-		// dist is sampled once, so the loop below never sees it change and waits for as long as
-		// dead stays false.
+		// dist is sampled again each frame in the loop below, which waits while the player stays
+		// close and dead stays false.
 		float dist = Vector3.Distance(target.transform.position, transform.position);
 		
 		setModus("walk", 2);
@@ -241,7 +241,11 @@ public class enemy_insect_movement : MonoBehaviour
 		yield return new WaitForSeconds(2.0f);
 		isAttacking = false;
 		
-		while(dist<15 && dead==false) yield return null;
+		while(dist<15 && dead==false)
+		{
+			yield return null;
+			dist = Vector3.Distance(target.transform.position, transform.position);
+		}
 		
 		StartCoroutine(stopRaiseDelayed(1.0f));
 		
