@@ -37,6 +37,7 @@ public class enemy_zulu : MonoBehaviour
 	
 	private bool ismoving = true;
 	private bool iswalking = true;
+	private bool isattacking = false;
 	
 	private int actualSpeed = 6;
 	
@@ -158,12 +159,12 @@ public class enemy_zulu : MonoBehaviour
 			if(ismoving) MoveTowards(attackObject.position);
 			doRotateTowards(attackObject.position);
 		}
-		else if( spotted==true && !throwSpears && !(distance > tdist) && spearobj.transform.parent!=null )
+		else if( spotted==true && !throwSpears && !(distance > tdist) && spearobj.transform.parent!=null && !isattacking )
 		{
-			// This runs every frame while in range, so a new stitch coroutine starts each frame.
+			// This runs while in range, and only one stitch coroutine runs at a time.
 			StartCoroutine(stitch());
 		}
-		else if( spotted==true && throwSpears && !(distance > tdist) && distance>stitchDistance && spearobj.transform.parent!=null )
+		else if( spotted==true && throwSpears && !(distance > tdist) && distance>stitchDistance && spearobj.transform.parent!=null && !isattacking )
 		{
 			StartCoroutine(dothrow());
 		}
@@ -231,6 +232,7 @@ public class enemy_zulu : MonoBehaviour
 	
 	public IEnumerator stitch()
 	{
+		isattacking = true;
 		spearobj.animation.CrossFade("stitch");
 		yield return new WaitForSeconds(0.1f);
 		
@@ -239,6 +241,7 @@ public class enemy_zulu : MonoBehaviour
 			yield return null;
 		}
 		
+		isattacking = false;
 		// The pushed spear is aimed along world axes, since the instance has identity rotation.
 		var pushforw = (GameObject)Instantiate(spearPrefab, transform.position, Quaternion.identity);
 		Destroy(pushforw, 2.0f);
@@ -263,10 +266,12 @@ public class enemy_zulu : MonoBehaviour
 	
 	public IEnumerator dothrow()
 	{
+		isattacking = true;
 		spearobj.animation.CrossFade("throw");
 		
 		yield return new WaitForSeconds(0.5f);
 		
+		isattacking = false;
 		// Unlike in stitch, this thrown spear has no timed destroy.
 		var dpush = (GameObject)Instantiate(spearPrefab, transform.position, Quaternion.identity);
 		dpush.transform.position = spearmanMesh.transform.position;
