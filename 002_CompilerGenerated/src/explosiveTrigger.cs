@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
  
  [System.Serializable]
 public class explosiveTrigger : MonoBehaviour {
@@ -8,6 +9,8 @@ public class explosiveTrigger : MonoBehaviour {
 	public GameObject woodPrefab;
 	private int a;
 	private int rr;
+	private List<Collider> inside = new List<Collider>();
+	private List<Collider> lifting = new List<Collider>();
 	
 	public void OnTriggerEnter (Collider other) {
 	  //if we hit an object tagged "explosiveBox" also set it to blow
@@ -19,7 +22,11 @@ public class explosiveTrigger : MonoBehaviour {
 			GameObject.Find("_PLAYER").BroadcastMessage("letGoOnlyWhenSwimming");
 			// The collider is passed by name, so goCrate can only be stopped through StopCoroutine
 			// with the same string.
-			StartCoroutine("goCrate",other);
+			if (!inside.Contains(other)) inside.Add(other);
+			if (!lifting.Contains(other)) {
+				lifting.Add(other);
+				StartCoroutine("goCrate",other);
+			}
 		}
 	}
 	
@@ -27,6 +34,11 @@ public class explosiveTrigger : MonoBehaviour {
 	
 	public IEnumerator goCrate(Collider other) {
 		float liftPower;
+		if (other == null || !inside.Contains(other)) {
+			inside.Remove(other);
+			lifting.Remove(other);
+			yield break;
+		}
 		// The int overload returns -5 to 5 inclusive, so each push can also drive the object down
 		// or leave it still.
 		liftPower = Random.Range(-5, 6);
@@ -38,9 +50,12 @@ public class explosiveTrigger : MonoBehaviour {
 				yield break;
 		}		
 		yield return new WaitForSeconds(0.5f);
-		// Restarts itself every 0.5 s with no end condition except an object named
-		// "barrel_flammables_up".
+		// Restarts itself every 0.5 s until the object leaves the trigger, is destroyed,
+		// or is named "barrel_flammables_up".
 		StartCoroutine("goCrate",other);
+	}
+	public void OnTriggerExit (Collider other) {
+		inside.Remove(other);
 	}
 public void Main() {
 }
