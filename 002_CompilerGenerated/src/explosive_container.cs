@@ -52,7 +52,9 @@ public class explosive_container : MonoBehaviour {
 	emitFlameEmitter1.particleEmitter.emit = false;
 	emitFlameEmitter2.particleEmitter.emit = false;
 	tlight.light.enabled = false;
-	shockwave.active = false;
+	if (shockwave) {
+		shockwave.active = false;
+	}
 	// Also cancels a pending doExplode wait, so a crate put out by water never sends
 	// removeMeFromExpArray.
 	StopAllCoroutines();
@@ -69,7 +71,7 @@ public class explosive_container : MonoBehaviour {
 			shockwave.transform.position = tpos;
 			yield return new WaitForSeconds(0.03f);
 		}
-		// The shockwave is destroyed, yet Start and uitdoven still set its active flag afterwards.
+		// The shockwave is destroyed; uitdoven only clears its active flag while it still exists.
 		Destroy(shockwave);
 	}
 
@@ -99,8 +101,10 @@ public class explosive_container : MonoBehaviour {
 			player.SendMessage("igothurt");
 		}
 	}
-	shockwave.active = true;
-	StartCoroutine("shockwaveStart");
+	if (shockwave) {
+		shockwave.active = true;
+		StartCoroutine("shockwaveStart");
+	}
 	
 	
 	
