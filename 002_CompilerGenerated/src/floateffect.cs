@@ -8,8 +8,7 @@ public class floateffect : MonoBehaviour {
 	public string ax="y";
 	public int theDistance=4;
 	/// <summary>
-	/// tmin is never assigned, so the lower limit is -theDistance; with 4 that is -4 in world
-	/// space.
+	/// tmin is never assigned; the lower limit is startPos - theDistance on the chosen axis.
 	/// </summary>
 	private int tmin ;
 	private float startPos;
@@ -18,8 +17,8 @@ public class floateffect : MonoBehaviour {
 	public float rtimer=0.04F;
 	
 	public void Awake () {
-		// Only y is stored, yet the x and z cases compare against it too.
-		startPos = transform.position.y;
+		// Store the start on the axis that is moved.
+		startPos = ax=="x" ? transform.position.x : (ax=="z" ? transform.position.z : transform.position.y);
 			}
 	
 	public void Start () {
@@ -36,7 +35,7 @@ public class floateffect : MonoBehaviour {
 switch(ax) {
 	default:
 			if (dir==true) {
-			if (transform.position.y<=(tmin-theDistance)) {
+			if (transform.position.y<=(startPos-theDistance)) {
 				dir = false;
 				} else {
 				// Step is deltaTime * theSpeed/30; at 60 fps and speed 20 that is about 0.011
@@ -53,7 +52,7 @@ switch(ax) {
 			break;
 	case "x":
 			if (dir==true) {
-			if (transform.position.x<=(tmin-theDistance)) {
+			if (transform.position.x<=(startPos-theDistance)) {
 				dir = false;
 				} else {
 				transform.position -= new Vector3(Time.deltaTime * (theSpeed/30), 0, 0);
@@ -68,7 +67,7 @@ switch(ax) {
 			break;
 	case "z":
 			if (dir==true) {
-			if (transform.position.z<=(tmin-theDistance)) {
+			if (transform.position.z<=(startPos-theDistance)) {
 				dir = false;
 				} else {
 				transform.position -= new Vector3(0, 0, Time.deltaTime * (theSpeed/30));
