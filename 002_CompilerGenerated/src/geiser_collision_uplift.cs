@@ -95,7 +95,7 @@ public void OnTriggerStay (Collider other) {
 			yield return new WaitForSeconds(0.8f);
 			Collider otherCollider = (Collider)other;
 			// Only loose pickables with a parent that is not the hand get frozen.
-			if (otherCollider!=null && otherCollider.CompareTag("pickable")==true && otherCollider.gameObject!=null && otherCollider.transform.parent!=null && otherCollider.transform.parent.name != "HANDCENTER") {
+			if (otherCollider!=null && otherCollider.CompareTag("pickable")==true && otherCollider.gameObject!=null && otherCollider.transform.parent!=null && otherCollider.transform.parent.name != "HANDCENTER" && otherCollider.transform.Find("boxcontainer")==null) {
 				otherCollider.rigidbody.isKinematic = true;
 				// The frozen crate gets a heavy child collider on layer 10, so it can block
 				// geysers itself.
