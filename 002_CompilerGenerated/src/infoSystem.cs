@@ -45,8 +45,8 @@ public class infoSystem : MonoBehaviour {
 	StartCoroutine("fadeInBackground");
 		yield return new WaitForSeconds(0.1f);
 	StartCoroutine("fadeInBackground");
-		// The duration must be a float; an int passed via the object parameter fails the cast.
-		yield return new WaitForSeconds((float)dur);
+		// The duration may be any numeric type passed via the object parameter; it is converted to float.
+		yield return new WaitForSeconds(System.Convert.ToSingle(dur));
 	StartCoroutine("fadeOutBackground");
 		yield return new WaitForSeconds(0.1f);
 	StartCoroutine("fadeOutBackground");
