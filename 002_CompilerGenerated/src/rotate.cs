@@ -47,12 +47,12 @@ public class rotate : MonoBehaviour
         Vector3 _position_6 = transform.position;
         _position_6.z = _z_5;
         transform.position = _position_6;
-        // Sets the raw quaternion y component rather than an angle, so the rotation is not a
-        // steady 10 degree spin.
-        float _y_7 = (transform.rotation.y + 10);
-        Quaternion _rotation_8 = transform.rotation;
+        // Adds 10 degrees to the y Euler angle each frame, a steady spin about the vertical
+        // axis.
+        float _y_7 = (transform.eulerAngles.y + 10);
+        Vector3 _rotation_8 = transform.eulerAngles;
         _rotation_8.y = _y_7;
-        transform.rotation = _rotation_8;
+        transform.eulerAngles = _rotation_8;
     }
 
     public void Main()
