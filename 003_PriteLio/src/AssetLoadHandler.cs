@@ -207,7 +207,7 @@ public class AssetLoadHandler : CnBehaviour
         foreach (Renderer componentsInChild in gameObject.GetComponentsInChildren(typeof(Renderer)))
         {
             // Renderers named, or parented under, PS[, ES[ or Plane01_ keep their own materials.
-            if (componentsInChild.name.StartsWith("PS[") || componentsInChild.name.StartsWith("ES[") || componentsInChild.transform.parent.name.StartsWith("PS[") || componentsInChild.transform.parent.name.StartsWith("ES[") || componentsInChild.transform.parent.name.StartsWith("Plane01_"))
+            if (componentsInChild.name.StartsWith("PS[") || componentsInChild.name.StartsWith("ES[") || (componentsInChild.transform.parent != null && (componentsInChild.transform.parent.name.StartsWith("PS[") || componentsInChild.transform.parent.name.StartsWith("ES[") || componentsInChild.transform.parent.name.StartsWith("Plane01_"))))
                 continue;
 
             // Non-custom child renderers keep their material; only the texture is swapped.
