@@ -620,7 +620,7 @@ public class AvatarFbxExporter : CnBehaviour {
         // rotation part (columns normalized by scale)
         Matrix4x4 R = Matrix4x4.identity;
         // A zero scale axis leaves that rotation column at identity to avoid dividing by zero.
-        if (s.x != 0f) { R.m00 = c0.x / s.x; R.m10 = c0.y / s.x; R.m20 = c0.z / s.x; }
+        if (s.x != 0f) { float ax = Mathf.Abs(s.x); R.m00 = c0.x / ax; R.m10 = c0.y / ax; R.m20 = c0.z / ax; }
         if (s.y != 0f) { R.m01 = c1.x / s.y; R.m11 = c1.y / s.y; R.m21 = c1.z / s.y; }
         if (s.z != 0f) { R.m02 = c2.x / s.z; R.m12 = c2.y / s.z; R.m22 = c2.z / s.z; }
         rDeg = EulerXYZ(R);
@@ -726,7 +726,7 @@ public class AvatarFbxExporter : CnBehaviour {
         {
             case 'I': case 'L': return p.l.ToString(CultureInfo.InvariantCulture);
             case 'D': return FD(p.d);
-            case 'S': return "\"" + p.s + "\"";
+            case 'S': { int k = p.s.IndexOf("\0\x01", StringComparison.Ordinal); string s = k >= 0 ? p.s.Substring(k + 2) + "::" + p.s.Substring(0, k) : p.s; return "\"" + s + "\""; }
             default: return "";
         }
     }
