@@ -112,6 +112,7 @@ public class AvatarUtil
 						Transform temp = sort[i];
 						sort[i] = sort[j];
 						sort[j] = temp;
+						iStatus = jStatus;
 					}
 				}
 			}
@@ -809,9 +810,9 @@ public class AvatarUtil
 	{		
 		// The array always has 20 slots; only the first 3 or 8 are filled and the rest stay null.
 		string[] strArray = new string[20];
-		// Types from 7 upward, including 10, are read from the general item table here before the
-		// equipment switch is reached.
-		if (iItemType >=7)
+		// Types from 7 upward, except 10, are read from the general item table here; type 10 goes
+		// on to the equipment switch.
+		if (iItemType >=7 && iItemType != 10)
 		{
 			CnEvent cnEvent = new CnEvent(1, 0);
 			CnEvent.SendEvent(cnEvent,27);//general item
