@@ -174,7 +174,7 @@ public class BulletContainer : MonoBehaviour
         {
             // Destroyed bullets compare equal to null under Unity's overloaded equality; they are
             // removed and the index stepped back so no entry is skipped.
-            if (BulletList[i] == null)
+            if ((GameObject)BulletList[i] == null)
             {
                 BulletList.RemoveAt(i); i--; continue;
             }
