@@ -20,7 +20,7 @@ public static class CloneHelper
         if (source == null)
             throw new ArgumentNullException("source");
 
-        T clone = new T();
+        object clone = new T();
         // Members come from typeof(T), not the runtime type, so members declared only on a
         // subclass are not copied.
         Type type = typeof(T);
@@ -55,7 +55,7 @@ public static class CloneHelper
             }
         }
 
-        return clone;
+        return (T)clone;
     }
 
     private static CnButton DeepCloneCnButton(CnButton btn)
