@@ -28,7 +28,7 @@ public class cnCharRenderCamera : MonoBehaviour
 			Transform	tr2 = pStatus.Model;
 
 			// If the model or bone path is not found, the camera falls back to the avatar root.
-			pTarget = tr2.Find( TargetName );
+			pTarget = tr2 ? tr2.Find( TargetName ) : null;
 		}
 	}
 
