@@ -513,7 +513,7 @@ public class CnCharSelectionMode : MonoBehaviour
 		{
 			for (int i = 0; i < this.MAX_CHARACTER; i++)
 			{
-				if (i + 1 == this.iLastPlayedSlotNum)
+				if (i + 1 == this.iLastPlayedSlotNum && !this.arrCharacterInfo[i].bEmpty)
 				{
 					info = this.arrCharacterInfo[i];
 					this.iCurCharacterIndex = i;
@@ -526,12 +526,16 @@ public class CnCharSelectionMode : MonoBehaviour
 					break;
 				}
 			}
-			// If no slot matches iLastPlayedSlotNum, the first entry is selected as long as any
-			// characters exist.
+			// If no occupied slot matches iLastPlayedSlotNum, the first occupied entry is selected
+			// as long as any characters exist.
 			if (this.iCurCharacterIndex == -1 && this.iMaxCharacter > 0)
 			{
-				info = this.arrCharacterInfo[0];
 				this.iCurCharacterIndex = 0;
+				while (this.arrCharacterInfo[this.iCurCharacterIndex].bEmpty && this.iCurCharacterIndex + 1 < this.MAX_CHARACTER)
+				{
+					this.iCurCharacterIndex++;
+				}
+				info = this.arrCharacterInfo[this.iCurCharacterIndex];
 			}
 		}
 		else if (this.iCurCharacterIndex == -2)
@@ -704,8 +708,8 @@ public class CnCharSelectionMode : MonoBehaviour
 
 	public void UpdateOnDelete(int iSlotNum)
 	{
-		// Marks the slot empty but does not compact the array. Resetting the selection to index 0
-		// assumes slot 1 is still occupied.
+		// Marks the slot empty but does not compact the array. The selection moves to the first
+		// occupied slot.
 		this.arrCharacterInfo[iSlotNum - 1].bEmpty = true;
 		this.iMaxCharacter--;
 		this.iCharsInArrCharacterInfo--;
@@ -718,6 +722,10 @@ public class CnCharSelectionMode : MonoBehaviour
 		else
 		{
 			this.iCurCharacterIndex = 0;
+			while (this.arrCharacterInfo[this.iCurCharacterIndex].bEmpty && this.iCurCharacterIndex + 1 < this.MAX_CHARACTER)
+			{
+				this.iCurCharacterIndex++;
+			}
 		}
 		this.guiSelection.ClearCharNames();
 		this.guiSelection.SetCharNames();
