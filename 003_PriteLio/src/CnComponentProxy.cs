@@ -3,6 +3,7 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Globalization;
 using PriteLio.DissasemblerGui;
 
 /// <summary>
@@ -106,7 +107,7 @@ public class CnComponentProxy : MonoBehaviour
 
     void Update()
     {
-        if (cnComponent?.Enabled == true)
+        if (hasInitialized && cnComponent?.Enabled == true)
         {
             if (DongProfiler.Enabled)
             {
@@ -126,7 +127,7 @@ public class CnComponentProxy : MonoBehaviour
 
     void LateUpdate()
     {
-        if (cnComponent?.Enabled == true)
+        if (hasInitialized && cnComponent?.Enabled == true)
         {
             if (DongProfiler.Enabled)
             {
@@ -145,7 +146,7 @@ public class CnComponentProxy : MonoBehaviour
     void FixedUpdate()
     {
         // Unlike Update and LateUpdate, FixedUpdate and OnRenderObject are never profiled.
-        if (cnComponent?.Enabled == true)
+        if (hasInitialized && cnComponent?.Enabled == true)
             cnComponent?.FixedUpdate();
     }
 
@@ -166,7 +167,7 @@ public class CnComponentProxy : MonoBehaviour
         }
 
         // Stop early instead of dispatching into the empty base method.
-        if (!hasGuiOverride) return;
+        if (!hasGuiOverride || !hasInitialized) return;
 
         if (cnComponent?.Enabled == true)
         {
@@ -199,7 +200,7 @@ public class CnComponentProxy : MonoBehaviour
 
     void OnRenderObject()
     {
-        if (cnComponent?.Enabled == true)
+        if (hasInitialized && cnComponent?.Enabled == true)
             cnComponent?.OnRenderObject();
     }
 
@@ -240,7 +241,7 @@ public class CnComponentProxy : MonoBehaviour
             // becomes an int even where the target expects a float and Invoke then fails.
             if (int.TryParse(parts[i], out intVal))
                 args[i - 1] = intVal;
-            else if (float.TryParse(parts[i], out floatVal))
+            else if (float.TryParse(parts[i], NumberStyles.Float, CultureInfo.InvariantCulture, out floatVal))
                 args[i - 1] = floatVal;
             else if (bool.TryParse(parts[i], out boolVal))
                 args[i - 1] = boolVal;
