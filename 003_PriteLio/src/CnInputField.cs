@@ -94,12 +94,13 @@ public class CnInputField
 					// Text is cleared after listeners run, so handlers get the submitted value.
 					text = string.Empty;
 					isFocused = false;
-					// AnyInputActive is not cleared on submit; it stays true until a click
-					// elsewhere or Reset.
+					// AnyInputActive is cleared on submit so game shortcuts resume.
+					Cached.AnyInputActive = false;
 					GUIUtility.hotControl = 0;
 					activeControl = 0;
 					// pass it on to the keyboard control so that when the menu disappears the keyboard control doesn't accidentally use it to close the menu
 					Event.current.Use();
+					GUIUtility.keyboardControl = 0;  // clear keyboard focus
                 }                
             }
 
