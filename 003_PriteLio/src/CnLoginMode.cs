@@ -108,6 +108,7 @@ public class CnLoginMode : MonoBehaviour
 					yield break;
 				}
 				yield return new WaitForSeconds(0.5f);
+				yield return urlLoader;
 			}
 			if (urlLoader.data.Length == 0 || urlLoader.error != null)
 			{
@@ -169,6 +170,7 @@ public class CnLoginMode : MonoBehaviour
 				yield break;
 			}
 			yield return new WaitForSeconds(0.5f);
+			yield return urlLoader;
 		}
 		if (urlLoader.data.Length == 0)
 		{
