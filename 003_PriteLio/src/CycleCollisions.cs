@@ -108,6 +108,8 @@ public class CycleCollisions : MonoBehaviour {
 				
 				// calculate distance and according explosion strength
 				if (activeSmoothFollow.target == null) {
+					moveCycleDigitally.RemoveWalls(true, false);
+					Destroy(gameObject);
 					return;
 				}
 				
