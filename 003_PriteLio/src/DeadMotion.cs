@@ -90,6 +90,7 @@ public class DeadMotion : MonoBehaviour {
             if (bGenFlag)
             {
                 StartCoroutine(LoadEffect(372, this.transform));
+                bGenFlag = false;
             	GameObject bulletobj = (GameObject)GlobalManager.GetManager((int)eManager.BulletContainer);
             	if ( bulletobj == null )
             		return;
