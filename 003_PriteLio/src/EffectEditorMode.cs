@@ -1194,8 +1194,9 @@ public class EffectEditorMode : CnBehaviour
         // While scrubbing, the pending target is shown rather than the live time, so the knob does
         // not snap back.
         float value = m_scrubChangedAt > 0f ? m_freezeTarget : (m_freezeAt >= 0f ? m_freezeAt : now);
-        float ns = GUI.HorizontalSlider(new Rect(x, y + 4f, w - 116f, 12f), Mathf.Min(value, cycle), 0f, cycle);
-        if (Mathf.Abs(ns - value) > 0.01f) { m_freezeTarget = ns; m_scrubChangedAt = Time.realtimeSinceStartup; }
+        float shown = Mathf.Min(value, cycle);
+        float ns = GUI.HorizontalSlider(new Rect(x, y + 4f, w - 116f, 12f), shown, 0f, cycle);
+        if (Mathf.Abs(ns - shown) > 0.01f) { m_freezeTarget = ns; m_scrubChangedAt = Time.realtimeSinceStartup; }
         GUI.Label(new Rect(x + w - 110f, y, 44f, 18f), value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
         bool step = frozen || m_freezeAt >= 0f;
         if (GUI.Button(new Rect(x + w - 62f, y - 2f, 62f, 18f), step ? "Resume" : "Freeze"))
