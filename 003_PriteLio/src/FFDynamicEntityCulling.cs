@@ -64,7 +64,7 @@ public class FFDynamicEntityCulling : CnBehaviour
         {
             // Saves the baseline distances once. Every later factor divides this baseline, not the
             // already-reduced values.
-            this.previousCulls = Camera.main.layerCullDistances;
+            this.previousCulls = (float[])Camera.main.layerCullDistances.Clone();
         }
 
         if (this.entityCount >= 300)
@@ -88,7 +88,7 @@ public class FFDynamicEntityCulling : CnBehaviour
 
     private void SetCulls(float factor)
     {
-        var newCulls = Camera.main.layerCullDistances;
+        var newCulls = (float[])Camera.main.layerCullDistances.Clone();
 
         var ownUserLayer = LayerMask.NameToLayer("OwnUser");
         var userLayer = LayerMask.NameToLayer("User");
