@@ -156,6 +156,7 @@ public class FFOcclusionCulling : CnBehaviour {
             yield return new WaitForSeconds(0.2f); // Interval to allow time for cleanup
         }
         isReady = false; // Reset the readiness flag
+        RestoreAllPropOcc(); // Bring back any props hidden by the occlusion pass
         lastPlayerPosition = Vector3.zero; // Reset the last player position to handle updates properly
         ClearCulls(); // Clear existing culling data
         yield return null;
