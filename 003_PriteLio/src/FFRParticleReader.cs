@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 
@@ -90,11 +91,9 @@ public static class FFRParticleReader
                         {
                             if (val != "null")
                             {
-                                // The mesh object is looked up by name in the scene at first load,
-                                // and the result is cached for every later target.
-                                GameObject go = GameObject.Find(val);
-                                if (go != null)
-                                    parsedVal = go.GetComponent(typeof(MeshFilter)) as MeshFilter;
+                                // The mesh object name is cached, and the object is looked up by
+                                // name in the scene each time settings are applied.
+                                parsedVal = val;
                             }
                         }
                         else
@@ -123,7 +122,14 @@ public static class FFRParticleReader
             CachedSetting setting = cached[i];
             if (setting.Type == SettingType.Field)
             {
-                setting.Field.SetValue(target, setting.Value);
+                if (setting.Field.Name == "meshFilter")
+                {
+                    GameObject go = GameObject.Find((string)setting.Value);
+                    if (go != null)
+                        setting.Field.SetValue(target, go.GetComponent(typeof(MeshFilter)) as MeshFilter);
+                }
+                else
+                    setting.Field.SetValue(target, setting.Value);
             }
             else if (setting.Type == SettingType.Gradient)
             {
@@ -159,7 +165,7 @@ public static class FFRParticleReader
     {
         string[] parts = value.Split(',');
         if (parts.Length == 4)
-            return new Color(float.Parse(parts[0]), float.Parse(parts[1]), float.Parse(parts[2]), float.Parse(parts[3]));
+            return new Color(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture), float.Parse(parts[3], CultureInfo.InvariantCulture));
         return Color.white;
     }
 
@@ -170,12 +176,12 @@ public static class FFRParticleReader
             // Any text other than "true", in any case, reads as false rather than failing.
             if (type == typeof(bool)) return value.ToLower() == "true";
             if (type == typeof(int)) return int.Parse(value);
-            if (type == typeof(float)) return float.Parse(value);
+            if (type == typeof(float)) return float.Parse(value, CultureInfo.InvariantCulture);
             if (type == typeof(string)) return value;
             if (type == typeof(Vector3))
             {
                 string[] parts = value.Split(',');
-                if (parts.Length == 3) return new Vector3(float.Parse(parts[0]), float.Parse(parts[1]), float.Parse(parts[2]));
+                if (parts.Length == 3) return new Vector3(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture));
             }
             // Enum names are matched case-sensitively; a bad name throws and is turned into null.
             if (type.IsEnum) return Enum.Parse(type, value);
