@@ -664,9 +664,11 @@ public class FFRParticleSystem : CnBehaviour
             GL.MultMatrix(Matrix4x4.identity);
             GL.Begin(GL.QUADS);
 
-            // This path uses the camera cached in Start, with no null check.
-            Vector3 camRight = cam.transform.right;
-            Vector3 camUp = cam.transform.up;
+            // This path uses the camera cached in Start, or the main camera when none was cached.
+            if (cam == null)
+                cam = Camera.main;
+            Vector3 camRight = cam != null ? cam.transform.right : Vector3.right;
+            Vector3 camUp = cam != null ? cam.transform.up : Vector3.up;
 
             foreach (var p in particles)
             {
@@ -717,6 +719,7 @@ public class FFRParticleSystem : CnBehaviour
                 float xMax = xMin + (1f / flipbookColumns);
                 float yMax = 1 - (currentRow / (float)flipbookRows);
                 float yMin = yMax - (1f / flipbookRows);
+                if (!useFlipbook) { xMin = 0f; xMax = 1f; yMin = 0f; yMax = 1f; }
 
                 GL.TexCoord2(xMin, yMin); GL.Vertex(quad[0]);
                 GL.TexCoord2(xMax, yMin); GL.Vertex(quad[1]);
@@ -792,6 +795,7 @@ public class FFRParticleSystem : CnBehaviour
                 float xMax = xMin + (1f / flipbookColumns);
                 float yMax = 1 - (currentRow / (float)flipbookRows);
                 float yMin = yMax - (1f / flipbookRows);
+                if (!useFlipbook) { xMin = 0f; xMax = 1f; yMin = 0f; yMax = 1f; }
 
                 meshUVs[vertIndex + 0] = new Vector2(xMin, yMin);
                 meshUVs[vertIndex + 1] = new Vector2(xMax, yMin);
