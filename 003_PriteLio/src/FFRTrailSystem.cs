@@ -119,6 +119,11 @@ public class FFRTrailSystem : CnBehaviour
 		if (newSegment){
 			points.Add(currentPos);
 			timestamps.Add(time);
+			if (points.Count > MAX_TRAIL_POINTS)
+			{
+				points.RemoveAt(0);
+				timestamps.RemoveAt(0);
+			}
 			lastPoint = currentPos;
 			lastSegmentTime = time;
 		}
@@ -180,7 +185,10 @@ public class FFRTrailSystem : CnBehaviour
 		currentPointCount = points.Count;
 		// A ribbon needs at least two points to give a direction and one quad.
 		if (currentPointCount < 2)
+		{
+			trailMesh.Clear();
 			return;
+		}
 
 		// MIN TRAIL LENGTH
 		if (minTrailLength > 0)
@@ -192,10 +200,12 @@ public class FFRTrailSystem : CnBehaviour
 				totalLength += Vector3.Distance(points[i], points[i - 1]);
 			}
 
-			// The mesh from the last frame stays as it is, because it is neither cleared nor
-			// rebuilt here.
+			// The mesh from the last frame is cleared and not rebuilt here.
 			if (totalLength < minTrailLength)
+			{
+				trailMesh.Clear();
 				return; // Skip mesh build this frame; no trail
+			}
 		}
 		int vertIndex = 0;
 		Matrix4x4 worldToLocal = trailTransform.worldToLocalMatrix;
@@ -252,8 +262,9 @@ public class FFRTrailSystem : CnBehaviour
 			Vector3 pointPos = points[i];
 			if (!simulateInWorldSpace)
 			{
-				// Convert to local space if needed
-				pointPos = transform.InverseTransformPoint(pointPos);
+				// Stored points are in the parent's space; convert them to world space first
+				if (transform.parent != null)
+					pointPos = transform.parent.TransformPoint(pointPos);
 			}
             		
 			// Vertices are written as a pair, one on each side of the point, at 2i and 2i+1. V
@@ -289,8 +300,9 @@ public class FFRTrailSystem : CnBehaviour
 
 		}
 
-		// The whole preallocated arrays are assigned, so slots beyond currentPointCount still hold
-		// values from earlier frames.
+		// The whole preallocated arrays are assigned; unused triangle slots are zeroed so vertex
+		// slots beyond currentPointCount, which hold values from earlier frames, are not drawn.
+		System.Array.Clear(triangles, triIndex, triangles.Length - triIndex);
 		trailMesh.vertices = vertices;
 		trailMesh.colors = colors;
 		trailMesh.uv = uvs;
