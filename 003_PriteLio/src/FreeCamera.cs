@@ -67,7 +67,7 @@ public class FreeCamera : CnBehaviour
             yaw += Input.GetAxis("Mouse X") * lookSpeed;
             pitch -= Input.GetAxis("Mouse Y") * lookSpeed;
             // Pitch stops at ±89 degrees so the view never flips past straight up or down.
-            pitch = Mathf.Clamp(pitch, -89f, 89f);
+            pitch = Mathf.Clamp(Mathf.DeltaAngle(0f, pitch), -89f, 89f);
 
             Camera.main.transform.eulerAngles = new Vector3(pitch, yaw, 0f);
 
