@@ -234,8 +234,8 @@ public partial class GameFrame : MonoBehaviour {
                 if(avatarObject == null)
                 {
                     avatarObject = Instantiate(GameModes[i]) as GameObject;
-                    GameModes[i] = avatarObject;
                 }
+                GameModes[i] = avatarObject;
             }
         }
 
@@ -245,8 +245,8 @@ public partial class GameFrame : MonoBehaviour {
             if (fu == null)
             {
                 fu = Instantiate(FirstUse) as GameObject;
-                FirstUse = fu;
             }
+            FirstUse = fu;
         }
 
         // Each block wires the mode's component to both dispatch tables. If the prefab lacks that
@@ -574,14 +574,14 @@ public partial class GameFrame : MonoBehaviour {
             yield return localInfo;
 
             int i = 0;
-            // The retry loop starts a new request without yielding, so error is read before that
-            // request can finish. The loop ends after at most seven requests, or as soon as error
-            // reads null.
+            // The retry loop waits for each new request to finish before error is read again.
+            // The loop ends after at most seven requests, or as soon as error reads null.
             while (localInfo.error != null)
             {
                 Debug.LogError("Error loading loginInfo.txt from " + ls + ": " + localInfo.error);
                 ++i;
                 localInfo = new WWW(ls);
+                yield return localInfo;
                 if(i > 5)
                 {
                     break;
