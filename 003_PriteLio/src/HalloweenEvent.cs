@@ -38,8 +38,12 @@ public class HalloweenEvent : IGameEvent
 
 	public IEnumerator Disable()
 	{
-		// Unlike Enable there is no null check here, so Disable relies on the constructor having
-		// found both objects.
+		// As in Enable, if either object was missing at construction nothing is restored.
+		if ( nanocom == null || camera == null )
+		{
+			Debug.LogError( "spooky deactivation error" );
+			yield break;
+		}
 		nanocom.fatigueColorFunc = priteLioNanocom.DefaultFatigueColor;
 		camera.ambienceFunc = cnPlayerCamera.DefaultAmbience;
 		camera.SetSkybox( cnPlayerCamera.DefaultSkybox );
