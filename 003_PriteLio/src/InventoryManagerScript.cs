@@ -608,7 +608,7 @@ public partial class InventoryManagerScript : MonoBehaviour
 			{
 				// Equipped items and counts outside 1..9999 are left alone, so non-stack values in
 				// iOpt are never treated as counts.
-				if (item.IsEquipped || item.iOpt <= 0 || item.iOpt > 9999)
+				if (item.iSlotType != (int)eSlotType.eSlotType_Inventory || item.IsEquipped || item.iOpt <= 0 || item.iOpt > 9999)
 					continue;
 
 				var itemTable = TableContainer.GetItemTable(item.ItemType);
@@ -2448,7 +2448,7 @@ public partial class InventoryManagerScript : MonoBehaviour
 				CnEvent cnEvent2 = new CnEvent(2, 3, 0);
 				if (playerInventoryItem == null)
 				{
-					CnEvent.SendEvent(cnEvent2, mActiveDragItem.SlotID, mActiveDragItem.iID, (int)mActiveDragItem.ItemType, iOptCount, num);
+					CnEvent.SendEvent(cnEvent2, mClickItem.SlotID, mClickItem.iID, (int)mClickItem.ItemType, iOptCount, num);
 				}
 				ShowPopupWindow = false;
 				PopupWindowIsModal = false;
@@ -2568,7 +2568,7 @@ public partial class InventoryManagerScript : MonoBehaviour
 		PlayerInventoryItem playerInventoryItem2 = PlayerInventoryList.Find((PlayerInventoryItem PII) => (PII.iSlotType == 0) && (PII.SlotID == (int)mClickItem.ItemType));
 		if (playerInventoryItem2 != null)
 		{
-			mClickItem = playerInventoryItem2;
+			mInfo1 = playerInventoryItem2;
 			GUI.Window(iInfoIndex, position2, DoInfo, "");
 		}
 	}
@@ -2618,7 +2618,7 @@ public partial class InventoryManagerScript : MonoBehaviour
 		{
 			GUI.Label(DoBuyRect00, mInfo2.icon);
 		}
-		string[] itemString = AvatarUtil.GetItemString((int)mInfo1.ItemType, mInfo2.iID, mInfo2.iOpt);
+		string[] itemString = AvatarUtil.GetItemString((int)mInfo2.ItemType, mInfo2.iID, mInfo2.iOpt);
 		if (itemString != null)
 		{
 			GUI.Label(DoBuyRect01, itemString[0]);
