@@ -93,10 +93,15 @@ public class LevelStatus : MonoBehaviour
 		}
 
 		if(player == null && playersList.Count > 0) {
-			// Only the slot at index maxPlayersPerTeam-1 becomes the user's cycle; with
-			// maxPlayersPerTeam 3 that is playersList[2]. The list must hold at least that many
-			// entries or this index is out of range.
-			DefinePlayer(playersList[maxPlayersPerTeam-1]);
+			// In Practice and SinglePlayer the first team holds a single cycle, so playersList[0]
+			// is the user's cycle. Otherwise only the slot at index maxPlayersPerTeam-1 becomes the
+			// user's cycle; with maxPlayersPerTeam 3 that is playersList[2]. The list must hold at
+			// least that many entries or this index is out of range.
+			int playerIndex = maxPlayersPerTeam-1;
+			if(mainConfiguration.selectedGameType == StartupGUI.GameType.Practice || mainConfiguration.selectedGameType == StartupGUI.GameType.SinglePlayer) {
+				playerIndex = 0;
+			}
+			DefinePlayer(playersList[playerIndex]);
 		}
 	}
 
@@ -622,9 +627,12 @@ public class LevelStatus : MonoBehaviour
 	
 	public void CameraBlackActivation(bool doActivate) {
 		doActivate &= (!GameData.Instance.IsStandaloneServer);
-		log.DebugFormat("CameraMainActivation({0})", doActivate);
-		cameraMain.gameObject.active = doActivate;
-		((AudioListener)cameraMain.GetComponent(typeof(AudioListener))).enabled = doActivate;
+		log.DebugFormat("CameraBlackActivation({0})", doActivate);
+		cameraBlack.gameObject.active = doActivate;
+		AudioListener blackListener = (AudioListener)cameraBlack.GetComponent(typeof(AudioListener));
+		if(blackListener != null) {
+			blackListener.enabled = doActivate;
+		}
 	}
 
     void OnGUI()
