@@ -97,7 +97,7 @@ public static class LockManager
 		StartAnim(BagKey(slot), !locked);
 
 		sP_CL2FE_REQ_ITEM_LOCK p = default(sP_CL2FE_REQ_ITEM_LOCK);
-		p.iSlotNum = slot;
+		p.iSlotNum = slot + AEQUIP_COUNT;
 		p.iLock = locked ? 1 : 0;
 
 		CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_ITEM_LOCK)), PKT_LOCK, p);
