@@ -210,10 +210,10 @@ public partial class MapEditorMode : CnBehaviour
 
 		// lift back onto the surface when the player has sunk more than 3 units below it
 		float meshY;
-		// Only corrects a sink of more than 3 units, so normal slope contact and small overlaps
-		// are left to the CharacterController; the lift also zeroes vertical speed so gravity does
-		// not pull straight back down.
-		if (SampleGround(m_testPlayer.transform.position, out meshY) && m_testPlayer.transform.position.y < meshY - 3f)
+		// Only corrects a sink of more than 3 units while not grounded, so normal slope contact,
+		// small overlaps and a floor overhead are left to the CharacterController; the lift also
+		// zeroes vertical speed so gravity does not pull straight back down.
+		if (!m_testCC.isGrounded && SampleGround(m_testPlayer.transform.position + Vector3.up * 3f, out meshY) && m_testPlayer.transform.position.y < meshY - 3f)
 		{
 			Vector3 p = m_testPlayer.transform.position;
 			p.y = meshY + 0.1f;
