@@ -193,13 +193,13 @@ public partial class MapEditorMode : CnBehaviour
     }
 
     /// <summary>
-    /// Undo can destroy or hide selected objects: null entries are dropped, and the primary
+    /// Undo can destroy or hide selected objects: null or inactive entries are dropped, and the primary
     /// selection falls back to the last remaining one or null.
     /// </summary>
     void AfterUndoRedo()
     {
         for (int i = m_selection.Count - 1; i >= 0; i--)
-            if (m_selection[i] == null) m_selection.RemoveAt(i);
+            if (m_selection[i] == null || !m_selection[i].gameObject.active) m_selection.RemoveAt(i);
         if (m_selected == null || !m_selection.Contains(m_selected))
             m_selected = m_selection.Count > 0 ? m_selection[m_selection.Count - 1] : null;
         m_dragAxis = -1;
@@ -368,6 +368,7 @@ public partial class MapEditorMode : CnBehaviour
                 Transform t = m_selection[i];
                 if (t == null) continue;
                 t.position += delta;
+                if (m_lockPose.ContainsKey(t)) LockPoseNow(t);
                 MarkEdited(t);
             }
         }
