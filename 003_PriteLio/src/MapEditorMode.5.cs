@@ -181,6 +181,9 @@ public partial class MapEditorMode : CnBehaviour {
                 MeshFilter mf = mfs[x] as MeshFilter;
                 if (mf != null) excl[mf.transform] = true;
             }
+            // Colliders under the prop are excluded too, including ones on objects without a mesh.
+            Component[] ccs = t.GetComponentsInChildren(typeof(Collider), true);
+            for (int x = 0; x < ccs.Length; x++) if (ccs[x] != null) excl[ccs[x].transform] = true;
         }
 
         // 1) Explicit world colliders. Terrain colliders are skipped.
