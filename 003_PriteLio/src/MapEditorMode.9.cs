@@ -59,7 +59,7 @@ public partial class MapEditorMode : CnBehaviour
 
         // type-to-go row: "map_15_15" / "15_15" / "15 15" → go straight there
         float ty = ry + 26f;
-        m_mapInput = GUI.TextField(new Rect(rx, ty, 130f, 20f), m_mapInput, 8);
+        m_mapInput = GUI.TextField(new Rect(rx, ty, 130f, 20f), m_mapInput, 9);
         // Any focused text field flags m_textFocused for this frame, so typing isn't also read as
         // editor or camera keys.
         if (GUIUtility.keyboardControl != 0) m_textFocused = true;
