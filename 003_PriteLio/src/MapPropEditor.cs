@@ -53,8 +53,12 @@ public class MapPropEditor : CnBehaviour
 
     public override void Update()
     {
-        // While inactive, Update returns before the F1 check below, so F1 can turn the editor off
-        // but never back on from inside this method.
+        // F1 is checked before the inactive early return, so it can turn the editor both off and on.
+        if (Input.GetKeyDown(KeyCode.F1))
+        {
+            active = !active;
+        }
+
         if (!active || cam == null)
         {
             return;
@@ -66,10 +70,6 @@ public class MapPropEditor : CnBehaviour
         HandleSelection();
         HandleDragging();
         HandleKeyboardMovement();
-        if (Input.GetKeyDown(KeyCode.F1))
-        {
-            active = !active;
-        }
     }
 
     private void HandleFreeCam()
@@ -235,6 +235,11 @@ public class MapPropEditor : CnBehaviour
             // Only two opposite corners are projected, so the screen rectangle is an approximation
             // and can miss or overshoot when the box is viewed at an angle.
             Vector3 s = cam.WorldToScreenPoint(center);
+            if (s.z < 0f)
+            {
+                continue;
+            }
+
             Vector3 p1 = cam.WorldToScreenPoint(center - extents);
             Vector3 p2 = cam.WorldToScreenPoint(center + extents);
 
@@ -260,7 +265,7 @@ public class MapPropEditor : CnBehaviour
 
         if (clickedTransform != null)
         {
-            selected = clickedTransform;
+            selected = GetRoot(clickedTransform);
             if (selected == null)
             {
                 Logger.LogError("Selected: " + clickedTransform.name + " root null.");
@@ -447,17 +452,6 @@ public class MapPropEditor : CnBehaviour
             float axisLength = 0.6f;
             Vector3 mousePos = Input.mousePosition;
 
-            // A click on the box frame drags freely in the camera plane; activeAxis stays zero to
-            // mark that mode.
-            if (ClickInsideBoundingBox(selectedRenderer, mousePos, 8f))
-            {
-                Debug.Log("Clicked bounding box of " + selected.name);
-                activeAxis = Vector3.zero;
-                dragging = true;
-                lastMousePos = mousePos;
-                return;
-            }
-
             Vector3 originScreen = cam.WorldToScreenPoint(localOrigin);
             Vector3 xEndScreen = cam.WorldToScreenPoint(localOrigin + Vector3.right * axisLength);
             Vector3 yEndScreen = cam.WorldToScreenPoint(localOrigin + Vector3.up * axisLength);
@@ -495,6 +489,14 @@ public class MapPropEditor : CnBehaviour
             if (activeAxis != Vector3.zero)
             {
                 Debug.Log("Grabbed axis: " + activeAxis);
+                dragging = true;
+                lastMousePos = mousePos;
+            }
+            // A click on the box frame drags freely in the camera plane; activeAxis stays zero to
+            // mark that mode.
+            else if (ClickInsideBoundingBox(selectedRenderer, mousePos, 8f))
+            {
+                Debug.Log("Clicked bounding box of " + selected.name);
                 dragging = true;
                 lastMousePos = mousePos;
             }
