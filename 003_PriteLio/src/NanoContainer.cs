@@ -284,7 +284,7 @@ public class NanoContainer : MonoBehaviour
 
     public void SetEmote(int iAni)
     {
-        if (m_pCurNano)
+        if (m_pCurNano && pCurNanoAnimation)
         {
             pCurNanoAnimation.SetEmote(iAni);
         }
@@ -338,7 +338,7 @@ public class NanoContainer : MonoBehaviour
 
     public NanoElement GetNanoTable()
     {
-        if (m_pCurNano)
+        if (m_pCurNano && pCurNanoMove)
         {
             return pCurNanoMove.m_pTable;
         }
