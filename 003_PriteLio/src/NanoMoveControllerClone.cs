@@ -143,7 +143,7 @@ public class NanoMoveControllerClone : MonoBehaviour {
         if(isCustomNano)
         {
             holderObj   = cachedNanoModel;
-            holderTransform = holderObj.transform;
+            holderTransform = holderObj != null ? holderObj.transform : null;
         } else
         {
             holderTransform = modelResultHolder.result as Transform;
