@@ -28,9 +28,10 @@ public class NanoOutlineEffect : CnBehaviour
 
 		for (var i = 0; i < _renderers.Length; i++)
 		{
-			// materials[1] needs each renderer to have at least two materials; reading materials
+			// Renderers with fewer than two materials are skipped; reading materials
 			// gives per-renderer instances.
-			var material = _renderers[i].materials[1];
+			var materials = _renderers[i].materials;
+			var material = materials.Length > 1 ? materials[1] : null;
 
 			if (material != null)
 			{
