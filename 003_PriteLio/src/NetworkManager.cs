@@ -265,7 +265,7 @@ public class NetworkManager : MonoBehaviour
 		log.DebugFormat("Trying to register user: {0} {1}:{2}", playerName, player.ipAddress, player.port);
 		networkPlayers.Add(player);
 		mapIDsPlayers.Add(playerID, playerData);
-		if( isStandaloneServer)
+		if( isStandaloneServer || Network.isServer)
 		{
 		    playerData.NetworkPlayer = player;
 		    networkPlayerData.Add(player, playerData);
