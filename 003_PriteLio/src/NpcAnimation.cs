@@ -799,19 +799,18 @@ public class NpcAnimation : MonoBehaviour
         }
     }
     /// <summary>
-    /// Beyond 75 units the NPC is not marked dead here, so the Death guards elsewhere do not apply
-    /// to it.
+    /// Beyond 75 units the NPC is marked dead, but the death clip is not played.
     /// </summary>
     public void DeadMotion()
     {
         if (Model && iCurrentLowMode != (int)eAniMode.Death)
         {
+            iCurrentLowMode = (int)eAniMode.Death;
+            CurLowAniName = "death";
             if (DistanceHelper.GetSqrMagnitude(UserContainer.GetPlayer(), transform) > 5625)
             {
                 return;
             }
-            iCurrentLowMode = (int)eAniMode.Death;
-            CurLowAniName = "death";
             PlayCrossFade("death");
 
             iCurrentHighMode = (int)eAniMode.Wound;
@@ -988,7 +987,7 @@ public class NpcAnimation : MonoBehaviour
 
     /// <summary>
     /// Watchdog: in any 5-second window with no end event, if stand1 exists it is forced with an
-    /// immediate Play. This also overrides emotes and death.
+    /// immediate Play. This also overrides emotes, but not death or a looping temporary animation.
     /// </summary>
     void Update()
     {
@@ -1001,7 +1000,8 @@ public class NpcAnimation : MonoBehaviour
         {
             endEventCheckTimer = 0f;
 
-            if (!hasReachedEndEvent && Model.animation["stand1"] != null)
+            if (!hasReachedEndEvent && Model.animation["stand1"] != null &&
+                iCurrentLowMode != (int)eAniMode.Death && !PlayingCustomLoop)
             {
                 Model.animation.Play("stand1"); // Force stand1 as a fallback
                 CurLowAniName = "stand1";
@@ -1063,7 +1063,7 @@ public class NpcAnimation : MonoBehaviour
 
 
     /// <summary>
-    /// A one-shot waits one clip length at normal speed, then returns to stand1 if present,
+    /// A one-shot waits one clip length at normal speed, then, unless dead, returns to stand1 if present,
     /// otherwise to the clip that was playing before. A loop returns early and stays until
     /// StopCustomLoopAnimation or another state change.
     /// </summary>
@@ -1091,7 +1091,7 @@ public class NpcAnimation : MonoBehaviour
         // For one-time animation
         yield return new WaitForSeconds(state.length);
 
-        if (Model != null && Model.animation != null)
+        if (Model != null && Model.animation != null && iCurrentLowMode != (int)eAniMode.Death)
         {
             string shouldReturn = (Model.animation["stand1"] != null) ? "stand1" : prevAnim;
             CurLowAniName = shouldReturn;
