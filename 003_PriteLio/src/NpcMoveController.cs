@@ -733,6 +733,8 @@ public class NpcMoveController : MonoBehaviour
 
         bLoadComplete = false;
         bEffectIcon = false;
+        bLoadIndicator = false;
+        bLoadQuestSymbol = false;
         if (vNpc != null)
             vNpc.SetVisible(false);
         Logger.Log("DestroyItems() completed for " + this.name);
@@ -2468,10 +2470,10 @@ public class NpcMoveController : MonoBehaviour
 
             CnEvent _myevt = new CnEvent();
 
-            // These writes go to the incoming event, and _myevt is sent empty.
-            myEvent[0] = 0; // Hp
-            myEvent[1] = 0; // UID
-            myEvent[2] = this.transform; // Attacker
+            // These writes fill _myevt, which is sent to the target.
+            _myevt[0] = 0; // Hp
+            _myevt[1] = 0; // UID
+            _myevt[2] = this.transform; // Attacker
 
             pTarget.SendMessage("Damage", _myevt);
             StartCoroutine(LoadEffect(iBullet.m_iSuccScript, pTarget.position + Vector3.up, pTarget.rotation, iBullet.m_fSuccModelScale * 0.5f, pTarget));
