@@ -53,9 +53,8 @@ public class OCNanoSlot
 		}
 		m_Slot[iRow, iColum] = new OCSlotEntity();
 		m_Slot[iRow, iColum].SlotType = 5;
-		// m_Nano is written one column ahead of the slot, so column 49 throws IndexOutOfRange on a
-		// 50-wide row.
-		m_Nano[iRow, iColum + 1] = nanoBase;
+		// m_Nano is written at the same column as the slot.
+		m_Nano[iRow, iColum] = nanoBase;
 		m_Slot[iRow, iColum].SetSlotPos(iRow, iColum);
 		return m_Slot[iRow, iColum].SetItemBase(itemBase, iCondition);
 	}
