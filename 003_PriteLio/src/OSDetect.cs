@@ -35,7 +35,10 @@ public class OSDetect
 			case RuntimePlatform.WindowsPlayer:			//Stand-alone application on Windows
 				_os = OSType.Windows;
 				break;
-			// Windows editor and any other platform fall here, so DoDiff and folder lookup do
+			case RuntimePlatform.WindowsEditor:			//Unity editor on Windows
+				_os = OSType.Windows;
+				break;
+			// Any other platform falls here, so DoDiff and folder lookup do
 			// nothing useful for OSType.Other.
 			default:
 				_os = OSType.Other;
