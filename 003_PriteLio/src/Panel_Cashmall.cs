@@ -331,6 +331,7 @@ public class Panel_Cashmall : MonoBehaviour
 
     rectItemPrice.x = vecItemPrice.x;
     rectItemPrice.y = vecItemPrice.y + 80 * n;
+    GUI.Label(rectItemPrice, item.iItemPrice.ToString());
 
     // Colour is reset to white before returning, since GUI.color is global state shared by later
     // drawing.
