@@ -314,9 +314,10 @@ public class Panel_Equip : MonoBehaviour
                 if (IsQuick)
                 {
                     // The back panel is drawn disabled so only the front one takes input.
+                    bool wasEnabled = GUI.enabled;
                     GUI.enabled = false;
                     DoEquipPanelNew();
-                    GUI.enabled = true;
+                    GUI.enabled = wasEnabled;
                     // Reset reveals inside group so the animation doesn't pop when toggling mouse out
                     bRevealHover[0] = false;
                     bRevealHover[1] = false;
@@ -324,9 +325,10 @@ public class Panel_Equip : MonoBehaviour
                 }
                 else
                 {
+                    bool wasEnabled = GUI.enabled;
                     GUI.enabled = false;
                     DoQuick();
-                    GUI.enabled = true;
+                    GUI.enabled = wasEnabled;
                     DoEquipPanelNew();
                     DoEquipReveal(EquippedPanelRectNew, 0, 0, HeadRevealSlots, InventoryManagerScript.sItemType.eItemType_Head);
                     DoEquipReveal(EquippedPanelRectNew, 1, 1, FaceRevealSlots, InventoryManagerScript.sItemType.eItemType_Face);
