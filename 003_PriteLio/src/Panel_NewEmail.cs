@@ -420,6 +420,7 @@ public class Panel_NewEmail : MonoBehaviour
 		subdata = "";
 		subject = "";
 		taros = 0;
+		SelectUser = 0L;
 		ClearList();
 	}
 
@@ -662,9 +663,9 @@ public class Panel_NewEmail : MonoBehaviour
 		}
 		iCacuNums *= 10L;
 		iCacuNums += num;
-		// The cast to int is applied after the multiply; iCacuNums is capped each step, so it
+		// The comparison is made in long after the multiply; iCacuNums is capped each step, so it
 		// never exceeds int range provided iMaxOptCount is positive.
-		if (iMaxOptCount < (int)iCacuNums)
+		if (iMaxOptCount < iCacuNums)
 		{
 			iCacuNums = iMaxOptCount;
 		}
@@ -770,8 +771,8 @@ public class Panel_NewEmail : MonoBehaviour
 		{
 			return;
 		}
-		// In the special state, sending with neither an item nor currency shows message 180, but
-		// the send still continues below.
+		// In the special state, sending with neither an item nor currency shows message 180 and
+		// nothing is sent.
 		if (mInventoryManagerScript.baseStatus.CheckSpecialState(64))
 		{
 			subdata = TextManager.GetStr("Text Unavailable");
@@ -787,6 +788,7 @@ public class Panel_NewEmail : MonoBehaviour
 			if (playerInventoryItem3 == null && taros <= 0)
 			{
 				cnSystemMessageManager.SendSystemMessageBox(null, 180);
+				return;
 			}
 		}
 		// The check covers postage plus attached currency against iMaxOptCount; over it, message
@@ -810,8 +812,7 @@ public class Panel_NewEmail : MonoBehaviour
 					arrayList.Add(playerInventoryList);
 				}
 			}
-			// SelectUser stays at its last value, or 0 if no recipient was picked, because Init
-			// does not reset it.
+			// SelectUser is 0 if no recipient was picked since Init reset it.
 			CnEvent.SendEvent(new CnEvent(2, 3, 14), SelectUser, arrayList, subject, subdata, taros);
 		}
 		SoundUtil.ButtonSound();
