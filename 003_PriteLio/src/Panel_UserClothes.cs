@@ -793,9 +793,10 @@ public class Panel_UserClothes : MonoBehaviour
 		}
 		bool flag2 = GameCondition.IsEventCondition(eCondition.eC_Combat) ? true : false;
 		string text = flag ? "HOP OFF" : "HOP ON";
+		bool flag3 = GUI.enabled;
 		// The mount button works only out of combat, with a vehicle equipped, outside an instance
 		// map and while no special animation plays.
-		GUI.enabled = (!flag2 && strVehicleName != null && !cnOwnAvatarStatus.bInsMap && !cnAvatarAnimation.IsSpecialAnimation());
+		GUI.enabled = flag3 && (!flag2 && strVehicleName != null && !cnOwnAvatarStatus.bInsMap && !cnAvatarAnimation.IsSpecialAnimation());
 		if (mInventoryManagerScript.InvenMode != GUIMode.eGui_NanoMachine && strVehicleName != null && GUI.Button(vButRect, text))
 		{
 			// Focus is released before the request. It is given back below if a mount is refused
@@ -816,9 +817,9 @@ public class Panel_UserClothes : MonoBehaviour
 				cnSystemMessageManager.SetFocusOUt(false);
 			}
 		}
-		// Input is turned back on after the mount button, so the later controls are not affected
-		// by the state it set.
-		GUI.enabled = true;
+		// Input is put back to its earlier state after the mount button, so the later controls are
+		// not affected by the state it set.
+		GUI.enabled = flag3;
 		if (mInventoryManagerScript.InvenMode == GUIMode.eGui_NanoMachine)
 		{
 			AvatarUtil.DrawCamera(new Rect(0f, 0f, 500f, 300f), cmNanoMachine, GlobalUIScaler.GUIAnchor.Center);
@@ -871,7 +872,7 @@ public class Panel_UserClothes : MonoBehaviour
 			// Dragging with the left button turns the avatar. This does not happen while an item
 			// is being dragged or when the drag is on the turn buttons, which rotate it
 			// themselves.
-			if (Event.current.type == EventType.MouseDrag && Event.current.button == 0 && mInventoryManagerScript.OwnAvatar != null && mInventoryManagerScript.mActiveDragItem == null && ownuser.Contains(Event.current.mousePosition) && !rectLeftTurn.Contains(Event.current.mousePosition) && !rectRightTurn.Contains(Event.current.mousePosition))
+			if (GUI.enabled && Event.current.type == EventType.MouseDrag && Event.current.button == 0 && mInventoryManagerScript.OwnAvatar != null && mInventoryManagerScript.mActiveDragItem == null && ownuser.Contains(Event.current.mousePosition) && !rectLeftTurn.Contains(Event.current.mousePosition) && !rectRightTurn.Contains(Event.current.mousePosition))
 			{
 				mInventoryManagerScript.OwnAvatar.transform.Rotate(0f, 0f - Event.current.delta.x, 0f);
 				// The drag is consumed so later controls in this pass do not act on it.
@@ -900,7 +901,7 @@ public class Panel_UserClothes : MonoBehaviour
 		{
 			// The icon is reset every call so a slot whose skill has no entry does not keep the
 			// icon from an earlier nano.
-			texSkillIcon[i] = new Texture();
+			texSkillIcon[i] = null;
 			// Only slot ids 1 to 41 are looked up. Skipped slots keep their previous name, type
 			// and ratio, but their icon was just replaced. The draw code treats them as empty
 			// through iNanoSlot anyway.
