@@ -574,8 +574,10 @@ public partial class PopupControll
                     CnEvent.SendEvent(evt, new System.Object[] { (int)cnEventMgr.eEventItem.eItemData_General, 0, item.iID });
 
                     GeneralItemElement data = (GeneralItemElement)evt[0];
-                    // Unlike SlotTypeInven, data is not null-checked here, so an id with no
-                    // general item entry throws.
+                    // An id with no general item entry gives null data; the break leads to the
+                    // null return, as the popups cannot show an item without its entry.
+                    if (data == null)
+                        break;
                     if (data.m_iItemType == 3)
                     {
                         cnFirstUseSysManager.CheckCondition(10);
@@ -619,6 +621,8 @@ public partial class PopupControll
                     CnEvent evt = new CnEvent((int)cnEventMgr.eEventType.eItemData, (int)cnEventMgr.eEventGroup.eItemData_Group_Get);
                     CnEvent.SendEvent(evt, new System.Object[] { (int)cnEventMgr.eEventItem.eItemData_General, 0, item.iID });
                     GeneralItemElement data = (GeneralItemElement)evt[0];
+                    if (data == null)
+                        break;
                     // Message 186 is only a notice: the popup below still opens for untradable
                     // items.
                     if (data.m_iTradeAble == 0) 
@@ -650,7 +654,7 @@ public partial class PopupControll
 
                     // Unsellable items show nothing unless they are outgoing, and the break leads
                     // to the null return.
-                    if (data.m_iSellAble <= 0 && inout != eInout.eOut)
+                    if (data == null || data.m_iSellAble <= 0 && inout != eInout.eOut)
                         break;
 
                     GumPopup popup = new GumPopup();
