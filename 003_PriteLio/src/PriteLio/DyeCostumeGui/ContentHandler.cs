@@ -739,6 +739,8 @@ namespace PriteLio.DyeCostumeGui
         {
             if (OwnAvatar != null) UnityEngine.Object.Destroy(OwnAvatar);
             OwnAvatar = null;
+            if (previewCam != null) UnityEngine.Object.Destroy(previewCam);
+            previewCam = null;
             tryOnStatus = null;
             // Preview overrides belong to the preview avatar and are cleared with it.
             DyeManager.ClearPreviewOverride();   // the overrides die with the preview avatar
