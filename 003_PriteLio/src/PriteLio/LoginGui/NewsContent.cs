@@ -58,6 +58,8 @@ namespace PriteLio.LoginGui
 
         public void OnGUIContentStart()
         {
+            if (GuiLoadingStep < 2)
+                return;
             NewsContentHandler.OnHandlerStart();
         }
 
