@@ -122,6 +122,10 @@ namespace PriteLio.LoginGui
 
 		public void OnGUIContentStart()
 		{
+			if (GuiLoadingStep < 2)
+			{
+				return;
+			}
 			RegisterContentHandler.OnHandlerStart();
 		}
 
