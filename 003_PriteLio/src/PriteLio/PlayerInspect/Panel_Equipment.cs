@@ -372,7 +372,7 @@ namespace PriteLio.PlayerInspect
 
                 // A positive id means the slot is filled. The reads below then depend on
                 // BuildEquippedNanos having set nanoSlots[i] for that slot.
-                if(equippedNanos[i] > 0)
+                if(equippedNanos[i] > 0 && nanoSlots != null && nanoSlots[i] != null)
                 {
                     Camera nanoCamera = nanoCameras[i];
 
