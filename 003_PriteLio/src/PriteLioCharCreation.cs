@@ -1846,7 +1846,7 @@ public class PriteLioCharCreation : MonoBehaviour
 				}
 				
 				evt[0] = (int)TableContainer.TableObject.ItemColumnTable;
-				evt[1] = 4;
+				evt[1] = 0;
 				evt[2] = 4;
 				CnEvent.SendEvent(evt);
 				CE = (CreationItemElement) evt[0];
@@ -2409,7 +2409,7 @@ public class PriteLioCharCreation : MonoBehaviour
 				}
 				
 				evt[0] = (int)TableContainer.TableObject.ItemColumnTable;
-				evt[1] = 4;
+				evt[1] = 0;
 				evt[2] = 4;
 				CnEvent.SendEvent(evt);
 				CE = (CreationItemElement) evt[0];
