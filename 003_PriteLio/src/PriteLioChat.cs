@@ -639,6 +639,8 @@ public partial class PriteLioChat : MonoBehaviour
 
 	public void ReceiveChat(sP_FE2CL_REP_SEND_FREECHAT_MESSAGE_SUCC chat) {
 		// The outgoing sound plays before the block check and for every message from this client.
+		if (mystatus == null)
+			return;
 		if (chat.iPC_ID == mystatus.iID) {
 			SoundUtil.Playsound("Outgoing_chat");
 		}
