@@ -36,7 +36,7 @@ public class PriteLioLogin : MonoBehaviour
     public bool bLogInput = false;
 
     public string textString1 = "";
-	public string textString2=" ";
+	public string textString2="";
 	private int iServerSelected=1;
 	private int iServerLog=1;
     private int iServerPortSelected;
@@ -138,8 +138,8 @@ public class PriteLioLogin : MonoBehaviour
 	
     void TestStuff()
     {
-        // Credential shortcuts work only when the launch type is 2.
-        if (GlobalManager.iLaunchType == 2)
+        // Credential shortcuts work only in the editor and when the launch type is 2.
+        if (Application.isEditor && GlobalManager.iLaunchType == 2)
         {
             if (Input.GetKeyDown(KeyCode.F1))
             {
@@ -501,7 +501,7 @@ public class PriteLioLogin : MonoBehaviour
         if (GUI.Button(buttonRect,TextManager.GetStr("Log In"))
             || (Event.current.type == EventType.KeyUp && Event.current.keyCode == KeyCode.Return))
         {
-            SubmitLogin(textString1, textString2, bToggleSave);
+            SubmitLogin(textString1, textString2.Trim(), bToggleSave);
         }
         
         // Focus goes to the name field only once. bInit is reset in Start.
@@ -562,9 +562,8 @@ public class PriteLioLogin : MonoBehaviour
 		ret = GUI.TextField(r,ret,maxCharacters,guistyle);
 		if (GUI.changed)
 			password=ret;
-		// The returned password is trimmed on every call, so leading and trailing spaces never
-		// survive editing in this field.
-		return password.Trim();
+		// The returned password is kept as typed, including leading and trailing spaces.
+		return password;
 
 	}
 }
