@@ -359,14 +359,16 @@ public class PriteLioNameCreation : MonoBehaviour
                 {
                     cnSystemMessageManager.SendSystemMessageBox(cnSystemMessageElement.Type.eMsg_Ok, base.gameObject, "", "", "Name too long!");
                 }
-
-                CnEvent cnEvent = new CnEvent();
-                cnEvent[0] = strOwnCompleteName;
-                cnEvent[1] = "";
-                // bCheckOnly marks this submission as a check; Continue in KOREA then requires
-                // bCheckSucc.
-                bCheckOnly = true;
-                nameCreationMode.SubmitName2(cnEvent);
+                else
+                {
+                    CnEvent cnEvent = new CnEvent();
+                    cnEvent[0] = strOwnCompleteName;
+                    cnEvent[1] = "";
+                    // bCheckOnly marks this submission as a check; Continue in KOREA then requires
+                    // bCheckSucc.
+                    bCheckOnly = true;
+                    nameCreationMode.SubmitName2(cnEvent);
+                }
             }
         }
     }
@@ -605,7 +607,19 @@ public class PriteLioNameCreation : MonoBehaviour
         // sent and the GUI stays disabled.
         if (text.Length > 0 && text2.Length > 0 && text3.Length > 0)
         {
-            if (text2.Contains(" "))
+            if (text2 == " ")
+            {
+                text2 = "";
+            }
+            if (text3 == " ")
+            {
+                text3 = "";
+            }
+            if (text3.Length == 0)
+            {
+                text3 = text2;
+            }
+            else if (text2.Contains(" ") || text2 == "")
             {
                 char[] array = text3.ToCharArray();
                 array[0] = char.ToUpper(array[0]);
