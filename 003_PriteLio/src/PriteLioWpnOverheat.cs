@@ -34,7 +34,7 @@ public class PriteLioWpnOverheat : MonoBehaviour
 
         // Slot 0 is the main weapon and slot 7 the sub weapon. A value above zero means something
         // is equipped there.
-        if (avstatus.iEquipSlot[0] > 0) // Main Weapon
+        if (avstatus.iEquipSlot[0] > 0 && avattack.pMainWpnOverheat != null) // Main Weapon
         {
             // The heat rate depends on the cooling flag: m_iUseCool applies while it is set,
             // m_iUnuseCool otherwise. The rate is scaled by frame time, so the change per second
@@ -60,7 +60,7 @@ public class PriteLioWpnOverheat : MonoBehaviour
         else
             fOverheatRatio = 0;
 
-        if (avstatus.iEquipSlot[7] > 0) // Sub Weapon
+        if (avstatus.iEquipSlot[7] > 0 && avattack.pSubWpnOverheat != null) // Sub Weapon
         {
             // The sub weapon only ever uses the m_iUnuseCool rate, and its heat is not drawn here.
             avattack.fSubWpnOverheat += Time.deltaTime * avattack.pSubWpnOverheat.m_iUnuseCool;
