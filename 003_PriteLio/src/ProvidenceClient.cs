@@ -211,7 +211,10 @@ public static class ProvidenceClient
 		if (!inSpace)
 		{
 			if (subscribed && capable && GameFrame.IsReadyForPlay())
+			{
 				SendControl(0);
+				subscribed = false;
+			}
 			if (!subscribed && active == null && !dialogOpen && jets[0].model == null && jets[1].model == null)
 				Reset();
 			return;
