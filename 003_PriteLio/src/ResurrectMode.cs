@@ -201,7 +201,7 @@ public class ResurrectMode : MonoBehaviour
 
 							// Inside an instance map, only points in the same instance zone
 							// qualify; outside one, only points with zone 0 qualify.
-							if (tmp.m_iZone == myStatus.iInsMapNum && tmp.m_iZone == myStatus.iInsMapNum)
+							if (tmp.m_iZone == myStatus.iInsMapNum && iDongName == tmp.m_iWarpNumber)
 								return i;
 						}
 						else
