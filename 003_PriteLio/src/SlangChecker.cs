@@ -209,9 +209,10 @@ public class SlangChecker : MonoBehaviour
             }
             else
             {
-                // A negative pos is an allowed-word match, so this jumps past it; i then gains one
-                // more from the loop, and zero just moves on by one.
-                i -= pos;
+                // A negative pos is an allowed-word match, so this moves to its last character and
+                // the loop's step lands just past it; zero just moves on by one.
+                if (pos < 0)
+                    i -= pos + 1;
                 if (str.Length <= i)
                     break;
             }
