@@ -76,14 +76,14 @@ public class SpriteSheetPlayer : CnBehaviour
             info.totalFrames = totalFrames;
 
             info.spriteSheet = (AssetLoader.LoadCustom(sheetPath + "/" + realPath + "_" + i + ".png", typeof(Texture2D), false, true) as Texture2D);
-            // Sheets that fail to load are still added; Render skips them, but the sizing below
-            // reads the first one's width.
+            // Sheets that fail to load are still added; Render skips them, and the sizing below
+            // skips a first one that failed.
             sheets.Add(info);
         }
 
         // The rectangle is sized from the first sheet only when the caller has not set both
         // dimensions.
-        if (sheets.Count > 0 && drawRect.width == 0f && drawRect.height == 0f)
+        if (sheets.Count > 0 && sheets[0].spriteSheet != null && drawRect.width == 0f && drawRect.height == 0f)
         {
             SheetInfo first = sheets[0];
             int rows = Mathf.CeilToInt((float)first.totalFrames / first.columns);
