@@ -1004,11 +1004,14 @@ public partial class Status : MonoBehaviour
             EffectController.InstantiateEffect(iProtectionInfectionProtectedEffect, base.transform.position, Quaternion.identity, priority);
             if (cnOwnAvatarStatus != null)
             {
-                // Indexes aNanoBank with iCurActiveNanoSlot as is. When the nano was already
+                // Stamina is written only when a nano is active. When the nano was already
                 // deactivated that slot is -1.
-                cnOwnAvatarStatus.aNanoBank[cnAvatarStatus.iCurActiveNanoSlot].iStamina = sSkillResult_DotDamage.iStamina;
                 NanoContainer nanoContainer = GetComponent(typeof(NanoContainer)) as NanoContainer;
-                nanoContainer.SetCurrentStamina((int)cnOwnAvatarStatus.aNanoBank[cnAvatarStatus.iCurActiveNanoSlot].iStamina);
+                if ((cnAvatarStatus.iCurActiveNanoSlot >= 0) && nanoContainer)
+                {
+                    cnOwnAvatarStatus.aNanoBank[cnAvatarStatus.iCurActiveNanoSlot].iStamina = sSkillResult_DotDamage.iStamina;
+                    nanoContainer.SetCurrentStamina((int)cnOwnAvatarStatus.aNanoBank[cnAvatarStatus.iCurActiveNanoSlot].iStamina);
+                }
                 if (sSkillResult_DotDamage.bNanoDeactive != 0)
                 {
                     // Slot -1 and a nano id of -1 mark that no nano is active. AddNano with that
@@ -1397,9 +1400,12 @@ public partial class Status : MonoBehaviour
                         EffectController.InstantiateEffect(iProtectionBatteryProtectedEffect, base.transform.position, Quaternion.identity);
                         if (cnOwnAvatarStatus != null)
                         {
-                            cnOwnAvatarStatus.aNanoBank[cnAvatarStatus.iCurActiveNanoSlot].iStamina = sSkillResult_BatteryDrain.iStamina;
                             NanoContainer nanoContainer = GetComponent(typeof(NanoContainer)) as NanoContainer;
-                            nanoContainer.SetCurrentStamina((int)cnOwnAvatarStatus.aNanoBank[cnAvatarStatus.iCurActiveNanoSlot].iStamina);
+                            if ((cnAvatarStatus.iCurActiveNanoSlot >= 0) && nanoContainer)
+                            {
+                                cnOwnAvatarStatus.aNanoBank[cnAvatarStatus.iCurActiveNanoSlot].iStamina = sSkillResult_BatteryDrain.iStamina;
+                                nanoContainer.SetCurrentStamina((int)cnOwnAvatarStatus.aNanoBank[cnAvatarStatus.iCurActiveNanoSlot].iStamina);
+                            }
                             if (sSkillResult_BatteryDrain.bNanoDeactive != 0)
                             {
                                 cnAvatarStatus.iCurActiveNanoSlot = -1;
@@ -1466,8 +1472,8 @@ public partial class Status : MonoBehaviour
                         // used here.
                         _ = (sSkillResult_Move)myEvent[0];
                         var mainGameObject = GameObject.Find("MainGame");
-                        cnAvatarStatus cnAvatarStatus2 = transform.GetComponent(typeof(cnAvatarStatus)) as cnAvatarStatus;
-                        string text = string.Format("{0} {1} is trying to recall you. Accept?", cnAvatarStatus2.szFirstName, cnAvatarStatus2.szLastName);
+                        cnAvatarStatus cnAvatarStatus2 = (transform != null) ? transform.GetComponent(typeof(cnAvatarStatus)) as cnAvatarStatus : null;
+                        string text = string.Format("{0} {1} is trying to recall you. Accept?", cnAvatarStatus2 != null ? cnAvatarStatus2.szFirstName : "", cnAvatarStatus2 != null ? cnAvatarStatus2.szLastName : "");
                         priteLioNanocom.SendMessageBox(mainGameObject, 0, text, 16, casterID, "RecallOk", "RecallNo");
                         cnOwnAvatarStatus.bRecallLock = true;
                         var player = UserContainer.GetPlayer();
