@@ -384,11 +384,10 @@ public static class TextureHandler
                         }
                     }
                 }
-                else
+                else if (outlineTex.GetPixel(x, y) != outlineColor)
                 {
                     // A transparent pixel already given outline color by an earlier solid pixel
-                    // can be cleared again here when the loop reaches it, so the result depends on
-                    // scan order.
+                    // keeps it, so the result does not depend on scan order.
                     outlineTex.SetPixel(x, y, Color.clear); // Keep everything else transparent
                 }
             }
