@@ -532,7 +532,7 @@ public class TuringPopup : BagicPopup
                 {
                     if (GUI.Button(rectEquipBut, TextManager.GetStr("MOVE TO MY STUFF")))
                     {
-                        script.DetachEnchantItem(mClickItem, 22);
+                        script.DetachEnchantItem(mClickItem, mClickItem.iSlotType);
                         PopupControll.HidePopup(this);
                         return;
                     }
