@@ -117,9 +117,9 @@ public class csSocket : TcpClient
         {
             if (networkStream != null && networkStream.CanRead)
             {                             
-                while (networkStream.DataAvailable && packetBuffSize + curReadBuffsize < readDataBuffSize)
+                while (networkStream.DataAvailable && curReadBuffsize < readDataBuffSize)
                 {
-                    int get_size = networkStream.Read(myReadBuffer, 0, packetBuffSize);
+                    int get_size = networkStream.Read(myReadBuffer, 0, Math.Min(packetBuffSize, readDataBuffSize - curReadBuffsize));
                     if (get_size > 0)
                     {
                         Array.Copy(myReadBuffer, 0, m_ReadDataBuffer, curReadBuffsize, get_size);
@@ -127,7 +127,7 @@ public class csSocket : TcpClient
                     }                    
                 }
 
-                while (curReadBuffsize > 8)
+                while (curReadBuffsize >= typeSkip)
                 {
                     if (curReadBuffsize >= 4)
                     {
