@@ -667,10 +667,10 @@ public partial class UserContainer : MonoBehaviour
 			
 		// 시선방향 구함
 		Vector3 vFwd			= new Vector3(0.0f, 0.0f, 1.0f);
-		// This forward is flattened on z, but GetConeList flattens on y; the angle is measured in
-		// that projection.
+		// This forward is flattened on y, as in GetConeList; the angle is measured in that
+		// projection.
 		vFwd					= Matrix4x4.TRS(Vector3.zero, obj.rotation, Vector3.one).MultiplyVector(vFwd);
-		vFwd.z					= 0.0f;
+		vFwd.y					= 0.0f;
 		vFwd.Normalize();
 
 		foreach (DictionaryEntry user in member)
@@ -731,7 +731,7 @@ public partial class UserContainer : MonoBehaviour
 		Vector3 vFwd			= new Vector3(0.0f, 0.0f, 1.0f);
 
 		vFwd					= Matrix4x4.TRS(Vector3.zero, obj.rotation, Vector3.one).MultiplyVector(vFwd);
-		vFwd.z					= 0.0f;
+		vFwd.y					= 0.0f;
 		vFwd.Normalize();
 
 		foreach (DictionaryEntry user in member)
