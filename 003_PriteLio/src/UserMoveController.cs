@@ -1071,7 +1071,7 @@ public class UserMoveController : MonoBehaviour
 		, ref zipvectorTo);
 		
 		// Only in this case does the launcher packet start a dash; iCliTime ending in 001 is the
-		// marker. The execution then continues, and the code below can replace the Dash move type.
+		// marker. The dash then returns without running the launcher code below.
 		if(localized.local == eLocal.KOREA && pinfo.iCliTime % 1000 == 1)
 		{
 			fVelocityZ = CoordUtil.Distance_SToC(pinfo.iSpeed);
@@ -1081,13 +1081,14 @@ public class UserMoveController : MonoBehaviour
 			MoveType = cnAvatarStatus.MoveType.Dash;
 			// Dash length in seconds. Example: iCliTime 2000001 gives about 2.0 s.
 			fDashTime = ((float)pinfo.iCliTime) * 0.000001f;
+			return;
 		}
 		
 		fVelocityZ = CoordUtil.Distance_SToC(pinfo.iSpeed);
 		transform.position = nomarl;
 		SetAngle (pinfo.iAngle);
 		
-		// A zero launch vector means the launch ended. This also overrides a dash set above.
+		// A zero launch vector means the launch ended.
 		if(zipvectorTo.magnitude == 0)
 		{
 			MoveType = cnAvatarStatus.MoveType.None;
