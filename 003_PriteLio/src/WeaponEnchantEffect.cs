@@ -89,8 +89,8 @@ public class WeaponEnchantEffect
     }
 
     /// <summary>
-    /// Applies to every child renderer, but the "encEff" marker is created inside the loop, so
-    /// ApplyNewEffect runs once per renderer and the weapon is marked only after the first.
+    /// Applies the glow material to every child renderer, while ApplyNewEffect and the "encEff"
+    /// marker run only once, with the first renderer.
     /// </summary>
     public static void ApplyEffects(Transform WeaponTransform)
     {
@@ -132,13 +132,16 @@ public class WeaponEnchantEffect
             // Setup materials.
             RepopulateAndApplyMaterial(wpRenderer, enchantGlowMat);
 
-            // Define where the particle system goes
-            ApplyNewEffect(curWpModel);
+            if (curWpModel.transform.Find("encEff") == null)
+            {
+                // Define where the particle system goes
+                ApplyNewEffect(curWpModel);
 
-            // The empty child is the only marker of an applied effect; removing it lets the effect
-            // be applied again.
-            GameObject wpEncPtc = new GameObject("encEff");
-            wpEncPtc.transform.parent = curWpModel.transform;
+                // The empty child is the only marker of an applied effect; removing it lets the effect
+                // be applied again.
+                GameObject wpEncPtc = new GameObject("encEff");
+                wpEncPtc.transform.parent = curWpModel.transform;
+            }
 
 
             Logger.Log("EFFECT APPLIED TO: " + curWpModel.name);
