@@ -449,7 +449,7 @@ public class WorldMapMode : UnityEngine.MonoBehaviour
         // that case.
         if (cnSystemMessageManager.IsSysPopUp()) return;
 
-        if (UnityEngine.Event.current.type == UnityEngine.EventType.ScrollWheel)
+        if (UnityEngine.Event.current != null && UnityEngine.Event.current.type == UnityEngine.EventType.ScrollWheel)
 		{
 			if (iZoneIndex == (int)eZoneIndex.Other)
 			{
@@ -469,7 +469,7 @@ public class WorldMapMode : UnityEngine.MonoBehaviour
 		}
 	}
 
-        if (UnityEngine.Event.current.type == UnityEngine.EventType.MouseDrag && UnityEngine.Event.current.button == 0)
+        if (UnityEngine.Event.current != null && UnityEngine.Event.current.type == UnityEngine.EventType.MouseDrag && UnityEngine.Event.current.button == 0)
         {
             // ClickRect is window-relative, so it is shifted by the same centring offset that
             // OnGUI uses for the window.
