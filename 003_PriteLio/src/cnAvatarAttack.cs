@@ -203,13 +203,22 @@ public class cnAvatarAttack : MonoBehaviour
 		if ((MainWpn != pMainWpn) || (pSubWpn != SubWpn))
 		{
 			// Main and sub traded places, so their running cooldowns trade too rather than
-			// restart. The stored weapon refs are not reassigned on this path.
+			// restart. The stored weapon refs follow the weapons to their new slots.
 			if ((pMainWpn == SubWpn) && (pSubWpn == MainWpn))
 			{
 				float tempcool = GameCondition.GetCoolTime(GameCondition.Time_Earth);
 
 				GameCondition.SetCoolTime(GameCondition.Time_Earth, GameCondition.GetCoolTime(GameCondition.Time_Ether));
 				GameCondition.SetCoolTime(GameCondition.Time_Ether, tempcool);
+
+				pMainWpn = MainWpn;
+				pSubWpn = SubWpn;
+
+				if (localized.WpnOverheat == eWpnOverheat.On)
+				{
+					pMainWpnOverheat = MainWpnOverheat;
+					pSubWpnOverheat = SubWpnOverheat;
+				}
 			}
 			else
 			{
@@ -272,6 +281,12 @@ public class cnAvatarAttack : MonoBehaviour
 			}
 		}
 
+	}
+
+	private static bool HasDestroyedEntry(SearchList list) {
+		for (int i = 0; i < list.iCount; i++)
+			if (list.SearchedList[i] == null) return true;
+		return false;
 	}
 
 	/// <summary>
@@ -359,6 +374,7 @@ public class cnAvatarAttack : MonoBehaviour
 				CnEvent.SendPacket(packetsize, (int)PACKETDEF.PacketType.CL2FE_REQ_SHINY_PICKUP, SendData);
 
 				pShinyContainer.Delete(SendData.iShinyID);
+				fNextConeTime = 0f;
 			}
 		}
 	}
@@ -519,7 +535,7 @@ public class cnAvatarAttack : MonoBehaviour
 						{
 							if (r.material.HasProperty("_Color"))
 							{
-								Color colorbase = (Color)ColorList[cnt];
+								Color colorbase = (Color)ColorList[cnt++];
 								Color cOver = colorbase;
 
 								// Green and blue fade with the ratio while red grows by the lost
@@ -541,7 +557,7 @@ public class cnAvatarAttack : MonoBehaviour
 
 								if (mtr.HasProperty("_Color"))
 								{
-									Color colorbase = (Color)ColorList[cnt];
+									Color colorbase = (Color)ColorList[cnt++];
 									Color cOver = colorbase;
 
 									cOver.g = colorbase.g * overheat;
@@ -586,7 +602,7 @@ public class cnAvatarAttack : MonoBehaviour
 		bool bCombat = GameCondition.IsEventCondition(eCondition.eC_Combat);
 
 		// The cone scan runs at a fixed interval, not every frame.
-		if (Time.time >= fNextConeTime) {
+		if (Time.time >= fNextConeTime || HasDestroyedEntry(SearchViewNpcList) || HasDestroyedEntry(SearchAttackNpcList) || HasDestroyedEntry(SearchViewUserList) || HasDestroyedEntry(SearchAttackUserList) || HasDestroyedEntry(SearchShinyList)) {
 			fNextConeTime = Time.time + CONE_REFRESH_INTERVAL_SEC;
 			GetConeList(bCombat);
 		}
@@ -2478,7 +2494,7 @@ public class cnAvatarAttack : MonoBehaviour
 			{
 				if (r.material.HasProperty("_Color"))
 				{
-					Color col = (Color)ColorList[cnt];
+					Color col = (Color)ColorList[cnt++];
 					r.material.SetColor("_Color", col);
 				}
 
@@ -2491,7 +2507,7 @@ public class cnAvatarAttack : MonoBehaviour
 
 					if (mtr.HasProperty("_Color"))
 					{
-						Color col = (Color)ColorList[cnt];
+						Color col = (Color)ColorList[cnt++];
 						mtr.SetColor("_Color", col);
 					}
 				}
@@ -2529,7 +2545,7 @@ public class cnAvatarAttack : MonoBehaviour
 				{
 					if (r.material.HasProperty("_Color"))
 					{
-						Color colorbase = (Color)ColorList[cnt];
+						Color colorbase = (Color)ColorList[cnt++];
 						Color col = r.material.GetColor("_Color");
 						Color cOver = col;
 
@@ -2550,7 +2566,7 @@ public class cnAvatarAttack : MonoBehaviour
 
 						if (mtr.HasProperty("_Color"))
 						{
-							Color colorbase = (Color)ColorList[cnt];
+							Color colorbase = (Color)ColorList[cnt++];
 							Color col = colorbase;
 
 							col.g = colorbase.g * overheat;
