@@ -196,6 +196,9 @@ public class cnAvatarThirdPersonMove : MonoBehaviour
 			LastMovePos = transform.position;
 		}
 
+		if (moveType != type && cnAvatarStatus.MoveType.Dash == type)
+			fDashTime = 0.5f;
+
 		moveType = type;
 	}
 
@@ -631,10 +634,9 @@ public class cnAvatarThirdPersonMove : MonoBehaviour
             // downward component so CharacterController keeps reporting ground contact.
             controller.Move(vCurPosition - Vector3.one * 0.000001f);
 			
-			// The OR sends on every interval expiry; the second clause only fires inside the 0.04
-			// s minimum window, so changes of direction or angle are sent at once rather than
-			// throttled.
-			if ((Time.time-fLastSendTime > fPacketSendInterval) || ((fLastRopeDir != fSpeed || Mathf.Abs(fCurAngle - fLastSendAngle) >= fMinAngleInterval) && bEnableSendPacket && Time.time-fLastSendTime < fPacketMinInterval))
+			// Sends on interval expiry or on a change of direction or angle, but never sooner
+			// than the 0.04 s minimum gap and only while sending is enabled.
+			if (((Time.time-fLastSendTime > fPacketSendInterval) || fLastRopeDir != fSpeed || Mathf.Abs(fCurAngle - fLastSendAngle) >= fMinAngleInterval) && bEnableSendPacket && Time.time-fLastSendTime > fPacketMinInterval)
             {
                 fLastSendTime = Time.time;
                 fLastRopeDir = fSpeed;
