@@ -230,7 +230,7 @@ public class cnBusContainer : MonoBehaviour
 		foreach (DictionaryEntry item in member)
 		{
 			cnBusMoveController cnBusMoveController2 = (cnBusMoveController)item.Value;
-			if (cnAvatarThirdPersonMove != null && cnAvatarThirdPersonMove.enCol != null && cnAvatarThirdPersonMove.enCol.currentBus != null && cnBusMoveController2.iD == data.iT_ID)
+			if (cnAvatarThirdPersonMove != null && cnAvatarThirdPersonMove.enCol != null && cnAvatarThirdPersonMove.enCol.currentBus != null && cnAvatarThirdPersonMove.enCol.currentBus == cnBusMoveController2 && cnBusMoveController2.iD == data.iT_ID)
 			{
 				Vector3 position = default(Vector3);
 				CoordUtil.ServerToClient(ref data.iX, ref data.iY, ref data.iZ, ref position);
