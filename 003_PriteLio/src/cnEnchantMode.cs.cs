@@ -593,7 +593,7 @@ public class cnEnchantMode : MonoBehaviour {
 				
 				// Levels of 1 or less show as 0, matching the one-step offset in stored levels.
 				if (iEnchantLevel > 1)
-					panelEnchant.iEnchantLevel = iEnchantLevel;
+					panelEnchant.iEnchantLevel = iEnchantLevel - 1;
 				else
 					panelEnchant.iEnchantLevel = 0;
 				
@@ -1332,11 +1332,12 @@ public class cnEnchantMode : MonoBehaviour {
 			
 			updatePlayerInfoEvent[0] = 1;
 			updatePlayerInfoEvent[1] = 0;
-			// Unlike the other slots, the weapon material is updated without the -1 check.
+			// Like the other slots, the weapon material is updated only when its slot is not -1.
 			updatePlayerInfoEvent[2] = succ.iWeaponMaterialItemSlot;
 			updatePlayerInfoEvent[3] = succ.sWeaponMaterialItem;
 		
-			CnEvent.SendEvent(updatePlayerInfoEvent);
+			if(succ.iWeaponMaterialItemSlot != -1)
+				CnEvent.SendEvent(updatePlayerInfoEvent);
 			
 			Logger.LogWarning("sP_FE2CL_REP_PC_ITEM_ENCHANT_SUCC B");
 
