@@ -178,6 +178,8 @@ class cnLauncher:MonoBehaviour
         }
         if (cnSystemMessageManager.IsSysPopUp())
             return;
+        if (trigger == null)
+            return;
         // A key press starts charging only once. After that, charging continues until the key is
         // released.
         if (bPower==false)
