@@ -954,7 +954,7 @@ public class cnMainGame : MonoBehaviour
         // iHideMainMenu counts Return key releases after HideMainMenu sets it to 1. The first
         // release only moves it to 2, and the second turns the HUD behaviours back on. The reset
         // to 0 is followed by the increment, so the counter ends at 1, not 0.
-        if (!cnSystemMessageManager.IsSysPopUp() && Event.current.type == EventType.keyUp && Event.current.keyCode == KeyCode.Return)
+        if (!cnSystemMessageManager.IsSysPopUp() && Input.GetKeyUp(KeyCode.Return))
         {
             if (iHideMainMenu > 0 && enabled)
             {
