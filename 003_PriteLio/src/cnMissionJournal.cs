@@ -1603,12 +1603,12 @@ public class cnMissionJournal : UnityEngine.MonoBehaviour
 						}
 						UnityEngine.GUI.Label(iconRect, "", inventoryManagerScript.FFSlot);
 						UnityEngine.GUI.Label(iconRect, pRewardIcon[m], UnityEngine.GUI.skin.GetStyle("IconButton"));
-						// names[1] exists because GetItemIcon always ends the name with "\n" for
-						// icon-bearing types. Nano names use "/" instead.
+						// GetItemIcon ends the name with "\n" for most icon-bearing types. Nano
+						// names use "/" instead, so they have no names[1].
 						string[] names = RewardItemNames1[m].Split('\n');
 						UnityEngine.GUI.Label(new UnityEngine.Rect((float)(column * 260 + 20 + 70), (float)(row * 80 + rewardY + 6), 170f, 40f), names[0], UnityEngine.GUI.skin.GetStyle("BigFont14"));
 						UnityEngine.GUI.color = UnityEngine.Color.yellow;
-						UnityEngine.GUI.Label(new UnityEngine.Rect((float)(column * 260 + 20 + 70), (float)(row * 80 + rewardY + 50), 170f, 40f), names[1], UnityEngine.GUI.skin.GetStyle("TextArea"));
+						UnityEngine.GUI.Label(new UnityEngine.Rect((float)(column * 260 + 20 + 70), (float)(row * 80 + rewardY + 50), 170f, 40f), (names.Length > 1) ? names[1] : "", UnityEngine.GUI.skin.GetStyle("TextArea"));
 						if (currentReward.m_iBox1Choice > 0)
 						{
 							bool chosen = UnityEngine.GUI.Toggle(new UnityEngine.Rect((float)(column * 260 + 223), (float)(row * 80 + rewardY + 48), 22f, 22f), bReward1[m], "");
@@ -1618,9 +1618,9 @@ public class cnMissionJournal : UnityEngine.MonoBehaviour
 							}
 							// Ticks are only kept in reward mode. A tick that exceeds the limit is
 							// undone at once.
-							if (chosen && CurrentMode == eJournalMode.eJM_Reward)
+							if (CurrentMode == eJournalMode.eJM_Reward)
 							{
-								bReward1[m] = GetSelectedReward1();
+								bReward1[m] = chosen && GetSelectedReward1();
 							}
 						}
 					}
@@ -1692,7 +1692,7 @@ public class cnMissionJournal : UnityEngine.MonoBehaviour
 						}
 						string[] names2 = RewardItemNames2[n].Split('\n');
 						UnityEngine.GUI.Label(new UnityEngine.Rect((float)(column3 * 260 + 20 + 70), (float)(row3 * 80 + rewardY + 6), 170f, 40f), names2[0], UnityEngine.GUI.skin.GetStyle("BigFont14"));
-						UnityEngine.GUI.Label(new UnityEngine.Rect((float)(column3 * 260 + 20 + 70), (float)(row3 * 80 + rewardY + 50), 170f, 40f), names2[1], UnityEngine.GUI.skin.GetStyle("TextArea"));
+						UnityEngine.GUI.Label(new UnityEngine.Rect((float)(column3 * 260 + 20 + 70), (float)(row3 * 80 + rewardY + 50), 170f, 40f), (names2.Length > 1) ? names2[1] : "", UnityEngine.GUI.skin.GetStyle("TextArea"));
 						if (currentReward.m_iBox2Choice > 0)
 						{
 							bool chosen2 = UnityEngine.GUI.Toggle(new UnityEngine.Rect((float)(column3 * 260 + 223), (float)(row3 * 80 + rewardY + 48), 22f, 22f), bReward2[n], "");
@@ -1700,9 +1700,9 @@ public class cnMissionJournal : UnityEngine.MonoBehaviour
 							{
 								SoundUtil.ButtonSound();
 							}
-							if (chosen2 && CurrentMode == eJournalMode.eJM_Reward)
+							if (CurrentMode == eJournalMode.eJM_Reward)
 							{
-								bReward2[n] = GetSelectedReward2();
+								bReward2[n] = chosen2 && GetSelectedReward2();
 							}
 						}
 					}
@@ -1893,7 +1893,7 @@ public class cnMissionJournal : UnityEngine.MonoBehaviour
 			if (currentMission.m_iHTaskType == 6 && 0 < currentMission.m_iCSUDEFNPCID)
 			{
 				cnEvent = new CnEvent(4, 3);
-				cnEvent[0] = currentMission.m_iHTerminatorNPCID;
+				cnEvent[0] = currentMission.m_iCSUDEFNPCID;
 				CnEvent.SendEvent(cnEvent);
 				if (cnEvent[0] != null)
 				{
@@ -2217,8 +2217,8 @@ public class cnMissionJournal : UnityEngine.MonoBehaviour
 
 	/// <summary>
 	/// The list is ordered by minimum level, then by mission name within a level. Re-sorting is
-	/// skipped when the count matches the last sorted count. SortedList.Add throws if two missions
-	/// share both the same level and the same name.
+	/// skipped when the count matches the last sorted count. Missions sharing both the same level
+	/// and the same name are all kept.
 	/// </summary>
 	private void SortCompleteMissionArrayList(ref ArrayList missionList)
 	{
@@ -2232,7 +2232,12 @@ public class cnMissionJournal : UnityEngine.MonoBehaviour
 			int m_iCTRReqLvMin = mission.mission.GetMe().m_iCTRReqLvMin;
 			if (sortedList.ContainsKey(m_iCTRReqLvMin))
 			{
-				sortedList[m_iCTRReqLvMin].Add(mission.MissionName, mission);
+				string key = mission.MissionName;
+				while (sortedList[m_iCTRReqLvMin].ContainsKey(key))
+				{
+					key += " ";
+				}
+				sortedList[m_iCTRReqLvMin].Add(key, mission);
 				continue;
 			}
 			sortedList.Add(m_iCTRReqLvMin, new SortedList<string, MissionJournalElement>
