@@ -263,6 +263,11 @@ public class cnNanoWheel : MonoBehaviour
     }
     void OnEnable()
     {
+        // Before the first draw the origins are not captured; SetOriginalRectValues sets the
+        // background then.
+        if (originNanoRect == null)
+            return;
+
         if (status == null || status?.iCurActiveNanoSlot < 0)
         {
             Cached.cnNanoWheel.SetSelectedNanoSlot(-1);
@@ -447,7 +452,7 @@ public class cnNanoWheel : MonoBehaviour
                 {
                     // Under 20% stamina the model plays its discharge motion. The selected slot is
                     // deselected once it falls to 10% or lower.
-                    if (nanoStaminaRemain[nanoNumber] < 0.2f)
+                    if (nanoStaminaRemain[nanoNumber] < 0.2f && nanoAnimations[nanoNumber] != null)
                     {
                         // The animation exists only after RenderNanoModelCamera built a model; in
                         // Cartoon mode this branch is skipped.
@@ -633,7 +638,9 @@ public class cnNanoWheel : MonoBehaviour
             // is torn down. The slot rebuilds it on a later frame.
             if (nanoSlot.NanoModel?.name != string.Format("nanoModel_{0}", nanoSlot.NanoID))
             {
-                SetSingleAvatar(num);
+                nanoAnimations[num] = null;
+                Destroy(nanoSlot.NanoModel);
+                nanoSlot.NanoModel = null;
                 return;
             }
 
