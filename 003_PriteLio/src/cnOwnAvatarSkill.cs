@@ -385,7 +385,7 @@ public class cnOwnAvatarSkill : MonoBehaviour
         int iTargetCount = 0;
         foreach (int i in targetIDs)
         {
-            psd.SetStruct((object)i, Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_ATTACK_CHARs)) + (sizeof(int) * iTargetCount));
+            psd.SetStruct((object)i, Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_SKILL_USE)) + (sizeof(int) * iTargetCount));
             ++iTargetCount;
         }
 
@@ -453,7 +453,7 @@ public class cnOwnAvatarSkill : MonoBehaviour
             int iTargetCount = 0;
             foreach (int i in targetIDs)
             {
-                psd.SetStruct((object)i, Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_ATTACK_CHARs)) + (sizeof(int) * iTargetCount));
+                psd.SetStruct((object)i, Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_SKILL_USE)) + (sizeof(int) * iTargetCount));
                 ++iTargetCount;
             }
 
