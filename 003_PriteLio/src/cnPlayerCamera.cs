@@ -553,9 +553,9 @@ public class cnPlayerCamera : MonoBehaviour
             }
 
             MeshRenderer componentInChildren = cachedStarRenderer;
-            // The star material is replaced only while it is still one whose name starts with
+            // The star material is replaced while it is empty or still one whose name starts with
             // "Default". Once replaced, this check skips it.
-            if (componentInChildren != null && (bool)componentInChildren.material && componentInChildren.material.name.IndexOf("Default") == 0)
+            if (componentInChildren != null && (!(bool)componentInChildren.material || componentInChildren.material.name.IndexOf("Default") == 0))
             {
                 Material fusionStar = componentInChildren.material;
                 initFusionStarFunc(ref fusionStar);
