@@ -536,14 +536,10 @@ public class cnRaceMode : MonoBehaviour
         Rect rect = EndWindowRect;
 
 
-        float scaleFactor = Cached.GlobalUIScaler.customScaleFactor;
-        if (scaleFactor <= 0) scaleFactor = 1f;
         float centerX = Screen.width / 2f;
-        // Centers the result window after the global UI scale, which changes how screen pixels map
-        // to group coordinates. A scale of zero or less is treated as 1, so a scale of 1 gives
-        // centerX*2 - width, putting the window flush with the right edge of a 2*centerX wide
-        // area.
-        rect.x = centerX * (1f + 1f / scaleFactor) - EndWindowRect.width;
+        // Centers the result window on the screen. OnGUI scales the GUI about the screen centre,
+        // so centerX - width/2 stays centred at any UI scale.
+        rect.x = centerX - EndWindowRect.width / 2f;
         rect.y = (Screen.height - rect.height) / 2;
 
         GUI.BeginGroup(rect, backStyle);
