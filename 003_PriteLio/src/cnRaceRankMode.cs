@@ -730,11 +730,18 @@ class cnRaceRankMode : MonoBehaviour
         strBest = TextManager.GetStr("MY BEST SCORE TODAY") + ":";
         strTop = " " + TextManager.GetStr("TODAY'S TOP 10") + ":";
 		bHigh = true;
-        // These three lines use iCurEp - 1. If the player's EP was not found, iCurEp is still 0
-        // and the index is -1.
-        strLocation = EpInfo[(iCurPage * (int)NumDef.Future_EP_Num) + iCurEp - 1].szEPName;
-        strAreaName = EpInfo[(iCurPage * (int)NumDef.Future_EP_Num) + iCurEp - 1].szAreaName;
-        RequestRankData(EpInfo[(iCurPage * (int)NumDef.Future_EP_Num) + iCurEp - 1].EP_ID);
+        // These three lines use iCurEp - 1, so they run only when the player's EP was found.
+        if (iCurEp > 0)
+        {
+            strLocation = EpInfo[(iCurPage * (int)NumDef.Future_EP_Num) + iCurEp - 1].szEPName;
+            strAreaName = EpInfo[(iCurPage * (int)NumDef.Future_EP_Num) + iCurEp - 1].szAreaName;
+            RequestRankData(EpInfo[(iCurPage * (int)NumDef.Future_EP_Num) + iCurEp - 1].EP_ID);
+        }
+        else
+        {
+            strLocation = "";
+            strAreaName = "";
+        }
 
 		// The chat manager's proxy is switched back on each time this mode opens.
 		CnComponentProxy pxy = (CnComponentProxy)GameFrame.Instance().GameModes[(int)GlobalManager.STATE.CHATMANAGER].gameObject.GetComponentInChildren(typeof(CnComponentProxy));
