@@ -320,7 +320,7 @@ public class cnStore : MonoBehaviour
             panelStore.SetStallTarget(iUserID);
             Transform transform2 = UserContainer.SearchPlayer(iUserID);
             // The owner may not be in the player container, and then no name is shown. userstatus
-            // is left as it was, and ReceiveBuy and ReceiceStoreStateChange read it.
+            // is left as it was, and ReceiveBuy and ReceiceStoreStateChange use iUserID instead.
             if (transform2)
             {
                 userstatus = (transform2.GetComponent(typeof(Status)) as Status);
@@ -794,9 +794,8 @@ public class cnStore : MonoBehaviour
             sP_CL2FE_PC_STREETSTALL_REQ_ITEM_BUY data;
             data.iEmptyInvenSlotNum = num2;
             data.iItemListNum = iItemListNum;
-            // The seller is taken from userstatus, which is filled in only when the owner was
-            // found during ReceiveInitMode.
-            data.iStreetStallPC_ID = userstatus.iID;
+            // The seller is the stall owner ID saved in ReceiveInitMode.
+            data.iStreetStallPC_ID = iUserID;
             CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_PC_STREETSTALL_REQ_ITEM_BUY)), 0x13000097, data);
             Send(true);
         }
@@ -840,7 +839,7 @@ public class cnStore : MonoBehaviour
             int iStoreState = (int)myEvent[1];
             // In mode 1, a state of 0 for the stall being viewed closes the window. Changes to
             // other stalls are ignored.
-            if (userstatus.iID == iPC_ID && iStoreState == 0)
+            if (iUserID == iPC_ID && iStoreState == 0)
             {
                 cnSystemMessageManager.SendSystemMessageBox(cnSystemMessageElement.Type.eMsg_Ok, null, null, null, TextManager.GetStr("Store Close"));
                 ReceiveExit();
