@@ -126,10 +126,15 @@ internal class cnTrade : MonoBehaviour
 	private void Update()
 	{
 		// Combat cancels the trade on every frame in which the combat condition holds.
-		if (GameCondition.IsEventCondition(eCondition.eC_Combat))
+		if (GameCondition.IsEventCondition(eCondition.eC_Combat) && !this.bSend)
 		{
-			this.CloseDlg();
-			priteLioNanocom.SendMessageBox(base.gameObject, 0, "Your trade has been cancelled because combat has started.", 1, null, "", "", null);
+			CnEvent cnEventCombat = new CnEvent(11, 13);
+			CnEvent.SendEvent(cnEventCombat);
+			if ((int)cnEventCombat[0] == 0)
+			{
+				this.TradeOff();
+				priteLioNanocom.SendMessageBox(base.gameObject, 0, "Your trade has been cancelled because combat has started.", 1, null, "", "", null);
+			}
 		}
 		if (cnSystemMessageManager.IsSysPopUp() || this.bSend || GameFrame.bHelp)
 		{
@@ -714,6 +719,18 @@ internal class cnTrade : MonoBehaviour
 						structT.iSlotNum
 					});
 					OCSlotEntity oCSlotEntity = (OCSlotEntity)cnEvent6[0];
+					// GameFrame empties the first entry's slot after this, once it has read the
+					// item for its expiry message, so only the later entries are emptied here.
+					if (i > 0)
+					{
+						CnEvent.SendEvent(new CnEvent(5, 16, 2), new object[]
+						{
+							structT.eIL,
+							0,
+							structT.iSlotNum,
+							data3
+						});
+					}
 				}
 			}
 		}
@@ -787,6 +804,7 @@ internal class cnTrade : MonoBehaviour
 		});
 		Logger.Log("TradeStart");
 		this.Send(false);
+		this.bOfferCancel = false;
 		this.iMyID = this.baseStatus.iID;
 		// The initType is the packet type that opened the trade. It decides whether we received
 		// the offer or had ours accepted. Any other value leaves the IDs from the previous trade.
