@@ -309,6 +309,10 @@ class cnTrans : MonoBehaviour
             }
             // iReturn = 1 marks the packet as handled by this window.
             myEvent.iReturn = 1;
+
+            cnAvatarThirdPersonMove pMove = ownstatus.GetComponent(typeof(cnAvatarThirdPersonMove)) as cnAvatarThirdPersonMove;
+            pMove.bEnableSendPacket = true;
+            Send(false);
         }
         else if (dwType == (uint)FECL_TYPE.P_FE2CL_GM_REP_PC_TELEPORT_SUCC)
         {
