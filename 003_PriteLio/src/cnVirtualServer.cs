@@ -520,6 +520,7 @@ public class cnVirtualServer : MonoBehaviour {
                     ntSuccPacket.iPC_FusionMatter = ownAvatarStatus.iFusionMatter;
                     ntSuccPacket.iNanoID = sPacket.iNanoID;
                     ntSuccPacket.iSkillID = sPacket.iTuneID;
+                    ntSuccPacket.aiItemSlotNum = new int[10];
                     // Ten entries are filled with -1, meaning no item slot was consumed by the
                     // tune.
                     for (int i = 0; i < 10; i++)
