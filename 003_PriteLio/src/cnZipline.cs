@@ -57,8 +57,8 @@ internal class cnZipline : MonoBehaviour
 	private void Update()
 	{
 		sP_CL2FE_REQ_PC_ZIPLINE str = default(sP_CL2FE_REQ_PC_ZIPLINE);
-		// Distance comes from elapsed time rather than per-frame steps; fOldTime is set to 0 at
-		// the start of the ride, so this counts from scene start.
+		// Distance comes from elapsed time rather than per-frame steps; fOldTime is set to the
+		// time at the start of the ride, so this counts from ride start.
 		fMoveDistance = (Time.time - fOldTime) * fSpeed * fCurSpped;
 		CoordUtil.ClientToServer(ref str.iStX, ref str.iStY, ref str.iStZ, ref From);
 		str.fMovDistance = fMoveDistance;
@@ -202,7 +202,7 @@ internal class cnZipline : MonoBehaviour
 			str.iRoll = 0;
 			str.iSpeed = (int)(fSpeed * 100f);
 			CnEvent.SendPacket(Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_ZIPLINE)), PACKETTYPE.CL2FE_REQ_PC_ZIPLINE, str);
-			fOldTime = 0f;
+			fOldTime = Time.time;
 			thirdmove.SetMoveType(cnAvatarStatus.MoveType.EpZipline);
 		}
 		recEvent.iReturn = 1;
