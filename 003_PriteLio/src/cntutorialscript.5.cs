@@ -13,7 +13,10 @@ public partial class cntutorialscript : MonoBehaviour
             LockInput(5, false);
             // The filter pushed here is popped when step 4 starts. The explicit locks that follow
             // apply on top of it.
-            PushInputFilter();
+            if (pFlag[1] == 0)
+            {
+                PushInputFilter();
+            }
             LockInput(0, true);
             LockInput(1, true);
             LockInput(2, true);
