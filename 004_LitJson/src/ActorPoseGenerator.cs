@@ -76,7 +76,7 @@ public class ActorPoseGenerator : MonoBehaviour
 		animatonState = GUI.HorizontalSlider(new Rect(120,30,100,20),animatonState,0,1);
 		animatonSpeed = GUI.HorizontalSlider(new Rect(250,30,100,20),animatonSpeed,0,1);
 
-		if (as_ != animatonState + animatonSpeed)
+		if (as_ != animatonState + animatonSpeed && actor && actor.animation)
 		{
 			actor.animation.Play(currentAnimation);
 			actor.animation[currentAnimation].normalizedTime = animatonState;
@@ -85,7 +85,7 @@ public class ActorPoseGenerator : MonoBehaviour
 			actor.animation.Sample();
 		}
 		
-		if (!actor.animation)
+		if (!actor || !actor.animation)
 		{
 			return;
 		}
@@ -120,7 +120,7 @@ public class ActorPoseGenerator : MonoBehaviour
 				// currentWeapon doubles as the NPC index. Entries whose model fails to load are
 				// skipped; reaching the table end resets to 0 and returns without changing the
 				// actor, so the next click tries index 1.
-				if (currentWeapon == generator.tables.m_pNpcTable.m_pNpcMeshData.Length)
+				if (currentWeapon >= generator.tables.m_pNpcTable.m_pNpcMeshData.Length)
 				{
 					currentWeapon = 0;
 					return;
