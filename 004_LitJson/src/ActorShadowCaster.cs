@@ -345,15 +345,15 @@ public class ActorShadowCaster : MonoBehaviour {
             // The boost applies only to bright bases (max channel above 0.55) and only under
             // shade; at full light (finalMax 0.999 or more) ratio stays 1. Setting DyeShadowBoost
             // to 0 or below turns the boost off.
-            if (DyeShadowBoost > 0f && baseMax > 0.55f && finalMax < 0.999f)
+            if (DyeShadowBoost > 0f && baseMax > 0.55f && finalMax > 0f && finalMax < 0.999f)
             {
                 float ratioPow = Mathf.Pow(finalMax, DyeShadowBoost);   // 指数 k
                 // Dye shadow boost: ratio scales the base so its brightest channel becomes 0.5 +
-                // (baseMax - 0.5) * finalMax^k instead of falling to baseMax * finalMax. Example
-                // with baseMax 0.8, finalMax 0.6, k 40: the power is near zero, so ratio = 0.5 /
-                // 0.8 = 0.625, and after the final multiply the brightest channel is about 0.3
-                // rather than 0.48.
-                ratio = (0.5f + (baseMax - 0.5f) * ratioPow) / baseMax;
+                // (baseMax - 0.5) * finalMax^k instead of falling to baseMax * finalMax, and never
+                // below the latter. Example with baseMax 0.8, finalMax 0.6, k 40: the power is near
+                // zero, so ratio = 0.5 / (0.8 * 0.6) = about 1.04, and after the final multiply the
+                // brightest channel is about 0.5 rather than 0.48.
+                ratio = Mathf.Max(1f, (0.5f + (baseMax - 0.5f) * ratioPow) / (baseMax * finalMax));
             }
 
             // _Color 保留材质当前 Alpha
