@@ -504,6 +504,7 @@ public static Color DyeColorFromPacked(int packed) {
         // Temporary clones are made for clothes without a skin table. The finally block destroys
         // them, even when the rebuild throws.
         List<GameObject> instantiatedClothes = new List<GameObject>();
+        GameObject[] sourceClothes = clothes != null ? (GameObject[])clothes.Clone() : null;
 
         try {
 			EnsureAttachArraySizes();
@@ -706,6 +707,7 @@ public static Color DyeColorFromPacked(int packed) {
                     if (transformIndices == null)
                     {
                         Logger.LogError("Bone remap indices NULL on " + work[i].name + " (female=" + female + ")");
+                        if (originalBones[i] != null) allBonesLength += originalBones[i].Length;
                         continue;
                     }
 
@@ -721,6 +723,7 @@ public static Color DyeColorFromPacked(int packed) {
                 }
                 catch (System.Exception e) {
                     Logger.LogError("bone bind err: " + e.Message + "  -  " + e.StackTrace);
+                    if (originalBones[i] != null) allBonesLength += originalBones[i].Length;
                 }
             }
 
@@ -895,6 +898,11 @@ public static Color DyeColorFromPacked(int packed) {
         finally
         {
             // Cleanup intermediary clones created for safe actor skin processing
+            if (sourceClothes != null && clothes != null) {
+                for (int i=0; i<clothes.Length && i<sourceClothes.Length; i++) {
+                    if (clothes[i] != null && instantiatedClothes.Contains(clothes[i])) clothes[i] = sourceClothes[i];
+                }
+            }
             for (int i=0; i<instantiatedClothes.Count; i++) {
                 if (instantiatedClothes[i] != null) {
                     Destroy(instantiatedClothes[i]);
