@@ -323,7 +323,7 @@ public class AnimationEventHandler : MonoBehaviour {
 		
 		FindObjectByName(this.transform,effect);
 		
-		StartCoroutine(NanoEffectLoad(weight, this.transform, new Quaternion(0,0,0,0), true));
+		StartCoroutine(NanoEffectLoad(weight, this.transform, Quaternion.identity, true));
     }
     
     private void particle(AnimationEvent evt) {
