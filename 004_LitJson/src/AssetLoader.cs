@@ -826,10 +826,10 @@ public class AssetLoader : MonoBehaviour
             {
                 if (kThreadedLoading)
                 {
-                    AssetBundleRequest request = bundle.LoadAsynchronous(resourceName, t, 0);
-                    if (request.isDone)
+                    UnityEngine.Object asset = bundle.Load(resourceName, t);
+                    if (asset != null)
                     {
-                        return request.asset;
+                        return asset;
                     }
                     Logger.LogError("Thread Failed to load " + path + " - OBJECT WAS: " + resourceName + " in " + wwwName);
                 }
@@ -931,7 +931,7 @@ public class AssetLoader : MonoBehaviour
                     if (!assetList.ContainsKey(i.name))
                         assetList[i.name] = i;
                 }
-                if (assetList.TryGetValue(path, out content))
+                if (assetList.TryGetValue(assetName, out content))
                 {
                     CustomResourceHandler.CacheAsset(path, content, isCustomCache);
                     return content;
@@ -1212,7 +1212,7 @@ public class AssetLoader : MonoBehaviour
 
         if (Application.platform == RuntimePlatform.WindowsPlayer)
         {
-            return "file:///Users/build/Autobuild-FusionFall-WIP/Assets/_BuildProducts/Player/" + url;
+            return BaseUrl + url;
         }
 
         string httpReq = BaseUrl + url;
@@ -1654,7 +1654,7 @@ public class AssetLoader : MonoBehaviour
             {
                 if ((cachingFile.fileName.IndexOf("Map_") >= 0) || (cachingFile.fileName.IndexOf("DongResources_") >= 0))
                 {
-                    if (GetLocalMapWWWName(this.name) != null)
+                    if (GetLocalMapWWWName(cachingFile.fileName) != null)
                         continue;                
                 }
                 else if (cachingFile.fileName.IndexOf("Font_") >= 0)
@@ -1938,6 +1938,7 @@ public class AssetLoader : MonoBehaviour
 				}
 				
 				yield return new WaitForSeconds(0.5f);
+				yield return www;
 			}
             
 			if (www.data.Length == 0 || www.error != null)
