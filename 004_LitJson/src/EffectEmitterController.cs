@@ -279,15 +279,15 @@ public class EffectEmitterController : MonoBehaviour
 		// optimize - call update per specific interval, not per frame
 		// increased elapsed time
 		updateTimer += Time.deltaTime;
-		// Time builds up in updateTimer, but timer below gains only the last frame's deltaTime, so
-		// it runs slower than real time when intervals are skipped.
+		// Time builds up in updateTimer, and timer and visibilityTickTimer below gain all of it, so
+		// they keep pace with real time when intervals are skipped.
 		if(updateTimer < updateInterval) {
 			return;
 		}
+        timer += updateTimer;
+        visibilityTickTimer += updateTimer;
 		// initialize for next interval
 		updateTimer = 0;
-
-        timer += Time.deltaTime;
 		
 		// optimize - check visibility (only now this of EPBarrier1*)
 		if(go != null) {
@@ -298,7 +298,6 @@ public class EffectEmitterController : MonoBehaviour
 				hasInitVisibilityCheck = true;
 			}
 			
-			visibilityTickTimer += Time.deltaTime;
 			if(visibilityTickTimer >= visibilityInterval) {
 				// turn on only when within 85 units of the main camera, for performance
 				bool renderState = true;
