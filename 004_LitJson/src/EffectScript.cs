@@ -21,7 +21,7 @@ public class EffectScript
             [MarshalAs(UnmanagedType.R4)]
             public float time;
 
-            [MarshalAs(UnmanagedType.LPArray, SizeConst = 3)]
+            [MarshalAs(UnmanagedType.Struct)]
             public Vector3 translate;
 
             [MarshalAs(UnmanagedType.I4)]
