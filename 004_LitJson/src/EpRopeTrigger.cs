@@ -81,10 +81,11 @@ public class EpRopeTrigger : EpTrigger {
 		bool bFind = false;
 
 		fLength = 0.0f;
+		float fRun = 0.0f;
 		while(wp != null)
 		{
 			float fMag = (wp.transform.position-vPos).magnitude;
-			// fBest is never lowered, so every waypoint passes this test.
+			// Only a waypoint nearer than the best one so far is considered.
 			if(fBest > fMag)
 			{
 				if(wp.next != null)
@@ -103,13 +104,14 @@ public class EpRopeTrigger : EpTrigger {
 						vStart = vPoint ;
 						vEnd = vPoint2 ;
 						bFind = true;
-						break;
+						fBest = fMag;
+						// Keeps the rope length before the chosen segment for fLength.
+						fLength = fRun;
 					}
-
-					// Keeps the rope length before the chosen segment for fLength.
-					fLength += v2.magnitude;
 				}
 			}	
+			if(wp.next != null)
+				fRun += (wp.next.transform.position - wp.transform.position).magnitude;
 			wp = wp.next ;
 		}
 
