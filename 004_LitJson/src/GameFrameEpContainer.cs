@@ -266,7 +266,9 @@ public class GameFrameEpContainer : MonoBehaviour {
         } else {
             transform = SearchEpRoot(DongLoader.GetPrefix("Map" + localized.attachFolderNameStr [(int)localized.local], (int)vPos.x / 512, (int)vPos.z / 512));
         }
-        // No null check here, so this throws if the area root isn't registered.
+        // Nothing to activate if the area root isn't registered.
+        if (transform == null)
+            yield break;
         IEnumerator ea = transform.GetEnumerator ();
         int ringCount = 0;
         while (ea.MoveNext ()) {
@@ -305,6 +307,8 @@ public class GameFrameEpContainer : MonoBehaviour {
         } else {
             transform = SearchEpRoot(DongLoader.GetPrefix("Map" + localized.attachFolderNameStr [(int)localized.local], (int)vPos.x / 512, (int)vPos.z / 512));
         }
+        if (transform == null)
+            yield break;
         IEnumerator ea = transform.GetEnumerator ();
         while (ea.MoveNext ()) {
             Transform child = (Transform)ea.Current;
