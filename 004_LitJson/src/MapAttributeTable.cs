@@ -116,7 +116,7 @@ public class MapAttributeTable : MonoBehaviour
 	private static int GetDongId(Vector3 pos)
 	{
 		// Dongs are all 512x512, so divide to get region x/z then merge them
-		return ((((int)pos.x / 512) & 0xffff) << 16) | (((int)pos.z / 512) & 0xffff);
+		return ((Mathf.FloorToInt(pos.x / 512.0f) & 0xffff) << 16) | (Mathf.FloorToInt(pos.z / 512.0f) & 0xffff);
 	}
 
 	private static DongLookup GetDongLookup(Vector3 pos)
