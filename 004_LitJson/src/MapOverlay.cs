@@ -28,6 +28,7 @@ public static class MapOverlay
     private static readonly Dictionary<Transform, bool> s_noCollider = new Dictionary<Transform, bool>();
     private static Dictionary<string, bool> s_noShadowSet       = null;
     private static Dictionary<string, bool> s_opShadowHandled   = null;
+    private static readonly List<GameObject> s_pendingDestroy = new List<GameObject>();
     private static Transform s_terrainCacheRoot = null;
     private static Terrain   s_terrainCache     = null;
 
@@ -406,18 +407,20 @@ public static class MapOverlay
             { yield break; }
         DongProfiler.Begin("ov:ops");
         int applied = 0;
+        List<GameObject> toDestroy = new List<GameObject>();
         float worstOp = 0f; string worstOpKind = null;
         float opBudgetStart = Time.realtimeSinceStartup;
         for (int i = 0; i < ops.Count; i++)
         {
             float opStart = Time.realtimeSinceStartup;
             int opr = SafeApplyOp(root, ops[i], prefix);
+            toDestroy.AddRange(s_pendingDestroy); s_pendingDestroy.Clear();
             float opMs = Time.realtimeSinceStartup - opStart;
             if (opMs > worstOp)
             { worstOp = opMs; worstOpKind = HasString(ops[i], "op") ? (string)ops[i]["op"] : "?"; }
             // A thrown op aborts the rest of the pass, including terrain, grass and the tail. An
             // op that returns false is only left out of the count.
-            if (opr < 0 ) { DongProfiler.End(); yield break; }
+            if (opr < 0 ) { DestroyPending(toDestroy); DongProfiler.End(); yield break; }
             if (opr > 0) { ++applied; }
             // Ops are timed against a shared ~2 ms budget, and the yield happens after the op that
             // goes over it. A single slow op can therefore still go over.
@@ -434,10 +437,10 @@ public static class MapOverlay
         // cell was unloaded in the meantime.
         yield return null; if (root == null) yield break;
         DongProfiler.Begin("ov:layerswap");
-        if (!SafeStep(prefix, delegate { ApplyLayerSwap(root, doc, prefix); })) { DongProfiler.End(); yield break; }
+        if (!SafeStep(prefix, delegate { ApplyLayerSwap(root, doc, prefix); })) { DestroyPending(toDestroy); DongProfiler.End(); yield break; }
         yield return null;
         DongProfiler.Begin("ov:terrain");
-        if (!SafeStep(prefix, delegate { ApplyTerrain(root, doc, prefix); })) { DongProfiler.End(); yield break; }
+        if (!SafeStep(prefix, delegate { ApplyTerrain(root, doc, prefix); })) { DestroyPending(toDestroy); DongProfiler.End(); yield break; }
         yield return null;
         DongProfiler.Begin("ov:splat");
         // In editor mode the splat is applied inline. In play mode it is deferred until loading
@@ -450,7 +453,7 @@ public static class MapOverlay
             DongLoader.ms_Singleton.StartCoroutine(DeferredSplat(root, doc, prefix));
         yield return null;
         DongProfiler.Begin("ov:grass");
-        if (!SafeStep(prefix, delegate { ApplyGrass(root, doc, prefix); })) { DongProfiler.End(); yield break; }
+        if (!SafeStep(prefix, delegate { ApplyGrass(root, doc, prefix); })) { DestroyPending(toDestroy); DongProfiler.End(); yield break; }
         yield return null;
         DongProfiler.Begin("ov:tail");
         // The tail runs last, so noshadow can see the s_opShadowHandled entries filled by the ops.
@@ -460,7 +463,18 @@ public static class MapOverlay
             // s_curRec is shared static state. Overlapping passes would overwrite each other's
             // record.
             if (s_curRec != null) { EditorRecords[prefix] = s_curRec; s_curRec = null; } });
+        bool deleted = toDestroy.Count > 0;
+        DestroyPending(toDestroy);
         DongProfiler.End();
+        // The deleted props go at the end of this frame, before the caller's collider pass.
+        if (deleted) yield return null;
+    }
+
+    private static void DestroyPending(List<GameObject> list)
+    {
+        for (int i = 0; i < list.Count; i++)
+            if (list[i] != null) UnityEngine.Object.Destroy(list[i]);
+        list.Clear();
     }
 
     private static void ApplyTerrain(Transform root, JsonData doc, string prefix)
@@ -893,9 +907,10 @@ public static class MapOverlay
                     Bounds wb;
                     if (CollWorldBounds(t, out wb))
                         NeutralizeBakedColliders(root, wb, null);
-                    // Destroy is deferred to the end of the frame, so the object stays findable by
-                    // ResolveId until then.
-                    UnityEngine.Object.Destroy(t.gameObject);
+                    // The object is deactivated now and destroyed at the end of the pass, so sibling
+                    // indices stay stable for ResolveId in the later ops and the tail.
+                    t.gameObject.SetActiveRecursively(false);
+                    s_pendingDestroy.Add(t.gameObject);
                 }
                 return true;
             }
