@@ -264,7 +264,7 @@ public class MusicController : MonoBehaviour
 					if ((musicAudio.clip == null) || (!sndFileName.Contains(musicName)) || (!musicAudio.isPlaying)) {
 						if (!musicRunning) {
 							musicName = sndFileName;
-							musicPlayTimes[sndIndex] = Time.time;
+							if (sndIndex >= 0) musicPlayTimes[sndIndex] = Time.time;
 							StartCoroutine(FadeInNewAudio(musicAudio, sndFileName, sndIndex));
 						}
 					}
@@ -381,13 +381,14 @@ public class MusicController : MonoBehaviour
 				{
 					musicPlayTimes[n] = float.NegativeInfinity;
 				}
-				musicPlayTimes[index] = Time.time + audioClip.length;
+				float musicEndTime = Time.time + audioClip.length;
+				if (index >= 0) musicPlayTimes[index] = musicEndTime;
 				
 				// Entries whose fileName contains this song name share the same block, so they do
 				// not restart it.
 				for(int n=0; n<musicDataStorage.musicDatas.Length; n++) {
 					if(musicDataStorage.musicDatas[n].fileName.Contains(songName)) {
-						musicPlayTimes[musicDataStorage.musicDatas[n].index] = musicPlayTimes[index];
+						musicPlayTimes[musicDataStorage.musicDatas[n].index] = musicEndTime;
 					}
 				}
 			}
