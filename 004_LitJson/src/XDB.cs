@@ -131,13 +131,13 @@ public class XDB : AssetData
                 {
                     case "FLOAT":
                         {
-                            float val = float.Parse(reader[i].ToString());
+                            float val = reader.IsDBNull(i) ? 0f : float.Parse(reader[i].ToString());
                             recordsAsBytes.AddRange(BitConverter.GetBytes(val));
                             break;
                         }
                     case "INT":
                         {
-                            int val = int.Parse(reader[i].ToString());
+                            int val = reader.IsDBNull(i) ? 0 : int.Parse(reader[i].ToString());
                             recordsAsBytes.AddRange(BitConverter.GetBytes(val));
                             break;
                         }
