@@ -99,6 +99,12 @@ public static bool fieldactive4B;
 	{
 		if (pause == false) pause = true;
 		else pause = false;
+		Time.timeScale = pause ? 0f : 1f;
+	}
+
+	public void OnDestroy ()
+	{
+		Time.timeScale = 1f;
 	}
 	
 public void OnGUI ()
@@ -137,8 +143,8 @@ public void OnGUI ()
 		if (GUI.Button(new Rect(button3pos, button3vert, 120, 20), "back to menu")) Application.LoadLevel(0);
 	}
 	
-	// Pausing only draws this box; nothing here halts the game, and the lost notice can show with
-	// it.
+	// Pausing draws this box and holds time at zero until play resumes or the level changes; the
+	// lost notice can show with it.
 	if (pause)
 	{
 		GUI.Box(new Rect(widthpos, Screen.height/2 - 80, popupwidth, 130), "\n\ngame paused");
