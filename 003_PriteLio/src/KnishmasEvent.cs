@@ -33,7 +33,10 @@ public class KnishmasEvent : IGameEvent {
 	}
 
 	public IEnumerator Disable() {
-		// Assumes Enable found a camera; if it did not, camera is null here.
+		if (camera == null) {
+			Debug.LogError("festive deactivation error");
+			yield break;
+		}
 		camera.ambienceFunc = new cnPlayerCamera.AmbienceFunc(cnPlayerCamera.DefaultAmbience);
 		camera.customCameraUpdateFunc = null;
 		Object.DestroyImmediate(snowObject);
