@@ -442,7 +442,7 @@ public partial class MapEditorMode : CnBehaviour
         m_cam.transform.position = center - m_cam.transform.forward * dist;
         Vector3 e = m_cam.transform.eulerAngles;
         m_yaw = e.y;
-        m_pitch = e.x;
+        m_pitch = e.x > 180f ? e.x - 360f : e.x;
     }
 
     // ---- start editing a dong: reset all editor state, aim camera, load bundles ----
