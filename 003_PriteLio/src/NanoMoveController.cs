@@ -214,10 +214,8 @@ public class NanoMoveController : MonoBehaviour
 
         if(isCustomNano)
         {
-            // If a custom model fails to load, cachedNanoModel stays null and this line throws
-            // before the null check below is reached.
             holderObj   = cachedNanoModel;
-            holderTransform = holderObj.transform;
+            holderTransform = holderObj != null ? holderObj.transform : null;
         } else
         {
             holderTransform = modelResultHolder.result as Transform;
