@@ -104,6 +104,8 @@ namespace PriteLio.LoginGui
 
         public void OnGUIContentStart()
         {
+            if (GuiLoadingStep < 2)
+                return;
             LoginContentHandler.OnHandlerStart();
         }
 
