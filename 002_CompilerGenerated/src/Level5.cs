@@ -38,6 +38,12 @@ public class Level5 : MonoBehaviour
 	{
 		if (pause == false) pause = true;
 		else pause = false;
+		Time.timeScale = pause ? 0f : 1f;
+	}
+
+	public void OnDestroy ()
+	{
+		Time.timeScale = 1f;
 	}
 
 public void OnGUI ()
@@ -57,13 +63,13 @@ public void OnGUI ()
 		if (GUI.Button(new Rect(Screen.width/2 + 10, Screen.height/2, 120, 20), "back to menu")) Application.LoadLevel(0);
 	}
 		
-	// Pausing only draws this box; nothing here halts the game, and the box can overlap the lost
-	// notice.
+	// Pausing draws this box and holds time at zero until play resumes or the level changes; the
+	// box can overlap the lost notice.
 	if (pause)
 	{
 		GUI.Box(new Rect(widthpos, Screen.height/2 - 80, popupwidth, 130), "\n\ngame paused");
 			
-		if (GUI.Button(new Rect(Screen.width/2 - 190, Screen.height/2, 120, 20), "back to game")) pause = false;
+		if (GUI.Button(new Rect(Screen.width/2 - 190, Screen.height/2, 120, 20), "back to game")) this.escape();
 		if (GUI.Button(new Rect(Screen.width/2 - 60, Screen.height/2, 120, 20), "restart level")) Application.LoadLevel(Application.loadedLevel);
 		if (GUI.Button(new Rect(Screen.width/2 + 70, Screen.height/2, 120, 20), "back to menu")) Application.LoadLevel(0);
 	}
