@@ -56,9 +56,9 @@ public class Particle
 		/// <summary>
 		/// These vectors come from the file in its own axis order and are remapped after reading.
 		/// </summary>
-		[MarshalAs(UnmanagedType.LPArray,SizeConst=3)] public Vector3 initVelocity;				
-		[MarshalAs(UnmanagedType.LPArray,SizeConst=3)] public Vector3 gravityForce;					
-		[MarshalAs(UnmanagedType.LPArray,SizeConst=3)] public Vector3 plane;
+		[MarshalAs(UnmanagedType.Struct)] public Vector3 initVelocity;				
+		[MarshalAs(UnmanagedType.Struct)] public Vector3 gravityForce;					
+		[MarshalAs(UnmanagedType.Struct)] public Vector3 plane;
 		[MarshalAs(UnmanagedType.R4)] public float  randomPosition;						
 		[MarshalAs(UnmanagedType.R4)] public float  randomAngle;							
 		[MarshalAs(UnmanagedType.R4)] public float  randomVelocity;						
