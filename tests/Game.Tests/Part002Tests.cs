@@ -260,6 +260,28 @@ public class Part002Tests
         Assert.Contains("Force Radius of FLARE: 5", Host.LastFrameTexts);
     }
 
+    // The player pauses level 1 with escape: the game's clock stands still until "back to game" sets it going again.
+    [Fact]
+    public void PausingThePuzzlesLevelOneStopsItsTimeUntilBackToGame()
+    {
+        Program.ScriptScene("MenuScript");
+        Engine.RunFrames(2);
+        Host.Click("PSHEMplay");
+        Engine.RunFrames(2);
+        Host.Key("escape");
+        Engine.RunFrames(2);
+        Assert.Contains("\n\ngame paused", Host.LastFrameTexts);
+        float pausedAt = Time.time;
+        Engine.RunFrames(50);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(pausedAt, Time.time);
+        Host.Click("back to game");
+        Engine.RunFrames(50);
+        Assert.DoesNotContain("\n\ngame paused", Host.LastFrameTexts);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(Time.time > pausedAt);
+    }
+
     [Fact]
     public void TheIntroLogoSlidesInAndOutThenOpensTheMainMenu()
     {
