@@ -55,7 +55,7 @@ public class ClientRun : IDisposable
     // Ends the client's run, leaving what a new process finds: no connection or packet left to read, no scene, no
     // bundles ready or message box open (nor the focus handed out to the page), no avatar models built, no map or play ready or dong loading or unloading, no tutorial (nor its scene)
     // or upsell switched on (and the cash items' rule on), no editor entered (the map editor's dong its first), no game condition (combat, ...) still on, no space visit under way,
-    // the options at their defaults (do not disturb off) until a start loads the saved ones.
+    // the options at their defaults (do not disturb off) until a start loads the saved ones, no music or ambience fading in.
     public static void EndClient()
     {
         csSocketManager.Disconnect();
@@ -92,6 +92,8 @@ public class ClientRun : IDisposable
         UserMoveController.DebugMoveLog = false;
         foreach (eCondition condition in Enum.GetValues(typeof(eCondition))) GameCondition.SetGameCondition(condition, false);
         Zone160DongRootSupport.EndSpaceVisit();
+        foreach (string name in new[] { "musicRunning", "ambientRunning" })
+            typeof(MusicController).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
         ServeWeb(null);
     }
 

@@ -359,6 +359,25 @@ public class Part004Tests
         Assert.Equal("wind.ogg", music.musicDataStorage.ambientDatas[0].fileName);
     }
 
+    // A staff player warps past the music zones and sends "/announce 0 12 10 -wind.ogg-" (music on loop): the
+    // announced track plays on the music source.
+    [Fact]
+    public void AMusicAnnouncementPlaysItsTrackWhereNoZoneHasMusic()
+    {
+        using (ClientRun run = new ClientRun(new GameServer.ServerSettings { StaffAccounts = { "gm" } }))
+        {
+            run.EnterWorld("gm", "Gil", "Marsh");
+            WindowTests.Say("/warp 17 1");
+            Assert.Equal(8960f, UserContainer.GetPlayer().position.x, 0);
+            WindowTests.Say("/announce 0 12 10 -wind.ogg-");
+            Engine.RunFrames(100);
+            AudioSource music = MusicController.mc.transform.Find("MusicSource").GetComponent<AudioSource>();
+            Assert.True(music.isPlaying, "the announced track plays");
+            Assert.Equal("wind", music.clip.name);
+            Assert.DoesNotContain("IndexOutOfRange", run.Log.ToString());
+        }
+    }
+
     static MusicDataStorage.SoundData Zone(int instance, params float[] xy)
     {
         MusicDataStorage.SoundData d = new MusicDataStorage.SoundData { bInstanceFlag = instance };
