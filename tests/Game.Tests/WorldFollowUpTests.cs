@@ -177,6 +177,32 @@ public class VendorFollowUpTests : ClientRun
         var bag = Cached.InventoryManagerScript.PlayerInventoryList.FindAll(it => it.iSlotType == 1 && it.iID > 0);
         Assert.Equal(new[] { (1, 1), (7, 3) }, bag.ConvertAll(it => ((int)it.ItemType, it.iOpt)).OrderBy(x => x).ToArray());
     }
+
+    // Two Health Pack stacks and a Plain Tee bought, My Stuff's STACK button (from the shop's GO TO MY STUFF) moves only
+    // the smaller stack onto the larger (the stand-in swaps them): the shop's Health Pack row is no bag slot, the Tee stays.
+    [Fact]
+    public void TheStackButtonAfterTheShopMovesOnlyTheBagsStacks()
+    {
+        OpenShop();
+        foreach ((string item, string count) in new[] { ("Health Pack", "2"), ("Health Pack", "3"), ("Plain Tee", null) })
+        {
+            Choose(item);
+            if (count != null) { Host.Click(count); Engine.RunFrames(5); }
+            int bought = Count("-> 0x310001E0 sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC");
+            Host.Click("BUY");
+            for (int i = 0; i < 100 && Count("-> 0x310001E0 sP_FE2CL_REP_PC_VENDOR_ITEM_BUY_SUCC") == bought; i++) Engine.Frame();
+            Engine.RunFrames(10);
+        }
+        Host.Click("GO TO MY STUFF");
+        for (int i = 0; i < 30 && GameFrame.Instance().iCurMode != 6; i++) Engine.Frame();
+        Engine.RunFrames(60); // the panel has slid in
+        ClickAt("993 601"); // the STACK button
+        Assert.True(Reached("-> 0x3100001A sP_FE2CL_PC_ITEM_MOVE_SUCC"));
+        Engine.RunFrames(30);
+        var bag = Cached.InventoryManagerScript.PlayerInventoryList.FindAll(it => it.iSlotType == 1 && it.iID > 0);
+        Assert.Equal(new[] { (0, 7, 3), (1, 7, 2), (2, 1, 1) }, bag.ConvertAll(it => (it.SlotID, (int)it.ItemType, it.iOpt)).OrderBy(x => x).ToArray());
+        Assert.Equal(1, Count(Request(0x1300000A)));
+    }
 }
 
 // My Stuff of a staff user who makes a shirt and two Health Packs with "/itemN".
