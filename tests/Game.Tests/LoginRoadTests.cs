@@ -305,6 +305,46 @@ public class LoginRoadTests : ClientRun
         Assert.Contains("Cy Moss", Host.LastFrameTexts);
     }
 
+    // The player deletes the character in the first slot: the one left in the second slot is selected and its name shown;
+    // so it is after a new start's login, and ENTER THE GAME takes it into the world.
+    [Fact]
+    public void DeletingTheFirstCharacterSelectsTheOneLeft()
+    {
+        RawLogin("cy", "secret");
+        RawCharacter("Cy", "Moss");
+        Send((uint)P_CL2LS.REQ_SAVE_CHAR_NAME, new sP_CL2LS_REQ_SAVE_CHAR_NAME { iSlotNum = 2, iGender = 1, szFirstName = "Bo", szLastName = "Kay" });
+        long uid = Reply().GetStructT<sP_LS2CL_REP_SAVE_CHAR_NAME_SUCC>(0).iPC_UID;
+        Send((uint)P_CL2LS.REQ_CHAR_CREATE, new sP_CL2LS_REQ_CHAR_CREATE { PCStyle = new sPCStyle { iPC_UID = uid, iGender = 1, iFaceStyle = 1, iHairStyle = 1 } });
+        Reply();
+        Send((uint)P_CL2LS.REQ_SAVE_CHAR_TUTOR, new sP_CL2LS_REQ_SAVE_CHAR_TUTOR { iPC_UID = uid, iTutorialFlag = 1 });
+        for (int i = 0; i < 200 && Count(Request(0x12000010)) < 2; i++) System.Threading.Thread.Sleep(5);
+        csSocketManager.Disconnect();
+        StartClient();
+        LogIn("cy", "secret");
+        ChooseServer();
+        Assert.True(Until("Bo Kay"));
+        Host.Click("DELETE CHARACTER");
+        Engine.RunFrames(2);
+        Host.Type("DELETE");
+        Engine.RunFrames(2);
+        Host.Click("DELETE");
+        Assert.True(Reached("-> 0x2100000D sP_LS2CL_REP_CHAR_DELETE_SUCC"), "the server deleted the character");
+        Engine.RunFrames(5);
+        Assert.DoesNotContain("Cy Moss", Host.LastFrameTexts);
+        PriteLioCharSelection screen = UnityEngine.Object.FindObjectOfType(typeof(PriteLioCharSelection)) as PriteLioCharSelection;
+        Assert.Equal("Bo Kay", screen.strCurName);
+        EndClient();
+        StartClient();
+        LogIn("cy", "secret");
+        ChooseServer();
+        Assert.True(Until("Bo Kay"));
+        screen = UnityEngine.Object.FindObjectOfType(typeof(PriteLioCharSelection)) as PriteLioCharSelection;
+        Assert.Equal("Bo Kay", screen.strCurName);
+        Host.Click("ENTER THE GAME");
+        Assert.True(Reached("-> 0x31000002 sP_FE2CL_REP_PC_ENTER_SUCC", 600), "the character entered the world");
+        Assert.True(Until("Bo Kay"), "the HUD shows the character");
+    }
+
     // The server list labels each channel by the players in it: channel 1 BUSY with two of its size 2, channel 2 NORMAL
     // with one, channel 3 CLOSED (sized 0), channel 4 EMPTY.
     [Fact]
