@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
 
-// MapEditorMode.cs — map editor GUI panels: diagnostics strip, map grid + terrain quality,
+// The map editor's GUI panels: diagnostics strip, map grid + terrain quality,
 // config paths (PlayerPrefs), and the selection / TRS panel.
 
 public partial class MapEditorMode : CnBehaviour
