@@ -1,5 +1,5 @@
 // The attendance event of the setting file: one reward a day, the days claimed in order, kept per
-// character. Ids are the literals AttendanceEventGui and GameFrame.4 use.
+// character. Ids are the literals AttendanceEventGui and GameFrame.ReceivePacket use.
 using System;
 
 namespace GameServer

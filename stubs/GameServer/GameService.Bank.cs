@@ -13,7 +13,7 @@ namespace GameServer
         const uint CL2FE_REQ_PC_BANK_OPEN = 0x1300002E;         // cnBank sends it as a literal
         const uint FE2CL_REP_PC_BANK_OPEN_SUCC = 0x31000056;    // cnBank's cases
         const uint FE2CL_REP_PC_BANK_OPEN_FAIL = 0x31000057;
-        const uint CL2FE_REQ_PC_GIVE_ITEM = 0x1300001A;         // PriteLioChat.4 sends it as a literal
+        const uint CL2FE_REQ_PC_GIVE_ITEM = 0x1300001A;         // PriteLioChat.GmGiveItem sends it as a literal
 
         /// <summary>
         /// Any NPC the server holds keeps the bank. The second half of the bank is paid for: the

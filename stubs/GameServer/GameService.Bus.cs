@@ -6,8 +6,8 @@ namespace GameServer
 {
     public partial class GameService
     {
-        const uint FE2CL_TRANSPORTATION_MOVE = 0x3100009D;      // GameFrame.4: cnBusMoveController.Goto (type 3)
-        const uint FE2CL_PC_MOVETRANSPORTATION = 0x310000B4;    // GameFrame.4: UserMoveController.MoveTransportation
+        const uint FE2CL_TRANSPORTATION_MOVE = 0x3100009D;      // GameFrame.ReceivePacket: cnBusMoveController.Goto (type 3)
+        const uint FE2CL_PC_MOVETRANSPORTATION = 0x310000B4;    // GameFrame.ReceivePacket: UserMoveController.MoveTransportation
         /// <summary>
         /// How near (server units) the bus under a rider must be to its stop to count as there: the rounding of the
         /// rider's two reported places (the bus stops on its stop itself).

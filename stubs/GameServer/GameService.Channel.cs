@@ -8,7 +8,7 @@ namespace GameServer
 {
     public partial class GameService
     {
-        const uint CL2FE_REQ_CHANNEL_INFO = 0x1300008A, CL2FE_REQ_PC_CHANNEL_NUM = 0x1300008B, CL2FE_REQ_PC_WARP_CHANNEL = 0x1300008C;   // PriteLioChat.6, GameFrame.4
+        const uint CL2FE_REQ_CHANNEL_INFO = 0x1300008A, CL2FE_REQ_PC_CHANNEL_NUM = 0x1300008B, CL2FE_REQ_PC_WARP_CHANNEL = 0x1300008C;   // PriteLioChat.CheckCheatKey, GameFrame.ReceivePacket
         /// <summary>The shard list's channels (1 to 25).</summary>
         public const int Channels = 25;
 

@@ -11,7 +11,7 @@ namespace GameServer
         const uint FE2CL_REP_ITEM_CHEST_OPEN_SUCC = 0x3100007D;      // cnEquip's and cnBank's case 822083709
         const uint FE2CL_REP_ITEM_CHEST_OPEN_FAIL = 0x3100007E;      // cnEquip's case 822083710
         const uint CL2FE_REQ_ITEM_CHEST_CONTENT = 0x130000A7;        // TuringPopup.SendChestContentRequest
-        const uint FE2CL_REP_ITEM_CHEST_CONTENT = 0x31000133;        // GameFrame.4's case 822083891
+        const uint FE2CL_REP_ITEM_CHEST_CONTENT = 0x31000133;        // GameFrame.ReceivePacket's case 822083891
 
         /// <summary>
         /// The bag's slot must hold the chest the client names, and the settings must say what that chest holds;

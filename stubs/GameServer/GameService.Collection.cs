@@ -7,7 +7,7 @@ namespace GameServer
     public partial class GameService
     {
         const uint CL2FE_REQ_ITEM_COLLECTION_REGISTER = 0x130000AE, CL2FE_REQ_ITEM_COLLECTION_UNREGISTER = 0x130000AF;   // ItemCollectionManager
-        const uint FE2CL_REP_ITEM_COLLECTION_REGISTER_SUCC = 0x3100013B, FE2CL_REP_ITEM_COLLECTION_UNREGISTER_SUCC = 0x3100013C;   // GameFrame.4's cases
+        const uint FE2CL_REP_ITEM_COLLECTION_REGISTER_SUCC = 0x3100013B, FE2CL_REP_ITEM_COLLECTION_UNREGISTER_SUCC = 0x3100013C;   // GameFrame.ReceivePacket's cases
         const uint FE2CL_REP_ITEM_COLLECTION_INFO = 0x3100013D;
 
         /// <summary>

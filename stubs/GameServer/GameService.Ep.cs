@@ -1,11 +1,11 @@
 // The map's EP elements the players use: a launcher's throw, kept as the player's position and handed on to the
 // players around as the launch packet UserMoveController replays. Ids are the client's own enum members and the
-// literal GameFrame.4 reads.
+// literal GameFrame.ReceivePacket reads.
 namespace GameServer
 {
     public partial class GameService
     {
-        const uint FE2CL_PC_LAUNCHER = 0x31000076;  // GameFrame.4: another player thrown by a launcher
+        const uint FE2CL_PC_LAUNCHER = 0x31000076;  // GameFrame.ReceivePacket: another player thrown by a launcher
 
         void Launch(Session s, sP_CL2FE_REQ_PC_LAUNCHER req)
         {

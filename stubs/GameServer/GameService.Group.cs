@@ -8,11 +8,11 @@ namespace GameServer
     {
         const uint CL2FE_REQ_PC_GROUP_INVITE_REFUSE = 0x1300004D, CL2FE_REQ_PC_GROUP_JOIN = 0x1300004E;        // cnGroupManager
         const uint CL2FE_REQ_PC_GROUP_LEAVE = 0x1300004F;
-        const uint FE2CL_PC_GROUP_INVITE = 0x31000086, FE2CL_PC_GROUP_INVITE_REFUSE = 0x31000088;             // GameFrame.4: 0x31000086 and on
+        const uint FE2CL_PC_GROUP_INVITE = 0x31000086, FE2CL_PC_GROUP_INVITE_REFUSE = 0x31000088;             // GameFrame.ReceivePacket: 0x31000086 and on
         const uint FE2CL_PC_GROUP_JOIN = 0x31000089, FE2CL_PC_GROUP_JOIN_SUCC = 0x3100008B;                   // to cnGroupManager's functions 4..13
         const uint FE2CL_PC_GROUP_LEAVE = 0x3100008C, FE2CL_PC_GROUP_LEAVE_SUCC = 0x3100008E;
         const uint CL2FE_REQ_SEND_ALL_GROUP_FREECHAT_MESSAGE = 0x13000063;                                     // PriteLioChat's literal
-        const uint FE2CL_REP_SEND_ALL_GROUP_FREECHAT_MESSAGE_SUCC = 0x310000B5;                                // GameFrame.4: to cnBuddySystemManager
+        const uint FE2CL_REP_SEND_ALL_GROUP_FREECHAT_MESSAGE_SUCC = 0x310000B5;                                // GameFrame.ReceivePacket: to cnBuddySystemManager
 
         /// <summary>The invites waiting (the invitee's to the host's session) and each member's group.</summary>
         readonly Dictionary<Session, Session> groupInvites = new Dictionary<Session, Session>();

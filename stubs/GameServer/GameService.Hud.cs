@@ -8,8 +8,8 @@ namespace GameServer
     {
         const uint CL2FE_REQ_PC_REGIST_QUICK_SLOT = 0x130000A1;          // cnEquip.ReceiveItemQuick
         const uint FE2CL_REP_PC_REGIST_QUICK_SLOT_SUCC = 0x31000128;     // cnEquip's case 822083880
-        const uint FE2CL_PC_QUICK_SLOT_INFO = 0x31000126;                // GameFrame.4's case 822083878
-        const uint FE2CL_REP_SERVER_TIME = 0x31000153;                   // GameFrame.4's case 822083923
+        const uint FE2CL_PC_QUICK_SLOT_INFO = 0x31000126;                // GameFrame.ReceivePacket's case 822083878
+        const uint FE2CL_REP_SERVER_TIME = 0x31000153;                   // GameFrame.ReceivePacket's case 822083923
 
         /// <summary>
         /// A slot of the bar takes an item the bag holds (type 0 and id 0 empty it); a slot out of the bar's

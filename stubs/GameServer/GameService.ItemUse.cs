@@ -7,7 +7,7 @@ namespace GameServer
     {
         const uint CL2FE_REQ_ITEM_USE = 0x13000073;            // cnEquip.UseItem
         const uint FE2CL_REP_PC_ITEM_USE_FAIL = 0x310000D2;    // cnEquip: the request no longer waits
-        const uint FE2CL_REP_PC_ITEM_USE_SUCC = 0x310000D3;    // GameFrame.4: the slot keeps what is left
+        const uint FE2CL_REP_PC_ITEM_USE_SUCC = 0x310000D3;    // GameFrame.ReceivePacket: the slot keeps what is left
 
         /// <summary>
         /// A bag slot holding a stack of a general item gives one up; the reply names what is left, and the item's power

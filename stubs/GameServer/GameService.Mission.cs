@@ -1,6 +1,6 @@
 // Missions: the tasks a character runs, kept in the server (the enter reply's nine running-quest
 // slots), the kills that count for them and the reward that ends them. Ids are the literals
-// cnMissionManager, cnMissionJournal and GameFrame.4 use.
+// cnMissionManager, cnMissionJournal and GameFrame.ReceivePacket use.
 using System.Runtime.InteropServices;
 
 namespace GameServer
@@ -12,8 +12,8 @@ namespace GameServer
         const uint FE2CL_REP_PC_TASK_START_SUCC = 0x3100001C, FE2CL_REP_PC_TASK_START_FAIL = 0x3100001D;
         const uint FE2CL_REP_PC_TASK_END_SUCC = 0x3100001E, FE2CL_REP_PC_TASK_END_FAIL = 0x3100001F;
         const uint FE2CL_REP_PC_TASK_STOP_SUCC = 0x3100002D, FE2CL_REP_PC_TASK_STOP_FAIL = 0x3100002E;
-        const uint FE2CL_REP_PC_KILL_QUEST_NPCs_SUCC = 0x31000034;  // GameFrame.4: the mission manager's kill count
-        const uint FE2CL_REP_REWARD_ITEM = 0x3100007C;              // GameFrame.4: totals and the items given
+        const uint FE2CL_REP_PC_KILL_QUEST_NPCs_SUCC = 0x31000034;  // GameFrame.ReceivePacket: the mission manager's kill count
+        const uint FE2CL_REP_REWARD_ITEM = 0x3100007C;              // GameFrame.ReceivePacket: totals and the items given
         /// <summary>sPCLoadData2CL.aRunningQuest holds nine.</summary>
         public const int RunningTasks = 9;
 

@@ -8,9 +8,9 @@ namespace GameServer
 {
     public partial class GameService
     {
-        const uint CL2FE_REQ_PC_GIVE_NANO = 0x13000044;         // GameFrame.5 sends it as a literal
-        const uint FE2CL_REP_PC_NANO_CREATE_SUCC = 0x31000053;  // GameFrame.4's case
-        const uint FE2CL_NANO_SKILL_USE = 0x3100002C;           // GameFrame.4: another player's nano power
+        const uint CL2FE_REQ_PC_GIVE_NANO = 0x13000044;         // GameFrame.NanoUP sends it as a literal
+        const uint FE2CL_REP_PC_NANO_CREATE_SUCC = 0x31000053;  // GameFrame.ReceivePacket's case
+        const uint FE2CL_NANO_SKILL_USE = 0x3100002C;           // GameFrame.ReceivePacket: another player's nano power
         /// <summary>A new nano's stamina, as the tutorial creates one, and a boosted one's.</summary>
         const short NewNanoStamina = 100;
         /// <summary>The nano battery a boost takes, as the client's virtual server charges it.</summary>
@@ -24,7 +24,7 @@ namespace GameServer
 
         /// <summary>
         /// For a staff account: the nano goes into the bank at its id, and the character's level
-        /// rises to it (GameFrame.5 asks for the nano one above the level).
+        /// rises to it (GameFrame.NanoUP asks for the nano one above the level).
         /// </summary>
         void GiveNano(Session s, sP_CL2FE_REQ_PC_GIVE_NANO req)
         {

@@ -7,9 +7,9 @@ namespace GameServer
 {
     public partial class GameService
     {
-        const uint CL2FE_REQ_PVP_INVITE_ANSWER = 0x130000B2;   // GameFrame.4 sends it as a literal
-        const uint FE2CL_REP_PVP_INVITE = 0x31000140, FE2CL_PVP_START = 0x31000141, FE2CL_PVP_END = 0x31000142;   // GameFrame.4's cases
-        const uint FE2CL_PC_ATTACK_CHARs_SUCC = 0x31000102, FE2CL_PC_ATTACK_CHARs = 0x31000103;                 // GameFrame.4's cases
+        const uint CL2FE_REQ_PVP_INVITE_ANSWER = 0x130000B2;   // GameFrame.ReceivePacket sends it as a literal
+        const uint FE2CL_REP_PVP_INVITE = 0x31000140, FE2CL_PVP_START = 0x31000141, FE2CL_PVP_END = 0x31000142;   // GameFrame.ReceivePacket's cases
+        const uint FE2CL_PC_ATTACK_CHARs_SUCC = 0x31000102, FE2CL_PC_ATTACK_CHARs = 0x31000103;                 // GameFrame.ReceivePacket's cases
 
         /// <summary>Who invited whom (the invitee's id to the inviter's), and the duels under way, each side to the other.</summary>
         readonly Dictionary<int, int> pvpInvites = new Dictionary<int, int>();

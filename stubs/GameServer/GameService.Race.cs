@@ -9,8 +9,8 @@ namespace GameServer
     {
         /// <summary>The shard's one race (its EP id in the client's instance table) and its time limit in seconds.</summary>
         public const int RaceEp = 1, RaceLimitSeconds = 600;
-        const uint FE2CL_REP_EP_RACE_START_FAIL = 0x310000A5;   // GameFrame.4's case after the start's success
-        const uint FE2CL_INSTANCE_MAP_INFO = 0x3100009A;        // GameFrame.4's case
+        const uint FE2CL_REP_EP_RACE_START_FAIL = 0x310000A5;   // GameFrame.ReceivePacket's case after the start's success
+        const uint FE2CL_INSTANCE_MAP_INFO = 0x3100009A;        // GameFrame.ReceivePacket's case
         /// <summary>A dong's side in server units (512 m).</summary>
         const int DongSize = 51200;
 

@@ -6,7 +6,7 @@ namespace GameServer
 {
     public partial class GameService
     {
-        const uint FE2CL_REP_RANKING_PAGE = 0x31000138, FE2CL_REP_RANKING_PLAYER = 0x31000139;   // GameFrame.4's cases
+        const uint FE2CL_REP_RANKING_PAGE = 0x31000138, FE2CL_REP_RANKING_PLAYER = 0x31000139;   // GameFrame.ReceivePacket's cases
         const int RankingPage = 12;                                                             // aRankingSlots
 
         /// <summary>

@@ -4,8 +4,8 @@ namespace GameServer
 {
     public partial class GameService
     {
-        const uint FE2CL_REP_PC_RECUSTOMIZE_SUCC = 0x31000159;       // GameFrame.4's case 822083929
-        const uint FE2CL_REP_PC_RECUSTOMIZE_FAIL = 0x3100015A;       // GameFrame.4's case 822083930
+        const uint FE2CL_REP_PC_RECUSTOMIZE_SUCC = 0x31000159;       // GameFrame.ReceivePacket's case 822083929
+        const uint FE2CL_REP_PC_RECUSTOMIZE_FAIL = 0x3100015A;       // GameFrame.ReceivePacket's case 822083930
         /// <summary>
         /// The bag's slot must hold a ticket (else error 1, "You no longer have a Style Changer."). The look's fields
         /// replace the character's; gender, name and outfit stay. The ticket's stack drops by one, as the bag shows.

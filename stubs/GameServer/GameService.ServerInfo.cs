@@ -4,7 +4,7 @@ namespace GameServer
 {
     public partial class GameService
     {
-        const uint FE2CL_REQ_LIVE_CHECK = 0x310000D0;   // GameFrame.4's case 822083792: Cached.OnlinePlayerCount
+        const uint FE2CL_REQ_LIVE_CHECK = 0x310000D0;   // GameFrame.ReceivePacket's case 822083792: Cached.OnlinePlayerCount
 
         void SendLiveCheck()
         {

@@ -6,8 +6,8 @@ namespace GameServer
 {
     public partial class GameService
     {
-        const uint FE2CL_AROUND_DEL_SHINY = 0x310000B1;    // GameFrame.4: cnShinyContainer.DeleteShiny
-        const uint FE2CL_REP_SHINY_PICKUP_SUCC = 0x310000B3; // GameFrame.4: cnMainGame.ReceiveShiny
+        const uint FE2CL_AROUND_DEL_SHINY = 0x310000B1;    // GameFrame.ReceivePacket: cnShinyContainer.DeleteShiny
+        const uint FE2CL_REP_SHINY_PICKUP_SUCC = 0x310000B3; // GameFrame.ReceivePacket: cnMainGame.ReceiveShiny
 
         /// <summary>A shiny the server holds is picked up; the settings give it no skill, so the reply carries none.</summary>
         void ShinyPickup(Session s, sP_CL2FE_REQ_SHINY_PICKUP req)

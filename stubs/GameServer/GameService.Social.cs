@@ -22,8 +22,8 @@ namespace GameServer
                 Send(other, (uint)FEPacketType.P_FE2CL_REP_SEND_FREECHAT_MESSAGE_SUCC, line);
         }
 
-        const uint CL2FE_REQ_SEND_MENUCHAT_MESSAGE = 0x13000008;    // PriteLioChat.3 sends it as a literal
-        const uint FE2CL_REP_PC_AVATAR_EMOTES_CHAT = 0x31000092;    // GameFrame.4's case
+        const uint CL2FE_REQ_SEND_MENUCHAT_MESSAGE = 0x13000008;    // PriteLioChat.MenuChat sends it as a literal
+        const uint FE2CL_REP_PC_AVATAR_EMOTES_CHAT = 0x31000092;    // GameFrame.ReceivePacket's case
 
         /// <summary>A menu chat line goes to every player in the shard, as cnMainGame hands it to the HUD.</summary>
         void MenuChat(Session s, sP_CL2FE_REQ_SEND_MENUCHAT_MESSAGE req)
@@ -41,11 +41,11 @@ namespace GameServer
                 Send(other, FE2CL_REP_PC_AVATAR_EMOTES_CHAT, emote);
         }
 
-        const uint FE2CL_REP_PC_DND_STATE = 0x31000146, FE2CL_REP_PC_INSPECT_STATE = 0x31000149, FE2CL_REP_PC_BUDDY_WARP_STATE = 0x3100014B;   // GameFrame.4's cases
+        const uint FE2CL_REP_PC_DND_STATE = 0x31000146, FE2CL_REP_PC_INSPECT_STATE = 0x31000149, FE2CL_REP_PC_BUDDY_WARP_STATE = 0x3100014B;   // GameFrame.ReceivePacket's cases
 
         /// <summary>
         /// The social options (cnOptionMode) are kept for the character; they come back on entering
-        /// the world and after each setting, in the state packets GameFrame.4 reads.
+        /// the world and after each setting, in the state packets GameFrame.ReceivePacket reads.
         /// </summary>
         void SendOptions(Session s)
         {

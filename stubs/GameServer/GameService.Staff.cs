@@ -7,27 +7,27 @@ namespace GameServer
 {
     public partial class GameService
     {
-        const uint CL2FE_REQ_PC_GOTO = 0x13000014;              // PriteLioChat.6 /warp, /goto
-        const uint CL2FE_REQ_NPC_SUMMON = 0x13000045;           // PriteLioChat.6 /summon
-        const uint CL2FE_GM_REQ_KICK_PLAYER = 0x1300006C;       // PriteLioChat.6 /kick_i, /kick_ui, /kick_n
-        const uint CL2FE_GM_REQ_PC_ANNOUNCE = 0x1300006F;       // PriteLioChat.6 /announce
-        const uint CL2FE_GM_REQ_PC_MOTD_REGISTER = 0x13000072;  // PriteLioChat.6 /motd
-        const uint CL2FE_REQ_PC_WARP_TO_PC = 0x13000057;        // PriteLioChat.6 /warptopc
-        const uint CL2FE_GM_REQ_TARGET_PC_TELEPORT = 0x1300006D;    // PriteLioChat.6 /teleport*, /unstick*
-        const uint CL2FE_GM_REQ_PC_LOCATION = 0x1300006E;       // PriteLioChat.6 /locate_*
-        const uint CL2FE_GM_REQ_PC_SPECIAL_STATE_SWITCH = 0x1300006A;       // PriteLioChat.6 /gmmarker, /invisible, /invulnerable
-        const uint CL2FE_GM_REQ_TARGET_PC_SPECIAL_STATE_ONOFF = 0x13000082; // PriteLioChat.6 /mute_*
-        const uint CL2FE_REQ_NPC_GROUP_SUMMON = 0x13000056;     // PriteLioChat.6 /groupsummon
-        const uint CL2FE_REQ_NPC_UNSUMMON = 0x13000046;         // PriteLioChat.6 /unsummon
-        const uint CL2FE_REQ_SHINY_SUMMON = 0x13000061;         // PriteLioChat.6 /summonshiny
-        const uint CL2FE_REQ_PC_MISSION_COMPLETE = 0x13000076, CL2FE_REQ_PC_TASK_COMPLETE = 0x13000077;    // PriteLioChat.6 /mission, /task
-        const uint CL2FE_REQ_PC_GIVE_NANO_SKILL = 0x13000048;   // PriteLioChat.6 /nanoskill
-        const uint CL2FE_GM_REQ_REWARD_RATE = 0x130000A3;       // PriteLioChat.6 /rateF, /rateT
-        const uint FE2CL_NPC_EXIT = 0x3100000C;                 // GameFrame.4: NpcContainer.DelayDeleteNpc
-        const uint FE2CL_REP_PC_GOTO_SUCC = 0x31000031;         // GameFrame.4: loads the world around the new place
-        const uint FE2CL_REP_PC_SPECIAL_STATE_SWITCH_SUCC = 0x310000C3, FE2CL_PC_SPECIAL_STATE_CHANGE = 0x310000C4; // GameFrame.4: the own Status, another player's
-        const uint FE2CL_GM_REP_PC_LOCATION = 0x310000C7;       // GameFrame.4: a message box with the place
-        const uint FE2CL_ANNOUNCE_MSG = 0x310000C2;             // GameFrame.4: a banner for its time
+        const uint CL2FE_REQ_PC_GOTO = 0x13000014;              // PriteLioChat.CheckCheatKey /warp, /goto
+        const uint CL2FE_REQ_NPC_SUMMON = 0x13000045;           // PriteLioChat.CheckCheatKey /summon
+        const uint CL2FE_GM_REQ_KICK_PLAYER = 0x1300006C;       // PriteLioChat.CheckCheatKey /kick_i, /kick_ui, /kick_n
+        const uint CL2FE_GM_REQ_PC_ANNOUNCE = 0x1300006F;       // PriteLioChat.CheckCheatKey /announce
+        const uint CL2FE_GM_REQ_PC_MOTD_REGISTER = 0x13000072;  // PriteLioChat.CheckCheatKey /motd
+        const uint CL2FE_REQ_PC_WARP_TO_PC = 0x13000057;        // PriteLioChat.CheckCheatKey /warptopc
+        const uint CL2FE_GM_REQ_TARGET_PC_TELEPORT = 0x1300006D;    // PriteLioChat.CheckCheatKey /teleport*, /unstick*
+        const uint CL2FE_GM_REQ_PC_LOCATION = 0x1300006E;       // PriteLioChat.CheckCheatKey /locate_*
+        const uint CL2FE_GM_REQ_PC_SPECIAL_STATE_SWITCH = 0x1300006A;       // PriteLioChat.CheckCheatKey /gmmarker, /invisible, /invulnerable
+        const uint CL2FE_GM_REQ_TARGET_PC_SPECIAL_STATE_ONOFF = 0x13000082; // PriteLioChat.CheckCheatKey /mute_*
+        const uint CL2FE_REQ_NPC_GROUP_SUMMON = 0x13000056;     // PriteLioChat.CheckCheatKey /groupsummon
+        const uint CL2FE_REQ_NPC_UNSUMMON = 0x13000046;         // PriteLioChat.CheckCheatKey /unsummon
+        const uint CL2FE_REQ_SHINY_SUMMON = 0x13000061;         // PriteLioChat.CheckCheatKey /summonshiny
+        const uint CL2FE_REQ_PC_MISSION_COMPLETE = 0x13000076, CL2FE_REQ_PC_TASK_COMPLETE = 0x13000077;    // PriteLioChat.CheckCheatKey /mission, /task
+        const uint CL2FE_REQ_PC_GIVE_NANO_SKILL = 0x13000048;   // PriteLioChat.CheckCheatKey /nanoskill
+        const uint CL2FE_GM_REQ_REWARD_RATE = 0x130000A3;       // PriteLioChat.CheckCheatKey /rateF, /rateT
+        const uint FE2CL_NPC_EXIT = 0x3100000C;                 // GameFrame.ReceivePacket: NpcContainer.DelayDeleteNpc
+        const uint FE2CL_REP_PC_GOTO_SUCC = 0x31000031;         // GameFrame.ReceivePacket: loads the world around the new place
+        const uint FE2CL_REP_PC_SPECIAL_STATE_SWITCH_SUCC = 0x310000C3, FE2CL_PC_SPECIAL_STATE_CHANGE = 0x310000C4; // GameFrame.ReceivePacket: the own Status, another player's
+        const uint FE2CL_GM_REP_PC_LOCATION = 0x310000C7;       // GameFrame.ReceivePacket: a message box with the place
+        const uint FE2CL_ANNOUNCE_MSG = 0x310000C2;             // GameFrame.ReceivePacket: a banner for its time
         /// <summary>cnMainGame's errors of a staff command: the player named is not in the shard, a map that is not the shard's.</summary>
         const int NoTarget = 10, NoMap = 11;
         /// <summary>The special state a duel's hits spare (/invulnerable).</summary>

@@ -22,11 +22,11 @@ namespace GameServer
         const uint FE2CL_STREETSTALL_SALE_START_SUCC = 0x3100010F, FE2CL_STREETSTALL_SALE_START_FAIL = 0x31000110;
         const uint FE2CL_STREETSTALL_ITEM_LIST = 0x31000111, FE2CL_STREETSTALL_ITEM_LIST_FAIL = 0x31000112;
         const uint FE2CL_STREETSTALL_BUY_SUCC_BUYER = 0x31000113, FE2CL_STREETSTALL_BUY_SUCC_SELLER = 0x31000114;
-        const uint FE2CL_STREETSTALL_BUY_FAIL = 0x31000115, FE2CL_STREETSTALL_INFO = 0x31000158;                     // GameFrame.4
+        const uint FE2CL_STREETSTALL_BUY_FAIL = 0x31000115, FE2CL_STREETSTALL_INFO = 0x31000158;                     // GameFrame.ReceivePacket
         const uint FE2CL_STREETSTALL_CANCEL_FAIL = 0x3100010A, FE2CL_STREETSTALL_UNREGIST_ITEM_FAIL = 0x3100010E;   // cnStore.ReceivePacket
         const uint CL2FE_REQ_STREETSTALL_PRICE_HINT = 0x130000BD;   // StallManager.RequestPriceHint
-        const uint FE2CL_STREETSTALL_PRICE_HINT = 0x3100015D;       // GameFrame.4: StallManager.ApplyPriceHint
-        const uint FE2CL_PC_STATE_CHANGE = 0x3100007A;              // GameFrame.4: Status.SetStreetStore
+        const uint FE2CL_STREETSTALL_PRICE_HINT = 0x3100015D;       // GameFrame.ReceivePacket: StallManager.ApplyPriceHint
+        const uint FE2CL_PC_STATE_CHANGE = 0x3100007A;              // GameFrame.ReceivePacket: Status.SetStreetStore
         const sbyte StoreOpenState = 7, StoreNoneState = 0;         // Status.SetStreetStore: the sign's open state, none
         const int StallListings = 10;
         /// <summary>The seconds a stall sells for once opened, as the stall info counts them down.</summary>

@@ -1,12 +1,12 @@
 // The character's own values: the staff command that sets one (health, batteries, fusion matter, taros,
-// speed, jump), revival after a defeat, and the inventory pose. Ids are the literals PriteLioChat.6 and GameFrame.4 use.
+// speed, jump), revival after a defeat, and the inventory pose. Ids are the literals PriteLioChat.CheckCheatKey and GameFrame.ReceivePacket use.
 namespace GameServer
 {
     public partial class GameService
     {
-        const uint CL2FE_GM_REQ_PC_SET_VALUE = 0x1300006B;  // PriteLioChat.6: /health, /batteryW, /batteryN, /fusionmatter, /taros, /speed, /jump
-        const uint FE2CL_GM_REP_PC_SET_VALUE = 0x310000C5;  // GameFrame.4: cnOwnAvatarStatus.ReceiveSetPCValue
-        const uint FE2CL_PC_REGEN = 0x31000099;             // GameFrame.4: UserMoveController.ReceiveRegen
+        const uint CL2FE_GM_REQ_PC_SET_VALUE = 0x1300006B;  // PriteLioChat.CheckCheatKey: /health, /batteryW, /batteryN, /fusionmatter, /taros, /speed, /jump
+        const uint FE2CL_GM_REP_PC_SET_VALUE = 0x310000C5;  // GameFrame.ReceivePacket: cnOwnAvatarStatus.ReceiveSetPCValue
+        const uint FE2CL_PC_REGEN = 0x31000099;             // GameFrame.ReceivePacket: UserMoveController.ReceiveRegen
         /// <summary>The HP gained with each level (the client's avatar table: m_iHpUp).</summary>
         public const int HPPerLevel = 50;
 

@@ -6,9 +6,9 @@ namespace GameServer
 {
     public partial class GameService
     {
-        const uint CL2FE_REQ_PC_TRADE_OFFER_REFUSAL = 0x13000025;   // GameFrame.4 sends it as a literal
-        const uint FE2CL_REP_PC_TRADE_OFFER = 0x31000042;           // GameFrame.4: the offer prompt
-        const uint FE2CL_REP_PC_TRADE_OFFER_REFUSAL = 0x31000045;   // GameFrame.4, cnTrade
+        const uint CL2FE_REQ_PC_TRADE_OFFER_REFUSAL = 0x13000025;   // GameFrame.ReceivePacket sends it as a literal
+        const uint FE2CL_REP_PC_TRADE_OFFER = 0x31000042;           // GameFrame.ReceivePacket: the offer prompt
+        const uint FE2CL_REP_PC_TRADE_OFFER_REFUSAL = 0x31000045;   // GameFrame.ReceivePacket, cnTrade
 
         Session InWorld(int id)
         {
@@ -34,10 +34,10 @@ namespace GameServer
             Send(s, FE2CL_REP_PC_TRADE_OFFER_REFUSAL, refusal);
         }
 
-        const uint CL2FE_REQ_PC_TRADE_OFFER_CANCEL = 0x13000023, CL2FE_REQ_PC_TRADE_OFFER_ACCEPT = 0x13000024;   // GameFrame.4, GameFrame.6
+        const uint CL2FE_REQ_PC_TRADE_OFFER_CANCEL = 0x13000023, CL2FE_REQ_PC_TRADE_OFFER_ACCEPT = 0x13000024;   // GameFrame.ReceivePacket, GameFrame.TradeOffer_OK
         const uint CL2FE_REQ_PC_TRADE_CONFIRM = 0x13000027, CL2FE_REQ_PC_TRADE_CONFIRM_CANCEL = 0x13000028;      // cnTrade
         const uint CL2FE_REQ_PC_TRADE_ITEM_REGISTER = 0x1300002A, CL2FE_REQ_PC_TRADE_CASH_REGISTER = 0x1300002C; // cnTrade
-        const uint FE2CL_REP_PC_TRADE_OFFER_CANCEL = 0x31000043, FE2CL_REP_PC_TRADE_OFFER_SUCC = 0x31000044;     // GameFrame.4, cnTrade
+        const uint FE2CL_REP_PC_TRADE_OFFER_CANCEL = 0x31000043, FE2CL_REP_PC_TRADE_OFFER_SUCC = 0x31000044;     // GameFrame.ReceivePacket, cnTrade
         const uint FE2CL_REP_PC_TRADE_CONFIRM = 0x31000047, FE2CL_REP_PC_TRADE_CONFIRM_CANCEL = 0x31000048;      // cnTrade
         const uint FE2CL_REP_PC_TRADE_CONFIRM_SUCC = 0x3100004A, FE2CL_REP_PC_TRADE_ITEM_REGISTER_SUCC = 0x3100004C;
         const uint FE2CL_REP_PC_TRADE_ITEM_REGISTER_FAIL = 0x3100004D, FE2CL_REP_PC_TRADE_CASH_REGISTER_SUCC = 0x31000050;

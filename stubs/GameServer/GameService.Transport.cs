@@ -4,7 +4,7 @@ namespace GameServer
 {
     public partial class GameService
     {
-        const uint FE2CL_REP_PC_WARP_USE_TRANSPORTATION_SUCC = 0x310000C1;   // GameFrame.4's case
+        const uint FE2CL_REP_PC_WARP_USE_TRANSPORTATION_SUCC = 0x310000C1;   // GameFrame.ReceivePacket's case
 
         /// <summary>
         /// The fare is paid in taros, or with one item of the inventory slot the request names

@@ -6,7 +6,7 @@ namespace GameServer
     public partial class GameService
     {
         const uint CL2FE_REQ_PC_VEHICLE_ON = 0x1300009F, CL2FE_REQ_PC_VEHICLE_OFF = 0x130000A0;   // cnAvatarAttack.VehicleToggle
-        const uint FE2CL_PC_VEHICLE_ON_SUCC = 0x31000122, FE2CL_PC_VEHICLE_ON_FAIL = 0x31000123;   // GameFrame.4's cases
+        const uint FE2CL_PC_VEHICLE_ON_SUCC = 0x31000122, FE2CL_PC_VEHICLE_ON_FAIL = 0x31000123;   // GameFrame.ReceivePacket's cases
         const uint FE2CL_PC_VEHICLE_OFF_SUCC = 0x31000124, FE2CL_PC_VEHICLE_OFF_FAIL = 0x31000125;
         const int VehicleSlot = 8, VehicleItem = 10;
 

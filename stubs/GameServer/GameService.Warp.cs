@@ -4,7 +4,7 @@ namespace GameServer
 {
     public partial class GameService
     {
-        const uint FE2CL_REP_PC_WARP_USE_NPC_SUCC = 0x31000090, FE2CL_REP_PC_WARP_USE_NPC_FAIL = 0x31000091;   // GameFrame.4, NpcIconMode
+        const uint FE2CL_REP_PC_WARP_USE_NPC_SUCC = 0x31000090, FE2CL_REP_PC_WARP_USE_NPC_FAIL = 0x31000091;   // GameFrame.ReceivePacket, NpcIconMode
 
         void NpcWarp(Session s, sP_CL2FE_REQ_PC_WARP_USE_NPC req)
         {

@@ -9,14 +9,14 @@ namespace GameServer
 {
     public partial class GameService
     {
-        const uint FE2CL_REP_GM_ONLINE_LIST = 0x31000156;   // GameFrame.4's cases
+        const uint FE2CL_REP_GM_ONLINE_LIST = 0x31000156;   // GameFrame.ReceivePacket's cases
         const uint FE2CL_REP_MONSTERCARD_INFO = 0x31000143, FE2CL_REP_MONSTERCARD_UNLOCK_SUCC = 0x31000144, FE2CL_MONSTERCARD_KILL = 0x31000145;
-        const uint FE2CL_REP_MONSTERCARD_INSPECT_INFO = 0x31000148;   // GameFrame.4: MonsterCardManager.SeedInspectFromInfo
+        const uint FE2CL_REP_MONSTERCARD_INSPECT_INFO = 0x31000148;   // GameFrame.ReceivePacket: MonsterCardManager.SeedInspectFromInfo
         const uint CL2FE_REQ_MONSTERCARD_UNLOCK = 0x130000B3; // MonsterCardManager.PKT_UNLOCK
-        const uint CL2FE_REQ_ITEM_DYE = 0x130000B8, FE2CL_REP_ITEM_DYE_INFO = 0x3100014C;   // DyeManager.SendDyeRequest, GameFrame.4
+        const uint CL2FE_REQ_ITEM_DYE = 0x130000B8, FE2CL_REP_ITEM_DYE_INFO = 0x3100014C;   // DyeManager.SendDyeRequest, GameFrame.ReceivePacket
         const int DyeBagFrom = 12;                                                            // DyeManager.SeedFromInfo
         const uint CL2FE_REQ_PC_DISMANTLE_ITEMS = 0x130000BA;                                 // DissasemblerGuiHandler.PKT_DISMANTLE
-        const uint FE2CL_REP_PC_DISMANTLE_ITEMS_SUCC = 0x31000151, FE2CL_REP_PC_DISMANTLE_ITEMS_FAIL = 0x31000152;   // GameFrame.4
+        const uint FE2CL_REP_PC_DISMANTLE_ITEMS_SUCC = 0x31000151, FE2CL_REP_PC_DISMANTLE_ITEMS_FAIL = 0x31000152;   // GameFrame.ReceivePacket
 
         /// <summary>A staff command the server answers; false for others, which go out as chat.</summary>
         bool GmCommand(Session s, string text)

@@ -1,6 +1,6 @@
 // The shard: who is in the world, the NPCs, moves and attacks, and which handler takes each
 // in-game request. Packet ids are the client's own enum members where it has them, else the
-// literals its senders and GameFrame.4 use.
+// literals its senders and GameFrame.ReceivePacket use.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -9,15 +9,15 @@ namespace GameServer
 {
     public partial class GameService
     {
-        const uint FE2CL_PC_NEW = 0x31000003;           // GameFrame.4: UserContainer.AddPlayer
-        const uint FE2CL_PC_MOVE = 0x31000008;          // GameFrame.4: UserMoveController.Move
-        const uint FE2CL_PC_STOP = 0x31000009;          // GameFrame.4: UserMoveController.Stop
-        const uint FE2CL_PC_JUMP = 0x3100000A;          // GameFrame.4: UserMoveController.Jump
-        const uint FE2CL_NPC_ENTER = 0x3100000B;        // GameFrame.4: NpcContainer.AddNpc
-        const uint FE2CL_AROUND_DEL_PC = 0x31000010;    // GameFrame.4: UserContainer.DelayDeletePlayer
-        const uint FE2CL_REP_PC_EXIT_SUCC = 0x31000005; // GameFrame.4: exit code 1 ends the game
-        const uint FE2CL_TRANSPORTATION_ENTER = 0x3100009B; // GameFrame.4: cnBusContainer.AddBus (type 3)
-        const uint FE2CL_SHINY_ENTER = 0x310000AD;      // GameFrame.4: cnShinyContainer.AddShiny
+        const uint FE2CL_PC_NEW = 0x31000003;           // GameFrame.ReceivePacket: UserContainer.AddPlayer
+        const uint FE2CL_PC_MOVE = 0x31000008;          // GameFrame.ReceivePacket: UserMoveController.Move
+        const uint FE2CL_PC_STOP = 0x31000009;          // GameFrame.ReceivePacket: UserMoveController.Stop
+        const uint FE2CL_PC_JUMP = 0x3100000A;          // GameFrame.ReceivePacket: UserMoveController.Jump
+        const uint FE2CL_NPC_ENTER = 0x3100000B;        // GameFrame.ReceivePacket: NpcContainer.AddNpc
+        const uint FE2CL_AROUND_DEL_PC = 0x31000010;    // GameFrame.ReceivePacket: UserContainer.DelayDeletePlayer
+        const uint FE2CL_REP_PC_EXIT_SUCC = 0x31000005; // GameFrame.ReceivePacket: exit code 1 ends the game
+        const uint FE2CL_TRANSPORTATION_ENTER = 0x3100009B; // GameFrame.ReceivePacket: cnBusContainer.AddBus (type 3)
+        const uint FE2CL_SHINY_ENTER = 0x310000AD;      // GameFrame.ReceivePacket: cnShinyContainer.AddShiny
         /// <summary>
         /// Damage of one hit: the base the client's own virtual server deals (cnVirtualServer); the
         /// stand-in has no style tables to scale it by.
