@@ -108,7 +108,7 @@ public class bullet : MonoBehaviour
 
 	public virtual IEnumerator setInDestroyPhase()
 	{
-		return new q(this).GetEnumerator();
+		return new BulletSetInDestroyPhaseRoutine(this).GetEnumerator();
 	}
 
 	public virtual void Main()

@@ -26,7 +26,7 @@ public class bulletMesh : MonoBehaviour
 
 	public virtual IEnumerator readyToBeDestroyedThing()
 	{
-		return new u(this).GetEnumerator();
+		return new BulletMeshReadyToBeDestroyedRoutine(this).GetEnumerator();
 	}
 
 	public virtual void OnTriggerEnter(Collider other)

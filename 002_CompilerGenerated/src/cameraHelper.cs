@@ -125,7 +125,7 @@ public class cameraHelper : MonoBehaviour
 
 	public virtual IEnumerator setTempTarget(object playerObject)
 	{
-		return new bf(playerObject, this).GetEnumerator();
+		return new CameraHelperSetTempTargetRoutine(playerObject, this).GetEnumerator();
 	}
 
 	public virtual void activateByFunction()

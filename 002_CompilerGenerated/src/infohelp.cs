@@ -64,7 +64,7 @@ public class infohelp : MonoBehaviour
 
 	public IEnumerator multipleShowTip()
 	{
-		return new CompilerGenerated.co(this).GetEnumerator();
+		return new CompilerGenerated.InfohelpMultipleShowTipRoutine(this).GetEnumerator();
 	}
 
 	public void OnDrawGizmos()

@@ -43,12 +43,12 @@ public class introductionLogoComeAndGo : MonoBehaviour
 
 	public IEnumerator ComeIn()
 	{
-		return new CompilerGenerated.cq(this).GetEnumerator();
+		return new CompilerGenerated.IntroductionLogoComeInRoutine(this).GetEnumerator();
 	}
 
 	public IEnumerator ComeOut()
 	{
-		return new CompilerGenerated.cp(this).GetEnumerator();
+		return new CompilerGenerated.IntroductionLogoComeOutRoutine(this).GetEnumerator();
 	}
 
 	public void Start()

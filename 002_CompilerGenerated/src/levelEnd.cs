@@ -53,17 +53,17 @@ public class levelEnd : MonoBehaviour
 
 	public IEnumerator endLevel()
 	{
-		return new CompilerGenerated.cr(this).GetEnumerator();
+		return new CompilerGenerated.LevelEndEndLevelRoutine(this).GetEnumerator();
 	}
 
 	public IEnumerator startProcedure()
 	{
-		return new CompilerGenerated.cs(this).GetEnumerator();
+		return new CompilerGenerated.LevelEndStartProcedureRoutine(this).GetEnumerator();
 	}
 
 	public IEnumerator zoomoutEtc()
 	{
-		return new CompilerGenerated.ct(this).GetEnumerator();
+		return new CompilerGenerated.LevelEndZoomoutRoutine(this).GetEnumerator();
 	}
 
 	public void Main()

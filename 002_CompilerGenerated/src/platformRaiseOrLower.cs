@@ -34,7 +34,7 @@ public class platformRaiseOrLower : MonoBehaviour
 
 	public IEnumerator raiseOrLower(object mod)
 	{
-		return new CompilerGenerated.cu(mod, this).GetEnumerator();
+		return new CompilerGenerated.PlatformRaiseOrLowerRoutine(mod, this).GetEnumerator();
 	}
 
 	public void playerState(bool b)

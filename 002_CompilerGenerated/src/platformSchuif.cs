@@ -42,7 +42,7 @@ public class platformSchuif : MonoBehaviour
 
 	public IEnumerator raiseOrLower(object mod)
 	{
-		return new CompilerGenerated.cv(mod, this).GetEnumerator();
+		return new CompilerGenerated.PlatformSchuifRaiseOrLowerRoutine(mod, this).GetEnumerator();
 	}
 
 	public void playerState(bool b)

@@ -71,12 +71,12 @@ public class platform_movement : MonoBehaviour
 
 	public IEnumerator platform()
 	{
-		return new CompilerGenerated.cw(this).GetEnumerator();
+		return new CompilerGenerated.PlatformMovementPlatformRoutine(this).GetEnumerator();
 	}
 
 	public IEnumerator movePlatform()
 	{
-		return new CompilerGenerated.cx(this).GetEnumerator();
+		return new CompilerGenerated.PlatformMovementMovePlatformRoutine(this).GetEnumerator();
 	}
 
 	public void Main()

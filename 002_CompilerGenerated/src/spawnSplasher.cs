@@ -91,12 +91,12 @@ public class spawnSplasher : MonoBehaviour
 
 	public IEnumerator ihavewetfeet()
 	{
-		return new CompilerGenerated.cy(this).GetEnumerator();
+		return new CompilerGenerated.SpawnSplasherWetFeetRoutine(this).GetEnumerator();
 	}
 
 	public IEnumerator waitfornextsplash()
 	{
-		return new CompilerGenerated.cz(this).GetEnumerator();
+		return new CompilerGenerated.SpawnSplasherWaitForNextSplashRoutine(this).GetEnumerator();
 	}
 
 	public void Main()

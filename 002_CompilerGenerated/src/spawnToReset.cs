@@ -32,7 +32,7 @@ public class spawnToReset : MonoBehaviour
 
 	public IEnumerator resetProcedure(object other)
 	{
-		return new CompilerGenerated.da(other, this).GetEnumerator();
+		return new CompilerGenerated.SpawnToResetResetProcedureRoutine(other, this).GetEnumerator();
 	}
 
 	public void Main()

@@ -41,7 +41,7 @@ public class spawn_enemy_crab : MonoBehaviour
 
 	public IEnumerator spawner()
 	{
-		return new CompilerGenerated.db(this).GetEnumerator();
+		return new CompilerGenerated.SpawnEnemyCrabSpawnerRoutine(this).GetEnumerator();
 	}
 
 	/// <summary>
@@ -50,12 +50,12 @@ public class spawn_enemy_crab : MonoBehaviour
 	/// </summary>
 	public IEnumerator oneEnemyLess(object go, object applyEffect)
 	{
-		return new CompilerGenerated.dc(go, applyEffect, this).GetEnumerator();
+		return new CompilerGenerated.SpawnEnemyCrabOneEnemyLessRoutine(go, applyEffect, this).GetEnumerator();
 	}
 
 	public IEnumerator oneEnemyLessNoCoin(object go, object applyEffect)
 	{
-		return new CompilerGenerated.dd(go, applyEffect, this).GetEnumerator();
+		return new CompilerGenerated.SpawnEnemyCrabOneEnemyLessNoCoinRoutine(go, applyEffect, this).GetEnumerator();
 	}
 
 	public void Main()

@@ -41,7 +41,7 @@ public class spawn_enemy_fish : MonoBehaviour
 
 	public IEnumerator spawner()
 	{
-		return new CompilerGenerated.de(this).GetEnumerator();
+		return new CompilerGenerated.SpawnEnemyFishSpawnerRoutine(this).GetEnumerator();
 	}
 
 	/// <summary>

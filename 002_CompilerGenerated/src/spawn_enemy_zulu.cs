@@ -64,12 +64,12 @@ public class spawn_enemy_zulu : MonoBehaviour
 
 	public IEnumerator spawner()
 	{
-		return new CompilerGenerated.df(this).GetEnumerator();
+		return new CompilerGenerated.SpawnEnemyZuluSpawnerRoutine(this).GetEnumerator();
 	}
 
 	public IEnumerator oneEnemyLess(object go, object applyEffect)
 	{
-		return new CompilerGenerated.dg(go, applyEffect, this).GetEnumerator();
+		return new CompilerGenerated.SpawnEnemyZuluOneEnemyLessRoutine(go, applyEffect, this).GetEnumerator();
 	}
 
 	public void OnDrawGizmos()

@@ -61,22 +61,22 @@ public class spikes : MonoBehaviour
 
 	public IEnumerator spikey()
 	{
-		return new CompilerGenerated.dh(this).GetEnumerator();
+		return new CompilerGenerated.SpikesSpikeyRoutine(this).GetEnumerator();
 	}
 
 	public IEnumerator comeUp()
 	{
-		return new CompilerGenerated.di(this).GetEnumerator();
+		return new CompilerGenerated.SpikesComeUpRoutine(this).GetEnumerator();
 	}
 
 	public IEnumerator comeDown()
 	{
-		return new CompilerGenerated.dj(this).GetEnumerator();
+		return new CompilerGenerated.SpikesComeDownRoutine(this).GetEnumerator();
 	}
 
 	public IEnumerator comeDownAndDestroy()
 	{
-		return new CompilerGenerated.dk(this).GetEnumerator();
+		return new CompilerGenerated.SpikesComeDownAndDestroyRoutine(this).GetEnumerator();
 	}
 
 	public void Main()

@@ -9,9 +9,9 @@ namespace CompilerGenerated {
 	/// Slides the logo in (its inset from x = start to x = mid, as clickAndGo slides its button), holds it for waitForHowLong seconds, then sends it out.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class cq : GenericGenerator<object> {
+	internal sealed class IntroductionLogoComeInRoutine : GenericGenerator<object> {
 		internal introductionLogoComeAndGo self_;
-		public cq(introductionLogoComeAndGo self_) {
+		public IntroductionLogoComeInRoutine(introductionLogoComeAndGo self_) {
 			this.self_ = self_;
 		}
 

@@ -9,9 +9,9 @@ namespace CompilerGenerated {
 	/// After initDelay, moves the platform one way, waits delayAtEnd, turns and moves it back, for ever.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class cw : GenericGenerator<object> {
+	internal sealed class PlatformMovementPlatformRoutine : GenericGenerator<object> {
 		internal platform_movement self_;
-		public cw(platform_movement self_) {
+		public PlatformMovementPlatformRoutine(platform_movement self_) {
 			this.self_ = self_;
 		}
 

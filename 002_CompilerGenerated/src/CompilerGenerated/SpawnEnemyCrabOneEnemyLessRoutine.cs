@@ -6,14 +6,14 @@ using Boo.Lang.Runtime;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Counts a spearman gone; a hit spearman first plays his death.
+	/// Counts a crab gone; a hit crab first dies dropping its coins.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class dg : GenericGenerator<object> {
+	internal sealed class SpawnEnemyCrabOneEnemyLessRoutine : GenericGenerator<object> {
 		internal object go;
 		internal object applyEffect;
-		internal spawn_enemy_zulu self_;
-		public dg(object go, object applyEffect, spawn_enemy_zulu self_) {
+		internal spawn_enemy_crab self_;
+		public SpawnEnemyCrabOneEnemyLessRoutine(object go, object applyEffect, spawn_enemy_crab self_) {
 			this.go = go;
 			this.applyEffect = applyEffect;
 			this.self_ = self_;
@@ -22,7 +22,7 @@ namespace CompilerGenerated {
 		public override IEnumerator<object> GetEnumerator() {
 			if (RuntimeServices.ToBool(go) && RuntimeServices.ToBool(applyEffect)) {
 				// A hit enemy plays its death first; its death calls back here without the effect.
-				((Component)RuntimeServices.Invoke(go, "GetComponent", new object[] { typeof(enemy_zulu) })).SendMessage("deadanim");
+				((Component)RuntimeServices.Invoke(go, "GetComponent", new object[] { typeof(enemy_crab) })).SendMessage("deadanim");
 				yield break;
 			}
 			self_.amountOfObjects--;

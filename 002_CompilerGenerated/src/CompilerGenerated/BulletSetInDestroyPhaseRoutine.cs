@@ -9,9 +9,9 @@ namespace CompilerGenerated {
 	/// Stops the shot and shows its sparks, then removes it.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class q : GenericGenerator<object> {
+	internal sealed class BulletSetInDestroyPhaseRoutine : GenericGenerator<object> {
 		internal bullet self_;
-		public q(bullet self_) {
+		public BulletSetInDestroyPhaseRoutine(bullet self_) {
 			this.self_ = self_;
 		}
 

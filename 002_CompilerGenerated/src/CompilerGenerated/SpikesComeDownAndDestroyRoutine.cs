@@ -9,9 +9,9 @@ namespace CompilerGenerated {
 	/// Lowers the spikes for good and removes them.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class dk : GenericGenerator<object> {
+	internal sealed class SpikesComeDownAndDestroyRoutine : GenericGenerator<object> {
 		internal spikes self_;
-		public dk(spikes self_) {
+		public SpikesComeDownAndDestroyRoutine(spikes self_) {
 			this.self_ = self_;
 		}
 

@@ -9,9 +9,9 @@ namespace CompilerGenerated {
 	/// After initDelay, hands the camera to the camera stand point, plays the player's win animation and starts zooming out.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class cs : GenericGenerator<object> {
+	internal sealed class LevelEndStartProcedureRoutine : GenericGenerator<object> {
 		internal levelEnd self_;
-		public cs(levelEnd self_) {
+		public LevelEndStartProcedureRoutine(levelEnd self_) {
 			this.self_ = self_;
 		}
 

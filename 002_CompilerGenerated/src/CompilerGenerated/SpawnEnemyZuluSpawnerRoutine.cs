@@ -6,12 +6,12 @@ using Boo.Lang.Runtime;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Spawns a fish every spawnTimer seconds, up to maxEnemies alive; after a kill waits respawnTimer seconds.
+	/// Spawns a spearman every spawnTimer seconds, up to maxEnemies alive, throwing spears if set; after a kill waits respawnTimer seconds.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class de : GenericGenerator<object> {
-		internal spawn_enemy_fish self_;
-		public de(spawn_enemy_fish self_) {
+	internal sealed class SpawnEnemyZuluSpawnerRoutine : GenericGenerator<object> {
+		internal spawn_enemy_zulu self_;
+		public SpawnEnemyZuluSpawnerRoutine(spawn_enemy_zulu self_) {
 			this.self_ = self_;
 		}
 
@@ -22,9 +22,14 @@ namespace CompilerGenerated {
 					self_.currentRespawnTimer--;
 				} else if (self_.amountOfObjects < self_.maxEnemies) {
 					GameObject go = (GameObject)UnityEngine.Object.Instantiate(self_.spawnPrefab, self_.transform.position, self_.transform.rotation);
-					enemy_fish_movement fish = (enemy_fish_movement)go.GetComponent(typeof(enemy_fish_movement));
-					if (fish && self_.waterObject) {
-						fish.waterObject = self_.waterObject;
+					self_.newobj = go;
+					self_.script = (enemy_zulu_trigger)go.GetComponentInChildren(typeof(enemy_zulu_trigger));
+					if (self_.script) {
+						self_.script.parentSpawnPoint = self_.transform;
+					}
+					self_.script2 = (enemy_zulu)go.GetComponentInChildren(typeof(enemy_zulu));
+					if (self_.script2) {
+						self_.script2.setThrowSpears(self_.throwSpears);
 					}
 					enemy_destroy destroyScript = (enemy_destroy)go.GetComponentInChildren(typeof(enemy_destroy));
 					if (destroyScript) {

@@ -6,14 +6,14 @@ using Boo.Lang.Runtime;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Counts a crab gone; a hit crab first dies dropping its coins.
+	/// Counts a crab gone; a hit crab first dies without dropping coins.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class dc : GenericGenerator<object> {
+	internal sealed class SpawnEnemyCrabOneEnemyLessNoCoinRoutine : GenericGenerator<object> {
 		internal object go;
 		internal object applyEffect;
 		internal spawn_enemy_crab self_;
-		public dc(object go, object applyEffect, spawn_enemy_crab self_) {
+		public SpawnEnemyCrabOneEnemyLessNoCoinRoutine(object go, object applyEffect, spawn_enemy_crab self_) {
 			this.go = go;
 			this.applyEffect = applyEffect;
 			this.self_ = self_;
@@ -22,7 +22,7 @@ namespace CompilerGenerated {
 		public override IEnumerator<object> GetEnumerator() {
 			if (RuntimeServices.ToBool(go) && RuntimeServices.ToBool(applyEffect)) {
 				// A hit enemy plays its death first; its death calls back here without the effect.
-				((Component)RuntimeServices.Invoke(go, "GetComponent", new object[] { typeof(enemy_crab) })).SendMessage("deadanim");
+				((Component)RuntimeServices.Invoke(go, "GetComponent", new object[] { typeof(enemy_crab) })).SendMessage("deadanimnocoin");
 				yield break;
 			}
 			self_.amountOfObjects--;

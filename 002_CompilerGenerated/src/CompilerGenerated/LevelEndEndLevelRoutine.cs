@@ -9,9 +9,9 @@ namespace CompilerGenerated {
 	/// Plays the end-of-level music, waits tDelay seconds, then loads levelNameToGoTo.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class cr : GenericGenerator<object> {
+	internal sealed class LevelEndEndLevelRoutine : GenericGenerator<object> {
 		internal levelEnd self_;
-		public cr(levelEnd self_) {
+		public LevelEndEndLevelRoutine(levelEnd self_) {
 			this.self_ = self_;
 		}
 

@@ -9,9 +9,9 @@ namespace CompilerGenerated {
 	/// Slides the logo out (its inset from x = mid to x = end), then goes on to the main menu.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class cp : GenericGenerator<object> {
+	internal sealed class IntroductionLogoComeOutRoutine : GenericGenerator<object> {
 		internal introductionLogoComeAndGo self_;
-		public cp(introductionLogoComeAndGo self_) {
+		public IntroductionLogoComeOutRoutine(introductionLogoComeAndGo self_) {
 			this.self_ = self_;
 		}
 

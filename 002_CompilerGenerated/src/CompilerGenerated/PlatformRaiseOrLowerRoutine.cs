@@ -6,13 +6,13 @@ using Boo.Lang.Runtime;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Slides the platform forward (mod true) or back (mod false) by totalAmount along its offset, stepAmount a frame.
+	/// Raises (mod true) or lowers (mod false) the platform by totalAmount, stepAmount a frame.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class cv : GenericGenerator<object> {
+	internal sealed class PlatformRaiseOrLowerRoutine : GenericGenerator<object> {
 		internal object mod;
-		internal platformSchuif self_;
-		public cv(object mod, platformSchuif self_) {
+		internal platformRaiseOrLower self_;
+		public PlatformRaiseOrLowerRoutine(object mod, platformRaiseOrLower self_) {
 			this.mod = mod;
 			this.self_ = self_;
 		}
@@ -33,7 +33,7 @@ namespace CompilerGenerated {
 					step = -step;
 				}
 				self_.state += step;
-				self_.transform.position = self_.transform.position + self_.pos.normalized * step;
+				self_.transform.position = self_.transform.position + Vector3.up * step;
 				yield return null;
 			}
 			self_.playerState(true);

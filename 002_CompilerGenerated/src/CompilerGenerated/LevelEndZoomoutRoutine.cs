@@ -9,9 +9,9 @@ namespace CompilerGenerated {
 	/// Moves the camera to the camera stand point while looking at the player, turning the rotater if doRotate is set, until the level is left.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class ct : GenericGenerator<object> {
+	internal sealed class LevelEndZoomoutRoutine : GenericGenerator<object> {
 		internal levelEnd self_;
-		public ct(levelEnd self_) {
+		public LevelEndZoomoutRoutine(levelEnd self_) {
 			this.self_ = self_;
 		}
 

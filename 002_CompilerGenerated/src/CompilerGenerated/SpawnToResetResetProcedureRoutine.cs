@@ -9,10 +9,10 @@ namespace CompilerGenerated {
 	/// Puts the player who fell in back at the spawn point.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class da : GenericGenerator<object> {
+	internal sealed class SpawnToResetResetProcedureRoutine : GenericGenerator<object> {
 		internal object other;
 		internal spawnToReset self_;
-		public da(object other, spawnToReset self_) {
+		public SpawnToResetResetProcedureRoutine(object other, spawnToReset self_) {
 			this.other = other;
 			this.self_ = self_;
 		}

@@ -9,10 +9,10 @@ namespace CompilerGenerated {
 	/// Points the camera at each object to look at in turn, for its time, then back at the player.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class bf : GenericGenerator<object> {
+	internal sealed class CameraHelperSetTempTargetRoutine : GenericGenerator<object> {
 		internal object playerObject;
 		internal cameraHelper self_;
-		public bf(object playerObject, cameraHelper self_) {
+		public CameraHelperSetTempTargetRoutine(object playerObject, cameraHelper self_) {
 			this.playerObject = playerObject;
 			this.self_ = self_;
 		}

@@ -9,9 +9,9 @@ namespace CompilerGenerated {
 	/// Shows each of the helper's texts in turn through the info system, each for its duration.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class co : GenericGenerator<object> {
+	internal sealed class InfohelpMultipleShowTipRoutine : GenericGenerator<object> {
 		internal infohelp self_;
-		public co(infohelp self_) {
+		public InfohelpMultipleShowTipRoutine(infohelp self_) {
 			this.self_ = self_;
 		}
 

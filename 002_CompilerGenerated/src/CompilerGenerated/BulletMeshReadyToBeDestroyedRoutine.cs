@@ -9,9 +9,9 @@ namespace CompilerGenerated {
 	/// Lets a fresh shot leave its gun before plain surfaces can end it.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class u : GenericGenerator<object> {
+	internal sealed class BulletMeshReadyToBeDestroyedRoutine : GenericGenerator<object> {
 		internal bulletMesh self_;
-		public u(bulletMesh self_) {
+		public BulletMeshReadyToBeDestroyedRoutine(bulletMesh self_) {
 			this.self_ = self_;
 		}
 

@@ -9,9 +9,9 @@ namespace CompilerGenerated {
 	/// Moves the platform along its axis between tmin and theDistance from its start, theSpeed units a second.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class cx : GenericGenerator<object> {
+	internal sealed class PlatformMovementMovePlatformRoutine : GenericGenerator<object> {
 		internal platform_movement self_;
-		public cx(platform_movement self_) {
+		public PlatformMovementMovePlatformRoutine(platform_movement self_) {
 			this.self_ = self_;
 		}
 

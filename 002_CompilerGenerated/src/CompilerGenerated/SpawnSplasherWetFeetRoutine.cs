@@ -9,9 +9,9 @@ namespace CompilerGenerated {
 	/// Leaves wet footprints behind the player for a few seconds after leaving the water.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class cy : GenericGenerator<object> {
+	internal sealed class SpawnSplasherWetFeetRoutine : GenericGenerator<object> {
 		internal spawnSplasher self_;
-		public cy(spawnSplasher self_) {
+		public SpawnSplasherWetFeetRoutine(spawnSplasher self_) {
 			this.self_ = self_;
 		}
 

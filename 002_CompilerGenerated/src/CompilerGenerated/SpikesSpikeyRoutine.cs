@@ -9,9 +9,9 @@ namespace CompilerGenerated {
 	/// One spike cycle: comes up, stays for half the period, goes down.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class dh : GenericGenerator<object> {
+	internal sealed class SpikesSpikeyRoutine : GenericGenerator<object> {
 		internal spikes self_;
-		public dh(spikes self_) {
+		public SpikesSpikeyRoutine(spikes self_) {
 			this.self_ = self_;
 		}
 

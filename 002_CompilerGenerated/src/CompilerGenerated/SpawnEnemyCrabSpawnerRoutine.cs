@@ -6,12 +6,12 @@ using Boo.Lang.Runtime;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Spawns a spearman every spawnTimer seconds, up to maxEnemies alive, throwing spears if set; after a kill waits respawnTimer seconds.
+	/// Spawns a crab every spawnTimer seconds, up to maxEnemies alive; after a kill waits respawnTimer seconds.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class df : GenericGenerator<object> {
-		internal spawn_enemy_zulu self_;
-		public df(spawn_enemy_zulu self_) {
+	internal sealed class SpawnEnemyCrabSpawnerRoutine : GenericGenerator<object> {
+		internal spawn_enemy_crab self_;
+		public SpawnEnemyCrabSpawnerRoutine(spawn_enemy_crab self_) {
 			this.self_ = self_;
 		}
 
@@ -22,14 +22,9 @@ namespace CompilerGenerated {
 					self_.currentRespawnTimer--;
 				} else if (self_.amountOfObjects < self_.maxEnemies) {
 					GameObject go = (GameObject)UnityEngine.Object.Instantiate(self_.spawnPrefab, self_.transform.position, self_.transform.rotation);
-					self_.newobj = go;
-					self_.script = (enemy_zulu_trigger)go.GetComponentInChildren(typeof(enemy_zulu_trigger));
-					if (self_.script) {
-						self_.script.parentSpawnPoint = self_.transform;
-					}
-					self_.script2 = (enemy_zulu)go.GetComponentInChildren(typeof(enemy_zulu));
-					if (self_.script2) {
-						self_.script2.setThrowSpears(self_.throwSpears);
+					enemy_crab crab = (enemy_crab)go.GetComponent(typeof(enemy_crab));
+					if (crab) {
+						crab.mySourceObject = self_.transform;
 					}
 					enemy_destroy destroyScript = (enemy_destroy)go.GetComponentInChildren(typeof(enemy_destroy));
 					if (destroyScript) {

@@ -6,12 +6,12 @@ using Boo.Lang.Runtime;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Spawns a crab every spawnTimer seconds, up to maxEnemies alive; after a kill waits respawnTimer seconds.
+	/// Spawns a fish every spawnTimer seconds, up to maxEnemies alive; after a kill waits respawnTimer seconds.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class db : GenericGenerator<object> {
-		internal spawn_enemy_crab self_;
-		public db(spawn_enemy_crab self_) {
+	internal sealed class SpawnEnemyFishSpawnerRoutine : GenericGenerator<object> {
+		internal spawn_enemy_fish self_;
+		public SpawnEnemyFishSpawnerRoutine(spawn_enemy_fish self_) {
 			this.self_ = self_;
 		}
 
@@ -22,9 +22,9 @@ namespace CompilerGenerated {
 					self_.currentRespawnTimer--;
 				} else if (self_.amountOfObjects < self_.maxEnemies) {
 					GameObject go = (GameObject)UnityEngine.Object.Instantiate(self_.spawnPrefab, self_.transform.position, self_.transform.rotation);
-					enemy_crab crab = (enemy_crab)go.GetComponent(typeof(enemy_crab));
-					if (crab) {
-						crab.mySourceObject = self_.transform;
+					enemy_fish_movement fish = (enemy_fish_movement)go.GetComponent(typeof(enemy_fish_movement));
+					if (fish && self_.waterObject) {
+						fish.waterObject = self_.waterObject;
 					}
 					enemy_destroy destroyScript = (enemy_destroy)go.GetComponentInChildren(typeof(enemy_destroy));
 					if (destroyScript) {

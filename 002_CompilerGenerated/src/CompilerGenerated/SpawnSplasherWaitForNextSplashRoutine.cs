@@ -9,9 +9,9 @@ namespace CompilerGenerated {
 	/// Holds off further object splash sounds for a moment.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class cz : GenericGenerator<object> {
+	internal sealed class SpawnSplasherWaitForNextSplashRoutine : GenericGenerator<object> {
 		internal spawnSplasher self_;
-		public cz(spawnSplasher self_) {
+		public SpawnSplasherWaitForNextSplashRoutine(spawnSplasher self_) {
 			this.self_ = self_;
 		}
 
