@@ -160,7 +160,7 @@ public partial class Boss : MonoBehaviour
 
 	public System.Collections.IEnumerator Init()
 	{
-		return new BossRoutineA(this).GetEnumerator();
+		return new BossInitRoutine(this).GetEnumerator();
 	}
 
 	public void Update()
@@ -349,17 +349,17 @@ public partial class Boss : MonoBehaviour
 
 	public System.Collections.IEnumerator Stomp()
 	{
-		return new BossRoutineB(this).GetEnumerator();
+		return new BossStompRoutine(this).GetEnumerator();
 	}
 
 	public System.Collections.IEnumerator ClawStrike()
 	{
-		return new BossRoutineC(this).GetEnumerator();
+		return new BossClawStrikeRoutine(this).GetEnumerator();
 	}
 
 	public System.Collections.IEnumerator Lightning()
 	{
-		return new BossRoutineD(this).GetEnumerator();
+		return new BossLightningRoutine(this).GetEnumerator();
 	}
 
 	public void LateUpdate()
@@ -445,7 +445,7 @@ public partial class Boss : MonoBehaviour
 
 	public System.Collections.IEnumerator Die()
 	{
-		return new BossRoutineE(this).GetEnumerator();
+		return new BossDieRoutine(this).GetEnumerator();
 	}
 
 	public void OnDrawGizmosSelected()

@@ -253,22 +253,22 @@ public partial class EnemyAI : global::UnityEngine.MonoBehaviour
 	
 	public IEnumerator Aware()
 	{
-		return new EnemyAIRoutineA(this).GetEnumerator();
+		return new EnemyAIAwareRoutine(this).GetEnumerator();
 	}
 	
 	public IEnumerator Look()
 	{
-		return new EnemyAIRoutineB(this).GetEnumerator();
+		return new EnemyAILookRoutine(this).GetEnumerator();
 	}
 	
 	public IEnumerator React()
 	{
-		return new EnemyAIRoutineC(this).GetEnumerator();
+		return new EnemyAIReactRoutine(this).GetEnumerator();
 	}
 	
 	public IEnumerator Think()
 	{
-		return new EnemyAIRoutineG(this).GetEnumerator();
+		return new EnemyAIThinkRoutine(this).GetEnumerator();
 	}
 	
 	public void Shout(string message)
@@ -303,12 +303,12 @@ public partial class EnemyAI : global::UnityEngine.MonoBehaviour
 	
 	public IEnumerator Drive()
 	{
-		return new EnemyAIRoutineH(this).GetEnumerator();
+		return new EnemyAIDriveRoutine(this).GetEnumerator();
 	}
 	
 	public IEnumerator RandomLoop()
 	{
-		return new EnemyAIRoutineI(this).GetEnumerator();
+		return new EnemyAIRandomLoopRoutine(this).GetEnumerator();
 	}
 	
 	public void Update()
@@ -466,12 +466,12 @@ public partial class EnemyAI : global::UnityEngine.MonoBehaviour
 	
 	public IEnumerator Whack()
 	{
-		return new EnemyAIRoutineF(this).GetEnumerator();
+		return new EnemyAIWhackRoutine(this).GetEnumerator();
 	}
 	
 	public IEnumerator ThrowGrenade()
 	{
-		return new EnemyAIRoutineD(this).GetEnumerator();
+		return new EnemyAIThrowGrenadeRoutine(this).GetEnumerator();
 	}
 	
 	public bool GrenadeSafe()
@@ -506,7 +506,7 @@ public partial class EnemyAI : global::UnityEngine.MonoBehaviour
 	
 	public IEnumerator BeamWeapon()
 	{
-		return new EnemyAIRoutineE(this).GetEnumerator();
+		return new EnemyAIBeamWeaponRoutine(this).GetEnumerator();
 	}
 	
 	public void MaybeReload()
@@ -565,7 +565,7 @@ public partial class EnemyAI : global::UnityEngine.MonoBehaviour
 	
 	public IEnumerator Reload()
 	{
-		return new EnemyAIRoutineJ(this).GetEnumerator();
+		return new EnemyAIReloadRoutine(this).GetEnumerator();
 	}
 	
 	public void ApplyDamage(float d)

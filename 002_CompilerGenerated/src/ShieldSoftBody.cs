@@ -230,7 +230,7 @@ public class ShieldSoftBody : MonoBehaviour
 
     public IEnumerator Die()
     {
-        return new ShieldSoftBodyRoutineA(this).GetEnumerator();
+        return new ShieldSoftBodyDieRoutine(this).GetEnumerator();
     }
 
     public void Main()

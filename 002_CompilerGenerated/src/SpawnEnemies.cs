@@ -38,9 +38,9 @@ public class SpawnEnemies : UnityEngine.MonoBehaviour {
         UnityEngine.Component player = other.GetComponent(typeof(Player));
         if (player && onTrigger && !spawned && !frozen) StartCoroutine_Auto(Spawn());
     }
-    public System.Collections.IEnumerator Spawn() => new CompilerGenerated.SpawnEnemiesRoutineA(this).GetEnumerator();
-    public System.Collections.IEnumerator StopForASec() => new CompilerGenerated.SpawnEnemiesRoutineB(this).GetEnumerator();
-    public System.Collections.IEnumerator Start() => new CompilerGenerated.SpawnEnemiesRoutineC(this).GetEnumerator();
+    public System.Collections.IEnumerator Spawn() => new CompilerGenerated.SpawnEnemiesSpawnRoutine(this).GetEnumerator();
+    public System.Collections.IEnumerator StopForASec() => new CompilerGenerated.SpawnEnemiesStopForASecRoutine(this).GetEnumerator();
+    public System.Collections.IEnumerator Start() => new CompilerGenerated.SpawnEnemiesStartRoutine(this).GetEnumerator();
     /// <summary>
     /// Zeroes the remaining time. The TimeLeft overloads read and set the same field.
     /// </summary>

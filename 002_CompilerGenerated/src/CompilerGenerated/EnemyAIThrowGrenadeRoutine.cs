@@ -4,16 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh AimJitter routine for this EnemyAI.
+	/// Each enumeration starts a fresh ThrowGrenade routine for this EnemyAI.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class EnemyAIRoutineI : GenericGenerator<WaitForSeconds> {
+	internal sealed class EnemyAIThrowGrenadeRoutine : GenericGenerator<WaitForSeconds> {
 		internal EnemyAI enemyAI;
-		public EnemyAIRoutineI( EnemyAI enemyAI ) {
+		public EnemyAIThrowGrenadeRoutine( EnemyAI enemyAI ) {
 			this.enemyAI = enemyAI;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new AimJitter(enemyAI);
+			return new ThrowGrenade(enemyAI);
 		}
 	}
 }

@@ -4,16 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh IntroRoutine for this boss.
+	/// Each enumeration starts a fresh DeathRoutine for this boss.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class BossRoutineA : GenericGenerator<WaitForSeconds> {
+	internal sealed class BossDieRoutine : GenericGenerator<WaitForSeconds> {
 		internal Boss boss;
-		public BossRoutineA( Boss boss ) {
+		public BossDieRoutine( Boss boss ) {
 			this.boss = boss;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			IEnumerator e = boss.IntroRoutine();
+			IEnumerator e = boss.DeathRoutine();
 			while (e.MoveNext()) yield return (WaitForSeconds)e.Current;
 		}
 	}

@@ -4,16 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh ThrowGrenade routine for this EnemyAI.
+	/// Each enumeration starts a fresh AimJitter routine for this EnemyAI.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class EnemyAIRoutineD : GenericGenerator<WaitForSeconds> {
+	internal sealed class EnemyAIRandomLoopRoutine : GenericGenerator<WaitForSeconds> {
 		internal EnemyAI enemyAI;
-		public EnemyAIRoutineD( EnemyAI enemyAI ) {
+		public EnemyAIRandomLoopRoutine( EnemyAI enemyAI ) {
 			this.enemyAI = enemyAI;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new ThrowGrenade(enemyAI);
+			return new AimJitter(enemyAI);
 		}
 	}
 }

@@ -8,9 +8,9 @@ namespace CompilerGenerated {
 	/// for the same shield.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class ShieldSoftBodyRoutineA : GenericGenerator<WaitForSeconds> {
+	internal sealed class ShieldSoftBodyDieRoutine : GenericGenerator<WaitForSeconds> {
 		internal ShieldSoftBody shieldSoftBody;
-		public ShieldSoftBodyRoutineA( ShieldSoftBody shieldSoftBody ) {
+		public ShieldSoftBodyDieRoutine( ShieldSoftBody shieldSoftBody ) {
 			this.shieldSoftBody = shieldSoftBody;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {

@@ -4,17 +4,17 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh SpawnCompletionWatcher that watches the same SpawnEnemies
-	/// owner.
+	/// Each enumeration starts a fresh SpawnEnemiesEnumerator, so the spawn sequence begins again
+	/// from its start.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class SpawnEnemiesRoutineC : GenericGenerator<WaitForSeconds> {
+	internal sealed class SpawnEnemiesSpawnRoutine : GenericGenerator<WaitForSeconds> {
 		internal SpawnEnemies spawnEnemies;
-		public SpawnEnemiesRoutineC( SpawnEnemies spawnEnemies ) {
+		public SpawnEnemiesSpawnRoutine( SpawnEnemies spawnEnemies ) {
 			this.spawnEnemies = spawnEnemies;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new SpawnCompletionWatcher(spawnEnemies);
+			return new SpawnEnemiesEnumerator(spawnEnemies);
 		}
 	}
 }

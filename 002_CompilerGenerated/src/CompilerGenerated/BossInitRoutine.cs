@@ -4,16 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh SightCheckRoutine for this EnemyAI.
+	/// Each enumeration starts a fresh IntroRoutine for this boss.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class EnemyAIRoutineB : GenericGenerator<WaitForSeconds> {
-		internal EnemyAI enemyAI;
-		public EnemyAIRoutineB( EnemyAI enemyAI ) {
-			this.enemyAI = enemyAI;
+	internal sealed class BossInitRoutine : GenericGenerator<WaitForSeconds> {
+		internal Boss boss;
+		public BossInitRoutine( Boss boss ) {
+			this.boss = boss;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			IEnumerator e = enemyAI.SightCheckRoutine();
+			IEnumerator e = boss.IntroRoutine();
 			while (e.MoveNext()) yield return (WaitForSeconds)e.Current;
 		}
 	}

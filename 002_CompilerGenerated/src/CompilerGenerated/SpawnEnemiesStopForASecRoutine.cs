@@ -8,9 +8,9 @@ namespace CompilerGenerated {
 	/// from zero.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class SpawnEnemiesRoutineB : GenericGenerator<WaitForSeconds> {
+	internal sealed class SpawnEnemiesStopForASecRoutine : GenericGenerator<WaitForSeconds> {
 		internal SpawnEnemies spawnEnemies;
-		public SpawnEnemiesRoutineB( SpawnEnemies spawnEnemies ) {
+		public SpawnEnemiesStopForASecRoutine( SpawnEnemies spawnEnemies ) {
 			this.spawnEnemies = spawnEnemies;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {

@@ -4,16 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh HideAndAttackState for this EnemyAI.
+	/// Each enumeration starts a fresh PatrolMovement for this EnemyAI.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class EnemyAIRoutineG : GenericGenerator<WaitForSeconds> {
+	internal sealed class EnemyAIDriveRoutine : GenericGenerator<WaitForSeconds> {
 		internal EnemyAI enemyAI;
-		public EnemyAIRoutineG( EnemyAI enemyAI ) {
+		public EnemyAIDriveRoutine( EnemyAI enemyAI ) {
 			this.enemyAI = enemyAI;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new HideAndAttackState(enemyAI);
+			return new PatrolMovement(enemyAI);
 		}
 	}
 }

@@ -4,16 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh LightningRoutine2 for this boss.
+	/// Each enumeration starts a fresh EnemyThinkRoutine for this EnemyAI.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class BossRoutineD : GenericGenerator<WaitForSeconds> {
-		internal Boss boss;
-		public BossRoutineD( Boss boss ) {
-			this.boss = boss;
+	internal sealed class EnemyAIReactRoutine : GenericGenerator<WaitForSeconds> {
+		internal EnemyAI enemyAI;
+		public EnemyAIReactRoutine( EnemyAI enemyAI ) {
+			this.enemyAI = enemyAI;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			IEnumerator e = boss.LightningRoutine2();
+			IEnumerator e = enemyAI.EnemyThinkRoutine();
 			while (e.MoveNext()) yield return (WaitForSeconds)e.Current;
 		}
 	}

@@ -4,17 +4,17 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh SpawnEnemiesEnumerator, so the spawn sequence begins again
-	/// from its start.
+	/// Each enumeration starts a fresh SpawnCompletionWatcher that watches the same SpawnEnemies
+	/// owner.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class SpawnEnemiesRoutineA : GenericGenerator<WaitForSeconds> {
+	internal sealed class SpawnEnemiesStartRoutine : GenericGenerator<WaitForSeconds> {
 		internal SpawnEnemies spawnEnemies;
-		public SpawnEnemiesRoutineA( SpawnEnemies spawnEnemies ) {
+		public SpawnEnemiesStartRoutine( SpawnEnemies spawnEnemies ) {
 			this.spawnEnemies = spawnEnemies;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new SpawnEnemiesEnumerator(spawnEnemies);
+			return new SpawnCompletionWatcher(spawnEnemies);
 		}
 	}
 }

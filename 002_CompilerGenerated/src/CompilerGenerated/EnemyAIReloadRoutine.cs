@@ -4,17 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh ObstacleScanRoutine for this EnemyAI.
+	/// Each enumeration starts a fresh GunReloadRoutine for this EnemyAI.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class EnemyAIRoutineA : GenericGenerator<WaitForSeconds> {
+	internal sealed class EnemyAIReloadRoutine : GenericGenerator<WaitForSeconds> {
 		internal EnemyAI enemyAI;
-		public EnemyAIRoutineA( EnemyAI enemyAI ) {
+		public EnemyAIReloadRoutine( EnemyAI enemyAI ) {
 			this.enemyAI = enemyAI;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			IEnumerator e = enemyAI.ObstacleScanRoutine();
-			while (e.MoveNext()) yield return (WaitForSeconds)e.Current;
+			return new GunReloadRoutine(enemyAI);
 		}
 	}
 }

@@ -4,16 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh ClawStrikeRoutine for this boss.
+	/// Each enumeration starts a fresh ObstacleScanRoutine for this EnemyAI.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class BossRoutineC : GenericGenerator<WaitForSeconds> {
-		internal Boss boss;
-		public BossRoutineC( Boss boss ) {
-			this.boss = boss;
+	internal sealed class EnemyAIAwareRoutine : GenericGenerator<WaitForSeconds> {
+		internal EnemyAI enemyAI;
+		public EnemyAIAwareRoutine( EnemyAI enemyAI ) {
+			this.enemyAI = enemyAI;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			IEnumerator e = boss.ClawStrikeRoutine();
+			IEnumerator e = enemyAI.ObstacleScanRoutine();
 			while (e.MoveNext()) yield return (WaitForSeconds)e.Current;
 		}
 	}

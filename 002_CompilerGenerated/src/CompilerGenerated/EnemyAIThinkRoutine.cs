@@ -4,16 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh PatrolMovement for this EnemyAI.
+	/// Each enumeration starts a fresh HideAndAttackState for this EnemyAI.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class EnemyAIRoutineH : GenericGenerator<WaitForSeconds> {
+	internal sealed class EnemyAIThinkRoutine : GenericGenerator<WaitForSeconds> {
 		internal EnemyAI enemyAI;
-		public EnemyAIRoutineH( EnemyAI enemyAI ) {
+		public EnemyAIThinkRoutine( EnemyAI enemyAI ) {
 			this.enemyAI = enemyAI;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new PatrolMovement(enemyAI);
+			return new HideAndAttackState(enemyAI);
 		}
 	}
 }

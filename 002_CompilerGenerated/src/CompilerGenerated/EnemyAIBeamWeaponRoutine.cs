@@ -7,9 +7,9 @@ namespace CompilerGenerated {
 	/// Each enumeration starts a fresh SwitchGun routine for this EnemyAI.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class EnemyAIRoutineE : GenericGenerator<WaitForSeconds> {
+	internal sealed class EnemyAIBeamWeaponRoutine : GenericGenerator<WaitForSeconds> {
 		internal EnemyAI enemyAI;
-		public EnemyAIRoutineE( EnemyAI enemyAI ) {
+		public EnemyAIBeamWeaponRoutine( EnemyAI enemyAI ) {
 			this.enemyAI = enemyAI;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {

@@ -4,16 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh EnemyThinkRoutine for this EnemyAI.
+	/// Each enumeration starts a fresh SightCheckRoutine for this EnemyAI.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class EnemyAIRoutineC : GenericGenerator<WaitForSeconds> {
+	internal sealed class EnemyAILookRoutine : GenericGenerator<WaitForSeconds> {
 		internal EnemyAI enemyAI;
-		public EnemyAIRoutineC( EnemyAI enemyAI ) {
+		public EnemyAILookRoutine( EnemyAI enemyAI ) {
 			this.enemyAI = enemyAI;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			IEnumerator e = enemyAI.EnemyThinkRoutine();
+			IEnumerator e = enemyAI.SightCheckRoutine();
 			while (e.MoveNext()) yield return (WaitForSeconds)e.Current;
 		}
 	}

@@ -7,9 +7,9 @@ namespace CompilerGenerated {
 	/// Each enumeration starts a fresh WhackAttack routine for this EnemyAI.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class EnemyAIRoutineF : GenericGenerator<WaitForSeconds> {
+	internal sealed class EnemyAIWhackRoutine : GenericGenerator<WaitForSeconds> {
 		internal EnemyAI enemyAI;
-		public EnemyAIRoutineF( EnemyAI enemyAI ) {
+		public EnemyAIWhackRoutine( EnemyAI enemyAI ) {
 			this.enemyAI = enemyAI;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
