@@ -121,16 +121,16 @@ public partial class cntutorialscript : MonoBehaviour
 
     private delegate void ScriptFunc();
 
-    private sealed partial class cv : System.Collections.Generic.IEnumerator<object>, System.IDisposable, System.Collections.IEnumerator
+    private sealed partial class BasicMoveEventIterator : System.Collections.Generic.IEnumerator<object>, System.IDisposable, System.Collections.IEnumerator
     {
         /// <summary>
-        /// Each yield point stores its resume state in adl and sets adl to -1 first, so a failure
+        /// Each yield point stores its resume point in state and sets state to -1 first, so a failure
         /// mid-step leaves the sequence finished rather than re-entering a half-run step.
         /// </summary>
         bool System.Collections.IEnumerator.MoveNext()
         {
-            int a = adl;
-            cntutorialscript b = adn;
+            int a = state;
+            cntutorialscript b = owner;
             switch (a)
             {
                 // Paired cases share one body: the even/first case runs the setup and the
@@ -138,7 +138,7 @@ public partial class cntutorialscript : MonoBehaviour
                 // repeat.
                 case 0:
                 case 1:
-                    adl = -1;
+                    state = -1;
                     if (a == 0)
                     {
                         // Effect 767 is preloaded before the explosions in state 6 use it.
@@ -160,12 +160,12 @@ public partial class cntutorialscript : MonoBehaviour
                         b.AnimationNpc("run", 101);
                         b.AddNpc(883f, 693f, -34f, 2666, 203);
                         b.AngleNpc(194, 203);
-                        // ado, adp, adq, adr and ads keep the returned transforms because later
+                        // npc204, npc205, npc200, npc201 and npc202 keep the returned transforms because later
                         // states move and rotate these NPCs directly.
-                        ado = b.AddNpc(903f, 724f, 11f, 2667, 204);
+                        npc204 = b.AddNpc(903f, 724f, 11f, 2667, 204);
                         b.AngleNpc(175, 204);
                         b.AnimationNpc("melee1", 204);
-                        adp = b.AddNpc(903f, 723f, 11f, 2668, 205);
+                        npc205 = b.AddNpc(903f, 723f, 11f, 2668, 205);
                         b.AngleNpc(1, 205);
                         b.AddNpc(908f, 745f, -14f, 2674, 305);
                         b.AngleNpc(127, 305);
@@ -189,93 +189,93 @@ public partial class cntutorialscript : MonoBehaviour
                         b.AngleNpc(125, 325);
                         b.AddNpc(903f, 716f, 11f, 2674, 326);
                         b.AngleNpc(180, 326);
-                        adq = b.AddNpc(908f, 745f, -15f, 2663, 200);
+                        npc200 = b.AddNpc(908f, 745f, -15f, 2663, 200);
                         b.AngleNpc(354, 200);
-                        adr = b.AddNpc(912f, 742f, -15f, 2664, 201);
+                        npc201 = b.AddNpc(912f, 742f, -15f, 2664, 201);
                         // 500 degrees is passed as is; as a yaw it is the same heading as 140.
                         b.AngleNpc(500, 201);
-                        ads = b.AddNpc(906f, 747f, -15f, 2665, 202);
+                        npc202 = b.AddNpc(906f, 747f, -15f, 2665, 202);
                         // Force-update is set on the three NPCs that are moved by hand, so their
                         // position changes are not skipped.
-                        ads.SendMessage("SetForceUpdate", true);
-                        adq.SendMessage("SetForceUpdate", true);
-                        adr.SendMessage("SetForceUpdate", true);
+                        npc202.SendMessage("SetForceUpdate", true);
+                        npc200.SendMessage("SetForceUpdate", true);
+                        npc201.SendMessage("SetForceUpdate", true);
                         b.AnimationNpc("run", 202);
                         b.CinematicScreenFalg = true;
                         b.bFadeIn = true;
                         b.userani.AvatarEmote("staying");
-                        adx = 0;
+                        count = 0;
                     }
                     else
                     {
-                        ++adx;
+                        ++count;
                     }
-                    // Ten steps at 0.1 s fade in over about a second: adx 0 gives fade alpha 1 and
-                    // screen alpha 0, adx 9 gives 0 and 1.
-                    if (adx < 10)
+                    // Ten steps at 0.1 s fade in over about a second: count 0 gives fade alpha 1 and
+                    // screen alpha 0, count 9 gives 0 and 1.
+                    if (count < 10)
                     {
-                        b.fFadeAlpha = 1f - ((float)adx / 9f);
-                        b.fScreenAlpha = ((float)adx / 9f);
-                        adm = new WaitForSeconds(0.1f);
-                        adl = 1;
+                        b.fFadeAlpha = 1f - ((float)count / 9f);
+                        b.fScreenAlpha = ((float)count / 9f);
+                        current = new WaitForSeconds(0.1f);
+                        state = 1;
                         return true;
                     }
                     b.bFadeIn = false;
                     b.userani.AvatarEmote("standup");
                     b.VoiceOut("Computress_tut01", TextManager.GetSceneText(2, 1), 5f);
-                    adm = new WaitForSeconds(1f);
-                    adl = 2;
+                    current = new WaitForSeconds(1f);
+                    state = 2;
                     return true;
                 case 2:
                 case 3:
-                    adl = -1;
+                    state = -1;
                     if (a == 2)
                     {
                         b.fSubTitleAlpha = 1f;
                         // The placeholder is filled with a newline, so the subtitle shows as two
                         // lines.
-                        adt = TextManager.GetStr("TECH SQUARE.%sTHE FUTURE.", new string[]
+                        subtitleText = TextManager.GetStr("TECH SQUARE.%sTHE FUTURE.", new string[]
 			{
 				"\n"
 			});
                         b.UISFXOut("TechSquareText_Typed");
-                        // Typing starts at one character; the loop stops at adx equal to the
+                        // Typing starts at one character; the loop stops at count equal to the
                         // length, so the last character is never shown by itself before the 1 s
                         // hold.
-                        adx = 1;
+                        count = 1;
                     }
                     else
                     {
-                        ++adx;
+                        ++count;
                     }
-                    if (adx < adt.Length)
+                    if (count < subtitleText.Length)
                     {
-                        b.SubTitle = adt.Substring(0, adx);
-                        adm = new WaitForSeconds(0.05f);
-                        adl = 3;
+                        b.SubTitle = subtitleText.Substring(0, count);
+                        current = new WaitForSeconds(0.05f);
+                        state = 3;
                         return true;
                     }
-                    adm = new WaitForSeconds(1f);
-                    adl = 4;
+                    current = new WaitForSeconds(1f);
+                    state = 4;
                     return true;
                 case 4:
                 case 5:
-                    adl = -1;
+                    state = -1;
                     if (a == 4)
                     {
-                        adx = 0;
+                        count = 0;
                     }
                     else
                     {
-                        ++adx;
+                        ++count;
                     }
                     // Same ten-step, 0.1 s ramp as the fade-in, here taking the subtitle alpha
                     // from 1 to 0.
-                    if (adx < 10)
+                    if (count < 10)
                     {
-                        b.fSubTitleAlpha = 1f - ((float)adx / 9f);
-                        adm = new WaitForSeconds(0.1f);
-                        adl = 5;
+                        b.fSubTitleAlpha = 1f - ((float)count / 9f);
+                        current = new WaitForSeconds(0.1f);
+                        state = 5;
                         return true;
                     }
                     b.SubTitle = "";
@@ -291,11 +291,11 @@ public partial class cntutorialscript : MonoBehaviour
                     b.TempPosition = b.kCTargetPosition + new Vector3(-100f, 0f, 0f);
                     b.PlayerCamera.transform.position = b.TempPosition;
                     b.bForawrd = true;
-                    adm = new WaitForSeconds(1f);
-                    adl = 6;
+                    current = new WaitForSeconds(1f);
+                    state = 6;
                     return true;
                 case 6:
-                    adl = -1;
+                    state = -1;
                     b.UISFXOut("Explosion_01");
                     b.AddEffect(new Vector3(907f, 11f, 699f), 767, 1f);
                     b.AddEffect(new Vector3(904f, 10f, 722f), 767, 1f);
@@ -303,36 +303,36 @@ public partial class cntutorialscript : MonoBehaviour
                     b.AddEffect(new Vector3(884f, -33f, 701f), 767, 1f);
                     // Raising the look target 20 units tilts the camera up toward the explosions.
                     b.kNewTargetPosition = new Vector3(856f, -20f, 719f);
-                    adm = new WaitForSeconds(0.1f);
-                    adl = 7;
+                    current = new WaitForSeconds(0.1f);
+                    state = 7;
                     return true;
                 case 7:
-                    adl = -1;
+                    state = -1;
                     b.UISFXOut("Explosion_01");
-                    adm = new WaitForSeconds(0.3f);
-                    adl = 8;
+                    current = new WaitForSeconds(0.3f);
+                    state = 8;
                     return true;
                 case 8:
-                    adl = -1;
+                    state = -1;
                     b.UISFXOut("Explosion_02");
-                    adm = new WaitForSeconds(0.3f);
-                    adl = 9;
+                    current = new WaitForSeconds(0.3f);
+                    state = 9;
                     return true;
                 case 9:
-                    adl = -1;
+                    state = -1;
                     b.UISFXOut("Explosion_03");
-                    adm = new WaitForSeconds(0.3f);
-                    adl = 10;
+                    current = new WaitForSeconds(0.3f);
+                    state = 10;
                     return true;
                 case 10:
-                    adl = -1;
+                    state = -1;
                     b.UISFXOut("Explosion_04");
-                    adm = new WaitForSeconds(1f);
-                    adl = 11;
+                    current = new WaitForSeconds(1f);
+                    state = 11;
                     return true;
                 case 11:
                 case 12:
-                    adl = -1;
+                    state = -1;
                     if (a == 11)
                     {
                         b.UISFXOut("Buttercup_Flyby_Whoosh");
@@ -340,35 +340,35 @@ public partial class cntutorialscript : MonoBehaviour
                         b.kNewTargetPosition = b.kCTargetPosition;
                         // The flyer is placed 2 units in front of the camera, offset 1 down and 2
                         // along z, so it passes close to the lens.
-                        ads.position = b.PlayerCamera.transform.position + b.PlayerCamera.transform.forward * 2.0f + new Vector3(0f, -1f, 2f);
+                        npc202.position = b.PlayerCamera.transform.position + b.PlayerCamera.transform.forward * 2.0f + new Vector3(0f, -1f, 2f);
                         b.VoiceOut("Btrcup_Tut01", TextManager.GetSceneText(2, 2), 2f);
-                        adx = 0;
+                        count = 0;
                     }
                     else
                     {
-                        ++adx;
+                        ++count;
                     }
                     // 50 steps of 0.01 s; each step adds 0.075 to y and takes 0.15 from z, for
                     // 3.75 up and 7.5 back in total.
-                    if (adx < 50)
+                    if (count < 50)
                     {
-                        ads.position -= new Vector3(0f, -0.075f, 0.150f);
-                        adm = new WaitForSeconds(0.01f);
-                        adl = 12;
+                        npc202.position -= new Vector3(0f, -0.075f, 0.150f);
+                        current = new WaitForSeconds(0.01f);
+                        state = 12;
                         return true;
                     }
                     // The melee pair is reset to its starting positions and headings before the
                     // camera cuts to them.
-                    ado.position = new Vector3(903f, 11f, 723.5F);
-                    adp.position = new Vector3(903f, 11f, 723f);
+                    npc204.position = new Vector3(903f, 11f, 723.5F);
+                    npc205.position = new Vector3(903f, 11f, 723f);
                     b.AngleNpc(175, 204);
                     b.AngleNpc(1, 205);
-                    ads.position = new Vector3(913f, -13.5f, 735f);
-                    ads.rotation = Quaternion.Euler(0f, 0f, 0f);
-                    adq.position = new Vector3(909f, -14f, 746f);
-                    adq.rotation = Quaternion.Euler(0f, 180f, 0f);
-                    adr.position = new Vector3(911f, -14f, 741.5f);
-                    adr.rotation = Quaternion.Euler(25f, -45f, 0f);
+                    npc202.position = new Vector3(913f, -13.5f, 735f);
+                    npc202.rotation = Quaternion.Euler(0f, 0f, 0f);
+                    npc200.position = new Vector3(909f, -14f, 746f);
+                    npc200.rotation = Quaternion.Euler(0f, 180f, 0f);
+                    npc201.position = new Vector3(911f, -14f, 741.5f);
+                    npc201.rotation = Quaternion.Euler(25f, -45f, 0f);
                     b.kCTargetPosition = new Vector3(910f, -13f, 744.5f);
                     b.kCTargetRotation = Quaternion.Euler(0f, 90f, 0f);
                     b.fCameraDist = 5f;
@@ -381,40 +381,40 @@ public partial class cntutorialscript : MonoBehaviour
                     b.AnimationNpc("melee1", 200);
                     b.AnimationNpc("melee1", 201);
                     b.AnimationNpc("flying", 202);
-                    adm = new WaitForSeconds(0.5f);
-                    adl = 13;
+                    current = new WaitForSeconds(0.5f);
+                    state = 13;
                     return true;
                 case 13:
                 case 14:
-                    adl = -1;
+                    state = -1;
                     if (a == 13)
                     {
                         b.ClearEffect();
-                        adx = 0;
+                        count = 0;
                     }
                     else
                     {
-                        ++adx;
+                        ++count;
                     }
                     // 200 steps of 0.225 on z move the flyer 45 units forward; the second whoosh
                     // plays once, at step 50.
-                    if (adx < 200)
+                    if (count < 200)
                     {
-                        ads.position += new Vector3(0f, 0f, 0.22500001f);
-                        if (adx == 50)
+                        npc202.position += new Vector3(0f, 0f, 0.22500001f);
+                        if (count == 50)
                         {
                             b.UISFXOut("Buttercup_Flyby_Whoosh");
                         }
-                        ads.rotation = Quaternion.Euler(0f, 0f, -90f);
-                        adm = new WaitForSeconds(0.01f);
-                        adl = 14;
+                        npc202.rotation = Quaternion.Euler(0f, 0f, -90f);
+                        current = new WaitForSeconds(0.01f);
+                        state = 14;
                         return true;
                     }
-                    adm = new WaitForSeconds(0.5f);
-                    adl = 15;
+                    current = new WaitForSeconds(0.5f);
+                    state = 15;
                     return true;
                 case 15:
-                    adl = -1;
+                    state = -1;
                     // The flyers are removed before the camera cuts away from them.
                     b.DeleteNpc(200);
                     b.DeleteNpc(201);
@@ -425,25 +425,25 @@ public partial class cntutorialscript : MonoBehaviour
                     b.fCameraDist = 3;
                     b.TempPosition = b.kCTargetPosition - b.kCTargetRotation * Vector3.forward * b.fCameraDist;
                     b.kNewStartPosition = b.TempPosition;
-                    ado.SendMessage("SetForceUpdate", true);
-                    ado.rotation = Quaternion.Euler(0f, 1f, 0f);
-                    adp.SendMessage("SetForceUpdate", true);
-                    adp.rotation = Quaternion.Euler(0f, 175f, 0f);
+                    npc204.SendMessage("SetForceUpdate", true);
+                    npc204.rotation = Quaternion.Euler(0f, 1f, 0f);
+                    npc205.SendMessage("SetForceUpdate", true);
+                    npc205.rotation = Quaternion.Euler(0f, 175f, 0f);
                     b.AnimationNpc("melee1", 205);
-                    adm = new WaitForSeconds(1f);
-                    adl = 16;
+                    current = new WaitForSeconds(1f);
+                    state = 16;
                     return true;
                 case 16:
-                    adl = -1;
+                    state = -1;
                     b.kCTargetRotation = Quaternion.Euler(10f, 135, 0f);
                     // Only the start point moves, so the camera swings around the same target from
                     // yaw 45 to yaw 135.
                     b.kNewStartPosition = b.kCTargetPosition - b.kCTargetRotation * Vector3.forward * b.fCameraDist;
-                    adm = new WaitForSeconds(2f);
-                    adl = 17;
+                    current = new WaitForSeconds(2f);
+                    state = 17;
                     return true;
                 case 17:
-                    adl = -1;
+                    state = -1;
                     b.kCTargetPosition = new Vector3(883, -32, 693f);
                     b.kNewTargetPosition = b.kCTargetPosition;
                     b.kCTargetRotation = Quaternion.Euler(-10f, 194, 0);
@@ -453,19 +453,19 @@ public partial class cntutorialscript : MonoBehaviour
                     b.TempPosition = b.kCTargetPosition - Quaternion.Euler(10f, 194, 0) * Vector3.forward * b.fCameraDist;
                     b.kNewStartPosition = b.TempPosition;
                     b.AnimationNpc("melee1event", 203);
-                    // adu is kept so state 22 can pause this NPC.
-                    adu = b.GetNpc(203);
-                    adm = new WaitForSeconds(1f);
-                    adl = 18;
+                    // npc203 is kept so state 22 can pause this NPC.
+                    npc203 = b.GetNpc(203);
+                    current = new WaitForSeconds(1f);
+                    state = 18;
                     return true;
                 case 18:
-                    adl = -1;
+                    state = -1;
                     b.kNewStartPosition = b.kCTargetPosition - b.kCTargetRotation * Vector3.forward * b.fCameraDist;
-                    adm = new WaitForSeconds(2f);
-                    adl = 19;
+                    current = new WaitForSeconds(2f);
+                    state = 19;
                     return true;
                 case 19:
-                    adl = -1;
+                    state = -1;
                     // Ids 314 to 320 are included, which covers the four NPCs spawned with ids
                     // 314–317; ids with no NPC fall to AnimationNpc as they are.
                     for (int vb = 314; 321 > vb; vb++)
@@ -473,11 +473,11 @@ public partial class cntutorialscript : MonoBehaviour
                         b.AnimationNpc("death", vb);
                     }
                     b.AnimationNpc("ready", 203);
-                    adm = new WaitForSeconds(1f);
-                    adl = 20;
+                    current = new WaitForSeconds(1f);
+                    state = 20;
                     return true;
                 case 20:
-                    adl = -1;
+                    state = -1;
                     for (int vc = 314; vc < 321; vc++)
                     {
                         Transform tr = b.GetNpc(vc);
@@ -488,29 +488,29 @@ public partial class cntutorialscript : MonoBehaviour
                             b.AddEffect(tr.position, 372, 2f);
                         b.DeleteNpc(vc);
                     }
-                    adv = b.AddNpc(882, 690f, -34f, 2676, 330);
+                    npc330 = b.AddNpc(882, 690f, -34f, 2676, 330);
                     b.AngleNpc(216, 330);
                     b.AnimationNpc("standup", 330);
-                    adm = new WaitForSeconds(2f);
-                    adl = 21;
+                    current = new WaitForSeconds(2f);
+                    state = 21;
                     return true;
                 case 21:
-                    adl = -1;
+                    state = -1;
                     b.AnimationNpc("turn", 203);
-                    adm = new WaitForSeconds(0.5f);
-                    adl = 22;
+                    current = new WaitForSeconds(0.5f);
+                    state = 22;
                     return true;
                 case 22:
-                    adl = -1;
+                    state = -1;
                     // Pausing holds both NPCs in their current pose while the camera leaves the
                     // scene.
-                    adu.SendMessage("Pause");
-                    adv.SendMessage("Pause");
-                    adm = new WaitForSeconds(1f);
-                    adl = 23;
+                    npc203.SendMessage("Pause");
+                    npc330.SendMessage("Pause");
+                    current = new WaitForSeconds(1f);
+                    state = 23;
                     return true;
                 case 23:
-                    adl = -1;
+                    state = -1;
                     b.kCTargetPosition = b.StartPos + Vector3.up;
                     b.kCTargetRotation = Quaternion.Euler(10f, 270f, 0);
                     b.bForawrd = true;
@@ -527,19 +527,19 @@ public partial class cntutorialscript : MonoBehaviour
                     v.z--;
                     v.x++;
                     b.MoveNpc(v, 700, 101);
-                    adm = new WaitForSeconds(1f);
-                    adl = 24;
+                    current = new WaitForSeconds(1f);
+                    state = 24;
                     return true;
                 case 24:
-                    adl = -1;
+                    state = -1;
                     Transform tr1 = b.GetNpc(100);
-                    adw = b.GetNpc(101);
+                    npc101 = b.GetNpc(101);
                     // The moves from state 23 are stopped here before each NPC turns toward the
                     // player.
                     tr1.SendMessage("ForceStop");
-                    adw.SendMessage("ForceStop");
+                    npc101.SendMessage("ForceStop");
                     tr1.SendMessage("SetAngle", b.myuser.transform);
-                    adw.SendMessage("SetAngle", b.myuser.transform);
+                    npc101.SendMessage("SetAngle", b.myuser.transform);
                     b.AnimationNpc("stand1", 101);
                     b.AnimationNpc("event1", 100);
                     b.VoiceOut("NumFive_TutFollowme_Rev", TextManager.GetSceneText(2, 3), 3f);
@@ -551,27 +551,27 @@ public partial class cntutorialscript : MonoBehaviour
                     b.bForawrd = true;
                     b.TempPosition = b.kCTargetPosition - b.kCTargetRotation * Vector3.forward * b.fCameraDist;
                     b.kNewStartPosition = b.TempPosition;
-                    adm = new WaitForSeconds(2f);
-                    adl = 25;
+                    current = new WaitForSeconds(2f);
+                    state = 25;
                     return true;
                 case 25:
-                    adl = -1;
+                    state = -1;
                     b.AnimationNpc("stand1", 100);
                     b.AnimationNpc("talk", 101);
                     b.VoiceOut("Ben_Tut01", TextManager.GetSceneText(2, 4), 3f);
-                    b.myuser.SendMessage("TutorialSceneAngle", adw.position);
-                    adm = new WaitForSeconds(1f);
-                    adl = 26;
+                    b.myuser.SendMessage("TutorialSceneAngle", npc101.position);
+                    current = new WaitForSeconds(1f);
+                    state = 26;
                     return true;
                 case 26:
-                    adl = -1;
+                    state = -1;
                     b.AngleNpc(270, 101);
                     b.AnimationNpc("point", 101);
-                    adm = new WaitForSeconds(2f);
-                    adl = 27;
+                    current = new WaitForSeconds(2f);
+                    state = 27;
                     return true;
                 case 27:
-                    adl = -1;
+                    state = -1;
                     v = b.StartPos;
                     v.x += 10;
                     b.myuser.SendMessage("TutorialSceneAngle", v);
@@ -587,18 +587,18 @@ public partial class cntutorialscript : MonoBehaviour
                     v.x += 30;
                     b.MoveNpc(v, 500, 101);
                     b.AnimationNpc("run", 101);
-                    adm = new WaitForSeconds(1f);
-                    adl = 28;
+                    current = new WaitForSeconds(1f);
+                    state = 28;
                     return true;
                 case 28:
-                    adl = -1;
+                    state = -1;
                     b.AnimationNpc("jump", 100);
-                    adm = new WaitForSeconds(1f);
-                    adl = 29;
+                    current = new WaitForSeconds(1f);
+                    state = 29;
                     return true;
                 case 29:
                 case 30:
-                    adl = -1;
+                    state = -1;
                     if (a == 29)
                     {
                         b.AnimationNpc("jump", 101);
@@ -613,17 +613,17 @@ public partial class cntutorialscript : MonoBehaviour
                         b.AngleNpc(230, 101);
                         b.AnimationNpc("ready", 100);
                         b.AnimationNpc("ready", 101);
-                        adx = 0;
+                        count = 0;
                     }
                     else
                     {
-                        ++adx;
+                        ++count;
                     }
-                    if (adx < 10)
+                    if (count < 10)
                     {
-                        b.fFadeAlpha = 1f - ((float)adx / 9f);
-                        adm = new WaitForSeconds(0.1f);
-                        adl = 30;
+                        b.fFadeAlpha = 1f - ((float)count / 9f);
+                        current = new WaitForSeconds(0.1f);
+                        state = 30;
                         return true;
                     }
                     // The camera is handed back only after the fade-in ends, and the HUD pushed
@@ -652,7 +652,7 @@ public partial class cntutorialscript : MonoBehaviour
             [System.Diagnostics.DebuggerHidden]
             get
             {
-                return adm;
+                return current;
             }
         }
 
@@ -669,7 +669,7 @@ public partial class cntutorialscript : MonoBehaviour
             [System.Diagnostics.DebuggerHidden]
             get
             {
-                return adm;
+                return current;
             }
         }
     }

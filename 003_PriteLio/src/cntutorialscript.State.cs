@@ -281,26 +281,26 @@ public partial class cntutorialscript : MonoBehaviour
 			SoundUtil.SetPlayer(myuser.transform);
 	}
 
-	/// <summary>The Tech Square opening (scene BasicMoveEvent), as the iterator cv runs it.</summary>
+	/// <summary>The Tech Square opening (scene BasicMoveEvent), as BasicMoveEventIterator runs it.</summary>
 	private IEnumerator BasicMoveEvent()
 	{
-		cv scene = new cv(0);
-		scene.adn = this;
+		BasicMoveEventIterator scene = new BasicMoveEventIterator(0);
+		scene.owner = this;
 		return scene;
 	}
 
-	private sealed partial class cv
+	private sealed partial class BasicMoveEventIterator
 	{
-		public int adl;
-		public object adm;
-		public cntutorialscript adn;
-		public Transform ado, adp, adq, adr, ads, adu, adv, adw;
-		public string adt;
-		public int adx;
+		public int state;
+		public object current;
+		public cntutorialscript owner;
+		public Transform npc204, npc205, npc200, npc201, npc202, npc203, npc330, npc101;
+		public string subtitleText;
+		public int count;
 
-		public cv(int state)
+		public BasicMoveEventIterator(int state)
 		{
-			adl = state;
+			this.state = state;
 		}
 
 		public void Dispose()
