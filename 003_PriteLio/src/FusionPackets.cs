@@ -349,7 +349,7 @@ public struct sP_CL2FE_REQ_BARKER
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
 public struct sP_CL2FE_REQ_CHANNEL_INFO
 {
-    private Byte _0024PRIVATE_0024;
+    private Byte emptyBodyFiller;
 }
 
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode, Pack = 4, Size = 4)]
@@ -440,7 +440,7 @@ public struct sP_CL2FE_REQ_GET_BUDDY_LOCATION
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
 public struct sP_CL2FE_REQ_GET_BUDDY_STATE
 {
-    private Byte _0024PRIVATE_0024;
+    private Byte emptyBodyFiller;
 }
 
 /// <summary>
@@ -461,7 +461,7 @@ public struct sP_CL2FE_REQ_GET_BUDDY_STYLE
 [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
 public struct sP_CL2FE_REQ_GET_GROUP_STYLE
 {
-    private Byte _0024PRIVATE_0024;
+    private Byte emptyBodyFiller;
 }
 
 /// <summary>
