@@ -319,7 +319,7 @@ public enum sPacketType : uint
 /// <summary>
 /// IDs as the tutorial script uses them.
 /// </summary>
-public enum P : uint
+public enum TutorialPacketType : uint
 {
 	CL2FE_REQ_PC_ENTER = 0x13000001,
 	CL2LS_REQ_CHAR_SELECT = 0x12000005,

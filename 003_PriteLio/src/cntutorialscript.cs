@@ -458,12 +458,12 @@ public partial class cntutorialscript : MonoBehaviour
 		sP_CL2LS_REQ_SAVE_CHAR_TUTOR ToLoginServerSave = new sP_CL2LS_REQ_SAVE_CHAR_TUTOR();
 		ToLoginServerSave.iPC_UID			= iUniqueID;
 		ToLoginServerSave.iTutorialFlag		= 1;
-		CnEvent.SendPacket(System.Runtime.InteropServices.Marshal.SizeOf(typeof(sP_CL2LS_REQ_SAVE_CHAR_TUTOR)), (int)P.CL2LS_REQ_SAVE_CHAR_TUTOR, ToLoginServerSave);
+		CnEvent.SendPacket(System.Runtime.InteropServices.Marshal.SizeOf(typeof(sP_CL2LS_REQ_SAVE_CHAR_TUTOR)), (int)TutorialPacketType.CL2LS_REQ_SAVE_CHAR_TUTOR, ToLoginServerSave);
 
 		sP_CL2LS_REQ_CHAR_SELECT ToLoginServerPacket = new sP_CL2LS_REQ_CHAR_SELECT();
 		ToLoginServerPacket.iPC_UID = iUniqueID;
 
-		CnEvent.SendPacket(System.Runtime.InteropServices.Marshal.SizeOf(typeof(sP_CL2LS_REQ_CHAR_SELECT)), (int)P.CL2LS_REQ_CHAR_SELECT, ToLoginServerPacket);
+		CnEvent.SendPacket(System.Runtime.InteropServices.Marshal.SizeOf(typeof(sP_CL2LS_REQ_CHAR_SELECT)), (int)TutorialPacketType.CL2LS_REQ_CHAR_SELECT, ToLoginServerPacket);
 
 		CnEvent.SendEvent(new CnEvent((int)eCnEventKind.TimerAyncDismiss, (int)eTimerAyncDismiss.AYCN_PAUSEFREEZONE));
 
@@ -478,7 +478,7 @@ public partial class cntutorialscript : MonoBehaviour
 		uint iType = rPacket.GetPacketType();
 		// The reply handlers run in order: character select, then shard select, then front-server
 		// entry.
-		if (iType == (uint)P.P_LS2CL_REP_CHAR_SELECT_SUCC)
+		if (iType == (uint)TutorialPacketType.P_LS2CL_REP_CHAR_SELECT_SUCC)
 		{
 			int iSelect = 0;
 			// The default shard number is written into the event before it is sent, so the
@@ -502,9 +502,9 @@ public partial class cntutorialscript : MonoBehaviour
 			sP_CL2LS_REQ_SHARD_SELECT ToLoginServerPacket = new sP_CL2LS_REQ_SHARD_SELECT();
 			// The shard number is cast to sbyte, so values above 127 wrap around.
 			ToLoginServerPacket.ShardNum = (sbyte)iSelect;
-			CnEvent.SendPacket(System.Runtime.InteropServices.Marshal.SizeOf(typeof(sP_CL2LS_REQ_SHARD_SELECT)), (int)P.CL2LS_REQ_SHARD_SELECT, ToLoginServerPacket);
+			CnEvent.SendPacket(System.Runtime.InteropServices.Marshal.SizeOf(typeof(sP_CL2LS_REQ_SHARD_SELECT)), (int)TutorialPacketType.CL2LS_REQ_SHARD_SELECT, ToLoginServerPacket);
 		}
-		else if (iType == (uint)P.P_LS2CL_REP_SHARD_SELECT_SUCC)
+		else if (iType == (uint)TutorialPacketType.P_LS2CL_REP_SHARD_SELECT_SUCC)
 		{
 			Logger.Log("sP_LS2CL_REP_SHARD_SELECT_SUCC");
 			sP_LS2CL_REP_SHARD_SELECT_SUCC recv = rPacket.GetStructT<sP_LS2CL_REP_SHARD_SELECT_SUCC>(0);
@@ -538,11 +538,11 @@ public partial class cntutorialscript : MonoBehaviour
 				sP_CL2FE_REQ_PC_ENTER ToFrontServerPacket = new sP_CL2FE_REQ_PC_ENTER();
 				ToFrontServerPacket.szID = id;
 				ToFrontServerPacket.iEnterSerialKey = iEnterKey;
-				CnEvent.SendPacket(System.Runtime.InteropServices.Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_ENTER)),(int)P.CL2FE_REQ_PC_ENTER, ToFrontServerPacket);
+				CnEvent.SendPacket(System.Runtime.InteropServices.Marshal.SizeOf(typeof(sP_CL2FE_REQ_PC_ENTER)),(int)TutorialPacketType.CL2FE_REQ_PC_ENTER, ToFrontServerPacket);
 			}
 			myEvent.iReturn = 1;
 		}
-		else if (iType == (uint)P.FE2CL_REP_PC_ENTER_SUCC)
+		else if (iType == (uint)TutorialPacketType.FE2CL_REP_PC_ENTER_SUCC)
 		{
 				cnSystemMessageManager.SetFocusOUt( false );
 
