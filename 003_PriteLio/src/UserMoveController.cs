@@ -358,7 +358,7 @@ public class UserMoveController : MonoBehaviour
 		
 		sWarheadInfo info = new sWarheadInfo();
 		
-		if(pinfo.Bullet.eAT == (int)eATaT.SKILLTYPE)
+		if(pinfo.Bullet.eAT == (int)eBulletAttackType.SKILLTYPE)
 		{
 			info.iSkillID = pinfo.Bullet.iID;
 		}
@@ -429,7 +429,7 @@ public class UserMoveController : MonoBehaviour
 		}
 		
 		sWarheadInfo info = new sWarheadInfo();
-		if(pinfo.Bullet.eAT == (int)eATaT.SKILLTYPE)
+		if(pinfo.Bullet.eAT == (int)eBulletAttackType.SKILLTYPE)
 		{
 			info.iSkillID = pinfo.Bullet.iID;
 		}
@@ -498,7 +498,7 @@ public class UserMoveController : MonoBehaviour
 		sPCBullet bullet = (sPCBullet)myevent[(int)FuncType.MoveTransport];
 		
 		int effect;
-		if(bullet.eAT == (int)eATaT.SKILLTYPE)
+		if(bullet.eAT == (int)eBulletAttackType.SKILLTYPE)
 		{
 			effect = ((SkillElement)TableContainer.GetTableData
 						(eCODETABLE.SKILL, 0, bullet.iID)).m_iTargetEffect;

@@ -1,5 +1,5 @@
 /// <summary>A bullet's attack type (eAT): 2 is a skill's, whose effect comes from the skill table; the rest are weapons'.</summary>
-public enum eATaT
+public enum eBulletAttackType
 {
 	SKILLTYPE = 2
 }
