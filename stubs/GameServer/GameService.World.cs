@@ -221,7 +221,7 @@ namespace GameServer
                 case CL2FE_REQ_ITEM_COLLECTION_REGISTER: CollectionRegister(s, Get<sP_CL2FE_REQ_ITEM_COLLECTION_REGISTER>(p, 0)); return;
                 case CL2FE_REQ_ITEM_COLLECTION_UNREGISTER: CollectionUnregister(s, Get<sP_CL2FE_REQ_ITEM_COLLECTION_UNREGISTER>(p, 0)); return;
                 case (uint)PACKETTYPE.P_CL2FE_REQ_PC_RECUSTOMIZE: Recustomize(s, Get<sP_CL2FE_REQ_PC_RECUSTOMIZE>(p, 0)); return;
-                // world follow-ups (issue 13): shiny pickup, using a bag item
+                // the world: shiny pickup, using a bag item
                 case (uint)PACKETDEF.PacketType.CL2FE_REQ_SHINY_PICKUP: ShinyPickup(s, Get<sP_CL2FE_REQ_SHINY_PICKUP>(p, 0)); return;
                 case CL2FE_REQ_ITEM_USE: ItemUse(s, Get<sP_CL2FE_REQ_ITEM_USE>(p, 0)); return;
                 case (uint)CPacketType.P_CL2FE_REQ_PC_FIRST_USE_FLAG_SET: FirstUseFlagSet(s, Get<sP_CL2FE_REQ_PC_FIRST_USE_FLAG_SET>(p, 0)); return;

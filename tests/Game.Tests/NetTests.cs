@@ -1,4 +1,4 @@
-// The network layer: the packet layouts the first commit fixes by size, and the records the
+// The network layer: the packet layouts the code fixes by size, and the records the
 // login server's replies carry through the marshaller unchanged.
 using System;
 using System.Runtime.InteropServices;

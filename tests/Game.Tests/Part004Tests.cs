@@ -1,4 +1,4 @@
-// Part 004's jobs, one short test each through the first commit's code, then the rules of table
+// Part 004's jobs, one short test each through the part's own code, then the rules of table
 // lookups, the data files, paths, options and the .xdt format.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Follow-ups of the world's jobs, each through the client's start against the stand-in game server started in the test:
+// More of the world's jobs, each through the client's start against the stand-in game server started in the test:
 // the login host's web folder (news slides, bundle manifest), ...
 using System;
 using System.Linq;
