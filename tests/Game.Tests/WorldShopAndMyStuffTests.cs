@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class WorldFollowUpTests : ClientRun
+public class NewsMovesAndHintTests : ClientRun
 {
     // The login screen fetches the bundle manifest and the news slider's slides from the login host's /ff/ folder.
     [Fact]
@@ -65,9 +65,9 @@ public class WorldFollowUpTests : ClientRun
 }
 
 // The vendor of VendorTests, selling a weapon, a shirt and Health Packs at the prices of the client's item tables.
-public class VendorFollowUpTests : ClientRun
+public class ShopTradeTests : ClientRun
 {
-    public VendorFollowUpTests() : base(new GameServer.ServerSettings
+    public ShopTradeTests() : base(new GameServer.ServerSettings
     {
         StartTaros = 1000,
         Npcs = { new GameServer.ServerSettings.NpcSetting { Id = 3, Type = 1, HP = 400, X = 640000, Y = 127700, VendorId = 1 } },
@@ -206,9 +206,9 @@ public class VendorFollowUpTests : ClientRun
 }
 
 // My Stuff of a staff user who makes a shirt and two Health Packs with "/itemN".
-public class MyStuffFollowUpTests : ClientRun
+public class MyStuffTests : ClientRun
 {
-    public MyStuffFollowUpTests() : base(new GameServer.ServerSettings { StaffAccounts = { "cy" } }) { }
+    public MyStuffTests() : base(new GameServer.ServerSettings { StaffAccounts = { "cy" } }) { }
 
     // In My Stuff (come to rest) the Striped Shirt (level 3) dragged onto the chest is refused at level 1; a right-click
     // wears the bag's shirt and a second one on the worn shirt puts it back in the bag; a right-click on a Health Pack
