@@ -23,7 +23,7 @@ namespace CompilerGenerated {
 				self_.whichObject.pixelInset = new Rect(self_.start + fraction * (self_.mid - self_.start), inset.y, inset.width, inset.height);
 				yield return null;
 			}
-			yield return new WaitForSeconds((float)self_.waitForHowLong);
+			yield return new WaitForSeconds(self_.waitForHowLong);
 			self_.StartCoroutine("ComeOut");
 		}
 	}
