@@ -82,7 +82,7 @@ public partial class MapEditorMode : CnBehaviour {
 
     /// <summary>The terrain of the dong a point lies in (dongs sit on a 512-unit grid).</summary>
     private Terrain TerrainUnder(Vector3 p) {
-        return FindTerrain((int)(p.x / 512f), (int)(p.z / 512f));
+        return FindTerrain((int)(p.x / DongLoader.GridSize), (int)(p.z / DongLoader.GridSize));
     }
 
     private void EnsureLayerNames(Terrain lt) {

@@ -146,8 +146,8 @@ public partial class MapEditorMode : CnBehaviour {
             if (ft == null || ft == target) continue;
             // Terrains sit on a 512-unit grid. A position of (1024, 1536) gives dong 2,3. The int
             // cast truncates toward zero.
-            int ftx = (int)(ft.transform.position.x / 512f);
-            int fty = (int)(ft.transform.position.z / 512f);
+            int ftx = (int)(ft.transform.position.x / DongLoader.GridSize);
+            int fty = (int)(ft.transform.position.z / DongLoader.GridSize);
             string fpre = DongLoader.GetPrefix(ftx, fty);
             SaveOverlay(fpre, BuildTerrainOnlyJson(fpre, ft));
         }
