@@ -4,7 +4,7 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh DifficultyButtonRoutine2 that acts on the same button.
+	/// Each enumeration starts a fresh DifficultyButtonEnumerator that acts on the same button.
 	/// </summary>
 	[System.Serializable]
 	internal sealed class DifficultyButtonRoutine : GenericGenerator<WaitForSeconds> {
@@ -13,7 +13,7 @@ namespace CompilerGenerated {
 			this.difficultyButton = difficultyButton;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new DifficultyButtonRoutine2(difficultyButton);
+			return new DifficultyButtonEnumerator(difficultyButton);
 		}
 	}
 }

@@ -5,7 +5,7 @@ using Boo.Lang;
 namespace CompilerGenerated {
 	/// <summary>
 	/// The fade length, wait length and killTexture flag are fixed at construction and reused for
-	/// every new RespawnFadeRoutine2 this creates.
+	/// every new RespawnFadeEnumerator this creates.
 	/// </summary>
 	[System.Serializable]
 	internal sealed class RespawnFadeRoutine : GenericGenerator<WaitForSeconds> {
@@ -20,7 +20,7 @@ namespace CompilerGenerated {
 			this.respawnFade = respawnFade;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new RespawnFadeRoutine2(fadeLength, waitLength, killTexture, respawnFade);
+			return new RespawnFadeEnumerator(fadeLength, waitLength, killTexture, respawnFade);
 		}
 	}
 }

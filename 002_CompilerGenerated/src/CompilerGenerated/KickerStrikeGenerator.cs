@@ -4,16 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh KickerFindRoutine for this kicker.
+	/// Each enumeration starts a fresh KickerStrikeRoutine for this kicker.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class KickerRoutineA : GenericGenerator<WaitForSeconds> {
+	internal sealed class KickerStrikeGenerator : GenericGenerator<WaitForSeconds> {
 		internal Kicker kicker;
-		public KickerRoutineA( Kicker kicker ) {
+		public KickerStrikeGenerator( Kicker kicker ) {
 			this.kicker = kicker;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new KickerFindRoutine(kicker);
+			return new KickerStrikeRoutine(kicker);
 		}
 	}
 }

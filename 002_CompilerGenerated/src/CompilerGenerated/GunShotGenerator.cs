@@ -4,16 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh GunReloadEnumerator for this gun.
+	/// Each enumeration starts a fresh GunShotEnumerator for this gun.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class GunRoutineC : GenericGenerator<WaitForSeconds> {
+	internal sealed class GunShotGenerator : GenericGenerator<WaitForSeconds> {
 		internal Gun gun;
-		public GunRoutineC( Gun gun ) {
+		public GunShotGenerator( Gun gun ) {
 			this.gun = gun;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new GunReloadEnumerator(gun);
+			return new GunShotEnumerator(gun);
 		}
 	}
 }

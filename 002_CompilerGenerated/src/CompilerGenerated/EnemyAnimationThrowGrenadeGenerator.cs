@@ -4,16 +4,17 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh HitFlinchRoutine bound to the same EnemyAnimation instance.
+	/// Each enumeration starts a fresh ThrowGrenadeRoutine bound to the same EnemyAnimation
+	/// instance.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class EnemyAnimationRoutineA : GenericGenerator<WaitForSeconds> {
+	internal sealed class EnemyAnimationThrowGrenadeGenerator : GenericGenerator<WaitForSeconds> {
 		internal EnemyAnimation enemyAnimation;
-		public EnemyAnimationRoutineA( EnemyAnimation enemyAnimation ) {
+		public EnemyAnimationThrowGrenadeGenerator( EnemyAnimation enemyAnimation ) {
 			this.enemyAnimation = enemyAnimation;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new HitFlinchRoutine(enemyAnimation);
+			return new ThrowGrenadeRoutine(enemyAnimation);
 		}
 	}
 }

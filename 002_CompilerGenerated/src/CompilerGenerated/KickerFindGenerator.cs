@@ -4,16 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh KickerStrikeRoutine for this kicker.
+	/// Each enumeration starts a fresh KickerFindRoutine for this kicker.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class KickerRoutineB : GenericGenerator<WaitForSeconds> {
+	internal sealed class KickerFindGenerator : GenericGenerator<WaitForSeconds> {
 		internal Kicker kicker;
-		public KickerRoutineB( Kicker kicker ) {
+		public KickerFindGenerator( Kicker kicker ) {
 			this.kicker = kicker;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new KickerStrikeRoutine(kicker);
+			return new KickerFindRoutine(kicker);
 		}
 	}
 }

@@ -6,9 +6,9 @@ namespace CompilerGenerated {
 	/// It yields plain objects, and each enumeration starts a new GrenadeDetonationWatcher.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class GrenadeRoutineA : GenericGenerator<object> {
+	internal sealed class GrenadeDetonationGenerator : GenericGenerator<object> {
 		internal Grenade grenade;
-		public GrenadeRoutineA( Grenade grenade ) {
+		public GrenadeDetonationGenerator( Grenade grenade ) {
 			this.grenade = grenade;
 		}
 		public override System.Collections.Generic.IEnumerator<object> GetEnumerator() {

@@ -4,16 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh GunShotEnumerator for this gun.
+	/// Each enumeration starts a fresh GunReloadEnumerator for this gun.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class GunRoutineB : GenericGenerator<WaitForSeconds> {
+	internal sealed class GunReloadGenerator : GenericGenerator<WaitForSeconds> {
 		internal Gun gun;
-		public GunRoutineB( Gun gun ) {
+		public GunReloadGenerator( Gun gun ) {
 			this.gun = gun;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new GunShotEnumerator(gun);
+			return new GunReloadEnumerator(gun);
 		}
 	}
 }

@@ -4,16 +4,17 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh WhackRoutine bound to the same EnemyAnimation instance.
+	/// Each enumeration starts a fresh ReloadAnimationRoutine bound to the same EnemyAnimation
+	/// instance.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class EnemyAnimationRoutineD : GenericGenerator<WaitForSeconds> {
+	internal sealed class EnemyAnimationReloadGenerator : GenericGenerator<WaitForSeconds> {
 		internal EnemyAnimation enemyAnimation;
-		public EnemyAnimationRoutineD( EnemyAnimation enemyAnimation ) {
+		public EnemyAnimationReloadGenerator( EnemyAnimation enemyAnimation ) {
 			this.enemyAnimation = enemyAnimation;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new WhackRoutine(enemyAnimation);
+			return new ReloadAnimationRoutine(enemyAnimation);
 		}
 	}
 }

@@ -4,16 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh GunNoiseEnumerator for this gun.
+	/// Each enumeration starts a fresh GunOverheatEnumerator for this gun.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class GunRoutineA : GenericGenerator<WaitForSeconds> {
+	internal sealed class GunOverheatGenerator : GenericGenerator<WaitForSeconds> {
 		internal Gun gun;
-		public GunRoutineA( Gun gun ) {
+		public GunOverheatGenerator( Gun gun ) {
 			this.gun = gun;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new GunNoiseEnumerator(gun);
+			return new GunOverheatEnumerator(gun);
 		}
 	}
 }

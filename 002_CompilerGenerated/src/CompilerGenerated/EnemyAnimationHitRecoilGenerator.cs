@@ -4,17 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh ThrowGrenadeRoutine bound to the same EnemyAnimation
-	/// instance.
+	/// Each enumeration starts a fresh HitRecoilRoutine bound to the same EnemyAnimation instance.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class EnemyAnimationRoutineC : GenericGenerator<WaitForSeconds> {
+	internal sealed class EnemyAnimationHitRecoilGenerator : GenericGenerator<WaitForSeconds> {
 		internal EnemyAnimation enemyAnimation;
-		public EnemyAnimationRoutineC( EnemyAnimation enemyAnimation ) {
+		public EnemyAnimationHitRecoilGenerator( EnemyAnimation enemyAnimation ) {
 			this.enemyAnimation = enemyAnimation;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new ThrowGrenadeRoutine(enemyAnimation);
+			return new HitRecoilRoutine(enemyAnimation);
 		}
 	}
 }

@@ -7,9 +7,9 @@ namespace CompilerGenerated {
 	/// Each enumeration starts a fresh PlayerDeathFadeEnumerator for this player.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class PlayerRoutineB : GenericGenerator<WaitForSeconds> {
+	internal sealed class PlayerHazardDeathGenerator : GenericGenerator<WaitForSeconds> {
 		internal Player player;
-		public PlayerRoutineB( Player player ) {
+		public PlayerHazardDeathGenerator( Player player ) {
 			this.player = player;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {

@@ -10,14 +10,14 @@ namespace CompilerGenerated
     /// Starts the game at the chosen difficulty when the button is clicked while hovered.
     /// </summary>
     [System.Serializable]
-    class DifficultyButtonRoutine2 : GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
+    class DifficultyButtonEnumerator : GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
     {
         internal object renderers;
         internal object renderer;
         internal IEnumerator renderEnumerator;
         internal DifficultyButton button;
 
-        public DifficultyButtonRoutine2(DifficultyButton self_)
+        public DifficultyButtonEnumerator(DifficultyButton self_)
         {
             button = self_;
         }

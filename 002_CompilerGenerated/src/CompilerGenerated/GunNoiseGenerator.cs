@@ -4,16 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh GunOverheatEnumerator for this gun.
+	/// Each enumeration starts a fresh GunNoiseEnumerator for this gun.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class GunRoutineD : GenericGenerator<WaitForSeconds> {
+	internal sealed class GunNoiseGenerator : GenericGenerator<WaitForSeconds> {
 		internal Gun gun;
-		public GunRoutineD( Gun gun ) {
+		public GunNoiseGenerator( Gun gun ) {
 			this.gun = gun;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new GunOverheatEnumerator(gun);
+			return new GunNoiseEnumerator(gun);
 		}
 	}
 }

@@ -7,9 +7,9 @@ namespace CompilerGenerated {
 	/// Each enumeration starts a fresh GrenadeFuseEnumerator, so the fuse countdown restarts.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class GrenadeRoutineB : GenericGenerator<WaitForSeconds> {
+	internal sealed class GrenadeFuseGenerator : GenericGenerator<WaitForSeconds> {
 		internal Grenade grenade;
-		public GrenadeRoutineB( Grenade grenade ) {
+		public GrenadeFuseGenerator( Grenade grenade ) {
 			this.grenade = grenade;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {

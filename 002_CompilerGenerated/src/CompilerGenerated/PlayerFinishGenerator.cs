@@ -4,16 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh PlayerSplashEnumerator for this player.
+	/// Each enumeration starts a fresh PlayerWinEnumerator for this player.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class PlayerRoutineA : GenericGenerator<WaitForSeconds> {
+	internal sealed class PlayerFinishGenerator : GenericGenerator<WaitForSeconds> {
 		internal Player player;
-		public PlayerRoutineA( Player player ) {
+		public PlayerFinishGenerator( Player player ) {
 			this.player = player;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			IEnumerator e = player.OnSinkingDeath();
+			IEnumerator e = player.OnFinish();
 			while (e.MoveNext()) yield return (WaitForSeconds)e.Current;
 		}
 	}

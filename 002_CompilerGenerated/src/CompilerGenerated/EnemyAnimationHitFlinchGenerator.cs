@@ -4,17 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh ReloadAnimationRoutine bound to the same EnemyAnimation
-	/// instance.
+	/// Each enumeration starts a fresh HitFlinchRoutine bound to the same EnemyAnimation instance.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class EnemyAnimationRoutineE : GenericGenerator<WaitForSeconds> {
+	internal sealed class EnemyAnimationHitFlinchGenerator : GenericGenerator<WaitForSeconds> {
 		internal EnemyAnimation enemyAnimation;
-		public EnemyAnimationRoutineE( EnemyAnimation enemyAnimation ) {
+		public EnemyAnimationHitFlinchGenerator( EnemyAnimation enemyAnimation ) {
 			this.enemyAnimation = enemyAnimation;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new ReloadAnimationRoutine(enemyAnimation);
+			return new HitFlinchRoutine(enemyAnimation);
 		}
 	}
 }

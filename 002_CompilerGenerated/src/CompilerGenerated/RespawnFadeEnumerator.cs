@@ -9,7 +9,7 @@ namespace CompilerGenerated
     /// Fades a GUI texture in from transparent, holds it, fades it out, then destroys the object.
     /// </summary>
     [System.Serializable]
-    class RespawnFadeRoutine2 : GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
+    class RespawnFadeEnumerator : GenericGeneratorEnumerator<WaitForSeconds>, System.Collections.IEnumerator
     {
         internal float elapsed;
         internal int initialAlpha;
@@ -28,7 +28,7 @@ namespace CompilerGenerated
         internal bool killTexture;
         internal RespawnFade respawnFade;
 
-        public RespawnFadeRoutine2(float fadeLength, float waitLength, bool killTexture, RespawnFade self_)
+        public RespawnFadeEnumerator(float fadeLength, float waitLength, bool killTexture, RespawnFade self_)
         {
             this.fadeLength = fadeLength;
             this.waitLength = waitLength;

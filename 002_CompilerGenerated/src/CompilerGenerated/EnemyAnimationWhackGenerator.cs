@@ -4,16 +4,16 @@ using Boo.Lang;
 
 namespace CompilerGenerated {
 	/// <summary>
-	/// Each enumeration starts a fresh HitRecoilRoutine bound to the same EnemyAnimation instance.
+	/// Each enumeration starts a fresh WhackRoutine bound to the same EnemyAnimation instance.
 	/// </summary>
 	[System.Serializable]
-	internal sealed class EnemyAnimationRoutineB : GenericGenerator<WaitForSeconds> {
+	internal sealed class EnemyAnimationWhackGenerator : GenericGenerator<WaitForSeconds> {
 		internal EnemyAnimation enemyAnimation;
-		public EnemyAnimationRoutineB( EnemyAnimation enemyAnimation ) {
+		public EnemyAnimationWhackGenerator( EnemyAnimation enemyAnimation ) {
 			this.enemyAnimation = enemyAnimation;
 		}
 		public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() {
-			return new HitRecoilRoutine(enemyAnimation);
+			return new WhackRoutine(enemyAnimation);
 		}
 	}
 }
