@@ -555,7 +555,7 @@ public struct sP_FE2CL_REP_PC_WARP_CHANNEL_SUCC
 	/// <summary>
 	/// The single byte gives the reply a nonzero length on the wire. It carries no data.
 	/// </summary>
-	private byte _PRIVATE;
+	private byte emptyBodyFiller;
 }
 
 [StructLayout(LayoutKind.Sequential, Pack = 4, Size = 4,
