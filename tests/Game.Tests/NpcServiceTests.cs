@@ -85,6 +85,8 @@ public class TransportTests : NpcServiceRun
         for (int i = 0; i < 100 && GameFrame.Instance().iCurMode != 5; i++) Engine.Frame();
         Assert.Equal(5, GameFrame.Instance().iCurMode);
         Assert.Equal(6600f, UserContainer.GetPlayer().position.x, 1);
+        // Where the trip loads the map around the new place, the keys wait for it.
+        for (int i = 0; i < 600 && !GameFrame.IsReadyForPlay(); i++) Engine.Frame();
         Engine.RunFrames(30);
         Host.Key("i");
         Engine.RunFrames(30);
