@@ -530,11 +530,7 @@ public class CnCharSelectionMode : MonoBehaviour
 			// as long as any characters exist.
 			if (this.iCurCharacterIndex == -1 && this.iMaxCharacter > 0)
 			{
-				this.iCurCharacterIndex = 0;
-				while (this.arrCharacterInfo[this.iCurCharacterIndex].bEmpty && this.iCurCharacterIndex + 1 < this.MAX_CHARACTER)
-				{
-					this.iCurCharacterIndex++;
-				}
+				this.iCurCharacterIndex = this.FirstOccupiedIndex();
 				info = this.arrCharacterInfo[this.iCurCharacterIndex];
 			}
 		}
@@ -706,6 +702,17 @@ public class CnCharSelectionMode : MonoBehaviour
 		this.guiSelection.strFirstName = "";
 	}
 
+	/// <summary>The index of the first occupied slot; the last index when every slot before it is empty.</summary>
+	private int FirstOccupiedIndex()
+	{
+		int index = 0;
+		while (this.arrCharacterInfo[index].bEmpty && index + 1 < this.MAX_CHARACTER)
+		{
+			index++;
+		}
+		return index;
+	}
+
 	public void UpdateOnDelete(int iSlotNum)
 	{
 		// Marks the slot empty but does not compact the array. The selection moves to the first
@@ -721,11 +728,7 @@ public class CnCharSelectionMode : MonoBehaviour
 		}
 		else
 		{
-			this.iCurCharacterIndex = 0;
-			while (this.arrCharacterInfo[this.iCurCharacterIndex].bEmpty && this.iCurCharacterIndex + 1 < this.MAX_CHARACTER)
-			{
-				this.iCurCharacterIndex++;
-			}
+			this.iCurCharacterIndex = this.FirstOccupiedIndex();
 		}
 		this.guiSelection.ClearCharNames();
 		this.guiSelection.SetCharNames();

@@ -126,15 +126,9 @@ internal class cnTrade : MonoBehaviour
 	private void Update()
 	{
 		// Combat cancels the trade on every frame in which the combat condition holds.
-		if (GameCondition.IsEventCondition(eCondition.eC_Combat) && !this.bSend)
+		if (GameCondition.IsEventCondition(eCondition.eC_Combat) && this.CloseDlg())
 		{
-			CnEvent cnEventCombat = new CnEvent(11, 13);
-			CnEvent.SendEvent(cnEventCombat);
-			if ((int)cnEventCombat[0] == 0)
-			{
-				this.TradeOff();
-				priteLioNanocom.SendMessageBox(base.gameObject, 0, "Your trade has been cancelled because combat has started.", 1, null, "", "", null);
-			}
+			priteLioNanocom.SendMessageBox(base.gameObject, 0, "Your trade has been cancelled because combat has started.", 1, null, "", "", null);
 		}
 		if (cnSystemMessageManager.IsSysPopUp() || this.bSend || GameFrame.bHelp)
 		{
@@ -180,7 +174,8 @@ internal class cnTrade : MonoBehaviour
 	/// <summary>
 	/// Cancels only when no request is pending and the trade-state query returns 0.
 	/// </summary>
-	public void CloseDlg()
+	/// <summary>Returns whether the trade was closed.</summary>
+	public bool CloseDlg()
 	{
 		if (!this.bSend)
 		{
@@ -189,8 +184,10 @@ internal class cnTrade : MonoBehaviour
 			if ((int)cnEvent[0] == 0)
 			{
 				this.TradeOff();
+				return true;
 			}
 		}
+		return false;
 	}
 
 	/// <summary>
