@@ -162,14 +162,15 @@ public class ClientRun : IDisposable
     }
 
     // A named character with a look, past its tutorial, in the account's first slot.
-    public void RawCharacter(string first, string last)
+    public void RawCharacter(string first, string last, sbyte slot = 1)
     {
-        Send((uint)P_CL2LS.REQ_SAVE_CHAR_NAME, new sP_CL2LS_REQ_SAVE_CHAR_NAME { iSlotNum = 1, iGender = 1, szFirstName = first, szLastName = last });
+        int saved = Count(Request(0x12000010));
+        Send((uint)P_CL2LS.REQ_SAVE_CHAR_NAME, new sP_CL2LS_REQ_SAVE_CHAR_NAME { iSlotNum = slot, iGender = 1, szFirstName = first, szLastName = last });
         long uid = Reply().GetStructT<sP_LS2CL_REP_SAVE_CHAR_NAME_SUCC>(0).iPC_UID;
         Send((uint)P_CL2LS.REQ_CHAR_CREATE, new sP_CL2LS_REQ_CHAR_CREATE { PCStyle = new sPCStyle { iPC_UID = uid, iGender = 1, iFaceStyle = 1, iHairStyle = 1 } });
         Reply();
         Send((uint)P_CL2LS.REQ_SAVE_CHAR_TUTOR, new sP_CL2LS_REQ_SAVE_CHAR_TUTOR { iPC_UID = uid, iTutorialFlag = 1 });
-        for (int i = 0; i < 200 && !Logged("<-  0x12000010"); i++) System.Threading.Thread.Sleep(5);
+        for (int i = 0; i < 200 && Count(Request(0x12000010)) <= saved; i++) System.Threading.Thread.Sleep(5);
     }
 
     // An account "secret" with a character past its tutorial, made before the client starts.

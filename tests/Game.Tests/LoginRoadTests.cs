@@ -312,12 +312,7 @@ public class LoginRoadTests : ClientRun
     {
         RawLogin("cy", "secret");
         RawCharacter("Cy", "Moss");
-        Send((uint)P_CL2LS.REQ_SAVE_CHAR_NAME, new sP_CL2LS_REQ_SAVE_CHAR_NAME { iSlotNum = 2, iGender = 1, szFirstName = "Bo", szLastName = "Kay" });
-        long uid = Reply().GetStructT<sP_LS2CL_REP_SAVE_CHAR_NAME_SUCC>(0).iPC_UID;
-        Send((uint)P_CL2LS.REQ_CHAR_CREATE, new sP_CL2LS_REQ_CHAR_CREATE { PCStyle = new sPCStyle { iPC_UID = uid, iGender = 1, iFaceStyle = 1, iHairStyle = 1 } });
-        Reply();
-        Send((uint)P_CL2LS.REQ_SAVE_CHAR_TUTOR, new sP_CL2LS_REQ_SAVE_CHAR_TUTOR { iPC_UID = uid, iTutorialFlag = 1 });
-        for (int i = 0; i < 200 && Count(Request(0x12000010)) < 2; i++) System.Threading.Thread.Sleep(5);
+        RawCharacter("Bo", "Kay", 2);
         csSocketManager.Disconnect();
         StartClient();
         LogIn("cy", "secret");
