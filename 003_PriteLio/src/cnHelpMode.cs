@@ -28,14 +28,17 @@ public class cnHelpMode : MonoBehaviour
 	public delegate void ManagerFunc(CnEvent myEvent);
 
 	/// <summary>
-	/// Indexed by CnEvent.ElementFuncNumber in ReceiveEvent; no slot is filled in this class, so
-	/// every entry stays null.
+	/// Indexed by CnEvent.ElementFuncNumber in ReceiveEvent and filled by FuncType in Start; the
+	/// ReceiveEvent slot stays null, as ReceiveEvent would only call itself again.
 	/// </summary>
 	cnHelpMode.ManagerFunc[] arrayCallFunc = new cnHelpMode.ManagerFunc[4];
 	
 	void	Start()
 	{
 		guiHelp = GetComponent(typeof(priteLioHelp)) as priteLioHelp;
+		arrayCallFunc[(int)FuncType.InitMode] = InitMode;
+		arrayCallFunc[(int)FuncType.InitMode2] = InitMode2;
+		arrayCallFunc[(int)FuncType.ReceivePacket] = ReceivePacket;
 	}
 
 
@@ -83,8 +86,8 @@ public class cnHelpMode : MonoBehaviour
 	}
 	public void ReceiveEvent(CnEvent myEvent)
 	{ 
-		// ElementFuncNumber must be below 4 or the array index throws; an unfilled slot throws on
-		// the call.
+		// ElementFuncNumber must be below 4 or the array index throws; the unfilled ReceiveEvent
+		// slot throws on the call.
 		arrayCallFunc[myEvent.ElementFuncNumber](myEvent);
 	}
 	//_____________________________________________________________________________
