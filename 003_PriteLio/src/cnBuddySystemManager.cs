@@ -783,19 +783,22 @@ public class cnBuddySystemManager : MonoBehaviour
     {
         sP_FE2CL_REP_SET_PC_BLOCK_SUCC rData = ((csSocketData)myEvent[0]).GetStructT<sP_FE2CL_REP_SET_PC_BLOCK_SUCC>(0);
 
-        // The blocked player's name is copied from that player's loaded avatar, so the avatar must
-        // exist when this reply arrives.
+        // The blocked player's name is copied from that player's loaded avatar. A player no longer
+        // loaded nearby is still recorded, without a name checked (listed by its PCUID).
         if (!IsValidSlot(rData.iBuddySlot)) return;
 
 		Transform target = UserContainer.SearchPlayer(rData.iBlock_ID);
-		cnAvatarStatus player = target.GetComponent(typeof(cnAvatarStatus)) as cnAvatarStatus;
+		cnAvatarStatus player = target != null ? target.GetComponent(typeof(cnAvatarStatus)) as cnAvatarStatus : null;
 		
-        m_sBuddyList[rData.iBuddySlot].szFirstName = player.szFirstName;
-        m_sBuddyList[rData.iBuddySlot].szLastName = player.szLastName;
+        if (player != null)
+        {
+            m_sBuddyList[rData.iBuddySlot].szFirstName = player.szFirstName;
+            m_sBuddyList[rData.iBuddySlot].szLastName = player.szLastName;
+        }
         m_sBuddyList[rData.iBuddySlot].iPCUID = rData.iBlock_PCUID;
         m_sBuddyList[rData.iBuddySlot].iID = rData.iBlock_ID;
         m_sBuddyList[rData.iBuddySlot].bBlocked = 1;
-        m_sBuddyList[rData.iBuddySlot].iNameCheckFlag = (sbyte)player.iNameCheck;
+        m_sBuddyList[rData.iBuddySlot].iNameCheckFlag = (sbyte)(player != null ? player.iNameCheck : 0);
     }
 
     public void func_FE2CL_PC_BUDDY_WARP_FAIL(CnEvent myEvent)

@@ -127,6 +127,28 @@ public partial class BetweenPlayersTests
         }
     }
 
+    // The ring's IGNORE PLAYER answered after the player has left (its avatar gone from the client) is recorded as
+    // blocked all the same, under its id.
+    [Fact]
+    public void APlayerIgnoredWhoHasLeftByTheReplyIsRecordedBlocked()
+    {
+        using (var bo = new SecondClient())
+        {
+            int boId = EnterBoth(bo);
+            long boUid = ((Status)UserContainer.SearchPlayer(boId).GetComponent(typeof(Status))).iUniqueID;
+            bo.Dispose();
+            for (int i = 0; i < 100 && UserContainer.SearchPlayer(boId) != null; i++) Engine.Frame();
+            Assert.Null(UserContainer.SearchPlayer(boId));
+            // The ring's request (NpcIconMode), as it was sent while the player stood there.
+            CnEvent.SendPacket(System.Runtime.InteropServices.Marshal.SizeOf(typeof(sP_CL2FE_REQ_SET_PC_BLOCK)), (int)PacketType.PKTID_C2S.CL2FE_REQ_SET_PC_BLOCK,
+                new sP_CL2FE_REQ_SET_PC_BLOCK { iBlock_ID = boId, iBlock_PCUID = boUid });
+            Assert.True(Reached("-> 0x310000CB sP_FE2CL_REP_SET_PC_BLOCK_SUCC"));
+            Engine.RunFrames(5);
+            var slot = ((cnBuddySystemManager)UnityEngine.Object.FindObjectOfType(typeof(cnBuddySystemManager))).m_sBuddyList[0];
+            Assert.Equal((boId, boUid, 1), (slot.iID, slot.iPCUID, (int)slot.bBlocked));
+        }
+    }
+
     // WARP, confirmed, takes the client's player to the buddy; a second warp within the cooldown is refused by the client.
     [Fact]
     public void AWarpToABuddyTakesThePlayerThereAndASecondOneWaitsForTheCooldown()
