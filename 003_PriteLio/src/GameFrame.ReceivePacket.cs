@@ -2562,9 +2562,8 @@ public partial class GameFrame : MonoBehaviour
 			cnEvent16[0] = structT96.iNPC_ID;
 			cnEvent16[1] = (int)structT96.iBulletID;
 			cnEvent16[2] = structT96.Bullet;
-			// Attack type 1 resolves each target and resends the collected event once per target,
-			// each time with all targets resolved so far. Attack type 2 sends it once and leaves
-			// the results to the skill distributor.
+			// Attack type 1 resolves each target, then sends the collected event once with all of
+			// them. Attack type 2 sends it once and leaves the results to the skill distributor.
 			if (structT96.Bullet.eAT == 1)
 			{
 				for (int num43 = 0; num43 < structT96.iTargetCnt; num43++)
@@ -2622,8 +2621,8 @@ public partial class GameFrame : MonoBehaviour
 							cnEvent16[3 + num43] = transform20;
 						}
 					}
-					CnEvent.SendEvent(cnEvent16);
 				}
+				CnEvent.SendEvent(cnEvent16);
 			}
 			else if (structT96.Bullet.eAT == 2)
 			{
