@@ -960,8 +960,8 @@ public class GumPopup : BagicPopup
 			{
 				if ( (GUI.Button(rectUnRegEnter, TextManager.GetStr("REMOVE FROM STORE"))))
 				{
-					CnEvent.SendEvent(new CnEvent(CnEvent.TYPE.PACKET, CnEvent.NET.C2S_ITEM, CnEvent.INT.c2s_ITEM_MOVE),
-						new object[]{(short)mClickItem.iID, (short)mClickItem.iSlotType, (int)iMaxNums, mClickItem.SlotID});
+					CnEvent.SendEvent(new CnEvent(CnEvent.TYPE.PACKET, CnEvent.NET.C2S_ITEM, (int)cnStore.FuncType.Unregist),
+						new object[]{mClickItem.BankSlotID});
 					
 					PopupControll.HidePopup(this);
 					
