@@ -865,10 +865,9 @@ public class CnCharCreationMode : MonoBehaviour
                     ev[0] = 2;
                     CnEvent.SendEvent(ev);
 
-                    // RECUSTOMIZE_ITEM_USE_TYPE is sent as an ObjectScene event type after
-                    // creation.
+                    // The game frame's first-use hints are cleared for the new character.
                     ev = new CnEvent((int)CnEvent.EventClass.Event_ObjectScene,
-                                     RECUSTOMIZE_ITEM_USE_TYPE);
+                                     (int)GameFrame.FuncType.ClearFirstUse);
 					CnEvent.SendEvent(ev);
                     SoundUtil.StopUIModeSound();
                     Logger.Log( "P_LS2CL_REP_CHAR_CREATE_SUCC" );
