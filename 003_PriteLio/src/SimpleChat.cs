@@ -77,12 +77,12 @@ public class SimpleChat : MonoBehaviour {
 						SendChatMessage("OH NOOO!");
 					}
 				}
-		        if (Event.current != null && Event.current.type == EventType.KeyDown && Event.current.keyCode == KeyCode.Return)
+		        if (Input.GetKeyDown(KeyCode.Return))
 		        {
 		            showChat = !showChat;
 		        }
 			}
-			else if (Event.current != null && Event.current.type == EventType.KeyDown && Event.current.keyCode == KeyCode.Return)
+			else if (Input.GetKeyDown(KeyCode.Return))
 			{
 				showChat = true;
 				StartCoroutine(FocusControl());

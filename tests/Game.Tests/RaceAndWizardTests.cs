@@ -218,6 +218,27 @@ public class RaceAndWizardTests : IDisposable
         Assert.InRange(Time.time - slowedAt, level.bulletTimeDurationSeconds, level.bulletTimeDurationSeconds + 2 * level.bulletTimeFadeInOutTime);
     }
 
+    // A game hosted from the menu (the network on): Return opens the chat.
+    [Fact]
+    public void InAHostedGameReturnOpensTheChat()
+    {
+        Program.ScriptScene("StartupGUIJs");
+        NetworkManager.Instance.StartServer();
+        try
+        {
+            Engine.RunFrames(2);
+            Assert.False(SimpleChat.Instance.showChat);
+            Host.Key("return");
+            Engine.RunFrames(2);
+            Assert.True(SimpleChat.Instance.showChat);
+        }
+        finally
+        {
+            Network.Disconnect();
+            GameData.Instance.IsNetworkActive = false;
+        }
+    }
+
     [Fact]
     public void JoiningATeamOfflineLeavesTheOldTeam()
     {
