@@ -29,7 +29,7 @@ public class SimpleChat : MonoBehaviour {
 		public int type = CHAT_SELF;
 	}
 	
-	private string inputField;
+	private string inputField = "";
 	private IList entries = new ArrayList();
 	private Vector2 scrollPosition;
 	private Rect window;
