@@ -29,7 +29,7 @@ public class SimpleChat : MonoBehaviour {
 		public int type = CHAT_SELF;
 	}
 	
-	private string inputField;
+	private string inputField = "";
 	private IList entries = new ArrayList();
 	private Vector2 scrollPosition;
 	private Rect window;
@@ -77,12 +77,12 @@ public class SimpleChat : MonoBehaviour {
 						SendChatMessage("OH NOOO!");
 					}
 				}
-		        if (Event.current != null && Event.current.type == EventType.KeyDown && Event.current.keyCode == KeyCode.Return)
+		        if (Input.GetKeyDown(KeyCode.Return))
 		        {
 		            showChat = !showChat;
 		        }
 			}
-			else if (Event.current != null && Event.current.type == EventType.KeyDown && Event.current.keyCode == KeyCode.Return)
+			else if (Input.GetKeyDown(KeyCode.Return))
 			{
 				showChat = true;
 				StartCoroutine(FocusControl());
