@@ -67,7 +67,7 @@ public class ElementHandler
                     if (renderer.material.name.Contains("main") || renderer.material.name.Contains("link_a"))
                     {
                         renderer.material.SetTexture("_MainTex", mainTexture);
-                        renderer.material.SetTexture("_SpecMap", UserContainer.GetSubSpec());
+                        renderer.material.SetTexture("_SpecMap", UserContainer.GetMainSpec());
                         SetEmissionAndAdjustments(renderer);
                     }
                 }

@@ -119,7 +119,7 @@ public class EventNanoController : MonoBehaviour {
 			}
             if (rd && rd.material.name.Contains("main") && rd && resultholder3.result != null) {
                 rd.material.SetTexture("_MainTex", resultholder3.result as Texture);
-                rd.material.SetTexture("_SpecMap", UserContainer.GetSubSpec());
+                rd.material.SetTexture("_SpecMap", UserContainer.GetMainSpec());
                 SetMatterial(rd);
             }
         }

@@ -61,6 +61,11 @@ public class NanoTests : ClientRun
         var nanos = (NanoContainer)GameObject.FindWithTag("Player").GetComponent(typeof(NanoContainer));
         Assert.NotNull(nanos.m_pCurNano);
         Assert.Contains("Spark", Host.LastFrameTexts);
+        // A nano model's main material takes the main texture with the main spec map, as its sub material the sub one.
+        var main = (Renderer)new GameObject("nano_body").AddComponent(typeof(MeshRenderer));
+        main.material.name = "nano_main";
+        ElementHandler.ApplyNanoMaterial(new Component[] { main }, new Texture2D(1, 1), null);
+        Assert.Same(UserContainer.GetMainSpec(), main.material.GetTexture("_SpecMap"));
     }
 
     // Zap on the slime ahead lowers its HP by the stand-in's result; a second press within the power's cooldown sends
