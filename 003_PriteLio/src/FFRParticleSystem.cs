@@ -189,9 +189,9 @@ public class FFRParticleSystem : CnBehaviour
         // motion and no more. The time beyond the cap is dropped, not carried over.
         deltaTime = Mathf.Min(deltaTime, 0.1f);
 
-        // In oneShot mode hasBurst is set after the first pass that reaches this block, whether or
-        // not emitTimer reached 1. At 10 particles per second and 1/65 s steps, that first pass
-        // emits nothing and later passes never emit again.
+        // In oneShot mode hasBurst is set after the first pass that has particles out, so the
+        // steps before the first one (at 10 particles per second, several 1/65 s steps) still
+        // build up emitTimer, and later passes never emit again.
         if (!oneShot || !hasBurst)
         {
             emitTimer += deltaTime * emissionRate;
@@ -202,7 +202,7 @@ public class FFRParticleSystem : CnBehaviour
                 EmitParticle();
                 emitTimer -= 1f;
             }
-            if (oneShot) hasBurst = true;
+            if (oneShot && particles.Count > 0) hasBurst = true;
         }
         // The loop walks backwards because a dead particle is swapped with the last element. The
         // particle moved into slot i was already visited, so none is skipped or updated twice.

@@ -266,6 +266,24 @@ public class Part004Tests
         CustomEffects.EditorMode = false;
     }
 
+    // The client's own particle system, one-shot and self-destructing at its default rate: the rate builds up one
+    // particle, which lives its lifetime (1 to 2 s) with no other after it, and then the system goes.
+    [Fact]
+    public void AOneShotParticleSystemEmitsItsBurstThenDestroysItself()
+    {
+        GameObject host = new GameObject("burst");
+        FFRParticleSystem burst = CnComponentManager.AddCnComponent<FFRParticleSystem>(host);
+        burst.oneShot = burst.autoDestruct = true;
+        var live = (System.Collections.IList)typeof(FFRParticleSystem).GetField("particles", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(burst);
+        Engine.RunFrames(30);
+        Assert.True(host != null);
+        Assert.Single(live);
+        Engine.RunFrames(40);
+        Assert.Single(live);
+        Engine.RunFrames(100);
+        Assert.True(host == null);
+    }
+
     // ---- EP triggers ----
 
     static Waypoint Point(Vector3 at, Waypoint next)
