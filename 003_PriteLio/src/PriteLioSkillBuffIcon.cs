@@ -459,10 +459,6 @@ public class PriteLioSkillBuffIcon : MonoBehaviour
 		int iCondFlag = myuserstatus.iCashSkillconditionBitFlag;
 		arrCashIconTexture.Clear();
 		arrCashIconTime.Clear();
-		// This overwrites the shared buff flag list used by UpdateIconList and the other builders,
-		// and iCondFlag is forced to 1, so only the first entry is shown.
-		arrBuffFlag = new List<uint> { 1U, 2U, 3U };
-		iCondFlag = 1;
 		for (int i = 0; i < arrBuffFlag.Count; i++)
 		{
 			if ((iCondFlag & (int)arrBuffFlag[i]) != 0)

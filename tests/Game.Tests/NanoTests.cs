@@ -122,6 +122,12 @@ public class NanoTests : ClientRun
         var nanos = (NanoContainer)GameObject.FindWithTag("Player").GetComponent(typeof(NanoContainer));
         Assert.NotNull(nanos.m_pCurNano);
         Assert.Equal(new[] { "skillicon_07" }, Icons(false));
+        // A cash buff update (as its packet reaches the player) with no cash buff on shows no cash icon, and the own
+        // row built again still shows the nano's buff alone.
+        CnEvent.SendEvent(new CnEvent(5, 9, 22) { [0] = new sP_FE2CL_PC_CASH_BUFF_UPDATE() });
+        Assert.Empty(PriteLioSkillBuffIcon.Instance.arrCashIconTexture);
+        PriteLioSkillBuffIcon.Instance.UpdateIconList();
+        Assert.Equal(new[] { "skillicon_07" }, Icons(false));
         Engine.RunFrames(30);
         Host.Key("1");
         Assert.True(WaitCount(Summon, 2));
