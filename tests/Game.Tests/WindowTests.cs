@@ -77,6 +77,31 @@ public class WindowTests : IClassFixture<WorldFixture>
         Assert.DoesNotContain("RenderHandler:", w.Log.ToString().Substring(seen));
     }
 
+    // The feature bar (bottom right) set up while the bundles still load starts 0.1 s later, before its buttons exist;
+    // once they have loaded, its settings button (an image) opens the Settings mode.
+    [Fact]
+    public void TheFeatureBarStartedBeforeItsButtonsLoadedOpensTheSettings()
+    {
+        var bar = CnComponentManager.AddCnComponent<PriteLio.FeatureMenuGui.FeatureMenuGui>(new GameObject("FeatureMenu"), Enums.GUIType.UI);
+        try
+        {
+            Cached.BundlesReady = false;
+            bar.SetupGUI();
+            Engine.RunFrames(10);
+            Cached.BundlesReady = true;
+            Engine.RunFrames(40);
+            Host.Click("settingsicon");
+            Engine.RunFrames(10);
+            Assert.Equal(12, GameFrame.Instance().iCurMode);
+            HudTests.BackToTheWorld();
+        }
+        finally
+        {
+            Cached.BundlesReady = true;
+            UnityEngine.Object.Destroy(bar.GameObject);
+        }
+    }
+
     // The Activities' leaderboard button (an image) opens Ranking, whose page and first player come from the stand-in;
     // its close button hides it (once the window has started, 0.1 s after it is first shown: see Close).
     [Fact]

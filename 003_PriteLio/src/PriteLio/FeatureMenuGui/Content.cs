@@ -21,6 +21,7 @@ namespace PriteLio.FeatureMenuGui {
 		/// </summary>
 		public int GuiLoadingStep = 0; //0: not started, 1: loading, 2: done
 		public bool CanRender { get; set; } = true;
+		private bool HandlerStartPending; //Start came while loading: SetupHandler starts the handler
 
 		public SlicedTexture2D bg;
 		public Rect bgRect;
@@ -36,6 +37,7 @@ namespace PriteLio.FeatureMenuGui {
 			ContentHandler = CnComponentManager.AddCnComponent<ContentHandler>(this.GameObject);
 			ContentHandler.FeatureMenuGui=this.FeatureMenuGui;
 			ContentHandler.Content=this;
+			if(HandlerStartPending) ContentHandler.OnHandlerStart();
 			GuiLoadingStep++; //Is generally done last in the Content
 		}
 		public System.Collections.IEnumerator SetupGUIContent () {
@@ -80,6 +82,10 @@ namespace PriteLio.FeatureMenuGui {
 			It allows calling methods without having to call the custom gui start/enable/etc, content start/enable/etc, handler start/enable/render,etc so the code can be reduced.
 		*/
 		public void OnGUIContentStart() {
+			if(ContentHandler==null) { //Still loading: the handler starts once SetupHandler makes it
+				HandlerStartPending=true;
+				return;
+			}
 			ContentHandler.OnHandlerStart();
 		}
 		public void OnGUIContentEnable () {
