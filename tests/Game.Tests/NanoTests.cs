@@ -61,6 +61,11 @@ public class NanoTests : ClientRun
         var nanos = (NanoContainer)GameObject.FindWithTag("Player").GetComponent(typeof(NanoContainer));
         Assert.NotNull(nanos.m_pCurNano);
         Assert.Contains("Spark", Host.LastFrameTexts);
+        // A nano model's main material takes the main texture with the main spec map, as its sub material the sub one.
+        var main = (Renderer)new GameObject("nano_body").AddComponent(typeof(MeshRenderer));
+        main.material.name = "nano_main";
+        ElementHandler.ApplyNanoMaterial(new Component[] { main }, new Texture2D(1, 1), null);
+        Assert.Same(UserContainer.GetMainSpec(), main.material.GetTexture("_SpecMap"));
     }
 
     // Zap on the slime ahead lowers its HP by the stand-in's result; a second press within the power's cooldown sends
@@ -116,6 +121,12 @@ public class NanoTests : ClientRun
         Engine.RunFrames(30);
         var nanos = (NanoContainer)GameObject.FindWithTag("Player").GetComponent(typeof(NanoContainer));
         Assert.NotNull(nanos.m_pCurNano);
+        Assert.Equal(new[] { "skillicon_07" }, Icons(false));
+        // A cash buff update (as its packet reaches the player) with no cash buff on shows no cash icon, and the own
+        // row built again still shows the nano's buff alone.
+        CnEvent.SendEvent(new CnEvent(5, 9, 22) { [0] = new sP_FE2CL_PC_CASH_BUFF_UPDATE() });
+        Assert.Empty(PriteLioSkillBuffIcon.Instance.arrCashIconTexture);
+        PriteLioSkillBuffIcon.Instance.UpdateIconList();
         Assert.Equal(new[] { "skillicon_07" }, Icons(false));
         Engine.RunFrames(30);
         Host.Key("1");
