@@ -20,23 +20,23 @@ public static bool Box9Active;
 	
 	// Update is called once per frame
 	public void Update () {
-		// Reads the same static flag as ActivationRoom1, so both rooms open in the same frame.
-		Box1Active=((GameObject.Find("BoxActivation1").GetComponent("BoxActivated") != null) && BoxActivated.activated);
-		Box2Active=((GameObject.Find("BoxActivation2").GetComponent("BoxActivated") != null) && BoxActivated.activated);
-		Box3Active=((GameObject.Find("BoxActivation3").GetComponent("BoxActivated") != null) && BoxActivated.activated);
-		Box4Active=((GameObject.Find("BoxActivation4").GetComponent("BoxActivated") != null) && BoxActivated.activated);
-		Box5Active=((GameObject.Find("BoxActivation5").GetComponent("BoxActivated") != null) && BoxActivated.activated);
-		Box6Active=((GameObject.Find("BoxActivation6").GetComponent("BoxActivated") != null) && BoxActivated.activated);
-		Box7Active=((GameObject.Find("BoxActivation7").GetComponent("BoxActivated") != null) && BoxActivated.activated);
-		Box8Active=((GameObject.Find("BoxActivation8").GetComponent("BoxActivated") != null) && BoxActivated.activated);
-		Box9Active=((GameObject.Find("BoxActivation9").GetComponent("BoxActivated") != null) && BoxActivated.activated);
+		// Reads the same nine boxes as ActivationRoom1, so both rooms open in the same frame.
+		Box1Active=(((BoxActivated)GameObject.Find("BoxActivation1").GetComponent("BoxActivated")).boxActive);
+		Box2Active=(((BoxActivated)GameObject.Find("BoxActivation2").GetComponent("BoxActivated")).boxActive);
+		Box3Active=(((BoxActivated)GameObject.Find("BoxActivation3").GetComponent("BoxActivated")).boxActive);
+		Box4Active=(((BoxActivated)GameObject.Find("BoxActivation4").GetComponent("BoxActivated")).boxActive);
+		Box5Active=(((BoxActivated)GameObject.Find("BoxActivation5").GetComponent("BoxActivated")).boxActive);
+		Box6Active=(((BoxActivated)GameObject.Find("BoxActivation6").GetComponent("BoxActivated")).boxActive);
+		Box7Active=(((BoxActivated)GameObject.Find("BoxActivation7").GetComponent("BoxActivated")).boxActive);
+		Box8Active=(((BoxActivated)GameObject.Find("BoxActivation8").GetComponent("BoxActivated")).boxActive);
+		Box9Active=(((BoxActivated)GameObject.Find("BoxActivation9").GetComponent("BoxActivated")).boxActive);
 		// GameObject.Find returns null when a BoxActivationN object is missing, and the
 		// GetComponent call then throws each frame.
 		counter();
 	}
 	
 	/// <summary>
-	/// Needs all nine flags true, which here means the shared BoxActivated.activated is true.
+	/// Needs all nine flags true, that is every one of the nine boxes activated.
 	/// </summary>
 	public void counter (){
 		if (((Box1Active) && (Box2Active) && (Box3Active) && (Box4Active) && (Box5Active) && (Box6Active) && (Box7Active) && (Box8Active) && (Box9Active))){

@@ -13,8 +13,8 @@ public Transform target;
 	
 	// Update is called once per frame
 	public void Update () {
-		// Any activated box sets the shared flag, not only BoxActivation10.
-		Box1Active=((GameObject.Find("BoxActivation10").GetComponent("BoxActivated") != null) && BoxActivated.activated);
+		// Only BoxActivation10's own activation counts.
+		Box1Active=(((BoxActivated)GameObject.Find("BoxActivation10").GetComponent("BoxActivated")).boxActive);
 		counter();
 	}
 	

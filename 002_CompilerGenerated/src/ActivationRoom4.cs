@@ -13,8 +13,8 @@ public Transform target;
 	
 	// Update is called once per frame
 	public void Update () {
-		// Any activated box sets the shared flag, not only BoxActivation11.
-		Box1Active=((GameObject.Find("BoxActivation11").GetComponent("BoxActivated") != null) && BoxActivated.activated);
+		// Only BoxActivation11's own activation counts.
+		Box1Active=(((BoxActivated)GameObject.Find("BoxActivation11").GetComponent("BoxActivated")).boxActive);
 		counter();
 	}
 	

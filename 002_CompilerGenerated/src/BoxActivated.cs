@@ -23,6 +23,8 @@ public int count = 0;
 /// them.
 /// </summary>
 public static bool activated;
+/// <summary>This box's own activation, which the rooms read box by box.</summary>
+public bool boxActive;
 	
 	// Use this for initialization
 	public void Start () {
@@ -108,6 +110,7 @@ public static bool activated;
 		if ((count==activationCount)){
 			count++;
 			activated=true;
+			boxActive=true;
 			foreach (Transform t in new Transform[] {Tex, Tex1, Tex2, Tex3, Tex4, Tex5})
 				if (t.renderer.enabled)
 					t.renderer.material.SetColor("_TintColor", new Color(0, 0.45f, 0, 1));

@@ -27,8 +27,8 @@ private bool pause;
 		escape();
 	// Null here shows the "lost" dialog in OnGUI.
 	PSHEM=GameObject.Find("PSHEMprefab 2");
-	// Uses the shared static BoxActivated.activated, so any activated box opens door 1.
-	boxActive1=((GameObject.Find("BoxActivation1").GetComponent("BoxActivated") != null) && BoxActivated.activated);
+	// Door 1 opens on BoxActivation1's own activation.
+	boxActive1=(((BoxActivated)GameObject.Find("BoxActivation1").GetComponent("BoxActivated")).boxActive);
 	// The casts throw if either field object or its FieldActivated component is missing.
 	fieldactive1A=(((FieldActivated)GameObject.Find("FieldActivation1A").GetComponent("FieldActivated")).activated);
 	fieldactive1B=(((FieldActivated)GameObject.Find("FieldActivation1B").GetComponent("FieldActivated")).activated);

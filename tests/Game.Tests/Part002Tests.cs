@@ -50,6 +50,29 @@ public class Part002Tests
         Assert.Equal("enemyBlocker", trigger.tag);
     }
 
+    // Each box of a room counts by its own hits: one box activated five times leaves the room of nine shut.
+    [Fact]
+    public void ARoomOfNineBoxesOpensOnlyWhenEveryBoxIsActivated()
+    {
+        Collision hit = new Collision { collider = (Collider)new GameObject("PSHEMprefab 2").AddComponent(typeof(SphereCollider)) };
+        BoxActivated[] boxes = new BoxActivated[9];
+        for (int i = 0; i < 9; i++)
+        {
+            boxes[i] = (BoxActivated)new GameObject("BoxActivation" + (i + 1), typeof(AudioSource)).AddComponent(typeof(BoxActivated));
+            foreach (string tex in new[] { "Tex", "Tex1", "Tex2", "Tex3", "Tex4", "Tex5" })
+                typeof(BoxActivated).GetField(tex).SetValue(boxes[i], new GameObject(tex, typeof(MeshRenderer)).transform);
+        }
+        GameObject room = new GameObject("room", typeof(ActivationRoom1));
+        Engine.RunFrames(1);
+        for (int n = 0; n < 5; n++) boxes[0].OnCollisionEnter(hit);
+        Engine.RunFrames(2);
+        Assert.True(room != null);
+        foreach (BoxActivated box in boxes.Skip(1))
+            for (int n = 0; n < 5; n++) box.OnCollisionEnter(hit);
+        Engine.RunFrames(2);
+        Assert.True(room == null);
+    }
+
     [Fact]
     public void ACrabSpawnerKeepsAtMostItsMaximumAliveAndWaitsAfterAKill()
     {
