@@ -60,10 +60,10 @@ public class Destroyable : MonoBehaviour
 	public void Update ()
 	{
 		// Runs every frame while health is at or below zero, so it is clamped to 0 below; wreckage
-		// is spawned on each such frame until the object is gone.
+		// is spawned once: the object is gone the next frame, or its player is already dead.
 		if (health <= 0)
 		{
-			if (wreckage)
+			if (wreckage && (!player || !player.dead))
 			{
 				Instantiate(wreckage, transform.position, transform.rotation);
 			}

@@ -73,6 +73,26 @@ public class Part002Tests
         Assert.True(room == null);
     }
 
+    // A body with wreckage that falls with its player leaves one wreck, not one a frame while the player dies.
+    [Fact]
+    public void APlayersBodyLeavesOneWreckWhenItsHealthRunsOut()
+    {
+        GameObject templates = Scenes002.Held("Templates", null);
+        GameObject wreck = new GameObject("Wreck", typeof(Light));
+        wreck.transform.parent = templates.transform;
+        Player player = (Player)new GameObject("Player").AddComponent(typeof(Player));
+        player.enabled = false;
+        Destroyable body = (Destroyable)new GameObject("Body").AddComponent(typeof(Destroyable));
+        body.player = player;
+        body.maxHealth = 100f;
+        body.wreckage = wreck;
+        Engine.RunFrames(1);
+        body.ApplyDamage(500f);
+        Engine.RunFrames(5);
+        Assert.True(player.dead);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(Light)));
+    }
+
     [Fact]
     public void ACrabSpawnerKeepsAtMostItsMaximumAliveAndWaitsAfterAKill()
     {
