@@ -34,13 +34,13 @@ public class spikes : MonoBehaviour
 	{
 		// The starting height is taken as the raised position.
 		this.upY = ((Component)this).transform.position.y;
-		// When speed is nonzero, one cycle starts at once; InvokeRepeating below also runs spikey
-		// every speed seconds after 2 seconds.
+		// When speed is nonzero, one cycle starts at once and InvokeRepeating runs spikey every
+		// speed seconds after 2 seconds; with speed 0 the spikes do not cycle.
 		if (!(this.speed == 0f))
 		{
 			this.StartCoroutine("spikey");
+			this.InvokeRepeating("spikey", (float)2, (float)this.speed);
 		}
-		this.InvokeRepeating("spikey", (float)2, (float)this.speed);
 		// Travel distance of the mesh, fixed at 7.
 		this.meshHeight = 7;
 		if (this.behaveAsBlocker)

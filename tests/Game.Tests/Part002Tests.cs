@@ -32,7 +32,7 @@ public class Part002Tests
     }
 
     [Fact]
-    public void SpikesAsABlockerMakeTheirMeshSolidAndTenTimesTallThroughLateBoundCalls()
+    public void SpikesAsABlockerMakeTheirMeshSolidAndTenTimesTallThroughLateBoundCallsAndWithNoSpeedNeverCycle()
     {
         GameObject mesh = new GameObject("mesh");
         BoxCollider box = (BoxCollider)mesh.AddComponent(typeof(BoxCollider));
@@ -48,6 +48,9 @@ public class Part002Tests
         Assert.False(box.isTrigger);
         Assert.Equal(new Vector3(2, 10, 3), box.size);
         Assert.Equal("enemyBlocker", trigger.tag);
+        Vector3 at = mesh.transform.localPosition;
+        Engine.RunFrames(50 * 2 + 5);
+        Assert.Equal(at, mesh.transform.localPosition);
     }
 
     // Each box of a room counts by its own hits: one box activated five times leaves the room of nine shut.
