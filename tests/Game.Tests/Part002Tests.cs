@@ -149,6 +149,23 @@ public class Part002Tests
         Assert.Equal(1, later.layer);
     }
 
+    // An enemy frozen by its reload still puts the player's shield back on its layer after the movement tick's rays.
+    [Fact]
+    public void AFrozenEnemysMovementTickPutsTheShieldBackOnItsLayer()
+    {
+        GameObject shield = new GameObject("Shield");
+        shield.tag = "Shield";
+        EnemyAI enemy = (EnemyAI)Scenes002.Held("Enemy", null, typeof(EnemyAI)).GetComponent(typeof(EnemyAI));
+        Gun gun = (Gun)Scenes002.Held("Gun", null, typeof(Gun)).GetComponent(typeof(Gun));
+        gun.reloading = true;
+        enemy.guns = new[] { gun };
+        System.Collections.IEnumerator reload = enemy.Reload(), drive = enemy.Drive();
+        for (int i = 0; i < 4; i++) reload.MoveNext();
+        drive.MoveNext();
+        drive.MoveNext();
+        Assert.Equal(0, shield.layer);
+    }
+
     // Starts a one-script scene of the start and feeds it the user's input lines; what `show` printed.
     static string Play(string script, string input)
     {

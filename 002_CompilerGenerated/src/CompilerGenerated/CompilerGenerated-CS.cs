@@ -542,10 +542,10 @@ namespace CompilerGenerated
                         this.enemy.SetHorizontalInput(0f);
                         this.enemy.SetVerticalInput(0f);
                     }
-                    if (this.shieldObject)
-                    {
-                        this.shieldObject.layer = 0;
-                    }
+                }
+                if (this.shieldObject)
+                {
+                    this.shieldObject.layer = 0;
                 }
             }
             this._state = 1;
