@@ -152,8 +152,8 @@ public class Explosion : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Waits a frame, then yields after every collider, so bodies join the list one per frame and
-	/// distant scene objects are reached late.
+	/// Waits a frame, then gathers every body in radius at once, so all are pushed from the next
+	/// physics step on.
 	/// </summary>
 	public IEnumerator GetBodies()
 	{
@@ -166,7 +166,6 @@ public class Explosion : MonoBehaviour
 				if(Vector3.Distance(c.transform.position, transform.position) <= radius)
 					bodies.Add(c.rigidbody);
 			}
-			yield return 0;
 		}
 	}
 	
