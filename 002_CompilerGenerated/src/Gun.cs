@@ -265,9 +265,9 @@ public class Gun : MonoBehaviour
 				else if(fromPlayer)
 				{
 					LayerMask mask = new LayerMask();
-					mask.value = ~LayerMask.NameToLayer("Invisible"+
-						(LayerMask.LayerToName(transform.parent.gameObject.layer )) +
-						"Grounded" + "Clouds" + "CollisionsWithNPC");
+					mask.value = ~(1 << LayerMask.NameToLayer("Invisible") |
+						1 << transform.parent.gameObject.layer |
+						1 << LayerMask.NameToLayer("Grounded") | 1 << LayerMask.NameToLayer("Clouds") | 1 << LayerMask.NameToLayer("CollisionsWithNPC"));
 					if(Physics.Raycast(transformToAimBy.position, transformToAimBy.TransformDirection(Vector3.forward), out hit, Mathf.Infinity, mask))
 						dir = hit.point - instance.transform.position;
 					else

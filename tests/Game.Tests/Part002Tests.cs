@@ -166,6 +166,32 @@ public class Part002Tests
         Assert.Equal(0, shield.layer);
     }
 
+    // The player's aim ray leaves out the layer its gun sits on, not the wall's: the wall ahead is hit and the shot aims at the point hit.
+    [Fact]
+    public void APlayersShotAimsAtWhatItsAimRayHits()
+    {
+        GameObject template = new GameObject("Bullet", typeof(Projectile));
+        template.transform.parent = Scenes002.Held("Templates", null).transform;
+        GameObject look = new GameObject("Look", typeof(MouseLook));
+        GameObject guns = new GameObject("Guns");
+        guns.layer = 8;
+        GameObject at = new GameObject("Gun", typeof(Clip));
+        at.transform.parent = guns.transform;
+        Gun gun = (Gun)at.AddComponent(typeof(Gun));
+        gun.fromPlayer = gun.selected = true;
+        gun.clip = (Clip)at.GetComponent(typeof(Clip));
+        gun.transformToAimBy = look.transform;
+        gun.projectile = template;
+        gun.unityMadeReloads = new Animation[0];
+        gun.heatPort = new GameObject("HeatPort");
+        gun.heatPort.transform.position = new Vector3(1f, 0f, 0f);
+        new GameObject("Wall", typeof(BoxCollider)).transform.position = new Vector3(0f, 0f, 10f);
+        Engine.RunFrames(1);
+        gun.Fire().MoveNext();
+        Projectile shot = UnityEngine.Object.FindObjectOfType<Projectile>();
+        Assert.InRange(Vector3.Angle(new Vector3(-1f, 0f, 9.5f), shot.transform.forward), 0f, 0.1f);
+    }
+
     // Starts a one-script scene of the start and feeds it the user's input lines; what `show` printed.
     static string Play(string script, string input)
     {
