@@ -163,9 +163,9 @@ public partial class Player : MonoBehaviour {
 			
 			//check if dumb input
 			playerFireModes[activeFireMode].reloadInput = reloadInput;//just in case it is enemy reload input
-			// This indexes with activeGun, not activeFireMode, so it tests the mode at index 0 or
-			// 1 whatever mode is selected. Returning here skips gun switching for this frame.
-			if (!playerFireModes[activeGun].loaded || !playerFireModes[activeGun].gunIsHot)
+			// While the selected mode is between shots or overheated, returning here skips gun
+			// switching for this frame.
+			if (!playerFireModes[activeFireMode].loaded || !playerFireModes[activeFireMode].gunIsHot)
 				return;
 		}
 		else//enemy gun handling
@@ -184,7 +184,7 @@ public partial class Player : MonoBehaviour {
 			
 			//check if dumb input
 			enemyFireModes[activeFireMode].reloadInput = reloadInput;//just in case it is player reload input
-			if (!enemyFireModes[activeGun].loaded || !enemyFireModes[activeGun].gunIsHot)
+			if (!enemyFireModes[activeFireMode].loaded || !enemyFireModes[activeFireMode].gunIsHot)
 				return;
 		}
 		

@@ -226,6 +226,18 @@ public class Part002Tests
         finally { Difficulty.level = old; }
     }
 
+    // Between two shots of the selected fire mode (the refire wait) the player can't switch modes, with either gun; after it, can.
+    [Theory]
+    [InlineData("", "key 1\n", 2)]
+    [InlineData("", "frames 20\nkey 1\n", 0)]
+    [InlineData("key e\n", "key 1\n", 2)]
+    [InlineData("key e\n", "frames 20\nkey 1\n", 0)]
+    public void TheShootersFireModeSwitchWaitsForTheSelectedModesNextShot(string gun, string then, int mode)
+    {
+        Play("MenuGui", "click easy\nframes 5\n" + gun + "key 3\nhold mouse 0 3\n" + then);
+        Assert.Equal(mode, UnityEngine.Object.FindObjectOfType<Player>().activeFireMode);
+    }
+
     // The pirate game's main menu: PLAY opens the level select, HIGHSCORES the score board (the scenes it loads by name).
     [Fact]
     public void ThePirateMenusPlayOpensTheLevelSelectAndHighscoresTheScoreBoard()
