@@ -23,7 +23,9 @@ public class heavywall : MonoBehaviour {
 		}
 		yield return new WaitForSeconds(5);
 		if (infoSystemObject) {
-			infoSystemObject.SendMessage("showMessage",infoSystemText);
+			// showMessage takes the text and how long it shows (4 s, infohelp's default).
+			infoSystem info = (infoSystem)infoSystemObject.GetComponent(typeof(infoSystem));
+			info.StartCoroutine_Auto(info.showMessage(infoSystemText, 4));
 		}
 		// Removes the whole hierarchy root, not just this object.
 		Destroy (transform.root.gameObject);

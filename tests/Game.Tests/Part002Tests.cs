@@ -192,6 +192,25 @@ public class Part002Tests
         Assert.InRange(Vector3.Angle(new Vector3(-1f, 0f, 9.5f), shot.transform.forward), 0f, 0.1f);
     }
 
+    // The info system shows a broken wall's text once the wall has crumbled.
+    [Fact]
+    public void ABrokenHeavyWallShowsItsTextThroughTheInfoSystem()
+    {
+        new GameObject("INFO_background", typeof(GUITexture));
+        GUIText text = (GUIText)new GameObject("INFO_text").AddComponent(typeof(GUIText));
+        new GameObject("_PLAYER", typeof(AudioSource));
+        heavywall wall = (heavywall)new GameObject("Wall").AddComponent(typeof(heavywall));
+        wall.tmesh = new[] { new GameObject("mesh1", typeof(Animation)), new GameObject("mesh2", typeof(Animation)) };
+        wall.tcollider = new GameObject("collider");
+        wall.infoSystemObject = new GameObject("Info", typeof(infoSystem));
+        wall.infoSystemText = "The wall is down.";
+        Engine.RunFrames(1);
+        wall.StartCoroutine(wall.destroyMe());
+        Engine.RunFrames(50 * 6);
+        Assert.Equal("The wall is down.", text.text);
+        Assert.True(wall == null);
+    }
+
     // Starts a one-script scene of the start and feeds it the user's input lines; what `show` printed.
     static string Play(string script, string input)
     {
