@@ -32,7 +32,7 @@ public class Part002Tests
     }
 
     [Fact]
-    public void SpikesAsABlockerMakeTheirMeshSolidAndTenTimesTallThroughLateBoundCalls()
+    public void SpikesAsABlockerMakeTheirMeshSolidAndTenTimesTallThroughLateBoundCallsAndWithNoSpeedNeverCycle()
     {
         GameObject mesh = new GameObject("mesh");
         BoxCollider box = (BoxCollider)mesh.AddComponent(typeof(BoxCollider));
@@ -48,6 +48,52 @@ public class Part002Tests
         Assert.False(box.isTrigger);
         Assert.Equal(new Vector3(2, 10, 3), box.size);
         Assert.Equal("enemyBlocker", trigger.tag);
+        Vector3 at = mesh.transform.localPosition;
+        Engine.RunFrames(50 * 2 + 5);
+        Assert.Equal(at, mesh.transform.localPosition);
+    }
+
+    // Each box of a room counts by its own hits: one box activated five times leaves the room of nine shut.
+    [Fact]
+    public void ARoomOfNineBoxesOpensOnlyWhenEveryBoxIsActivated()
+    {
+        Collision hit = new Collision { collider = (Collider)new GameObject("PSHEMprefab 2").AddComponent(typeof(SphereCollider)) };
+        BoxActivated[] boxes = new BoxActivated[9];
+        for (int i = 0; i < 9; i++)
+        {
+            boxes[i] = (BoxActivated)new GameObject("BoxActivation" + (i + 1), typeof(AudioSource)).AddComponent(typeof(BoxActivated));
+            foreach (string tex in new[] { "Tex", "Tex1", "Tex2", "Tex3", "Tex4", "Tex5" })
+                typeof(BoxActivated).GetField(tex).SetValue(boxes[i], new GameObject(tex, typeof(MeshRenderer)).transform);
+        }
+        GameObject room = new GameObject("room", typeof(ActivationRoom1));
+        Engine.RunFrames(1);
+        for (int n = 0; n < 5; n++) boxes[0].OnCollisionEnter(hit);
+        Engine.RunFrames(2);
+        Assert.True(room != null);
+        foreach (BoxActivated box in boxes.Skip(1))
+            for (int n = 0; n < 5; n++) box.OnCollisionEnter(hit);
+        Engine.RunFrames(2);
+        Assert.True(room == null);
+    }
+
+    // A body with wreckage that falls with its player leaves one wreck, not one a frame while the player dies.
+    [Fact]
+    public void APlayersBodyLeavesOneWreckWhenItsHealthRunsOut()
+    {
+        GameObject templates = Scenes002.Held("Templates", null);
+        GameObject wreck = new GameObject("Wreck", typeof(Light));
+        wreck.transform.parent = templates.transform;
+        Player player = (Player)new GameObject("Player").AddComponent(typeof(Player));
+        player.enabled = false;
+        Destroyable body = (Destroyable)new GameObject("Body").AddComponent(typeof(Destroyable));
+        body.player = player;
+        body.maxHealth = 100f;
+        body.wreckage = wreck;
+        Engine.RunFrames(1);
+        body.ApplyDamage(500f);
+        Engine.RunFrames(5);
+        Assert.True(player.dead);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(Light)));
     }
 
     [Fact]
@@ -103,6 +149,68 @@ public class Part002Tests
         Assert.Equal(1, later.layer);
     }
 
+    // An enemy frozen by its reload still puts the player's shield back on its layer after the movement tick's rays.
+    [Fact]
+    public void AFrozenEnemysMovementTickPutsTheShieldBackOnItsLayer()
+    {
+        GameObject shield = new GameObject("Shield");
+        shield.tag = "Shield";
+        EnemyAI enemy = (EnemyAI)Scenes002.Held("Enemy", null, typeof(EnemyAI)).GetComponent(typeof(EnemyAI));
+        Gun gun = (Gun)Scenes002.Held("Gun", null, typeof(Gun)).GetComponent(typeof(Gun));
+        gun.reloading = true;
+        enemy.guns = new[] { gun };
+        System.Collections.IEnumerator reload = enemy.Reload(), drive = enemy.Drive();
+        for (int i = 0; i < 4; i++) reload.MoveNext();
+        drive.MoveNext();
+        drive.MoveNext();
+        Assert.Equal(0, shield.layer);
+    }
+
+    // The player's aim ray leaves out the layer its gun sits on, not the wall's: the wall ahead is hit and the shot aims at the point hit.
+    [Fact]
+    public void APlayersShotAimsAtWhatItsAimRayHits()
+    {
+        GameObject template = new GameObject("Bullet", typeof(Projectile));
+        template.transform.parent = Scenes002.Held("Templates", null).transform;
+        GameObject look = new GameObject("Look", typeof(MouseLook));
+        GameObject guns = new GameObject("Guns");
+        guns.layer = 8;
+        GameObject at = new GameObject("Gun", typeof(Clip));
+        at.transform.parent = guns.transform;
+        Gun gun = (Gun)at.AddComponent(typeof(Gun));
+        gun.fromPlayer = gun.selected = true;
+        gun.clip = (Clip)at.GetComponent(typeof(Clip));
+        gun.transformToAimBy = look.transform;
+        gun.projectile = template;
+        gun.unityMadeReloads = new Animation[0];
+        gun.heatPort = new GameObject("HeatPort");
+        gun.heatPort.transform.position = new Vector3(1f, 0f, 0f);
+        new GameObject("Wall", typeof(BoxCollider)).transform.position = new Vector3(0f, 0f, 10f);
+        Engine.RunFrames(1);
+        gun.Fire().MoveNext();
+        Projectile shot = UnityEngine.Object.FindObjectOfType<Projectile>();
+        Assert.InRange(Vector3.Angle(new Vector3(-1f, 0f, 9.5f), shot.transform.forward), 0f, 0.1f);
+    }
+
+    // The info system shows a broken wall's text once the wall has crumbled.
+    [Fact]
+    public void ABrokenHeavyWallShowsItsTextThroughTheInfoSystem()
+    {
+        new GameObject("INFO_background", typeof(GUITexture));
+        GUIText text = (GUIText)new GameObject("INFO_text").AddComponent(typeof(GUIText));
+        new GameObject("_PLAYER", typeof(AudioSource));
+        heavywall wall = (heavywall)new GameObject("Wall").AddComponent(typeof(heavywall));
+        wall.tmesh = new[] { new GameObject("mesh1", typeof(Animation)), new GameObject("mesh2", typeof(Animation)) };
+        wall.tcollider = new GameObject("collider");
+        wall.infoSystemObject = new GameObject("Info", typeof(infoSystem));
+        wall.infoSystemText = "The wall is down.";
+        Engine.RunFrames(1);
+        wall.StartCoroutine(wall.destroyMe());
+        Engine.RunFrames(50 * 6);
+        Assert.Equal("The wall is down.", text.text);
+        Assert.True(wall == null);
+    }
+
     // Starts a one-script scene of the start and feeds it the user's input lines; what `show` printed.
     static string Play(string script, string input)
     {
@@ -135,6 +243,18 @@ public class Part002Tests
             Assert.Equal(2f, enemy.accuracy);
         }
         finally { Difficulty.level = old; }
+    }
+
+    // Between two shots of the selected fire mode (the refire wait) the player can't switch modes, with either gun; after it, can.
+    [Theory]
+    [InlineData("", "key 1\n", 2)]
+    [InlineData("", "frames 20\nkey 1\n", 0)]
+    [InlineData("key e\n", "key 1\n", 2)]
+    [InlineData("key e\n", "frames 20\nkey 1\n", 0)]
+    public void TheShootersFireModeSwitchWaitsForTheSelectedModesNextShot(string gun, string then, int mode)
+    {
+        Play("MenuGui", "click easy\nframes 5\n" + gun + "key 3\nhold mouse 0 3\n" + then);
+        Assert.Equal(mode, UnityEngine.Object.FindObjectOfType<Player>().activeFireMode);
     }
 
     // The pirate game's main menu: PLAY opens the level select, HIGHSCORES the score board (the scenes it loads by name).
