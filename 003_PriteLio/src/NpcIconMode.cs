@@ -205,9 +205,9 @@ public class NpcIconMode : MonoBehaviour
 
     void Update()
     {
-        // The cursor stays locked only while an NPC is being framed and the dialog is not shown
-        // yet. During the camera move both flags are false, and once the dialog appears the cursor
-        // is freed.
+        // In NPC mode the cursor is locked while neither the camera framing nor the dialog is on:
+        // before the framing starts and while the camera moves back. It is free from the framing
+        // on, while the dialog needs the mouse.
         Screen.lockCursor = this.bNpcMode && !this.showNpcDlg && !this.isCameraAngleSet;
         
         // This counts down the delay that WarpOK sets (1.5 s). When it reaches zero, the warp
