@@ -242,8 +242,8 @@ public class enemy_zulu : MonoBehaviour
 		}
 		
 		isattacking = false;
-		// The pushed spear is aimed along world axes, since the instance has identity rotation.
-		var pushforw = (GameObject)Instantiate(spearPrefab, transform.position, Quaternion.identity);
+		// The pushed spear takes the spearman's rotation, so it is pushed the way he faces.
+		var pushforw = (GameObject)Instantiate(spearPrefab, transform.position, transform.rotation);
 		Destroy(pushforw, 2.0f);
 		pushforw.transform.position = spearmanMesh.transform.position;
 		pushforw.rigidbody.AddForce(pushforw.transform.TransformDirection(new Vector3(0, 800, 12000)));
@@ -273,7 +273,7 @@ public class enemy_zulu : MonoBehaviour
 		
 		isattacking = false;
 		// Unlike in stitch, this thrown spear has no timed destroy.
-		var dpush = (GameObject)Instantiate(spearPrefab, transform.position, Quaternion.identity);
+		var dpush = (GameObject)Instantiate(spearPrefab, transform.position, transform.rotation);
 		dpush.transform.position = spearmanMesh.transform.position;
 		dpush.rigidbody.AddForce(dpush.transform.TransformDirection(new Vector3(0, 2300, 15500)));
 		dpush.tag = "pickable";
