@@ -632,12 +632,14 @@ public partial class GameFrame : MonoBehaviour {
             Logger.Log("Connecting to " + ls);
 
             WWW localInfo = new WWW(ls);
+            while (!localInfo.isDone) System.Threading.Thread.Sleep(10);
 
             int i = 0;
             while (localInfo.error != null)
             {
                 ++i;
                 localInfo = new WWW(ls);
+                while (!localInfo.isDone) System.Threading.Thread.Sleep(10);
                 if(i > 5)
                 {
                     break;
